@@ -1,0 +1,14 @@
+namespace Cyledex.Dml
+{
+    /// <summary>
+    /// Sets the direction in which a binding copies values.
+    /// </summary>
+    public enum BindingMode
+    {
+        TwoWay,
+
+        OneWay,
+
+        OneWayToSource
+    }
+}

@@ -1,0 +1,747 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Cyledex.Documents.ObjectModel;
+using Cyledex.Documents.ObjectModel.Fields;
+using Cyledex.Documents.ObjectModel.Pagination;
+using Cyledex.Documents.ObjectModel.Saving.FixedDocument;
+using Cyledex.Documents.ObjectModel.Shapes;
+using Cyledex.Documents.ObjectModel.Shapes.Expressions;
+using Cyledex.Pdf.Drawing;
+using Cyledex.Pdf.Pdf;
+using Brush = Cyledex.Documents.ObjectModel.Brush;
+using Font = Cyledex.Drawing.Font;
+using MemoryStream = System.IO.MemoryStream;
+using Path = Cyledex.Documents.ObjectModel.Shapes.Path;
+using Stream = System.IO.Stream;
+
+internal sealed class PdfDocumentBuilder : IBuilder
+{
+  readonly Document document;
+  readonly PdfSaveOptions options;
+  readonly Stream outputStream;
+  PdfDocument pdfDocument;
+  PdfPage page;
+  PdfCanvas pdfCanvas;
+  Stack<OutlineEntry> outlineStack;
+  Dictionary<string, PdfImage> imageCache;
+  private readonly Stack<GraphicsStateSnapshot> stateStack = new Stack<GraphicsStateSnapshot>();
+  private readonly Stack<ClipStateSnapshot> clipStack = new Stack<ClipStateSnapshot>();
+
+  public PdfDocumentBuilder (
+    Document document, PdfSaveOptions options, Stream outputStream)
+  {
+    this.document = document;
+    this.options = options;
+    this.outputStream = outputStream;
+  }
+
+  public void EndDocument ()
+  {
+    PdfEncryption encryption = options.Encryption;
+    if (encryption != null) {
+      // Security is configured only when Permissions is null or adbs() returns false. Null
+      // permissions fall back to ForbidAll.
+      if (encryption.Permissions == null || !encryption.Permissions.adbs()) {
+        PdfSecurityHandler securityHandler =
+          pdfDocument.qmt();
+        securityHandler.dme (encryption.UserPassword);
+        securityHandler.dmf (encryption.OwnerPassword);
+        PdfPermissions permissions = encryption.Permissions ??
+          PdfPermissions.ForbidAll;
+        securityHandler.dms (permissions.AccessibilityExtractContent);
+        securityHandler.dmo (permissions.ModifyAnnotations);
+        securityHandler.dmu (permissions.AssembleDocument);
+        securityHandler.dmm (permissions.ExtractContent);
+        securityHandler.dmq (permissions.FillInForms);
+        // The high-resolution flag is set only for HighResolution, while dmi below is set for any
+        // non-zero Print value.
+        securityHandler.dmw (permissions.Print ==
+          PdfPrintPermission.HighResolution);
+        securityHandler.dmk (permissions.ModifyDocument);
+        securityHandler.dmi ((uint) permissions.Print != 0);
+      }
+    }
+
+    // Save runs after the security handler is filled in, so the settings above apply to the
+    // written file.
+    pdfDocument.qlp (outputStream, false);
+  }
+
+  public void BeginPage (
+    PageCanvas canvas)
+  {
+    page = pdfDocument.qmj().Add();
+
+    page.Orientation =
+      canvas.StartingSection.PageSetup.Orientation ==
+        Orientation.Landscape ? PageOrientation.Landscape : PageOrientation.Portrait;
+    page.Width = (PdfLength) canvas.Width;
+    page.Height = (PdfLength) canvas.MaxHeight;
+
+    pdfCanvas = PdfCanvas.uvn (page);
+
+    Brush brush;
+    // The background goes first, so later page content paints over it.
+    if (document.acji<Brush>(Document.backgroundKey, out brush)) {
+      DrawRectangle (brush, 0, 0, canvas.Width, canvas.MaxHeight);
+    }
+  }
+
+  public void EndPage ()
+  {
+  }
+
+  public void AddBookmark (
+    string title, OutlineLevel level)
+  {
+    PdfOutline parentOutline = null;
+    // Entries at the same or a deeper level are popped, so the parent is the nearest shallower
+    // bookmark. For example, with levels 1, 2, 3 on the stack, adding level 2 pops 3 and 2 and
+    // nests the new bookmark under level 1.
+    if (level > 0 && outlineStack != null && outlineStack.Count > 0) {
+        while (outlineStack.Count > 0 && outlineStack.Peek().GetLevel() >= level) {
+            outlineStack.Pop();
+        }
+        if (outlineStack.Count > 0) {
+            OutlineEntry t = outlineStack.Peek();
+            parentOutline = t.GetOutline();
+        }
+    }
+
+    PdfOutline outline =
+      new PdfOutline (title, page);
+    if (parentOutline != null) {
+        parentOutline.Outlines.Add (outline);
+    } else {
+        pdfDocument.qmp().Add (outline);
+    }
+
+    // Level 0 is never pushed, so it always stays top level and never becomes a parent.
+    if (level > 0) {
+        if (outlineStack == null) {
+            outlineStack = new Stack<OutlineEntry>();
+        }
+        outlineStack.Push (new OutlineEntry (outline, level));
+    }
+  }
+
+  private struct OutlineEntry
+  {
+    readonly PdfOutline outline;
+    readonly OutlineLevel level;
+
+    public OutlineEntry (PdfOutline outline, OutlineLevel level)
+    {
+      this.outline = outline;
+      this.level = level;
+    }
+    public PdfOutline GetOutline ()
+    {
+      return outline;
+    }
+    public OutlineLevel GetLevel ()
+    {
+      return level;
+    }
+  }
+
+  public void DrawLine (
+    Brush brush, double thickness,
+    double x1, double y1, double x2, double y2)
+  {
+    StrokeStyle graphicsOptions = CreatePen(brush, thickness, ShapeBorderDashType.Solid);
+    pdfCanvas.uwb (graphicsOptions, x1, y1, x2, y2);
+  }
+
+  public void DrawRectangle (
+    Brush brush, double x, double y, double width, double height)
+  {
+    pdfCanvas.uwh (CreateBrush(brush, default(XRect)), x, y, width, height);
+  }
+
+  public void DrawRectangle (
+    Brush brushFore, Brush brushBack,
+    double borderThickness,
+    double x, double y, double width, double height)
+  {
+    pdfCanvas.uwh (
+      CreatePen(brushBack, borderThickness, ShapeBorderDashType.Solid),
+      CreateBrush(brushFore, default(XRect)),
+      x, y, width, height);
+  }
+
+  public void DrawGeometryShape (
+    Shape shape, Brush brushFill, Brush brushStroke,
+    double strokeThickness, ShapeBorderDashType dashType,
+    bool fitToWidth, bool fitToHeight,
+    double left, double top,
+    double width, double height)
+  {
+    // When a shape has no paths, nothing is drawn.
+    if (shape.Paths == null) {
+      return;
+    }
+    foreach (Path path in shape.Paths) {
+      GraphicsPath graphicsPath = BuildPathGeometry(path,
+        shape, fitToWidth, fitToHeight, left, top, width, height);
+
+      Brush brush =
+        PathHelper.zop (path, brushFill);
+
+      StrokeStyle pen = null;
+      if (path.HasStroke && brushStroke != null) {
+        pen = CreatePen(brushStroke, strokeThickness, dashType);
+      }
+
+      // The fill comes first. Without a fill, the path is stroked only, and without either, it is
+      // still drawn with a zero-width mbg stroke.
+      if (brush != null) {
+        // Gradients are laid out over the shape's bounding box.
+        pdfCanvas.uwo (pen, CreateBrush(brush,
+          XRect.afbx(left, top,
+            left + width, top + height)), graphicsPath);
+      } else if (pen != null) {
+        pdfCanvas.uwo (pen, graphicsPath);
+      } else {
+        pdfCanvas.uwo (new StrokeStyle (PdfColorFactory.mbg(), 0d), graphicsPath);
+      }
+    }
+  }
+
+  public void DrawBorder (
+    Brush brush, double x, double y, double width, double height,
+    double thickness, ShapeBorderJointType joints)
+  {
+    // Four strips form the frame. The left and right strips span the full height, and the top and
+    // bottom strips fill the gap between them. With width 100 and thickness 5, the top strip
+    // starts at x+5 and is 90 wide.
+    GraphicsPath path = new GraphicsPath();
+    path.abcl (new XRect (x, y, thickness, height));
+    path.abcl (new XRect (x + thickness, y,
+      width - thickness * 2, thickness));
+    path.abcl (new XRect (
+      x + width - thickness, y, thickness, height));
+    path.abcl (new XRect (x + thickness,
+      y + height - thickness, width - thickness * 2, thickness));
+
+    // The state is saved before clipping to the frame, and uww below restores it, so the clip ends
+    // with this border.
+    pdfCanvas.uwv();
+    pdfCanvas.uxm (path);
+
+    switch (joints) {
+    case ShapeBorderJointType.Round:
+      pdfCanvas.uwj (CreateBrush(brush, default(XRect)), x, y, width, height,
+        thickness, thickness);
+      break;
+
+    case ShapeBorderJointType.Bevel: {
+      var d = thickness / 2;
+      GraphicsPath gpath = new GraphicsPath();
+      // This octagon cuts each corner by half the thickness. With thickness 4, each corner loses 2
+      // units along both edges.
+      gpath.abcg(new XPoint[] {
+        new XPoint (x, y + height - d),
+        new XPoint (x, y + d),
+        new XPoint (x + d, y),
+        new XPoint (x + width - d, y),
+        new XPoint (x + width, y + d),
+        new XPoint (x + width, y + height - d),
+        new XPoint (x + width - d, y + height),
+        new XPoint (x + d, y + height)
+      });
+      pdfCanvas.uwo (CreateBrush(brush, default(XRect)), gpath);
+      break;
+    }
+
+    default:
+      pdfCanvas.uwh (CreateBrush(brush, default(XRect)), x, y, width, height);
+      break;
+    }
+
+    pdfCanvas.uww();
+  }
+
+  public void SetClipRegion (
+    double x, double y, double width, double height,
+    bool mayOverflow = false)
+  {
+    // Every push must be undone by exactly one ClearClipRegion. Popping an empty stack throws
+    // InvalidOperationException.
+    clipStack.Push (pdfCanvas.uwx());
+    pdfCanvas.uxm (XRect.afbx(x, y, x + width, y + height));
+  }
+
+  public void SetClipRegion (
+    List<Path> paths, Path path, Shape shape,
+    double viewportX, double viewportY,
+    double viewportWidth, double viewportHeight,
+    bool isExclusion = false)
+  {
+    clipStack.Push (pdfCanvas.uwx());
+
+    Path containingPath;
+    if (isExclusion) {
+      // The path is cloned so that paths[0] is left unchanged. A square spanning ±100000 is then
+      // added as an extra subpath, so the clip is bounded by both the shape and that outer square.
+      // Only paths[0] is read, and an empty list throws.
+      var p = (Path) paths[0].Clone();
+      p.Segments.Add (new MoveToSegment (
+        Argument.Literal(-100000d), 
+        Argument.Literal(-100000d)));
+      p.Segments.Add (new LineToSegment (
+        Argument.Literal(100000d), 
+        Argument.Literal(-100000d)));
+      p.Segments.Add (new LineToSegment (
+        Argument.Literal(100000d), 
+        Argument.Literal(100000d)));
+      p.Segments.Add (new LineToSegment (
+        Argument.Literal(-100000d), 
+        Argument.Literal(100000d)));
+      containingPath = p;
+    } else {
+      containingPath = paths[0];
+    }
+
+    GraphicsPath osPath = BuildPathGeometry(containingPath, shape,
+      false, false,
+      viewportX, viewportY, viewportWidth, viewportHeight);
+
+    pdfCanvas.uxm (osPath);
+  }
+
+  public void ClearClipRegion ()
+  {
+    pdfCanvas.uwy (clipStack.Pop());
+  }
+
+  public void SuspendClipRegion ()
+  {
+    // The clip is widened to a 100000-unit square from the origin until the matching
+    // ClearClipRegion restores the saved state.
+    clipStack.Push (pdfCanvas.uwx());
+    pdfCanvas.uxm (XRect.afbx (0, 0, 100000, 100000));
+  }
+
+  // The center of rotation is 'x'/'y'.
+  public void SetRotateTransform (
+    double angle, double x, double y)
+  {
+    // The pushed state is popped by ClearRotateTransform, so every call must be paired with one.
+    pdfCanvas.uwv();
+    // The angle arrives in radians, and uxg takes degrees, so π/2 becomes 90.
+    pdfCanvas.uxg (angle * 180 / Math.PI, new XPoint (x, y));
+  }
+
+  public void ClearRotateTransform ()
+  {
+    pdfCanvas.uww();
+  }
+
+  public void SetScaleAtTransform (
+    double scaleX, double scaleY, double positionX, double positionY)
+  {
+    // The pushed state is popped by ClearScaleTransform.
+    pdfCanvas.uwv();
+    pdfCanvas.uxe (scaleX, scaleY, new XPoint (positionX, positionY));
+  }
+
+  public void ClearScaleTransform ()
+  {
+    pdfCanvas.uww();
+  }
+
+  public void DrawString (string text, Font font,
+    Brush brushFore, Brush brushBack, double x, double y,
+    bool isMetaFile = false)
+  {
+    if (brushFore == null) {
+      brushFore = Brushes.Black;
+    }
+
+    TextRenderOptions format;
+    if (!isMetaFile) {
+      format = TextDefaults.hli();
+    } else {
+      format = new TextRenderOptions();
+      format.abem(TextRenderMode.Baseline);
+      format.abeo(TextAlignment.NoWrap);
+    }
+
+    if (!font.Kerning) {
+      pdfCanvas.uwp (text, font,
+        CreateBrush(brushFore, default(XRect)),
+        CreateBrush(brushBack, default(XRect)), new XPoint (x, y), format);
+      return;
+    }
+
+    // With kerning, each code point is drawn separately. The position advances by its measured
+    // width plus the scaled kerning distance to the previous code point.
+    int[] utf32CodePoints = Cyledex.Drawing.Fonts.UnicodeChar.ConvertStringToUtf32CodePoints(text);
+    double left = x;
+    bool isKerning = font.Kerning;
+    int prev = 0;
+
+    for (int i = 0; i < utf32CodePoints.Length; ++i) {
+      // prev is 0 before the first character, so no kerning is added ahead of it.
+      if (isKerning && prev != 0) {
+        left += font.GetKerningDistance(prev, utf32CodePoints[i]) *
+          font.Scaling;
+      }
+
+      string s = char.ConvertFromUtf32(utf32CodePoints[i]);
+      pdfCanvas.uwp(s, font,
+        CreateBrush(brushFore, default(XRect)),
+        CreateBrush(brushBack, default(XRect)), new XPoint (left, y), format);
+
+      double w = font.MeasureStringWidth(s);
+      prev = utf32CodePoints[i];
+      left += w;
+    }
+  }
+
+  public void DrawEmptySpaceString (
+    double length, Font font, Brush brush, double x, double y,
+    bool isMetaFile = false)
+  {
+    if (brush == null) {
+      brush = Brushes.Black;
+    }
+    if (isMetaFile) {
+        TextRenderOptions format = new TextRenderOptions();
+        format.abem(TextRenderMode.Baseline);
+        format.abeo(TextAlignment.NoWrap);
+        pdfCanvas.uwq( length, font,
+            CreateBrush(brush, default(XRect)), new XPoint (x, y), 
+            format);
+        return;
+    }
+    
+    pdfCanvas.uwq (length, font, CreateBrush(brush, default(XRect)),
+      new XPoint (x, y));
+  }
+
+  public void DrawImage (
+    ImageInfo image, string cacheKey,
+    double originX, double originY, double width, double height)
+  {
+    PdfImage img;
+    // Image data is decoded only on the first use of a key. A later call with the same key reuses
+    // that image, even if it has different data.
+    if (imageCache == null || !imageCache.TryGetValue (cacheKey, out img)) {
+      img = PdfImage.rrk (new MemoryStream (image.Data));
+      img.__n775c02558693a00990ba3e5c(options.IsImageInterpolationEnabled);
+      if (imageCache == null) {
+        imageCache = new Dictionary<string, PdfImage>();
+      }
+
+      imageCache.Add (cacheKey, img);
+    }
+
+    pdfCanvas.uws (img, originX, originY, width, height);
+  }
+
+  public void AddHyperlink (
+    HyperlinkInfo hyperlink, double x, double y,
+    double width, double height)
+  {
+    // The flip uses page height, so y counts from the bottom edge. With height 792, y 100 and link
+    // height 20, the link rectangle starts at 672.
+    y = (double) page.Height - y - height;
+    var location = new PdfPage2 (
+      new XPoint (x, y), new XSize (width, height));
+    if (hyperlink.Url != null) {
+      page.AddWebLink (location, hyperlink.Url);
+    } else if (hyperlink.PageIndex != null) {
+      page.AddDocumentLink (
+        location, hyperlink.PageIndex.Value + 1);
+    } else if (hyperlink.FilePath != null) {
+      page.AddFileLink (location, hyperlink.FilePath);
+    }
+  }
+
+  static PdfBrush CreateBrush (Brush brush, XRect rect)
+  {
+    if (brush is SolidColorBrush) {
+      Color color = ((SolidColorBrush) brush).Color;
+      return new PdfSolidBrush (ColorConverter.mjy (color.ToArgb()));
+    }
+    if (brush is LinearGradientBrush) {
+      // Only the first and last stops are used, and an empty stop list throws from First().
+      GradientStop stop = ((LinearGradientBrush) brush).GradientStops.First();
+      Color startColor = stop.Color;
+      stop = ((LinearGradientBrush) brush).GradientStops.Last();
+      Color endColor = stop.Color;
+      return new PdfLinearGradientBrush (
+        rect.afcu(), rect.afcx(),
+        ColorConverter.mjy (startColor.ToArgb()), ColorConverter.mjy (endColor.ToArgb()));
+    }
+
+    // Any other brush type, including null, falls back to the mjy(0,0,0,0) colour.
+    return new PdfSolidBrush (ColorConverter.mjy (0, 0, 0, 0));
+  }
+
+  static StrokeStyle CreatePen (Brush brush, double width,
+    ShapeBorderDashType dashType)
+  {
+    // A null pen means no stroke, and callers check for it before drawing outlines.
+    if (width == 0.0) {
+      return null;
+    }
+
+    StrokeStyle penBorder;
+    if (brush is SolidColorBrush) {
+      Color lineColor = ((SolidColorBrush) brush).Color;
+      if (lineColor.abwg()) {
+        return null;
+      }
+      penBorder = new StrokeStyle(ColorConverter.mjy (lineColor.ToArgb()), width);
+    } else {
+      penBorder = new StrokeStyle(PdfColorFactory.lwk(), width);
+    }
+
+    switch (dashType) {
+    case ShapeBorderDashType.Dash:
+      penBorder.prp (DashStyle.Dash);
+      break;
+    case ShapeBorderDashType.DashDot:
+      penBorder.prp (DashStyle.DashDot);
+      break;
+    case ShapeBorderDashType.LongDashDotDot:
+      penBorder.prp (DashStyle.DashDotDot);
+      break;
+    case ShapeBorderDashType.RoundDot:
+      // A near-zero dash with round caps draws each dash as a dot, followed by a gap of 2.1.
+      penBorder.prt (new []{1e-6, 2.1});
+      penBorder.prl (LineCapStyle.Round);
+      break;
+    case ShapeBorderDashType.SquareDot:
+      penBorder.prp (DashStyle.Dot);
+      break;
+    default:
+      break;
+    }
+    return penBorder;
+  }
+
+  public GraphicsPath BuildPathGeometries (List<Path> paths,
+    Shape shape, bool fitToWidth, bool fitToHeight,
+    double left, double top, double width, double height)
+  {
+    GraphicsPath gp = new GraphicsPath();
+    for (int index = 0; index < paths.Count; index++) {
+      GraphicsPath pgp = BuildPathGeometry (paths[index], shape,
+        fitToWidth, fitToHeight, left, top, width, height);
+      gp.abcs (pgp, false);
+    }
+
+    return gp;
+  }
+
+  public GraphicsPath BuildPathGeometry (Path path,
+    Shape shape, bool fitToWidth, bool fitToHeight,
+    double left, double top, double width, double height)
+  {
+    GraphicsPath graphicsPath = new GraphicsPath();
+
+    double sizeScaleFactorX, sizeScaleFactorY,
+      scaleFactorX, scaleFactorY, offsetX, offsetY;
+    PathHelper.zoq (width, height, path, out sizeScaleFactorX,
+      out sizeScaleFactorY, out scaleFactorX, out scaleFactorY);
+
+    var context = new PathTransform(shape, left, top,
+      width, height, sizeScaleFactorX, sizeScaleFactorY);
+
+    // The starting point sets the current point before any segment is read.
+    offsetX = left + context.abfn(path.StartingPointX) *
+      scaleFactorX;
+    offsetY = top + context.abfn(path.StartingPointY) *
+      scaleFactorY;
+
+    PathHelper.zor (left, top, width, height, ref offsetX, ref offsetY,
+      fitToWidth, fitToHeight);
+
+    for (int segm = 0; segm < path.Segments.Count; ++segm) {
+      PathSegment segment = path.Segments[segm];
+
+      if (segment is CloseSegment) {
+        graphicsPath.abcu();
+        continue;
+      }
+
+      var moveTo = segment as MoveToSegment;
+      if (moveTo != null) {
+        double nextX = left + context.abfn(moveTo.X) *
+          scaleFactorX;
+        double nextY = top + context.abfn(moveTo.Y) *
+          scaleFactorY;
+
+        PathHelper.zor (left, top, width, height,
+          ref nextX, ref nextY, fitToWidth, fitToHeight);
+        graphicsPath.abcv (nextX, nextY);
+
+        offsetX = nextX;
+        offsetY = nextY;
+
+        continue;
+      }
+
+      var lineTo = segment as LineToSegment;
+      if (lineTo != null) {
+        double nextX = left + context.abfn(lineTo.X) *
+          scaleFactorX;
+        double nextY = top + context.abfn(lineTo.Y) *
+          scaleFactorY;
+
+        PathHelper.zor (left, top, width, height,
+          ref nextX, ref nextY, fitToWidth, fitToHeight);
+
+        graphicsPath.abcf(
+          offsetX, offsetY, nextX, nextY);
+
+        offsetX = nextX;
+        offsetY = nextY;
+
+        continue;
+      }
+
+      var arcTo = segment as ArcToSegment;
+      if (arcTo != null) {
+        double radiusOfEllhipseA =
+          context.abfn(arcTo.WidthRadius);
+        double radiusOfEllhipseB =
+          context.abfn(arcTo.HeightRadius);
+
+        double startPointAngle =
+          context.abfn(arcTo.StartAngle);
+        double swingAngle =
+          context.abfn(arcTo.SwingAngle);
+
+        // Angles outside -10..10 are divided by 60000, and values inside that range are kept as
+        // degrees. For example, 5400000 becomes 90, while 5 stays 5.
+        if (startPointAngle > 10 || startPointAngle < -10) {
+          startPointAngle = startPointAngle / 60000;
+        }
+        if (swingAngle > 10 || swingAngle < -10) {
+          swingAngle = swingAngle / 60000;
+        }
+        // A full 360-degree swing is shortened by 0.05 degrees, so the computed end point differs
+        // from the start point.
+        if (swingAngle == 360) {
+          swingAngle -= 0.05;
+        }
+
+        // The end angle wraps into one turn, so start 300 plus swing 90 gives 30. The C# %
+        // operator keeps the sign of the dividend, so negative sums stay negative.
+        double endPointAngle = (startPointAngle + swingAngle)
+          % 360;
+
+        double startPointAngleRadians =
+          startPointAngle * Math.PI / 180;
+        double endPointAngleRadians =
+          endPointAngle * Math.PI / 180;
+        double swingAngleRadians =
+          swingAngle * Math.PI / 180;
+
+        double nextStartPointX,
+          nextStartPointY, nextEndPointX,
+          nextEndPointY,
+          centerX, centerY;
+
+        PathHelper.zos(ref radiusOfEllhipseA, ref radiusOfEllhipseB,
+          ref startPointAngleRadians, ref endPointAngleRadians,
+          ref swingAngleRadians, scaleFactorX, scaleFactorY,
+          out nextStartPointX, out nextStartPointY,
+          out nextEndPointX, out nextEndPointY,
+          out centerX, out centerY);
+
+          // zos returns points relative to the current point, so the current offset is added to
+          // place them on the page.
+          nextStartPointX = nextStartPointX + offsetX;
+          nextStartPointY = nextStartPointY + offsetY;
+          nextEndPointX = nextEndPointX + offsetX;
+          nextEndPointY = nextEndPointY + offsetY;
+
+        startPointAngle = startPointAngleRadians * 180 /
+          Math.PI;
+        swingAngle = swingAngleRadians * 180 / Math.PI;
+        graphicsPath.abck (
+          nextStartPointX,
+          nextStartPointY,
+          radiusOfEllhipseA * 2, radiusOfEllhipseB * 2,
+          startPointAngle, swingAngle);
+
+        // The current point moves to the arc's end, where the next line or curve begins.
+        offsetX = nextEndPointX;
+        offsetY = nextEndPointY;
+
+        continue;
+      }
+
+      var q2Bezier = segment as QuadraticBezierToSegment;
+      if (q2Bezier != null) {
+        double x1 = left + context.abfn(q2Bezier.X1) *
+          scaleFactorX;
+        double y1 = top + context.abfn(q2Bezier.Y1) *
+          scaleFactorY;
+
+        double x2 = left + context.abfn(q2Bezier.X2) *
+          scaleFactorX;
+        double y2 = top + context.abfn(q2Bezier.Y2) *
+          scaleFactorY;
+
+        // A quadratic segment is converted to a cubic one by placing both control points two
+        // thirds of the way from each end point toward the quadratic control point. For start
+        // (0,0), control (3,3) and end (6,0), this gives c1 = (2,2) and c2 = (4,2).
+        double c1X = offsetX + 2.0 / 3.0 * (x1 - offsetX);
+        double c1Y = offsetY + 2.0 / 3.0 * (y1 - offsetY);
+        double c2X = x2 + 2.0 / 3.0 * (x1 - x2);
+        double c2Y = y2 + 2.0 / 3.0 * (y1 - y2);
+
+        double finalX = x2;
+        double finalY = y2;
+
+        graphicsPath.abch (offsetX, offsetY,
+          c1X, c1Y, c2X, c2Y, finalX, finalY);
+
+        offsetX = finalX;
+        offsetY = finalY;
+
+        continue;
+      }
+
+      var cBezier = segment as CubicBezierToSegment;
+      if (cBezier != null) {
+        double c1X = left + context.abfn(cBezier.X1) *
+          scaleFactorX;
+        double c1Y = top + context.abfn(cBezier.Y1) *
+          scaleFactorY;
+
+        double c2X = left + context.abfn(cBezier.X2) *
+          scaleFactorX;
+        double c2Y = top + context.abfn(cBezier.Y2) *
+          scaleFactorY;
+
+        double finalX = left + context.abfn(cBezier.X3) *
+          scaleFactorX;
+        double finalY = top + context.abfn(cBezier.Y3) *
+          scaleFactorY;
+
+        graphicsPath.abch (
+          offsetX, offsetY, c1X, c1Y, c2X, c2Y, finalX, finalY);
+
+        offsetX = finalX;
+        offsetY = finalY;
+
+        continue;
+      }
+
+      // Segment types not handled above throw.
+      throw new Exception (string.Format (
+        ResourceStrings.hwa(1626261730), segment.GetType()));
+    }
+
+    return graphicsPath;
+  }
+}

@@ -1,0 +1,405 @@
+namespace Cyledex.Documents.ObjectModel
+{
+	public class ParagraphBorders : CompositeFormatPropertyObject
+	{
+		public ParagraphBorders()
+	{
+		}
+
+		public ParagraphBorders(Length width)
+			: this()
+		{
+			// Each side gets its own Border built from the given width; the distances default to
+			// Length.Zero, so here they become 4 points left and right and 1 point top and bottom.
+			Left = Top = Right = Bottom = new Border(width);
+			LeftDistanceFromText = RightDistanceFromText = Length.FromPoints(4);
+			TopDistanceFromText = BottomDistanceFromText = Length.FromPoints(1);
+		}
+
+		/// <summary>
+		/// Every border defaults to Border.None and every distance to Length.Zero, so an unset side
+		/// reads as no border drawn flush with the text.
+		/// </summary>
+		static ParagraphBorders()
+		{
+			LeftBorderProperty = DocumentObject.CreateProperty<ParagraphBorders, Border>((ParagraphBorders a) => a.Left, Border.None);
+			TopBorderProperty = DocumentObject.CreateProperty<ParagraphBorders, Border>((ParagraphBorders a) => a.Top, Border.None);
+			RightBorderProperty = DocumentObject.CreateProperty<ParagraphBorders, Border>((ParagraphBorders a) => a.Right, Border.None);
+			BottomBorderProperty = DocumentObject.CreateProperty<ParagraphBorders, Border>((ParagraphBorders a) => a.Bottom, Border.None);
+			InsideHorizontalBorderProperty = DocumentObject.CreateProperty<ParagraphBorders, Border>((ParagraphBorders a) => a.InsideHorizontal, Border.None);
+			BetweenBorderProperty = DocumentObject.CreateProperty<ParagraphBorders, Border>((ParagraphBorders a) => a.Between, Border.None);
+			LeftDistanceProperty = DocumentObject.CreateProperty<ParagraphBorders, Length>((ParagraphBorders a) => a.LeftDistanceFromText, Length.Zero);
+			TopDistanceProperty = DocumentObject.CreateProperty<ParagraphBorders, Length>((ParagraphBorders a) => a.TopDistanceFromText, Length.Zero);
+			RightDistanceProperty = DocumentObject.CreateProperty<ParagraphBorders, Length>((ParagraphBorders a) => a.RightDistanceFromText, Length.Zero);
+			BottomDistanceProperty = DocumentObject.CreateProperty<ParagraphBorders, Length>((ParagraphBorders a) => a.BottomDistanceFromText, Length.Zero);
+		}
+
+		internal static readonly PropertyKey<Border> LeftBorderProperty;
+		internal static readonly PropertyKey<Border> TopBorderProperty;
+		internal static readonly PropertyKey<Border> RightBorderProperty;
+		internal static readonly PropertyKey<Border> BottomBorderProperty;
+		internal static readonly PropertyKey<Border> InsideHorizontalBorderProperty;
+		internal static readonly PropertyKey<Border> BetweenBorderProperty;
+		internal static readonly PropertyKey<Length> LeftDistanceProperty;
+		internal static readonly PropertyKey<Length> TopDistanceProperty;
+		internal static readonly PropertyKey<Length> RightDistanceProperty;
+		internal static readonly PropertyKey<Length> BottomDistanceProperty;
+
+		/// <summary>
+		/// Values not set here are looked up through the paragraph format's Borders property, so
+		/// each side can be inherited separately from a style or the document defaults.
+		/// </summary>
+		internal override FormatContext GetOwnerGroup()
+		{
+			return ParagraphFormat.BordersProperty;
+		}
+
+		public Border Left
+		{
+			get { return GetCompositeValue<Border>(LeftBorderProperty); }
+			set { SetValue(LeftBorderProperty, value); }
+		}
+
+		public Border Top
+		{
+			get { return GetCompositeValue<Border>(TopBorderProperty); }
+			set { SetValue(TopBorderProperty, value); }
+		}
+
+		public Border Right
+		{
+			get { return GetCompositeValue<Border>(RightBorderProperty); }
+			set { SetValue(RightBorderProperty, value); }
+		}
+
+		public Border Bottom
+		{
+			get { return GetCompositeValue<Border>(BottomBorderProperty); }
+			set { SetValue(BottomBorderProperty, value); }
+		}
+
+		public Border InsideHorizontal
+		{
+			get { return GetCompositeValue<Border>(InsideHorizontalBorderProperty); }
+			set { SetValue(InsideHorizontalBorderProperty, value); }
+		}
+
+		public Border Between
+		{
+			get { return GetCompositeValue<Border>(BetweenBorderProperty); }
+			set { SetValue(BetweenBorderProperty, value); }
+		}
+
+		public Length LeftDistanceFromText
+		{
+			get { return GetCompositeValue<Length>(LeftDistanceProperty); }
+			set { SetValue(LeftDistanceProperty, value); }
+		}
+
+		public Length TopDistanceFromText
+		{
+			get { return GetCompositeValue<Length>(TopDistanceProperty); }
+			set { SetValue(TopDistanceProperty, value); }
+		}
+
+		public Length RightDistanceFromText
+		{
+			get { return GetCompositeValue<Length>(RightDistanceProperty); }
+			set { SetValue(RightDistanceProperty, value); }
+		}
+
+		public Length BottomDistanceFromText
+		{
+			get { return GetCompositeValue<Length>(BottomDistanceProperty); }
+			set { SetValue(BottomDistanceProperty, value); }
+		}
+	}
+
+	/// <summary>
+	/// Getters return the resolved value (direct setting, then list level, style, table style and
+	/// document defaults) rather than only what was set on this object; setters always write a
+	/// direct value.
+	/// </summary>
+	public class ParagraphFormat : Format
+	{
+		public ParagraphFormat()
+	{
+		}
+
+		internal static readonly PropertyKey<HorizontalAlignment> AlignmentProperty;
+		internal static readonly PropertyKey<Brush> BackgroundProperty;
+		internal static readonly PropertyKey<ParagraphBorders> BordersProperty;
+		internal static readonly PropertyKey<bool> KeepLinesTogetherProperty;
+		internal static readonly PropertyKey<bool> KeepWithNextProperty;
+		internal static readonly PropertyKey<Length> LeftIndentationProperty;
+		internal static readonly PropertyKey<LineSpacing> LineSpacingProperty;
+		internal static readonly PropertyKey<ListLevel> ListLevelProperty;
+		internal static readonly PropertyKey<bool> MirrorIndentsProperty;
+		internal static readonly PropertyKey<bool> NoSpaceBetweenParagraphsOfSameStyleProperty;
+		internal static readonly PropertyKey<OutlineLevel> OutlineLevelProperty;
+		internal static readonly PropertyKey<bool> PageBreakBeforeProperty;
+		internal static readonly PropertyKey<Length> RightIndentationProperty;
+		internal static readonly PropertyKey<bool> RightToLeftProperty;
+		internal static readonly PropertyKey<Length> SpaceAfterProperty;
+		internal static readonly PropertyKey<Length> SpaceBeforeProperty;
+		internal static readonly PropertyKey<Length> SpecialIndentationProperty;
+		internal static readonly PropertyKey<TabStopCollection> TabStopsProperty;
+		internal static readonly PropertyKey<bool> WidowControlProperty;
+
+		public HorizontalAlignment Alignment
+		{
+			get { return GetResolvedValue<HorizontalAlignment>(AlignmentProperty, CharacterFormatResolveMode.Normal); }
+			set { SetValue(AlignmentProperty, value); }
+		}
+
+		public Brush Background
+		{
+			get { return GetResolvedValue<Brush>(BackgroundProperty, CharacterFormatResolveMode.Normal); }
+			set { SetValue(BackgroundProperty, value); }
+		}
+
+		public ParagraphBorders Borders
+		{
+			get { return GetResolvedValue<ParagraphBorders>(BordersProperty, CharacterFormatResolveMode.Normal); }
+			set { SetValue(BordersProperty, value); }
+		}
+
+		public bool KeepLinesTogether
+		{
+			get { return GetResolvedValue<bool>(KeepLinesTogetherProperty, CharacterFormatResolveMode.Normal); }
+			set { SetValue(KeepLinesTogetherProperty, value); }
+		}
+
+		public bool KeepWithNext
+		{
+			get { return GetResolvedValue<bool>(KeepWithNextProperty, CharacterFormatResolveMode.Normal); }
+			set { SetValue(KeepWithNextProperty, value); }
+		}
+
+		public Length LeftIndentation
+		{
+			get { return GetResolvedValue<Length>(LeftIndentationProperty, CharacterFormatResolveMode.Normal); }
+			set { SetValue(LeftIndentationProperty, value); }
+		}
+
+		public LineSpacing LineSpacing
+		{
+			get { return GetResolvedValue<LineSpacing>(LineSpacingProperty, CharacterFormatResolveMode.Normal); }
+			set { SetValue(LineSpacingProperty, value); }
+		}
+
+		/// <summary>
+		/// ListLevel and TabStops read only the value set on this format and are never resolved
+		/// through styles or defaults.
+		/// </summary>
+		public ListLevel ListLevel
+		{
+			get { return GetValue<ListLevel>(ListLevelProperty); }
+			set { SetValue(ListLevelProperty, value); }
+		}
+
+		public bool MirrorIndents
+		{
+			get { return GetResolvedValue<bool>(MirrorIndentsProperty, CharacterFormatResolveMode.Normal); }
+			set { SetValue(MirrorIndentsProperty, value); }
+		}
+
+		public bool NoSpaceBetweenParagraphsOfSameStyle
+		{
+			get { return GetResolvedValue<bool>(NoSpaceBetweenParagraphsOfSameStyleProperty, CharacterFormatResolveMode.Normal); }
+			set { SetValue(NoSpaceBetweenParagraphsOfSameStyleProperty, value); }
+		}
+
+		public OutlineLevel OutlineLevel
+		{
+			get { return GetResolvedValue<OutlineLevel>(OutlineLevelProperty, CharacterFormatResolveMode.Normal); }
+			set { SetValue(OutlineLevelProperty, value); }
+		}
+
+		public bool PageBreakBefore
+		{
+			get { return GetResolvedValue<bool>(PageBreakBeforeProperty, CharacterFormatResolveMode.Normal); }
+			set { SetValue(PageBreakBeforeProperty, value); }
+		}
+
+		public Length RightIndentation
+		{
+			get { return GetResolvedValue<Length>(RightIndentationProperty, CharacterFormatResolveMode.Normal); }
+			set { SetValue(RightIndentationProperty, value); }
+		}
+
+		public bool RightToLeft
+		{
+			get { return GetResolvedValue<bool>(RightToLeftProperty, CharacterFormatResolveMode.Normal); }
+			set { SetValue(RightToLeftProperty, value); }
+		}
+
+		public Length SpaceAfter
+		{
+			get { return GetResolvedValue<Length>(SpaceAfterProperty, CharacterFormatResolveMode.Normal); }
+			set { SetValue(SpaceAfterProperty, value); }
+		}
+
+		public Length SpaceBefore
+		{
+			get { return GetResolvedValue<Length>(SpaceBeforeProperty, CharacterFormatResolveMode.Normal); }
+			set { SetValue(SpaceBeforeProperty, value); }
+		}
+
+		public Length SpecialIndentation
+		{
+			get { return GetResolvedValue<Length>(SpecialIndentationProperty, CharacterFormatResolveMode.Normal); }
+			set { SetValue(SpecialIndentationProperty, value); }
+		}
+
+		public TabStopCollection TabStops
+		{
+			get { return GetValue<TabStopCollection>(TabStopsProperty); }
+			set { SetValue(TabStopsProperty, value); }
+		}
+
+		public bool WidowControl
+		{
+			get { return GetResolvedValue<bool>(WidowControlProperty, CharacterFormatResolveMode.Normal); }
+			set { SetValue(WidowControlProperty, value); }
+		}
+
+		internal static readonly PropertyKey<double> SpacingAmountProperty;
+		internal static readonly PropertyKey<double> SpacingOffsetProperty;
+		internal static readonly PropertyKey<double> SpacingScaleProperty;
+		internal static readonly PropertyKey<List> ListProperty;
+		internal static readonly PropertyKey<ListDepth> ListDepthProperty;
+
+		internal double SpacingAmount
+		{
+			get { return GetResolvedValue<double>(SpacingAmountProperty, CharacterFormatResolveMode.Normal); }
+			set { SetValue(SpacingAmountProperty, value); }
+		}
+
+		internal double SpacingOffset
+		{
+			get { return GetResolvedValue<double>(SpacingOffsetProperty, CharacterFormatResolveMode.Normal); }
+			set { SetValue(SpacingOffsetProperty, value); }
+		}
+
+		internal double SpacingScale
+		{
+			get { return GetResolvedValue<double>(SpacingScaleProperty, CharacterFormatResolveMode.Normal); }
+			set { SetValue(SpacingScaleProperty, value); }
+		}
+
+		internal List ListDefinition
+		{
+			get { return GetResolvedValue<List>(ListProperty, CharacterFormatResolveMode.Normal); }
+			set { SetValue(ListProperty, value); }
+		}
+
+		internal ListDepth ListDepthValue
+		{
+			get { return GetResolvedValue<ListDepth>(ListDepthProperty, CharacterFormatResolveMode.Normal); }
+			set { SetValue(ListDepthProperty, value); }
+		}
+
+		/// <summary>
+		/// Resolution order: the paragraph's own format, then its list level's format, then its
+		/// style (or the document's default paragraph style when it has none), then the enclosing
+		/// table's style (or the document default table style), then the document's default
+		/// paragraph format. The first non-null result wins.
+		/// </summary>
+		internal static object ResolveParagraphValue(Paragraph a, FormatContext e, FormatContext k, ContextFlags? x)
+		{
+			object obj;
+			Document ownerDocument = a.OwnerDocument;
+			obj = null;
+			ParagraphFormat paragraphFormat;
+
+			if (a.TryGetValue2<ParagraphFormat>(Paragraph.ParagraphFormatProperty, out paragraphFormat))
+		{
+			if (Format.TryGetOwnValue<ParagraphFormat>(paragraphFormat, e, k, out obj))
+				return obj;
+		}
+
+		// The list-level lookup is skipped when ListLevelProperty itself is being resolved, so the
+		// level never resolves through itself.
+		if (paragraphFormat != null && paragraphFormat.HasValue(ParagraphFormat.ListLevelProperty) && (object)e != ParagraphFormat.ListLevelProperty && paragraphFormat.ListLevel != null && Format.TryGetOwnValue<ParagraphFormat>(paragraphFormat.ListLevel.ParagraphFormat, e, k, out obj))
+			return obj;
+
+		if (a.Style != null)
+		{
+			obj = Format.ResolveFromStyle<ParagraphStyle, ParagraphFormat>(a.Style, ParagraphStyle.ParagraphFormatProperty, e, k);
+		}
+		else if (ownerDocument != null && ownerDocument.DefaultParagraphStyle != null)
+		{
+			obj = Format.ResolveFromStyle<ParagraphStyle, ParagraphFormat>(ownerDocument.DefaultParagraphStyle, ParagraphStyle.ParagraphFormatProperty, e, k);
+		}
+
+		// The table style is consulted only when the paragraph style chain gives null, so a
+		// paragraph style value outranks any table style value.
+		if (obj == null)
+		{
+			Cyledex.Documents.ObjectModel.Tables.TableCell tableCell = a.FindAncestor<Cyledex.Documents.ObjectModel.Tables.TableCell>();
+			if (tableCell != null)
+			{
+				Cyledex.Documents.ObjectModel.Tables.Table table = tableCell.FindAncestor<Cyledex.Documents.ObjectModel.Tables.Table>();
+				if (table != null && table.Style != null)
+					obj = Cyledex.Documents.ObjectModel.Tables.TableFormat.ApplyConditionalFormatting<ParagraphFormat>(table, tableCell, table.Style, Cyledex.Documents.ObjectModel.Tables.TableStyle.ParagraphFormatProperty, e, k, x);
+				else if (ownerDocument != null && ownerDocument.DefaultTableStyle != null)
+					obj = Cyledex.Documents.ObjectModel.Tables.TableFormat.ApplyConditionalFormatting<ParagraphFormat>(table, tableCell, ownerDocument.DefaultTableStyle, Cyledex.Documents.ObjectModel.Tables.TableStyle.ParagraphFormatProperty, e, k, x);
+			}
+		}
+
+		if (obj == null)
+		{
+			// With no owner document the registered default of k is returned when k is given, and
+			// otherwise that of e.
+			if (ownerDocument != null)
+				return ownerDocument.DefaultParagraphFormat.ResolveFormatValue(e, k, default(ContextFlags?));
+			else
+				return k == null ? DocumentObject.GetPropertyDefaultBoxed(e) : DocumentObject.GetPropertyDefaultBoxed(k);
+		}
+		else
+			return obj;
+		}
+
+		/// <summary>
+		/// A format owned by a paragraph resolves through the whole paragraph chain. A format under
+		/// a paragraph style resolves through the style chain and then the document defaults. Any
+		/// other format uses only its own value or the property default.
+		/// </summary>
+		internal override object ResolveFormatValue(FormatContext a, FormatContext e, ContextFlags? k)
+		{
+			if (OwnerElement is Paragraph)
+				return ResolveParagraphValue((Paragraph)OwnerElement, a, e, k);
+
+			object obj;
+			if (GetParent() is ParagraphStyle)
+			{
+				obj = Format.ResolveFromStyle<ParagraphStyle, ParagraphFormat>((ParagraphStyle)GetParent(), ParagraphStyle.ParagraphFormatProperty, a, e);
+				if (obj != null)
+					return obj;
+				// This falls back to the document default format, or to the registered property
+				// default when there is no owner document.
+				return OwnerDocument != null ? OwnerDocument.DefaultParagraphFormat.ResolveFormatValue(a, e, k) : e == null ? DocumentObject.GetPropertyDefaultBoxed(a) : DocumentObject.GetPropertyDefaultBoxed(e);
+			}
+
+			if (Format.TryGetOwnValue<ParagraphFormat>(this, a, e, out obj))
+				return obj;
+
+			return e == null ? DocumentObject.GetPropertyDefaultBoxed(a) : DocumentObject.GetPropertyDefaultBoxed(e);
+		}
+
+		/// <summary>
+		/// A fresh instance is created on each call so that formats never share one mutable borders
+		/// object.
+		/// </summary>
+		private static ParagraphBorders CreateDefaultBorders(ParagraphFormat a)
+		{
+			return new ParagraphBorders();
+		}
+
+		private static TabStopCollection CreateDefaultTabStops(ParagraphFormat a)
+		{
+			return new TabStopCollection();
+		}
+	}
+}

@@ -1,0 +1,15 @@
+internal sealed class NullHandleBase : ElementLayout
+{
+    public NullHandleBase(ElementLayout parent,
+        LayoutNode node,
+        BlockMarker marker,
+        LayoutContext context) : base(parent, node, marker, context)
+    {
+    }
+
+    public override LayoutResult CreateEmptyHandle()
+    {
+        // Returns null rather than an empty result object, so nothing renders.
+        return null;
+    }
+}

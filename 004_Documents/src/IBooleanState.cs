@@ -1,0 +1,9 @@
+/// <summary>
+/// Reports whether a state is set and whether it is valid.
+/// </summary>
+interface IBooleanState
+{
+	bool IsSet();
+
+	bool IsValid();
+}

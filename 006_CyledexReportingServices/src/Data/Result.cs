@@ -1,0 +1,6 @@
+namespace Cyledex.ReportingServices.Data
+{
+    public class Result : VariableBase
+    {
+    }
+}

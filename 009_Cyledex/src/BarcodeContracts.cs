@@ -1,0 +1,106 @@
+using System.Collections.Generic;
+
+internal interface IBarcodeWriter
+{
+    BarcodeFormat GetFormat();
+    void SetFormat(BarcodeFormat format);
+    Cyledex.Barcodes.Zxing.Common.EncodingOptions GetOptions();
+    void SetOptions(Cyledex.Barcodes.Zxing.Common.EncodingOptions options);
+    IBarcodeMarginsWriter GetMargins();
+    void SetMargins(IBarcodeMarginsWriter writer);
+    TextStyle Encode(string contents);
+}
+
+/// <summary>
+/// Same members as IBarcodeWriter, but the two are unrelated types; a class must declare both to be
+/// usable as either.
+/// </summary>
+internal interface IBarcodeEncoderSettings
+{
+    BarcodeFormat GetFormat();
+    void SetFormat(BarcodeFormat format);
+    Cyledex.Barcodes.Zxing.Common.EncodingOptions GetOptions();
+    void SetOptions(Cyledex.Barcodes.Zxing.Common.EncodingOptions options);
+    IBarcodeMarginsWriter GetMargins();
+    void SetMargins(IBarcodeMarginsWriter writer);
+    TextStyle Encode(string contents);
+}
+
+/// <summary>
+/// Covariant in T because T appears only as a return type, so an IEncoder of a derived result type
+/// can be passed where an IEncoder of its base type is expected.
+/// </summary>
+internal interface IEncoder<out T>
+{
+    T Encode(TextStyle matrix, BarcodeFormat format, string contents);
+    T Encode(TextStyle matrix, BarcodeFormat format, string contents, Cyledex.Barcodes.Zxing.Common.EncodingOptions options);
+}
+
+internal interface IBarcodeReader
+{
+    BarcodeResult2[] DecodeMultiple(BinaryBitmap image);
+    BarcodeResult2[] DecodeMultiple(BinaryBitmap image, IDictionary<Cyledex.Barcodes.Zxing.DecodeHintType, object> hints);
+}
+
+internal interface IBarcodeDecoder
+{
+    BarcodeResult2 Decode(BinaryBitmap image);
+    BarcodeResult2 Decode(BinaryBitmap image, IDictionary<Cyledex.Barcodes.Zxing.DecodeHintType, object> hints);
+    void Reset();
+}
+
+internal interface IBarcodeMarginsWriter
+{
+    TextStyle Encode(string contents, BarcodeFormat format, int width, int height);
+    TextStyle Encode(string contents, BarcodeFormat format, int width, int height, IDictionary<Cyledex.Barcodes.Zxing.EncodeHintType, object> hints);
+}
+
+internal interface EncoderBase
+{
+    int GetPosition();
+    void Encode(CodewordStream stream);
+}
+
+internal interface IResourceLocator
+{
+    DataBlock Locate(string name);
+    DataBlock Locate(TextStyle style);
+}
+
+/// <summary>
+/// Covariant for the same reason as IEncoder: T is only ever returned.
+/// </summary>
+internal interface IResolver<out T>
+{
+    T Resolve(string name);
+    T Resolve(TextStyle style);
+}
+
+internal interface IResolverOfBvv
+{
+    SvgBarcode.SvgBarcodeImage Resolve(string name);
+    SvgBarcode.SvgBarcodeImage Resolve(TextStyle style);
+}
+
+/// <summary>
+/// AUTO is the zero value, so an unset field of this type reads as AUTO.
+/// </summary>
+internal enum CodeEncodingMode
+{
+    AUTO = 0,
+    TEXT = 1,
+    BYTE = 2,
+    NUMERIC = 3,
+}
+
+/// <summary>
+/// Values are explicit and not contiguous; keep them fixed if they are stored or exchanged as
+/// integers, and give new members unused numbers.
+/// </summary>
+internal enum BarcodeSymbology
+{
+    None = 0,
+    Code128 = 18,
+    DataMatrix = 19,
+    QrCode = 20,
+}

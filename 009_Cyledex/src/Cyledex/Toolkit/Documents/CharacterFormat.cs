@@ -1,0 +1,395 @@
+using System.Globalization;
+using System.Runtime.InteropServices;
+
+namespace Cyledex.Toolkit.Documents
+{
+    [ComVisible(true)]
+    public partial class CharacterFormat : Format
+    {
+        /// <summary>
+        /// Character properties are read through a lookup on each property key. The resolve methods
+        /// below walk formatting levels in a fixed order, and the first level that sets a value
+        /// wins.
+        /// </summary>
+        public CharacterFormat()
+        {
+        }
+
+        public bool AllCaps
+        {
+            get { return (bool)agpc(aftx, null, null); }
+            set { SetValue(aftx, value); }
+        }
+
+        public Brush Background
+        {
+            get { return (Brush)agpc(afty, null, null); }
+            set { SetValue(afty, value); }
+        }
+
+        public bool Bold
+        {
+            get { return (bool)agpc(aftz, null, null); }
+            set { SetValue(aftz, value); }
+        }
+
+        public Border Border
+        {
+            get { return (Border)agpc(afua, null, null); }
+            set { SetValue(afua, value); }
+        }
+
+        public bool DoubleStrikethrough
+        {
+            get { return (bool)agpc(afub, null, null); }
+            set { SetValue(afub, value); }
+        }
+
+        public Brush Foreground
+        {
+            get { return (Brush)agpc(afuc, null, null); }
+            set { SetValue(afuc, value); }
+        }
+
+        public FontIdentifier Font
+        {
+            get { return (FontIdentifier)agpc(afud, null, null); }
+            set { SetValue(afud, value); }
+        }
+
+        public double FontSize
+        {
+            get { return (double)agpc(afue, null, null); }
+            set { SetValue(afue, value); }
+        }
+
+        public bool Hidden
+        {
+            get { return (bool)agpc(afuf, null, null); }
+            set { SetValue(afuf, value); }
+        }
+
+        public Brush Highlight
+        {
+            get { return (Brush)agpc(afug, null, null); }
+            set { SetValue(afug, value); }
+        }
+
+        public bool Italic
+        {
+            get { return (bool)agpc(afuh, null, null); }
+            set { SetValue(afuh, value); }
+        }
+
+        public double Kerning
+        {
+            get { return (double)agpc(afui, null, null); }
+            set { SetValue(afui, value); }
+        }
+
+        public CultureInfo Language
+        {
+            get { return (CultureInfo)agpc(afuj, null, null); }
+            set { SetValue(afuj, value); }
+        }
+
+        public Length VerticalOffset
+        {
+            get { return (Length)agpc(afuk, null, null); }
+            set { SetValue(afuk, value); }
+        }
+
+        public bool Bidi
+        {
+            get { return (bool)agpc(aful, null, null); }
+            set { SetValue(aful, value); }
+        }
+
+        public double Scaling
+        {
+            get { return (double)agpc(afum, null, null); }
+            set { SetValue(afum, value); }
+        }
+
+        public bool SmallCaps
+        {
+            get { return (bool)agpc(afun, null, null); }
+            set { SetValue(afun, value); }
+        }
+
+        public Length Spacing
+        {
+            get { return (Length)agpc(afuo, null, null); }
+            set { SetValue(afuo, value); }
+        }
+
+        public bool Strikethrough
+        {
+            get { return (bool)agpc(afup, null, null); }
+            set { SetValue(afup, value); }
+        }
+
+        public Brush UnderlineBrush
+        {
+            get { return (Brush)agpc(afuq, null, null); }
+            set { SetValue(afuq, value); }
+        }
+
+        public UnderlineType UnderlineType
+        {
+            get { return (UnderlineType)agpc(afur, null, null); }
+            set { SetValue(afur, value); }
+        }
+
+        public CharacterVerticalPosition VerticalPosition
+        {
+            get { return (CharacterVerticalPosition)agpc(afus, null, null); }
+            set { SetValue(afus, value); }
+        }
+
+        /// <summary>
+        /// Resolves with no alternative property and no context.
+        /// </summary>
+        internal static object ResolveRunValue(Run run, FormatOverride property)
+        {
+            return ResolveRunValue(run, property, null, null);
+        }
+
+        /// <summary>
+        /// Resolves a run's value in this order: the run's direct format, then the run's character
+        /// style, then the paragraph style, then the table style, then the document default
+        /// character format, and finally the built-in default. The order makes nearer formatting
+        /// override broader formatting.
+        /// </summary>
+        internal static object ResolveRunValue(Run run, FormatOverride property, FormatOverride alternativeProperty, ResolveContext? context)
+        {
+            Document document = run.OwnerDocument;
+            object result = null;
+
+            // The direct format is consulted only when the run has one set, so an empty format
+            // does not hide the styles.
+            if (run.IsValueSet(Run.ahcd) && Format.agph<CharacterFormat>(run.CharacterFormat, property, alternativeProperty, ref result))
+            {
+                return result;
+            }
+
+            if (run.Style != null && Format.agpg<CharacterStyle, CharacterFormat>(run.Style, CharacterStyle.afuy, property, alternativeProperty, ref result))
+            {
+                return result;
+            }
+
+            // When the paragraph has its own style, the document default paragraph style is never
+            // consulted.
+            Paragraph paragraph = run.GetAncestor<Paragraph>();
+            if (paragraph != null && paragraph.Style != null)
+            {
+                if (Format.agpg<ParagraphStyle, CharacterFormat>(paragraph.Style, ParagraphStyle.ahal, property, alternativeProperty, ref result))
+                {
+                    return result;
+                }
+            }
+            else if (document != null && document.DefaultParagraphStyle != null &&
+                Format.agpg<ParagraphStyle, CharacterFormat>(document.DefaultParagraphStyle, ParagraphStyle.ahal, property, alternativeProperty, ref result))
+            {
+                return result;
+            }
+
+            // The table style is reached only when no paragraph level gave a value.
+            if (result == null)
+            {
+                Tables.TableCell cell = run.GetAncestor<Tables.TableCell>();
+                if (cell != null)
+                {
+                    Tables.Table table = cell.GetAncestor<Tables.Table>();
+                    // The document default table style stands in only when the table has no style
+                    // of its own.
+                    if (table != null && table.Style != null)
+                    {
+                        if (Tables.TableFormat.ahpq<CharacterFormat>(table, cell, table.Style, Tables.TableStyle.ahqz, property, alternativeProperty, context, ref result))
+                        {
+                            return result;
+                        }
+                    }
+                    else if (document != null && document.DefaultTableStyle != null &&
+                        Tables.TableFormat.ahpq<CharacterFormat>(table, cell, document.DefaultTableStyle, Tables.TableStyle.ahqz, property, alternativeProperty, context, ref result))
+                    {
+                        return result;
+                    }
+                }
+            }
+
+            if (result != null)
+            {
+                return result;
+            }
+
+            // With an owner document, the document defaults always give the answer, so the context
+            // check and the built-in default below apply only to runs that are not in a document.
+            if (document != null)
+            {
+                return document.DefaultCharacterFormat.agpc(property, alternativeProperty, context);
+            }
+
+            if (context.HasValue && context.Value.ttw())
+            {
+                return DefaultValues.yqa;
+            }
+
+            // When an alternative property is given, the fallback default comes from it instead of
+            // from the property.
+            return alternativeProperty == null
+                ? DocumentObject.GetDefaultValue(property)
+                : DocumentObject.GetDefaultValue(alternativeProperty);
+        }
+
+        private static object ResolveParagraphValue(Paragraph paragraph, FormatOverride property)
+        {
+            return ResolveParagraphValue(paragraph, property, null, null);
+        }
+
+        internal static object ResolveParagraphValue(Paragraph paragraph, FormatOverride property, FormatOverride alternativeProperty, ResolveContext? context)
+        {
+            // Paragraph values are resolved the same way as the paragraph mark's character format.
+            return ResolveParagraphMarkValue(paragraph, property, alternativeProperty, context);
+        }
+
+        private static object ResolveParagraphMarkValue(Paragraph paragraph, FormatOverride property)
+        {
+            return ResolveParagraphMarkValue(paragraph, property, null, null);
+        }
+
+        /// <summary>
+        /// Resolves in this order: the list level's number format (only in bullet mode), then the
+        /// paragraph mark format, then the paragraph style or the document default paragraph style,
+        /// then the document default character format, and finally the built-in default. Run and
+        /// table styles play no part here.
+        /// </summary>
+        internal static object ResolveParagraphMarkValue(Paragraph paragraph, FormatOverride property, FormatOverride alternativeProperty, ResolveContext? context)
+        {
+            object result = null;
+
+            // In bullet mode the list number's own character format takes priority over everything
+            // set on the paragraph.
+            if (context.HasValue && context.Value.ttv() == CharacterFormatResolveMode.Bullet)
+            {
+                ListLevel listLevel = (ListLevel)ParagraphFormat.ahah(paragraph, ParagraphFormat.agzo, null, null);
+                if (listLevel != null)
+                {
+                    CharacterFormat numberFormat = listLevel.NumberCharacterFormat;
+                    if (numberFormat != null && Format.agph<CharacterFormat>(numberFormat, property, alternativeProperty, ref result))
+                    {
+                        return result;
+                    }
+                }
+            }
+
+            if (paragraph.IsValueSet(Paragraph.agxz) &&
+                Format.agph<CharacterFormat>(paragraph.ParagraphMarkCharacterFormat, property, alternativeProperty, ref result))
+            {
+                return result;
+            }
+
+            Document document = paragraph.OwnerDocument;
+            if (paragraph.Style != null)
+            {
+                if (Format.agpg<ParagraphStyle, CharacterFormat>(paragraph.Style, ParagraphStyle.ahal, property, alternativeProperty, ref result))
+                {
+                    return result;
+                }
+            }
+            else if (document != null && document.DefaultParagraphStyle != null &&
+                Format.agpg<ParagraphStyle, CharacterFormat>(document.DefaultParagraphStyle, ParagraphStyle.ahal, property, alternativeProperty, ref result))
+            {
+                return result;
+            }
+
+            if (result != null)
+            {
+                return result;
+            }
+
+            if (document != null)
+            {
+                // Passes a null context, so context-dependent defaults are not applied to
+                // paragraph marks.
+                return document.DefaultCharacterFormat.agpc(property, alternativeProperty, null);
+            }
+
+            return alternativeProperty == null
+                ? DocumentObject.GetDefaultValue(property)
+                : DocumentObject.GetDefaultValue(alternativeProperty);
+        }
+
+        /// <summary>
+        /// Resolves a value for this format according to what owns it. Style formats fall back only
+        /// to document defaults. A format owned by a paragraph uses the paragraph-mark order. Any
+        /// other format uses only its own value.
+        /// </summary>
+        internal override object ResolveEffectiveValue(FormatOverride property, FormatOverride alternativeProperty, ResolveContext? context)
+        {
+            if (GetParentObject() is CharacterStyle characterStyle)
+            {
+                object styleResult = null;
+                Format.agpg<CharacterStyle, CharacterFormat>(characterStyle, CharacterStyle.afuy, property, alternativeProperty, ref styleResult);
+                if (styleResult != null)
+                {
+                    return styleResult;
+                }
+
+                // A style format skips any paragraph or table level and goes straight to the
+                // document defaults.
+                if (OwnerDocument != null)
+                {
+                    return OwnerDocument.DefaultCharacterFormat.agpc(property, alternativeProperty, context);
+                }
+
+                return alternativeProperty == null
+                    ? DocumentObject.GetDefaultValue(property)
+                    : DocumentObject.GetDefaultValue(alternativeProperty);
+            }
+
+            if (GetParentObject() is ParagraphStyle paragraphStyle)
+            {
+                object styleResult = null;
+                Format.agpg<ParagraphStyle, CharacterFormat>(paragraphStyle, CharacterStyle.afuy, property, alternativeProperty, ref styleResult);
+                if (styleResult != null)
+                {
+                    return styleResult;
+                }
+
+                if (OwnerDocument != null)
+                {
+                    return OwnerDocument.DefaultCharacterFormat.agpc(property, alternativeProperty, context);
+                }
+
+                return alternativeProperty == null
+                    ? DocumentObject.GetDefaultValue(property)
+                    : DocumentObject.GetDefaultValue(alternativeProperty);
+            }
+
+            // A format owned by a paragraph goes through the same path as the paragraph mark.
+            if (GetParentObject() is Paragraph paragraph)
+            {
+                return ResolveParagraphValue(paragraph, property, alternativeProperty, context);
+            }
+
+            // A format with no style or paragraph owner reads only its own value and then the
+            // defaults. Document defaults are not consulted at this level.
+            object result = null;
+            Format.agph<CharacterFormat>(this, property, alternativeProperty, ref result);
+            if (result != null)
+            {
+                return result;
+            }
+
+            if (context.HasValue && context.Value.ttw())
+            {
+                return DefaultValues.yqa;
+            }
+
+            return alternativeProperty == null
+                ? DocumentObject.GetDefaultValue(property)
+                : DocumentObject.GetDefaultValue(alternativeProperty);
+        }
+    }
+}

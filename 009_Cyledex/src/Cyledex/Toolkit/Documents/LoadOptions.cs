@@ -1,0 +1,21 @@
+using System.Runtime.InteropServices;
+
+namespace Cyledex.Toolkit.Documents
+{
+    /// <summary>
+    /// Represents the options for loading a Word document.
+    /// </summary>
+    [ComVisible(true)]
+    public abstract class LoadOptions
+    {
+        /// <summary>
+        /// Returns an instance of <see cref="WordLoadOptions"/>.
+        /// </summary>
+        public static WordLoadOptions Word => new WordLoadOptions();
+
+        /// <summary>
+        /// Returns an instance of <see cref="HtmlLoadOptions"/>.
+        /// </summary>
+        public static HtmlLoadOptions Html => new HtmlLoadOptions();
+    }
+}

@@ -1,0 +1,12 @@
+using System.Runtime.InteropServices;
+using Cyledex.Toolkit.Utils;
+
+namespace Cyledex.Toolkit.Documents
+{
+	/// <summary>
+	/// Represents the method that executes as a
+	/// result of the report processing progress to change.
+	/// </summary>
+	[ComVisible(true)]
+	public delegate void ProgressChangedEventHandler(object sender, ProgressChangedEventArgs e);
+}

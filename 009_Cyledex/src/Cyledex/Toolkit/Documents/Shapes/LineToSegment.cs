@@ -1,0 +1,43 @@
+using System.Runtime.InteropServices;
+using Cyledex.Toolkit.Documents.Shapes.Expressions;
+
+namespace Cyledex.Toolkit.Documents.Shapes
+{
+    /// <summary>
+    /// Represents line segment in a geometry path.
+    /// </summary>
+    [ComVisible(true)]
+    public class LineToSegment : PathSegment
+    {
+        /// <summary>
+        /// Static keys under which the end point coordinates are stored.
+        /// </summary>
+        internal static readonly PropertyKey<Argument> XKey;
+        internal static readonly PropertyKey<Argument> YKey;
+
+        internal LineToSegment()
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="LineToSegment"/> class.
+        /// </summary>
+        /// <param name="x">The X coordinate for the end point of this line segment.</param>
+        /// <param name="y">The Y coordinate for the end point of this line segment.</param>
+        public LineToSegment(Argument x, Argument y)
+        {
+            X = x;
+            Y = y;
+        }
+
+        /// <summary>
+        /// The X coordinate for the end point of this line segment.
+        /// </summary>
+        public Argument X { private set => SetValue(XKey, value); }
+
+        /// <summary>
+        /// The Y coordinate for the end point of this line segment.
+        /// </summary>
+        public Argument Y { private set => SetValue(YKey, value); }
+    }
+}

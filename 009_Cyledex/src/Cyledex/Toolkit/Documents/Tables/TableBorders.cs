@@ -1,0 +1,87 @@
+using System.Runtime.InteropServices;
+
+namespace Cyledex.Toolkit.Documents.Tables
+{
+	/// <summary>
+	/// Represents border settings of all cells in a table.
+	/// </summary>
+	[ComVisible(true)]
+	public class TableBorders : CompositeFormatPropertyObject
+	{
+		static internal readonly PropertyKey<Border> LeftProperty;
+		static internal readonly PropertyKey<Border> TopProperty;
+		static internal readonly PropertyKey<Border> RightProperty;
+		static internal readonly PropertyKey<Border> BottomProperty;
+		static internal readonly PropertyKey<Border> InsideHorizontalProperty;
+		static internal readonly PropertyKey<Border> InsideVerticalProperty;
+
+		public TableBorders()
+		{
+			
+		}
+
+		/// <summary>
+		/// Sets the width of all borders.
+		/// </summary>
+		/// <param name="width">The width.</param>
+		public TableBorders(Length width)
+		{
+			// One Border instance is shared by all six sides.
+			Border b = new Border(width);
+			InsideVertical = b;
+			Left = Top = Right = Bottom = InsideHorizontal = b;
+		}
+
+		/// <summary>
+		/// Sets all the borders with specified width, color and border style.
+		/// </summary>
+		/// <param name="style">The border style.</param>
+		/// <param name="color">The color.</param>
+		/// <param name="width">The width.</param>
+		public TableBorders(BorderStyle style, Color color, Length width)
+		{
+			Border b = new Border(style, color, width);
+			InsideVertical = b;
+			Left = Top = Right = Bottom = InsideHorizontal = b;
+		}
+
+		/// <summary>
+		/// Serves for internal purposes only and should not be used at all!
+		/// </summary>
+		internal override FormatOverride GetPropertyDefinitions()
+		{
+			// Property definitions come from the shared cache on TableFormat.
+			return TableFormat.inheritedTableBordersFormatPropertyCache;
+		}
+
+		public Border Left
+		{
+			set { this.SetValue(LeftProperty, value); }
+		}
+
+		public Border Top
+		{
+			set { this.SetValue(TopProperty, value); }
+		}
+
+		public Border Right
+		{
+			set { this.SetValue(RightProperty, value); }
+		}
+
+		public Border Bottom
+		{
+			set { this.SetValue(BottomProperty, value); }
+		}
+
+		public Border InsideHorizontal
+		{
+			set { this.SetValue(InsideHorizontalProperty, value); }
+		}
+		
+		public Border InsideVertical
+		{
+			set { this.SetValue(InsideVerticalProperty, value); }
+		}
+	}
+}

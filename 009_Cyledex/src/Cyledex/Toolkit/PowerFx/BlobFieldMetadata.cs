@@ -1,0 +1,11 @@
+using Microsoft.PowerFx.Types;
+
+namespace Cyledex.Toolkit.PowerFx
+{
+    internal sealed class BlobFieldMetadata : FieldMetadata
+    {
+        public BlobFieldMetadata() { }
+
+        public BlobContentType ContentType { get; set; }
+    }
+}

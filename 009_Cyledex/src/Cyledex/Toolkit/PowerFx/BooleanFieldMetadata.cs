@@ -1,0 +1,9 @@
+using Microsoft.PowerFx.Types;
+
+namespace Cyledex.Toolkit.PowerFx
+{
+    internal sealed class BooleanFieldMetadata : FieldMetadata
+    {
+        public BooleanFieldMetadata() { }
+    }
+}

@@ -1,0 +1,80 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Runtime.InteropServices;
+
+namespace Cyledex.Toolkit.Reporting.Execution
+{
+    /// <summary>
+    /// Represents a repeater element instance.
+    /// </summary>
+    [ComVisible(true)]
+    public abstract class RepeaterElementInstance : CompositeElementInstance
+    {
+        private IEnumerable _resultCollection;
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="RepeaterElementInstance"/> class.
+        /// </summary>
+        /// <param name="context">The template execution context.</param>
+        /// <param name="declaration">The declaration of the element instance.</param>
+        internal RepeaterElementInstance(TemplateExecutionContext context, RepeaterElementModel declaration)
+            : base(context, declaration)
+        {
+        }
+
+        /// <summary>
+        /// Returns declaration of this element.
+        /// </summary>
+        internal RepeaterElementModel GetWrapper()
+        {
+            return (RepeaterElementModel)base.GetCompositeNode();
+        }
+
+        /// <summary>
+        /// Gets or sets values returned by the repeater.
+        /// </summary>
+        public IEnumerable ResultCollection
+        {
+            get
+            {
+                // The getter is an iterator block, so this null check runs only when enumeration
+                // starts, not when the property is read.
+                if (_resultCollection == null)
+                {
+                    throw new Exception(string.Format(ResourceStrings2.GetString(1197411879), ResultCollection));
+                }
+
+                foreach (var item in _resultCollection)
+                {
+                    // Each item is defined in cycle 0 of the root scope before it is yielded, so
+                    // code handling the item sees it as the current value.
+                    CurrentScope.Root().AcquireCycle(0).DefineVariable(item);
+                    yield return item;
+                }
+            }
+            set
+            {
+                _resultCollection = value;
+            }
+        }
+
+        /// <summary>
+        /// Gets the number of items in the underlying collection.
+        /// </summary>
+        public int ResultCollectionCount
+        {
+            get
+            {
+                if (_resultCollection == null)
+                {
+                    throw new Exception(string.Format(ResourceStrings2.GetString(1197411879), ResultCollection));
+                }
+
+                // Counting walks the collection on its own pass and defines no variable in the
+                // scope.
+                return _resultCollection.Cast<object>().Count();
+            }
+        }
+    }
+}

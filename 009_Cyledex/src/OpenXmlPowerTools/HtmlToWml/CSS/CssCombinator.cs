@@ -1,0 +1,22 @@
+using Cyledex.Toolkit.Reporting.Common.Word;
+using Cyledex.Toolkit.Reporting.Common.Word.Tools.Image;
+using Cyledex.Toolkit.Reporting.Common.Word.Tools.Xaml;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Wordprocessing;
+
+// ReSharper disable CheckNamespace
+
+namespace OpenXmlPowerTools.HtmlToWml.CSS
+{
+    /// <summary>
+    /// These follow the CSS combinators &gt;, + and ~. The descendant (space) combinator has no
+    /// member here.
+    /// </summary>
+    internal enum CssCombinator
+    {
+        ChildOf,
+        PrecededImmediatelyBy,
+        PrecededBy,
+    }
+}

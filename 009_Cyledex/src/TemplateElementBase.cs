@@ -1,0 +1,9 @@
+/// <summary>
+/// Base type for template elements that are model nodes of conditional elements.
+/// </summary>
+internal abstract class TemplateElementBase : ModelNode<IConditionalElement>
+{
+    protected TemplateElementBase()
+    {
+    }
+}

@@ -1,0 +1,73 @@
+using System;
+
+internal sealed class XPathResultType2 : ResultType
+{
+    private readonly Type targetType;
+
+    private XPathResultType2(Type dataBindingType)
+    {
+        this.targetType = dataBindingType;
+    }
+
+    /// <summary>
+    /// Each call creates a new instance, so two results for the same type are distinct objects.
+    /// </summary>
+    public static XPathResultType2 Of(Type dataBindingType)
+    {
+        return new XPathResultType2(dataBindingType);
+    }
+
+    /// <summary>
+    /// Gets the .NET type of this result type.
+    /// </summary>
+    public Type GetTargetType()
+    {
+        return this.targetType;
+    }
+
+    /// <summary>
+    /// Gets the primitive type for the .NET types <see langword="string" />, <see langword="bool" />,
+    /// the numeric types <see langword="byte" />, <see langword="short" />, <see langword="int" />, <see langword="long" />,
+    /// <see langword="float" />, <see langword="double" />, <see cref="T:System.Decimal" />,
+    /// <see cref="T:System.DateTime" /> and <see cref="T:System.TimeSpan" /> and their nullable versions;
+    /// any other type returns the default value.
+    /// </summary>
+    public bsd GetStyle()
+    {
+        // Types are compared exactly, so enums, char and the unsigned or signed-byte numeric types
+        // such as uint, sbyte, ushort and ulong fall through to ahsg.
+        if (targetType == typeof(string))
+        { 
+            return bsd.ahsh;
+        }
+
+        if (targetType == typeof(bool) || targetType == typeof(bool?))
+        {
+            return bsd.ahsj;
+        }
+
+        if (targetType == typeof(byte) || targetType == typeof(byte?) ||
+                targetType == typeof(short) || targetType == typeof(short?) ||
+                targetType == typeof(int) || targetType == typeof(int?) ||
+                targetType == typeof(long) || targetType == typeof(long?) ||
+                targetType == typeof(float) || targetType == typeof(float?) ||
+                targetType == typeof(double) || targetType == typeof(double?) ||
+                targetType == typeof(decimal) || targetType == typeof(decimal?))
+        {
+            return bsd.ahsi;
+        }
+
+        if (targetType == typeof(DateTime) || targetType == typeof(Nullable<DateTime>))
+        {
+            return bsd.ahsk;
+        }
+
+        // TimeSpan maps to the same style as DateTime.
+        if (targetType == typeof(TimeSpan) || targetType == typeof(Nullable<TimeSpan>))
+        {
+            return bsd.ahsk;
+        }
+
+        return bsd.ahsg;
+    }
+}

@@ -1,0 +1,227 @@
+using System;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Collections.Generic;
+using System.Text;
+using Cyledex.Toolkit.PowerFx;
+
+/// <summary>
+/// Each call wraps the given model element in a new adapter instance.
+/// </summary>
+internal sealed class ModelElementFactory : IBindingFactory
+{
+    public ModelElementFactory()
+    {
+    }
+
+    public DataSourceProvider2 CreateDataSourceBinding(Cyledex.Toolkit.Reporting.Model.DataSource a)
+    {
+        return new DataSourceAdapter(a);
+    }
+
+    public BindingResultProvider CreateBindingTarget(Cyledex.Toolkit.Reporting.Model.IBinding a)
+    {
+        return new PowerFxBindingValidator(a);
+    }
+
+    public IInputItemProvider CreateInputItemProvider(CollectionInputElement a)
+    {
+        return new PowerFxResultGenerator(a);
+    }
+
+    public IListElementAdapter CreateListBinding(Cyledex.Toolkit.Reporting.Model.ListElement a)
+    {
+        return new ListElementAdapter(a);
+    }
+
+    public GroupResultProvider CreateGroupBinding(Cyledex.Toolkit.Reporting.Model.GroupElement a)
+    {
+        return new GroupResultProvider2(a);
+    }
+
+    public SummaryFieldResultProvider CreateSummaryFieldBinding(Cyledex.Toolkit.Reporting.Model.SummaryFieldElement a)
+    {
+        return new SummaryFieldAdapter(a);
+    }
+
+    public BindableResultProvider CreateElementBinding(Cyledex.Toolkit.Reporting.Model.BindableElement a)
+    {
+        return new BindableResultProvider2(a);
+    }
+
+    public ContextResultProvider CreateContextBinding(Cyledex.Toolkit.Reporting.Model.ContextElement a)
+    {
+        return new ContextElementResultGenerator(a);
+    }
+}
+
+internal sealed class FieldTypeValidator : IEvaluator
+{
+    public FieldTypeValidator()
+    {
+    }
+
+    public override IEnumerable<(string, RuleCheck<Cyledex.Toolkit.Reporting.Model.FieldElement>)> GetFieldRules()
+    {
+        yield return (ResourceStrings2.GetString(1197270689), new RuleCheck<Cyledex.Toolkit.Reporting.Model.FieldElement>(ValidateValueType));
+    }
+
+    bool ValidateValueType(Cyledex.Toolkit.Reporting.Model.FieldElement a, RuleArgs b)
+    {
+        // A field with no value binding has nothing to check and counts as valid.
+        if (a.ValueBinding == null)
+        {
+            return true;
+        }
+        var c = Cyledex.Toolkit.Reporting.Model.PowerFx.ResultExtensions.AsPowerFx(a.ValueBinding.Result).Type;
+        switch (c)
+        {
+            case Microsoft.PowerFx.Types.StringType _:
+            case Microsoft.PowerFx.Types.DecimalType _:
+            case Microsoft.PowerFx.Types.NumberType _:
+            case Microsoft.PowerFx.Types.BooleanType _:
+            case Microsoft.PowerFx.Types.DateTimeType _:
+            case Microsoft.PowerFx.Types.DateTimeNoTimeZoneType _:
+            case Microsoft.PowerFx.Types.DateType _:
+            case Microsoft.PowerFx.Types.TimeType _:
+            case Microsoft.PowerFx.Types.OptionSetValueType _:
+            case Microsoft.PowerFx.Types.ColorType _:
+            case Microsoft.PowerFx.Types.HyperlinkType _:
+            case Microsoft.PowerFx.Types.GuidType _:
+                return true;
+            case FormulaRecordType _:
+                return true;
+            // A table passes only when its row record type equals the one
+            // FormulaRecordType.Create() returns; any other table falls through to the error.
+            case Microsoft.PowerFx.Types.TableType t when FormulaRecordType.Create().Equals(t.ToRecord()):
+                return true;
+        }
+        // The message wraps the offending type's name between two resource fragments; the error
+        // severity makes this a blocking failure.
+        b.Message = ResourceStrings2.GetString(1197261758) + c.GetName() + ResourceStrings2.GetString(1197260889);
+        b.SetSeverity(Cyledex.Toolkit.Reporting.Model.BrokenRuleSeverity.Error);
+        return false;
+    }
+}
+
+internal abstract class ModelBindingBase
+{
+    #region Fields
+
+    private readonly HashSet<ModelBindingBase> children;
+
+    private readonly HashSet<ModelBindingBase> parents;
+
+    private readonly object value;
+    #endregion Fields
+
+    #region Abstract Methods
+
+    public abstract BindingTarget GetModelElement();
+    #endregion Abstract Methods
+
+    #region Abstract Methods
+
+    public abstract BindingSiteKind GetDescriptor();
+    #endregion Abstract Methods
+
+    #region Constructors
+
+    /// <summary>
+    /// The wrapped value must be non-null because Equals, GetHashCode and ToString all call through
+    /// it.
+    /// </summary>
+    public ModelBindingBase(object a)
+    {
+        if (a == null)
+        {
+            throw new ArgumentNullException(ResourceStrings2.GetString(1197272375));
+        }
+        this.value = a;
+        this.children = new HashSet<ModelBindingBase>();
+        this.parents = new HashSet<ModelBindingBase>();
+    }
+    #endregion Constructors
+
+    #region Methods
+
+    public object GetValue()
+    {
+        return value;
+    }
+
+    /// <summary>
+    /// Returns the live set, so callers see later additions and removals.
+    /// </summary>
+    public IEnumerable<ModelBindingBase> GetChildren()
+    {
+        return children;
+    }
+
+    public IEnumerable<ModelBindingBase> GetParents()
+    {
+        return parents;
+    }
+
+    public abstract IEnumerable<BindingTarget> GetTargets();
+
+    public bool HasChild(ModelBindingBase a)
+    {
+        return children.Contains(a);
+    }
+
+    /// <summary>
+    /// Keeps both directions of the link in step. Adding a child that is already present, by Equals
+    /// on the wrapped value, throws.
+    /// </summary>
+    public void AddChild(ModelBindingBase a)
+    {
+        if (!children.Add(a))
+        {
+            throw new Exception(string.Format(ResourceStrings2.GetString(1197272322), a));
+        }
+        // The root is never recorded in a child's parents, so bindings added directly under it
+        // report no parents.
+        if (!(this is RootElement) && !a.parents.Add(this))
+        {
+            throw new Exception(string.Format(ResourceStrings2.GetString(1197265577), a, this));
+        }
+    }
+
+    /// <summary>
+    /// Undoes both sides of the link and throws if either side was not recorded.
+    /// </summary>
+    public void RemoveChild(ModelBindingBase a)
+    {
+        if (!children.Remove(a))
+        {
+            throw new Exception(string.Format(ResourceStrings2.GetString(1197265618), a));
+        }
+        if (!a.parents.Remove(this))
+        {
+            throw new Exception(string.Format(ResourceStrings2.GetString(1197265532), this));
+        }
+    }
+
+    /// <summary>
+    /// Two bindings are equal when their wrapped values are equal; the child and parent sets rely
+    /// on this.
+    /// </summary>
+    public override bool Equals(object a)
+    {
+        var b = a as ModelBindingBase;
+        return b != null && GetValue().Equals(b.GetValue());
+    }
+
+    public override int GetHashCode()
+    {
+        return GetValue().GetHashCode()*GetType().GetHashCode();
+    }
+
+    public override string ToString()
+    {
+        return string.Format(ResourceStrings2.GetString(1197265897), GetDescriptor(), GetValue());
+    }
+    #endregion Methods
+}

@@ -1,0 +1,8 @@
+namespace Cyledex.Toolkit.Reporting.Office.AddIn;
+
+internal enum BindingControlScriptMode
+{
+    Script,
+
+    Path
+}

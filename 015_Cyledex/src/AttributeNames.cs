@@ -1,0 +1,221 @@
+using System.Xml.Schema;
+using System.Xml.Linq;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Wordprocessing;
+
+internal static class AttributeNames
+{
+    /// <summary>
+    /// All attribute names below depend on this field, so it must stay the first field in the class
+    /// for static initialization order.
+    /// </summary>
+    public static XNamespace AttributeNamespace = StringDecoder.DecodeString(1680055013);
+    /// <summary>
+    /// Each entry qualifies a decoded local name with the attribute namespace. A lookup such as
+    /// element.Attribute(name) matches only when the XML attribute is in that namespace, not an
+    /// unprefixed attribute with the same local name.
+    /// </summary>
+    public static XName AttributeNameWn = AttributeNamespace + StringDecoder.DecodeString(1680054945);
+    public static XName AttributeNameWo = AttributeNamespace + StringDecoder.DecodeString(1680054959);
+    public static XName AttributeNameWp = AttributeNamespace + StringDecoder.DecodeString(1680054973);
+    public static XName AttributeNameWq = AttributeNamespace + StringDecoder.DecodeString(1680054923);
+    public static XName AttributeNameWr = AttributeNamespace + StringDecoder.DecodeString(1680054937);
+    public static XName AttributeNameWs = AttributeNamespace + StringDecoder.DecodeString(1680054887);
+    public static XName AttributeNameWt = AttributeNamespace + StringDecoder.DecodeString(1680054901);
+    /// <summary>
+    /// This decode id also appears in ElementNames. The local text is the same, but the two
+    /// resulting XNames differ because their namespaces differ.
+    /// </summary>
+    public static XName AttributeNameWu = AttributeNamespace + StringDecoder.DecodeString(1680054849);
+    public static XName AttributeNameWv = AttributeNamespace + StringDecoder.DecodeString(1680054861);
+    public static XName AttributeNameWw = AttributeNamespace + StringDecoder.DecodeString(1680054874);
+    public static XName AttributeNameWx = AttributeNamespace + StringDecoder.DecodeString(1680054828);
+    public static XName AttributeNameWy = AttributeNamespace + StringDecoder.DecodeString(1680054845);
+    public static XName AttributeNameWz = AttributeNamespace + StringDecoder.DecodeString(1680054797);
+    public static XName AttributeNameXa = AttributeNamespace + StringDecoder.DecodeString(1680054808);
+    public static XName AttributeNameXb = AttributeNamespace + StringDecoder.DecodeString(1680055268);
+    public static XName AttributeNameXc = AttributeNamespace + StringDecoder.DecodeString(1680055280);
+    public static XName AttributeNameXd = AttributeNamespace + StringDecoder.DecodeString(1680055233);
+    public static XName AttributeNameXe = AttributeNamespace + StringDecoder.DecodeString(1680055244);
+    public static XName AttributeNameXf = AttributeNamespace + StringDecoder.DecodeString(1680055259);
+    public static XName AttributeNameXg = AttributeNamespace + StringDecoder.DecodeString(1680055207);
+    public static XName AttributeNameXh = AttributeNamespace + StringDecoder.DecodeString(1680055226);
+    public static XName AttributeNameXi = AttributeNamespace + StringDecoder.DecodeString(1680055176);
+    public static XName AttributeNameXj = AttributeNamespace + StringDecoder.DecodeString(1680055189);
+    public static XName AttributeNameXk = AttributeNamespace + StringDecoder.DecodeString(1680055138);
+    public static XName AttributeNameXl = AttributeNamespace + StringDecoder.DecodeString(1680055153);
+    public static XName AttributeNameXm = AttributeNamespace + StringDecoder.DecodeString(1680055160);
+    public static XName AttributeNameXn = AttributeNamespace + StringDecoder.DecodeString(1680055111);
+    public static XName AttributeNameXo = AttributeNamespace + StringDecoder.DecodeString(1680055123);
+    public static XName AttributeNameXp = AttributeNamespace + StringDecoder.DecodeString(1680055134);
+    public static XName AttributeNameXq = AttributeNamespace + StringDecoder.DecodeString(1680055085);
+    public static XName AttributeNameXr = AttributeNamespace + StringDecoder.DecodeString(1680055097);
+    public static XName AttributeNameXs = AttributeNamespace + StringDecoder.DecodeString(1680055045);
+    public static XName AttributeNameXt = AttributeNamespace + StringDecoder.DecodeString(1680055057);
+    public static XName AttributeNameXu = AttributeNamespace + StringDecoder.DecodeString(1680054497);
+    public static XName AttributeNameXv = AttributeNamespace + StringDecoder.DecodeString(1680054511);
+    public static XName AttributeNameXw = AttributeNamespace + StringDecoder.DecodeString(1680054527);
+    public static XName AttributeNameXx = AttributeNamespace + StringDecoder.DecodeString(1680054475);
+    public static XName AttributeNameXy = AttributeNamespace + StringDecoder.DecodeString(1680054490);
+    public static XName AttributeNameXz = AttributeNamespace + StringDecoder.DecodeString(1680054450);
+    public static XName AttributeNameYa = AttributeNamespace + StringDecoder.DecodeString(1680054405);
+    public static XName AttributeNameYb = AttributeNamespace + StringDecoder.DecodeString(1680054418);
+    public static XName AttributeNameYc = AttributeNamespace + StringDecoder.DecodeString(1680054430);
+    public static XName AttributeNameYd = AttributeNamespace + StringDecoder.DecodeString(1680054380);
+    public static XName AttributeNameYe = AttributeNamespace + StringDecoder.DecodeString(1680054399);
+    public static XName AttributeNameYf = AttributeNamespace + StringDecoder.DecodeString(1680054342);
+    public static XName AttributeNameYg = AttributeNamespace + StringDecoder.DecodeString(1680054361);
+    public static XName AttributeNameYh = AttributeNamespace + StringDecoder.DecodeString(1680054310);
+    public static XName AttributeNameYi = AttributeNamespace + StringDecoder.DecodeString(1680054320);
+    public static XName AttributeNameYj = AttributeNamespace + StringDecoder.DecodeString(1680054335);
+    public static XName AttributeNameYk = AttributeNamespace + StringDecoder.DecodeString(1680054283);
+    public static XName AttributeNameYl = AttributeNamespace + StringDecoder.DecodeString(1680054294);
+    public static XName AttributeNameYm = AttributeNamespace + StringDecoder.DecodeString(1680054757);
+    public static XName AttributeNameYn = AttributeNamespace + StringDecoder.DecodeString(1680054767);
+    public static XName AttributeNameYo = AttributeNamespace + StringDecoder.DecodeString(1680054777);
+    public static XName AttributeNameYp = AttributeNamespace + StringDecoder.DecodeString(1680054727);
+    public static XName AttributeNameYq = AttributeNamespace + StringDecoder.DecodeString(1680054734);
+    public static XName AttributeNameYr = AttributeNamespace + StringDecoder.DecodeString(1680054750);
+    public static XName AttributeNameYs = AttributeNamespace + StringDecoder.DecodeString(1680054702);
+    public static XName AttributeNameYt = AttributeNamespace + StringDecoder.DecodeString(1680054656);
+    public static XName AttributeNameYu = AttributeNamespace + StringDecoder.DecodeString(1680054679);
+    public static XName AttributeNameYv = AttributeNamespace + StringDecoder.DecodeString(1680054630);
+    public static XName AttributeNameYw = AttributeNamespace + StringDecoder.DecodeString(1680054640);
+    public static XName AttributeNameYx = AttributeNamespace + StringDecoder.DecodeString(1680054655);
+    public static XName AttributeNameYy = AttributeNamespace + StringDecoder.DecodeString(1680054615);
+    public static XName AttributeNameYz = AttributeNamespace + StringDecoder.DecodeString(1680054568);
+    public static XName AttributeNameZa = AttributeNamespace + StringDecoder.DecodeString(1680054580);
+    public static XName AttributeNameZb = AttributeNamespace + StringDecoder.DecodeString(1680054534);
+    public static XName AttributeNameZc = AttributeNamespace + StringDecoder.DecodeString(1680054551);
+    public static XName AttributeNameZd = AttributeNamespace + StringDecoder.DecodeString(1680056037);
+    /// <summary>
+    /// This id matches one used in ElementNames. Reusing the text is deliberate per namespace and
+    /// gives no collision.
+    /// </summary>
+    public static XName AttributeNameZe = AttributeNamespace + StringDecoder.DecodeString(1680056054);
+    public static XName AttributeNameZf = AttributeNamespace + StringDecoder.DecodeString(1680056009);
+    public static XName AttributeNameZg = AttributeNamespace + StringDecoder.DecodeString(1680056020);
+    public static XName AttributeNameZh = AttributeNamespace + StringDecoder.DecodeString(1680056030);
+    public static XName AttributeNameZi = AttributeNamespace + StringDecoder.DecodeString(1680055982);
+    public static XName AttributeNameZj = AttributeNamespace + StringDecoder.DecodeString(1680055999);
+    public static XName AttributeNameZk = AttributeNamespace + StringDecoder.DecodeString(1680055944);
+    public static XName AttributeNameZl = AttributeNamespace + StringDecoder.DecodeString(1680055958);
+    public static XName AttributeNameZm = AttributeNamespace + StringDecoder.DecodeString(1680055913);
+    public static XName AttributeNameZn = AttributeNamespace + StringDecoder.DecodeString(1680055925);
+    public static XName AttributeNameZo = AttributeNamespace + StringDecoder.DecodeString(1680055932);
+    public static XName AttributeNameZp = AttributeNamespace + StringDecoder.DecodeString(1680055880);
+    public static XName AttributeNameZq = AttributeNamespace + StringDecoder.DecodeString(1680055893);
+    public static XName AttributeNameZr = AttributeNamespace + StringDecoder.DecodeString(1680055842);
+    public static XName AttributeNameZs = AttributeNamespace + StringDecoder.DecodeString(1680055856);
+    public static XName AttributeNameZt = AttributeNamespace + StringDecoder.DecodeString(1680055810);
+    public static XName AttributeNameZu = AttributeNamespace + StringDecoder.DecodeString(1680055831);
+    public static XName AttributeNameZv = AttributeNamespace + StringDecoder.DecodeString(1680056303);
+    public static XName AttributeNameZw = AttributeNamespace + StringDecoder.DecodeString(1680056317);
+    public static XName AttributeNameZx = AttributeNamespace + StringDecoder.DecodeString(1680056265);
+    public static XName AttributeNameZy = AttributeNamespace + StringDecoder.DecodeString(1680056279);
+    public static XName AttributeNameZz = AttributeNamespace + StringDecoder.DecodeString(1680056286);
+    public static XName AttributeNameAaa = AttributeNamespace + StringDecoder.DecodeString(1680056234);
+    public static XName AttributeNameAab = AttributeNamespace + StringDecoder.DecodeString(1680056248);
+    public static XName AttributeNameAac = AttributeNamespace + StringDecoder.DecodeString(1680056196);
+    public static XName AttributeNameAad = AttributeNamespace + StringDecoder.DecodeString(1680056215);
+    public static XName AttributeNameAae = AttributeNamespace + StringDecoder.DecodeString(1680056162);
+    public static XName AttributeNameAaf = AttributeNamespace + StringDecoder.DecodeString(1680056177);
+    public static XName AttributeNameAag = AttributeNamespace + StringDecoder.DecodeString(1680056188);
+    public static XName AttributeNameAah = AttributeNamespace + StringDecoder.DecodeString(1680056140);
+    public static XName AttributeNameAai = AttributeNamespace + StringDecoder.DecodeString(1680056157);
+    public static XName AttributeNameAaj = AttributeNamespace + StringDecoder.DecodeString(1680056105);
+    public static XName AttributeNameAak = AttributeNamespace + StringDecoder.DecodeString(1680056118);
+    public static XName AttributeNameAal = AttributeNamespace + StringDecoder.DecodeString(1680056064);
+    public static XName AttributeNameAam = AttributeNamespace + StringDecoder.DecodeString(1680056075);
+    public static XName AttributeNameAan = AttributeNamespace + StringDecoder.DecodeString(1680056087);
+    public static XName AttributeNameAao = AttributeNamespace + StringDecoder.DecodeString(1680055523);
+    public static XName AttributeNameAap = AttributeNamespace + StringDecoder.DecodeString(1680055535);
+    public static XName AttributeNameAaq = AttributeNamespace + StringDecoder.DecodeString(1680055550);
+    public static XName AttributeNameAar = AttributeNamespace + StringDecoder.DecodeString(1680055499);
+    public static XName AttributeNameAas = AttributeNamespace + StringDecoder.DecodeString(1680055512);
+    public static XName AttributeNameAat = AttributeNamespace + StringDecoder.DecodeString(1680055458);
+    public static XName AttributeNameAau = AttributeNamespace + StringDecoder.DecodeString(1680055468);
+    public static XName AttributeNameAav = AttributeNamespace + StringDecoder.DecodeString(1680055478);
+    public static XName AttributeNameAaw = AttributeNamespace + StringDecoder.DecodeString(1680055429);
+    public static XName AttributeNameAax = AttributeNamespace + StringDecoder.DecodeString(1680055440);
+    public static XName AttributeNameAay = AttributeNamespace + StringDecoder.DecodeString(1680055454);
+    public static XName AttributeNameAaz = AttributeNamespace + StringDecoder.DecodeString(1680055404);
+    public static XName AttributeNameAba = AttributeNamespace + StringDecoder.DecodeString(1680055418);
+    public static XName AttributeNameAbb = AttributeNamespace + StringDecoder.DecodeString(1680055368);
+    public static XName AttributeNameAbc = AttributeNamespace + StringDecoder.DecodeString(1680055382);
+    public static XName AttributeNameAbd = AttributeNamespace + StringDecoder.DecodeString(1680055332);
+    public static XName AttributeNameAbe = AttributeNamespace + StringDecoder.DecodeString(1680055346);
+    public static XName AttributeNameAbf = AttributeNamespace + StringDecoder.DecodeString(1680055296);
+    public static XName AttributeNameAbg = AttributeNamespace + StringDecoder.DecodeString(1680055310);
+    public static XName AttributeNameAbh = AttributeNamespace + StringDecoder.DecodeString(1680055326);
+    public static XName AttributeNameAbi = AttributeNamespace + StringDecoder.DecodeString(1680055790);
+    public static XName AttributeNameAbj = AttributeNamespace + StringDecoder.DecodeString(1680055802);
+    public static XName AttributeNameAbk = AttributeNamespace + StringDecoder.DecodeString(1680055753);
+    public static XName AttributeNameAbl = AttributeNamespace + StringDecoder.DecodeString(1680055769);
+    public static XName AttributeNameAbm = AttributeNamespace + StringDecoder.DecodeString(1680055716);
+    public static XName AttributeNameAbn = AttributeNamespace + StringDecoder.DecodeString(1680055729);
+    public static XName AttributeNameAbo = AttributeNamespace + StringDecoder.DecodeString(1680055681);
+    public static XName AttributeNameAbp = AttributeNamespace + StringDecoder.DecodeString(1680055702);
+    public static XName AttributeNameAbq = AttributeNamespace + StringDecoder.DecodeString(1680055654);
+    public static XName AttributeNameAbr = AttributeNamespace + StringDecoder.DecodeString(1680055668);
+    public static XName AttributeNameAbs = AttributeNamespace + StringDecoder.DecodeString(1680055619);
+    public static XName AttributeNameAbt = AttributeNamespace + StringDecoder.DecodeString(1680055638);
+    public static XName AttributeNameAbu = AttributeNamespace + StringDecoder.DecodeString(1680055584);
+    public static XName AttributeNameAbv = AttributeNamespace + StringDecoder.DecodeString(1680055600);
+    public static XName AttributeNameAbw = AttributeNamespace + StringDecoder.DecodeString(1680055608);
+    public static XName AttributeNameAbx = AttributeNamespace + StringDecoder.DecodeString(1680055557);
+    public static XName AttributeNameAby = AttributeNamespace + StringDecoder.DecodeString(1680055571);
+    public static XName AttributeNameAbz = AttributeNamespace + StringDecoder.DecodeString(1680052960);
+    public static XName AttributeNameAca = AttributeNamespace + StringDecoder.DecodeString(1680052970);
+    public static XName AttributeNameAcb = AttributeNamespace + StringDecoder.DecodeString(1680052987);
+    public static XName AttributeNameAcc = AttributeNamespace + StringDecoder.DecodeString(1680052933);
+    public static XName AttributeNameAcd = AttributeNamespace + StringDecoder.DecodeString(1680052943);
+    public static XName AttributeNameAce = AttributeNamespace + StringDecoder.DecodeString(1680052957);
+    public static XName AttributeNameAcf = AttributeNamespace + StringDecoder.DecodeString(1680052906);
+    public static XName AttributeNameAcg = AttributeNamespace + StringDecoder.DecodeString(1680052923);
+    public static XName AttributeNameAch = AttributeNamespace + StringDecoder.DecodeString(1680052874);
+    public static XName AttributeNameAci = AttributeNamespace + StringDecoder.DecodeString(1680052885);
+    public static XName AttributeNameAcj = AttributeNamespace + StringDecoder.DecodeString(1680052893);
+    public static XName AttributeNameAck = AttributeNamespace + StringDecoder.DecodeString(1680052838);
+    public static XName AttributeNameAcl = AttributeNamespace + StringDecoder.DecodeString(1680052857);
+    public static XName AttributeNameAcm = AttributeNamespace + StringDecoder.DecodeString(1680052804);
+    public static XName AttributeNameAcn = AttributeNamespace + StringDecoder.DecodeString(1680052814);
+    public static XName AttributeNameAco = AttributeNamespace + StringDecoder.DecodeString(1680052826);
+    public static XName AttributeNameAcp = AttributeNamespace + StringDecoder.DecodeString(1680052772);
+    public static XName AttributeNameAcq = AttributeNamespace + StringDecoder.DecodeString(1680052787);
+    public static XName AttributeNameAcr = AttributeNamespace + StringDecoder.DecodeString(1680052798);
+    public static XName AttributeNameAcs = AttributeNamespace + StringDecoder.DecodeString(1680052748);
+    public static XName AttributeNameAct = AttributeNamespace + StringDecoder.DecodeString(1680052764);
+    public static XName AttributeNameAcu = AttributeNamespace + StringDecoder.DecodeString(1680053229);
+    public static XName AttributeNameAcv = AttributeNamespace + StringDecoder.DecodeString(1680053241);
+    public static XName AttributeNameAcw = AttributeNamespace + StringDecoder.DecodeString(1680053190);
+    public static XName AttributeNameAcx = AttributeNamespace + StringDecoder.DecodeString(1680053206);
+    public static XName AttributeNameAcy = AttributeNamespace + StringDecoder.DecodeString(1680053153);
+    public static XName AttributeNameAcz = AttributeNamespace + StringDecoder.DecodeString(1680053162);
+    public static XName AttributeNameAda = AttributeNamespace + StringDecoder.DecodeString(1680053178);
+    public static XName AttributeNameAdb = AttributeNamespace + StringDecoder.DecodeString(1680053129);
+    public static XName AttributeNameAdc = AttributeNamespace + StringDecoder.DecodeString(1680053140);
+    public static XName AttributeNameAde = AttributeNamespace + StringDecoder.DecodeString(1680053091);
+    public static XName AttributeNameAdf = AttributeNamespace + StringDecoder.DecodeString(1680053103);
+    public static XName AttributeNameAdg = AttributeNamespace + StringDecoder.DecodeString(1680053117);
+    public static XName AttributeNameAdh = AttributeNamespace + StringDecoder.DecodeString(1680053062);
+    public static XName AttributeNameAdi = AttributeNamespace + StringDecoder.DecodeString(1680053076);
+    public static XName AttributeNameAdj = AttributeNamespace + StringDecoder.DecodeString(1680053026);
+    public static XName AttributeNameAdk = AttributeNamespace + StringDecoder.DecodeString(1680053038);
+    public static XName AttributeNameAdl = AttributeNamespace + StringDecoder.DecodeString(1680053052);
+    public static XName AttributeNameAdm = AttributeNamespace + StringDecoder.DecodeString(1680053000);
+    public static XName AttributeNameAdn = AttributeNamespace + StringDecoder.DecodeString(1680053011);
+    public static XName AttributeNameAdo = AttributeNamespace + StringDecoder.DecodeString(1680053018);
+    public static XName AttributeNameAdp = AttributeNamespace + StringDecoder.DecodeString(1680052457);
+    public static XName AttributeNameAdq = AttributeNamespace + StringDecoder.DecodeString(1680052465);
+    public static XName AttributeNameAdr = AttributeNamespace + StringDecoder.DecodeString(1680052479);
+    public static XName AttributeNameAds = AttributeNamespace + StringDecoder.DecodeString(1680052427);
+    public static XName AttributeNameAdt = AttributeNamespace + StringDecoder.DecodeString(1680052447);
+    public static XName AttributeNameAdu = AttributeNamespace + StringDecoder.DecodeString(1680052392);
+    public static XName AttributeNameAdv = AttributeNamespace + StringDecoder.DecodeString(1680052409);
+    public static XName AttributeNameAdw = AttributeNamespace + StringDecoder.DecodeString(1680052354);
+    public static XName AttributeNameAdx = AttributeNamespace + StringDecoder.DecodeString(1680052369);
+    public static XName AttributeNameAdy = AttributeNamespace + StringDecoder.DecodeString(1680052378);
+    public static XName AttributeNameAdz = AttributeNamespace + StringDecoder.DecodeString(1680052325);
+    public static XName AttributeNameAea = AttributeNamespace + StringDecoder.DecodeString(1680052341);
+}

@@ -1,0 +1,7 @@
+namespace Cyledex.Word.Model.Data.Xml
+{
+	///<summary/>
+	internal class _NamespaceDoc
+	{
+	}
+}

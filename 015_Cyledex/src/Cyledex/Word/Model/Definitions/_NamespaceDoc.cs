@@ -1,0 +1,7 @@
+namespace Cyledex.Word.Model.Definitions
+{
+	///<summary/>
+	internal class _NamespaceDoc
+	{
+	}
+}

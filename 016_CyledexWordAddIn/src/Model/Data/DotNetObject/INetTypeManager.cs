@@ -1,0 +1,10 @@
+namespace Cyledex.Word.AddIn.Model.Data.DotNetObject
+{
+    /// <summary>
+    /// Supplies TypeInfo objects by numeric id so types and members can refer to each other by id.
+    /// </summary>
+    public interface INetTypeManager
+    {
+        TypeInfo GetTypeById(int typeId);
+    }
+}

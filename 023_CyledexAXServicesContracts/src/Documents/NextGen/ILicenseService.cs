@@ -1,0 +1,15 @@
+using Cyledex.AX.Services.Contracts.Licensing;
+using Cyledex.IsolatedServices;
+using Cyledex.IsolatedServices.Buffers;
+
+namespace Cyledex.AX.Services.Contracts.Documents.NextGen;
+
+/// <summary>
+/// Parses licence XML passed as a binary payload into a licence DTO; the next-gen counterpart of
+/// the legacy contract.
+/// </summary>
+[ServiceContract(ServiceLifetime.Singleton)]
+internal interface ILicenseService
+{
+    LicenseDataDto ParseLicense(BinaryPayload licenseXml);
+}
