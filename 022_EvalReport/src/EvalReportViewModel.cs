@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Web;
 using System.Web.UI.WebControls;
 
@@ -24,19 +25,17 @@ namespace EvalReport
         {
             this.EvalNumber = "D2016 08 25 003 U";
             this.Barcode = "1163848406";
-            // DateTime.Parse uses the current culture, so these month-first strings throw
-            // FormatException under day-first cultures.
-            this.ArrivedDate = DateTime.Parse("08/25/2016");
-            this.ClosedDate = DateTime.Parse("08/25/2016");
+            this.ArrivedDate = DateTime.Parse("08/25/2016", CultureInfo.InvariantCulture);
+            this.ClosedDate = DateTime.Parse("08/25/2016", CultureInfo.InvariantCulture);
             // The address lines are separated by CRLF.
             this.MailingInfoLeft = "Sample Clinic\r\n100 Example Ave\r\nSpringfield, ST  00000";
             this.MailingInfoRight = "Jane Patient";
             
             this.Samples = new List<Sample>();
-            this.Samples.Add(new Sample() { SampleType = "Blood Spot", CollectionStamp = DateTime.Parse("08/22/16 06:45") });
-            this.Samples.Add(new Sample() { SampleType = "Blood Spot", CollectionStamp = DateTime.Parse("08/22/16 09:00") });
-            this.Samples.Add(new Sample() { SampleType = "Blood Spot", CollectionStamp = DateTime.Parse("08/22/16 18:30") });
-            this.Samples.Add(new Sample() { SampleType = "Blood Spot", CollectionStamp = DateTime.Parse("08/22/16 22:45") });
+            this.Samples.Add(new Sample() { SampleType = "Blood Spot", CollectionStamp = DateTime.Parse("08/22/16 06:45", CultureInfo.InvariantCulture) });
+            this.Samples.Add(new Sample() { SampleType = "Blood Spot", CollectionStamp = DateTime.Parse("08/22/16 09:00", CultureInfo.InvariantCulture) });
+            this.Samples.Add(new Sample() { SampleType = "Blood Spot", CollectionStamp = DateTime.Parse("08/22/16 18:30", CultureInfo.InvariantCulture) });
+            this.Samples.Add(new Sample() { SampleType = "Blood Spot", CollectionStamp = DateTime.Parse("08/22/16 22:45", CultureInfo.InvariantCulture) });
 
             this.Tests = new List<Test>();
             // Result and Range are plain text, and Level is given here, not worked out from them.
