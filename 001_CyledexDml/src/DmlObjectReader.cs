@@ -137,7 +137,9 @@ namespace Cyledex.Dml
         private DmlMarkupExtensionNode WriteDmlMarkupExtensionNode(MarkupExtension markupExtension)
         {
             StringBuilder markupStringBuilder = new StringBuilder();
-            markupStringBuilder.Append(markupExtension.GetName());
+            // The extension's namespace is declared like an element's, and its prefix is written before the name.
+            string prefix = _serializationContext.NamespaceDeclarationManager.GetOrCreateDeclarationForType(markupExtension.GetType()).Prefix;
+            markupStringBuilder.Append(prefix == "" ? "" : prefix + ":").Append(markupExtension.GetName());
 
             Dictionary<PropertyAbstraction, object> propertyValues = new Dictionary<PropertyAbstraction, object>();
 
@@ -215,8 +217,9 @@ namespace Cyledex.Dml
             DmlMarkupExtensionNode dmlMarkupExtensionNode = new DmlMarkupExtensionNode();
             dmlMarkupExtensionNode.InstanceType = _serializationContext.GetAbstractionForType(markupExtension.GetType());
             dmlMarkupExtensionNode.ConstructorParameterValueStrings = constructorParameterValueStrings;
+            dmlMarkupExtensionNode.MarkupExtensionName = markupStringBuilder.ToString();
 
-            foreach (KeyValuePair<PropertyAbstraction, object> pv in propertyValues)
+            foreach (KeyValuePair<PropertyAbstraction, object> pv in propertyValues.Where(pv => !propertiesSetThroughConstructor.Contains(pv.Key)))
             {
                 var m = GetDmlMemberNode(markupExtension, pv.Key);
                 dmlMarkupExtensionNode.AddMember(m);

@@ -169,8 +169,8 @@ namespace Cyledex.Dml {
 				return;
 			}
 			// The type check runs after the equality check, so only values that actually change
-			// are validated.
-			if(!newValue.GetType().IsCastableTo(property.PropertyType)) {
+			// are validated; null has no type to check.
+			if(newValue != null && !newValue.GetType().IsCastableTo(property.PropertyType)) {
 				throw new Exception(string.Format("Value of type '{0}' cannot be assigned to the property '{1}.{2}' of type '{3}'.", newValue.GetType(), this.GetType(), property.Name, property.PropertyType));
 			}
 			// The value is stored before notifying, so handlers read the new value through

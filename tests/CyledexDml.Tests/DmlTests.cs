@@ -1,0 +1,75 @@
+using System.Linq;
+using Cyledex.Dml;
+using Cyledex.Dml.Annotations;
+using Xunit;
+
+namespace CyledexDml.Tests
+{
+    [ContentProperty("Books")]
+    public class Shelf : ManagedObject
+    {
+        public Shelf() { Books = new ManagedCollection<Book>(this); }
+
+        public ManagedCollection<Book> Books { get; private set; }
+
+        public Book Favorite { get; set; }
+    }
+
+    public class Book : ManagedObject
+    {
+        public static readonly ManagedProperty<string> TitleProperty = RegisterProperty((Book o) => o.Title);
+
+        public string Title
+        {
+            get { return GetValue(TitleProperty); }
+            set { SetValue(TitleProperty, value); }
+        }
+
+        public static readonly ManagedProperty<int> PagesProperty = RegisterProperty((Book o) => o.Pages);
+
+        public int Pages
+        {
+            get { return GetValue(PagesProperty); }
+            set { SetValue(PagesProperty, value); }
+        }
+    }
+
+    public class DmlTests
+    {
+        private const string Markup =
+            "<Shelf xmlns='clr-namespace:CyledexDml.Tests; assembly=CyledexDml.Tests' xmlns:d='clr-namespace:Cyledex.Dml; assembly=CyledexDml' Favorite='{d:Reference second}'>" +
+            "<Book Title='A'/><Book Name='second' Title='B'/></Shelf>";
+
+        private static Shelf Read(string markup)
+        {
+            DeserializationResult result = new DmlDeserializer().Deserialize(markup);
+            Assert.Empty(result.Errors);
+            return (Shelf)result.Instance;
+        }
+
+        [Fact]
+        public void ReadsAndWritesGraphWithCollectionAndReference()
+        {
+            Shelf shelf = Read(Markup);
+            Assert.Equal(new[] { "A", "B" }, shelf.Books.Select(b => b.Title));
+            Assert.Same(shelf.Books[1], shelf.Favorite);
+            Assert.Same(shelf, shelf.Books[1].GetAncestorOrSelf<Shelf>());
+
+            string written = new DmlSerializer().Serialize(shelf).ToString();
+            Shelf copy = Read(written);
+            Assert.Equal(new[] { "A", "B" }, copy.Books.Select(b => b.Title));
+            Assert.Same(copy.Books[1], copy.Favorite);
+        }
+
+        [Fact]
+        public void ReportsUnknownElementAndInvalidValue()
+        {
+            DeserializationResult result = new DmlDeserializer().Deserialize(Markup.Replace("<Book Title='A'/>", "<Bok Title='A'/>").Replace("Title='B'", "Title='B' Pages='many'"));
+            Assert.Equal(2, result.Errors.Count);
+            Assert.All(result.Errors, e => Assert.Equal(Severity.Error, e.Severity));
+            Assert.Contains("Bok", result.Errors[0].Message);
+            Assert.Contains("many", result.Errors[1].Message);
+            Assert.Equal("B", Assert.Single(((Shelf)result.Instance).Books).Title);
+        }
+    }
+}
