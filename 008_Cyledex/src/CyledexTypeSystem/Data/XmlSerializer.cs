@@ -406,12 +406,10 @@ namespace Cyledex.CyledexTypeSystem.Data
 				var fvalue = value as DtsObjectBase;
 				if (fvalue != null)
 				{
-					// The path uses local names without the "x" prefix, so it only matches
-					// Fields/Field elements outside any namespace; namespaced nodes written by
-					// SerializeValue do not match.
+					// The "x" prefix maps to the data namespace the Fields/Field elements are written in.
 					var fieldNodes = valueXElement.XPathSelectElements(
-						"" + XmlConstants.Value.Field.FieldsCollectionName.LocalName
-						+ "/" + XmlConstants.Value.Field.FieldName.LocalName
+						"x:" + XmlConstants.Value.Field.FieldsCollectionName.LocalName
+						+ "/x:" + XmlConstants.Value.Field.FieldName.LocalName
 						, _namespaceManager);
 
 					foreach (var fieldNode in fieldNodes)
@@ -434,8 +432,8 @@ namespace Cyledex.CyledexTypeSystem.Data
 				if (cvalue != null)
 				{
 					var itemNodes = valueXElement.XPathSelectElements(
-						"" + XmlConstants.Value.Item.ItemsCollectionName.LocalName
-						+ "/" + XmlConstants.Value.Item.ItemName.LocalName
+						"x:" + XmlConstants.Value.Item.ItemsCollectionName.LocalName
+						+ "/x:" + XmlConstants.Value.Item.ItemName.LocalName
 						, _namespaceManager);
 
 					foreach (var itemNode in itemNodes)

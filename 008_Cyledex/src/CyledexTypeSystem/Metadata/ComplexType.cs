@@ -47,7 +47,7 @@ namespace Cyledex.CyledexTypeSystem.Metadata
 			
 
 			// Only the type's full name is stored, so the field's type is referenced by name.
-			return AddFieldInternal(name, type.FullName, null, null);
+			return AddField(name, type.FullName, null, null);
 		}
 		#endregion ComplexType
 	}

@@ -21,6 +21,8 @@ namespace Cyledex.CyledexTypeSystem.Metadata
 		private string _namespace;
 		private string _originKey;
 
+		internal const string NamespaceDelimiter = ".";
+
 		#endregion //Fields
 
 		/// <summary>
@@ -149,7 +151,7 @@ namespace Cyledex.CyledexTypeSystem.Metadata
 		/// <param name="originKey">The field origin key.</param>
 		/// <param name="rowOrder">The field row order.</param>
 		/// <returns>Type field metadata instance.</returns>
-		internal FieldInfo AddFieldInternal(string name, string type, string originKey, string rowOrder)
+		internal FieldInfo AddField(string name, string type, string originKey, string rowOrder)
 		{
 			FieldInfo fieldInfo = new FieldInfo(this, name, type, originKey, rowOrder);
 			

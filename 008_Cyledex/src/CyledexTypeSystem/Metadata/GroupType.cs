@@ -11,6 +11,8 @@ namespace Cyledex.CyledexTypeSystem.Metadata
 public sealed class GroupType : ListTypeBase
 {
     private FieldInfo keyField;
+
+    internal const string BaseGroupFieldKeyName = "key";
     
     /// <summary>
     /// Initializes a new instance of the <see cref="GroupType"/> class.

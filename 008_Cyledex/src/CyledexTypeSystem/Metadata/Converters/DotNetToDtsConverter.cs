@@ -241,7 +241,7 @@ public class DotNetToDtsConverter
         }
         // A type with the same normalized name, possibly created by another converter on the same
         // TypeManager, is reused. Only a non-complex type under that name counts as a conflict.
-        string DTSName = ComplexTypeBase.GetTypeNameWithoutUnderlines(clrType.Name, clrType.Namespace);
+        string DTSName = ComplexTypeBase.Concat(clrType.Name, clrType.Namespace);
         TypeBase existingDTSType = this.typeManager.GetTypeByFullName(DTSName);
         if (((existingDTSType != null) 
                     && !(existingDTSType is ComplexType)))
@@ -256,7 +256,7 @@ public class DotNetToDtsConverter
             // property types then find it and do not create a duplicate.
             complexType = new ComplexType(this.typeManager, clrType.Name, clrType.Namespace, clrType.FullName);
             existingDTSType = complexType;
-            this.typeManager.RegisterType(complexType);
+            this.typeManager.AddType(complexType);
             this.convertedDotNetTypes.Add(clrType, complexType);
             this.AddFieldsToComplexType(complexType, clrType, conversionErrors);
         }
@@ -270,9 +270,8 @@ public class DotNetToDtsConverter
         System.Reflection.PropertyInfo[] properties = clrComplexType.GetProperties((BindingFlags.Instance | (BindingFlags.Public | BindingFlags.FlattenHierarchy)));
         foreach (PropertyInfo prop in properties)
         {
-            // Skips indexers, which take parameters, and write-only properties. The first accessor
-            // is checked, so for an indexer it is whichever accessor reflection lists first.
-            if (((prop.GetAccessors()[0].GetParameters().Length <= 0) 
+            // Skips indexers, which take parameters, and write-only properties.
+            if (((prop.GetIndexParameters().Length <= 0) 
                         && prop.CanRead))
             {
                 TypeBase propDTSType = this.ConvertDotNetType(prop.PropertyType, conversionErrors);
@@ -424,7 +423,7 @@ public class DotNetToDtsConverter
         System.Reflection.PropertyInfo[] properties = clrObject.GetType().GetProperties((BindingFlags.Instance | (BindingFlags.Public | BindingFlags.FlattenHierarchy)));
         foreach (PropertyInfo prop in properties)
         {
-            if (((prop.GetAccessors()[0].GetParameters().Length <= 0) 
+            if (((prop.GetIndexParameters().Length <= 0) 
                         && prop.CanRead))
             {
                 // Fields are matched to properties by name. Properties with no matching field are
@@ -523,7 +522,7 @@ public class DotNetToDtsConverter
             }
             return this.typeManager.GetOrAddListType(elementOfCollectionDtsType);
         }
-        string simpleDTSName = ComplexTypeBase.GetTypeNameWithoutUnderlines(clrType.Name, clrType.Namespace);
+        string simpleDTSName = ComplexTypeBase.Concat(clrType.Name, clrType.Namespace);
         TypeBase dtsComplexType = this.typeManager.GetTypeByFullName(simpleDTSName);
         if ((dtsComplexType == null))
         {

@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Cyledex.CyledexTypeSystem.Data;
+using Cyledex.CyledexTypeSystem.Metadata;
+using Cyledex.CyledexTypeSystem.Metadata.Converters;
+using Xunit;
+
+namespace Cyledex.Tests
+{
+    public class Line
+    {
+        public string Product { get; set; }
+    }
+
+    public class Order
+    {
+        public string Name { get; set; }
+        public int Qty { get; set; }
+        public List<Line> Lines { get; set; }
+    }
+
+    public class TypeSystemTests
+    {
+        private static Order NewOrder()
+        {
+            return new Order { Name = "A-1", Qty = 3, Lines = new List<Line> { new Line { Product = "Pen" }, new Line { Product = "Ink" } } };
+        }
+
+        [Fact]
+        public void DotNetTypeBecomesComplexTypeWithTypedFields()
+        {
+            var tm = new TypeManager();
+            ConversionError[] errors;
+            var order = (ComplexType)new DotNetToDtsConverter(tm).GetDtsTypeForDotNetType(typeof(Order), out errors);
+
+            Assert.Null(errors);
+            Assert.Equal("Cyledex.Tests.Order", order.FullName);
+            Assert.Same(tm.SimpleTypeText, order.GetField("Name").FieldType);
+            Assert.Same(tm.SimpleTypeNumber, order.GetField("Qty").FieldType);
+            var lines = Assert.IsType<ListType>(order.GetField("Lines").FieldType);
+            Assert.Equal("List{Cyledex.Tests.Line}", lines.FullName);
+            Assert.Same(tm.SimpleTypeText, ((ComplexType)lines.ElementType).GetField("Product").FieldType);
+        }
+
+        [Fact]
+        public void ListAndGroupTypesAreSharedAndHoldTheirItems()
+        {
+            var tm = new TypeManager();
+            ListType list = tm.GetOrAddListType(tm.SimpleTypeText);
+            Assert.Same(list, tm.GetOrAddListType(tm.SimpleTypeText));
+            Assert.Same(list, tm.GetTypeByFullName("List{Text}"));
+
+            ComplexType item = tm.AddComplexType("Item", "Shop");
+            GroupType group = tm.GetGroupTypeForKeyTypeAndItemType(tm.SimpleTypeText, item);
+            Assert.Same(group, tm.GetGroupTypeForKeyTypeAndItemType(tm.SimpleTypeText, item));
+            Assert.Equal("Grp{Text, Shop.Item}", group.FullName);
+
+            DtsSimpleValue key = tm.SimpleTypeText.CreateInstance("k");
+            DtsGroup value = group.CreateInstance(key);
+            DtsObject first = item.CreateInstance();
+            value.AddItem(first);
+            Assert.Same(key, value.KeyFeldValue.Value);
+            Assert.Equal(new object[] { first }, value.Cast<object>());
+        }
+
+        [Fact]
+        public void TypesAndValuesRoundTripThroughXml()
+        {
+            var source = new TypeManager();
+            ConversionError[] errors;
+            new DotNetToDtsConverter(source).GetDtsTypeForDotNetType(typeof(Order), out errors);
+            DtsValueBase value = new DotNetToDtsConverter(source).GetDtsObjectFromClrObject(NewOrder());
+
+            var target = new TypeManager();
+            target.DeserializeFromXml(source.SerializeToXml());
+            var copy = (DtsObject)XmlSerializer.DeserializeFromXmlString(target, XmlSerializer.SerializeToXmlString(value));
+
+            Assert.Same(target.GetTypeByFullName("Cyledex.Tests.Order"), copy.Type);
+            Assert.Equal("A-1", copy.GetFieldValue("Name").Value.ConvertToClrValue());
+            Assert.Equal(3m, copy.GetFieldValue("Qty").Value.ConvertToClrValue());
+            var lines = ((DtsList)copy.GetFieldValue("Lines").Value).Cast<DtsObject>();
+            Assert.Equal(new[] { "Pen", "Ink" }, lines.Select(l => l.GetFieldValue("Product").Value.ConvertToClrValue()));
+        }
+
+        [Fact]
+        public void ClrObjectBecomesDtsObjectWithListField()
+        {
+            var order = (DtsObject)DotNetToDtsConverter.ConvertDotNetValueToDtsValue(NewOrder());
+
+            Assert.Equal(3m, ((DtsSimpleValue)order.GetFieldValue("Qty").Value).ClrValue);
+            Assert.Null(order.TryGetFieldValue("Missing"));
+            var lines = Assert.IsType<DtsList>(order.GetFieldValue("Lines").Value);
+            Assert.Equal(2, lines.Cast<DtsObject>().Count());
+            Assert.Throws<Exception>(() => order.ConvertToClrValue());
+        }
+
+        [Fact]
+        public void ValueOfUnknownTypeIsReportedAsConversionError()
+        {
+            ConversionError[] errors;
+            DtsValueBase value = new DotNetToDtsConverter(new TypeManager()).GetDtsObjectFromClrObject(NewOrder(), out errors);
+
+            Assert.Null(value);
+            Assert.Contains("Cyledex.Tests.Order", Assert.Single(errors).Message);
+        }
+    }
+}
