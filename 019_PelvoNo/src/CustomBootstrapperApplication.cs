@@ -3,6 +3,8 @@ using PelvoNo.UserInterface;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 using System.Threading;
 
+[assembly: BootstrapperApplication(typeof(PelvoNo.CustomBootstrapperApplication))]
+
 namespace PelvoNo
 {
 	public class CustomBootstrapperApplication : BootstrapperApplication
