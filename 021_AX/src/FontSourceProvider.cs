@@ -23,7 +23,7 @@ internal sealed class FontSourceProvider : InfiniteMarshalByRefObject, IFontSour
     /// </summary>
     private static FontSourceDto[] GetFonts(string methodName, string argument)
     {
-        ArrayList obj = (ArrayList)ReflectionHelper.InvokeStaticMethod("Dynamics.AX.Application.DocReportingSetupHelper, Dynamics.AX.CyledexAX", methodName, argument);
+        ArrayList obj = (ArrayList)ReflectionHelper.InvokeStaticMethod("Dynamics.AX.Application.DocReportingSetupHelper, Dynamics.AX.CyledexAX", methodName, new object[] { argument });
         if (obj == null || obj.Count == 0)
         {
             // A null or empty result yields an empty array, never null.

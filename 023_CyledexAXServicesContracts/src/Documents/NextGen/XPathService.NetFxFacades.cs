@@ -5,7 +5,6 @@ namespace Cyledex.AX.Services.Contracts.Documents.NextGen
     using System.Diagnostics.CodeAnalysis;
     using System.Reflection;
 
-    using Cyledex.AX.Services.Contracts.Documents.XPath;
     using Cyledex.AX.Services.Contracts.Documents.NextGen;
 
     using Cyledex.IsolatedServices;

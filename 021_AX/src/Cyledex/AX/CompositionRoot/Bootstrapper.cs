@@ -9,7 +9,6 @@ using Cyledex.AX.Logging;
 using Cyledex.AX.Reporting;
 using Cyledex.AX.Reporting.Engines;
 using Cyledex.AX.Reporting.Engines.Caching;
-using Cyledex.AX.Services.CompositionRoot;
 using Cyledex.AX.Services.Contracts.CompositionRoot;
 using Cyledex.AX.Services.Contracts.Documents;
 using Cyledex.AX.Services.Contracts.Fonts;
@@ -17,11 +16,10 @@ using Cyledex.AX.Services.Contracts.Licensing;
 using Cyledex.AX.Services.Contracts.Logging;
 using Cyledex.AX.Services.Diagnostics;
 using Cyledex.AX.Services.Documents;
-using Cyledex.AX.Services.Documents.Asposes;
+using Cyledex.AX.Infrastructure.Documents;
 using Cyledex.AX.Services.Documents.Fonts;
 using Cyledex.AX.Services.Documents.Licensing;
 using Cyledex.AX.Services.Documents.Pdf;
-using Cyledex.AX.Services.Documents.Xml;
 using Cyledex.AX.Services.Documents.XPath;
 using Cyledex.IsolatedServices.Client;
 using Cyledex.IsolatedServices.Exceptions;
@@ -52,7 +50,7 @@ namespace Cyledex.AX.CompositionRoot
         private static IContainer _validating;
 
         private static readonly object Lock = new object();
-        private static readonly PdfSharpFontProvider PdfSharp = new PdfSharpFontProvider();
+        private static readonly PdfSharpFontProviderProxy PdfSharp = new PdfSharpFontProviderProxy();
 
         /// <summary>
         /// Disposes the current container and stores the hook for the next build; the next access
@@ -146,7 +144,7 @@ namespace Cyledex.AX.CompositionRoot
         private static IContainer BuildContainer()
         {
             var fontSourceProvider = new FontSourceProvider();
-            var asposeInitializer = new AsposeInitializer();
+            var asposeInitializer = new AsposeConfigurator();
             var eventLog = new TraceEventLogWriter();
             DocLoggingEnvironment environment = DocEnvironmentManager.IsProduction ? DocLoggingEnvironment.Production : DocLoggingEnvironment.Development;
             var ctx = new ServicesBootstrapperContext(
@@ -327,7 +325,7 @@ namespace Cyledex.AX.CompositionRoot
         /// Concurrent first calls may each bind, but only one delegate is kept.
         /// </summary>
         private static readonly Lazy<Func<Guid>> GetVersionId = new Lazy<Func<Guid>>(
-            () => (Func<Guid>)Delegate.CreateDelegate(typeof(Func<Guid>), ReflectionHelper.GetMethodInfo(XppTypeName, XppMethodName)),
+            () => (Func<Guid>)Delegate.CreateDelegate(typeof(Func<Guid>), ReflectionHelper.GetStaticMethod(XppTypeName, XppMethodName, Type.EmptyTypes)),
             LazyThreadSafetyMode.PublicationOnly);
 
         public Guid GetCurrentVersionId()

@@ -5,6 +5,10 @@ namespace Cyledex.AX.Documents
     /// </summary>
     public class DocHtmlSaveOptions : DocSaveOptions
     {
+        private DocHtmlSaveOptions() : base(DocSaveFormat.Html)
+        {
+        }
+
         /// <summary>
         /// Gets the default options for saving a document to Html format.
         /// </summary>

@@ -1,6 +1,5 @@
 using Cyledex.AX.CompositionRoot;
 using Cyledex.AX.ResourceFiles.Localization;
-using Cyledex.AX.Services.Contracts.Documents.Images;
 
 namespace Cyledex.AX.Documents
 {

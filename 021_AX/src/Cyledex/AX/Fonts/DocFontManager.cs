@@ -88,6 +88,14 @@ namespace Cyledex.AX.Fonts
             }
         }
 
+        /// <summary>
+        /// Warms the custom-font set of every active engine at session start.
+        /// </summary>
+        internal static void Initialize()
+        {
+            LoadFonts();
+        }
+
         internal static void LoadFonts()
         {
             // Unlike ReLoadFonts, this only ensures each active engine has fonts loaded, one

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Cyledex.AX.Extensions;
 using Cyledex.AX.Logging;
 using Microsoft.Win32;
 

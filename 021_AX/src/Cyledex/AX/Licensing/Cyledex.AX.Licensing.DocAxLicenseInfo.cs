@@ -215,7 +215,7 @@ public class DocAxLicenseInfo
 		SetSubscriptionStartDate(licenseData.SubscriptionStartDate);
 		SetValidEndDate(licenseData.ValidEndDate);
 		SetValidStartDate(licenseData.ValidStartDate);
-		SetType(licenseData.Type);
+		SetType((DocAxLicenseType)licenseData.Type);
 		// Version is the only property with a public setter, so unlike the others it can be
 		// changed after construction.
 		Version = licenseData.Version;

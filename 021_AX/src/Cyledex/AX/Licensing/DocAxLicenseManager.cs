@@ -204,7 +204,7 @@ namespace Cyledex.AX.Licensing
 
                 using (var input = licenseStream)
                 {
-                    dto = BinaryPayload.FromStream(licenseStream, AccessPattern.ReadOnce);
+                    dto = BinaryPayload.FromStream(licenseStream, AccessPattern.Sequential);
                 }
             }
             catch (Exception e)

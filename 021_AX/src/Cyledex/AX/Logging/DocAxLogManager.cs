@@ -37,7 +37,7 @@ namespace Cyledex.AX.Logging
         /// Lazy&lt;T&gt; with its default mode builds the instance once, even if several threads
         /// ask for it at the same time.
         /// </summary>
-        private static readonly Lazy<DocAxLogManager> InstanceField = new Lazy<DocAxLogManager>(() => new DocAxLogManager());
+        private static readonly Lazy<DocAxLogManager> InstanceField = new Lazy<DocAxLogManager>(() => new DocAxLogManager(() => DateTime.UtcNow));
 
         private static readonly TimeSpan FirstUsageTimeout = TimeSpan.FromHours(24);
         private static readonly TimeSpan OptIsolatedServicesChatToleranceInterval = TimeSpan.FromMinutes(5);
@@ -218,10 +218,10 @@ namespace Cyledex.AX.Logging
                 customProperties.Add("InstallationType", installationType);
                 customProperties.Add("Status", status);
                 customProperties.Add("Message", message);
-                customProperties.Add("D365UserLicenseCount", AosInfo.GetD365UserLicenseCount());
-                customProperties.Add("D365UserLicenseCountUsg", AosInfo.GetD365UserLicenseCountUsg());
+                customProperties.Add("D365UserLicenseCount", DiagnosticsInfoProvider.GetFullUserLicenseCount());
+                customProperties.Add("D365UserLicenseCountUsg", DiagnosticsInfoProvider.GetUsgUserLicenseCount());
 
-                var installedModels = AosInfo.GetInstalledModels();
+                var installedModels = DiagnosticsInfoProvider.GetInstalledD365Models();
                 // The key is left out when the model list is null or empty, rather than being sent
                 // as an empty value.
                 if (installedModels != null && installedModels.Count > 0)
@@ -324,8 +324,8 @@ namespace Cyledex.AX.Logging
                 var measurements = new Dictionary<string, double>();
 
                 EnsureAosInfoTelemetryProperties(customProperties);
-                data.PopulateCustomProperties(customProperties);
-                data.AppendMeasurements(measurements);
+                data.AddToProperties(customProperties);
+                data.AddToMeasurements(measurements);
 
                 MainTelemetryLogger.TrackEvent(new EventTelemetryDto { EventName = "ReportExecution", Properties = customProperties, Metrics = measurements });
             }
@@ -389,10 +389,10 @@ namespace Cyledex.AX.Logging
                 if (!customProperties.GetKeys().Contains("LicenseType"))
                     customProperties.Add("LicenseType", type);
 
-                customProperties.Add("D365UserLicenseCount", AosInfo.GetD365UserLicenseCount());
-                customProperties.Add("D365UserLicenseCountUsg", AosInfo.GetD365UserLicenseCountUsg());
+                customProperties.Add("D365UserLicenseCount", DiagnosticsInfoProvider.GetFullUserLicenseCount());
+                customProperties.Add("D365UserLicenseCountUsg", DiagnosticsInfoProvider.GetUsgUserLicenseCount());
 
-                data.PopulateCustomProperties(properties);
+                data.AddToProperties(properties);
 
                 MainTelemetryLogger.TrackEvent(new EventTelemetryDto { EventName = "Licensing", Properties = properties});
             }
@@ -444,8 +444,8 @@ namespace Cyledex.AX.Logging
 
             try
             {
-                properties.Add("Company", AosInfo.GetResolvedCompany());
-                properties.Add("Language", AosInfo.GetResolvedLanguage());
+                properties.Add("Company", DiagnosticsInfoProvider.GetCompany());
+                properties.Add("Language", DiagnosticsInfoProvider.GetLanguage());
             }
             catch (Exception exception)
             {
@@ -478,18 +478,18 @@ namespace Cyledex.AX.Logging
                     properties.Add("LicenseHolder", DocAxLicenseManager.LicenseInfo.HolderName);
                 }
 
-                properties.Add("D365Version", AosInfo.GetAxVersion());
-                properties.Add("Deployment", AosInfo.GetAxDeployment());
-                properties.Add("HostingEnvironment", AosInfo.GetHostingEnvironment());
-                properties.Add("LCSDeploymentType", AosInfo.GetLcsDeploymentType());
+                properties.Add("D365Version", DiagnosticsInfoProvider.GetD365Version());
+                properties.Add("Deployment", DiagnosticsInfoProvider.GetDeploymentType());
+                properties.Add("HostingEnvironment", DiagnosticsInfoProvider.GetHostingEnvironment());
+                properties.Add("LCSDeploymentType", DiagnosticsInfoProvider.GetLcsDeploymentType());
 
-                properties.Add("VSToolsCount", AosInfo.GetVSToolsCount());
-                properties.Add("NETFramework", AosInfo.GetFrameworkVersion());
+                properties.Add("VSToolsCount", DiagnosticsInfoProvider.GetVsToolsCount());
+                properties.Add("NETFramework", DiagnosticsInfoProvider.GetNetFrameworkVersion());
 
-                properties.Add("FullyQualifiedDomainName", AosInfo.GetFullyQualifiedDomainName());
-                properties.Add("TenantId", AosInfo.GetTenantId());
+                properties.Add("FullyQualifiedDomainName", DiagnosticsInfoProvider.GetHostName());
+                properties.Add("TenantId", DiagnosticsInfoProvider.GetAadTenantId());
                 properties.Add("InstallationId", DocAxLicenseManager.InstallationId);
-                properties.Add("OSInfo", AosInfo.GetOsInfoProperties().SerializeToJson());
+                properties.Add("OSInfo", DiagnosticsInfoProvider.GetOperatingSystemInfo().SerializeToJson());
             }
             catch (Exception exception)
             {

@@ -30,7 +30,7 @@ namespace Cyledex.AX.Reporting
                 Subject = options.Subject,
                 Title = options.Title,
                 ProduceSingleMultiPageTiffImage = (options as Cyledex.AX.Documents.DocTiffSaveOptions)?.ProduceSingleMultiPageTiffImage ?? false,
-                ConversionTimeoutSeconds = global::Cyledex.AX.Reporting.ReportEngineHelper.GetConversionTimeoutSeconds()
+                ConversionTimeoutSeconds = global::Cyledex.AX.Reporting.ReportEngineHelper.GetDefaultConversionTimeout()
             };
 
         private static global::Cyledex.AX.Services.Contracts.Documents.DocSaveFormatDto ToFormatDto(Cyledex.AX.Documents.DocSaveFormat format)
@@ -122,11 +122,11 @@ namespace Cyledex.AX.Reporting
         {
             switch (depth)
             {
-                case Cyledex.AX.Documents.DocImageColorDepth.BitsPerPixel1: return DocWordImageColorDepthDto.Bpp1;
-                case Cyledex.AX.Documents.DocImageColorDepth.BitsPerPixel4: return DocWordImageColorDepthDto.Bpp4;
-                case Cyledex.AX.Documents.DocImageColorDepth.BitsPerPixel8: return DocWordImageColorDepthDto.Bpp8;
-                case Cyledex.AX.Documents.DocImageColorDepth.BitsPerPixel24: return DocWordImageColorDepthDto.Bpp24;
-                case Cyledex.AX.Documents.DocImageColorDepth.BitsPerPixel32: return DocWordImageColorDepthDto.Bpp32;
+                case Cyledex.AX.Documents.DocImageColorDepth.BitsPerPixel1: return DocWordImageColorDepthDto.BitsPerPixel1;
+                case Cyledex.AX.Documents.DocImageColorDepth.BitsPerPixel4: return DocWordImageColorDepthDto.BitsPerPixel4;
+                case Cyledex.AX.Documents.DocImageColorDepth.BitsPerPixel8: return DocWordImageColorDepthDto.BitsPerPixel8;
+                case Cyledex.AX.Documents.DocImageColorDepth.BitsPerPixel24: return DocWordImageColorDepthDto.BitsPerPixel24;
+                case Cyledex.AX.Documents.DocImageColorDepth.BitsPerPixel32: return DocWordImageColorDepthDto.BitsPerPixel32;
                 // An unmapped colour depth silently becomes the DTO's default value instead of
                 // throwing.
                 default: return default(DocWordImageColorDepthDto);
@@ -135,13 +135,13 @@ namespace Cyledex.AX.Reporting
         
         /// <summary>Maps a transport result to a document-mode <see cref="DocumentGenerationResult"/>.</summary>
         internal static DocumentGenerationResult ToDocumentGenerationResult(
-            Cyledex.AX.Services.Contracts.Documents.DocumentGenerationResultDto dto, byte[] document,
-            GenerationSelection selection) => DocumentGenerationResult.CreateForDocument(dto, document, selection);
+            this Cyledex.AX.Services.Contracts.Documents.DocumentGenerationResultDto dto, byte[] document,
+            GenerationSelection selection) => DocumentGenerationResult.FromOneResult(dto, document, selection);
 
         /// <summary>Maps a transport result to an image-mode <see cref="DocumentGenerationResult"/>.</summary>
         internal static DocumentGenerationResult ToDocumentGenerationResult(
-            Cyledex.AX.Services.Contracts.Documents.DocumentGenerationResultDto dto,
+            this Cyledex.AX.Services.Contracts.Documents.DocumentGenerationResultDto dto,
             global::System.Collections.Generic.IReadOnlyList<byte[]> pageImages, GenerationSelection selection) =>
-            DocumentGenerationResult.CreateForPageImages(dto, pageImages, selection);
+            DocumentGenerationResult.FromOtherResults(dto, pageImages, selection);
     }
 }

@@ -8,9 +8,9 @@ namespace Cyledex.AX.Reporting;
 /// Owns the engine source: disposing the selection disposes the source, so Stream must not be used
 /// afterwards.
 /// </summary>
-internal sealed class EngineSelection(CyledexDocumentsEngine source, DocumentsEngineType engine) : IDisposable
+internal sealed class EngineSelection(LeasedStream source, DocumentsEngineType engine) : IDisposable
 {
-    private readonly CyledexDocumentsEngine m_source = source;
+    private readonly LeasedStream m_source = source;
     private readonly DocumentsEngineType m_engine = engine;
 
     /// <summary>

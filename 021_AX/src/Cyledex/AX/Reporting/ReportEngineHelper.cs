@@ -63,6 +63,14 @@ namespace Cyledex.AX.Reporting
 
         private static DocumentsEngineType GetManipulationEngine() => GetEngineTypeResolver().ForManipulation();
 
+        /// <summary>
+        /// Runs the static constructor now, so the engine defaults are pushed at session start and a
+        /// failure shows there.
+        /// </summary>
+        internal static void Initialize()
+        {
+        }
+
         internal static void InitializeEngineSettings()
         {
             ResetDefaultEngineSettings();
@@ -87,7 +95,7 @@ namespace Cyledex.AX.Reporting
                 string sampleDataSource;
                 // Reads from the stream returned by OpenForInspection, not from templateStream
                 // directly, so the resolver's handle must stay open until this block has finished.
-                using (var templateStreamHandle = BinaryPayload.FromStream(engineHandle.Stream, AccessPattern.RandomFile))
+                using (var templateStreamHandle = BinaryPayload.FromStream(engineHandle.Stream, AccessPattern.RandomRead))
                     sampleDataSource = GetDocumentsService().ExtractSampleDataSource(engineHandle.Engine, templateStreamHandle);
                 
                 return XDocument.Parse(sampleDataSource);
@@ -162,7 +170,7 @@ namespace Cyledex.AX.Reporting
                 // wrapped.
                 var labelProviderCallback = labelProvider == null ? null : new LabelProviderCallbackBridge(labelProvider);
                 var documentConverterCallback = customDocumentConverter == null ? null : new DocumentConverterCallbackBridge(customDocumentConverter);
-                using (BinaryPayload templateHandle = BinaryPayload.FromBytes(template, AccessPattern.RandomFile))
+                using (BinaryPayload templateHandle = BinaryPayload.FromBytes(template, AccessPattern.RandomRead))
                     return GetDocumentsService()
                         .GenerateDocument(generationSelection.Engine, executionId, templateHandle, dataSourcePackageXml, DocumentGenerationDtoMapper.ToDto(saveOptions), labelProviderCallback, documentConverterCallback, out diagnosticReport)
                         .ToDocumentGenerationResult(diagnosticReport, generationSelection);
@@ -200,7 +208,7 @@ namespace Cyledex.AX.Reporting
                 dataSourcePackageXml.ThrowIfNullOrEmpty(nameof(dataSourcePackageXml), nameof(GenerateDocumentAsEmfImages));
                 var labelProviderCallback = labelProvider == null ? null : new LabelProviderCallbackBridge(labelProvider);
                 var generationSelection = ReportEngineHelper.GetEngineTypeResolver().ResolveForGeneration(template);
-                using (BinaryPayload templateHandle = BinaryPayload.FromBytes(template, AccessPattern.RandomFile))
+                using (BinaryPayload templateHandle = BinaryPayload.FromBytes(template, AccessPattern.RandomRead))
                     return GetDocumentsService()
                         .GenerateDocumentAsEmfImages(generationSelection.Engine, executionId, templateHandle, dataSourcePackageXml, pageRange?.From, pageRange?.To, labelProviderCallback, out emfImages)
                         .ToDocumentGenerationResult(emfImages, generationSelection);
@@ -310,7 +318,7 @@ namespace Cyledex.AX.Reporting
                 Collate = collate,
             };
 
-            using (var documentHandle = BinaryPayload.FromBytes(document, AccessPattern.RandomFile))
+            using (var documentHandle = BinaryPayload.FromBytes(document, AccessPattern.RandomRead))
                 GetDocumentsService().PrintDocument(engine, documentHandle, printOptions);
         }
 

@@ -285,7 +285,7 @@ namespace Cyledex.AX.Documents.Word
 
             // Each stream is wrapped in a payload for the batch; the gateway receives the wrapped
             // streams in array order, which becomes the order of documents in the result.
-            BinaryPayloadBatch.Run(documents, stream => BinaryPayload.FromStream(stream, AccessPattern.Sequential),
+            BinaryPayloadHelper.UsePayloads(documents, stream => BinaryPayload.FromStream(stream, AccessPattern.Sequential),
                 docxStreams => GetDocumentsServiceGateway().ConcatenateWord(GetManipulationEngineType(), docxStreams, destinationStream));
         }
     }

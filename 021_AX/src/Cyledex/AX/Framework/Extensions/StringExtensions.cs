@@ -9,6 +9,8 @@ namespace Cyledex.AX.Framework.Extensions
 {
     public static class StringExtensions
     {
+        public static bool IsNullOrEmpty(this string value) => string.IsNullOrEmpty(value);
+
         /// <summary>
         /// Defaults to case-insensitive replacement, unlike string.Replace.
         /// </summary>

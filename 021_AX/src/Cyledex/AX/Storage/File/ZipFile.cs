@@ -66,7 +66,7 @@ namespace Cyledex.AX.Storage.File
             {
                 // The archive service gets payloads wrapped around the entry streams and writes
                 // the archive to outputZipStream through the sink.
-                StreamContentWrapper.CreateAll(zipEntryStreams,
+                BinaryPayloadHelper.UsePayloads(zipEntryStreams,
                     s => BinaryPayload.FromStream(s),
                     binaryPayloads =>
                     {

@@ -53,7 +53,7 @@ namespace Cyledex.AX.Documents.Pdf.Concatenate
                 // service.
                 Func<byte[], BinaryPayload> toPayload = bytes =>
                 {
-                    return BinaryPayload.FromBytes(bytes, AccessPattern.ReadRandom);
+                    return BinaryPayload.FromBytes(bytes, AccessPattern.RandomRead);
                 };
                 Func<BinaryPayload[], byte[]> toBytes = payloads =>
                 {
@@ -62,7 +62,7 @@ namespace Cyledex.AX.Documents.Pdf.Concatenate
 
                 // The output keeps the input order, so the list order is the page order of the
                 // result.
-                return pdfBytes.PayloadWrap(toPayload, toBytes);
+                return BinaryPayloadHelper.UsePayloads(pdfBytes, toPayload, toBytes);
             }           
             catch (PdfConcatenateException ex)
             {

@@ -57,7 +57,7 @@ namespace Cyledex.AX.Documents.Pdf.Conversion
 
                 // The payload is disposed when the using block ends, after the service has
                 // returned its images, so the service must finish reading it before returning.
-                using (BinaryPayload sourcePayload = BinaryPayload.FromStream(sourceDocument, AccessPattern.SingleWriteMultipleRead))
+                using (BinaryPayload sourcePayload = BinaryPayload.FromStream(sourceDocument, AccessPattern.RandomRead))
                 {
                     System.Collections.Generic.IReadOnlyList<byte[]> result = Services().ConvertPdfToImages(sourcePayload, serviceOptions);
                     DocByteArrayList images = new DocByteArrayList();

@@ -72,7 +72,7 @@ namespace Cyledex.AX.Documents.Pdf.Encryption
 
             // The source is read sequentially and the payload is disposed once the service call
             // returns; the caller still owns both streams.
-            using (var input = BinaryPayload.FromStream(sourceDocument, AccessPattern.SequentialScan))
+            using (var input = BinaryPayload.FromStream(sourceDocument, AccessPattern.Sequential))
             {
                 PdfService().EncryptPdf(input, props, destinationDocument);
             }
@@ -89,7 +89,7 @@ namespace Cyledex.AX.Documents.Pdf.Encryption
                 throw new ArgumentNullException(nameof(sourceDocument),
                                                 Messages.ValidationSourceDocumentStreamMissing);
 
-            using (var input = BinaryPayload.FromStream(sourceDocument, AccessPattern.SequentialScan))
+            using (var input = BinaryPayload.FromStream(sourceDocument, AccessPattern.Sequential))
             {
                 return PdfService().IsEncrypted(input);
             }
@@ -136,7 +136,7 @@ namespace Cyledex.AX.Documents.Pdf.Encryption
             if (string.IsNullOrWhiteSpace(userPassword))
                 throw new Exception(Messages.PdfDocumentDecryptionUserPasswordMissing);
 
-            using (var input = BinaryPayload.FromStream(sourceDocument, AccessPattern.SequentialScan))
+            using (var input = BinaryPayload.FromStream(sourceDocument, AccessPattern.Sequential))
             {
                 // The owner password may be null; it is passed to the service unchanged.
                 PdfService().DecryptPdf(input, userPassword, ownerPassword, destinationDocument);
@@ -156,7 +156,7 @@ namespace Cyledex.AX.Documents.Pdf.Encryption
             if (sourceDocument == null)
                 throw new ArgumentNullException(nameof(sourceDocument), Messages.ValidationSourceDocumentMissing);
 
-            using (var input = BinaryPayload.FromStream(sourceDocument, AccessPattern.SequentialScan))
+            using (var input = BinaryPayload.FromStream(sourceDocument, AccessPattern.Sequential))
             {
                 // The open password is fed back into the result, so it becomes both the user and
                 // owner password when not blank.

@@ -89,7 +89,7 @@ namespace Cyledex.AX.Documents.Pdf.PdfAConversion
 
                 // The payload is disposed in the finally block below, so it is released even when
                 // the signature check throws.
-                var sourceDocumentBinary = BinaryPayload.FromStream(sourceDocument, AccessPattern.Parallel);
+                var sourceDocumentBinary = BinaryPayload.FromStream(sourceDocument, AccessPattern.RandomRead);
                 try
                 {
                     // The signature check comes before any conversion, because converting would
@@ -153,7 +153,7 @@ namespace Cyledex.AX.Documents.Pdf.PdfAConversion
             // A caller therefore cannot tell "not PDF/A" apart from "could not read".
             try
             {
-                var sourceDocumentBinary = BinaryPayload.FromStream(sourceDocument, AccessPattern.Parallel);
+                var sourceDocumentBinary = BinaryPayload.FromStream(sourceDocument, AccessPattern.RandomRead);
                 try
                 {
                     string conformance = GetPdfServiceGateway().GetPdfAConformanceLevel(sourceDocumentBinary);
@@ -211,7 +211,7 @@ namespace Cyledex.AX.Documents.Pdf.PdfAConversion
                     OwnerPassword = verifyOptions.Password
                 };
 
-                var sourceDocumentBinary = BinaryPayload.FromStream(sourceDocument, AccessPattern.Parallel);
+                var sourceDocumentBinary = BinaryPayload.FromStream(sourceDocument, AccessPattern.RandomRead);
                 try
                 {
                     return GetPdfServiceGateway().VerifyPdfA(sourceDocumentBinary, dto);

@@ -92,7 +92,7 @@ namespace Cyledex.AX.Documents.Pdf.Properties
             // throws.
             try
             {
-                using (var source = BinaryPayload.FromStream(sourceDocument, AccessPattern.SequentialScan))
+                using (var source = BinaryPayload.FromStream(sourceDocument, AccessPattern.Sequential))
                 {
                     // The destination stream is passed straight through and is not disposed here;
                     // the caller owns it.
@@ -142,7 +142,7 @@ namespace Cyledex.AX.Documents.Pdf.Properties
 
             // The source is buffered for one sequential pass and disposed before the result is
             // built, so BuildProperties works only on the returned DTO.
-            using (var bp = BinaryPayload.FromStream(sourceDocument, AccessPattern.SequentialScan))
+            using (var bp = BinaryPayload.FromStream(sourceDocument, AccessPattern.Sequential))
             {
                 info = BuildProperties(GetService().GetPdfProperties(bp, null));
             }

@@ -43,7 +43,7 @@ namespace Cyledex.AX.Services.Concatenate.Pdf
             {
                 // Each document is wrapped as a sequential-access payload before the gateway is
                 // called.
-                return IsolatedPayloadInvoker.Invoke<byte[], byte[]>(
+                return BinaryPayloadHelper.UsePayloads<byte[], byte[]>(
                     (IReadOnlyList<byte[]>)pdfDocuments,
                     bytes => BinaryPayload.FromBytes(bytes, AccessPattern.Sequential),
                     payloads => GetPdfServiceGateway().ConcatenatePdfSharp(payloads));

@@ -1,0 +1,259 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using Autofac;
+using Cyledex.AX;
+using Cyledex.AX.CompositionRoot;
+using Cyledex.AX.Framework;
+using Cyledex.AX.Framework.ToolkitEngine;
+using Cyledex.AX.Licensing;
+using Cyledex.AX.Logging;
+using Cyledex.AX.Services.Contracts.Payloads;
+using Cyledex.AX.Services.Contracts.Storage.Compression;
+using Cyledex.IsolatedServices;
+using Cyledex.IsolatedServices.Buffers;
+using Cyledex.IsolatedServices.Client;
+using Cyledex.IsolatedServices.Exceptions;
+using Xunit;
+
+public class AxServicesTests : IDisposable
+{
+    public AxServicesTests()
+    {
+        // Telemetry goes nowhere: a closed port on this machine.
+        Environment.SetEnvironmentVariable("CYLEDEX_AX_TELEMETRY_CONNECTION_STRING",
+            "InstrumentationKey=00000000-0000-0000-0000-000000000000;IngestionEndpoint=http://127.0.0.1:9/");
+        Bootstrapper.Reset();
+    }
+
+    public void Dispose() => Bootstrapper.Reset();
+
+    [Fact]
+    public void Initialize_starts_the_container_and_the_validated_isolated_domains()
+    {
+        CyledexAX.Initialize();
+
+        string[] domains = Bootstrapper.GetService<IEnumerable<IsolatedDomain>>().Select(d => d.Name).ToArray();
+        Assert.Equal(new[] { "Cyledex.AX.Services", "Cyledex.AX.Documents.Legacy", "Cyledex.AX.Documents.NextGen" }, domains);
+    }
+
+    [Fact]
+    public void A_declared_contract_without_implementation_fails_validation_and_is_not_kept()
+    {
+        Bootstrapper.Reset(cb => IsolatedDomainBuilder.BuildIsolatedDomain(cb, new ZipDomain(implemented: false)));
+
+        var ex = Assert.Throws<IsolatedServicesValidationException>(() => Bootstrapper.EnsureInitialized());
+        Assert.Contains(typeof(IZipArchiveService).FullName + " has no implementation", ex.Message);
+        Assert.Throws<IsolatedServicesValidationException>(() => Bootstrapper.EnsureInitialized());
+    }
+
+    [Fact]
+    public void Diagnostics_report_comes_back_from_the_services_domain()
+    {
+        var report = DocDiagnosticManager.GetLoadedAssembliesReport();
+
+        DocDomainAssemblies services = report.Single(d => d.DomainName == "Cyledex.AX.Services");
+        Assert.Equal("", services.Error);
+        Assert.Contains(services.Assemblies, a => a.Name == "Cyledex.AX.Services.Contracts" && a.IsLoaded);
+        Assert.NotEqual("", report.Single(d => d.DomainName == "Legacy").Error);
+    }
+
+    [Fact]
+    public void Payloads_cross_into_the_isolated_domain_and_back()
+    {
+        Bootstrapper.Reset(cb => IsolatedDomainBuilder.BuildIsolatedDomain(cb, new ZipDomain(implemented: true)));
+        var zip = Bootstrapper.GetService<IZipArchiveService>();
+        var content = new BufferingConsumer();
+
+        using (var archive = BinaryPayload.FromBytes(MakeZip("a.txt", "hello")))
+        {
+            ZipEntryMetadataDto entry = zip.ExtractEntry(archive, "a.txt", content);
+            Assert.Equal("a.txt", entry.RelativeName);
+        }
+        Assert.Equal("hello", Encoding.UTF8.GetString(content.Result));
+    }
+
+    [Fact]
+    public void Contract_exceptions_pass_through_and_others_come_back_wrapped()
+    {
+        Bootstrapper.Reset(cb => IsolatedDomainBuilder.BuildIsolatedDomain(cb, new ZipDomain(implemented: true)));
+        var zip = Bootstrapper.GetService<IZipArchiveService>();
+
+        var missing = Assert.Throws<ZipArchiveException>(() => zip.ExtractEntry(BinaryPayload.FromBytes(MakeZip("a.txt", "x")), "b.txt", new BufferingConsumer()));
+        Assert.Equal(ZipArchiveErrorCode.InvalidEntryName, missing.ErrorCode);
+
+        var wrapped = Assert.Throws<IsolatedServiceInvocationException>(() => zip.ExtractEntry(BinaryPayload.FromBytes(new byte[] { 1, 2, 3 }), "a.txt", new BufferingConsumer()));
+        Assert.StartsWith("IZipArchiveService.ExtractEntry failed", wrapped.Message);
+        Assert.Equal(typeof(InvalidDataException).FullName, wrapped.OriginalExceptionTypeFullName);
+    }
+
+    [Fact]
+    public void Without_a_licence_the_status_is_reported_and_features_are_refused()
+    {
+        Assert.Equal(DocAxLicenseStatus.NoLicense, DocAxLicenseManager.LicenseStatus);
+        Assert.Null(DocAxLicenseManager.LicenseInfo);
+        Assert.Equal("No licence is installed.", Assert.Throws<Exception>(() => DocAxLicenseManager.CheckLicense()).Message);
+
+        Assert.False(DocAxLicenseManager.IsFeatureLicensed(DocFullEditionFeature.GenerateDocument, out string message));
+        Assert.EndsWith("requires the full edition. Install a valid licence to use it.", message);
+        var addon = Assert.Throws<DocFullEditionFeatureException>(() => DocAxLicenseManager.CheckLicenseFeature(DocFullEditionFeature.WhsLicensePlateLabels));
+        Assert.Contains("Warehouse Labels", addon.Message);
+    }
+
+    [Fact]
+    public void A_licence_that_cannot_be_read_is_refused_as_not_retrieved()
+    {
+        using (new XppRolloutContextScope(new DocEngineRolloutContext(DocGenerationEngineRolloutPhase.Legacy, DocEngineType.Legacy)))
+        {
+            try
+            {
+                DocAxLicenseManager.SetNewLicense(new MemoryStream(Encoding.UTF8.GetBytes("not a licence")));
+                Assert.Equal(DocAxLicenseStatus.NotRetrieved, DocAxLicenseManager.LicenseStatus);
+                Assert.StartsWith("The licence cannot be retrieved:", DocAxLicenseManager.LicenseErrorMessage);
+            }
+            finally
+            {
+                DocAxLicenseManager.RemoveLicense();
+            }
+        }
+        Assert.Equal(DocAxLicenseStatus.NoLicense, DocAxLicenseManager.LicenseStatus);
+    }
+
+    [Fact]
+    public void An_exception_and_a_report_execution_event_reach_the_telemetry_endpoint()
+    {
+        var port = FreePort();
+        Environment.SetEnvironmentVariable("CYLEDEX_AX_TELEMETRY_CONNECTION_STRING",
+            $"InstrumentationKey=00000000-0000-0000-0000-000000000000;IngestionEndpoint=http://127.0.0.1:{port}/");
+        Bootstrapper.Reset();
+        var received = new List<string>();
+        using (var endpoint = new HttpListener())
+        {
+            endpoint.Prefixes.Add($"http://127.0.0.1:{port}/");
+            endpoint.Start();
+            endpoint.BeginGetContext(ar => Receive(endpoint, ar, received), null);
+
+            IDocAxLogger logger = DocAxLogManager.GetInstance();
+            logger.LogException(new InvalidOperationException("boom in the report"));
+            Assert.True(logger.LastCallSuccess, logger.LastErrorMessage);
+            var data = new DocReportExecutionData { ExecutionId = "exec-1", ReportId = "SalesInvoice" };
+            logger.LogReportExecutionEvent(data);
+            Assert.True(logger.LastCallSuccess, logger.LastErrorMessage);
+            logger.Flush();
+
+            string all = WaitFor(received, s => s.Contains("SalesInvoice"));
+            Assert.Contains("boom in the report", all);
+            Assert.Contains("\"ReportExecution\"", all);
+            Assert.Contains("\"Company\":\"DAT\"", all);
+        }
+    }
+
+    private static void Receive(HttpListener endpoint, IAsyncResult ar, List<string> received)
+    {
+        HttpListenerContext context;
+        try
+        {
+            context = endpoint.EndGetContext(ar);
+            endpoint.BeginGetContext(next => Receive(endpoint, next, received), null);
+        }
+        catch (Exception)
+        {
+            return;
+        }
+        Stream body = context.Request.InputStream;
+        if (context.Request.Headers["Content-Encoding"] == "gzip")
+            body = new GZipStream(body, CompressionMode.Decompress);
+        using (var reader = new StreamReader(body))
+        {
+            string text = reader.ReadToEnd();
+            lock (received)
+                received.Add(text);
+        }
+        byte[] reply = Encoding.UTF8.GetBytes("{\"itemsReceived\":0,\"itemsAccepted\":0,\"errors\":[]}");
+        context.Response.OutputStream.Write(reply, 0, reply.Length);
+        context.Response.Close();
+    }
+
+    private static string WaitFor(List<string> received, Func<string, bool> done)
+    {
+        for (int i = 0; i < 100; i++)
+        {
+            lock (received)
+            {
+                string all = string.Join("\n", received);
+                if (done(all))
+                    return all;
+            }
+            System.Threading.Thread.Sleep(100);
+        }
+        lock (received)
+            return string.Join("\n", received);
+    }
+
+    private static int FreePort()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    private static byte[] MakeZip(string name, string text)
+    {
+        using (var buffer = new MemoryStream())
+        {
+            using (var archive = new ZipArchive(buffer, ZipArchiveMode.Create, true))
+            using (var writer = new StreamWriter(archive.CreateEntry(name).Open()))
+                writer.Write(text);
+            return buffer.ToArray();
+        }
+    }
+
+    /// <summary>
+    /// An isolated domain serving the zip contract with a small reader, to send payloads and
+    /// exceptions across; without <c>implemented</c> it declares the contract and registers nothing.
+    /// </summary>
+    [Serializable]
+    private sealed class ZipDomain : IIsolatedDomainConfiguration
+    {
+        private readonly bool _implemented;
+
+        public ZipDomain(bool implemented) => _implemented = implemented;
+
+        public string DomainName => "Test.Zip";
+
+        public Type[] Contracts => new[] { typeof(IZipArchiveService) };
+
+        public void ConfigureServices(ContainerBuilder builder)
+        {
+            if (_implemented)
+                builder.RegisterType<ZipReader>().As<IZipArchiveService>();
+        }
+    }
+
+    private sealed class ZipReader : IZipArchiveService
+    {
+        public ZipEntryMetadataDto ExtractEntry(BinaryPayload archive, string fileName, BinaryPayloadConsumer content)
+        {
+            using (var zip = new ZipArchive(archive.OpenRead(), ZipArchiveMode.Read))
+            {
+                ZipArchiveEntry entry = zip.GetEntry(fileName)
+                    ?? throw new ZipArchiveException(ZipArchiveErrorCode.InvalidEntryName, null, fileName, "No such entry.");
+                using (Stream stream = entry.Open())
+                    content.LendFromStream(stream);
+                return new ZipEntryMetadataDto { RelativeName = entry.FullName, CreatedDate = entry.LastWriteTime.DateTime };
+            }
+        }
+
+        public void CreateArchive(ZipEntryMetadataDto[] entries, BinaryPayload[] contents, ZipCompressionLevel compressionLevel, string password, ZipEncryptionMethod encryptionMethod, string archiveComment, BinaryPayloadConsumer result) =>
+            throw new NotSupportedException();
+
+        public ZipEntryMetadataDto[] ReadEntryMetadata(BinaryPayload archive) => throw new NotSupportedException();
+    }
+}
