@@ -196,6 +196,7 @@ namespace Cyledex.ReportingServices.Wpf
         public double WindowWidth { get; set; }
         public double WindowHeight { get; set; }
         public bool CanWindowResize { get; set; }
+        public SizeToContent SizeToContent { get; set; }
 
         public FormResult Result
         {
@@ -430,7 +431,7 @@ namespace Cyledex.ReportingServices.Wpf
             if (CanWindowResize)
                 windowResizeMode = windowResizeMode | ResizeMode.CanResizeWithGrip;
 
-            _window = new RadWindow() { ResizeMode = windowResizeMode };
+            _window = new RadWindow() { ResizeMode = windowResizeMode, SizeToContent = SizeToContent };
             _window.Owner = MessageDialog.GetCurrentWindow();
             _window.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterScreen;
 

@@ -10,14 +10,15 @@ using ColumnDefinition = System.Windows.Controls.ColumnDefinition;
 using GridLength = System.Windows.GridLength;
 using HorizontalAlignment = System.Windows.HorizontalAlignment;
 using Thickness = System.Windows.Thickness;
+using FrameworkElement = System.Windows.FrameworkElement;
 
 namespace Cyledex.ReportingServices.Wpf
 {
   public class FormGenerator
   {
-    private Form _form;
+    private Forms.Form _form;
 
-    public FormGenerator(Form form)
+    public FormGenerator(Forms.Form form)
     {
       _form = form;
     }
@@ -34,8 +35,8 @@ namespace Cyledex.ReportingServices.Wpf
     /// </summary>
     private UIElement Visit(ControlBase managedObject)
     {
-      if (managedObject is Form)
-        return VisitForm((Form)managedObject);
+      if (managedObject is Forms.Form)
+        return VisitForm((Forms.Form)managedObject);
       else if (managedObject is Forms.Grid)
         return VisitGrid((Forms.Grid)managedObject);
       else if (managedObject is Forms.Label)
@@ -52,7 +53,7 @@ namespace Cyledex.ReportingServices.Wpf
         throw new System.Exception(string.Format("Unsupported type '{0}'.", managedObject.GetType()));
     }
 
-    private ContentControl VisitForm(Form formDRSF)
+    private ContentControl VisitForm(Forms.Form formDRSF)
     {
       UIElement wpfCtrl = Visit(formDRSF.Content);
       // The form's Width and Height fix the size of the outer content control.
@@ -71,7 +72,7 @@ namespace Cyledex.ReportingServices.Wpf
       // Copies value and unit unchanged, so a star length of 2 gets twice the space of a star
       // length of 1.
       var getGridLength = new System.Func<Forms.GridLength, GridLength>(
-                  (glF) => new GridLength(glF.Value, glF.GridUnitType)
+                  (glF) => new GridLength(glF.Value, (System.Windows.GridUnitType)glF.GridUnitType)
                   );
 
       foreach (var rowDef in gridDRSF.RowDefinitions)
@@ -168,9 +169,9 @@ namespace Cyledex.ReportingServices.Wpf
       button.Click += (sender, e) =>
                       {
                         var window = GetWindow(button);
-                        // Setting DialogResult on a window shown with ShowDialog closes it; Accept
+                        // Setting DialogResult on a window shown with ShowDialog closes it; Ok
                         // reports true and every other action false.
-                        window.DialogResult = buttonDRSF.Action == ButtonAction.Accept ? true : false;
+                        window.DialogResult = buttonDRSF.Action == ButtonAction.Ok ? true : false;
                       };
 
       return button;

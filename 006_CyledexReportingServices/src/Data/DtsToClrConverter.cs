@@ -2,10 +2,8 @@ using System;
 using Cyledex.Dml;
 using Cyledex.CyledexTypeSystem.Data;
 using Cyledex.CyledexTypeSystem.Framework;
-using Cyledex.CyledexTypeSystem.Framework.Extensions;
 using Cyledex.CyledexTypeSystem.Metadata;
 using Cyledex.CyledexTypeSystem.Metadata.Converters;
-using Cyledex.CyledexTypeSystem.Validators;
 
 namespace Cyledex.ReportingServices.Data
 {

@@ -35,9 +35,7 @@ namespace Cyledex.ReportingServices.Programming
                 context.AddError(String.Format("An unknown system error occurred during the execution: {0}", ex.Message));
             }
 
-            // This call repeats the push made before execution, so each run leaves the node on the
-            // stack twice.
-            context.PushExecutionNodeToStack(this);
+            context.PopExecutionNodeToStack();
         }
     }
 }

@@ -2,11 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using Csla;
-using Csla.Serialization;
-using System.Windows.Media.Ink;
-using Csla.DataPortalClient;
-using Csla.Xaml;
-using Cyledex.ReportingServices.Wpf.ReportingServices2010;
 
 namespace Cyledex.ReportingServices.Wpf.EntityModel {
 	/// <summary>

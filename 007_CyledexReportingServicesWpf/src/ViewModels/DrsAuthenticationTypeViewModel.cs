@@ -22,9 +22,9 @@ namespace Cyledex.ReportingServices.Wpf.ViewModels
             {
                 switch (Model)
                 {
-                    case DrsAuthenticationType.DrsAuthentication:
+                    case DrsAuthenticationType.UsernamePassword:
                         return "DRS Authentication";
-                    case DrsAuthenticationType.WindowsAuthentication:
+                    case DrsAuthenticationType.Windows:
                         return "Windows Authentication";
                     // Any value other than the two listed yields null.
                     default:

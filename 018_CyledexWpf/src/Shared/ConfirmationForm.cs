@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using System.Windows.Input;
+using Cyledex.ReportingServices.Wpf;
 
 namespace Cyledex.Wpf.Shared
 {

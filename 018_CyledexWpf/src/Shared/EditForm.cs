@@ -1,4 +1,5 @@
 using System.Windows.Input;
+using Cyledex.ReportingServices.Wpf;
 using Csla;
 using Csla.Core;
 

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
 using Csla.Core;
+using Cyledex.ReportingServices.Wpf;
 
 namespace Cyledex.Wpf.Shared
 {

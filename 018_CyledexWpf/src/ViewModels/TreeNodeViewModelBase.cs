@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Csla;
+using Cyledex.ReportingServices.Wpf.ViewModels;
 
 namespace Cyledex.Wpf.ViewModels
 {

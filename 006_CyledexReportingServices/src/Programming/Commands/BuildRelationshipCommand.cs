@@ -130,7 +130,7 @@ namespace Cyledex.ReportingServices.Programming.Commands
         {
             // Checked first because matching reads named fields from each child, which only
             // complex objects have; ChildList must be set or this line throws.
-            if (!(ChildList.Type.ElementType is ComplexType))
+            if (!(((ListType)ChildList.Type).ElementType is ComplexType))
             {
                 context.AddError(String.Format("Child list '{0}' must be a list of complex objects.", ChildList.Type.ToString()));
                 return;

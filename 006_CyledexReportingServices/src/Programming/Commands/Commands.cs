@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Linq.Expressions;
 using Cyledex.ReportingServices.Data;
 using Cyledex.Dml;
-using Cyledex.Metadata;
 using Cyledex.ReportingServices.Queries;
 using Cyledex.Dml.Annotations;
 

@@ -1,6 +1,6 @@
 using System.Linq.Expressions;
 using Cyledex.Dml;
-using Cyledex.CyledexTypeSystem.Framework;
+using Cyledex.CyledexTypeSystem.Data;
 using Cyledex.ReportingServices.Data;
 
 namespace Cyledex.ReportingServices.Programming.Commands
