@@ -4,8 +4,8 @@ internal interface IBarcodeWriter
 {
     BarcodeFormat GetFormat();
     void SetFormat(BarcodeFormat format);
-    Cyledex.Barcodes.Zxing.Common.EncodingOptions GetOptions();
-    void SetOptions(Cyledex.Barcodes.Zxing.Common.EncodingOptions options);
+    ZXing.Common.EncodingOptions GetOptions();
+    void SetOptions(ZXing.Common.EncodingOptions options);
     IBarcodeMarginsWriter GetMargins();
     void SetMargins(IBarcodeMarginsWriter writer);
     TextStyle Encode(string contents);
@@ -19,8 +19,8 @@ internal interface IBarcodeEncoderSettings
 {
     BarcodeFormat GetFormat();
     void SetFormat(BarcodeFormat format);
-    Cyledex.Barcodes.Zxing.Common.EncodingOptions GetOptions();
-    void SetOptions(Cyledex.Barcodes.Zxing.Common.EncodingOptions options);
+    ZXing.Common.EncodingOptions GetOptions();
+    void SetOptions(ZXing.Common.EncodingOptions options);
     IBarcodeMarginsWriter GetMargins();
     void SetMargins(IBarcodeMarginsWriter writer);
     TextStyle Encode(string contents);
@@ -33,26 +33,26 @@ internal interface IBarcodeEncoderSettings
 internal interface IEncoder<out T>
 {
     T Encode(TextStyle matrix, BarcodeFormat format, string contents);
-    T Encode(TextStyle matrix, BarcodeFormat format, string contents, Cyledex.Barcodes.Zxing.Common.EncodingOptions options);
+    T Encode(TextStyle matrix, BarcodeFormat format, string contents, ZXing.Common.EncodingOptions options);
 }
 
 internal interface IBarcodeReader
 {
     BarcodeResult2[] DecodeMultiple(BinaryBitmap image);
-    BarcodeResult2[] DecodeMultiple(BinaryBitmap image, IDictionary<Cyledex.Barcodes.Zxing.DecodeHintType, object> hints);
+    BarcodeResult2[] DecodeMultiple(BinaryBitmap image, IDictionary<ZXing.DecodeHintType, object> hints);
 }
 
 internal interface IBarcodeDecoder
 {
     BarcodeResult2 Decode(BinaryBitmap image);
-    BarcodeResult2 Decode(BinaryBitmap image, IDictionary<Cyledex.Barcodes.Zxing.DecodeHintType, object> hints);
+    BarcodeResult2 Decode(BinaryBitmap image, IDictionary<ZXing.DecodeHintType, object> hints);
     void Reset();
 }
 
 internal interface IBarcodeMarginsWriter
 {
     TextStyle Encode(string contents, BarcodeFormat format, int width, int height);
-    TextStyle Encode(string contents, BarcodeFormat format, int width, int height, IDictionary<Cyledex.Barcodes.Zxing.EncodeHintType, object> hints);
+    TextStyle Encode(string contents, BarcodeFormat format, int width, int height, IDictionary<ZXing.EncodeHintType, object> hints);
 }
 
 internal interface EncoderBase
@@ -78,8 +78,8 @@ internal interface IResolver<out T>
 
 internal interface IResolverOfBvv
 {
-    SvgBarcode.SvgBarcodeImage Resolve(string name);
-    SvgBarcode.SvgBarcodeImage Resolve(TextStyle style);
+    SvgBarcode.SvgImage Resolve(string name);
+    SvgBarcode.SvgImage Resolve(TextStyle style);
 }
 
 /// <summary>
@@ -97,7 +97,7 @@ internal enum CodeEncodingMode
 /// Values are explicit and not contiguous; keep them fixed if they are stored or exchanged as
 /// integers, and give new members unused numbers.
 /// </summary>
-internal enum BarcodeSymbology
+internal enum Gs1BarcodeType
 {
     None = 0,
     Code128 = 18,

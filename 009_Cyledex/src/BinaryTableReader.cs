@@ -30,7 +30,7 @@ internal sealed class BinaryTableReader : BinaryRecord2
 			for (uint i = 0; i < entryCount; i++)
 			{
 				HeaderEntry entry = default(HeaderEntry);
-				entry.Tag = reader.ReadTag();
+				entry.Tag = reader.ReadUInt32();
 				entry.Length = reader.ReadUInt32();
 				entry.Offset = reader.ReadUInt32();
 				entries.Add(entry);
@@ -47,7 +47,7 @@ internal sealed class BinaryTableReader : BinaryRecord2
 					for (uint j = 0; j < subCount; j++)
 					{
 						SubEntry subEntry = default(SubEntry);
-						subEntry.Key = reader.ReadTag();
+						subEntry.Key = reader.ReadUInt32();
 						subEntry.Flags = reader.ReadUInt16();
 						subList.Add(subEntry);
 					}

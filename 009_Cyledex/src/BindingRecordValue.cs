@@ -21,7 +21,7 @@ sealed class BindingRecordValue : RecordValue
 	protected override bool TryGetField(FormulaType type, string name, out FormulaValue result)
 	{
 		object value;
-		if (!executionContext.adap(name, out value))
+		if (!executionContext.TryGetVariable(name, out value))
 		{
 			throw new Exception(string.Concat(ResourceStrings2.DecodeString(1197410749), name, ResourceStrings2.DecodeString(1197410797)));
 		}

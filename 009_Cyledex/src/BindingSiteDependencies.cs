@@ -19,7 +19,7 @@ internal sealed class BindingSiteDependencies : ModelBindingBase, IBindingSiteOw
 
 	public BindingSite GetBindingSite()
 	{
-		return (BindingSite)GetModelObject();
+		return (BindingSite)GetOwner();
 	}
 
 	public override BindingSiteKind GetSiteKind()
@@ -27,7 +27,7 @@ internal sealed class BindingSiteDependencies : ModelBindingBase, IBindingSiteOw
 		return BindingSiteKind.BindingSite;
 	}
 
-	public ModelObject GetOwnerModelObject()
+	public ModelObject GetModelObject()
 	{
 		return GetBindingSite().OwnerModelObject;
 	}
@@ -36,7 +36,7 @@ internal sealed class BindingSiteDependencies : ModelBindingBase, IBindingSiteOw
 	/// The owner is always yielded first, even when there is no binding. Because this is an
 	/// iterator, the exceptions below are raised during enumeration, not when the method is called.
 	/// </summary>
-	public override IEnumerable<BindingTarget> GetDependencies()
+	public override IEnumerable<BindingTarget> GetDependencyTargets()
 	{
 		yield return new BindingTarget(BindingSiteKind.StructuralDependency, GetBindingSite().OwnerModelObject);
 

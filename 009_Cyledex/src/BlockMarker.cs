@@ -7,7 +7,7 @@ using Cyledex.Toolkit.Documents.Shapes;
 /// </summary>
 internal sealed class BlockMarker : ShapeBase
 {
-    internal static readonly BoundValue<DefaultStory> ContentProperty;
+    internal static readonly PropertyKey<DefaultStory> ContentProperty = new PropertyKey<DefaultStory>(o => new DefaultStory());
 
     /// <summary>
     /// Initializes a new instance of the <see cref="BlockMarker" /> class.
@@ -41,13 +41,14 @@ internal sealed class BlockMarker : ShapeBase
     }
 
     /// <summary>
-    /// Sets the content held by this element.
+    /// Gets the content held by this element.
     /// </summary>
     public DefaultStory Content
     {
+        get => GetValue(ContentProperty);
         private set
         {
-            agid(ContentProperty, value);
+            SetValue(ContentProperty, value);
         }
     }
 }

@@ -19,18 +19,18 @@ internal sealed class BodyCanvasBuilder : CanvasProviderBase
         PageCanvas page;
         if (newPage)
         {
-            page = ((PageProvider)this.__n63907d26882237d2cd6389f1()).cvy(section, pageIndex);
+            page = ((PageProvider)this.GetParent()).CreatePage(section, pageIndex);
         }
         else
         {
-            page = ((PageProvider)this.__n63907d26882237d2cd6389f1()).cvx().Last<PageCanvas>();
+            page = ((PageProvider)this.GetParent()).GetPages().Last<PageCanvas>();
         }
         SectionCanvas2 sectionCanvas = this.CreateSectionCanvas(page, section, 0);
         this.AddChildCanvas(page, sectionCanvas);
         return sectionCanvas;
     }
 
-    public override bool CanAddChild(Canvas canvas)
+    public override bool IsLastColumn(Canvas canvas)
     {
         // A canvas on its section's last page takes no further children.
         if (((SectionCanvas2)canvas).IsLastPage())
@@ -40,7 +40,7 @@ internal sealed class BodyCanvasBuilder : CanvasProviderBase
         return true;
     }
 
-    public override Canvas GetFirstChild(Canvas parent, Canvas current)
+    public override Canvas GetFirstChildCanvas(Canvas parent, Canvas current)
     {
         if (parent.ChildCanvases.Count > 0)
         {

@@ -17,15 +17,15 @@ internal sealed class BoundRecordType : RecordType
 
     public override string UserVisibleTypeName => ResourceStrings2.DecodeString(1197411152);
 
-    public override IEnumerable<string> FieldNames => context.akbf.Keys;
+    public override IEnumerable<string> FieldNames => context.VariablesMappingRaw.Keys;
 
     public override bool TryGetFieldType(string fieldName, out FormulaType type)
     {
         // An unknown field is reported through the context and typed Blank instead of throwing;
         // only null or non-FormulaValue entries throw.
-        if (!context.adap(fieldName, out var value))
+        if (!context.TryGetVariable(fieldName, out var value))
         {
-            context.adas(ResourceStrings2.DecodeString(1197410749) + fieldName + ResourceStrings2.DecodeString(1197410797));
+            context.LogWarning(ResourceStrings2.DecodeString(1197410749) + fieldName + ResourceStrings2.DecodeString(1197410797));
             type = FormulaType.Blank;
 
             return false;

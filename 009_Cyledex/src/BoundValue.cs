@@ -2,9 +2,11 @@ using System;
 
 /// <summary>
 /// Holds one bound value together with its position, label, kind, scope, parameter type and
-/// accessor delegates; all are fixed at construction.
+/// accessor delegates. A key made by a field initializer without them takes its position and
+/// declaring type when DocumentObject first sizes that type; its kind follows the value type:
+/// styles, lists and list levels are references, other document objects owned children.
 /// </summary>
-internal sealed class BoundValue<TValue> : FormatOverride
+internal sealed class PropertyKey<TValue> : FormatOverride, IRegistrableKey
 {
 	private int position;
 
@@ -28,7 +30,7 @@ internal sealed class BoundValue<TValue> : FormatOverride
 
 	public string GetLabel() => label;
 
-	internal BoundValue(int line, string cell, PropertyKind kind, PropertyOptions scope, Type paramType, TValue value, Delegate getter, Delegate setter)
+	internal PropertyKey(int line, string cell, PropertyKind kind, PropertyOptions scope, Type paramType, TValue value, Delegate getter, Delegate setter)
 	{
 		position = line;
 		label = cell;
@@ -43,26 +45,78 @@ internal sealed class BoundValue<TValue> : FormatOverride
 		this.setter = setter;
 	}
 
-	Type FormatOverride.__n96e146d03d5cbafa2d959601()
+	internal PropertyKey()
+		: this(null, default(TValue), null)
+	{
+	}
+
+	internal PropertyKey(string label)
+		: this(label, default(TValue), null)
+	{
+	}
+
+	internal PropertyKey(string label, TValue value)
+		: this(label, value, null)
+	{
+	}
+
+	internal PropertyKey(Func<Cyledex.Toolkit.Documents.DocumentObject, TValue> getter)
+		: this(null, default(TValue), getter)
+	{
+	}
+
+	internal PropertyKey(string label, Func<Cyledex.Toolkit.Documents.DocumentObject, TValue> getter)
+		: this(label, default(TValue), getter)
+	{
+	}
+
+	internal PropertyKey(FormatOverride compositeKey, string label, Func<TValue, bool> validate)
+		: this(label, default(TValue), null)
+	{
+	}
+
+	private PropertyKey(string label, TValue value, Delegate getter)
+		: this(-1, label, KindOf(typeof(TValue)), PropertyOptions.FirstOccurrence, null, value, getter, null)
+	{
+	}
+
+	private static PropertyKind KindOf(Type type)
+	{
+		if (typeof(Cyledex.Toolkit.Documents.Style).IsAssignableFrom(type) || typeof(Cyledex.Toolkit.Documents.List).IsAssignableFrom(type) || typeof(Cyledex.Toolkit.Documents.ListLevel).IsAssignableFrom(type))
+			return PropertyKind.Reference;
+		if (typeof(Cyledex.Toolkit.Documents.CompositeFormatPropertyObject).IsAssignableFrom(type))
+			return PropertyKind.CompositeFormatProperty;
+		return typeof(Cyledex.Toolkit.Documents.DocumentObject).IsAssignableFrom(type) ? PropertyKind.TreeNode : PropertyKind.Normal;
+	}
+
+	public void Register(Type declaringType, int position, string fieldName)
+	{
+		parameterType = declaringType;
+		this.position = position;
+		if (label == null)
+			label = fieldName.EndsWith("Property") ? fieldName.Substring(0, fieldName.Length - 8) : fieldName;
+	}
+
+	public Type GetPropertyType()
 	{
 		return valueType;
 	}
 
-	Type FormatOverride.__n1c88d787e5111888baf0eebd()
+	public Type GetDeclaringType()
 	{
 		return parameterType;
 	}
 
-	public PropertyKind __nacc80ae6579ca0592ed2fb83() => kind;
+	public PropertyKind GetKind() => kind;
 
-	public PropertyOptions GetScope() => scope;
+	public PropertyOptions GetMergeMode() => scope;
 
 	public TValue GetValue()
 	{
 		return value;
 	}
 
-	object FormatOverride.__nde0d49a6cb02a518afe282c1()
+	public object GetDefaultValue()
 	{
 		return value;
 	}
@@ -77,4 +131,9 @@ internal sealed class BoundValue<TValue> : FormatOverride
 		// the label.
 		return parameterType.Name + ResourceStrings2.DecodeString(1197406604) + label;
 	}
+}
+
+internal interface IRegistrableKey
+{
+	void Register(Type declaringType, int position, string fieldName);
 }

@@ -43,7 +43,7 @@ internal sealed class BoxingRecordValue :
         throw new Exception((("Unknown field '" + this.Type.GetName()) + "'.") + name + "'.");
     }
 
-    public void SetFieldValue(FormulaValue boxed)
+    public void SetBoxingFieldValue(FormulaValue boxed)
     {
         this.value = boxed;
     }

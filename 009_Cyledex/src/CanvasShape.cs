@@ -36,7 +36,7 @@ internal class CanvasShape : CanvasElement
             // The polygon is relative to the shape's own bounds, so both the canvas offset and the
             // bounds' left/top are added. Example: canvas left 10 and bounds left 5 shift it right
             // by 15.
-            Outline = poly.Translate(GetCanvasLeft() + offset.GetLeft(), GetCanvasTop() + offset.GetTop());
+            Outline = poly.Translate(GetCanvasLeft() + offset.Left(), GetCanvasTop() + offset.Top());
         }
 
         return Outline;
@@ -48,7 +48,7 @@ internal class CanvasShape : CanvasElement
         // A property that is not set falls back to the property's declared default.
         if (!GetElement().TryGetValue3<TextWrappingStyle>(ShapeBase.TextWrappingStyleProperty, out rv))
         {
-            rv = ShapeBase.TextWrappingStyleProperty.GetDefaultValue();
+            rv = ShapeBase.TextWrappingStyleProperty.GetValue();
         }
 
         return rv;
@@ -59,7 +59,7 @@ internal class CanvasShape : CanvasElement
         TextWrappingSides rv;
         if (!GetElement().TryGetValue3<TextWrappingSides>(ShapeBase.TextWrappingSidesProperty, out rv))
         {
-            rv = ShapeBase.TextWrappingSidesProperty.GetDefaultValue();
+            rv = ShapeBase.TextWrappingSidesProperty.GetValue();
         }
 
         return rv;
@@ -70,7 +70,7 @@ internal class CanvasShape : CanvasElement
         Margin rv;
         if (GetElement().TryGetValue3<Margin>(ShapeBase.DistanceFromTextProperty, out rv) == false)
         {
-            rv = ShapeBase.DistanceFromTextProperty.GetDefaultValue();
+            rv = ShapeBase.DistanceFromTextProperty.GetValue();
         }
 
         return rv;
@@ -81,7 +81,7 @@ internal class CanvasShape : CanvasElement
         uint rv;
         if (!GetElement().TryGetValue3<uint>(ShapeBase.ZIndexProperty, out rv))
         {
-            rv = ShapeBase.ZIndexProperty.GetDefaultValue();
+            rv = ShapeBase.ZIndexProperty.GetValue();
         }
 
         return rv;
@@ -101,7 +101,7 @@ internal class CanvasShape : CanvasElement
     {
         BoxGeometry offset = ((ShapeBase)GetElement()).GetBounds();
         BoxGeometry bounds = ((ShapeBase)GetElement()).GetWrapBounds();
-        bounds.Offset(GetCanvasLeft() + offset.GetLeft(), GetCanvasTop() + offset.GetTop());
+        bounds.Inflate(GetCanvasLeft() + offset.Left(), GetCanvasTop() + offset.Top());
         return bounds;
     }
 
@@ -109,7 +109,7 @@ internal class CanvasShape : CanvasElement
     {
         BoxGeometry offset = ((ShapeBase)GetElement()).GetBounds();
         BoxGeometry bounds = ((ShapeBase)GetElement()).GetWrapPolygon().GetBounds();
-        bounds.Offset(GetCanvasLeft() + offset.GetLeft(), GetCanvasTop() + offset.GetTop());
+        bounds.Inflate(GetCanvasLeft() + offset.Left(), GetCanvasTop() + offset.Top());
         return bounds;
     }
 
@@ -118,7 +118,7 @@ internal class CanvasShape : CanvasElement
         BoxGeometry offset = ((ShapeBase)GetElement()).GetBounds();
         // Only the canvas offset is added here, because the shape's bounds already carry their own
         // left/top.
-        offset.Offset(GetCanvasLeft(), GetCanvasTop());
+        offset.Inflate(GetCanvasLeft(), GetCanvasTop());
         return offset;
     }
 
@@ -127,13 +127,13 @@ internal class CanvasShape : CanvasElement
         BoxGeometry offset = ((ShapeBase)GetElement()).GetBounds(); 
         // Subtracts the bounds' left so the shape's visible left edge, not the canvas origin,
         // lands at x. Example: x 100 with bounds left 5 gives canvas left 95.
-        SetCanvasLeft(x - offset.GetLeft());
+        SetCanvasLeft(x - offset.Left());
     }
 
     public void SetTop(double y)
     {
         BoxGeometry offset = ((ShapeBase)GetElement()).GetBounds(); 
-        SetCanvasTop(y - offset.GetTop());
+        SetCanvasTop(y - offset.Top());
     }
     
     public void ResetGeometry()

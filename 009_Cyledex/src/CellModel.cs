@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using Cyledex.Toolkit.Compatibility;
 using DocumentFormat.OpenXml.Spreadsheet;
 
-internal sealed class CellModel : PositionedItem, ICellContainer
+internal sealed class CellModel : PositionedItem
 {
-    private ParentCollection _parentCollection;
-
     private uint _styleIndex;
 
     private CellAddress2 _address;
@@ -46,7 +44,9 @@ internal sealed class CellModel : PositionedItem, ICellContainer
             var cellvalType = _cell.DataType?.Value ?? CellValues.Number;
             if (cellvalType == CellValues.Boolean)
             {
-                throw new NotImplementedException();
+                // SpreadsheetML writes booleans as 1 and 0.
+                _cellValue = _cell.CellValue.Text == "1";
+                _type = CellValueKind.Boolean;
             }
             else if (cellvalType == CellValues.InlineString)
             {
@@ -72,9 +72,7 @@ internal sealed class CellModel : PositionedItem, ICellContainer
             else if (cellvalType == CellValues.Number)
             {
                 Decimal res;
-                // Decimal.TryParse uses the current culture, so the decimal separator depends on
-                // the thread culture.
-                if (Decimal.TryParse(_cell.CellValue.Text, out res))
+                if (Decimal.TryParse(_cell.CellValue.Text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out res))
                 {
                     _cellValue = res;
                 }
@@ -83,7 +81,7 @@ internal sealed class CellModel : PositionedItem, ICellContainer
             else if (cellvalType == CellValues.Date)
             {
                 DateTime res;
-                if (DateTime.TryParse(_cell.CellValue.Text, out res))
+                if (DateTime.TryParse(_cell.CellValue.Text, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out res))
                 {
                     _cellValue = res;
                 }
@@ -120,20 +118,6 @@ internal sealed class CellModel : PositionedItem, ICellContainer
         return new CellModel(null, cellPosition, cellPosition, extent, null, CellValueKind.Text);
     }
 
-    #region ICellContainer members
-
-    ParentCollection ICellContainer.GetParentCollection()
-    {
-        return _parentCollection;
-    }
-
-    void ICellContainer.SetParentCollection(ParentCollection parentCollection)
-    {
-        _parentCollection = parentCollection;
-    }
-
-    #endregion
-
     public DocumentFormat.OpenXml.Spreadsheet.Cell GetCell() { return _cell; }
 
     public uint GetStyleIndex() { return _styleIndex; }
@@ -144,13 +128,13 @@ internal sealed class CellModel : PositionedItem, ICellContainer
 
     private void SetAddress(CellAddress2 address) { _address = address; }
 
-    public CellAddress2 Anchor { get { return _anchor; } }
+    public override CellAddress2 Anchor { get { return _anchor; } }
 
     private void SetAnchor(CellAddress2 anchor) { _anchor = anchor; }
 
     public FormulaContext Extent { get { return _extent; } }
 
-    public CellAddress Region => new CellAddress(Anchor, Extent);
+    public override CellAddress Region => new CellAddress(Anchor, Extent);
 
     public object GetValue() { return _cellValue; }
 
@@ -198,23 +182,26 @@ internal sealed class CellModel : PositionedItem, ICellContainer
         if (numRows == 0 && numCols == 0)
             return;
 
-        // The region is captured before the anchor moves so that the parent collection can
-        // re-index the cell from its old region.
-        CellAddress region = Region;
-
-        SetAnchor(Anchor.Alter(numRows, numCols));
-
-        ((ICellContainer)this).GetParentCollection()?.CellsCollection.Change(this, region);
+        SetAnchor(Anchor.Offset(numRows, numCols));
     }
 
     /// <summary>
-    /// Unlike Offset, this moves both the address and the anchor, and it does not notify the parent
-    /// collection.
+    /// A copy (value, formula, format and kind; no pictures) written at <paramref name="anchor"/>,
+    /// whose template position is that same place.
     /// </summary>
-    void ICellContainer.ShiftBy(int numRows, int numCols)
+    public CellModel CloneAt(CellAddress2 anchor)
     {
-        SetAnchor(Anchor.Alter(numRows, numCols));
-        SetAddress(Address.Alter(numRows, numCols));
+        var copy = new CellModel(GetCell(), anchor, anchor, Extent, GetValue(), GetValueType());
+        copy.SetStyleIndex(GetStyleIndex());
+        copy.SetFormula(GetFormula());
+        return copy;
+    }
+
+    /// <summary>Unlike Offset, this moves both the address and the anchor.</summary>
+    internal void ShiftBy(int numRows, int numCols)
+    {
+        SetAnchor(Anchor.Offset(numRows, numCols));
+        SetAddress(Address.Offset(numRows, numCols));
     }
 
     public override string ToString()

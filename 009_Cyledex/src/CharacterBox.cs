@@ -15,7 +15,7 @@ internal class CharacterBox : ElementBox
 
     public CharacterBox(Element element, Canvas canvas, double x, double y, double pageWidth,
         CharacterFormat format, Font font, Font measureFont)
-        : base(element, canvas, x, y, pageWidth, font.Height)
+        : base(element, canvas, x, y, pageWidth, font.GetHeight())
     {
         SetCharacterFormat(format);
         SetFont(font);
@@ -54,17 +54,17 @@ internal class CharacterBox : ElementBox
 
     public double GetAscent()
     {
-        return GetFont().ahtw();
+        return GetFont().GetVerticalOffset();
     }
 
     public double GetDescent()
     {
-        return GetFont().ahtx();
+        return GetFont().GetHeight() - GetFont().GetVerticalOffset();
     }
 
     public double GetLineHeight()
     {
-        return GetFont().ahty();
+        return GetFont().GetHeight();
     }
 
     /// <summary>
@@ -85,9 +85,9 @@ internal class CharacterBox : ElementBox
         switch (GetCharacterFormat().VerticalPosition)
         {
             case CharacterVerticalPosition.Superscript:
-                return -GetFont().ahtw() * 0.363;
+                return -GetFont().GetVerticalOffset() * 0.363;
             case CharacterVerticalPosition.Subscript:
-                return GetFont().ahtx() * 0.363;
+                return (GetFont().GetHeight() - GetFont().GetVerticalOffset()) * 0.363;
             case CharacterVerticalPosition.Baseline:
                 return 0;
             // Any other vertical position throws instead of being laid out silently at the

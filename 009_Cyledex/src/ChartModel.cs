@@ -48,7 +48,7 @@ internal sealed class ChartModel : ValueBoundElement
 		get
 		{
 			string text = ResourceStrings2.DecodeString(1197272016);
-			string content = text + ResourceStrings2.DecodeString(1197269331) + (GetValueBinding()?.akal ?? ResourceStrings2.DecodeString(1197392399)) + ResourceStrings2.DecodeString(1197406660);
+			string content = text + ResourceStrings2.DecodeString(1197269331) + (GetValueBinding()?.BindingScript ?? ResourceStrings2.DecodeString(1197392399)) + ResourceStrings2.DecodeString(1197406660);
 			return new ElementDisplayInfo(text, content);
 		}
 	}

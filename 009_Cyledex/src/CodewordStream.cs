@@ -1,8 +1,8 @@
 using System;
 using System.Text;
 
-using Cyledex.Barcodes.Zxing.Common;
-using Cyledex.Barcodes.Zxing.Datamatrix.Encoder;
+using ZXing.Common;
+using ZXing.Datamatrix.Encoder;
 
 /// <summary>
 /// Holds the message as one char per byte, the codewords written so far, the read position and the

@@ -78,7 +78,7 @@ internal struct Color2
         // "transparent" matches in any letter case.
         if (value.ToUpper().Equals("TRANSPARENT"))
         {
-            return NamedColors.Transparent;
+            return Cyledex.Toolkit.Documents.Colors.Transparent.ToPackedColor();
         }
 
         if ((value.Length > 0) && (value[0] == '#'))
@@ -109,7 +109,7 @@ internal struct Color2
     {
         if (value.ToUpper().Equals("TRANSPARENT"))
         {
-            result = NamedColors.Transparent;
+            result = Cyledex.Toolkit.Documents.Colors.Transparent.ToPackedColor();
             return true;
         }
 
@@ -216,13 +216,12 @@ internal struct Color2
             {
                 if (ColorMap == null)
                 {
-                    // Every public static field of NamedColors must be a Color2, or the cast
-                    // throws. Names are matched ignoring case, so two fields differing only in
-                    // case would make Add throw.
-                    FieldInfo[] fields = typeof(NamedColors).GetFields(BindingFlags.Static | BindingFlags.Public);
+                    // Every public static field of Colors is a named color. Names are matched
+                    // ignoring case, so two fields differing only in case would make Add throw.
+                    FieldInfo[] fields = typeof(Cyledex.Toolkit.Documents.Colors).GetFields(BindingFlags.Static | BindingFlags.Public);
                     var map = new Dictionary<string, Color2>(StringComparer.OrdinalIgnoreCase);
                     for (int i = 0; i < fields.Length; i++)
-                        map.Add(fields[i].Name, (Color2)fields[i].GetValue(null));
+                        map.Add(fields[i].Name, ((Cyledex.Toolkit.Documents.Color)fields[i].GetValue(null)).ToPackedColor());
                     // The map is assigned only once it is full, so readers outside the lock never
                     // see a partial dictionary.
                     ColorMap = map;

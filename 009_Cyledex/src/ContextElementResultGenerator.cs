@@ -17,9 +17,9 @@ internal sealed class ContextElementResultGenerator :
     /// <inheritdoc/>
     protected override Result GenerateResult()
     {
-        // Runs nii on this context through the owner template's ajev before the value binding is
+        // Registers the context in the dependency graph before the value binding is
         // read.
-        this.GetContext().OwnerTemplate.ajev().nii(this.GetContext());
+        this.GetContext().OwnerTemplate.GetResultProviderDependenciesGraphValidator().GetDataContextProvider(this.GetContext());
         if (this.GetContext().ValueBinding != null)
         {
             return this.GetContext().ValueBinding.Result;

@@ -1,8 +1,4 @@
 using Cyledex.Toolkit.Reporting.Model;
-using Cyledex.Toolkit.Reporting.Model.DataSources;
-using Cyledex.Toolkit.Reporting.Model.DataSources.DotNetObject;
-using Cyledex.Toolkit.Reporting.Model.DataSources.DotNetObject.SchemaDescription;
-using Cyledex.Toolkit.Reporting.Model.DataSources.Dynamic;
 
 internal abstract class ContextResultProvider : ResultProvider
 {

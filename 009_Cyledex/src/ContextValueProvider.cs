@@ -12,10 +12,10 @@ internal sealed class ContextValueProvider: ElementWrapper2
 
 	public ContextElement GetContextElement()
 	{
-		return (ContextElement) upd();
+		return (ContextElement) GetElement();
 	}
 
-	public override IEnumerable<BindingTarget> __n42272b325d879d0caec8b533()
+	public override IEnumerable<BindingTarget> GetDependencyTargets()
 	{
 		yield return BindingTarget.ForBindingSite(GetContextElement().ValueBindingSite);
 	}

@@ -43,7 +43,8 @@ internal sealed class XsltExtensionFunction : IXsltContextFunction
                 function = new XsltExtensionFunction(name, 2, int.MaxValue, new XPathResultType[] { XPathResultType.Any }, XPathResultType.Any);
                 break;
             case XPathNames.MethodNames.Cfx.current:
-                function = new XsltExtensionFunction(name, 0, 0, new XPathResultType[0], XPathResultType.NodeSet);
+                // current() or current(level): the implementation takes an optional ancestor level.
+                function = new XsltExtensionFunction(name, 0, 1, new XPathResultType[] { XPathResultType.Number }, XPathResultType.NodeSet);
                 break;
             case XPathNames.MethodNames.Cfx.rownumber:
                 function = new XsltExtensionFunction(name, 0, 0, new XPathResultType[0], XPathResultType.Number);
@@ -142,7 +143,8 @@ internal sealed class XsltExtensionFunction : IXsltContextFunction
                 function = new XsltExtensionFunction(name, 0, 1, new XPathResultType[] { XPathResultType.Any }, XPathResultType.Number);
                 break;
             case XPathNames.MethodNames.Cfx.replace:
-                function = new XsltExtensionFunction(name, 0, 0, new XPathResultType[] { XPathResultType.Any, XPathResultType.Any, XPathResultType.Any }, XPathResultType.String);
+                // replace(input, pattern, replacement): the implementation requires the three arguments.
+                function = new XsltExtensionFunction(name, 3, 3, new XPathResultType[] { XPathResultType.Any, XPathResultType.Any, XPathResultType.Any }, XPathResultType.String);
                 break;
             case XPathNames.MethodNames.Cfx.absolute:
                 function = new XsltExtensionFunction(name, 1, 1, new XPathResultType[] { XPathResultType.Any }, XPathResultType.Number);
@@ -154,7 +156,8 @@ internal sealed class XsltExtensionFunction : IXsltContextFunction
                 function = new XsltExtensionFunction(name, 0, 3, new XPathResultType[] { XPathResultType.Any, XPathResultType.Any, XPathResultType.Any }, XPathResultType.Any);
                 break;
             case XPathNames.MethodNames.Cfx.asList:
-                function = new XsltExtensionFunction(name, 0, 0, new XPathResultType[0], XPathResultType.Any);
+                // asList(nodes): the implementation requires one node-set argument.
+                function = new XsltExtensionFunction(name, 1, 1, new XPathResultType[] { XPathResultType.NodeSet }, XPathResultType.Any);
                 break;
             case XPathNames.MethodNames.Cfx.skip:
                 function = new XsltExtensionFunction(name, 2, 2, new XPathResultType[] { XPathResultType.NodeSet, XPathResultType.Any }, XPathResultType.NodeSet);
@@ -1674,7 +1677,7 @@ internal sealed class XsltExtensionFunction : IXsltContextFunction
     {
         byte[] content;
         string error;
-        if (!Downloader.TryDownload(url, out content, out error))
+        if (!Downloader.TryDownloadFileAsBytes(url, out content, out error))
         {
             if (ignoreErrors)
             {

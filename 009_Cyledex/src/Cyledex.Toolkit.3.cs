@@ -16,7 +16,7 @@ sealed class QrCodeMatrix
         modules = new byte[width * height];
         // 2 marks a module that has not been placed yet, apart from the 0 and 1 of placed light
         // and dark modules. IsUnset depends on this fill.
-        ArrayUtil.qrd<byte>(modules, (byte)2);
+        ArrayUtil.Fill<byte>(modules, (byte)2);
     }
 
     public int GetHeight()
@@ -291,12 +291,12 @@ sealed class FloatingFrame : CanvasShape, CellContent
 
 sealed class BlobTypeRules : IBinder
 {
-    public override System.Collections.Generic.IEnumerable<(string, RuleCheck<IImageElement>)> GetRuleEntries()
+    public override System.Collections.Generic.IEnumerable<(string, RuleCheck<Cyledex.Toolkit.Reporting.Model.IImageElement>)> GetRules()
     {
-        yield return (ResourceStrings2.GetString(1197270689), new RuleCheck<IImageElement>(CheckBlobType));
+        yield return (ResourceStrings2.GetString(1197270689), new RuleCheck<Cyledex.Toolkit.Reporting.Model.IImageElement>(CheckBlobType));
     }
 
-    private bool CheckBlobType(IImageElement bp, RuleArgs result)
+    private bool CheckBlobType(Cyledex.Toolkit.Reporting.Model.IImageElement bp, RuleArgs result)
     {
         // A missing binding, an erroneous result or an unknown type passes this rule. Only a known
         // non-blob type is reported, as an error.
@@ -314,8 +314,8 @@ sealed class BlobTypeRules : IBinder
         var type = powerFxResult.Type;
         if ((object)type != null && (!(type is Microsoft.PowerFx.Types.BlobType)))
         {
-            result.ajzu = ResourceStrings2.GetString(1197261631) + Cyledex.Toolkit.PowerFx.FormulaTypeExtensions.GetName(type) + ResourceStrings2.GetString(1197261676) + Cyledex.Toolkit.PowerFx.FormulaTypeExtensions.GetName(Microsoft.PowerFx.Types.FormulaType.Blob) + ResourceStrings2.GetString(1197359088);
-            result.mpg(Cyledex.Toolkit.Reporting.Model.BrokenRuleSeverity.Error);
+            result.Message = ResourceStrings2.GetString(1197261631) + Cyledex.Toolkit.PowerFx.FormulaTypeExtensions.GetName(type) + ResourceStrings2.GetString(1197261676) + Cyledex.Toolkit.PowerFx.FormulaTypeExtensions.GetName(Microsoft.PowerFx.Types.FormulaType.Blob) + ResourceStrings2.GetString(1197359088);
+            result.PublishMessage(Cyledex.Toolkit.Reporting.Model.BrokenRuleSeverity.Error);
             return false;
         }
 
@@ -379,7 +379,7 @@ sealed class VectorRecord : BinaryRecord
 
     internal static bool HasRecordFlag(ushort flags)
     {
-        return BitOps.aalh(flags, 13);
+        return BitOps.IsBitSet(flags, 13);
     }
 
     public override string ToString()

@@ -5,6 +5,7 @@ using Cyledex.Toolkit.PowerFx;
 using Cyledex.Toolkit.Reporting.Model;
 using Cyledex.Toolkit.Reporting.Model.PowerFx;
 using Cyledex.Toolkit.Reporting.Model.PowerFx.PowerFxRecords;
+using Diagnostic = Cyledex.Toolkit.Reporting.Model.Diagnostic;
 
 internal sealed class QrVersion {
     private readonly int versionNumber;
@@ -73,7 +74,7 @@ internal sealed class QrVersion {
     /// the constructor.
     /// </summary>
     public QrVersion.EccBlocks GetEccBlocks(ErrorCorrectionLevel a) {
-        return this.eccBlocks[(int)a.dvj()];
+        return this.eccBlocks[a.ordinal()];
     }
 
     /// <summary>
@@ -106,7 +107,7 @@ internal sealed class QrVersion {
 
     /// <summary>
     /// Maps a read version-information value to a version. An exact match returns at once.
-    /// Otherwise the entry with the smallest FormatInfo.ynx result is taken, but only if that
+    /// Otherwise the entry with the smallest FormatInfo.NumBitsDiffering result is taken, but only if that
     /// result is 3 or less; if nothing is that close, the result is null.
     /// </summary>
     internal static QrVersion ParseVersionInfo(int a) {
@@ -117,7 +118,7 @@ internal sealed class QrVersion {
             if (num3 == a) {
                 return FromNumber(i + 7);
             }
-            int num4 = FormatInfo.ynx(a, num3);
+            int num4 = FormatInfo.NumBitsDiffering(a, num3);
             // The comparison is strict, so on a tie the lower version is kept.
             if (num4 < num) {
                 num2 = i + 7;
@@ -137,9 +138,9 @@ internal sealed class QrVersion {
     /// </summary>
     internal TextStyle BuildFunctionPattern() {
         TextStyle num = new TextStyle(GetDimension());
-        num.uji(0, 0, 9, 9);
-        num.uji(GetDimension() - 8, 0, 8, 9);
-        num.uji(0, GetDimension() - 8, 9, 8);
+        num.setRegion(0, 0, 9, 9);
+        num.setRegion(GetDimension() - 8, 0, 8, 9);
+        num.setRegion(0, GetDimension() - 8, 9, 8);
         int num2 = 0;
         int num3 = alignmentPositions.Length;
         while (num2 < num3) {
@@ -155,20 +156,20 @@ internal sealed class QrVersion {
                     num4++;
                     continue;
                 }
-                num.uji(alignmentPositions[num4] - 2, position, 5, 5);
+                num.setRegion(alignmentPositions[num4] - 2, position, 5, 5);
                 num4++;
             }
             num2++;
         }
         // These strips run in line 6 from 9 to GetDimension() - 8. Version 1 gives 21 - 17 = 4
         // cells, 9 through 12.
-        num.uji(6, 9, 1, GetDimension() - 17);
-        num.uji(9, 6, GetDimension() - 17, 1);
+        num.setRegion(6, 9, 1, GetDimension() - 17);
+        num.setRegion(9, 6, GetDimension() - 17, 1);
         // Only versions 7 and up get these two 3 × 6 regions, matching VersionInfoBits, which
         // starts at version 7.
         if (versionNumber > 6) {
-            num.uji(GetDimension() - 11, 0, 3, 6);
-            num.uji(0, GetDimension() - 11, 6, 3);
+            num.setRegion(GetDimension() - 11, 0, 3, 6);
+            num.setRegion(0, GetDimension() - 11, 6, 3);
         }
         return num;
     }
@@ -308,7 +309,7 @@ internal static class LogDispatcher {
         case RenderContext2.Ignore:
             return;
         case RenderContext2.Log:
-            yl.mcw(message, Array.Empty<object>());
+            UnsupportedContentLog.Write(message, Array.Empty<object>());
             return;
         // ThrowUnsupported always throws NotImplementedException, so the return after it is never
         // reached.
@@ -414,7 +415,7 @@ internal sealed class BlockContainer : LayoutBox, CellContent
         string text = string.Empty;
         for (int i = 0; i < GetChildren().Count; i++) {
             if (GetChildren()[i] is TextFragment) {
-                text+=((TextFragment)GetChildren()[i]).rkz();
+                text+=((TextFragment)GetChildren()[i]).GetFragmentText();
             }
         }
         return ResourceStrings2.GetString(1197270536) + text + ResourceStrings2.GetString(1197270561);
@@ -432,7 +433,7 @@ internal sealed partial class CanvasTracker {
 
     public CanvasTracker(CanvasContext a) {
         this.context = a;
-        aavt();
+        ClearCachedIndexes();
     }
 
     /// <summary>
@@ -440,11 +441,11 @@ internal sealed partial class CanvasTracker {
     /// value, but not both, because the check below dereferences b ?? c.
     /// </summary>
     public void RecordCanvases(Cyledex.Toolkit.Documents.Element a, Cyledex.Toolkit.Documents.Pagination.Canvas? b, Cyledex.Toolkit.Documents.Pagination.Canvas? c) {
-        // Nothing is recorded while context.acij() is non-zero or context.acir() is true.
-        if (context.acij() != 0) {
+        // Nothing is recorded outside the body story or while table headers are repeated.
+        if (context.GetStoryType() != 0) {
             return;
         }
-        if (context.acir()) {
+        if (context.IsRepeatingHeader()) {
             return;
         }
         // Elements not placed within a ChildCanvas are not tracked.
@@ -481,7 +482,7 @@ internal sealed partial class CanvasTracker {
         if (!(a.GetAncestor<Cyledex.Toolkit.Documents.Story>() is Cyledex.Toolkit.Documents.Body)) {
             return;
         }
-        if (context.acir()) {
+        if (context.IsRepeatingHeader()) {
             return;
         }
         for (int num = a.GetCachedIndex(); num < this.spans.Count; num++) {
@@ -500,8 +501,9 @@ internal sealed partial class CanvasTracker {
         Cyledex.Toolkit.Documents.Pagination.Canvas canvas = span.GetStartCanvas();
         ChildCanvas childCanvas = canvas.GetAncestorCanvasOrSelf<ChildCanvas>();
         int num = span.GetLevel();
-        // When hiv().cnc() is false, the answer is true without any search.
-        if (!childCanvas.hiv().cnc()) {
+        // A section canvas below another one on the page has content before it, so the answer is
+        // true without any search.
+        if (!childCanvas.GetContainer().IsFirst()) {
             return true;
         }
         int num2 = a.GetCachedIndex();
@@ -517,10 +519,10 @@ internal sealed partial class CanvasTracker {
             if (previous.GetEndCanvas() != null && previous.GetEndCanvas().GetAncestorCanvasOrSelf<ShapeOutlineInfo>() == null && previous.GetLevel() <= num) {
                 // && binds tighter than ||, so this holds in two cases. Either a starts in a table
                 // cell and a same-level span ended on a different canvas, or a preceding row
-                // satisfies agho(a). In both cases the search jumps to that span's enclosing row
+                // contains a. In both cases the search jumps to that span's enclosing row
                 // and continues one canvas level up. The loop's decrement then resumes just before
                 // the row's span.
-                if (canvas.Type == BreakScope.TableCell && previous.GetLevel() == num && !object.ReferenceEquals(previous.GetEndCanvas(), canvas) || previous.GetElement() is Cyledex.Toolkit.Documents.Tables.TableRow row && row.agho(a)) {
+                if (canvas.Type == BreakScope.TableCell && previous.GetLevel() == num && !object.ReferenceEquals(previous.GetEndCanvas(), canvas) || previous.GetElement() is Cyledex.Toolkit.Documents.Tables.TableRow row && row.IsAncestorOf(a)) {
                     num2 = previous.GetElement().GetAncestorOrSelf<Cyledex.Toolkit.Documents.Tables.TableRow>().GetCachedIndex();
                     canvas = canvas.ParentCanvas;
                     num = canvas.Level;
@@ -626,15 +628,15 @@ internal sealed class GroupResultProvider2 : GroupResultProvider {
     /// </summary>
     protected override Result GenerateResult() {
         // Runs before the checks below, so it happens even when the binding is missing.
-        this.czx().OwnerTemplate.ajev().nii(this.czx());
-        if (this.czx().ValueBinding == null) {
+        this.GetGroupElement().OwnerTemplate.GetResultProviderDependenciesGraphValidator().GetDataContextProvider(this.GetGroupElement());
+        if (this.GetGroupElement().ValueBinding == null) {
             return PowerFxResult.CreateErroneous(new Diagnostic[] {
-                Diagnostic.Error(ResourceStrings2.GetString(1197268578) + this.czx().GetType().Name + ResourceStrings2.GetString(1197268559))
+                Diagnostic.Error(ResourceStrings2.GetString(1197268578) + this.GetGroupElement().GetType().Name + ResourceStrings2.GetString(1197268559))
             });
         }
         // The bound value must have a Power Fx table type. A record or scalar type gives an error
         // naming that type.
-        FormulaType fooType = this.czx().ValueBinding.Result.AsPowerFx().Type;
+        FormulaType fooType = this.GetGroupElement().ValueBinding.Result.AsPowerFx().Type;
         TableType tableType = fooType as TableType;
         if (tableType == null) {
             return PowerFxResult.CreateErroneous(new Diagnostic[] {
@@ -643,7 +645,7 @@ internal sealed class GroupResultProvider2 : GroupResultProvider {
         }
         // This is a hard cast: scripting artifacts of any other type throw InvalidCastException
         // here.
-        PowerFxEngine pfo = ((PowerFxScriptingEngineArtifacts)this.czx().OwnerTemplate.ScriptingEngineArtifacts).PowerFxEngine;
-        return PowerFxResult.CreateCorrect(new GroupRecordType(this.czx(), tableType, pfo));
+        PowerFxEngine pfo = ((PowerFxScriptingEngineArtifacts)this.GetGroupElement().OwnerTemplate.ScriptingEngineArtifacts).PowerFxEngine;
+        return PowerFxResult.CreateCorrect(new GroupRecordType(this.GetGroupElement(), tableType, pfo));
     }
 }

@@ -15,13 +15,13 @@ internal sealed class DataSourceDefinitionCollection : List<DataSourceDefinition
     public bool ContainsName(string name)
     {
         // Name matching is exact and case-sensitive through string.Equals.
-        return this.Any(item => item.GetModel().GetName().Equals(name));
+        return this.Any(item => item.GetSource().GetName().Equals(name));
     }
 
     public bool TryGetByName(string name, [NotNullWhen(true)] out DataSourceDefinition? definition)
     {
         // SingleOrDefault throws if two definitions share the name, so names must be unique.
-        definition = this.SingleOrDefault(item => item.GetModel().GetName().Equals(name));
+        definition = this.SingleOrDefault(item => item.GetSource().GetName().Equals(name));
 
         return definition != null;
     }
@@ -29,7 +29,7 @@ internal sealed class DataSourceDefinitionCollection : List<DataSourceDefinition
     public bool TryGetByReference(DataSourceModel model, [NotNullWhen(true)] out DataSourceDefinition? definition)
     {
         // Matches by object identity, not by name, so an equal but distinct model is not found.
-        definition = this.SingleOrDefault(item => ReferenceEquals(item.GetModel(), model));
+        definition = this.SingleOrDefault(item => ReferenceEquals(item.GetSource(), model));
 
         return definition != null;
     }

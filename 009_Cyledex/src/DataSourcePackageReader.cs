@@ -202,7 +202,7 @@ static class DataSourcePackageReader
                                            xsdSchemaSet == null ?
                                             null : XmlDataSourceSchema.From(xsdSchemaSet),
                                            data == null ? null : XmlDataSourceData.From(data),
-                                           isDefault: isDefault);
+                                           null, isDefault);
             all.Add(ds);
         }
 

@@ -1,3 +1,5 @@
+using Cyledex.Toolkit.Documents.Pagination;
+
 internal sealed class ColumnCanvasLayout : CanvasProviderBase
 {
     public ColumnCanvasLayout(CanvasContext context, BodyCanvasBuilder builder)
@@ -5,14 +7,14 @@ internal sealed class ColumnCanvasLayout : CanvasProviderBase
     {
     }
 
-    public override BreakScope GetColumnKind()
+    public override BreakScope GetKind()
     {
         return BreakScope.TextColumn;
     }
 
     public ChildCanvas CreateCanvas(Cyledex.Toolkit.Documents.Section section, int pagesCountPlaceholder, bool isHeader)
     {
-        SectionCanvas2 canvas = ((BodyCanvasBuilder)GetBuilder()).CreateBodyCanvas(section, pagesCountPlaceholder, isHeader);
+        SectionCanvas2 canvas = ((BodyCanvasBuilder)GetParent()).CreateBodyCanvas(section, pagesCountPlaceholder, isHeader);
         // A null previous column makes this the first column, index 0.
         ChildCanvas container = CreateChildColumn(canvas, null);
         this.AddChildCanvas(canvas, container);
@@ -61,7 +63,7 @@ internal sealed class ColumnCanvasLayout : CanvasProviderBase
         return null;
     }
 
-    public override Cyledex.Toolkit.Documents.Pagination.Canvas CreateColumnCanvas(Cyledex.Toolkit.Documents.Pagination.Canvas root, Cyledex.Toolkit.Documents.Pagination.Canvas prev, Cyledex.Toolkit.Documents.Pagination.Canvas current)
+    public override Cyledex.Toolkit.Documents.Pagination.Canvas CreateNextCanvas(Cyledex.Toolkit.Documents.Pagination.Canvas root, Cyledex.Toolkit.Documents.Pagination.Canvas prev, Cyledex.Toolkit.Documents.Pagination.Canvas current)
     {
         return CreateChildColumn((SectionCanvas2)root, (ChildCanvas)prev);
     }

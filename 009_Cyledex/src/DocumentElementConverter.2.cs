@@ -33,7 +33,7 @@ internal sealed partial class DocumentElementConverter
         // spacing becomes 40.
         return new Spacing
         {
-            Val = (Int32Value)spacing.TotalTwips()
+            Val = (Int32Value)spacing.ToTwips()
         };
     }
 
@@ -108,7 +108,7 @@ internal sealed partial class DocumentElementConverter
         if (cf.TryGetValue3(CharacterFormat.UnderlineBrushProperty, out brush) && brush != null)
         {
             Color color = GetBrushColor(brush);
-            ul.Color = color.ToHtml();
+            ul.Color = color.ToHexNoAlpha();
         }
 
         return ul;
@@ -125,7 +125,7 @@ internal sealed partial class DocumentElementConverter
             return;
         }
 
-        bt.Color = border.Color.ToHtml();
+        bt.Color = border.Color.ToHexNoAlpha();
         // The space attribute is written only for a non-zero distance. It is in whole points and
         // the cast truncates, so 1.5 pt becomes 1.
         if (borderDistanceFromText != Length.Zero)
@@ -187,7 +187,7 @@ internal sealed partial class DocumentElementConverter
             }
         }            
         // Border width is stored in eighths of a point, so a 0.75 pt line is written as 6.
-        bt.Size = (UInt32Value)(uint)border.Width.TotalEights();
+        bt.Size = (UInt32Value)(uint)border.Width.ToEighthPoints();
     }
 
     #region ParagraphFormatting
@@ -272,22 +272,22 @@ internal sealed partial class DocumentElementConverter
         // If none of the six sides has a value, null is returned before any element is built, so
         // no empty border block is emitted.
         Border border = pf.Borders.Left;
-        if (!border.HasValue())
+        if (!border.IsVisible())
         {
             border = pf.Borders.Top;
-            if (!border.HasValue())
+            if (!border.IsVisible())
             {
                 border = pf.Borders.Right;
-                if (!border.HasValue())
+                if (!border.IsVisible())
                 {
                     border = pf.Borders.Bottom;
-                    if (!border.HasValue())
+                    if (!border.IsVisible())
                     {
                         border = pf.Borders.InsideHorizontal;
-                        if (!border.HasValue())
+                        if (!border.IsVisible())
                         {
                             border = pf.Borders.Between;
-                            if (!border.HasValue())
+                            if (!border.IsVisible())
                                 return null;
                         }
                     }
@@ -298,35 +298,35 @@ internal sealed partial class DocumentElementConverter
         ParagraphBorders pbs = new ParagraphBorders();
 
         border = pb.Left;
-        if (border.HasValue())
+        if (border.IsVisible())
         {
             pbs.LeftBorder = new LeftBorder();
             ApplyBorder(pb.Left, pb.LeftDistanceFromText, pbs.LeftBorder);
         }
         
         border = pb.Top;
-        if (border.HasValue())
+        if (border.IsVisible())
         {
             pbs.TopBorder = new TopBorder();
             ApplyBorder(pb.Top, pb.TopDistanceFromText, pbs.TopBorder);
         }
         
         border = pb.Right;
-        if (border.HasValue())
+        if (border.IsVisible())
         {
             pbs.RightBorder = new RightBorder();
             ApplyBorder(pb.Right, pb.RightDistanceFromText, pbs.RightBorder);
         }
         
         border = pb.Bottom;
-        if (border.HasValue())
+        if (border.IsVisible())
         {
             pbs.BottomBorder = new BottomBorder();
             ApplyBorder(pb.Bottom, pb.BottomDistanceFromText, pbs.BottomBorder);
         }
         
         border = pb.InsideHorizontal;
-        if (border.HasValue())
+        if (border.IsVisible())
         {
             // The model's inside-horizontal border is written as Word's bar border, with no
             // distance from text.
@@ -335,7 +335,7 @@ internal sealed partial class DocumentElementConverter
         }
         
         border = pb.Between;
-        if (border.HasValue())
+        if (border.IsVisible())
         {
             pbs.BetweenBorder = new BetweenBorder();
             ApplyBorder(pb.Between, Length.Zero, pbs.BetweenBorder);
@@ -356,7 +356,7 @@ internal sealed partial class DocumentElementConverter
         // shading element.
         return new Shading
         {
-            Fill = GetBrushColor(brush).ToHtml()
+            Fill = GetBrushColor(brush).ToHexNoAlpha()
         };
     }
 
@@ -433,7 +433,7 @@ internal sealed partial class DocumentElementConverter
                     break;
             }
             // Tab positions are also in twips, so a stop at 1 inch (72 pt) is written as 1440.
-            t.Position = (Int32Value)tabStop.Position.TotalTwips();
+            t.Position = (Int32Value)tabStop.Position.ToTwips();
         }
 
         return ts;
@@ -499,7 +499,7 @@ internal sealed partial class DocumentElementConverter
         // own properties for that row only.
         TablePropertyExceptions pe = new TablePropertyExceptions();
         TableFormat tableFormat;
-        if (tr.TryGetValue3(TableRow.TableFormatProperty, out tableFormat) && tableFormat != null)
+        if (tr.TryGetValue3(TableRow.TableFormatOverridesProperty, out tableFormat) && tableFormat != null)
         {
             pe.Shading = CreateTableShading(tableFormat);
             pe.TableBorders = CreateTableBorders(tableFormat);
@@ -554,7 +554,7 @@ internal sealed partial class DocumentElementConverter
 
         return new Shading
         {
-            Fill = GetBrushColor(brush).ToHtml()
+            Fill = GetBrushColor(brush).ToHexNoAlpha()
         };
     }
 

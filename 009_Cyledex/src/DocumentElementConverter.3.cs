@@ -13,33 +13,33 @@ internal sealed partial class DocumentElementConverter
     /// </summary>
     private End.TableCellMarginDefault BuildCellMarginDefault(TableFormat format)
     {
-        if (!format.TryGetProperty<TableCellPadding>(TableFormat.CellMargin, out var padding) || padding == null)
+        if (!format.TryGetValue3<TableCellPadding>(TableFormat.inheritedCellPaddingFormatPropertyCache, out var padding) || padding == null)
             return null;
 
         var result = new End.TableCellMarginDefault();
 
-        if (padding.TryGetProperty(TableCellPadding.LeftProperty, out Length left))
+        if (padding.TryGetValue3(TableCellPadding.LeftProperty, out Length left))
         {
-            int value = left.Twentieths;
+            int value = left.ToTwips();
             // Invariant culture keeps the number free of group separators or locale digits.
             result.StartMargin = new End.StartMargin { Type = End.TableWidthUnitValues.Dxa, Width = value.ToString(System.Globalization.CultureInfo.InvariantCulture) };
         }
 
-        if (padding.TryGetProperty(TableCellPadding.TopProperty, out Length top))
+        if (padding.TryGetValue3(TableCellPadding.TopProperty, out Length top))
         {
-            int value = top.Twentieths;
+            int value = top.ToTwips();
             result.TopMargin = new End.TopMargin { Type = End.TableWidthUnitValues.Dxa, Width = value.ToString(System.Globalization.CultureInfo.InvariantCulture) };
         }
 
-        if (padding.TryGetProperty(TableCellPadding.RightProperty, out Length right))
+        if (padding.TryGetValue3(TableCellPadding.RightProperty, out Length right))
         {
-            int value = right.Twentieths;
+            int value = right.ToTwips();
             result.EndMargin = new End.EndMargin { Type = End.TableWidthUnitValues.Dxa, Width = value.ToString(System.Globalization.CultureInfo.InvariantCulture) };
         }
 
-        if (padding.TryGetProperty(TableCellPadding.BottomProperty, out Length bottom))
+        if (padding.TryGetValue3(TableCellPadding.BottomProperty, out Length bottom))
         {
-            int value = bottom.Twentieths;
+            int value = bottom.ToTwips();
             result.BottomMargin = new End.BottomMargin { Type = End.TableWidthUnitValues.Dxa, Width = value.ToString(System.Globalization.CultureInfo.InvariantCulture) };
         }
 
@@ -54,10 +54,10 @@ internal sealed partial class DocumentElementConverter
     /// </summary>
     private End.TableCellSpacing BuildCellSpacing(TableFormat format)
     {
-        if (!format.TryGetProperty<Length>(TableFormat.CellSpacing, out var spacing))
+        if (!format.TryGetValue3<Length>(TableFormat.CellSpacingProperty, out var spacing))
             return null;
 
-        return new End.TableCellSpacing() { Width = new DocumentFormat.OpenXml.StringValue(spacing.Twentieths.ToString(System.Globalization.CultureInfo.InvariantCulture)), Type = End.TableWidthUnitValues.Dxa };
+        return new End.TableCellSpacing() { Width = new DocumentFormat.OpenXml.StringValue(spacing.ToTwips().ToString(System.Globalization.CultureInfo.InvariantCulture)), Type = End.TableWidthUnitValues.Dxa };
     }
 
     /// <summary>
@@ -65,10 +65,10 @@ internal sealed partial class DocumentElementConverter
     /// </summary>
     private End.TableIndentation BuildTableIndentation(TableFormat format)
     {
-        if (!format.TryGetProperty<Length>(TableFormat.LeftIndent, out var indent))
+        if (!format.TryGetValue3<Length>(TableFormat.LeftIndentationProperty, out var indent))
             return null;
 
-        return new End.TableIndentation() { Width = indent.Twentieths, Type = End.TableWidthUnitValues.Dxa };
+        return new End.TableIndentation() { Width = indent.ToTwips(), Type = End.TableWidthUnitValues.Dxa };
     }
 
     /// <summary>
@@ -77,7 +77,7 @@ internal sealed partial class DocumentElementConverter
     /// </summary>
     private End.TableJustification BuildTableJustification(TableFormat format)
     {
-        if (!format.TryGetProperty<TableHorizontalAlignment>(TableFormat.HorizontalAlignment, out var alignment))
+        if (!format.TryGetValue3<TableHorizontalAlignment>(TableFormat.AlignmentProperty, out var alignment))
             return null;
 
         End.TableRowAlignmentValues value;
@@ -104,7 +104,7 @@ internal sealed partial class DocumentElementConverter
     {
         // Only an explicit false produces markup; unset or true leaves layout to the consumer's
         // automatic column sizing.
-        if (!format.TryGetProperty<bool>(TableFormat.AutomaticColumnWidth, out var value) || value)
+        if (!format.TryGetValue3<bool>(TableFormat.AutomaticallyResizeToFitContentsProperty, out var value) || value)
             return null;
 
         return new End.TableLayout() { Type = End.TableLayoutValues.Fixed };
@@ -115,7 +115,7 @@ internal sealed partial class DocumentElementConverter
     /// </summary>
     private End.TableStyleColumnBandSize BuildColumnBandSize(TableFormat format)
     {
-        if (!format.TryGetProperty<int>(TableFormat.ColumnBandSize, out var bandSize))
+        if (!format.TryGetValue3<int>(TableFormat.ColumnBandSizeProperty, out var bandSize))
             return null;
 
         return new End.TableStyleColumnBandSize { Val = bandSize };
@@ -123,7 +123,7 @@ internal sealed partial class DocumentElementConverter
 
     private End.TableStyleRowBandSize BuildRowBandSize(TableFormat format)
     {
-        if (!format.TryGetProperty<int>(TableFormat.RowBandSize, out var bandSize))
+        if (!format.TryGetValue3<int>(TableFormat.RowBandSizeProperty, out var bandSize))
             return null;
 
         return new End.TableStyleRowBandSize { Val = bandSize };
@@ -131,7 +131,7 @@ internal sealed partial class DocumentElementConverter
 
     private End.TableWidth BuildTableWidth(TableFormat format)
     {
-        if (!format.TryGetProperty<TableWidth>(TableFormat.Width, out var width))
+        if (!format.TryGetValue3<TableWidth>(TableFormat.PreferredWidthProperty, out var width))
             return null;
 
         switch (width.Rule)
@@ -142,7 +142,7 @@ internal sealed partial class DocumentElementConverter
             case TableWidthRule.Fixed:
                 // Fixed width is held in points and converted to twips (twentieths of a point):
                 // 300 pt becomes 6000.
-                int value = Length.FromPoints(width.Value).Twentieths;
+                int value = Length.FromPoints(width.Value).ToTwips();
                 return new End.TableWidth() { Type = End.TableWidthUnitValues.Dxa, Width = value.ToString(System.Globalization.CultureInfo.InvariantCulture) };
             case TableWidthRule.Percentage:
                 // Pct width is in fiftieths of a percent, so the model's percentage is multiplied
@@ -151,7 +151,7 @@ internal sealed partial class DocumentElementConverter
                 double percentage1 = width.Value * 50;
                 return new End.TableWidth() { Type = End.TableWidthUnitValues.Pct, Width = percentage1.ToString(System.Globalization.CultureInfo.InvariantCulture) };
             default:
-                throw new Exception(string.Format(Exceptions.UnexpectedItemValue, typeof(TableWidthRule), width.Rule));
+                throw new Exception(string.Format(Strings.UnexpectedItemValue, typeof(TableWidthRule), width.Rule));
         }
     }
 
@@ -178,7 +178,7 @@ internal sealed partial class DocumentElementConverter
                 result.HorizontalAnchor = End.HorizontalAnchorValues.Page;
                 break;
             default:
-                throw new Exception(string.Format(Exceptions.UnexpectedItemValue, h.PositioningBase));
+                throw new Exception(string.Format(Strings.UnexpectedItemValue, h.PositioningBase));
         }
 
         switch (h.Type)
@@ -186,7 +186,7 @@ internal sealed partial class DocumentElementConverter
             case TableHorizontalPositionType.AbsoluteOffset:
                 // The +1 is applied to every absolute offset; an offset of 0 pt (0 twips) is
                 // written as 1, and 36 pt (720 twips) as 721.
-                result.TablePositionX = h.Offset.Twentieths + 1;
+                result.TablePositionX = h.Offset.ToTwips() + 1;
                 break;
             // With Alignment, only the alignment is written and the offset is ignored.
             case TableHorizontalPositionType.Alignment:
@@ -208,11 +208,11 @@ internal sealed partial class DocumentElementConverter
                         result.TablePositionXAlignment = End.HorizontalAlignmentValues.Right;
                         break;
                     default:
-                        throw new Exception(string.Format(Exceptions.UnexpectedItemValue, h.Alignment));
+                        throw new Exception(string.Format(Strings.UnexpectedItemValue, h.Alignment));
                 }
                 break;
             default:
-                throw new Exception(string.Format(Exceptions.UnexpectedItemValue, h.Type));
+                throw new Exception(string.Format(Strings.UnexpectedItemValue, h.Type));
         }
 
         var v = position.VerticalPosition;
@@ -230,14 +230,14 @@ internal sealed partial class DocumentElementConverter
                 result.VerticalAnchor = End.VerticalAnchorValues.Page;
                 break;
             default:
-                throw new Exception(string.Format(Exceptions.UnexpectedItemValue, v.PositioningBase));
+                throw new Exception(string.Format(Strings.UnexpectedItemValue, v.PositioningBase));
         }
 
         switch (v.Type)
         {
             case TableVerticalPositionType.AbsoluteOffset:
                 // Same +1 on the vertical offset: 72 pt (1440 twips) is written as 1441.
-                result.TablePositionY = v.Offset.Twentieths + 1;
+                result.TablePositionY = v.Offset.ToTwips() + 1;
                 break;
             case TableVerticalPositionType.Alignment:
                 switch (v.Alignment)
@@ -258,11 +258,11 @@ internal sealed partial class DocumentElementConverter
                         result.TablePositionYAlignment = End.VerticalAlignmentValues.Top;
                         break;
                     default:
-                        throw new Exception(string.Format(Exceptions.UnexpectedItemValue, v.Alignment));
+                        throw new Exception(string.Format(Strings.UnexpectedItemValue, v.Alignment));
                 }
                 break;
             default:
-                throw new Exception(string.Format(Exceptions.UnexpectedItemValue, v.Type));
+                throw new Exception(string.Format(Strings.UnexpectedItemValue, v.Type));
         }
 
         return result;
@@ -274,7 +274,7 @@ internal sealed partial class DocumentElementConverter
     /// </summary>
     private DocumentFormat.OpenXml.Wordprocessing.TableRowProperties BuildTableRowProperties(TableRow row)
     {
-        if (!row.TryGetProperty<TableRowFormat>(TableRow.RowFormat, out var format) || format == null)
+        if (!row.TryGetValue3<TableRowFormat>(TableRow.RowFormat, out var format) || format == null)
             return null;
 
         var result = new DocumentFormat.OpenXml.Wordprocessing.TableRowProperties();
@@ -323,7 +323,7 @@ internal sealed partial class DocumentElementConverter
 
     private DocumentFormat.OpenXml.Wordprocessing.CantSplit BuildCantSplit(TableRowFormat format)
     {
-        if (!format.TryGetProperty<bool>(TableRowFormat.AllowRowBreaks, out var value))
+        if (!format.TryGetValue3<bool>(TableRowFormat.AllowRowBreaksProperty, out var value))
             return null;
 
         // Row splitting is allowed by default, so only AllowRowBreaks = false is written, as a
@@ -337,7 +337,7 @@ internal sealed partial class DocumentElementConverter
 
     private DocumentFormat.OpenXml.Wordprocessing.TableRowHeight BuildTableRowHeight(TableRowFormat format)
     {
-        if (!format.TryGetProperty<TableRowHeight>(TableRowFormat.RowHeight, out var height))
+        if (!format.TryGetValue3<TableRowHeight>(TableRowFormat.RowHeightProperty, out var height))
             return null;
 
         switch (height.Rule)
@@ -348,17 +348,17 @@ internal sealed partial class DocumentElementConverter
                 return new DocumentFormat.OpenXml.Wordprocessing.TableRowHeight { HeightType = DocumentFormat.OpenXml.Wordprocessing.HeightRuleValues.Auto };
             case TableRowHeightRule.AtLeast:
                 // The cast to uint means a negative length would wrap to a very large height.
-                return new DocumentFormat.OpenXml.Wordprocessing.TableRowHeight { Val = (uint)height.Value.Twentieths };
+                return new DocumentFormat.OpenXml.Wordprocessing.TableRowHeight { Val = (uint)height.Value.ToTwips() };
             case TableRowHeightRule.Exact:
-                return new DocumentFormat.OpenXml.Wordprocessing.TableRowHeight { Val = (uint)height.Value.Twentieths, HeightType = DocumentFormat.OpenXml.Wordprocessing.HeightRuleValues.Exact };
+                return new DocumentFormat.OpenXml.Wordprocessing.TableRowHeight { Val = (uint)height.Value.ToTwips(), HeightType = DocumentFormat.OpenXml.Wordprocessing.HeightRuleValues.Exact };
             default:
-                throw new Exception(string.Format(Exceptions.UnexpectedItemValue, typeof(TableRowHeightRule), height.Rule));
+                throw new Exception(string.Format(Strings.UnexpectedItemValue, typeof(TableRowHeightRule), height.Rule));
         }
     }
 
     private DocumentFormat.OpenXml.Wordprocessing.TableHeader BuildTableHeader(TableRowFormat format)
     {
-        if (!format.TryGetProperty<bool>(TableRowFormat.RepeatAsHeaderRow, out var value))
+        if (!format.TryGetValue3<bool>(TableRowFormat.RepeatAsHeaderRowProperty, out var value))
             return null;
 
         // Unlike CantSplit, both values are written when set: true as a bare TableHeader, false as
@@ -379,7 +379,7 @@ internal sealed partial class DocumentElementConverter
         result.GridSpan = BuildGridSpan(cell);
         result.VerticalMerge = BuildVerticalMerge(cell);
 
-        if (cell.TryGetProperty<TableCellFormat>(TableCell.CellFormatProperty, out var format) && format != null)
+        if (cell.TryGetValue3<TableCellFormat>(TableCell.TableCellFormatProperty, out var format) && format != null)
         {
             result.Shading = BuildShading(format);
             result.TableCellMargin = ConvertCellPadding(format);
@@ -428,7 +428,7 @@ internal sealed partial class DocumentElementConverter
     private DocumentFormat.OpenXml.Wordprocessing.GridSpan BuildGridSpan(TableCell cell)
     {
         // A span of 1 or less, or no span, writes no GridSpan because one column is the default.
-        if (cell.TryGetProperty<int>(TableCell.ColumnSpanProperty, out var value) && value > 1) //Span = 1 == default value.
+        if (cell.TryGetValue3<int>(TableCell.ColumnSpanProperty, out var value) && value > 1) //Span = 1 == default value.
             return new DocumentFormat.OpenXml.Wordprocessing.GridSpan { Val = value };
         return null;
     }
@@ -437,21 +437,21 @@ internal sealed partial class DocumentElementConverter
     {
         // Only the first cell of a vertical span is marked Restart; the continuation cells further
         // down are not produced here.
-        if (cell.TryGetProperty<int>(TableCell.RowSpanProperty, out var span) && span > 1) //Span = 1 == default value.
+        if (cell.TryGetValue3<int>(TableCell.RowSpanProperty, out var span) && span > 1) //Span = 1 == default value.
             return new DocumentFormat.OpenXml.Wordprocessing.VerticalMerge { Val = DocumentFormat.OpenXml.Wordprocessing.MergedCellValues.Restart };
         return null;
     }
 
     private DocumentFormat.OpenXml.Wordprocessing.Shading BuildShading(TableCellFormat format)
     {
-        if (!format.TryGetProperty<Brush>(TableCellFormat.Background, out var brush) || brush == null)
+        if (!format.TryGetValue3<Brush>(TableCellFormat.ShadingProperty, out var brush) || brush == null)
             return null;
 
         var color = GetBrushColor(brush);
         // A transparent brush writes a Clear pattern with no fill, so an inherited background is
         // cleared rather than left in place.
-        if (color.IsTransparent)
+        if (color.IsTransparent())
             return new DocumentFormat.OpenXml.Wordprocessing.Shading { Val = DocumentFormat.OpenXml.Wordprocessing.ShadingPatternValues.Clear };
-        return new DocumentFormat.OpenXml.Wordprocessing.Shading { Fill = GetBrushColor(brush).ToOpenXml() };
+        return new DocumentFormat.OpenXml.Wordprocessing.Shading { Fill = GetBrushColor(brush).ToHexNoAlpha() };
     }
 }

@@ -218,7 +218,7 @@ internal sealed partial class DocumentElementConverter
         // Run properties for the number symbol are written only when the level supplies its own
         // character format.
         if (level.NumberCharacterFormat != null)
-            listLevel.NumberingSymbolRunProperties = ConvertCharacterFormatToOpenXmlRunProperties(level.NumberCharacterFormat);
+            listLevel.NumberingSymbolRunProperties = BuildRunProperties<NumberingSymbolRunProperties>(level.NumberCharacterFormat);
 
         // Every alignment other than Center or Right maps to Left, so a level always gets a
         // justification element.
@@ -271,7 +271,7 @@ internal sealed partial class DocumentElementConverter
         // Paragraph properties for the level, such as its indentation, are written only when the
         // level has a paragraph format.
         if (level.ParagraphFormat != null)
-            listLevel.PreviousParagraphProperties = ConvertParagraphFormatToOpenXmlParagraphProperties(level.ParagraphFormat);
+            listLevel.PreviousParagraphProperties = BuildParagraphProperties<PreviousParagraphProperties>(level.ParagraphFormat);
 
         // A restart value of 0 means the level never restarts.
         if (level.RestartAfterLevel == ListDepth.None)

@@ -25,7 +25,7 @@ sealed partial class DocumentElementConverter
             // agre() gives the length as a number that is rounded to an integer and written as an
             // invariant-culture string, so the decimal separator does not follow the current
             // locale.
-            lineNumberType.Distance = Convert.ToInt32(pageSetup.LineNumbersDistanceFromText.agre()).ToString(System.Globalization.CultureInfo.InvariantCulture);
+            lineNumberType.Distance = Convert.ToInt32(pageSetup.LineNumbersDistanceFromText.ToTwips()).ToString(System.Globalization.CultureInfo.InvariantCulture);
             Cyledex.Toolkit.Documents.LineNumbersRestartType restartType = pageSetup.LineNumbersRestartType;
             if (restartType == Cyledex.Toolkit.Documents.LineNumbersRestartType.Continuous)
             {
@@ -44,11 +44,11 @@ sealed partial class DocumentElementConverter
             sectionProperties.AppendChild(pageBorders);
             // OffsetFrom is set only for Page. In every other case it is left out, so the default
             // of measuring from the text applies.
-            if (borderSettings.TryGetValue3<Cyledex.Toolkit.Documents.PageBordersRelativePositioning>(Cyledex.Toolkit.Documents.PageBorders.aguv, out Cyledex.Toolkit.Documents.PageBordersRelativePositioning relativePositioning) && relativePositioning == Cyledex.Toolkit.Documents.PageBordersRelativePositioning.Page)
+            if (borderSettings.TryGetValue3<Cyledex.Toolkit.Documents.PageBordersRelativePositioning>(Cyledex.Toolkit.Documents.PageBorders.RelativePositioningProperty, out Cyledex.Toolkit.Documents.PageBordersRelativePositioning relativePositioning) && relativePositioning == Cyledex.Toolkit.Documents.PageBordersRelativePositioning.Page)
             {
                 pageBorders.OffsetFrom = DocumentFormat.OpenXml.Wordprocessing.PageBorderOffsetValues.Page;
             }
-            if (borderSettings.TryGetValue3<Cyledex.Toolkit.Documents.PageBordersApplyTo>(Cyledex.Toolkit.Documents.PageBorders.aguu, out Cyledex.Toolkit.Documents.PageBordersApplyTo applyTo))
+            if (borderSettings.TryGetValue3<Cyledex.Toolkit.Documents.PageBordersApplyTo>(Cyledex.Toolkit.Documents.PageBorders.ApplyToProperty, out Cyledex.Toolkit.Documents.PageBordersApplyTo applyTo))
             {
                 // Any apply-to value not handled here leaves Display unset, which means all pages.
                 switch (applyTo)
@@ -63,40 +63,40 @@ sealed partial class DocumentElementConverter
             }
             // A side is written only when its border is stored and afnx() returns true. If the
             // spacing for that side is missing, it falls back to zero.
-            if (borderSettings.TryGetValue3<Cyledex.Toolkit.Documents.Border>(Cyledex.Toolkit.Documents.PageBorders.aguw, out Cyledex.Toolkit.Documents.Border leftBorder) && leftBorder.afnx())
+            if (borderSettings.TryGetValue3<Cyledex.Toolkit.Documents.Border>(Cyledex.Toolkit.Documents.PageBorders.LeftProperty, out Cyledex.Toolkit.Documents.Border leftBorder) && leftBorder.IsVisible())
             {
                 pageBorders.LeftBorder = new DocumentFormat.OpenXml.Wordprocessing.LeftBorder();
-                if (!borderSettings.TryGetValue3<Cyledex.Toolkit.Documents.Length>(Cyledex.Toolkit.Documents.PageBorders.agva, out Cyledex.Toolkit.Documents.Length leftSpacing))
+                if (!borderSettings.TryGetValue3<Cyledex.Toolkit.Documents.Length>(Cyledex.Toolkit.Documents.PageBorders.LeftDistanceProperty, out Cyledex.Toolkit.Documents.Length leftSpacing))
                 {
                     leftSpacing = Cyledex.Toolkit.Documents.Length.Zero;
                 }
 
                 ApplyBorder(leftBorder, leftSpacing, pageBorders.LeftBorder);
             }
-            if (borderSettings.TryGetValue3<Cyledex.Toolkit.Documents.Border>(Cyledex.Toolkit.Documents.PageBorders.agux, out Cyledex.Toolkit.Documents.Border topBorder) && topBorder.afnx())
+            if (borderSettings.TryGetValue3<Cyledex.Toolkit.Documents.Border>(Cyledex.Toolkit.Documents.PageBorders.TopProperty, out Cyledex.Toolkit.Documents.Border topBorder) && topBorder.IsVisible())
             {
                 pageBorders.TopBorder = new DocumentFormat.OpenXml.Wordprocessing.TopBorder();
-                if (!borderSettings.TryGetValue3<Cyledex.Toolkit.Documents.Length>(Cyledex.Toolkit.Documents.PageBorders.agvb, out Cyledex.Toolkit.Documents.Length topSpacing))
+                if (!borderSettings.TryGetValue3<Cyledex.Toolkit.Documents.Length>(Cyledex.Toolkit.Documents.PageBorders.TopDistanceProperty, out Cyledex.Toolkit.Documents.Length topSpacing))
                 {
                     topSpacing = Cyledex.Toolkit.Documents.Length.Zero;
                 }
 
                 ApplyBorder(topBorder, topSpacing, pageBorders.TopBorder);
             }
-            if (borderSettings.TryGetValue3<Cyledex.Toolkit.Documents.Border>(Cyledex.Toolkit.Documents.PageBorders.aguy, out Cyledex.Toolkit.Documents.Border rightBorder) && rightBorder.afnx())
+            if (borderSettings.TryGetValue3<Cyledex.Toolkit.Documents.Border>(Cyledex.Toolkit.Documents.PageBorders.RightProperty, out Cyledex.Toolkit.Documents.Border rightBorder) && rightBorder.IsVisible())
             {
                 pageBorders.RightBorder = new DocumentFormat.OpenXml.Wordprocessing.RightBorder();
-                if (!borderSettings.TryGetValue3<Cyledex.Toolkit.Documents.Length>(Cyledex.Toolkit.Documents.PageBorders.agvc, out Cyledex.Toolkit.Documents.Length rightSpacing))
+                if (!borderSettings.TryGetValue3<Cyledex.Toolkit.Documents.Length>(Cyledex.Toolkit.Documents.PageBorders.RightDistanceProperty, out Cyledex.Toolkit.Documents.Length rightSpacing))
                 {
                     rightSpacing = Cyledex.Toolkit.Documents.Length.Zero;
                 }
 
                 ApplyBorder(rightBorder, rightSpacing, pageBorders.RightBorder);
             }
-            if (borderSettings.TryGetValue3<Cyledex.Toolkit.Documents.Border>(Cyledex.Toolkit.Documents.PageBorders.aguz, out Cyledex.Toolkit.Documents.Border bottomBorder) && bottomBorder.afnx())
+            if (borderSettings.TryGetValue3<Cyledex.Toolkit.Documents.Border>(Cyledex.Toolkit.Documents.PageBorders.BottomProperty, out Cyledex.Toolkit.Documents.Border bottomBorder) && bottomBorder.IsVisible())
             {
                 pageBorders.BottomBorder = new DocumentFormat.OpenXml.Wordprocessing.BottomBorder();
-                if (!borderSettings.TryGetValue3<Cyledex.Toolkit.Documents.Length>(Cyledex.Toolkit.Documents.PageBorders.agvd, out Cyledex.Toolkit.Documents.Length bottomSpacing))
+                if (!borderSettings.TryGetValue3<Cyledex.Toolkit.Documents.Length>(Cyledex.Toolkit.Documents.PageBorders.BottomDistanceProperty, out Cyledex.Toolkit.Documents.Length bottomSpacing))
                 {
                     bottomSpacing = Cyledex.Toolkit.Documents.Length.Zero;
                 }
@@ -108,13 +108,13 @@ sealed partial class DocumentElementConverter
         sectionProperties.Append(new DocumentFormat.OpenXml.OpenXmlElement[] { pageMargin });
         // Left, right, header, footer and gutter go through Convert.ToUInt32 and throw if
         // negative. Top and bottom use Int32, so they may be negative.
-        pageMargin.Left = Convert.ToUInt32(pageSetup.PageMargins.Left.agre());
-        pageMargin.Right = Convert.ToUInt32(pageSetup.PageMargins.Right.agre());
-        pageMargin.Top = Convert.ToInt32(pageSetup.PageMargins.Top.agre());
-        pageMargin.Bottom = Convert.ToInt32(pageSetup.PageMargins.Bottom.agre());
-        pageMargin.Header = Convert.ToUInt32(pageSetup.PageMargins.Header.agre());
-        pageMargin.Footer = Convert.ToUInt32(pageSetup.PageMargins.Footer.agre());
-        pageMargin.Gutter = Convert.ToUInt32(pageSetup.PageMargins.Gutter.agre());
+        pageMargin.Left = Convert.ToUInt32(pageSetup.PageMargins.Left.ToTwips());
+        pageMargin.Right = Convert.ToUInt32(pageSetup.PageMargins.Right.ToTwips());
+        pageMargin.Top = Convert.ToInt32(pageSetup.PageMargins.Top.ToTwips());
+        pageMargin.Bottom = Convert.ToInt32(pageSetup.PageMargins.Bottom.ToTwips());
+        pageMargin.Header = Convert.ToUInt32(pageSetup.PageMargins.Header.ToTwips());
+        pageMargin.Footer = Convert.ToUInt32(pageSetup.PageMargins.Footer.ToTwips());
+        pageMargin.Gutter = Convert.ToUInt32(pageSetup.PageMargins.Gutter.ToTwips());
         DocumentFormat.OpenXml.Wordprocessing.PageNumberType pageNumberType = new DocumentFormat.OpenXml.Wordprocessing.PageNumberType();
         sectionProperties.Append(new DocumentFormat.OpenXml.OpenXmlElement[] { pageNumberType });
         // The start value is written only when one is set. Without it, Word goes on from the
@@ -166,10 +166,10 @@ sealed partial class DocumentElementConverter
 
         DocumentFormat.OpenXml.Wordprocessing.PageSize widthTarget = pageSize;
         Cyledex.Toolkit.Documents.PageSize widthSource = pageSetup.PageSize;
-        widthTarget.Width = Convert.ToUInt32(widthSource.Width.agre());
+        widthTarget.Width = Convert.ToUInt32(widthSource.Width.ToTwips());
         DocumentFormat.OpenXml.Wordprocessing.PageSize heightTarget = pageSize;
         Cyledex.Toolkit.Documents.PageSize heightSource = pageSetup.PageSize;
-        heightTarget.Height = Convert.ToUInt32(heightSource.Height.agre());
+        heightTarget.Height = Convert.ToUInt32(heightSource.Height.ToTwips());
         DocumentFormat.OpenXml.Wordprocessing.SectionType sectionType = new DocumentFormat.OpenXml.Wordprocessing.SectionType();
         sectionProperties.Append(new DocumentFormat.OpenXml.OpenXmlElement[] { sectionType });
         switch (section.Start)
@@ -209,7 +209,7 @@ sealed partial class DocumentElementConverter
         // written only when there are two or more columns.
         if (pageSetup.TextColumnsEvenlySpaced)
         {
-            columns.Space = Convert.ToInt32(pageSetup.TextColumnsSpaceAfter.agre()).ToString(System.Globalization.CultureInfo.InvariantCulture);
+            columns.Space = Convert.ToInt32(pageSetup.TextColumnsSpaceAfter.ToTwips()).ToString(System.Globalization.CultureInfo.InvariantCulture);
             if (pageSetup.TextColumns.Count > 1)
             {
                 columns.ColumnCount = Convert.ToInt16(pageSetup.TextColumns.Count);
@@ -221,8 +221,8 @@ sealed partial class DocumentElementConverter
             {
                 DocumentFormat.OpenXml.Wordprocessing.Column column = new DocumentFormat.OpenXml.Wordprocessing.Column();
                 columns.Append(new DocumentFormat.OpenXml.OpenXmlElement[] { column });
-                column.Space = Convert.ToInt32(pageSetup.TextColumns[index].SpaceAfter.agre()).ToString(System.Globalization.CultureInfo.InvariantCulture);
-                column.Width = Convert.ToInt32(pageSetup.TextColumns[index].Width.agre()).ToString(System.Globalization.CultureInfo.InvariantCulture);
+                column.Space = Convert.ToInt32(pageSetup.TextColumns[index].SpaceAfter.ToTwips()).ToString(System.Globalization.CultureInfo.InvariantCulture);
+                column.Width = Convert.ToInt32(pageSetup.TextColumns[index].Width.ToTwips()).ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 

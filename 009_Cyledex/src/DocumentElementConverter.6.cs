@@ -159,7 +159,7 @@ internal sealed partial class DocumentElementConverter
 
             // Inline drawings flow with the text. Every other wrapping style is written as an
             // anchor positioned on the page.
-            if (shapeBase.TextWrappingStyle == TextWrappingStyle.Inline)
+            if (shapeBase.TextWrappingStyle == TextWrappingStyle.InLineWithText)
             {
                 WP.Inline inline = CreateInline(shapeBase);
                 drawing.Inline = inline;
@@ -184,15 +184,15 @@ internal sealed partial class DocumentElementConverter
 
             // Distances and extents are converted to English Metric Units, which is the unit these
             // attributes expect.
-            inline.DistanceFromLeft = (UInt32Value)(uint)shape.DistanceFromText.Left.ToUnitsOf(LengthUnit.EnglishMetricUnit);
-            inline.DistanceFromTop = (UInt32Value)(uint)shape.DistanceFromText.Top.ToUnitsOf(LengthUnit.EnglishMetricUnit);
-            inline.DistanceFromRight = (UInt32Value)(uint)shape.DistanceFromText.Right.ToUnitsOf(LengthUnit.EnglishMetricUnit);
-            inline.DistanceFromBottom = (UInt32Value)(uint)shape.DistanceFromText.Bottom.ToUnitsOf(LengthUnit.EnglishMetricUnit);
+            inline.DistanceFromLeft = (UInt32Value)(uint)shape.DistanceFromText.Left.ToEmu();
+            inline.DistanceFromTop = (UInt32Value)(uint)shape.DistanceFromText.Top.ToEmu();
+            inline.DistanceFromRight = (UInt32Value)(uint)shape.DistanceFromText.Right.ToEmu();
+            inline.DistanceFromBottom = (UInt32Value)(uint)shape.DistanceFromText.Bottom.ToEmu();
 
             inline.Extent = new WP.Extent
             {
-                Cx = (Int64Value)(long)shape.Width.ToUnitsOf(LengthUnit.EnglishMetricUnit),
-                Cy = (Int64Value)(long)shape.Height.ToUnitsOf(LengthUnit.EnglishMetricUnit),
+                Cx = (Int64Value)(long)shape.Width.ToEmu(),
+                Cy = (Int64Value)(long)shape.Height.ToEmu(),
             };
 
             // When an outline is present, its width is reserved on all four sides as effect
@@ -201,10 +201,10 @@ internal sealed partial class DocumentElementConverter
             {
                 inline.EffectExtent = new WP.EffectExtent
                 {
-                    LeftEdge = (Int64Value)(long)outline.Width.ToUnitsOf(LengthUnit.EnglishMetricUnit),
-                    TopEdge = (Int64Value)(long)outline.Width.ToUnitsOf(LengthUnit.EnglishMetricUnit),
-                    RightEdge = (Int64Value)(long)outline.Width.ToUnitsOf(LengthUnit.EnglishMetricUnit),
-                    BottomEdge = (Int64Value)(long)outline.Width.ToUnitsOf(LengthUnit.EnglishMetricUnit),
+                    LeftEdge = (Int64Value)(long)outline.Width.ToEmu(),
+                    TopEdge = (Int64Value)(long)outline.Width.ToEmu(),
+                    RightEdge = (Int64Value)(long)outline.Width.ToEmu(),
+                    BottomEdge = (Int64Value)(long)outline.Width.ToEmu(),
                 };
             }
 

@@ -33,17 +33,17 @@ internal sealed partial class DocumentElementConverter
             // Each distance is cast from long to UInt32. It must lie between 0 and UInt32.MaxValue
             // to survive the cast unchanged, because an unchecked cast wraps a negative or
             // oversized value.
-            anchor.DistanceFromLeft = (UInt32Value) (UInt32) (shape.DistanceFromText.Left.ToLong());
-            anchor.DistanceFromTop = (UInt32Value) (UInt32) (shape.DistanceFromText.Top.ToLong());
-            anchor.DistanceFromRight = (UInt32Value) (UInt32) (shape.DistanceFromText.Right.ToLong());
-            anchor.DistanceFromBottom = (UInt32Value) (UInt32) (shape.DistanceFromText.Bottom.ToLong());
+            anchor.DistanceFromLeft = (UInt32Value) (UInt32) (shape.DistanceFromText.Left.ToEmu());
+            anchor.DistanceFromTop = (UInt32Value) (UInt32) (shape.DistanceFromText.Top.ToEmu());
+            anchor.DistanceFromRight = (UInt32Value) (UInt32) (shape.DistanceFromText.Right.ToEmu());
+            anchor.DistanceFromBottom = (UInt32Value) (UInt32) (shape.DistanceFromText.Bottom.ToEmu());
 
             // Width and height go straight into the extent, so they must already be in the unit
             // that Length.ToLong returns.
             anchor.Extent = new Extent
             {
-                Cx = (Int64Value) (shape.Width.ToLong()),
-                Cy = (Int64Value) (shape.Height.ToLong())
+                Cx = (Int64Value) (shape.Width.ToEmu()),
+                Cy = (Int64Value) (shape.Height.ToEmu())
             };
 
             ShapeOutline outline;
@@ -55,10 +55,10 @@ internal sealed partial class DocumentElementConverter
                 // same on every side.
                 anchor.EffectExtent = new EffectExtent
                 {
-                    LeftEdge = (Int64Value) (outline.Width.ToLong()),
-                    TopEdge = (Int64Value) (outline.Width.ToLong()),
-                    RightEdge = (Int64Value) (outline.Width.ToLong()),
-                    BottomEdge = (Int64Value) (outline.Width.ToLong())
+                    LeftEdge = (Int64Value) (outline.Width.ToEmu()),
+                    TopEdge = (Int64Value) (outline.Width.ToEmu()),
+                    RightEdge = (Int64Value) (outline.Width.ToEmu()),
+                    BottomEdge = (Int64Value) (outline.Width.ToEmu())
                 };
             }
 
@@ -137,7 +137,7 @@ internal sealed partial class DocumentElementConverter
                     // The offset is read as points and converted by Length before being written as
                     // an invariant integer string, so the XML never holds a locale-formatted
                     // number.
-                    horzPosition.PositionOffset = new PositionOffset(((long)(Length.FromPoints(shape.HorizontalPosition.Offset).ToLong())).ToString(CultureInfo.InvariantCulture));
+                    horzPosition.PositionOffset = new PositionOffset(((long)(Length.FromPoints(shape.HorizontalPosition.Offset).ToEmu())).ToString(CultureInfo.InvariantCulture));
                     break;
                 case HorizontalPositionType.PercentageOffset:
                     // Math.Round uses banker's rounding by default, so 2.5 becomes 2 and 3.5
@@ -215,7 +215,7 @@ internal sealed partial class DocumentElementConverter
                 case VerticalPositionType.AbsoluteOffset:
                     // Same points-to-Length conversion as the horizontal offset, written without
                     // culture formatting.
-                    vertPosition.PositionOffset = new PositionOffset(((long)(Length.FromPoints(shape.VerticalPosition.Offset).ToLong())).ToString(CultureInfo.InvariantCulture));
+                    vertPosition.PositionOffset = new PositionOffset(((long)(Length.FromPoints(shape.VerticalPosition.Offset).ToEmu())).ToString(CultureInfo.InvariantCulture));
                     break;
                 case VerticalPositionType.PercentageOffset:
                     // Same rounding rule as the horizontal percentage: a midpoint value goes to

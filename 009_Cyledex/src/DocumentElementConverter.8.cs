@@ -8,6 +8,7 @@ using DocumentFormat.OpenXml.Office2010.Word.DrawingShape;
 using DocumentFormat.OpenXml.Packaging;
 using System;
 using System.IO;
+using System.Linq;
 using DColor = Cyledex.Toolkit.Documents.Color;
 
 internal sealed partial class DocumentElementConverter
@@ -91,7 +92,7 @@ internal sealed partial class DocumentElementConverter
 					// The relationship id has to be taken from the part that owns the image, since
 					// that part holds the relationship.
 					id = this.containerPart.GetIdOfPart(imagePart);
-					imagePart.FeedData(new MemoryStream(picture.ImageData.GetData()));
+					imagePart.FeedData(new MemoryStream(picture.ImageData.GetBytes()));
 				}
 				blip.Embed = id;
 			}
@@ -243,7 +244,7 @@ internal sealed partial class DocumentElementConverter
 			}
 			if (effect.TryGetValue3(OuterShadowEffect.ColorKey, out color) && color != DColor.Empty)
 			{
-				outerShadow.RgbColorModelHex = ColorConverter.ToRgbColorModelHex(color);
+				outerShadow.RgbColorModelHex = new DocumentFormat.OpenXml.Drawing.RgbColorModelHex { Val = color.ToHexNoAlpha() };
 			}
 		}
 		private void ApplyGlow(GlowEffect effect, EffectList effectList)
@@ -251,10 +252,9 @@ internal sealed partial class DocumentElementConverter
 			DocumentFormat.OpenXml.Drawing.Glow glow = new DocumentFormat.OpenXml.Drawing.Glow();
 			effectList.AppendChild<DocumentFormat.OpenXml.Drawing.Glow>(glow);
 			DColor color;
-			// The glow color is read through OuterShadowEffect.ColorKey.
-			if (effect.TryGetValue3(OuterShadowEffect.ColorKey, out color) && color != DColor.Empty)
+			if (effect.TryGetValue3(GlowEffect.ColorKey, out color) && color != DColor.Empty)
 			{
-				glow.RgbColorModelHex = ColorConverter.ToRgbColorModelHex(color);
+				glow.RgbColorModelHex = new DocumentFormat.OpenXml.Drawing.RgbColorModelHex { Val = color.ToHexNoAlpha() };
 			}
 			Cyledex.Toolkit.Documents.Length length;
 			if (effect.TryGetValue3(GlowEffect.SizeKey, out length) && length != Cyledex.Toolkit.Documents.Length.Zero)
@@ -362,6 +362,44 @@ internal sealed partial class DocumentElementConverter
 		/// <summary>
 		/// Only solid and linear gradient brushes are converted. Other brush types return null.
 		/// </summary>
+		/// <summary>
+		/// Writes the shape properties in schema order: the transform (size, rotation, flips), the
+		/// preset geometry (a rectangle when the shape has none), the fill, the outline and the
+		/// effects.
+		/// </summary>
+		private void ApplyShapeProperties(ShapeBase shape, OpenXmlCompositeElement shapeProperties)
+		{
+			DocumentFormat.OpenXml.Drawing.Transform2D transform = new DocumentFormat.OpenXml.Drawing.Transform2D(new Offset { X = 0, Y = 0 }, new Extents { Cx = shape.Width.ToEmu(), Cy = shape.Height.ToEmu() });
+			if (shape.Rotation != 0)
+				transform.Rotation = (int)(shape.Rotation * 60000);
+			if (shape.FlipOrientation == FlipOrientation.Horizontal || shape.FlipOrientation == FlipOrientation.Both)
+				transform.HorizontalFlip = true;
+			if (shape.FlipOrientation == FlipOrientation.Vertical || shape.FlipOrientation == FlipOrientation.Both)
+				transform.VerticalFlip = true;
+			shapeProperties.AppendChild(transform);
+			string preset = shape is Cyledex.Toolkit.Documents.Shapes.Shape geometryShape
+				? typeof(GeometryType).GetField(geometryShape.GeometryType.ToString()).GetCustomAttributes(false).OfType<GeometryNameAttribute>().FirstOrDefault()?.DefinitionFileName
+				: null;
+			shapeProperties.AppendChild(new PresetGeometry(new AdjustValueList()) { Preset = new ShapeTypeValues(preset ?? "rect") });
+			if (shape.TryGetValue3(ShapeBase.FillProperty, out Brush fill) && fill != null && this.BuildFill(fill) is OpenXmlElement fillElement)
+				shapeProperties.AppendChild(fillElement);
+			if (shape.TryGetValue3(ShapeBase.OutlineProperty, out ShapeOutline outline) && outline != null)
+			{
+				DocumentFormat.OpenXml.Drawing.Outline line = new DocumentFormat.OpenXml.Drawing.Outline { Width = outline.Width.ToEmu() };
+				line.AppendChild(outline.Brush != null && this.BuildFill(outline.Brush) is OpenXmlElement lineFill ? lineFill : new NoFill());
+				shapeProperties.AppendChild(line);
+			}
+			if (shape.TryGetValue3(ShapeBase.EffectsProperty, out ShapeEffects effects) && effects != null && (effects.OuterShadow != null || effects.Glow != null))
+			{
+				EffectList effectList = new EffectList();
+				if (effects.Glow != null)
+					this.ApplyGlow(effects.Glow, effectList);
+				if (effects.OuterShadow != null)
+					this.ApplyOuterShadow(effects.OuterShadow, effectList);
+				shapeProperties.AppendChild(effectList);
+			}
+		}
+
 		private OpenXmlElement BuildFill(Brush brush)
 		{
 			if (brush is SolidColorBrush)
@@ -371,7 +409,7 @@ internal sealed partial class DocumentElementConverter
 				{
 					RgbColorModelHex = new RgbColorModelHex
 					{
-						Val = (HexBinaryValue)solidColorBrush.Color.ToHex()
+						Val = (HexBinaryValue)solidColorBrush.Color.ToHexNoAlpha()
 					}
 				};
 			}
@@ -386,7 +424,7 @@ internal sealed partial class DocumentElementConverter
 					DocumentFormat.OpenXml.Drawing.GradientStop stop = new DocumentFormat.OpenXml.Drawing.GradientStop();
 					stop.RgbColorModelHex = new RgbColorModelHex
 					{
-						Val = (HexBinaryValue)gradientStop.Color.ToHex()
+						Val = (HexBinaryValue)gradientStop.Color.ToHexNoAlpha()
 					};
 					// The stop offset runs 0..1 and the position is in thousandths of a percent,
 					// so 0.5 becomes 50000.

@@ -114,12 +114,12 @@ internal sealed partial class DocumentElementConverter
       // ParagraphProperties is created only when there is something to put in it, so a plain
       // paragraph is written without an empty pPr.
       if (element.TryGetValue3(Paragraph.ParagraphFormatProperty, out paragraphFormat) && paragraphFormat != null)
-        openXmlParagraph.ParagraphProperties = owner.ConvertParagraphFormat(paragraphFormat);
+        openXmlParagraph.ParagraphProperties = owner.BuildParagraphProperties<ParagraphProperties>(paragraphFormat);
 
       CharacterFormat markerFormat;
-      if (element.TryGetValue3(Paragraph.MarkerFormatProperty, out markerFormat) && markerFormat != null)
+      if (element.TryGetValue3(Paragraph.ParagraphMarkCharacterFormatProperty, out markerFormat) && markerFormat != null)
       {
-        var openXmlMarkerCharFormat = owner.ConvertMarkerCharacterFormat(markerFormat);
+        var openXmlMarkerCharFormat = owner.BuildRunProperties<ParagraphMarkRunProperties>(markerFormat);
         if (openXmlMarkerCharFormat != null)
         {
           // Marker formatting and the style id may each be the first thing needing pPr, so both
@@ -158,7 +158,7 @@ internal sealed partial class DocumentElementConverter
 
       CharacterFormat characterFormat;
       if (element.TryGetValue3(Run.CharacterFormatProperty, out characterFormat) && characterFormat != null)
-        openXmlRun.RunProperties = owner.ConvertCharacterFormat(element.CharacterFormat);
+        openXmlRun.RunProperties = owner.BuildRunProperties<RunProperties>(element.CharacterFormat);
 
       // The run style is added even when no character format was set, creating rPr on demand.
       if (element.Style != null)
@@ -282,23 +282,23 @@ internal sealed partial class DocumentElementConverter
         fieldData.AppendChild(openXmlTextInput);
 
         // An explicitly set but empty default text is skipped as well.
-        if (textInput.IsValueSet(TextInput.TextPropertyKey) && !string.IsNullOrEmpty(textInput.Text))
+        if (textInput.IsValueSet(TextInput.TextProperty) && !string.IsNullOrEmpty(textInput.Text))
         {
           var text = new DefaultTextBoxFormFieldString { Val = textInput.Text };
           openXmlTextInput.AppendChild(text);
         }
-        if (textInput.IsValueSet(TextInput.FormatPropertyKey))
+        if (textInput.IsValueSet(TextInput.FormatProperty))
         {
           var format = new DocumentFormat.OpenXml.Wordprocessing.Format { Val = textInput.Format };
           openXmlTextInput.AppendChild(format);
         }
-        if (textInput.IsValueSet(TextInput.MaxLengthPropertyKey))
+        if (textInput.IsValueSet(TextInput.MaxLengthProperty))
         {
           // The maximum length is narrowed to a 16-bit value to fit the element's type.
           var maxLength = new DocumentFormat.OpenXml.Wordprocessing.MaxLength() { Val = (Int16)textInput.MaxLength };
           openXmlTextInput.AppendChild(maxLength);
         }
-        if (textInput.IsValueSet(TextInput.TypePropertyKey))
+        if (textInput.IsValueSet(TextInput.TypeProperty))
         {
           // Type values with no case here write no type element.
           switch (textInput.Type)

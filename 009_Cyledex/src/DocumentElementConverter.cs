@@ -78,12 +78,12 @@ internal sealed partial class DocumentElementConverter {
     /// the main part.
     /// </summary>
     void WriteBackground() {
-        if (document.TryGetValue3(Cyledex.Toolkit.Documents.Document.BackgroundFormatProperty, out Brush background)) {
+        if (document.TryGetValue3(Cyledex.Toolkit.Documents.Document.BackgroundProperty, out Brush background)) {
             var colorObj = GetBrushColor(background);
             // A transparent or empty color writes no background element.
             if (!colorObj.IsTransparent() && !colorObj.IsEmpty) {
                 var documentBackground = new DocumentBackground {
-                    Color = colorObj.ToDisplayString()
+                    Color = colorObj.ToHexNoAlpha()
                 };
 
                 // The background is appended after the body, as a child of the document element.
@@ -145,8 +145,8 @@ internal sealed partial class DocumentElementConverter {
         // The document defaults come from the default character and paragraph formats, and named
         // styles build on them.
         styles.DocDefaults = new DocDefaults() {
-            RunPropertiesDefault = new RunPropertiesDefault() { RunPropertiesBaseStyle = WriteCharacterFormat(document.DefaultCharacterFormat) },
-            ParagraphPropertiesDefault = new ParagraphPropertiesDefault() { ParagraphPropertiesBaseStyle = WriteParagraphFormat(document.DefaultParagraphFormat) }
+            RunPropertiesDefault = new RunPropertiesDefault() { RunPropertiesBaseStyle = BuildRunProperties<RunPropertiesBaseStyle>(document.DefaultCharacterFormat) },
+            ParagraphPropertiesDefault = new ParagraphPropertiesDefault() { ParagraphPropertiesBaseStyle = BuildParagraphProperties<ParagraphPropertiesBaseStyle>(document.DefaultParagraphFormat) }
         };
 
         // Ids must exist for every style before any style is written, because BasedOn and
@@ -195,8 +195,8 @@ internal sealed partial class DocumentElementConverter {
 
         if (docStyle is CharacterStyle characterStyle) {
             style.Type = StyleValues.Character;
-            if (characterStyle.IsValueSet(CharacterStyle.CharacterFormatProperty))
-                style.StyleRunProperties = WriteStyleCharacterFormat(characterStyle.CharacterFormat);
+            if (characterStyle.IsValueSet(Cyledex.Toolkit.Documents.Style.BaseFormat))
+                style.StyleRunProperties = BuildRunProperties<StyleRunProperties>(characterStyle.CharacterFormat);
 
             if (docStyle == document.DefaultCharacterStyle)
                 style.Default = true;
@@ -208,10 +208,10 @@ internal sealed partial class DocumentElementConverter {
         else if (docStyle is ParagraphStyle paragraphStyle) {
             style.Type = StyleValues.Paragraph;
             if (docStyle.IsValueSet(ParagraphStyle.CharacterFormatProperty))
-                style.StyleRunProperties = WriteStyleCharacterFormat(paragraphStyle.CharacterFormat);
+                style.StyleRunProperties = BuildRunProperties<StyleRunProperties>(paragraphStyle.CharacterFormat);
 
             if (docStyle.IsValueSet(ParagraphStyle.ParagraphFormatProperty))
-                style.StyleParagraphProperties = WriteStyleParagraphFormat(paragraphStyle.ParagraphFormat);
+                style.StyleParagraphProperties = BuildParagraphProperties<StyleParagraphProperties>(paragraphStyle.ParagraphFormat);
 
             if (docStyle == document.DefaultParagraphStyle)
                 style.Default = true;
@@ -223,10 +223,10 @@ internal sealed partial class DocumentElementConverter {
         else if (docStyle is TableStyle tableStyle) {
             style.Type = StyleValues.Table;
             if (docStyle.IsValueSet(TableStyle.CharacterFormatProperty))
-                style.StyleRunProperties = WriteStyleCharacterFormat(tableStyle.CharacterFormat);
+                style.StyleRunProperties = BuildRunProperties<StyleRunProperties>(tableStyle.CharacterFormat);
 
             if (docStyle.IsValueSet(TableStyle.ParagraphFormatProperty))
-                style.StyleParagraphProperties = WriteStyleParagraphFormat(tableStyle.ParagraphFormat);
+                style.StyleParagraphProperties = BuildParagraphProperties<StyleParagraphProperties>(tableStyle.ParagraphFormat);
 
             if (docStyle.IsValueSet(TableStyle.TableFormatProperty))
                 style.StyleTableProperties = CreateStyleTableProperties(tableStyle.TableFormat);
@@ -318,10 +318,10 @@ internal sealed partial class DocumentElementConverter {
         // Unlike the other formats, run properties here use the full character-format writer, not
         // the style variant.
         if (docConditionalFormatting.TryGetValue3(TableStyleConditionalFormatting.CharacterFormatProperty, out CharacterFormat characterFormat) && characterFormat != null)
-            tableStyleProperties.RunPropertiesBaseStyle = WriteCharacterFormat(characterFormat);
+            tableStyleProperties.RunPropertiesBaseStyle = BuildRunProperties<RunPropertiesBaseStyle>(characterFormat);
 
         if (docConditionalFormatting.TryGetValue3(TableStyleConditionalFormatting.ParagraphFormatProperty, out ParagraphFormat paragraphFormat) && paragraphFormat != null)
-            tableStyleProperties.StyleParagraphProperties = WriteStyleParagraphFormat(paragraphFormat);
+            tableStyleProperties.StyleParagraphProperties = BuildParagraphProperties<StyleParagraphProperties>(paragraphFormat);
 
         if (docConditionalFormatting.TryGetValue3(TableStyleConditionalFormatting.TableFormatProperty, out TableFormat tableFormat) && tableFormat != null)
             tableStyleProperties.TableStyleConditionalFormattingTableProperties = CreateConditionalTableProperties(tableFormat);
@@ -343,6 +343,96 @@ internal sealed partial class DocumentElementConverter {
     }
 
     #region Format conversions
+    /// <summary>
+    /// The run properties of a character format in an element of type T (rPr, a style's rPr, the
+    /// defaults' rPr, a list level's rPr or a paragraph mark's rPr). Only set values are written,
+    /// so unset ones keep coming from styles; children go in schema order. Null when nothing is
+    /// set.
+    /// </summary>
+    internal T BuildRunProperties<T>(CharacterFormat format) where T : OpenXmlCompositeElement, new() {
+        T properties = new T();
+        AddChildren(properties,
+            CreateRunFonts(format),
+            format.TryGetValue3(CharacterFormat.BoldProperty, out bool bold) ? new Bold { Val = bold } : null,
+            format.TryGetValue3(CharacterFormat.BoldProperty, out bool boldCs) ? new BoldComplexScript { Val = boldCs } : null,
+            format.TryGetValue3(CharacterFormat.ItalicProperty, out bool italic) ? new Italic { Val = italic } : null,
+            format.TryGetValue3(CharacterFormat.ItalicProperty, out bool italicCs) ? new ItalicComplexScript { Val = italicCs } : null,
+            format.TryGetValue3(CharacterFormat.AllCapsProperty, out bool caps) ? new Caps { Val = caps } : null,
+            format.TryGetValue3(CharacterFormat.SmallCapsProperty, out bool smallCaps) ? new SmallCaps { Val = smallCaps } : null,
+            format.TryGetValue3(CharacterFormat.StrikethroughProperty, out bool strike) ? new Strike { Val = strike } : null,
+            format.TryGetValue3(CharacterFormat.DoubleStrikethroughProperty, out bool doubleStrike) ? new DoubleStrike { Val = doubleStrike } : null,
+            format.TryGetValue3(CharacterFormat.HiddenProperty, out bool hidden) ? new Vanish { Val = hidden } : null,
+            CreateColor(format),
+            CreateSpacing(format),
+            CreateCharacterScale(format),
+            CreateKern(format),
+            CreatePosition(format),
+            CreateFontSize(format),
+            CreateFontSize(format) is FontSize size ? new FontSizeComplexScript { Val = size.Val } : null,
+            CreateUnderline(format),
+            CreateShading(format),
+            CreateVerticalTextAlignment(format),
+            format.TryGetValue3(CharacterFormat.BidiProperty, out bool bidi) ? new RightToLeftText { Val = bidi } : null,
+            CreateLanguages(format));
+        return properties.HasChildren ? properties : null;
+    }
+
+    /// <summary>
+    /// The paragraph properties of a paragraph format in an element of type T (pPr, a style's
+    /// pPr, the defaults' pPr or a list level's pPr), the same way as the run properties.
+    /// </summary>
+    internal T BuildParagraphProperties<T>(ParagraphFormat format) where T : OpenXmlCompositeElement, new() {
+        T properties = new T();
+        SpacingBetweenLines spacing = null;
+        if (format.TryGetValue3(ParagraphFormat.SpaceBeforeProperty, out Length before))
+            (spacing = spacing ?? new SpacingBetweenLines()).Before = before.ToTwips().ToString(CultureInfo.InvariantCulture);
+        if (format.TryGetValue3(ParagraphFormat.SpaceAfterProperty, out Length after))
+            (spacing = spacing ?? new SpacingBetweenLines()).After = after.ToTwips().ToString(CultureInfo.InvariantCulture);
+        if (format.TryGetValue3(ParagraphFormat.LineSpacingProperty, out LineSpacing lineSpacing)) {
+            spacing = spacing ?? new SpacingBetweenLines();
+            // Multiples are written in 240ths of a line, the other rules in twips.
+            spacing.Line = (lineSpacing.Rule == LineSpacingRule.Multiple ? (int)(lineSpacing.Value * 240) : Length.FromPoints(lineSpacing.Value).ToTwips()).ToString(CultureInfo.InvariantCulture);
+            spacing.LineRule = lineSpacing.Rule == LineSpacingRule.AtLeast ? LineSpacingRuleValues.AtLeast : lineSpacing.Rule == LineSpacingRule.Exactly ? LineSpacingRuleValues.Exact : LineSpacingRuleValues.Auto;
+        }
+        Indentation indentation = null;
+        if (format.TryGetValue3(ParagraphFormat.LeftIndentProperty, out Length left))
+            (indentation = indentation ?? new Indentation()).Left = left.ToTwips().ToString(CultureInfo.InvariantCulture);
+        if (format.TryGetValue3(ParagraphFormat.RightIndentProperty, out Length right))
+            (indentation = indentation ?? new Indentation()).Right = right.ToTwips().ToString(CultureInfo.InvariantCulture);
+        if (format.TryGetValue3(ParagraphFormat.FirstLineIndentProperty, out Length firstLine)) {
+            indentation = indentation ?? new Indentation();
+            // A negative first-line offset is a hanging indent.
+            if (firstLine < Length.Zero)
+                indentation.Hanging = (-firstLine).ToTwips().ToString(CultureInfo.InvariantCulture);
+            else
+                indentation.FirstLine = firstLine.ToTwips().ToString(CultureInfo.InvariantCulture);
+        }
+        AddChildren(properties,
+            format.TryGetValue3(ParagraphFormat.KeepWithNextProperty, out bool keepNext) ? new KeepNext { Val = keepNext } : null,
+            format.TryGetValue3(ParagraphFormat.KeepLinesTogetherProperty, out bool keepLines) ? new KeepLines { Val = keepLines } : null,
+            format.TryGetValue3(ParagraphFormat.PageBreakBeforeProperty, out bool pageBreak) ? new PageBreakBefore { Val = pageBreak } : null,
+            format.TryGetValue3(ParagraphFormat.WidowControlProperty, out bool widow) ? new WidowControl { Val = widow } : null,
+            CreateNumberingProperties(format),
+            CreateParagraphBorders(format),
+            CreateParagraphShading(format),
+            CreateTabs(format),
+            format.TryGetValue3(ParagraphFormat.RightToLeftProperty, out bool rightToLeft) ? new BiDi { Val = rightToLeft } : null,
+            spacing,
+            indentation,
+            format.TryGetValue3(ParagraphFormat.NoSpaceBetweenParagraphsOfSameStyleProperty, out bool contextual) ? new ContextualSpacing { Val = contextual } : null,
+            format.TryGetValue3(ParagraphFormat.MirrorIndentsProperty, out bool mirror) ? new MirrorIndents { Val = mirror } : null,
+            CreateJustification(format),
+            CreateOutlineLevel(format));
+        return properties.HasChildren ? properties : null;
+    }
+
+    private static void AddChildren(OpenXmlCompositeElement parent, params OpenXmlElement[] children) {
+        foreach (OpenXmlElement child in children) {
+            if (child != null)
+                parent.AddChild(child, false);
+        }
+    }
+
     CharacterScale CreateCharacterScale(CharacterFormat format) {
         // A missing scale or a scale of exactly 1 writes nothing; a scale of 1.5 is written as 150
         // percent, truncated to an integer.
@@ -358,7 +448,7 @@ internal sealed partial class DocumentElementConverter {
 
         var colorObj = GetBrushColor(brush);
         // Only the foreground color is written; the brush is reduced to a single color first.
-        return new DocumentFormat.OpenXml.Wordprocessing.Color() { Val = colorObj.ToDisplayString() };
+        return new DocumentFormat.OpenXml.Wordprocessing.Color() { Val = colorObj.ToHexNoAlpha() };
     }
 
     Kern CreateKern(CharacterFormat format) {
@@ -424,7 +514,7 @@ internal sealed partial class DocumentElementConverter {
 
         var colorObj = GetBrushColor(brush);
         // The text background is written as a shading fill only, with no pattern value.
-        return new Shading() { Fill = colorObj.ToDisplayString() };
+        return new Shading() { Fill = colorObj.ToHexNoAlpha() };
     }
     #endregion
     #endregion

@@ -44,3 +44,11 @@ internal sealed class DocumentReaderRegistry
 		}
 	}
 }
+
+// Moved here from LayoutContracts.cs: the reader interface of this registry (PDFsharp's image
+// importer, copied); it and its readers (PageCacheLoader, ResultFactory) stay out of the build.
+internal interface IFormatReader
+{
+    ParseResult CreateElement(BufferedStreamReader reader, ColorProfileHolder profile);
+    FormatStyle CreateStyle(StyleDefinition definition);
+}

@@ -1,5 +1,4 @@
 using Cyledex.Toolkit.Reporting.Model.DataSources.DotNetObject.SchemaDescription;
-using static Cyledex.Toolkit.Reporting.Model.DataSources.DotNetObject.SchemaDescription.MemberKind;
 
 internal sealed class DotNetObjectSchemaMember
 {
@@ -57,6 +56,10 @@ internal sealed class DotNetObjectSchemaMember
     {
         memberKind = value;
     }
+
+    /// <summary>A member read back from stored model data (version 1).</summary>
+    public static DotNetObjectSchemaMember ConstructPreParsedNetTypeMemberDefinition(NetTypeManager netTypeManager, string name, int declaredTypeId, MemberKind memberKind)
+        => Create(netTypeManager, name, declaredTypeId, memberKind);
 
     public static DotNetObjectSchemaMember Create(NetTypeManager netTypeManager, string name, int declaredTypeId,
         MemberKind memberKind)

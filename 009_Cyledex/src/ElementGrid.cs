@@ -291,3 +291,28 @@ internal sealed partial class ElementGrid
 		throw new Exception(ResourceStrings2.DecodeString(1197417997));
 	}
 }
+
+// Moved here from LayoutContracts.cs: the interfaces of this (unused) Excel cell grid, which the
+// Excel renderer no longer uses (see Reporting/Excel/Execution/SheetModel.cs).
+internal interface ICellContainer
+{
+    CellAddress2 GetCellRange();
+    CellAddress2 GetRowRange();
+    FormulaContext GetRow();
+    CellAddress GetSheet();
+    ParentCollection GetMode();
+    void SetMode(ParentCollection mode);
+    void SetRowSpan(int first, int last);
+    void SetColumnSpan(int first, int last);
+}
+
+/// <summary>
+/// Combines PositionedItem and ICellContainer; GetRow2 sits alongside the inherited GetRow and
+/// returns the same type.
+/// </summary>
+internal interface IExcelRowSource : PositionedItem, ICellContainer
+{
+    FormulaContext GetRow2();
+    Cyledex.Toolkit.Reporting.Excel.Model.RepeatModeCode GetRepeatMode();
+}
+

@@ -114,14 +114,14 @@ internal static class ElementQueries
   public static bool IsParagraphBlank(Paragraph p, bool excludeBreaks, bool trimWhitespace)
   {
     // The paragraph is blank when no child counts as content. Shapes and form fields always count
-    // as content. Text counts when it is non-empty, or, with trimWhitespace, when TextUtils.sum is
-    // false for its value. Special characters count unless excludeBreaks is set and they are
+    // as content. Text counts when it is non-empty, or, with trimWhitespace, when it holds more than
+    // whitespace. Special characters count unless excludeBreaks is set and they are
     // column or page breaks.
-    return !p.afvu(child =>
+    return !p.Descendants(child =>
     {
       if (child is ShapeBase || child is FormField) return true;
       var text = child as Text;
-      if (text != null) return trimWhitespace ? !TextUtils.sum(text.Value) : !string.IsNullOrEmpty(text.Value);
+      if (text != null) return trimWhitespace ? !string.IsNullOrWhiteSpace(text.Value) : !string.IsNullOrEmpty(text.Value);
       var sp = child as SpecialCharacter;
       if (sp == null) return false;
       return !excludeBreaks || (sp.Type != SpecialCharacterType.ColumnBreak &&

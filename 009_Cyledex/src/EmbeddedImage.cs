@@ -57,9 +57,9 @@ internal sealed class EmbeddedImage
     public void AddRelation(OpenXmlPart data, string local, string relName)
     {
         var entry = new RelationshipEntry();
-        entry.rje(data);
-        entry.rjg(local);
-        entry.rji(relName);
+        entry.SetPart(data);
+        entry.SetRelationshipId(local);
+        entry.SetRelationshipType(relName);
         Relations.Add(entry);
     }
 

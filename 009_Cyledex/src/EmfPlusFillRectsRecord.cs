@@ -93,13 +93,13 @@ internal sealed class EmfPlusFillRectsRecord : BinaryRecord
     {
         // The flags' high byte is checked; bit 6 there (0x4000 of the flags) marks compressed
         // rectangles.
-        return BitOps.GetBit((uint)(Flags >> 8), 6);
+        return BitOps.IsBitSet((uint)(Flags >> 8), 6);
     }
 
     internal static bool CheckExtendedFlag(UInt16 Flags)
     {
         // Bit 7 of the high byte, that is 0x8000 of the flags, is tested here.
-        return BitOps.GetBit((uint)(Flags >> 8), 7);
+        return BitOps.IsBitSet((uint)(Flags >> 8), 7);
     }
 
     public override string ToString()

@@ -147,7 +147,7 @@ internal sealed class FixedDocumentImageBuilder2 : IBuilder
         // The document's own page background takes priority; the option is used only when the
         // document has none. If neither is set, pageColor stays null and GetBrush yields a
         // transparent brush.
-        if (!document.TryGetValue3(Document.CustomPageBackgroundBrush, out Brush pageColor)
+        if (!document.TryGetValue3(Document.BackgroundProperty, out Brush pageColor)
             && (options.DefaultPageBackground != null))
         {
             pageColor = options.DefaultPageBackground;
@@ -744,7 +744,7 @@ internal sealed class FixedDocumentImageBuilder2 : IBuilder
         {
             // The layout point offset shifts y, because GDI+ places text by the top of its cell,
             // not by the baseline.
-            currentPageGraphics.DrawString(text, fnt, brush, new PointF((float)x, (float)(y - font.GetLayoutPointOffset())), stringFormat);
+            currentPageGraphics.DrawString(text, fnt, brush, new PointF((float)x, (float)(y - font.GetVerticalOffset())), stringFormat);
         }
     }
 
@@ -860,7 +860,7 @@ internal sealed class FixedDocumentImageBuilder2 : IBuilder
         {
             Color color = solidColorBrush.Color;
 
-            if (color.IsTransparentColor())
+            if (color.IsTransparent())
             {
                 return new System.Drawing.Pen(System.Drawing.Color.Transparent, (float)borderThickness);
             }
@@ -1141,7 +1141,7 @@ internal sealed class FixedDocumentImageBuilder2 : IBuilder
                     i++;
                 }
 
-                var glyph = font.Typeface.GetFontFile().GlyphTable.GetGlyph(codePoint);
+                var glyph = GlyphTable.Of(font.Typeface).GetGlyph(codePoint);
                 ProcessGlyph(glyph);
                 originX += (float)(font.MeasureStringWidth(char.ConvertFromUtf32(codePoint)) / font.Scaling);
             }

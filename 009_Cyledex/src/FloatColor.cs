@@ -95,11 +95,10 @@ internal struct FloatColor
     /// </summary>
     internal static FloatColor FromHsl(float alpha, float hue, float saturation, float luminance)
     {
-        // The grey path always returns alpha 1 and ignores the alpha argument.
         if (saturation == 0f)
         {
             var level = luminance;
-            return new FloatColor(1, level, level, level);
+            return new FloatColor(alpha, level, level, level);
         }
 
         var v3 = hue / 6f;

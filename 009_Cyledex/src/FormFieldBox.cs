@@ -10,7 +10,7 @@ internal sealed class FormFieldBox : CharacterBox
     public FormFieldBox(FormField formField, CharacterFormat format, Font font)
         : base(formField, null, 0, 0, GetFontSize(format), format, font, font)
     {
-        mrg(mrf() - font.ahty());
+        SetHeight(GetHeight() - font.GetHeight());
     }
 
     private static double GetFontSize(CharacterFormat format)

@@ -7,10 +7,11 @@ internal sealed partial class FormatContext
 	private FlatFormatProvider formatProvider;
 	private Dictionary<Paragraph, string> paragraphTexts;
 	private ElementRange options;
+	private Dictionary<Paragraph, ParagraphFormat> paragraphFormats;
 
 	/// <summary>
-	/// paragraphFormats lives in another part of this partial class. It is created here before the
-	/// setters so that it always exists, even when the arguments are null.
+	/// paragraphFormats is created here before the setters so that it always exists, even when the
+	/// arguments are null.
 	/// </summary>
 	public FormatContext(FlatFormatProvider formatProvider, Dictionary<Paragraph, string> paragraphTexts, ElementRange options)
 	{

@@ -101,7 +101,7 @@ internal sealed class FunctionArgument {
     if (unit.Value == OpenXmlPowerTools.HtmlToWml.CSS.CssUnit.Percent) {
      stringBuilder.Append('%');
     } else {
-     stringBuilder.Append(UnitConverter.acnq(unit.Value));
+     stringBuilder.Append(UnitConverter.FormatUnit(unit.Value));
     }
    }
   }
@@ -147,17 +147,17 @@ internal sealed class FunctionArgument {
   } else if (valueKind == ValueKind.Function) {
    // Names are compared lower-cased. The first name takes exactly three arguments, the second
    // exactly four. Units are not checked here.
-   if ((function.GetName().ToLower().Equals(ResourceStrings2.GetString(1197322404)) && function.GetArguments().kdh().Count == 3) || (function.GetName().ToLower().Equals(ResourceStrings2.GetString(1197322418)) && function.GetArguments().kdh().Count == 4)) {
-    for (int k = 0; k < function.GetArguments().kdh().Count; k++) {
-     if (function.GetArguments().kdh()[k].GetValueKind() != ValueKind.Number) {
+   if ((function.GetName().ToLower().Equals(ResourceStrings2.GetString(1197322404)) && function.GetArguments().GetTerms().Count == 3) || (function.GetName().ToLower().Equals(ResourceStrings2.GetString(1197322418)) && function.GetArguments().GetTerms().Count == 4)) {
+    for (int k = 0; k < function.GetArguments().GetTerms().Count; k++) {
+     if (function.GetArguments().GetTerms()[k].GetValueKind() != ValueKind.Number) {
       return false;
      }
     }
     return true;
    }
-   if ((function.GetName().ToLower().Equals(ResourceStrings2.GetString(1197334328)) && function.GetArguments().kdh().Count == 3) || (function.GetName().ToLower().Equals(ResourceStrings2.GetString(1197322377)) && function.GetArguments().kdh().Count == 4)) {
-    for (int l = 0; l < function.GetArguments().kdh().Count; l++) {
-     if (function.GetArguments().kdh()[l].GetValueKind() != ValueKind.Number) {
+   if ((function.GetName().ToLower().Equals(ResourceStrings2.GetString(1197334328)) && function.GetArguments().GetTerms().Count == 3) || (function.GetName().ToLower().Equals(ResourceStrings2.GetString(1197322377)) && function.GetArguments().GetTerms().Count == 4)) {
+    for (int l = 0; l < function.GetArguments().GetTerms().Count; l++) {
+     if (function.GetArguments().GetTerms()[l].GetValueKind() != ValueKind.Number) {
       return false;
      }
     }
@@ -204,52 +204,52 @@ internal sealed class FunctionArgument {
     hex = valueText;
    }
   } else if (valueKind == ValueKind.Function) {
-   if (function.GetName().ToLower().Equals(ResourceStrings2.GetString(1197322404)) && function.GetArguments().kdh().Count == 3 || function.GetName().ToLower().Equals(ResourceStrings2.GetString(1197322418)) && function.GetArguments().kdh().Count == 4) {
+   if (function.GetName().ToLower().Equals(ResourceStrings2.GetString(1197322404)) && function.GetArguments().GetTerms().Count == 3 || function.GetName().ToLower().Equals(ResourceStrings2.GetString(1197322418)) && function.GetArguments().GetTerms().Count == 4) {
     int red = 0;
     int green = 0;
     int blue = 0;
     // In the four-argument form, the fourth argument must be a Number but is not stored. Any
     // non-Number argument gives Black.
-    for (int i = 0; i < function.GetArguments().kdh().Count; i++) {
-     if (function.GetArguments().kdh()[i].GetValueKind() != ValueKind.Number) {
+    for (int i = 0; i < function.GetArguments().GetTerms().Count; i++) {
+     if (function.GetArguments().GetTerms()[i].GetValueKind() != ValueKind.Number) {
       return Cyledex.Toolkit.Documents.Colors.Black;
      }
      switch (i) {
      case 0:
-      red = ToColorComponent(function.GetArguments().kdh()[i]);
+      red = ToColorComponent(function.GetArguments().GetTerms()[i]);
       break;
      case 1:
-      green = ToColorComponent(function.GetArguments().kdh()[i]);
+      green = ToColorComponent(function.GetArguments().GetTerms()[i]);
       break;
      case 2:
-      blue = ToColorComponent(function.GetArguments().kdh()[i]);
+      blue = ToColorComponent(function.GetArguments().GetTerms()[i]);
       break;
      }
     }
     return Cyledex.Toolkit.Documents.Color.FromRgb((byte)red, (byte)green, (byte)blue);
    }
-   if ((function.GetName().ToLower().Equals(ResourceStrings2.GetString(1197334328)) && function.GetArguments().kdh().Count == 3) || (function.GetName().ToLower().Equals(ResourceStrings2.GetString(1197322377)) && function.GetArguments().kdh().Count == 4)) {
+   if ((function.GetName().ToLower().Equals(ResourceStrings2.GetString(1197334328)) && function.GetArguments().GetTerms().Count == 3) || (function.GetName().ToLower().Equals(ResourceStrings2.GetString(1197322377)) && function.GetArguments().GetTerms().Count == 4)) {
     int hue = 0;
     int saturation = 0;
     int lightness = 0;
-    for (int j = 0; j < function.GetArguments().kdh().Count; j++) {
-     if (function.GetArguments().kdh()[j].GetValueKind() != ValueKind.Number) {
+    for (int j = 0; j < function.GetArguments().GetTerms().Count; j++) {
+     if (function.GetArguments().GetTerms()[j].GetValueKind() != ValueKind.Number) {
       return Cyledex.Toolkit.Documents.Colors.Black;
      }
      switch (j) {
      case 0:
-      hue = ToHueComponent(function.GetArguments().kdh()[j]);
+      hue = ToHueComponent(function.GetArguments().GetTerms()[j]);
       break;
      case 1:
-      saturation = ToColorComponent(function.GetArguments().kdh()[j]);
+      saturation = ToColorComponent(function.GetArguments().GetTerms()[j]);
       break;
      case 2:
-      lightness = ToColorComponent(function.GetArguments().kdh()[j]);
+      lightness = ToColorComponent(function.GetArguments().GetTerms()[j]);
       break;
      }
     }
-    rk hslColor = new rk(hue, saturation, lightness);
-    return hslColor.hys();
+    HslColor hslColor = new HslColor(hue, saturation, lightness);
+    return hslColor.ToColor();
    }
   } else {
    Cyledex.Toolkit.Documents.Color result;

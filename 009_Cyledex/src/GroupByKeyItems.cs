@@ -15,7 +15,7 @@ internal sealed class GroupByKeyItems : ElementWrapper2
         return (GroupElement)GetElement();
     }
 
-    public override IEnumerable<BindingTarget> EnumerateBindingTargets()
+    public override IEnumerable<BindingTarget> GetDependencyTargets()
     {
         // The collection item target always comes first, before any group-by key.
         yield return BindingTarget.ForCollectionItem(GetGroupElement());

@@ -48,29 +48,29 @@ internal sealed class HeaderTable : BinaryRecord2
 	{
 		try
 		{
-			version = reader.fap();
-			fontRevision = reader.fap();
-			checksumAdjustment = reader.fao();
-			magicNumber = reader.fao();
-			flags = reader.fal();
-			unitsPerEm = reader.fal();
-			created = reader.fas();
-			modified = reader.fas();
-			xMin = reader.fak();
-			yMin = reader.fak();
-			xMax = reader.fak();
-			yMax = reader.fak();
-			macStyle = reader.fal();
-			lowestRecPpem = reader.fal();
-			fontDirectionHint = reader.fak();
-			indexToLocFormat = reader.fak();
-			glyphDataFormat = reader.fak();
+			version = reader.ReadInt32();
+			fontRevision = reader.ReadInt32();
+			checksumAdjustment = reader.ReadUInt32();
+			magicNumber = reader.ReadUInt32();
+			flags = reader.ReadUInt16();
+			unitsPerEm = reader.ReadUInt16();
+			created = reader.ReadInt64();
+			modified = reader.ReadInt64();
+			xMin = reader.ReadInt16();
+			yMin = reader.ReadInt16();
+			xMax = reader.ReadInt16();
+			yMax = reader.ReadInt16();
+			macStyle = reader.ReadUInt16();
+			lowestRecPpem = reader.ReadUInt16();
+			fontDirectionHint = reader.ReadInt16();
+			indexToLocFormat = reader.ReadInt16();
+			glyphDataFormat = reader.ReadInt16();
 		}
 		catch (Exception innerException)
 		{
 			// Any read failure, such as a short stream, is rethrown as InvalidOperationException
 			// with the original as inner exception.
-			throw new InvalidOperationException(ErrorMessages.zda(), innerException);
+			throw new InvalidOperationException(ErrorMessages.InvalidTableData(), innerException);
 		}
 	}
 }

@@ -28,7 +28,7 @@ internal sealed class HyperlinkContextProvider : ElementWrapper2
     /// <summary>
     /// Return binding targets.
     /// </summary>
-    public override IEnumerable<BindingTarget> GetBindingTargets()
+    public override IEnumerable<BindingTarget> GetDependencyTargets()
     {
         // The hyperlink itself is always the first target. A data-context target follows only when
         // some ancestor produces a data context.

@@ -11,7 +11,7 @@ internal abstract class IBlock : ModelNode<DocumentObjectPropertyOverride>
     /// Yielded in this order; each check publishes its own error message and returns false when it
     /// fails.
     /// </summary>
-    public override IEnumerable<(string, RuleCheck<DocumentObjectPropertyOverride>)> EnumeratePropertyOverrideRules()
+    public override IEnumerable<(string, RuleCheck<DocumentObjectPropertyOverride>)> GetRules()
     {
         yield return ("TargetResolvedRule", TargetResolvedRule);
         yield return ("TargetPropertyResolvedRule", TargetPropertyResolvedRule);

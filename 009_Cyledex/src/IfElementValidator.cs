@@ -1,3 +1,4 @@
+using Cyledex.Toolkit.Reporting.Model;
 using System.Collections.Generic;
 
 internal sealed class IfElementValidator : ValidationRuleBase<IConditionalElement>
@@ -9,6 +10,6 @@ internal sealed class IfElementValidator : ValidationRuleBase<IConditionalElemen
     protected override IEnumerable<ModelNode<IConditionalElement>> EnumerateElements(ElementContainer container)
     {
         // Yields exactly one item per container, whatever GetNumbering returns.
-        yield return container.GetNumbering();
+        yield return container.GetConditionalRules();
     }
 }

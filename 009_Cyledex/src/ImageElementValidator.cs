@@ -1,3 +1,4 @@
+using Cyledex.Toolkit.Reporting.Model;
 using System.Collections.Generic;
 
 internal sealed class ImageElementValidator :
@@ -15,6 +16,6 @@ internal sealed class ImageElementValidator :
     /// </summary>
     protected override IEnumerable<ModelNode<IImageElement>> EnumerateElements(ElementContainer container)
     {
-        yield return container.GetSettings();
+        yield return container.GetImageRules();
     }
 }

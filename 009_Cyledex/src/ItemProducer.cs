@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 
-        sealed class ItemProducer : ValidationRuleBase<CollectionInputElement>
+internal sealed class ItemProducer : ValidationRuleBase<CollectionInputElement>
         {
             /// <summary>
             /// Always yields exactly one node, created by the given container.
             /// </summary>
             protected override IEnumerable<ModelNode<CollectionInputElement>> EnumerateElements(ElementContainer context)
             {
-                yield return context.CreateNode();
+                yield return context.GetCollectionRules();
             }
         }

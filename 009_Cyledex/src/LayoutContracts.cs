@@ -10,13 +10,13 @@ internal delegate void ItemHandler(GridPoint point);
 
 internal interface ProviderHost
 {
-    BreakScope GetContentKind();
+    BreakScope GetKind();
     int GetIndex();
     CanvasContext GetBounds();
     ProviderHost GetParent();
-    void Merge(Canvas target, Canvas source);
-    Canvas Clip(Canvas canvas);
-    Canvas Render(Canvas canvas, BreakScope scope);
+    void AddChildCanvas(Canvas target, Canvas source);
+    Canvas GetNextCanvas(Canvas canvas);
+    Canvas GetNextCanvas(Canvas canvas, BreakScope scope);
 }
 
 internal interface ResultType
@@ -36,34 +36,6 @@ internal interface ChartElement2
 {
     Cyledex.Toolkit.Documents.Brush Fill { get; }
     Cyledex.Toolkit.Documents.Shapes.ShapeOutline Outline { get; }
-}
-
-internal interface ICellContainer
-{
-    CellAddress2 GetCellRange();
-    CellAddress2 GetRowRange();
-    FormulaContext GetRow();
-    CellAddress GetSheet();
-    ParentCollection GetMode();
-    void SetMode(ParentCollection mode);
-    void SetRowSpan(int first, int last);
-    void SetColumnSpan(int first, int last);
-}
-
-/// <summary>
-/// Combines PositionedItem and ICellContainer; GetRow2 sits alongside the inherited GetRow and
-/// returns the same type.
-/// </summary>
-internal interface IExcelRowSource : PositionedItem, ICellContainer
-{
-    FormulaContext GetRow2();
-    Cyledex.Toolkit.Reporting.Excel.Model.RepeatModeCode GetRepeatMode();
-}
-
-internal interface IFormatReader
-{
-    ParseResult CreateElement(BufferedStreamReader reader, ColorProfileHolder profile);
-    FormatStyle CreateStyle(StyleDefinition definition);
 }
 
 /// <summary>

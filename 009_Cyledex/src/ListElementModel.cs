@@ -17,10 +17,7 @@ internal sealed class ListElementModel :
     {
         get
         {
-            string text = "ListElement";
-            // Falls back to the literal EmptyString when drj() or its akal is null.
-            string description = text + "KingObjectModelTypeName" + (this.drj()?.akal ?? "EmptyString") + "ModelObjectDisplayInfoToolTip2";
-            return new ElementDisplayInfo(text, description);
+            return DataElementDisplayInfo.Get(ElementType.List, GetValueBinding());
         }
     }
 }

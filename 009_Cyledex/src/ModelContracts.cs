@@ -53,8 +53,8 @@ internal interface IBindingFactory
 internal interface IResultOwner : ICopyableElement, INotifyPropertyChanged
 {
     IEnumerable<ResultProvider> GetResultProviders();
-    void Activate();
-    void Deactivate();
+    void ClearResultProviders();
+    void InvalidateResults();
 }
 
 internal interface IDependencySource
@@ -68,8 +68,8 @@ internal interface IDependencySource
 /// </summary>
 internal interface FormatOverride
 {
-    int GetOrdinal();
-    string GetDisplayName();
+    int GetPosition();
+    string GetLabel();
     Type GetPropertyType();
     Type GetDeclaringType();
     PropertyKind GetKind();
@@ -111,17 +111,18 @@ internal interface IBindingSiteOwner
     ResultProvider GetResultProvider();
 }
 
+/// <summary>The rule nodes of each kind of template object (see Validation.cs).</summary>
 internal interface ElementContainer
 {
-    IBlock GetStyles();
-    TextPlaceholderBase GetFontTable();
-    ICursor GetImages();
-    TemplateElementBase GetNumbering();
-    IBinder GetSettings();
-    IValueFormatter GetTheme();
-    IEvaluator GetRelationships();
-    IContextSnapshot GetFootnotes();
-    IScope GetProperties();
+    IBlock GetPropertyOverrideRules();
+    TextPlaceholderBase GetTextPlaceholderRules();
+    ICursor GetBarcodeRules();
+    TemplateElementBase GetConditionalRules();
+    IBinder GetImageRules();
+    IValueFormatter GetSummaryFieldRules();
+    IEvaluator GetFieldRules();
+    IContextSnapshot GetCollectionRules();
+    IScope GetGroupByKeyRules();
 }
 
 internal interface FormulaBase

@@ -6,6 +6,8 @@ using Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization.V1;
 using Cyledex.Toolkit.Reporting.TemplateManagement;
 using Cyledex.Toolkit.Reporting.Word.Model;
 using Cyledex.Xml;
+using Cyledex.Toolkit.Reporting.Word.Model.TemplateModelData;
+using AttachedProperties = Cyledex.Toolkit.Reporting.Word.Model.AttachedProperties;
 
 internal sealed class ModelDataDeserializerV1 :
     ModelDataDeserializer
@@ -21,7 +23,7 @@ internal sealed class ModelDataDeserializerV1 :
     /// Every template read by this deserializer is created as TemplateV1, with the arguments passed
     /// on unchanged.
     /// </summary>
-    protected override TemplateInfo CreateTemplate(
+    protected override ReportTemplate CreateTemplate(
         string templateToken,
         bool isDocumentTemplate,
         ScriptingLanguage scriptingLanguage,
@@ -31,7 +33,7 @@ internal sealed class ModelDataDeserializerV1 :
         Cyledex.Toolkit.Reporting.Data.DataSourcePackage.DataSourcePackage dataSourcePackage,
         UISettings ui)
     { 
-        return new TemplateV1(
+        return new WordReportTemplate(
             templateToken,
             isDocumentTemplate,
             scriptingLanguage,
@@ -104,12 +106,12 @@ internal sealed class ModelDataDeserializerV1 :
         // override unset.
         if (element.TryGetAttributeEnum<WordDocumentObjectCode>(TemplateXmlNames._ELM_VisualFormatOverride_TargetWordObjectType, out var outEnumValue))
         {
-            visualStyleOverride.wad(WordDocumentObjectPropertyProvider.Instance.GetDocumentObjectByCode(outEnumValue));
+            visualStyleOverride.TargetObject = WordDocumentObjectPropertyProvider.Instance.GetDocumentObjectByCode(outEnumValue);
         }
 
         if (element.TryGetAttributeEnum<WordDocumentObjectPropertyCode>(TemplateXmlNames._ELM_VisualFormatOverride_FormatProperty, out var outEnumValue2))
         {
-            visualStyleOverride.waf(WordDocumentObjectPropertyProvider.Instance.GetDocumentObjectPropertyByCode(outEnumValue2));
+            visualStyleOverride.TargetProperty = WordDocumentObjectPropertyProvider.Instance.GetDocumentObjectPropertyByCode(outEnumValue2);
         }
     }
 }

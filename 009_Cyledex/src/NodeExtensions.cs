@@ -15,7 +15,7 @@ internal static class NodeExtensions
         foreach (var node in source)
         {
             yield return node;
-            foreach (var child in node.GetChildren().FlattenNodes())
+            foreach (var child in node.GetProvidersUsing().FlattenNodes())
             {
                 yield return child;
             }
@@ -32,7 +32,7 @@ internal static class NodeExtensions
         var visited = new HashSet<ModelBindingBase>();
         foreach (var node in source)
         {
-            foreach (var child in node.GetChildBindings().DistinctDescendants(visited))
+            foreach (var child in node.GetProvidersUsing().DistinctDescendants(visited))
             {
                 yield return child;
             }
@@ -64,7 +64,7 @@ internal static class NodeExtensions
             }
             visited.Add(node);
             yield return node;
-            foreach (var child in node.GetChildBindings().DistinctDescendants(visited))
+            foreach (var child in node.GetProvidersUsing().DistinctDescendants(visited))
             {
                 yield return child;
             }
@@ -81,7 +81,7 @@ internal static class NodeExtensions
         // points back to it is not returned a second time.
         yield return node;
         visited.Add(node);
-        foreach (var child in node.GetChildBindings().DistinctDescendants(visited))
+        foreach (var child in node.GetProvidersUsing().DistinctDescendants(visited))
         {
             yield return child;
         }

@@ -6,7 +6,7 @@ using Cyledex.Toolkit.Fonts;
 /// Character box that starts at x = 0 and moves by a stored left offset only when ApplyLeftOffset
 /// is called.
 /// </summary>
-internal sealed class OffsetCharacterBox : CharacterBox, IPositionedBox
+internal sealed class OffsetCharacterBox : CharacterBox
 {
     private double leftOffset;
 
@@ -32,6 +32,6 @@ internal sealed class OffsetCharacterBox : CharacterBox, IPositionedBox
 
     public void ApplyLeftOffset()
     {
-        mre(GetLeftOffset());
+        SetWidth(GetLeftOffset());
     }
 }

@@ -137,7 +137,7 @@ internal static class OnOffHelper
         // e.g. "12.5pt" gives 12.5.
         Match m = SCssLengthRx.Match(str);
         if (!m.Success)
-            throw new Exception(string.Format(LocalizableStrings.IllegalRelativeAbsoluteLengthFormat, str));
+            throw new Exception(string.Format(Strings.IllegalRelativeAbsoluteLengthFormat, str));
 
         return Double.Parse(m.Groups["value"].Value, CultureInfo.InvariantCulture);
     }
@@ -244,11 +244,11 @@ internal static class OnOffHelper
                 length = Length.FromPoints(value);
                 break;
             case "px":
-                length = Length.FromPixels(value);
+                length = Length.FromRatioToPoints(value, 96d);
                 break;
             // Units with no case here, such as q and pc, are read as pixels at 96 per inch.
             default:
-                length = Length.FromPixels(value, 96d);
+                length = Length.FromRatioToPoints(value, 96d);
                 break;
         }
 

@@ -95,10 +95,10 @@ internal sealed partial class OpenXmlConverter
 
             // A width that does not parse leaves the frame width unset instead of failing.
             if (frameProperties.Width is { HasValue: true} && TryParseNumber(frameProperties.Width.Value, out var framePropertiesWidth))
-                frame.Width = Length.Twips(framePropertiesWidth);
+                frame.Width = Length.FromTwips(framePropertiesWidth);
 
             if (frameProperties.Height is { HasValue: true })
-                frame.Height = Length.Twips((uint)frameProperties.Height);
+                frame.Height = Length.FromTwips((uint)frameProperties.Height);
 
             // When no wrap value is given, the frame is treated as inline.
             if (frameProperties.Wrap != null && frameProperties.Wrap.HasValue)
@@ -117,7 +117,7 @@ internal sealed partial class OpenXmlConverter
                     frame.TextWrappingStyle = TextWrappingStyle.InLineWithText;
 
                 if (frameProperties.Height is { HasValue: true })
-                    frame.Height = Length.Twips((uint)frameProperties.Height);
+                    frame.Height = Length.FromTwips((uint)frameProperties.Height);
             }
             else
                 frame.TextWrappingStyle = TextWrappingStyle.InLineWithText;
@@ -163,7 +163,7 @@ internal sealed partial class OpenXmlConverter
                 if (!TryParseNumber(frameProperties.X.Value, out var framePropertiesX))
                     framePropertiesX = 0d;
 
-                frame.HorizontalPosition = HorizontalPosition.AbsoluteOffset((Length.Twips(framePropertiesX)), relativeTo);
+                frame.HorizontalPosition = HorizontalPosition.AbsoluteOffset((Length.FromTwips(framePropertiesX)), relativeTo);
             }
 
             VerticalPositionPositioningBase positionRelativeTo;
@@ -217,7 +217,7 @@ internal sealed partial class OpenXmlConverter
                 if (!TryParseNumber(frameProperties.Y.Value, out var framePropertiesY))
                     framePropertiesY = 0d;
 
-                frame.VerticalPosition = VerticalPosition.AbsoluteOffset(Length.Twips(framePropertiesY), positionRelativeTo);
+                frame.VerticalPosition = VerticalPosition.AbsoluteOffset(Length.FromTwips(framePropertiesY), positionRelativeTo);
             }
 
             return frame;
@@ -397,7 +397,7 @@ internal sealed partial class OpenXmlConverter
                     if (!TryParseNumber(ooColumn.Width.Value, out double gridWidth))
                         throw new Exception(string.Format(@"Invalid OOX document: Unsupported table grid column width value: {0}", ooColumn.Width.Value));
 
-                    columnWidth = TableWidth.Fixed(Length.Twips(gridWidth));
+                    columnWidth = TableWidth.Fixed(Length.FromTwips(gridWidth));
                 }
 
                 var tableColumn = new TableColumn(columnWidth);

@@ -172,7 +172,7 @@ internal sealed partial class OpenXmlConverter
                 // The name is the text of the first numeric-value descendant of the series text. A
                 // series text without one leaves the name null.
                 series.Name = System.Linq.Enumerable.FirstOrDefault(seriesText.Descendants<DocumentFormat.OpenXml.Drawing.Charts.NumericValue>())?.Text;
-                Sink.Style.krx().gpn(seriesIndex, series.Name);
+                Sink.Style.GetData().SetSeriesName(seriesIndex, series.Name);
             }
 
             // The series stays on the pending stack only while its shape properties are
@@ -212,7 +212,7 @@ internal sealed partial class OpenXmlConverter
                     string category;
                     category = categoryText;
 
-                    Sink.Style.krx().gpp(categoryIndex, category);
+                    Sink.Style.GetData().SetCategory(categoryIndex, category);
                 }
             }
 
@@ -246,7 +246,7 @@ internal sealed partial class OpenXmlConverter
                     }
                     // Each value is stored under its point and series indices, so a value cell is
                     // addressed by category and series.
-                    Sink.Style.krx().gpr(pointIndex, seriesIndex, value);
+                    Sink.Style.GetData().SetValue(pointIndex, seriesIndex, value);
                 }
             }
         }
@@ -321,7 +321,7 @@ internal sealed partial class OpenXmlConverter
                     // An outline is created only when none is set yet, so settings from an earlier
                     // pass are merged into rather than replaced.
                     if (!series.TryGetValue3(
-                    Cyledex.Toolkit.Documents.Shapes.Charts.Series.aheo, out seriesOutline) || seriesOutline == null)
+                    Cyledex.Toolkit.Documents.Shapes.Charts.Series.OutlineProperty, out seriesOutline) || seriesOutline == null)
                     {
                         series.Outline = new Cyledex.Toolkit.Documents.Shapes.ShapeOutline();
                     }
@@ -441,7 +441,7 @@ internal sealed partial class OpenXmlConverter
                 bool isEmptyFill;
                 // The helper can return a null brush together with isEmptyFill. That pair is
                 // treated as an explicit "no fill", so a null foreground is still assigned.
-                Cyledex.Toolkit.Documents.Brush foreground = Converter.documentHelper.DrawingML.agtv(fillElement, null, out isEmptyFill);
+                Cyledex.Toolkit.Documents.Brush foreground = Converter.documentHelper.DrawingML.CreateFillBrush(fillElement, null, out isEmptyFill);
 
                 if (foreground != null || isEmptyFill)
                 {
@@ -529,7 +529,7 @@ internal sealed partial class OpenXmlConverter
             {
                 case Cyledex.Toolkit.Documents.Shapes.Charts.Series series:
                     if (!series.IsValueSet(
-                    Cyledex.Toolkit.Documents.Shapes.Charts.Series.aheo) || series.Outline == null)
+                    Cyledex.Toolkit.Documents.Shapes.Charts.Series.OutlineProperty) || series.Outline == null)
                     {
                         series.Outline = new Cyledex.Toolkit.Documents.Shapes.ShapeOutline();
                     }
@@ -565,9 +565,9 @@ internal sealed partial class OpenXmlConverter
 
             if (PendingObjects.Peek() is ChartTextElement textElement)
             {
-                if (!textElement.TryGetValue3(ChartTextElement.TextProperty, out TextBlock textBlock) && textBlock == null)
+                if (!textElement.TryGetValue3(ChartTextElement.TextProperty, out Cyledex.Toolkit.Documents.Shapes.Charts.TextBlock textBlock) && textBlock == null)
                 {
-                    textElement.Text = new TextBlock();
+                    textElement.Text = new Cyledex.Toolkit.Documents.Shapes.Charts.TextBlock();
                 }
 
                 textElement.Text.Elements.Add(paragraph);
@@ -752,7 +752,7 @@ internal sealed partial class OpenXmlConverter
                     // the font name.
                     return null;
                 }
-                fontName = Converter.documentHelper.Theme.agtk(themeFont);
+                fontName = Converter.documentHelper.Theme.GetThemeFont(themeFont);
             }
             else
             {
@@ -779,7 +779,7 @@ internal sealed partial class OpenXmlConverter
                 return false;
             }
             bool isEmptyFill;
-            brush = Converter.documentHelper.DrawingML.agtv(fillElement, null, out isEmptyFill);
+            brush = Converter.documentHelper.DrawingML.CreateFillBrush(fillElement, null, out isEmptyFill);
 
             // A null brush counts as success only when the fill was explicitly empty. That lets
             // "no fill" override an inherited fill.
@@ -827,8 +827,6 @@ internal sealed partial class OpenXmlConverter
     private sealed partial class ListResolver
     {
         private OpenXmlConverter converter;
-
-        private System.Collections.Generic.Dictionary<string, DocumentFormat.OpenXml.Vml.Shapetype> shapeTypes;
 
         public ListResolver(OpenXmlConverter owner)
         {

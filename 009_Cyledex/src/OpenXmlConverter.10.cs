@@ -15,6 +15,8 @@ using Run = Cyledex.Toolkit.Documents.Run;
 using Text = Cyledex.Toolkit.Documents.Text;
 using TableCell = Cyledex.Toolkit.Documents.Tables.TableCell;
 using TableRow = Cyledex.Toolkit.Documents.Tables.TableRow;
+using Paragraph = Cyledex.Toolkit.Documents.Paragraph;
+using Table = Cyledex.Toolkit.Documents.Tables.Table;
 
 internal sealed partial class OpenXmlConverter
 {
@@ -116,6 +118,79 @@ internal sealed partial class OpenXmlConverter
             _cellElement.TableCellFormat = owner.ConvertCellFormat(a);
         }
 
+        /// <summary>
+        /// A begin character adds a field start and converts its children (form field data) with
+        /// the start open; separate and end add the matching markers.
+        /// </summary>
+        private void ImportFieldChar(DocumentFormat.OpenXml.Wordprocessing.FieldChar a)
+        {
+            FieldCharValues type = a.FieldCharType != null && a.FieldCharType.HasValue ? a.FieldCharType.Value : FieldCharValues.Begin;
+            if (type == FieldCharValues.Begin)
+            {
+                FieldStart _start = new FieldStart();
+                if (a.FieldLock != null && a.FieldLock.HasValue && a.FieldLock.Value)
+                    _start.IsLocked = true;
+                collectionStack.Peek().Add(_start);
+                ConvertChildren(a.ChildElements, _start);
+            }
+            else if (type == FieldCharValues.Separate)
+                collectionStack.Peek().Add(new FieldSeparator());
+            else
+                collectionStack.Peek().Add(new FieldEnd());
+        }
+
+        /// <summary>
+        /// Applies pPr to the paragraph being built: its format, style and paragraph mark format.
+        /// A frame moves the paragraph into a frame in its place; a sectPr ends the section.
+        /// </summary>
+        private void ImportParagraphProperties(ParagraphProperties a)
+        {
+            Paragraph _paragraph = elementStack.Count > 0 ? (elementStack.Peek() as Paragraph) : null;
+            if (_paragraph == null) return;
+
+            _paragraph.ParagraphFormat = owner.ReadParagraphFormat(a);
+            if (a.ParagraphStyleId != null && a.ParagraphStyleId.Val != null && a.ParagraphStyleId.Val.HasValue)
+                _paragraph.Style = owner.GetStyle<ParagraphStyle>(a.ParagraphStyleId.Val.Value);
+            if (a.ParagraphMarkRunProperties != null)
+                _paragraph.ParagraphMarkCharacterFormat = owner.CreateCharacterFormat(a.ParagraphMarkRunProperties);
+            if (a.FrameProperties != null)
+            {
+                ElementCollection _list = (ElementCollection)_paragraph.GetParentList();
+                int _index = _list.IndexOf(_paragraph);
+                _list.RemoveAt(_index);
+                _list.Insert(_index, CreateFrame(a.FrameProperties, _paragraph));
+            }
+            if (a.SectionProperties != null)
+                ImportSectionProperties(a.SectionProperties);
+        }
+
+        /// <summary>
+        /// Applies rPr to the run being built: its format and character style.
+        /// </summary>
+        private void ImportRunProperties(RunProperties a)
+        {
+            Run _run = elementStack.Count > 0 ? (elementStack.Peek() as Run) : null;
+            if (_run == null) return;
+
+            _run.CharacterFormat = owner.CreateCharacterFormat(a);
+            if (a.RunStyle != null && a.RunStyle.Val != null && a.RunStyle.Val.HasValue)
+                _run.Style = owner.GetStyle<CharacterStyle>(a.RunStyle.Val.Value);
+        }
+
+        /// <summary>
+        /// Applies tblPr to the table being built: its format, style and the style areas in use.
+        /// </summary>
+        private void ImportTableProperties(TableProperties a)
+        {
+            Table _table = elementStack.Count > 0 ? (elementStack.Peek() as Table) : null;
+            if (_table == null) return;
+
+            _table.TableFormat = owner.ReadTableFormat(a);
+            if (a.TableStyle != null && a.TableStyle.Val != null && a.TableStyle.Val.HasValue)
+                _table.Style = owner.GetStyle<Cyledex.Toolkit.Documents.Tables.TableStyle>(a.TableStyle.Val.Value);
+            _table.ConditionalFormattingUsage = owner.ConvertConditionalFormatting(a.TableLook);
+        }
+
         private void ImportSectionProperties(SectionProperties a)
         {
             owner.ApplySectionProperties(CurrentSection, a);
@@ -147,7 +222,7 @@ internal sealed partial class OpenXmlConverter
 
             // The new run copies the old run's formatting, so the symbol keeps its look apart from
             // the font.
-            if (_oldRun.TryGetValue3<CharacterFormat>(Run.FormatProperty, out CharacterFormat _format))
+            if (_oldRun.TryGetValue3<CharacterFormat>(Run.CharacterFormatProperty, out CharacterFormat _format))
             {
                 _run.CharacterFormat = (CharacterFormat)_format.Clone();
             }
@@ -375,7 +450,7 @@ internal sealed partial class OpenXmlConverter
         {
             Cyledex.Toolkit.Documents.Fields.TextInput formField = new Cyledex.Toolkit.Documents.Fields.TextInput();
 
-            Format _f = a.GetFirstChild<Format>();
+            DocumentFormat.OpenXml.Wordprocessing.Format _f = a.GetFirstChild<DocumentFormat.OpenXml.Wordprocessing.Format>();
             if (_f != null && _f.Val != null && _f.Val.HasValue)
             {
                 formField.Format = _f.Val.Value;

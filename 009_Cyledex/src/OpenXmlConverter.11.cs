@@ -72,19 +72,19 @@ internal sealed partial class OpenXmlConverter
 				string[] array = b.Inset.Value.Split(new char[1] { ',' });
 				if (array.Length == 4)
 				{
-					if (OnOffHelper.acov(array[0], ResourceStrings2.DecodeString(1197460695), out var result))
+					if (OnOffHelper.TryParseLength(array[0], ResourceStrings2.DecodeString(1197460695), out var result))
 					{
 						length = result;
 					}
-					if (OnOffHelper.acov(array[1], ResourceStrings2.DecodeString(1197460695), out result))
+					if (OnOffHelper.TryParseLength(array[1], ResourceStrings2.DecodeString(1197460695), out result))
 					{
 						length2 = result;
 					}
-					if (OnOffHelper.acov(array[2], ResourceStrings2.DecodeString(1197460695), out result))
+					if (OnOffHelper.TryParseLength(array[2], ResourceStrings2.DecodeString(1197460695), out result))
 					{
 						length3 = result;
 					}
-					if (OnOffHelper.acov(array[3], ResourceStrings2.DecodeString(1197460695), out result))
+					if (OnOffHelper.TryParseLength(array[3], ResourceStrings2.DecodeString(1197460695), out result))
 					{
 						length4 = result;
 					}
@@ -111,7 +111,7 @@ internal sealed partial class OpenXmlConverter
 			OuterShadowEffect outerShadowEffect = new OuterShadowEffect();
 			if (firstChild.Color != null && firstChild.Color.HasValue)
 			{
-				outerShadowEffect.Color = OnOffHelper.acou(firstChild.Color.Value);
+				outerShadowEffect.Color = OnOffHelper.ParseColor(firstChild.Color.Value);
 			}
 			else
 			{
@@ -136,11 +136,11 @@ internal sealed partial class OpenXmlConverter
 				{
 					return;
 				}
-				if (!OnOffHelper.acov(array[0], ResourceStrings2.DecodeString(1197378304), out var result2))
+				if (!OnOffHelper.TryParseLength(array[0], ResourceStrings2.DecodeString(1197378304), out var result2))
 				{
 					return;
 				}
-				if (!OnOffHelper.acov(array[1], ResourceStrings2.DecodeString(1197378304), out var result3))
+				if (!OnOffHelper.TryParseLength(array[1], ResourceStrings2.DecodeString(1197378304), out var result3))
 				{
 					return;
 				}

@@ -27,15 +27,15 @@ internal sealed partial class OpenXmlConverter
 		if (shading != null)
 			format.Background = this.ReadColor(shading.Fill, shading.ThemeFill, shading.ThemeFillShade, shading.ThemeTint, Colors.Transparent, Colors.Transparent);
 
-		var bold = run.GetFirstChild<Bold>().ToNullable();
+		var bold = OnOffHelper.OnOffTypeToNullableBool(run.GetFirstChild<Bold>());
 		if (bold != null)
 			format.Bold = bold.Value;
 
-		var allCaps = run.GetFirstChild<Caps>().ToNullable();
+		var allCaps = OnOffHelper.OnOffTypeToNullableBool(run.GetFirstChild<Caps>());
 		if (allCaps != null)
 			format.AllCaps = allCaps.Value;
 
-		var doubleStrike = run.GetFirstChild<DoubleStrike>().ToNullable();
+		var doubleStrike = OnOffHelper.OnOffTypeToNullableBool(run.GetFirstChild<DoubleStrike>());
 		if (doubleStrike != null)
 			format.DoubleStrikethrough = doubleStrike.Value;
 
@@ -61,7 +61,7 @@ internal sealed partial class OpenXmlConverter
 				format.Font.FontNameOther = this.ResolveFontName(runFonts.HighAnsi, runFonts.HighAnsiTheme);
 		}
 
-		var hidden = run.GetFirstChild<Vanish>().ToNullable();
+		var hidden = OnOffHelper.OnOffTypeToNullableBool(run.GetFirstChild<Vanish>());
 		if (hidden != null)
 			format.Hidden = hidden.Value;
 
@@ -69,13 +69,13 @@ internal sealed partial class OpenXmlConverter
 		if (highlight != null && highlight.Val != null && highlight.Val.HasValue)
 			format.Highlight = this.ConvertHighlightBrush(highlight.Val.Value);
 
-		var italic = run.GetFirstChild<Italic>().ToNullable();
+		var italic = OnOffHelper.OnOffTypeToNullableBool(run.GetFirstChild<Italic>());
 		if (italic != null)
 			format.Italic = italic.Value;
 
 		var kerning = run.GetFirstChild<Kern>();
 		if (kerning != null && kerning.Val?.Value != null)
-			format.Kerning = Length.AsHalfPoints(kerning.Val.Value).Points;
+			format.Kerning = Length.FromHalfPoints(kerning.Val.Value).Points;
 
 		var language = run.GetFirstChild<Languages>();
 		// The "x-none" tag is never looked up; an unknown or malformed tag makes GetCultureInfo
@@ -90,10 +90,10 @@ internal sealed partial class OpenXmlConverter
 			double offset;
 			// Unlike the other properties, an unparsable position value aborts the whole
 			// conversion with an exception rather than being skipped.
-			if (!this.TryParseNumber(verticalOffset.Val.Value, out offset))
-				throw new Exception(string.Format(Res.TextMessageCharacterHasInvalidVerticalPositionValue, verticalOffset.Val.Value));
+			if (!TryParseNumber(verticalOffset.Val.Value, out offset))
+				throw new Exception(string.Format(Strings.TextMessageCharacterHasInvalidVerticalPositionValue, verticalOffset.Val.Value));
 
-			format.VerticalOffset = Length.AsHalfPoints(offset);
+			format.VerticalOffset = Length.FromHalfPoints(offset);
 		}
 
 		var scaling = run.GetFirstChild<CharacterScale>();
@@ -104,24 +104,24 @@ internal sealed partial class OpenXmlConverter
 		if (fontSize != null && fontSize.Val != null && fontSize.Val.HasValue)
 		{
 			double valueHps;
-			if (!this.TryParseNumber(fontSize.Val.Value, out valueHps))
-				throw new Exception(string.Format(Res.TextMessageCharacterHasInvalidFontSizeValue, fontSize.Val.Value));
+			if (!TryParseNumber(fontSize.Val.Value, out valueHps))
+				throw new Exception(string.Format(Strings.TextMessageCharacterHasInvalidFontSizeValue, fontSize.Val.Value));
 
 			// Fractional half-point sizes are truncated toward zero before conversion, so a parsed
 			// 23.7 becomes 23 half-points, which is 11.5 pt.
 			valueHps = (int)valueHps;
-			format.FontSize = Length.AsHalfPoints(valueHps).Points;
+			format.FontSize = Length.FromHalfPoints(valueHps).Points;
 		}
 
-		var smallCaps = run.GetFirstChild<SmallCaps>().ToNullable();
+		var smallCaps = OnOffHelper.OnOffTypeToNullableBool(run.GetFirstChild<SmallCaps>());
 		if (smallCaps != null)
 			format.SmallCaps = smallCaps.Value;
 
 		var spacing = run.GetFirstChild<Spacing>();
 		if (spacing != null && spacing.Val != null && spacing.Val.HasValue)
-			format.Spacing = Length.AsTwips(spacing.Val.Value);
+			format.Spacing = Length.FromTwips(spacing.Val.Value);
 
-		var strikeThrough = run.GetFirstChild<Strike>().ToNullable();
+		var strikeThrough = OnOffHelper.OnOffTypeToNullableBool(run.GetFirstChild<Strike>());
 		if (strikeThrough != null)
 			format.Strikethrough = strikeThrough.Value;
 
@@ -259,7 +259,7 @@ internal sealed partial class OpenXmlConverter
         {
             var themeFont = valueExternal.Value;
             // Theme fonts are resolved through the document theme to a concrete name.
-            return documentHelper.Theme.GetServerKnownFont(themeFont);
+            return documentHelper.Theme.GetThemeFont(themeFont);
         }
 
         // Null is returned when neither attribute carries a value.

@@ -58,13 +58,13 @@ internal sealed partial class OpenXmlConverter
 
         // ConvertToBoolean is called on the result of GetFirstChild, which is null when the
         // element is absent; null means "not specified" and keeps the default.
-        bool? keepLinesTogether = paragraphProp.GetFirstChild<D.KeepLines>().ConvertToBoolean();
+        bool? keepLinesTogether = OnOffHelper.OnOffTypeToNullableBool(paragraphProp.GetFirstChild<D.KeepLines>());
         if (keepLinesTogether != null)
         {
             defaultParagraphFormat.KeepLinesTogether = (bool)keepLinesTogether;
         }
 
-        bool? keepWithNext = paragraphProp.GetFirstChild<D.KeepNext>().ConvertToBoolean();
+        bool? keepWithNext = OnOffHelper.OnOffTypeToNullableBool(paragraphProp.GetFirstChild<D.KeepNext>());
         if (keepWithNext != null)
         {
             defaultParagraphFormat.KeepWithNext = (bool)keepWithNext;
@@ -126,7 +126,7 @@ internal sealed partial class OpenXmlConverter
                 {
                     //in twips
                     var twips = WP.Length.Parse(spacingBetweenLines.Line.Value, LengthUnit.Twip);
-                    value = twips.ToTwipsValue();
+                    value = twips.ToTwips();
                     if (spacingRule == D.LineSpacingRuleValues.Auto)
                     {
                         spacingRule = D.LineSpacingRuleValues.AtLeast;
@@ -135,11 +135,11 @@ internal sealed partial class OpenXmlConverter
 
                 if (spacingRule == D.LineSpacingRuleValues.AtLeast)
                 {
-                    defaultParagraphFormat.LineSpacing = LineSpacing.AtLeast(WP.Length.FromTwipsValue(value));
+                    defaultParagraphFormat.LineSpacing = LineSpacing.AtLeast(WP.Length.FromTwips(value));
                 }
                 else if (spacingRule == D.LineSpacingRuleValues.Exact)
                 {
-                    defaultParagraphFormat.LineSpacing = LineSpacing.Exactly(WP.Length.FromTwipsValue(value));
+                    defaultParagraphFormat.LineSpacing = LineSpacing.Exactly(WP.Length.FromTwips(value));
                 }
                 else
                 {
@@ -173,25 +173,25 @@ internal sealed partial class OpenXmlConverter
             ReadNumbering(numberingProperties, defaultParagraphFormat);
         }
 
-        bool? mirrorIndents = paragraphProp.GetFirstChild<D.MirrorIndents>().ConvertToBoolean();
+        bool? mirrorIndents = OnOffHelper.OnOffTypeToNullableBool(paragraphProp.GetFirstChild<D.MirrorIndents>());
         if (mirrorIndents != null)
         {
             defaultParagraphFormat.MirrorIndents = (bool)mirrorIndents;
         }
 
-        bool? contextualSpacing = paragraphProp.GetFirstChild<D.ContextualSpacing>().ConvertToBoolean();
+        bool? contextualSpacing = OnOffHelper.OnOffTypeToNullableBool(paragraphProp.GetFirstChild<D.ContextualSpacing>());
         if (contextualSpacing != null)
         {
             defaultParagraphFormat.NoSpaceBetweenParagraphsOfSameStyle = (bool)contextualSpacing;
         }
 
-        bool? pageBreakBefore = paragraphProp.GetFirstChild<D.PageBreakBefore>().ConvertToBoolean();
+        bool? pageBreakBefore = OnOffHelper.OnOffTypeToNullableBool(paragraphProp.GetFirstChild<D.PageBreakBefore>());
         if (pageBreakBefore != null)
         {
             defaultParagraphFormat.PageBreakBefore = (bool)pageBreakBefore;
         }
 
-        bool? bidi = paragraphProp.GetFirstChild<D.BiDi>().ConvertToBoolean();
+        bool? bidi = OnOffHelper.OnOffTypeToNullableBool(paragraphProp.GetFirstChild<D.BiDi>());
         if (bidi != null)
         {
             defaultParagraphFormat.RightToLeft = (bool)bidi;
@@ -208,15 +208,15 @@ internal sealed partial class OpenXmlConverter
         }
 
 
-        bool? widowControl = paragraphProp.GetFirstChild<D.WidowControl>().ConvertToBoolean();
+        bool? widowControl = OnOffHelper.OnOffTypeToNullableBool(paragraphProp.GetFirstChild<D.WidowControl>());
         if (widowControl != null)
         {
             defaultParagraphFormat.WidowOrphanControl = (bool)widowControl;
         }
 
-        // Every format that is read is also registered in ParagraphFormats before being returned,
+        // Every format that is read is also registered in pendingParagraphFormats before being returned,
         // so each call adds one entry even for identical markup.
-        ParagraphFormats.Add(defaultParagraphFormat);
+        pendingParagraphFormats.Add(defaultParagraphFormat);
         return defaultParagraphFormat;
     }
 
@@ -255,6 +255,32 @@ internal sealed partial class OpenXmlConverter
             }
         }
         return tabStops.Count > 0 ? tabStops : null;
+    }
+
+    /// <summary>
+    /// The position is in twips; a stop without a position gives null. A clearing stop keeps its
+    /// position so it removes the inherited stop there.
+    /// </summary>
+    private TabStop? GetTabStop(D.TabStop tabStop)
+    {
+        if (tabStop.Position == null || !tabStop.Position.HasValue)
+            return null;
+        D.TabStopValues value = tabStop.Val != null && tabStop.Val.HasValue ? tabStop.Val.Value : D.TabStopValues.Left;
+        TabStopAlignment alignment = TabStopAlignment.Left;
+        if (value == D.TabStopValues.Center) alignment = TabStopAlignment.Center;
+        else if (value == D.TabStopValues.Right || value == D.TabStopValues.End) alignment = TabStopAlignment.Right;
+        else if (value == D.TabStopValues.Decimal) alignment = TabStopAlignment.Decimal;
+        else if (value == D.TabStopValues.Bar) alignment = TabStopAlignment.Bar;
+        else if (value == D.TabStopValues.Number) alignment = TabStopAlignment.List;
+        TabStopLeader leader = TabStopLeader.None;
+        if (tabStop.Leader != null && tabStop.Leader.HasValue)
+        {
+            D.TabStopLeaderCharValues leaderValue = tabStop.Leader.Value;
+            if (leaderValue == D.TabStopLeaderCharValues.Dot || leaderValue == D.TabStopLeaderCharValues.MiddleDot) leader = TabStopLeader.Dot;
+            else if (leaderValue == D.TabStopLeaderCharValues.Hyphen) leader = TabStopLeader.Hyphen;
+            else if (leaderValue == D.TabStopLeaderCharValues.Underscore || leaderValue == D.TabStopLeaderCharValues.Heavy) leader = TabStopLeader.Underscore;
+        }
+        return new TabStop(Length.FromTwips(tabStop.Position.Value), alignment, leader, value == D.TabStopValues.Clear);
     }
 
     /// <summary>
@@ -311,6 +337,34 @@ internal sealed partial class OpenXmlConverter
         return ReadBorder(borderMetadata, out distanceFromText, allowBorderOverlap);
     }
 
+    /// <summary>
+    /// The space attribute (points) gives the distance from the text and the size (eighths of a
+    /// point) the width; the colour falls back to black. Nil, or none when none counts as nil,
+    /// gives a border that also removes the table's border; other unsupported styles give none.
+    /// </summary>
+    private Border ReadBorder(D.BorderType borderMetadata, out Length distanceFromText, bool assumeNoneBorderIsNil)
+    {
+        distanceFromText = borderMetadata.Space != null && borderMetadata.Space.HasValue ? Length.FromPoints(borderMetadata.Space.Value) : Length.Zero;
+        D.BorderValues value = borderMetadata.Val != null && borderMetadata.Val.HasValue ? borderMetadata.Val.Value : D.BorderValues.None;
+        if (value == D.BorderValues.Nil || (assumeNoneBorderIsNil && value == D.BorderValues.None))
+            return Border.NoneWithoutTableBorder;
+        BorderStyle style;
+        if (value == D.BorderValues.Single) style = BorderStyle.Single;
+        else if (value == D.BorderValues.Double) style = BorderStyle.Double;
+        else if (value == D.BorderValues.Triple) style = BorderStyle.Triple;
+        else if (value == D.BorderValues.Dotted) style = BorderStyle.Dotted;
+        else if (value == D.BorderValues.Dashed) style = BorderStyle.Dashed;
+        else if (value == D.BorderValues.DotDash) style = BorderStyle.DotDash;
+        else if (value == D.BorderValues.DotDotDash) style = BorderStyle.DotDotDash;
+        else if (value == D.BorderValues.Wave) style = BorderStyle.Wave;
+        else if (value == D.BorderValues.DoubleWave) style = BorderStyle.DoubleWave;
+        else return Border.None;
+        if (borderMetadata.Size == null || !borderMetadata.Size.HasValue)
+            return Border.None;
+        Color color = ReadColor(borderMetadata.Color, borderMetadata.ThemeColor, borderMetadata.ThemeShade, borderMetadata.ThemeTint, Colors.Black, Colors.Black);
+        return new Border(style, color, Length.FromEighthPoints(borderMetadata.Size.Value));
+    }
+
     private void ReadNumbering(D.NumberingProperties np, ParagraphFormat outParagraphFormat)
     {
         // A missing numbering id is kept as null, which is different from an explicit id of 0.
@@ -318,7 +372,7 @@ internal sealed partial class OpenXmlConverter
         if (np.NumberingLevelReference != null && np.NumberingLevelReference.Val != null && np.NumberingLevelReference.Val.HasValue)
         {
             // The level index is cast straight to ListDepth with no range check.
-            outParagraphFormat.ListDepth = (Cyledex.Toolkit.Documents.ListDepth)np.NumberingLevelReference.Val.Value;
+            outParagraphFormat.PendingListDepth = (Cyledex.Toolkit.Documents.ListDepth)np.NumberingLevelReference.Val.Value;
         }
 
         // With no id the list format is left alone, so only the level is set; id 0 removes the
@@ -327,11 +381,11 @@ internal sealed partial class OpenXmlConverter
         {
             if (numId.Value != 0)
             {
-                outParagraphFormat.ListFormat = GetOrCreateList(numId.Value);
+                outParagraphFormat.PendingList = GetOrCreateList(numId.Value);
             }
             else
             {
-                outParagraphFormat.ListFormat = null;
+                outParagraphFormat.PendingList = null;
             }
         }
     }
@@ -393,7 +447,7 @@ internal sealed partial class OpenXmlConverter
         W.TableCellSpacing cellSpacing = properties.GetFirstChild<W.TableCellSpacing>();
         // ConvertToLength is called even when the element is absent; null then leaves the cell
         // spacing at its default.
-        var spacing = cellSpacing.ConvertToLength();
+        var spacing = OnOffHelper.TableWidthToLength(cellSpacing);
         if (spacing != null)
         {
             defaultTableFormat.CellSpacing = (WP.Length)spacing;
@@ -526,7 +580,7 @@ internal sealed partial class OpenXmlConverter
             {
                 throw new System.Exception(string.Format(ResourceStrings2.DecodeString(1197445772), tableWidth.Width.Value));
             }
-            return WP2.TableWidth.Fixed(WP.Length.FromTwipsValue(value));
+            return WP2.TableWidth.Fixed(WP.Length.FromTwips(value));
         }
         else if (widthType == W.TableWidthUnitValues.Pct)
         {
@@ -535,7 +589,7 @@ internal sealed partial class OpenXmlConverter
                 throw new Exception(string.Format(ResourceStrings2.DecodeString(1197445846)));
             }
             // Pct widths are in fiftieths of a percent, so 5000 becomes 100 and 2500 becomes 50.
-            return WP2.TableWidth.Percentage(tableWidth.Width.Value.ConvertToDouble() / 50.0);
+            return WP2.TableWidth.Percentage(OnOffHelper.ParseNumber(tableWidth.Width.Value) / 50.0);
         }
         return null;
     }

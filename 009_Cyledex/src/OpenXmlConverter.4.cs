@@ -33,17 +33,17 @@ internal sealed partial class OpenXmlConverter
 			if (left != null && left.Width.HasValue && (left.Type == null ||
 													   left.Type.Value == TableWidthValues.Dxa))
 			{
-				padding.Left = Length.Twips(left.Width.Value);
+				padding.Left = Length.FromTwips(left.Width.Value);
 			}
 		}
 		else
 		{
-			Length? padLeft = OnOffHelper.GetLength(marginDefault.StartMargin);
+			Length? padLeft = OnOffHelper.TableWidthToLength(marginDefault.StartMargin);
 			if (padLeft != null)
 				padding.Left = padLeft.Value;
 		}
 		//top
-		Length? padTop = OnOffHelper.GetLength(marginDefault.TopMargin);
+		Length? padTop = OnOffHelper.TableWidthToLength(marginDefault.TopMargin);
 		if (padTop != null)
 			padding.Top = padTop.Value;
 
@@ -54,18 +54,18 @@ internal sealed partial class OpenXmlConverter
 			if (right != null && right.Width.HasValue && (right.Type == null ||
 														 right.Type.Value == TableWidthValues.Dxa))
 			{
-				padding.Right = Length.Twips(right.Width.Value);
+				padding.Right = Length.FromTwips(right.Width.Value);
 			}
 		}
 		else
 		{
-			Length? padRight = OnOffHelper.GetLength(marginDefault.EndMargin);
+			Length? padRight = OnOffHelper.TableWidthToLength(marginDefault.EndMargin);
 			if (padRight != null)
 				padding.Right = padRight.Value;
 		}
 
 		//bottom
-		Length? padBottom = OnOffHelper.GetLength(marginDefault.BottomMargin);
+		Length? padBottom = OnOffHelper.TableWidthToLength(marginDefault.BottomMargin);
 		if (padBottom != null)
 			padding.Bottom = padBottom.Value;
 		return padding;
@@ -76,7 +76,7 @@ internal sealed partial class OpenXmlConverter
 		// Only twips or untyped widths are used. Any other unit, or no indent at all, gives zero.
 		if(indent != null && indent.Width != null && ((indent.Type == null || indent.Type.Value == TableWidthUnitValues.Dxa)))
 		{
-			return Length.Deserialize(indent.Width.InnerText, LengthUnit.Twip);
+			return Length.Parse(indent.Width.InnerText, LengthUnit.Twip);
 		}
 		return Length.Zero;
 	}
@@ -89,7 +89,7 @@ internal sealed partial class OpenXmlConverter
 		// disallowed. When the element is absent, the row format's own default is kept.
 		CantSplit cantSplit = properties.GetFirstChild<CantSplit>();
 		if (cantSplit != null)
-			format.AllowBreakAcrossPages = !(OnOffHelper.GetOnOffElementValue(cantSplit) ?? false);
+			format.AllowBreakAcrossPages = !(OnOffHelper.OnOffOnlyToNullableBool(cantSplit) ?? false);
 
 		DocumentFormat.OpenXml.Wordprocessing.TableRowHeight height = properties.GetFirstChild<DocumentFormat.OpenXml.Wordprocessing.TableRowHeight>();
 		if (height != null)
@@ -98,7 +98,7 @@ internal sealed partial class OpenXmlConverter
 		}
 
 		// Only an explicit true sets repeat. Off or absent leaves the default.
-		bool? repeat = OnOffHelper.GetOnOffElementValue(properties.GetFirstChild<TableHeader>());
+		bool? repeat = OnOffHelper.OnOffOnlyToNullableBool(properties.GetFirstChild<TableHeader>());
 		if (repeat == true)
 			format.RepeatOnEachPage = true;
 
@@ -113,7 +113,7 @@ internal sealed partial class OpenXmlConverter
 	{
 		Length? h = null;
 		if (height.Val != null && height.Val.HasValue)
-			h = Length.Twips(height.Val.Value);
+			h = Length.FromTwips(height.Val.Value);
 
 		if (height.HeightType == null || height.HeightType.HasValue == false)
 		{
@@ -122,22 +122,21 @@ internal sealed partial class OpenXmlConverter
 			return TableRowHeight.Auto();
 			
 		}
-		switch(height.HeightType.Value)
+		HeightRuleValues rule = height.HeightType.Value;
+		if (rule == HeightRuleValues.AtLeast)
 		{
-			case HeightRuleValues.AtLeast:
 					if (h == null)
 						return TableRowHeight.Auto();
 					return TableRowHeight.AtLeast(h.Value);
-
-			case HeightRuleValues.Exact:
+		}
+		if (rule == HeightRuleValues.Exact)
+		{
 				if (h == null)
 					return TableRowHeight.Auto();
 				return TableRowHeight.Exact(h.Value);
-
-			// The "auto" rule ignores any value.
-			default:
-				return TableRowHeight.Auto();
 		}
+			// The "auto" rule ignores any value.
+				return TableRowHeight.Auto();
 	}
 
 
@@ -180,7 +179,7 @@ internal sealed partial class OpenXmlConverter
 
 		// The noWrap value is inverted: noWrap on means WrapText is false. When the element is
 		// absent, WrapText is left unset.
-		bool? wrap = OnOffHelper.GetOnOffElementValue(tcp.GetFirstChild<DocumentFormat.OpenXml.Wordprocessing.NoWrap>());
+		bool? wrap = OnOffHelper.OnOffOnlyToNullableBool(tcp.GetFirstChild<DocumentFormat.OpenXml.Wordprocessing.NoWrap>());
 		if(wrap != null)
 			format.WrapText = wrap.Value == false;
 
@@ -231,16 +230,16 @@ internal sealed partial class OpenXmlConverter
 			return null;
 		TableCellPadding padding = new TableCellPadding();
 		
-		Length? left = OnOffHelper.GetLength(tblCellMar.LeftMargin);
+		Length? left = OnOffHelper.TableWidthToLength(tblCellMar.LeftMargin);
 		if (left != null)
 			padding.Left = left.Value;
-		Length? top = OnOffHelper.GetLength(tblCellMar.TopMargin);
+		Length? top = OnOffHelper.TableWidthToLength(tblCellMar.TopMargin);
 		if (top != null)
 			padding.Top = top.Value;
-		Length? right = OnOffHelper.GetLength(tblCellMar.RightMargin);
+		Length? right = OnOffHelper.TableWidthToLength(tblCellMar.RightMargin);
 		if (right != null)
 			padding.Right = right.Value;
-		Length? bottom = OnOffHelper.GetLength(tblCellMar.BottomMargin);
+		Length? bottom = OnOffHelper.TableWidthToLength(tblCellMar.BottomMargin);
 		if (bottom != null)
 			padding.Bottom = bottom.Value;
 		return padding;
@@ -253,32 +252,26 @@ internal sealed partial class OpenXmlConverter
 	/// </summary>
 	private TableCellTextDirection ConvertTextDirection(DocumentFormat.OpenXml.Wordprocessing.TextDirectionValues value)
 	{
-		switch (value)
-		{
-			case DocumentFormat.OpenXml.Wordprocessing.TextDirectionValues.BottomToTopLeftToRight:
-			case DocumentFormat.OpenXml.Wordprocessing.TextDirectionValues.BottomToTopLeftToRight2010:
+			if (value == DocumentFormat.OpenXml.Wordprocessing.TextDirectionValues.BottomToTopLeftToRight
+			|| value == DocumentFormat.OpenXml.Wordprocessing.TextDirectionValues.BottomToTopLeftToRight2010)
 				return TableCellTextDirection.BottomToTop;
 
-			case DocumentFormat.OpenXml.Wordprocessing.TextDirectionValues.LefToRightTopToBottom:
-			case DocumentFormat.OpenXml.Wordprocessing.TextDirectionValues.LeftToRightTopToBottom2010:
+			if (value == DocumentFormat.OpenXml.Wordprocessing.TextDirectionValues.LefToRightTopToBottom
+			|| value == DocumentFormat.OpenXml.Wordprocessing.TextDirectionValues.LeftToRightTopToBottom2010)
 				return TableCellTextDirection.LeftToRight;
 
-			case DocumentFormat.OpenXml.Wordprocessing.TextDirectionValues.TopToBottomRightToLeft:
-			case DocumentFormat.OpenXml.Wordprocessing.TextDirectionValues.TopToBottomRightToLeft2010:
+			if (value == DocumentFormat.OpenXml.Wordprocessing.TextDirectionValues.TopToBottomRightToLeft
+			|| value == DocumentFormat.OpenXml.Wordprocessing.TextDirectionValues.TopToBottomRightToLeft2010)
 				return TableCellTextDirection.TopToBottom;
 
-			default: return TableCellTextDirection.LeftToRight;
-		}
+			return TableCellTextDirection.LeftToRight;
 	}
 
 	private TableCellVerticalAlignment ConvertVerticalAlignment(TableVerticalAlignmentValues value)
 	{
-		switch (value)
-		{
-			case TableVerticalAlignmentValues.Bottom: return TableCellVerticalAlignment.Bottom;
-			case TableVerticalAlignmentValues.Center: return TableCellVerticalAlignment.Center;
-			case TableVerticalAlignmentValues.Top: return TableCellVerticalAlignment.Top; 
-		}
+			if (value == TableVerticalAlignmentValues.Bottom) return TableCellVerticalAlignment.Bottom;
+			if (value == TableVerticalAlignmentValues.Center) return TableCellVerticalAlignment.Center;
+			if (value == TableVerticalAlignmentValues.Top) return TableCellVerticalAlignment.Top; 
 		// Values outside top/center/bottom fall back to top.
 		return TableCellVerticalAlignment.Top;
 	}

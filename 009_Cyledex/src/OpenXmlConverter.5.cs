@@ -13,6 +13,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using Transform2D = DocumentFormat.OpenXml.Drawing.Transform2D;
+using HeaderFooterType = Cyledex.Toolkit.Documents.HeaderFooterType;
 using Anchor = DocumentFormat.OpenXml.Drawing.Wordprocessing.Anchor;
 using BlipFill = DocumentFormat.OpenXml.Drawing.Pictures.BlipFill;
 using ChartReference = DocumentFormat.OpenXml.Drawing.Charts.ChartReference;
@@ -44,7 +46,7 @@ internal sealed partial class OpenXmlConverter
         ListLevel listLevel = list.Levels[levelIndex];
 
         // Legal Numbering Style
-        var isLegal = OnOffHelper.ToNullableBool(level.IsLegalNumberingStyle);
+        var isLegal = OnOffHelper.OnOffTypeToNullableBool(level.IsLegalNumberingStyle);
         if (isLegal.HasValue)
         {
             listLevel.IsLegal = isLegal.Value;
@@ -208,6 +210,140 @@ internal sealed partial class OpenXmlConverter
     }
 
     /// <summary>
+    ///   Applies a sectPr to a section: line numbering, page size, margins, page numbering, section
+    ///   start, text columns, paper trays, page borders, title page and the header and footer
+    ///   parts. Only what the element holds is applied, so anything absent keeps the section's
+    ///   value.
+    /// </summary>
+    private void ApplySectionProperties(Section section, SectionProperties sectionProperties)
+    {
+        PageSetup pageSetup = section.PageSetup;
+
+        LineNumberType lineNumberType = sectionProperties.GetFirstChild<LineNumberType>();
+        if (lineNumberType != null)
+        {
+            if (lineNumberType.CountBy != null && lineNumberType.CountBy.HasValue)
+                pageSetup.LineNumbersCountBy = lineNumberType.CountBy.Value;
+            if (lineNumberType.Distance != null && lineNumberType.Distance.HasValue && TryParseNumber(lineNumberType.Distance.Value, out double distance))
+                pageSetup.LineNumbersDistanceFromText = Length.FromTwips(distance);
+            LineNumberRestartValues restart = lineNumberType.Restart != null && lineNumberType.Restart.HasValue ? lineNumberType.Restart.Value : LineNumberRestartValues.Continuous;
+            pageSetup.LineNumbersRestartType = restart == LineNumberRestartValues.NewPage ? LineNumbersRestartType.NewPage
+                : restart == LineNumberRestartValues.NewSection ? LineNumbersRestartType.NewSection : LineNumbersRestartType.Continuous;
+            if (lineNumberType.Start != null && lineNumberType.Start.HasValue)
+                pageSetup.LineNumbersStartingNumber = lineNumberType.Start.Value;
+        }
+
+        DocumentFormat.OpenXml.Wordprocessing.PageSize pageSize = sectionProperties.GetFirstChild<DocumentFormat.OpenXml.Wordprocessing.PageSize>();
+        if (pageSize != null)
+        {
+            if (pageSize.Orient != null && pageSize.Orient.HasValue)
+                pageSetup.Orientation = pageSize.Orient.Value == PageOrientationValues.Portrait ? Orientation.Portrait : Orientation.Landscape;
+            // Width and height are applied only as a pair.
+            if (pageSize.Width != null && pageSize.Width.HasValue && pageSize.Height != null && pageSize.Height.HasValue)
+                pageSetup.PageSize = new Cyledex.Toolkit.Documents.PageSize(Length.FromTwips(pageSize.Width.Value), Length.FromTwips(pageSize.Height.Value));
+        }
+
+        PageMargin pageMargin = sectionProperties.GetFirstChild<PageMargin>();
+        if (pageMargin != null)
+        {
+            PageMargins margins = pageSetup.PageMargins;
+            pageSetup.PageMargins = new PageMargins(
+                pageMargin.Left != null && pageMargin.Left.HasValue ? Length.FromTwips(pageMargin.Left.Value) : margins.Left,
+                pageMargin.Top != null && pageMargin.Top.HasValue ? Length.FromTwips(pageMargin.Top.Value) : margins.Top,
+                pageMargin.Right != null && pageMargin.Right.HasValue ? Length.FromTwips(pageMargin.Right.Value) : margins.Right,
+                pageMargin.Bottom != null && pageMargin.Bottom.HasValue ? Length.FromTwips(pageMargin.Bottom.Value) : margins.Bottom,
+                pageMargin.Header != null && pageMargin.Header.HasValue ? Length.FromTwips(pageMargin.Header.Value) : margins.Header,
+                pageMargin.Footer != null && pageMargin.Footer.HasValue ? Length.FromTwips(pageMargin.Footer.Value) : margins.Footer,
+                pageMargin.Gutter != null && pageMargin.Gutter.HasValue ? Length.FromTwips(pageMargin.Gutter.Value) : margins.Gutter);
+        }
+
+        PageNumberType pageNumberType = sectionProperties.GetFirstChild<PageNumberType>();
+        if (pageNumberType != null)
+        {
+            if (pageNumberType.Start != null && pageNumberType.Start.HasValue)
+                pageSetup.PageNumbersStartingNumber = pageNumberType.Start.Value;
+            // A missing or unlisted format falls back to decimal numbering.
+            NumberFormatValues format = pageNumberType.Format != null && pageNumberType.Format.HasValue ? pageNumberType.Format.Value : NumberFormatValues.Decimal;
+            pageSetup.PageNumbersStyle = format == NumberFormatValues.UpperRoman ? NumberStyle.UpperRoman
+                : format == NumberFormatValues.LowerRoman ? NumberStyle.LowerRoman
+                : format == NumberFormatValues.UpperLetter ? NumberStyle.UpperLetter
+                : format == NumberFormatValues.LowerLetter ? NumberStyle.LowerLetter
+                : format == NumberFormatValues.Bullet ? NumberStyle.Bullet
+                : format == NumberFormatValues.None ? NumberStyle.None : NumberStyle.Decimal;
+        }
+
+        SectionType sectionType = sectionProperties.GetFirstChild<SectionType>();
+        if (sectionType != null && sectionType.Val != null && sectionType.Val.HasValue)
+        {
+            SectionMarkValues mark = sectionType.Val.Value;
+            section.Start = mark == SectionMarkValues.Continuous ? SectionStart.Continuous
+                : mark == SectionMarkValues.EvenPage ? SectionStart.EvenPage
+                : mark == SectionMarkValues.OddPage ? SectionStart.OddPage : SectionStart.NewPage;
+        }
+
+        Columns columns = sectionProperties.GetFirstChild<Columns>();
+        if (columns != null)
+        {
+            pageSetup.TextColumnsLineBetween = OnOffHelper.OnOffValueToBool(columns.Separator);
+            // A missing equal-width attribute means the columns are evenly spaced.
+            pageSetup.TextColumnsEvenlySpaced = columns.EqualWidth == null || !columns.EqualWidth.HasValue || columns.EqualWidth.Value;
+            if (columns.Space != null && columns.Space.HasValue && TryParseNumber(columns.Space.Value, out double space))
+                pageSetup.TextColumnsSpaceAfter = Length.FromTwips(space);
+            Column[] wColumns = columns.Elements<Column>().ToArray();
+            if (wColumns.Length == 0 && columns.ColumnCount != null && columns.ColumnCount.HasValue)
+            {
+                for (int i = 0; i < columns.ColumnCount.Value; i++)
+                    pageSetup.TextColumns.Add(new TextColumn { SpaceAfter = pageSetup.TextColumnsSpaceAfter });
+            }
+            foreach (Column wColumn in wColumns)
+            {
+                TextColumn column = new TextColumn();
+                pageSetup.TextColumns.Add(column);
+                if (wColumn.Space != null && wColumn.Space.HasValue && TryParseNumber(wColumn.Space.Value, out double columnSpace))
+                    column.SpaceAfter = Length.FromTwips(columnSpace);
+                if (wColumn.Width != null && wColumn.Width.HasValue && TryParseNumber(wColumn.Width.Value, out double columnWidth))
+                    column.Width = Length.FromTwips(columnWidth);
+            }
+        }
+
+        DocumentFormat.OpenXml.Wordprocessing.PaperSource paperSource = sectionProperties.GetFirstChild<DocumentFormat.OpenXml.Wordprocessing.PaperSource>();
+        if (paperSource != null)
+        {
+            PaperSourceSettings trays = new PaperSourceSettings();
+            if (paperSource.First != null && paperSource.First.HasValue)
+                trays.FirstPage = new Cyledex.Toolkit.Documents.PaperSource(paperSource.First.Value);
+            if (paperSource.Other != null && paperSource.Other.HasValue)
+                trays.OtherPages = new Cyledex.Toolkit.Documents.PaperSource(paperSource.Other.Value);
+            section.PaperSource = trays;
+        }
+
+        DocumentFormat.OpenXml.Wordprocessing.PageBorders pageBorders = sectionProperties.GetFirstChild<DocumentFormat.OpenXml.Wordprocessing.PageBorders>();
+        if (pageBorders != null)
+            pageSetup.PageBorders = ConvertPageBorders(pageBorders);
+
+        // A title-page element with no value counts as on.
+        section.FirstPageHeaderFooterDiffers = OnOffHelper.OnOffTypeToNullableBool(sectionProperties.GetFirstChild<TitlePage>()) ?? false;
+
+        foreach (HeaderFooterReferenceType reference in sectionProperties.Elements<HeaderFooterReferenceType>())
+        {
+            bool isHeader = reference is HeaderReference;
+            HeaderFooterValues value = reference.Type != null && reference.Type.HasValue ? reference.Type.Value : HeaderFooterValues.Default;
+            HeaderFooterType type = value == HeaderFooterValues.First ? (isHeader ? HeaderFooterType.HeaderFirstPage : HeaderFooterType.FooterFirstPage)
+                : value == HeaderFooterValues.Even ? (isHeader ? HeaderFooterType.HeaderEvenPages : HeaderFooterType.FooterEvenPages)
+                : (isHeader ? HeaderFooterType.HeaderDefault : HeaderFooterType.FooterDefault);
+            if (reference.Id == null || !reference.Id.HasValue)
+                continue;
+            // A relationship id that resolves to a part of the other kind is skipped.
+            OpenXmlPart part = isHeader ? (OpenXmlPart)(mainPart.GetPartById(reference.Id.Value) as HeaderPart) : mainPart.GetPartById(reference.Id.Value) as FooterPart;
+            if (part == null)
+                continue;
+            HeaderFooter headerFooter = new HeaderFooter();
+            section.HeadersFooters[type] = headerFooter;
+            new TextBoxContentImporter(this, part, headerFooter.Elements).Convert(null);
+        }
+    }
+
+    /// <summary>
     ///   Reads the fonts of the font table part, including embedded font data, into the document.
     /// </summary>
     private void ImportFonts()
@@ -368,6 +504,18 @@ internal sealed partial class OpenXmlConverter
     }
 
     /// <summary>
+    ///   Word before 2013 (compatibility mode below 15) measures a table's indent to the text of
+    ///   its first cell, not to its border; the indent is moved left by the default left cell
+    ///   padding so the table stands where the older Word puts it.
+    /// </summary>
+    private void ProcessLegacyTable(Cyledex.Toolkit.Documents.Tables.Table table)
+    {
+        Cyledex.Toolkit.Documents.Tables.TableFormat format = table.TableFormat;
+        if (format.IsValueSet(Cyledex.Toolkit.Documents.Tables.TableFormat.LeftIndentationProperty) && format.DefaultCellPadding != null)
+            format.LeftIndentation -= format.DefaultCellPadding.Left;
+    }
+
+    /// <summary>
     /// Provides the functionality of double.TryParse, but uses CultureInfo.InvariantCulture instead of CultureInfo.CurrentCulture
     /// </summary>
     /// <param name="s">The string representation of a double.</param>
@@ -451,7 +599,7 @@ internal sealed partial class OpenXmlConverter
             if (inline != null)
                 ApplyInlineLayout(inline, output);
             else if (anchor != null)
-                ApplyAnchorLayout(anchor, output);
+                ProcessChildShapes(anchor, output);
             else
                 throw new Exception("Internal error: all arguments are null.");
 
@@ -459,7 +607,7 @@ internal sealed partial class OpenXmlConverter
             if (docProperties != null)
             {
                 // hyperlink stays null unless the properties supply one.
-                ReadDocProperties(docProperties, part, out hyperlink);
+                CheckHyperlinkOnClick(docProperties, part, out hyperlink);
             }
 
             // A description of exactly "background" (case-sensitive) marks the shape with
@@ -548,24 +696,24 @@ internal sealed partial class OpenXmlConverter
                     if (transformData.Offset.X != null && transformData.Offset.X.HasValue)
                     {
                         // Offsets and extents are in EMUs (914400 per inch).
-                        toolkitShape.OffsetX = Length.FromEmus(transformData.Offset.X.Value);
+                        toolkitShape.OffsetX = Length.FromEmu(transformData.Offset.X.Value);
                     }
 
                     if (transformData.Offset.Y != null && transformData.Offset.Y.HasValue)
                     {
-                        toolkitShape.OffsetY = Length.FromEmus(transformData.Offset.Y.Value);
+                        toolkitShape.OffsetY = Length.FromEmu(transformData.Offset.Y.Value);
                     }
                 }
                 if (transformData.Extents != null)
                 {
                     if (transformData.Extents.Cx != null && transformData.Extents.Cx.HasValue)
                     {
-                        toolkitShape.Width = Length.FromEmus(transformData.Extents.Cx.Value);
+                        toolkitShape.Width = Length.FromEmu(transformData.Extents.Cx.Value);
                     }
 
                     if (transformData.Extents.Cy != null && transformData.Extents.Cy.HasValue)
                     {
-                        toolkitShape.Height = Length.FromEmus(transformData.Extents.Cy.Value);
+                        toolkitShape.Height = Length.FromEmu(transformData.Extents.Cy.Value);
                     }
                 }
                 // Shape Rotation
@@ -601,7 +749,7 @@ internal sealed partial class OpenXmlConverter
                         fill is DocumentFormat.OpenXml.Drawing.PatternFill);
             if (fillFormat != null)
             {
-                toolkitShape.Fill = this.owner.documentHelper.DrawingML.CreateFill(fillFormat, null, out _);
+                toolkitShape.Fill = this.owner.documentHelper.DrawingML.CreateFillBrush(fillFormat, null, out _);
             }
 
             // Shape ContourInfo (Outline):

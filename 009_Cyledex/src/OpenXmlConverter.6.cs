@@ -247,6 +247,32 @@ internal sealed partial class OpenXmlConverter
 
         #region Group
 
+        /// <summary>
+        /// Maps a DrawingML preset to the geometry type that carries its name; a preset without a
+        /// geometry type gives None.
+        /// </summary>
+        private static GeometryType GetGeometryTypeFromOpenXmlPresetShape(ShapeTypeValues presetShape)
+        {
+            if (geometryTypes == null)
+            {
+                lock (syncRoot)
+                {
+                    if (geometryTypes == null)
+                    {
+                        var map = new Dictionary<ShapeTypeValues, GeometryType>();
+                        foreach (var field in typeof(GeometryType).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static))
+                        {
+                            var name = field.GetCustomAttributes(false).OfType<GeometryNameAttribute>().SingleOrDefault();
+                            if (name != null)
+                                map.Add(new ShapeTypeValues(name.DefinitionFileName), (GeometryType)field.GetValue(null));
+                        }
+                        geometryTypes = map;
+                    }
+                }
+            }
+            return geometryTypes.TryGetValue(presetShape, out GeometryType type) ? type : GeometryType.None;
+        }
+
         private ShapeGroup ConvertShapeGroup(OpenXmlElement openXmlGroup, OpenXmlPart sourceDocPart)
         {
             var newGroup = new ShapeGroup();
@@ -387,7 +413,7 @@ internal sealed partial class OpenXmlConverter
                 if (formatting != null)
                 {
                     bool wasNullFill;
-                    newCanvas.Fill = owner.documentHelper.DrawingML.CreateFill(formatting, null, out wasNullFill);
+                    newCanvas.Fill = owner.documentHelper.DrawingML.CreateFillBrush(formatting, null, out wasNullFill);
                 }
             }
 

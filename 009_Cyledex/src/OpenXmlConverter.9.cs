@@ -9,7 +9,7 @@ internal sealed partial class OpenXmlConverter {
 			// Outline width is given in EMUs; when absent and not already set on the outline, 0.75
 			// pt is used as the default.
 			if (outline.Width != null && outline.Width.HasValue) {
-				shapeOutline.Width = Cyledex.Toolkit.Documents.Length.FromEmus(outline.Width.Value);
+				shapeOutline.Width = Cyledex.Toolkit.Documents.Length.FromEmu(outline.Width.Value);
 			}
 			else if (!shapeOutline.IsValueSet(Cyledex.Toolkit.Documents.Shapes.ShapeOutline.WidthProperty)) {
 				shapeOutline.Width = Cyledex.Toolkit.Documents.Length.FromPoints(0.75);
@@ -20,7 +20,7 @@ internal sealed partial class OpenXmlConverter {
 			OpenXmlElement fillElement = outline.FirstOrDefault(element => element is DocumentFormat.OpenXml.Drawing.SolidFill || element is DocumentFormat.OpenXml.Drawing.GradientFill || element is DocumentFormat.OpenXml.Drawing.PatternFill || element is DocumentFormat.OpenXml.Drawing.BlipFill || element is DocumentFormat.OpenXml.Drawing.NoFill);
 			if (fillElement != null) {
 				bool forceAssign;
-				Cyledex.Toolkit.Documents.Brush brush = owner.documentHelper.DrawingML.GetBrush(fillElement, context, out forceAssign);
+				Cyledex.Toolkit.Documents.Brush brush = owner.documentHelper.DrawingML.CreateFillBrush(fillElement, context, out forceAssign);
 				// The non-short-circuit OR evaluates both operands; the result equals the ordinary
 				// OR here since both are plain bools.
 				if (brush != null | forceAssign) {
@@ -137,16 +137,16 @@ internal sealed partial class OpenXmlConverter {
 				shadowEffect.Angle = shadow.Direction.Value / 60000d;
 			}
 			if (shadow.BlurRadius != null && shadow.BlurRadius.HasValue) {
-				shadowEffect.BlurRadius = Cyledex.Toolkit.Documents.Length.FromEmus(shadow.BlurRadius.Value);
+				shadowEffect.BlurRadius = Cyledex.Toolkit.Documents.Length.FromEmu(shadow.BlurRadius.Value);
 			}
 			// The color is taken from the first child element; an empty result keeps the effect's
 			// default color.
-			Cyledex.Toolkit.Documents.Color color = owner.documentHelper.DrawingML.GetColor(shadow.FirstChild, null);
+			Cyledex.Toolkit.Documents.Color color = owner.documentHelper.DrawingML.ReadElementColor(shadow.FirstChild, null);
 			if (!color.IsEmpty) {
 				shadowEffect.Color = color;
 			}
 			if (shadow.Distance != null && shadow.Distance.HasValue) {
-				shadowEffect.Distance = Cyledex.Toolkit.Documents.Length.FromEmus(shadow.Distance.Value);
+				shadowEffect.Distance = Cyledex.Toolkit.Documents.Length.FromEmu(shadow.Distance.Value);
 			}
 			if (shadow.HorizontalRatio != null && shadow.HorizontalRatio.HasValue) {
 				// The horizontal ratio is in 100000ths; for example 100000 gives a size of 1.0,
@@ -157,13 +157,13 @@ internal sealed partial class OpenXmlConverter {
 		public void ApplyGlow(DocumentFormat.OpenXml.Drawing.Glow glow, Cyledex.Toolkit.Documents.Shapes.ShapeEffects effects) {
 			Cyledex.Toolkit.Documents.Shapes.GlowEffect glowEffect = new Cyledex.Toolkit.Documents.Shapes.GlowEffect();
 			effects.Glow = glowEffect;
-			Cyledex.Toolkit.Documents.Color color = owner.documentHelper.DrawingML.GetColor(glow.FirstChild, null);
+			Cyledex.Toolkit.Documents.Color color = owner.documentHelper.DrawingML.ReadElementColor(glow.FirstChild, null);
 			if (!color.IsEmpty) {
 				glowEffect.Color = color;
 			}
 			if (glow.Radius != null && glow.Radius.HasValue) {
 				// Glow radius is given in EMUs and becomes the glow size.
-				glowEffect.Size = Cyledex.Toolkit.Documents.Length.FromEmus(glow.Radius.Value);
+				glowEffect.Size = Cyledex.Toolkit.Documents.Length.FromEmu(glow.Radius.Value);
 			}
 		}
 		[System.Serializable]
@@ -470,7 +470,7 @@ internal sealed partial class OpenXmlConverter {
 		private void ConvertAlternateContent(AlternateContent alternateContent) {
 			// Only the first Choice branch is converted; the Fallback is ignored. Its children go
 			// into whichever parent is open, or the current collection when none is.
-			AlternateContentChoice choice = (AlternateContentChoice)alternateContent.FirstOrDefault(AlternateContentChoiceFilter.AlternateContentPredicate ?? (AlternateContentChoiceFilter.AlternateContentPredicate = new System.Func<OpenXmlElement, bool>(AlternateContentChoiceFilter.Instance.IsAlternateContentChoice)));
+			AlternateContentChoice choice = (AlternateContentChoice)alternateContent.FirstOrDefault(e => e is AlternateContentChoice);
 			if (choice != null) {
 				ConvertChildren(choice.ChildElements, elementStack.Count() > 0 ? elementStack.Peek() : null);
 			}

@@ -65,7 +65,7 @@ internal sealed partial class OpenXmlConverter
 
                 if (hint.TryGetValue("width", out string width))
                 {
-                    if (OnOffHelper.TryParseVmlMeasure(width, ResourceStrings2.DecodeString(1197460695), out Length l))
+                    if (OnOffHelper.TryParseLength(width, ResourceStrings2.DecodeString(1197460695), out Length l))
                     {
                         shapeBase.Width = l;
                     }
@@ -73,7 +73,7 @@ internal sealed partial class OpenXmlConverter
 
                 if (hint.TryGetValue("height", out string height))
                 {
-                    if (OnOffHelper.TryParseVmlMeasure(height, ResourceStrings2.DecodeString(1197460695), out Length l))
+                    if (OnOffHelper.TryParseLength(height, ResourceStrings2.DecodeString(1197460695), out Length l))
                     {
                         shapeBase.Height = l;
                     }
@@ -128,22 +128,22 @@ internal sealed partial class OpenXmlConverter
 
                 if (hint.TryGetValue("mso-wrap-distance-left", out string wsp1))
                 {
-                    OnOffHelper.TryParseVmlMeasure(wsp1, ResourceStrings2.DecodeString(1197460695), out left);
+                    OnOffHelper.TryParseLength(wsp1, ResourceStrings2.DecodeString(1197460695), out left);
                 }
 
                 if (hint.TryGetValue("mso-wrap-distance-top", out string wsp2))
                 {
-                    OnOffHelper.TryParseVmlMeasure(wsp2, ResourceStrings2.DecodeString(1197460695), out top);
+                    OnOffHelper.TryParseLength(wsp2, ResourceStrings2.DecodeString(1197460695), out top);
                 }
 
                 if (hint.TryGetValue("mso-wrap-distance-right", out string wsp3))
                 {
-                    OnOffHelper.TryParseVmlMeasure(wsp3, ResourceStrings2.DecodeString(1197460695), out right);
+                    OnOffHelper.TryParseLength(wsp3, ResourceStrings2.DecodeString(1197460695), out right);
                 }
 
                 if (hint.TryGetValue("mso-wrap-distance-bottom", out string wsp4))
                 {
-                    OnOffHelper.TryParseVmlMeasure(wsp4, ResourceStrings2.DecodeString(1197460695), out bottom);
+                    OnOffHelper.TryParseLength(wsp4, ResourceStrings2.DecodeString(1197460695), out bottom);
                 }
 
                 shapeBase.DistanceFromText = new Margin(left, top, right, bottom);
@@ -211,7 +211,7 @@ internal sealed partial class OpenXmlConverter
                             {
                                 // An unparseable margin-left resets the offset to zero instead of
                                 // keeping a partially parsed value.
-                                if (!OnOffHelper.TryParseVmlMeasure(hps, ResourceStrings2.DecodeString(1197460695), out dHl))
+                                if (!OnOffHelper.TryParseLength(hps, ResourceStrings2.DecodeString(1197460695), out dHl))
                                     dHl = 0;
                             }
 
@@ -263,7 +263,7 @@ internal sealed partial class OpenXmlConverter
                             Length dVl = 0;
                             if (hint.TryGetValue("margin-top", out string vps))
                             {
-                                if (!OnOffHelper.TryParseVmlMeasure(vps, ResourceStrings2.DecodeString(1197460695), out dVl))
+                                if (!OnOffHelper.TryParseLength(vps, ResourceStrings2.DecodeString(1197460695), out dVl))
                                     dVl = 0;
                             }
 
@@ -336,8 +336,8 @@ internal sealed partial class OpenXmlConverter
 
                     if (lineFromParts.Length == 2)
                     {
-                        OnOffHelper.TryParseVmlMeasure(lineFromParts[0], ResourceStrings2.DecodeString(1197460695), out x0);
-                        OnOffHelper.TryParseVmlMeasure(lineFromParts[1], ResourceStrings2.DecodeString(1197460695), out y0);
+                        OnOffHelper.TryParseLength(lineFromParts[0], ResourceStrings2.DecodeString(1197460695), out x0);
+                        OnOffHelper.TryParseLength(lineFromParts[1], ResourceStrings2.DecodeString(1197460695), out y0);
                     }
                 }
 
@@ -347,8 +347,8 @@ internal sealed partial class OpenXmlConverter
 
                     if (lineToParts.Length == 2)
                     {
-                        OnOffHelper.TryParseVmlMeasure(lineToParts[0], ResourceStrings2.DecodeString(1197460695), out x1);
-                        OnOffHelper.TryParseVmlMeasure(lineToParts[1], ResourceStrings2.DecodeString(1197460695), out y1);
+                        OnOffHelper.TryParseLength(lineToParts[0], ResourceStrings2.DecodeString(1197460695), out x1);
+                        OnOffHelper.TryParseLength(lineToParts[1], ResourceStrings2.DecodeString(1197460695), out y1);
                     }
                 }
 
@@ -371,14 +371,14 @@ internal sealed partial class OpenXmlConverter
 
                 // The line's own stroke weight and colour are applied after ApplyStyle, so they
                 // override values inherited from a shapetype.
-                if (line.StrokeWeight != null && line.StrokeWeight.HasValue && OnOffHelper.TryParseVmlMeasure(line.StrokeWeight.Value, ResourceStrings2.DecodeString(1197460695), out Length l))
+                if (line.StrokeWeight != null && line.StrokeWeight.HasValue && OnOffHelper.TryParseLength(line.StrokeWeight.Value, ResourceStrings2.DecodeString(1197460695), out Length l))
                 {
                     shapeBase.Outline.Width = l;
                 }
 
                 if (line.StrokeColor != null && line.StrokeColor.HasValue)
                 {
-                    Brush? brushColor = OnOffHelper.ParseBrushColor(line.StrokeColor.Value);
+                    Brush? brushColor = OnOffHelper.ParseBrush(line.StrokeColor.Value);
                     if (brushColor != null)
                     {
                         shapeBase.Outline.Brush = brushColor;
@@ -532,7 +532,7 @@ internal sealed partial class OpenXmlConverter
                 // spellings "0" and "f". Any other value, including "false", counts as filled.
                 if (!eff.TryGetAttribute("filled", out OpenXmlAttribute filledAttribute) || (filledAttribute.Value != "0" && filledAttribute.Value != "f"))
                 {
-                    shape.Fill = OnOffHelper.ParseBrushColor(attribute.Value);
+                    shape.Fill = OnOffHelper.ParseBrush(attribute.Value);
                 }
             }
 
@@ -555,14 +555,14 @@ internal sealed partial class OpenXmlConverter
                     // Stroke weight and stroke colour override the default only when present,
                     // non-empty and, for the weight, parseable. Otherwise the 1pt black default
                     // stays.
-                    if (eff.TryGetAttribute("strokeweight", out OpenXmlAttribute strokeweight) && !string.IsNullOrEmpty(strokeweight.Value) && OnOffHelper.TryParseVmlMeasure(strokeweight.Value, ResourceStrings2.DecodeString(1197453190), out Length length))
+                    if (eff.TryGetAttribute("strokeweight", out OpenXmlAttribute strokeweight) && !string.IsNullOrEmpty(strokeweight.Value) && OnOffHelper.TryParseLength(strokeweight.Value, ResourceStrings2.DecodeString(1197453190), out Length length))
                     {
                         shapeToFill.Outline.Width = length;
                     }
 
                     if (eff.TryGetAttribute("strokecolor", out OpenXmlAttribute color) && !string.IsNullOrEmpty(color.Value))
                     {
-                        shapeToFill.Outline.Brush = OnOffHelper.ParseBrushColor(color.Value);
+                        shapeToFill.Outline.Brush = OnOffHelper.ParseBrush(color.Value);
                     }
                 }
             }

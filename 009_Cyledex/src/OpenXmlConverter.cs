@@ -27,6 +27,7 @@ internal sealed partial class OpenXmlConverter {
     private readonly Dictionary<string, string> linkedStyleNames = new Dictionary<string, string>();
     private readonly Dictionary<string, BookmarkStart> bookmarks = new Dictionary<string, BookmarkStart>();
     private readonly List<Table> tables = new List<Table>();
+    private List<ParagraphFormat> pendingParagraphFormats;
 
     /// <summary>
     /// pendingParagraphFormats collects formats during body import. ApplyPendingFormats applies
@@ -242,7 +243,7 @@ internal sealed partial class OpenXmlConverter {
     private Color ReadColor(DocumentFormat.OpenXml.StringValue color, DocumentFormat.OpenXml.EnumValue<OXWordprocessing.ThemeColorValues> themeColor, DocumentFormat.OpenXml.StringValue themeShade, DocumentFormat.OpenXml.StringValue themeTint, Color autoColor, Color defaultColor) {
         Color? tempColor;
         if (themeColor != null && themeColor.HasValue) {
-            tempColor = documentHelper.Theme.ResolveColor(themeColor.Value, themeShade, themeTint);
+            tempColor = documentHelper.Theme.GetThemeColor(themeColor.Value, themeShade, themeTint);
             if (tempColor != null) return (Color)tempColor;
         }
         if (color != null && color.HasValue) {

@@ -10,17 +10,17 @@ internal sealed class ParentObjectNode : ModelBindingBase
     {
     }
 
-    public override BindingTarget ToModelNode()
+    public override BindingTarget CreateBindingReference()
     {
         return BindingTarget.ForStructural(GetModelObject());
     }
 
     public ModelObject GetModelObject()
     {
-        return (ModelObject)upd();
+        return (ModelObject)GetOwner();
     }
 
-    public override BindingSiteKind GetDependencyKind()
+    public override BindingSiteKind GetSiteKind()
     {
         return BindingSiteKind.StructuralDependency;
     }
@@ -28,7 +28,7 @@ internal sealed class ParentObjectNode : ModelBindingBase
     /// <summary>
     /// Yields nothing for a root object, so traversal stops at the top of the model tree.
     /// </summary>
-    public override IEnumerable<BindingTarget> __n42272b325d879d0caec8b533()
+    public override IEnumerable<BindingTarget> GetDependencyTargets()
     {
         if (GetModelObject().ParentModelObject != null)
         {

@@ -1,4 +1,13 @@
-using Cyledex.Pdf.Drawing;
+using PdfSharp.Drawing;
+using ClipPath = PdfSharp.Drawing.XGraphicsPath;
+using ClipRegion = PdfSharp.Drawing.XGraphicsState;
+using FillRule = PdfSharp.Drawing.XFillMode;
+using ImageInfoHolder = PdfSharp.Drawing.XImage;
+using ObjectRef = PdfSharp.Drawing.XForm;
+using PathBrush = PdfSharp.Drawing.XCombineMode;
+using PictureForm = PdfSharp.Drawing.XGraphicsContainer;
+using RenderState = PdfSharp.Drawing.XMatrixOrder;
+using StrokeState = PdfSharp.Drawing.XPen;
 
 [System.Flags]
 internal enum PdfEncodingKind
@@ -27,7 +36,7 @@ internal enum PageMode
 
 internal interface IPageResourceProvider
 {
-    Cyledex.Pdf.Pdf.Advanced.PdfResources GetResources();
+    PdfSharp.Pdf.Advanced.PdfResources GetResources();
     /// <summary>
     /// The out part must be assigned on every return path, including when no font name is produced.
     /// </summary>
@@ -86,7 +95,7 @@ internal interface IPositionedBox
 
 internal interface EmfPlusPen
 {
-    uint GetId();
+    uint ComputeSize();
 }
 
 /// <summary>

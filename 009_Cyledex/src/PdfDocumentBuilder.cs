@@ -6,9 +6,14 @@ using Cyledex.Toolkit.Documents.Saving.FixedDocument;
 using Cyledex.Toolkit.Documents.Shapes;
 using Cyledex.Toolkit.Documents.Shapes.Expressions;
 using Cyledex.Toolkit.Fonts;
-using Cyledex.Pdf.Drawing;
-using Cyledex.Pdf.Pdf;
-using PdfPage = Cyledex.Pdf.Pdf.PdfPage;
+using PdfSharp.Drawing;
+using PdfSharp.Pdf;
+using PdfPage = PdfSharp.Pdf.PdfPage;
+using ColorProfileHolder = PdfSharp.Pdf.PdfDocument;
+using PendingOperation = PdfSharp.Drawing.XGraphics;
+using ColorValue2 = PdfSharp.Drawing.XColor;
+using PdfPageOrientation = PdfSharp.PageOrientation;
+using AnnotationDefaults = PdfSharp.Drawing.XColors;
 using Path = Cyledex.Toolkit.Documents.Shapes.Path;
 
 using System;
@@ -16,7 +21,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
-using PdfToolkit = Cyledex.Pdf;
+using PdfToolkit = PdfSharp;
 
 /// <summary>
 /// Builder that draws laid-out pages onto a PDF document; callers drive it page by page, so
@@ -43,13 +48,19 @@ sealed class PdfDocumentBuilder : IBuilder
     /// Keyed by image identifier and created on first use, so an image drawn several times is
     /// decoded only once per document.
     /// </summary>
-    Dictionary<string, ImageInfoHolder> m_cachedImages;
+    Dictionary<string, XImage> m_cachedImages;
 
     public PdfDocumentBuilder(Document document, PdfSaveOptions saveOptions, Stream outStream)
     {
         m_Document = document;
         m_SaveOptions = saveOptions;
         m_OutStream = outStream;
+    }
+
+    public void BeginDocument()
+    {
+        PdfFontResolver.Register();
+        m_PdfDocument = new ColorProfileHolder();
     }
 
     public void EndDocument()
@@ -63,21 +74,20 @@ sealed class PdfDocumentBuilder : IBuilder
             // null permissions object still encrypts, using ForbidAll.
             if (encryptionSettings.Permissions?.HasConfigurationErrors() != true)
             {
-                var security = m_PdfDocument.PdfSecurity;
+                var security = m_PdfDocument.SecuritySettings;
                 security.UserPassword = encryptionSettings.UserPassword;
                 security.OwnerPassword = encryptionSettings.OwnerPassword;
 
                 var permissions = encryptionSettings.Permissions ?? PdfPermissions.ForbidAll;
-                security.AccessibilityExtractContent = permissions.AccessibilityExtractContent;
-                security.AssembleDocument = permissions.AssembleDocument;
-                security.ExtractContent = permissions.ExtractContent;
-                security.FillInForm = permissions.FillInForms;
+                security.PermitAssembleDocument = permissions.AssembleDocument;
+                security.PermitExtractContent = permissions.ExtractContent;
+                security.PermitFormsFill = permissions.FillInForms;
                 // High-quality printing is granted only for HighResolution, but any print value
                 // other than None still allows printing.
-                security.HighQualityPrint = (permissions.Print == PdfPrintPermission.HighResolution);
-                security.ModifyAnnotations = permissions.ModifyAnnotations;
-                security.ModifyDocument = permissions.ModifyDocument;
-                security.AllowPrint = (permissions.Print != PdfPrintPermission.None);
+                security.PermitFullQualityPrint = (permissions.Print == PdfPrintPermission.HighResolution);
+                security.PermitAnnotations = permissions.ModifyAnnotations;
+                security.PermitModifyDocument = permissions.ModifyDocument;
+                security.PermitPrint = (permissions.Print != PdfPrintPermission.None);
             }
         }
         // Saving happens even when encryption was skipped, so the output is then written without
@@ -99,7 +109,7 @@ sealed class PdfDocumentBuilder : IBuilder
 
         Brush pageBrush;
         // The page background is drawn first so that everything later on the page paints over it.
-        if (m_Document.TryGetValue3(Document.DocumentPageBackgroundAttributeName, out pageBrush))
+        if (m_Document.TryGetValue3(Document.BackgroundProperty, out pageBrush))
         {
             DrawRectangle(pageBrush, 0, 0, pageCanvas.Width, pageCanvas.MaxHeight);
         }
@@ -161,7 +171,8 @@ sealed class PdfDocumentBuilder : IBuilder
     public void DrawLine(Brush borderBrush, double thickness, double x1, double y1, double x2, double y2)
     {
         var borderPen = GetPen(borderBrush, thickness, ShapeBorderDashType.Solid);
-        m_XGraphics.DrawLine(borderPen, x1, y1, x2, y2);
+        if (borderPen != null)
+            m_XGraphics.DrawLine(borderPen, x1, y1, x2, y2);
     }
 
     public void DrawRectangle(Brush fillBrush, double x, double y, double width, double height)
@@ -246,14 +257,14 @@ sealed class PdfDocumentBuilder : IBuilder
                     // 4, each corner is cut 2 units along each edge.
                     double offset = (thickness / 2);
                     XGraphicsPath xGraphicsPath = new XGraphicsPath();
-                    xGraphicsPath.AddPolygon(new PdfToolkit.Drawing.XPoint(x, y + height - offset),
+                    xGraphicsPath.AddPolygon(new[] { new PdfToolkit.Drawing.XPoint(x, y + height - offset),
                                              new PdfToolkit.Drawing.XPoint(x, y + offset),
                                              new PdfToolkit.Drawing.XPoint(x + offset, y),
                                              new PdfToolkit.Drawing.XPoint(x + width - offset, y),
                                              new PdfToolkit.Drawing.XPoint(x + width, y + offset),
                                              new PdfToolkit.Drawing.XPoint(x + width, y + height - offset),
                                              new PdfToolkit.Drawing.XPoint(x + width - offset, y + height),
-                                             new PdfToolkit.Drawing.XPoint(x + offset, y + height));
+                                             new PdfToolkit.Drawing.XPoint(x + offset, y + height) });
                     m_XGraphics.DrawPath(GetBrush(borderBrush, new PdfToolkit.Drawing.XRect()), xGraphicsPath);
                     break;
                 }
@@ -425,16 +436,16 @@ sealed class PdfDocumentBuilder : IBuilder
 
     public void DrawImage(ImageInfo imageInfo, string imageIdentifier, double x, double y, double width, double height)
     {
-        ImageInfoHolder xImage;
+        XImage xImage;
         // The first DrawImage call for an identifier decides its data; later calls with the same
         // identifier reuse it and ignore their own imageInfo.
         if (m_cachedImages == null || !m_cachedImages.TryGetValue(imageIdentifier, out xImage))
         {
-            xImage = ImageInfoHolder.FromBytes(imageInfo.Data);
-            xImage.SetImageInterpolation(m_SaveOptions.IsImageInterpolationEnabled);
+            xImage = XImage.FromStream(new MemoryStream(imageInfo.Data));
+            xImage.Interpolate = m_SaveOptions.IsImageInterpolationEnabled;
             if (m_cachedImages == null)
             {
-                m_cachedImages = new Dictionary<string, ImageInfoHolder>();
+                m_cachedImages = new Dictionary<string, XImage>();
             }
             m_cachedImages.Add(imageIdentifier, xImage);
         }
@@ -499,7 +510,7 @@ sealed class PdfDocumentBuilder : IBuilder
         if (brush is SolidColorBrush solidBrush)
         {
             Color color = solidBrush.Color;
-            if (color.IsTransparent)
+            if (color.IsTransparent())
             {
                 return null;
             }
@@ -509,29 +520,29 @@ sealed class PdfDocumentBuilder : IBuilder
         else
         {
             // Non-solid brushes can't become a pen colour, so a default colour is used instead.
-            pen = new XPen(AnnotationDefaults.DefaultPenColor, thickness);
+            pen = new XPen(AnnotationDefaults.Black, thickness);
         }
 
         switch (dashType)
         {
             case ShapeBorderDashType.Dash:
-                pen.DashStyle = XLineDashStyle.Dash;
+                pen.DashStyle = XDashStyle.Dash;
                 break;
             case ShapeBorderDashType.DashDot:
-                pen.DashStyle = XLineDashStyle.DashDot;
+                pen.DashStyle = XDashStyle.DashDot;
                 break;
             case ShapeBorderDashType.LongDashDotDot:
-                pen.DashStyle = XLineDashStyle.LongDashDotDot;
+                pen.DashStyle = XDashStyle.DashDotDot;
                 break;
             case ShapeBorderDashType.RoundDot:
                 {
                     //A very small dash with round caps is drawn as a round dot
                     pen.DashPattern = new[] { 0.000001, 2.1 };
-                    pen.DashCap = XLineCap.Round;
+                    pen.LineCap = XLineCap.Round;
                     break;
                 }
             case ShapeBorderDashType.SquareDot:
-                pen.DashStyle = XLineDashStyle.Dot;
+                pen.DashStyle = XDashStyle.Dot;
                 break;
         }
 
@@ -577,7 +588,7 @@ sealed class PdfDocumentBuilder : IBuilder
                 double xx = x + (formulaExecutionEngine.CalculateValue(moveTo.X) * xmul);
                 double yy = y + (formulaExecutionEngine.CalculateValue(moveTo.Y) * ymul);
                 RenderingHelper.FlipPointHorizontallyOrVertically(x, y, width, height, ref xx, ref yy, xFlipped, yFlipped);
-                xGraphicsPath.MoveTo(xx, yy);
+                xGraphicsPath.StartFigure();
                 previousX = xx;
                 previousY = yy;
                 continue;

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Drawing.Imaging;
-using Cyledex.Pdf.Pdf;
+using ImageFormat = System.Drawing.Imaging.ImageFormat;
+using PdfSharp.Pdf;
+using ColorProfileHolder = PdfSharp.Pdf.PdfDocument;
 using Cyledex.Toolkit.Documents;
 using Cyledex.Toolkit.Documents.Fields;
 using Cyledex.Toolkit.Documents.Pagination;
@@ -98,15 +100,15 @@ internal sealed partial class PdfPageRenderer
 	internal ColorProfileHolder CreateDocument()
 	{
 		var doc = new ColorProfileHolder();
-		doc.GetInfo().Creator = ResourceStrings2.DecodeString(1197358190);
+		doc.Info.Creator = ResourceStrings2.DecodeString(1197358190);
 		return doc;
 	}
 
 	internal PdfPage AddPdfPage(ColorProfileHolder pdf, Canvas pageCanvas)
 	{
-		PdfPage page = pdf.GetPages().Add();
-		page.Width = (PdfUnit)pageCanvas.Width;
-		page.Height = (PdfUnit)pageCanvas.MaxHeight;
+		PdfPage page = pdf.Pages.Add();
+		page.Width = pageCanvas.Width;
+		page.Height = pageCanvas.MaxHeight;
 		return page;
 	}
 
@@ -173,7 +175,7 @@ internal sealed partial class PdfPageRenderer
 			if (s != null && i > 0)
 			{
 				double sWidth = f.MeasureStringWidth(s);
-				_p.DrawString(s, f, b, b, ofs - sWidth/2, f.Height, false);
+				_p.DrawString(s, f, b, b, ofs - sWidth/2, f.GetHeight(), false);
 			}
 		}
 
@@ -266,7 +268,7 @@ internal sealed partial class PdfPageRenderer
 				if (lb is FieldStartMarker)
 			{
 				FieldStart fStart = (FieldStart)lb.GetElement();
-				if (fStart.Field.GetHyperlinkInfo() != null)
+				if (fStart.Field.GetHyperlink() != null)
 				{
 					// A nested hyperlink starts: the area gathered so far for the enclosing link
 					// is emitted up to this marker before the new link is pushed.
@@ -276,7 +278,7 @@ internal sealed partial class PdfPageRenderer
 					}
 					// The stack top is always the link that PrintPdfHyperlink attaches areas to,
 					// so pushing must precede DoHyperlinkFrom.
-					_hyperlinks.GetHyperlinkStack().Push(fStart.Field.GetHyperlinkInfo());
+					_hyperlinks.GetHyperlinkStack().Push(fStart.Field.GetHyperlink());
 					DoHyperlinkFrom(_blocks.Peek(), lb);
 				}
 			}
@@ -284,7 +286,7 @@ internal sealed partial class PdfPageRenderer
 			{
 				// Mirror of the start marker: the open area is flushed, the inner link popped, and
 				// the outer link resumes from this marker's position.
-				if (((FieldEnd)lb.GetElement()).GetOwnerField().GetHyperlinkInfo() != null)
+				if (((FieldEnd)lb.GetElement()).GetOwnerField().GetHyperlink() != null)
 				{
 					if (_hyperlinks.GetHyperlinkStack().Count > 0)
 					{
@@ -342,9 +344,7 @@ internal sealed partial class PdfPageRenderer
 			width = end.GetAbsoluteX() - _fha;
 		else
 			width = block.GetChildren()[block.GetChildren().Count - 1].GetAbsoluteX() + block.GetChildren()[block.GetChildren().Count - 1].GetWidth() - _fha;
-		// Top of the line is baseline minus ascent, converted to page coordinates through the
-		// current paragraph's canvas.
-		double y = _paragraphs.Peek().GetCanvas().GetAbsoluteY(block.GetBaseline() - block.GetAscent());
+		double y = block.GetAbsoluteY();
 		PrintPdfHyperlink(_fha, y, width, block.GetHeight());
 	}
 
@@ -353,10 +353,10 @@ internal sealed partial class PdfPageRenderer
 		ShapeBase gs = (ShapeBase)lb.GetOwner().GetElement();
 		BoxGeometry sg = lb.GetOwner().GetPosition();
 		double x, y, w, h;
-		x = sg.GetX();
-		y = sg.GetY();
-		w = sg.GetWidth();
-		h = sg.GetHeight();
+		x = sg.Left();
+		y = sg.Top();
+		w = sg.Width();
+		h = sg.Height();
 		double rot;
 		if (gs.TryGetValue3<double>(ShapeBase.RotationProperty, out rot) && (rot != 0))
 			_p.SetRotateTransform(rot * Math.PI / 180, x + w / 2, y + h / 2);
@@ -380,7 +380,7 @@ internal sealed partial class PdfPageRenderer
 		// spanning several lines gets one rectangle per line.
 		if (_hyperlinks.GetHyperlinkStack().Count > 0)
 			DoHyperlinkFrom(block, null);
-		foreach (BrushedShape t in block.GetBackgrounds()) _p.DrawRectangle(t.GetBrush(), t.GetAbsoluteX(), t.GetAbsoluteY(), t.GetWidth(), t.GetHeight());
+		foreach (BrushedShape t in block.GetAnnotations()) _p.DrawRectangle(t.GetBrush(), t.GetAbsoluteX(), t.GetAbsoluteY(), t.GetWidth(), t.GetHeight());
 		// _blocks must hold this block while children are printed, because field markers inside it
 		// peek at it.
 		_blocks.Push(block);
@@ -505,7 +505,7 @@ internal sealed partial class PdfPageRenderer
 				double angle = d == TableCellTextDirection.BottomToTop ? 1.5 * Math.PI : 0.5 * Math.PI;
 				_p.SetRotateTransform(angle, dx1, dy1);
 			}
-			PrintDocumentToPage(c.GetChildrenList());
+			PrintDocumentToPage(c.GetItems());
 			if (d != default(TableCellTextDirection))
 				_p.ClearRotateTransform();
 		}
@@ -528,7 +528,7 @@ internal sealed partial class PdfPageRenderer
 				BorderLine line = cols.GetBorderLines()[i];
 				// A line taller than wide is treated as vertical, which selects the dash direction
 				// in DrawBorder.
-				DrawBorder(line.GetAbsoluteX(), line.GetAbsoluteY(), line.GetWidth(), line.GetHeight(), line.GetBorder(), line.GetHeight() > line.GetWidth());
+				DrawBorder(line.GetAbsoluteX(), line.GetAbsoluteY(), line.GetWidth(), line.GetHeight(), line.GetFrameBorder(), line.GetHeight() > line.GetWidth());
 			}
 		}
 		_p.ClearClipRegion();
@@ -538,10 +538,10 @@ internal sealed partial class PdfPageRenderer
 		Picture p = (Picture)lb.GetElement();
 
 		BoxGeometry picture = lb.GetPosition();
-		double x = picture.GetX();
-		double y = picture.GetY();
-		double w = picture.GetWidth();
-		double h = picture.GetHeight();
+		double x = picture.Left();
+		double y = picture.Top();
+		double w = picture.Width();
+		double h = picture.Height();
 
 		double rot;
 
@@ -820,7 +820,7 @@ internal sealed partial class PdfPageRenderer
 		{
 			Color co = ((SolidColorBrush)p.Outline.Brush).Color;
 			BoxGeometry pos = lb.GetPosition();
-			_p.DrawBorder((Brush)co, pos.GetX(), pos.GetY(), pos.GetWidth(), pos.GetHeight(), p.GetOutlineWidth(), p.Outline.JointType);
+			_p.DrawBorder((Brush)co, pos.Left(), pos.Top(), pos.Width(), pos.Height(), p.GetOutlineWidth(), p.Outline.JointType);
 		}
 	}
 
@@ -828,7 +828,7 @@ internal sealed partial class PdfPageRenderer
 	{
 		Shape sh = (Shape)lb.GetElement();
 		BoxGeometry sr = lb.GetPosition();
-		double x = sr.GetX(), y = sr.GetY(), w = sr.GetWidth(), h = sr.GetHeight();
+		double x = sr.Left(), y = sr.Top(), w = sr.Width(), h = sr.Height();
 		Shape s = (Shape)lb.GetElement();
 
 		bool flipX = s.FlipOrientation == FlipOrientation.Horizontal || s.FlipOrientation == FlipOrientation.Both;
@@ -852,10 +852,10 @@ internal sealed partial class PdfPageRenderer
 		if (sh.TryGetValue3<ShapeOutline>(ShapeBase.OutlineProperty, out gSh))
 		{
 			if (!gSh.TryGetValue3<ShapeBorderDashType>(ShapeOutline.DashTypeProperty, out lineBordDash))
-				lineBordDash = ShapeOutline.DashTypeProperty.GetDefaultValue();
+				lineBordDash = ShapeOutline.DashTypeProperty.GetValue();
 		}
 		else
-			lineBordDash = ShapeOutline.DashTypeProperty.GetDefaultValue();
+			lineBordDash = ShapeOutline.DashTypeProperty.GetValue();
 
 
 		double rot;
@@ -893,7 +893,7 @@ internal sealed partial class PdfPageRenderer
 			double textAreaY = tb.AbsoluteY - m.Top.Points - p.Top.Points;
 			_p.SetClipRegion(textAreaX, textAreaY, textAreaW, textAreaH, false);
 
-			PrintDocumentToPage(lb.GetFragmentView());
+			PrintDocumentToPage(lb.GetItems());
 			_p.ClearClipRegion();
 		}
 
@@ -903,7 +903,7 @@ internal sealed partial class PdfPageRenderer
 
 	private void DoPrintColumnLine(BlockContainer cu)
 	{
-		foreach (BrushedShape t in cu.GetBackgrounds()) _p.DrawRectangle(t.GetBrush(), t.GetAbsoluteX(), t.GetAbsoluteY(), t.GetWidth(), t.GetHeight());
+		foreach (BrushedShape t in cu.GetAnnotations()) _p.DrawRectangle(t.GetBrush(), t.GetAbsoluteX(), t.GetAbsoluteY(), t.GetWidth(), t.GetHeight());
 	}
 
 	private void PrintTableLayoutBoxBorders(BorderedElement tb)
@@ -1060,5 +1060,49 @@ internal sealed partial class PdfPageRenderer
 		if (lb.GetMeasureFont().Size == 0)
 			return;
 		_p.DrawString(ResourceStrings2.DecodeString(1197405521), lb.GetMeasureFont(), lb.GetCharacterFormat().Foreground, lb.GetCharacterFormat().Foreground, lb.GetAbsoluteX(), lb.GetAbsoluteY() + lb.GetHeight() - lb.GetDescent(), false);
+	}
+}
+
+internal sealed partial class PdfPageRenderer
+{
+	/// <summary>
+	/// Draws the page-level content: the header and the footer.
+	/// </summary>
+	private void PrintPage(PageCanvas pageCanvas)
+	{
+		PrintDocumentToPage(pageCanvas.HeaderFooterBoxes);
+	}
+
+	private void DoPrintFloatingFrame(FloatingFrame frame)
+	{
+		PrintDocumentToPage(frame.GetItems());
+	}
+
+	/// <summary>
+	/// Stand-in for a chart renderer: a chart is drawn as its filled frame.
+	/// </summary>
+	private void DoPrintCanvasItem(PlacedCanvasItem item)
+	{
+		DoPrintShape(item);
+	}
+
+	/// <summary>
+	/// The shape's outline filled with the shadow colour, moved by the shadow distance in its
+	/// direction.
+	/// </summary>
+	private void PrintOuterShadowEffect(Shape s, OuterShadowEffect effect, bool flipX, bool flipY, double x, double y, double w, double h)
+	{
+		double angle = effect.Angle * Math.PI / 180;
+		double dx = effect.Distance.Points * Math.Cos(angle), dy = effect.Distance.Points * Math.Sin(angle);
+		_p.DrawGeometryShape(s, new SolidColorBrush(effect.Color), null, 0, ShapeBorderDashType.Solid, flipX, flipY, x + dx, y + dy, w, h);
+	}
+
+	/// <summary>
+	/// The shape's outline filled with the glow colour, grown by the glow size on every side.
+	/// </summary>
+	private void PrintGlowEffect(Shape s, GlowEffect effect, bool flipX, bool flipY, double x, double y, double w, double h)
+	{
+		double size = effect.Size.Points;
+		_p.DrawGeometryShape(s, new SolidColorBrush(effect.Color), null, 0, ShapeBorderDashType.Solid, flipX, flipY, x - size, y - size, w + 2 * size, h + 2 * size);
 	}
 }

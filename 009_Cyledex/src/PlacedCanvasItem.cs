@@ -6,21 +6,21 @@ using Cyledex.Toolkit.Documents.Pagination;
 /// </summary>
 internal sealed class PlacedCanvasItem : CanvasShape
 {
-    private LayoutTarget target;
+    private ShapeOutlineInfo target;
 
     public PlacedCanvasItem(ShapeContainer context, Canvas parent, double elementLeft, double left, double availableWidth,
-        double margin, LayoutTarget layoutTarget)
+        double margin, ShapeOutlineInfo layoutTarget)
         : base(context, parent, elementLeft, left, availableWidth, margin)
     {
         SetTarget(layoutTarget);
     }
 
-    public LayoutTarget GetTarget()
+    public ShapeOutlineInfo GetTarget()
     {
         return target;
     }
 
-    private void SetTarget(LayoutTarget value)
+    private void SetTarget(ShapeOutlineInfo value)
     {
         target = value;
     }
@@ -30,14 +30,14 @@ internal sealed class PlacedCanvasItem : CanvasShape
     /// </summary>
     protected internal override void ApplyPosition()
     {
-        _ = (ShapeContainer)mqr();
+        _ = (ShapeContainer)GetElement();
 
         if (GetTarget() != null)
         {
-            // jiv is called before X and Y are assigned; keep this order when editing.
-            GetTarget().jiv(mqt());
-            GetTarget().X = mqv();
-            GetTarget().Y = mqx();
+            // Prepare is called before X and Y are assigned; keep this order when editing.
+            GetTarget().Prepare(GetCanvas());
+            GetTarget().X = GetX();
+            GetTarget().Y = GetY();
         }
     }
 }

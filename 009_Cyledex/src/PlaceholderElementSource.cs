@@ -16,6 +16,6 @@ internal sealed class PlaceholderElementSource : ValidationRuleBase<ITextPlaceho
         // Because this is an iterator, the conversion runs only when the sequence is enumerated,
         // and again on every enumeration. Any exception from the conversion surfaces at that
         // point, not when the method is called.
-        yield return container.ConvertToTextPlaceholder();
+        yield return container.GetTextPlaceholderRules();
     }
 }

@@ -7,6 +7,8 @@ using Microsoft.PowerFx;
 using Microsoft.PowerFx.Types;
 using System;
 using System.Linq;
+using Cyledex.Toolkit.Reporting.Model.PowerFx.CodeAnalysis;
+using Diagnostic = Cyledex.Toolkit.Reporting.Model.Diagnostic;
 
 internal sealed class PowerFxBindingValidator : BindingResultProvider
 {
@@ -27,7 +29,7 @@ internal sealed class PowerFxBindingValidator : BindingResultProvider
         if (bindingObject != null && !bindingObject.IsAttachedToTemplate)
             return PowerFxResult.Empty; //report definition contains object that is not attached to template, skip the binding
 
-        var templateInfo = Binding().OwnerTemplate.AnalysisEnvironment();
+        var templateInfo = Binding().OwnerTemplate.GetResultProviderDependenciesGraphValidator();
 
         ModelBindingBase bindingNode;
 
@@ -47,7 +49,7 @@ internal sealed class PowerFxBindingValidator : BindingResultProvider
         if (element == null)
             throw new Exception("[INTERNAL ERROR] Binding is not attached to Element.");
 
-        VariableInfo[] allVariablesData = Binding().OwnerTemplate.AnalysisBindingDataProvider().GetVisibleBindingsData(element);
+        VariableInfo[] allVariablesData = Binding().OwnerTemplate.GetVariables().GetVisibleBindingsData(element);
 
         // A null or whitespace-only script is checked as Blank() so that an empty binding still
         // yields a type instead of a parse error.
@@ -81,8 +83,8 @@ internal sealed class PowerFxBindingValidator : BindingResultProvider
                 ModelBindingBase variableReference = templateInfo.GetVariableProvider(usedVariableName);
                 // The containment test stops a variable used twice in one script from being added
                 // as a successor twice.
-                if (!bindingNode.ContainsSucessor(variableReference))
-                    bindingNode.AddSucessor(variableReference);
+                if (!bindingNode.UsesProvider(variableReference))
+                    bindingNode.AddProviderUsed(variableReference);
             }
         }
 
@@ -99,18 +101,18 @@ internal sealed class PowerFxBindingValidator : BindingResultProvider
             if (variableElement != null && !String.IsNullOrWhiteSpace(element.Name))
             {
                 //Check type missmatch
-                var variableBindingData = allVariablesData.SingleOrDefault(d => d.GetVariableName().Equals(variableElement.Name));
+                var variableBindingData = allVariablesData.SingleOrDefault(d => d.Identifier.Equals(variableElement.Name));
 
                 if (variableBindingData != null)
                 {
-                    FormulaType bindingSourceResult = variableBindingData.GetBindingSourceResult().AsPowerFx().Type;
+                    FormulaType bindingSourceResult = variableBindingData.Value.AsPowerFx().Type;
 
                     // Compared by reference against the declared source type, so the script result
                     // must be the same FormulaType instance.
                     if (bindingSourceResult != check.ReturnType)
                     {
                         string errorMessage =
-                            "Type missmatch: the type of the script result '" + check.ReturnType.GetName() + "' is different that the type of the '" + String.Format("{0}' which is '{1}'.", variableBindingData.GetVariableName(), bindingSourceResult);
+                            "Type missmatch: the type of the script result '" + check.ReturnType.GetName() + "' is different that the type of the '" + String.Format("{0}' which is '{1}'.", variableBindingData.Identifier, bindingSourceResult);
 
                         return PowerFxResult.CreateErroneous(Diagnostic.Error(errorMessage));
                     }

@@ -14,7 +14,7 @@ internal static class PowerFxRecordTypeExtensions
     {
         return evaluatables
             .OfType<IBindingSiteOwner>()
-            .Select(e => e.ResultProvider)
+            .Select(e => e.GetResultProvider())
             .Where(p => p != null)
             .Select(p => p.Result)
             .OfType<PowerFxResult>()

@@ -1,5 +1,6 @@
 using Cyledex.Toolkit.Reporting.Model;
 using Cyledex.Toolkit.Reporting.Model.DataSources.DotNetObject;
+using Cyledex.Toolkit.Reporting.Model.XPath;
 using Cyledex.Toolkit.Reporting.Model.PowerFx.ScriptingEngineData;
 using System;
 
@@ -23,6 +24,8 @@ internal sealed class PowerFxSchemaConverter : DataValueMarshaller
         // which it does for a non-null schema.
         return (PowerFxEngineDataSourceSchema) ToPowerFxSchema(dataSourceSchema);
     }
+
+    public override ScriptingEngineDataSourceSchema CreateSchema(DataSourceSchema schema) => ToPowerFxSchema(schema);
 
     public ScriptingEngineDataSourceSchema ToPowerFxSchema(DataSourceSchema schema)
     {

@@ -25,19 +25,19 @@ internal sealed class RecordHeader
     {
         return new RecordHeader()
         {
-            Label = a.GetString32(),
-            Flags = a.GetUInt32(),
-            Length = a.GetInt32(),
-            Size = (int)a.GetUInt32()
+            Label = a.ReadString(4),
+            Flags = a.ReadUInt32(),
+            Length = a.ReadInt32(),
+            Size = (int)a.ReadUInt32()
         };
     }
 
     /// <summary>
     /// Writes in the order Read consumes; Descriptor is not written.
     /// </summary>
-    public void Write(WriteStream writer)
+    public void Write(BinaryStreamWriter writer)
     {
-        writer.WriteString(Label);
+        writer.WriteBytes(System.Text.Encoding.ASCII.GetBytes(Label));
         writer.WriteUInt32(Flags);
         writer.WriteInt32(Length);
         writer.WriteUInt32((uint)Size);

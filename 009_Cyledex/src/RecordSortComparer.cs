@@ -54,12 +54,12 @@ internal sealed class RecordSortComparer : IComparer<DValue<RecordValue>>, IComp
 
         // Descriptors without a sorting source are skipped. If every key ties, the records compare
         // equal.
-        foreach (SortDescriptor2 descriptor in this.GetRepeater().GetDataObjects())
+        foreach (SortDescriptor2 descriptor in this.GetRepeater().GetSortDescriptors())
         {
-            if (descriptor.GetSortingSource() != null)
+            if (descriptor.GetBinding() != null)
             {
-                bool ascending = descriptor.GetSortDirection() == SortDirection.Ascending;
-                int result = this.CompareValues(a, b, descriptor.GetSortingSource(), ascending);
+                bool ascending = descriptor.GetDirection() == SortDirection.Ascending;
+                int result = this.CompareValues(a, b, descriptor.GetBinding(), ascending);
                 if (result != 0)
                     return result;
             }
@@ -75,16 +75,16 @@ internal sealed class RecordSortComparer : IComparer<DValue<RecordValue>>, IComp
         if (b is null) 
             throw new ArgumentNullException(nameof(b));
 
-        foreach (SortDescriptor2 descriptor in this.GetRepeater().GetDataObjects())
+        foreach (SortDescriptor2 descriptor in this.GetRepeater().GetSortDescriptors())
         {
-            if (descriptor.GetSortingSource() != null)
+            if (descriptor.GetBinding() != null)
             {
                 // Sort direction applies only here. Blank and error placement below ignores
                 // direction.
                 if (a.IsValue && b.IsValue)
                 {
-                    bool ascending = descriptor.GetSortDirection() == SortDirection.Ascending;
-                    int comparison = this.CompareValues(a.Value, b.Value, descriptor.GetSortingSource(), ascending);
+                    bool ascending = descriptor.GetDirection() == SortDirection.Ascending;
+                    int comparison = this.CompareValues(a.Value, b.Value, descriptor.GetBinding(), ascending);
                     if (comparison == 0)
                         continue;
                     return comparison;

@@ -22,6 +22,19 @@ internal sealed class RecordTableParser : BinaryRecord2
 		ParseEntries(reader);
 	}
 
+	/// <summary>
+	/// The glyph index of a character code; found is false (and the index 0) when neither
+	/// subtable maps it.
+	/// </summary>
+	internal int TryGetGid(int code, out bool found)
+	{
+		int glyph = PrimaryTable != null ? PrimaryTable.GetGlyphIndex(code) : -1;
+		if (glyph <= 0 && SecondaryTable != null)
+			glyph = SecondaryTable.GetGlyphIndex(code);
+		found = glyph > 0;
+		return found ? glyph : 0;
+	}
+
 	internal void ParseEntries(BinaryDataReader stream)
 	{
 		try
@@ -43,7 +56,7 @@ internal sealed class RecordTableParser : BinaryRecord2
 					IsAlternate = opaCode == RecordKind.ContinueObject;
 					// Jump to the subtable, peek its type word, then step back so the subtable
 					// reader starts at its own header.
-					stream.SetPosition(startOffset + recordSize);
+					stream.Seek(startOffset + recordSize);
 					ushort objectType = stream.ReadUInt16();
 					stream.Skip(-2);
 					switch (objectType)
@@ -57,7 +70,7 @@ internal sealed class RecordTableParser : BinaryRecord2
 					}
 
 					// Return to the directory so the next entry reads from the right place.
-					stream.SetPosition(nextOffset);
+					stream.Seek(nextOffset);
 				}
 			}
 

@@ -1,5 +1,4 @@
 using Cyledex.Toolkit.Compatibility;
-using Cyledex.Toolkit.Reporting.Data.Xml.Serialization;
 using Cyledex.Xml;
 using System;
 using System.IO;

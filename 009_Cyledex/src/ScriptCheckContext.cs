@@ -31,7 +31,7 @@ internal sealed class ScriptCheckContext : Microsoft.PowerFx.Types.RecordType
         }
         if (name == ResourceStrings2.DecodeString(1197422226))
         {
-            type = new bvz(context);
+            type = new Cyledex.Toolkit.Reporting.Execution.PowerFx.DataSourcesRecordType(context);
             return true;
         }
 

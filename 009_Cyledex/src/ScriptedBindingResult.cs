@@ -48,7 +48,7 @@ internal sealed class ScriptedBindingResult : BindingResultProvider
             return XPathResult.CreateCorrect(new DxsValue { DataType = typeof(string) });
         }
 
-        TemplateContext schema = Binding().OwnerTemplate.GetDxsForScript();
+        TemplateContext schema = Binding().OwnerTemplate.GetResultProviderDependenciesGraphValidator();
 
         // Only Binding and VirtualBinding are expected here. Any other IBinding type throws rather
         // than yielding a result.
@@ -116,8 +116,8 @@ internal sealed class ScriptedBindingResult : BindingResultProvider
         // The type check runs only when the binding sits on a variable element that has a name and
         // a known variable. Otherwise the result passes unchecked.
         if (Binding().Site.OwnerModelObject is VarElement && !string.IsNullOrWhiteSpace(bindingElement.Name) && 
-            Binding().OwnerTemplate.GetVars().TryGetVar(bindingElement, bindingElement.Name, out VariableInfo var) &&
-            !ValidateDataTypes(var.GetCorrectPath(), result, var.GetResult().AsXPath(), out string error))
+            Binding().OwnerTemplate.GetVariables().TryGetVariableHavingValue(bindingElement, bindingElement.Name, out VariableInfo var) &&
+            !ValidateDataTypes(var.Identifier, result, var.Value.AsXPath(), out string error))
         {
             return XPathResult.CreateErroneous(Diagnostic.Error(error));
         }
@@ -146,10 +146,10 @@ internal sealed class ScriptedBindingResult : BindingResultProvider
 
                 if (!string.IsNullOrWhiteSpace(s))
                 {
-                    ModelBindingBase referencedSite = Binding().OwnerTemplate.GetDxsForScript().GetVariableProvider(s);
-                    if (!vSite.HasReference(referencedSite))
+                    ModelBindingBase referencedSite = Binding().OwnerTemplate.GetResultProviderDependenciesGraphValidator().GetVariableProvider(s);
+                    if (!vSite.UsesProvider(referencedSite))
                     {
-                        vSite.AddReference(referencedSite);
+                        vSite.AddProviderUsed(referencedSite);
                     }
                 }
             }
@@ -167,7 +167,7 @@ internal sealed class ScriptedBindingResult : BindingResultProvider
 
         foreach (XmlNode sample in sampleNodes)
         {
-            object result = ((ScriptEngineArtifacts)Binding().OwnerTemplate.ScriptingEngineArtifacts).GetXPathEvaluator().XPathEvaluate(new XPathScriptContext(Binding()), sample, script,
+            object result = ((XPathScriptingEngineArtifacts)Binding().OwnerTemplate.ScriptingEngineArtifacts).GetXPathEvaluator().XPathEvaluate(new XPathScriptContext(Binding()), sample, script,
                 out IReadOnlyCollection<XPathExecutionError> errors);
 
             if (errors != null && errors.Count > 0)

@@ -34,7 +34,7 @@ internal sealed class GroupRepeaterElement : RepeaterElementModel
             string text = ResourceStrings2.DecodeString(1197410721);
             // Details text uses the source element's display name, falling back to a fixed text
             // when there is no source element or its name is null.
-            string detailsText = text + ResourceStrings2.DecodeString(1197269331) + (GetSourceElement()?.DisplayName ?? ResourceStrings2.DecodeString(1197392399)) + ResourceStrings2.DecodeString(1197406660);
+            string detailsText = text + ResourceStrings2.DecodeString(1197269331) + (GetValueBinding()?.BindingScript ?? ResourceStrings2.DecodeString(1197392399)) + ResourceStrings2.DecodeString(1197406660);
             return new ElementDisplayInfo(text, detailsText);
         }
     }

@@ -2,31 +2,27 @@ using Cyledex.Toolkit.Documents.Shapes;
 using Cyledex.Toolkit.Documents.Shapes.Charts;
 
 /// <summary>
-/// Chart shape parts kept through bound value keys; every property is write-only and stores its
-/// value under its matching key.
+/// A chart: its data, series, title and type, stored under property keys.
 /// </summary>
 internal sealed class ShapeContainer : ShapeBase
 {
-    /// <summary>
-    /// The keys are static and never assigned in this type, so SetValue receives whatever they hold
-    /// at run time.
-    /// </summary>
-    internal static readonly BoundValue<ShapeStyle2> StyleKey;
+    internal static readonly PropertyKey<ShapeStyle2> StyleKey = new PropertyKey<ShapeStyle2>();
 
-    internal static readonly BoundValue<DefaultPlaceholder> LayoutKey;
+    internal static readonly PropertyKey<DefaultPlaceholder> LayoutKey = new PropertyKey<DefaultPlaceholder>();
 
-    internal static readonly BoundValue<ShapeFormat2> FormatKey;
+    internal static readonly PropertyKey<ShapeFormat2> FormatKey = new PropertyKey<ShapeFormat2>();
 
-    internal static readonly BoundValue<SeriesCollection> SeriesKey;
+    internal static readonly PropertyKey<SeriesCollection> SeriesKey = new PropertyKey<SeriesCollection>(o => new SeriesCollection(o));
 
-    internal static readonly BoundValue<ShapeCollection> ChildrenKey;
+    internal static readonly PropertyKey<ShapeCollection> ChildrenKey = new PropertyKey<ShapeCollection>(o => new ShapeCollection(o));
 
-    internal static readonly BoundValue<ChartTextElement> AnchorKey;
+    internal static readonly PropertyKey<ChartTextElement> AnchorKey = new PropertyKey<ChartTextElement>();
 
-    internal static readonly BoundValue<ShapeFill> FillKey;
+    internal static readonly PropertyKey<ShapeFill> FillKey = new PropertyKey<ShapeFill>();
 
-    private ShapeStyle2 Style
+    internal ShapeStyle2 Style
     {
+        get => GetOrCreate(StyleKey);
         set
         {
             SetValue(StyleKey, value);
@@ -35,6 +31,7 @@ internal sealed class ShapeContainer : ShapeBase
 
     public DefaultPlaceholder Layout
     {
+        get => GetValue(LayoutKey);
         set
         {
             SetValue(LayoutKey, value);
@@ -43,22 +40,25 @@ internal sealed class ShapeContainer : ShapeBase
 
     public ShapeFormat2 Format
     {
+        get => GetValue(FormatKey);
         set
         {
             SetValue(FormatKey, value);
         }
     }
 
-    private SeriesCollection Series
+    internal SeriesCollection Series
     {
+        get => GetValue(SeriesKey);
         set
         {
             SetValue(SeriesKey, value);
         }
     }
 
-    private ShapeCollection Children
+    internal ShapeCollection Children
     {
+        get => GetValue(ChildrenKey);
         set
         {
             SetValue(ChildrenKey, value);
@@ -67,6 +67,7 @@ internal sealed class ShapeContainer : ShapeBase
 
     public ChartTextElement Anchor
     {
+        get => GetValue(AnchorKey);
         set
         {
             SetValue(AnchorKey, value);
@@ -75,6 +76,7 @@ internal sealed class ShapeContainer : ShapeBase
 
     public ShapeFill Fill2
     {
+        get => GetValue(FillKey);
         set
         {
             SetValue(FillKey, value);

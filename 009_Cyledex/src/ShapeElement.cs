@@ -54,14 +54,14 @@ internal sealed class ShapeElement : CanvasShape, CellContent
 	/// <summary>
 	/// Moves the outline to the container's absolute position plus this shape's offset, shifted by the outline width if there is one.
 	/// </summary>
-	protected internal override void UpdateBounds()
+	protected internal override void ApplyPosition()
 	{
-		// Throws InvalidCastException if mqr() is not a BlockMarker.
-		BlockMarker marker = (BlockMarker)mqr();
+		// Throws InvalidCastException if the element is not a BlockMarker.
+		BlockMarker marker = (BlockMarker)GetElement();
 		// X and Y are overwritten before the outline shift is added, so repeated calls do not
 		// accumulate the shift.
-		GetBounds2().X = mqt().AbsoluteX + mqv();
-		GetBounds2().Y = mqt().AbsoluteY + mqx();
+		GetBounds2().X = GetCanvas().AbsoluteX + GetX();
+		GetBounds2().Y = GetCanvas().AbsoluteY + GetY();
 
 		// For example, container at 100,50 with offsets 10,20 and a 2-point outline gives 112,72.
 		if (marker.Outline != null)

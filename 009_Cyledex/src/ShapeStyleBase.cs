@@ -2,13 +2,12 @@ using Cyledex.Toolkit.Documents;
 using Cyledex.Toolkit.Documents.Shapes;
 
 /// <summary>
-/// Base for chart shape styles. Outline and fill can only be set here, and both are stored through
-/// bound-value keys.
+/// Base for chart shape styles; outline and fill are stored under property keys.
 /// </summary>
 internal abstract class ShapeStyleBase : DocumentObject, ChartElement2
 {
-  internal static readonly BoundValue<ShapeOutline> OutlinePropertyKey;
-  internal static readonly BoundValue<Brush> FillPropertyKey;
+  internal static readonly PropertyKey<ShapeOutline> OutlinePropertyKey = new PropertyKey<ShapeOutline>();
+  internal static readonly PropertyKey<Brush> FillPropertyKey = new PropertyKey<Brush>();
 
   protected ShapeStyleBase()
   {
@@ -16,6 +15,7 @@ internal abstract class ShapeStyleBase : DocumentObject, ChartElement2
 
   public ShapeOutline Outline
   {
+    get => GetValue(OutlinePropertyKey);
     set
     {
       SetValue(OutlinePropertyKey, value);
@@ -24,6 +24,7 @@ internal abstract class ShapeStyleBase : DocumentObject, ChartElement2
 
   public Brush Fill
   {
+    get => GetValue(FillPropertyKey);
     set
     {
       SetValue(FillPropertyKey, value);

@@ -1,6 +1,7 @@
 using Cyledex;
 using Cyledex.Toolkit.Reporting.Execution.XPath;
 using Cyledex.Toolkit.Reporting.Model;
+using Cyledex.Toolkit.Reporting.Model.XPath;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -28,7 +29,7 @@ internal sealed class SortComparer : IComparer<XPathValue>
 
   private TemplateExecutionContext GetExecutionContext() => this.executionContext;
 
-  private XPathTemplateExecutionEngine GetExecutionEngine() => this.GetExecutionContext().adaj() as XPathTemplateExecutionEngine ?? throw new ValueOfUnexpectedTypeException<XPathTemplateExecutionEngine>(this.GetExecutionContext().adaj());
+  private XPathTemplateExecutionEngine GetExecutionEngine() => this.GetExecutionContext().GetEngine() as XPathTemplateExecutionEngine ?? throw new ValueOfUnexpectedTypeException<XPathTemplateExecutionEngine>(this.GetExecutionContext().GetEngine());
 
   private RepeaterElementModel GetRepeater() => this.repeater;
 
@@ -38,14 +39,14 @@ internal sealed class SortComparer : IComparer<XPathValue>
   /// </summary>
   public int Compare(XPathValue x, XPathValue y)
   {
-    foreach (SortDescriptor2 sortDescriptor in (IEnumerable<SortDescriptor2>) this.GetRepeater().lue())
+    foreach (SortDescriptor2 sortDescriptor in (IEnumerable<SortDescriptor2>) this.GetRepeater().GetSortDescriptors())
     {
       // Descriptors without a binding are skipped rather than treated as a tie-breaker.
-      if (sortDescriptor.aewj() != null)
+      if (sortDescriptor.GetBinding() != null)
       {
-        int num = this.CompareBindingValues(x, y, sortDescriptor.aewj());
+        int num = this.CompareBindingValues(x, y, sortDescriptor.GetBinding());
         if (num != 0)
-          return sortDescriptor.aewl() == SortDirection.Ascending ? num : -num;
+          return sortDescriptor.GetDirection() == SortDirection.Ascending ? num : -num;
       }
     }
     return 0;
@@ -70,13 +71,13 @@ internal sealed class SortComparer : IComparer<XPathValue>
 
   private object GetComparableValue(XPathValue value, BindingModel binding)
   {
-    if (value.GetKind() == XPathResultType3.Scalar)
+    if (value.GetKind() == XPathResultType3.ScalarValue)
       return value.Value;
     if (value.GetKind() != XPathResultType3.NodeSet)
       throw new InvalidValueException<XPathResultType3>(value.GetKind());
     // Node-set results are converted to the binding's declared type, defaulting to string when
     // none is declared.
-    Type type = ((XPathResultType2) binding.tui())?.aewg() ?? typeof (string);
+    Type type = binding.DataType.GetTargetTypeOrNull() ?? typeof (string);
     object converted;
     // On a failed conversion, bool, int and double fall back to false, 0 and 0.0 so such items
     // sort together; other types keep whatever the conversion produced.

@@ -4,6 +4,7 @@ using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using Cyledex.Toolkit.Reporting.Excel.Model;
 using Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData;
+using Cyledex.Toolkit.Reporting.Excel.Model.TemplateModelData;
 
 /// <summary>
 /// Rewrites sheet formulas after filling, rebuilds the calculation chain and removes stored model
@@ -18,7 +19,7 @@ internal sealed class SpreadsheetCalculationChainWriter
     private readonly SharedStringTable _sharedStrings;
     private readonly DateCellHandler _dateCellHandler;
 
-    private readonly Dictionary<string, VirtualPath> _nonLeafModelObjectPropertyNativeValues;
+    private readonly Dictionary<string, NamedRangeEntry> _nonLeafModelObjectPropertyNativeValues;
 
     public SpreadsheetCalculationChainWriter(SpreadsheetDocument spreadsheetDoc,
         TemplateExecutionContext context)
@@ -31,7 +32,7 @@ internal sealed class SpreadsheetCalculationChainWriter
         _sharedStrings = new SharedStringTable(_workbookPart);
         _dateCellHandler = new DateCellHandler(_workbookPart);
         // Read once at construction and shared by every worksheet processor.
-        _nonLeafModelObjectPropertyNativeValues = ModelDataInternal.GetNonLeafModelObjectPropertyNativeValues(_spreadsheetDoc, context.GetTemplate().GetModelData());
+        _nonLeafModelObjectPropertyNativeValues = NamedRangeLoader.LoadNamedRanges(_spreadsheetDoc, context.GetTemplate());
     }
 
     public void ClearAndRemoveModelData()
@@ -49,10 +50,10 @@ internal sealed class SpreadsheetCalculationChainWriter
     {
         // Sized for every story, but slots for missing worksheets stay null because index only
         // advances on success.
-        ExportContext2[] exportContexts = new ExportContext2[_context.GetTemplate().GetModelData().GetStories().Count];
+        ExportContext2[] exportContexts = new ExportContext2[_context.GetTemplate().GetStories().Count];
         int index = 0;
 
-        foreach (StoryDataObject story in _context.GetTemplate().GetModelData().GetStories())
+        foreach (StoryDataObject story in _context.GetTemplate().GetStories())
         {
             SheetStoryIdentifier sheetStoryIdentifier = story.GetIdentifier() as SheetStoryIdentifier;
             if (sheetStoryIdentifier == null)
@@ -63,15 +64,15 @@ internal sealed class SpreadsheetCalculationChainWriter
             {
                 // A story whose worksheet cannot be found produces a warning and is skipped, not
                 // an error.
-                _context.AddWarning(string.Format(ResourceStrings2.DecodeString(1197418503), story.GetIdentifier()), story);
+                _context.LogWarning(string.Format(ResourceStrings2.DecodeString(1197418503), story.GetIdentifier()), story);
             }
             else
             {
-                WorksheetModelDataProcessor processor = new WorksheetModelDataProcessor(worksheetPart, story, _workbookPart, _context, _sharedStrings, _dateCellHandler, _nonLeafModelObjectPropertyNativeValues);
+                WorksheetTemplateProcessor processor = new WorksheetTemplateProcessor(worksheetPart, story, _workbookPart, _context, _sharedStrings, _dateCellHandler, _nonLeafModelObjectPropertyNativeValues);
                 exportContexts[index] = processor.Process();
                 // Runs after each sheet over the array filled so far, so formulas can refer to
                 // sheets already processed.
-                RewriteFormulas(exportContexts);
+                RewriteFormulas(exportContexts[index]);
                 processor.ApplyChanges();
                 processor.RemoveUnusedDrawings();
                 index++;
@@ -82,22 +83,18 @@ internal sealed class SpreadsheetCalculationChainWriter
         _sharedStrings.Save();
     }
 
-    private void RewriteFormulas(ExportContext2[] exportContexts)
+    /// <summary>
+    /// Moves the references of the sheet's formulas to where the referenced cells were written.
+    /// Runs once per sheet, right after the sheet was filled.
+    /// </summary>
+    private void RewriteFormulas(ExportContext2 exportContext)
     {
-        string formula;
-        FormulaRewriter rewriter = new FormulaRewriter(exportContexts);
-
-        foreach (ExportContext2 exportContext in exportContexts)
+        FormulaRewriter rewriter = new FormulaRewriter(exportContext);
+        foreach (CellModel cell in exportContext.GetSheet().GetCells())
         {
-            foreach (CellModel cell in exportContext.GetSheet().GetCells())
-            {
-                formula = cell.GetFormula();
-                if (formula != null)
-                {
-                    formula = rewriter.Rewrite(formula);
-                    cell.SetFormula(formula);
-                }
-            }
+            string formula = cell.GetFormula();
+            if (formula != null)
+                cell.SetFormula(rewriter.Rewrite(formula));
         }
     }
 
@@ -122,6 +119,9 @@ internal sealed class SpreadsheetCalculationChainWriter
         // sheet gets 3.
         for (int sheetIndex = 0; sheetIndex < exportContexts.Length; sheetIndex++)
         {
+            // Slots of worksheets that were not found stay empty.
+            if (exportContexts[sheetIndex] == null)
+                continue;
             foreach (CellModel cell in exportContexts[sheetIndex].GetSheet().GetCells())
             {
                 if (cell.GetFormula() != null)
@@ -131,7 +131,7 @@ internal sealed class SpreadsheetCalculationChainWriter
                     calculationChainPart = GetOrCreateCalculationChainPart();
                     CalculationCell calculationCell = new CalculationCell
                     {
-                        CellReference = cell.Anchor().ToCellReference(),
+                        CellReference = cell.Anchor.ToAddress(),
                         SheetId = sheetIndex + 1
                     };
                     calculationChainPart.CalculationChain.AppendChild(calculationCell);

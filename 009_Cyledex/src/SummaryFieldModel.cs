@@ -35,7 +35,7 @@ internal sealed class SummaryFieldModel : ValueBoundElement
 		XPathResult xPathResult;
 		// PowerFx results map their type directly; XPath results have a type only when a coercion
 		// target is set, and are null otherwise; any other result kind throws.
-		ResultType type = (pAsIs = result as PowerFxResult) != null ? PowerFxResultType.def(pAsIs.Type) : ((!((xPathResult = result as XPathResult) != null)) ? throw new ValueOfUnsupportedTypeException(summaryField.AggregateFunctionResultProvider.Result) : ((xPathResult.TypeCoercionTargetType == null) ? null : XPathResultType2.aewf(xPathResult.TypeCoercionTargetType)));
+		ResultType type = (pAsIs = result as PowerFxResult) != null ? PowerFxResultType.Get(pAsIs.Type) : ((!((xPathResult = result as XPathResult) != null)) ? throw new ValueOfUnsupportedTypeException(summaryField.AggregateFunctionResultProvider.Result) : ((xPathResult.TypeCoercionTargetType == null) ? null : XPathResultType2.Of(xPathResult.TypeCoercionTargetType)));
 		SetResultType(type);
 		SetFormattingInfo(summaryField.FormattingInfo);
 	}
@@ -97,7 +97,7 @@ internal sealed class SummaryFieldModel : ValueBoundElement
 			string text = ResourceStrings2.DecodeString(1197271368);
 			// The placeholder text is used when the element has no value binding or the binding
 			// yields null.
-			string content = text + ResourceStrings2.DecodeString(1197269331) + (GetValueBinding()?.akal ?? ResourceStrings2.DecodeString(1197392399)) + ResourceStrings2.DecodeString(1197406660);
+			string content = text + ResourceStrings2.DecodeString(1197269331) + (GetValueBinding()?.BindingScript ?? ResourceStrings2.DecodeString(1197392399)) + ResourceStrings2.DecodeString(1197406660);
 			return new ElementDisplayInfo(text, content);
 		}
 	}

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Cyledex.Toolkit.Reporting.Model;
-using Cyledex.Toolkit.Reporting.Model.DataSources.DotNetObject.SchemaDescription;
 
 internal sealed class SummaryFieldWrapper : ModelBindingBase, IDependencySource, IBindingSiteOwner
 {
@@ -9,15 +8,15 @@ internal sealed class SummaryFieldWrapper : ModelBindingBase, IDependencySource,
     {
     }
 
-    public override BindingTarget GetResultValue() => BindingTarget.ForAggregateFunction(GetSummaryField());
+    public override BindingTarget CreateBindingReference() => BindingTarget.ForAggregateFunction(GetSummaryField());
 
-    public SummaryFieldElement GetSummaryField() => (SummaryFieldElement) upd();
+    public SummaryFieldElement GetSummaryField() => (SummaryFieldElement) GetOwner();
 
-    public override BindingSiteKind GetProviderKind() => BindingSiteKind.AggregateFunctionResultProvider;
+    public override BindingSiteKind GetSiteKind() => BindingSiteKind.AggregateFunctionResultProvider;
 
     public ModelObject GetModelObject() => GetSummaryField();
 
-    public override IEnumerable<BindingTarget> __n42272b325d879d0caec8b533()
+    public override IEnumerable<BindingTarget> GetDependencyTargets()
     {
         yield return BindingTarget.ForBindingSite(GetSummaryField().AggregateByBindingSite);
     }

@@ -1,6 +1,6 @@
 using System;
 using System.Text;
-using Cyledex.Barcodes.Zxing.Datamatrix.Encoder;
+using ZXing.Datamatrix.Encoder;
 
 /// <summary>
 /// One DataMatrix symbol size: its shape, its codeword capacity, and the module size of one data
@@ -125,11 +125,11 @@ internal class SymbolSize
 			{
 				continue;
 			}
-			if (minSize != null && (symbol.GetTotalWidth() < minSize.GetWidth() || symbol.GetTotalHeight() < minSize.GetHeight()))
+			if (minSize != null && (symbol.GetTotalWidth() < minSize.GetStart() || symbol.GetTotalHeight() < minSize.GetLength()))
 			{
 				continue;
 			}
-			if (maxSize != null && (symbol.GetTotalWidth() > maxSize.GetWidth() || symbol.GetTotalHeight() > maxSize.GetHeight()))
+			if (maxSize != null && (symbol.GetTotalWidth() > maxSize.GetStart() || symbol.GetTotalHeight() > maxSize.GetLength()))
 			{
 				continue;
 			}

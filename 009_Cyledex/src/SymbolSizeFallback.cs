@@ -1,7 +1,7 @@
 internal sealed class SymbolSizeFallback : SymbolSize {
  public SymbolSizeFallback() : base(false, 1558, 620, 22, 22, 36, -1, 62) {
  }
- public override int __neb4d819888cd00cebc3da376() {
+ public override int GetInterleavedBlockCount() {
   return 10;
  }
  /// <summary>

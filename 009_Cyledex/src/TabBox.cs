@@ -25,7 +25,7 @@ internal sealed class TabBox : CharacterBox
     /// </summary>
     public TabKind GetTabKind()
     {
-        return mqr() is AbsolutePositionTab ? TabKind.AbsolutePositionTab : TabKind.NormalTab;
+        return GetElement() is AbsolutePositionTab ? TabKind.AbsolutePositionTab : TabKind.NormalTab;
     }
 
     public Brush GetTabBrush()
@@ -54,11 +54,11 @@ internal sealed class TabBox : CharacterBox
     /// </summary>
     public AbsolutePositionTab GetAbsolutePositionTab()
     {
-        if (!(mqr() is AbsolutePositionTab))
+        if (!(GetElement() is AbsolutePositionTab))
         {
             throw new System.Exception(@"Unexpected type of the Element.");
         }
 
-        return (AbsolutePositionTab)mqr();
+        return (AbsolutePositionTab)GetElement();
     }
 }

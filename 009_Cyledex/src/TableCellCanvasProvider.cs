@@ -26,7 +26,7 @@ internal sealed class TableCellCanvasProvider : CanvasProviderBase
         _rowRenderedCallback = rowRenderedCallback;
     }
 
-    public override BreakScope Kind { get { return BreakScope.TableCell; } }
+    public override BreakScope GetKind() { return BreakScope.TableCell; }
 
     public CellCanvas[] GetChildCanvases()
     {
@@ -41,19 +41,17 @@ internal sealed class TableCellCanvasProvider : CanvasProviderBase
     {
         var viableCanvas = CreateNewChildCanvas(parentCanvas);
 
-        // The callback has already fired inside CreateNewChildCanvas; this call raises the
-        // row-rendered notification a second time for the same canvas.
-        RaiseRowRendered(parentCanvas, viableCanvas);
+        AddChildCanvas(parentCanvas, viableCanvas);
 
         return viableCanvas;
     }
 
-    public override bool CanHostCanvas(Canvas parentCanvas)
+    public override bool IsLastColumn(Canvas parentCanvas)
     {
         return true;
     }
 
-    public override Canvas FindMatchingChild(Canvas parentCanvas, Canvas childCandidateProvider)
+    public override Canvas GetFirstChildCanvas(Canvas parentCanvas, Canvas childCandidateProvider)
     {
         // Every child of the parent is cast to CellCanvas, so a child of any other canvas type
         // throws an InvalidCastException here.
@@ -68,7 +66,7 @@ internal sealed class TableCellCanvasProvider : CanvasProviderBase
         return null;
     }
 
-    public override Canvas GetOrCreateCanvas(Canvas parentCanvas, Canvas childCandidateProvider, Canvas childCandidate)
+    public override Canvas CreateNextCanvas(Canvas parentCanvas, Canvas childCandidateProvider, Canvas childCandidate)
     {
         // Never reuses a matching child; each call adds a new canvas and fires the callback.
         return CreateNewChildCanvas(parentCanvas);

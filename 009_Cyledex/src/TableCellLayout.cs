@@ -53,7 +53,7 @@ internal sealed class TableCellLayout : LayoutBox, CellContent
 
     public TableCell GetTableCell()
     {
-        return (TableCell)mqr();
+        return (TableCell)GetElement();
     }
 
     public int GetRowIndex()
@@ -187,7 +187,7 @@ internal sealed class TableCellLayout : LayoutBox, CellContent
     /// <summary>
     /// Returns the same list instance as GetChildren, not a copy, so changes show through both.
     /// </summary>
-    public IList<LayoutBox> GetChildrenList()
+    public IList<LayoutBox> GetItems()
     {
         return children;
     }

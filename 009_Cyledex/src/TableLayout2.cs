@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cyledex.Toolkit.Documents;
+using Cyledex.Toolkit.Documents.Geometry;
 using Cyledex.Toolkit.Documents.Pagination;
 using Cyledex.Toolkit.Documents.Tables;
 
@@ -32,58 +33,58 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 		table = element;
 	}
 
-	protected override LayoutResult Layout()
+	protected override LayoutResult LayoutContent()
 	{
 		// A floating body table laid out again first removes its earlier placement, so it cannot
 		// collide with itself.
-		if (state.isFloating && szk().acij() == StoryType2.Body && !szk().acir())
+		if (state.isFloating && GetContext().GetStoryType() == StoryType2.Body && !GetContext().IsRepeatingHeader())
 		{
-			CanvasLayout floatingTable = (CanvasLayout)szk().achy().aefu(table);
+			CanvasLayout floatingTable = (CanvasLayout)GetContext().GetLayouter().FindFloatingElement(table);
 
 			if (floatingTable != null)
 			{
-				szk().achy().aefw(floatingTable);
+				GetContext().GetLayouter().RemoveFloatingElement(floatingTable);
 			}
 		}
 
 		LayoutAllRows();
 
-		if (szl().hik())
+		if (GetPageState().IsLayoutPending())
 		{
-			return LayoutResult.aegk();
+			return LayoutResult.Pending();
 		}
 
 		if (state.isFloating)
 		{
 			CanvasElement item = tableCanvases[0];
 
-			szg().RunningY = GetCanvasOffset(szg());
+			GetCanvas().RunningY = GetCanvasOffset(GetCanvas());
 
 			PositionFloatingTable();
 
-			szk().achy().aefv(item);
+			GetContext().GetLayouter().AddFloatingElement(item);
 
 			// A floating table that the float placement rejects for this page is laid out again on
 			// another page.
-			if (szk().achy().aefz(table, new CanvasElement[] { item }) == LayoutStatus.TableResidesAtAnotherPage)
+			if (GetContext().GetLayouter().CheckFloatingPlacement(table, new CanvasElement[] { item }) == LayoutStatus.TableResidesAtAnotherPage)
 			{
-				return LayoutResult.aegk();
+				return LayoutResult.Pending();
 			}
 
-			return LayoutResult.aegi(new LayoutBox[0]);
+			return LayoutResult.Full(new LayoutBox[0]);
 		}
 
 		layoutCompleted = true;
-		szh(tableCanvases[tableCanvases.Count - 1].mqt());
+		SetCanvas(tableCanvases[tableCanvases.Count - 1].GetCanvas());
 
-		return LayoutResult.aegi(tableCanvases.Cast<LayoutBox>().ToArray());
+		return LayoutResult.Full(tableCanvases.Cast<LayoutBox>().ToArray());
 	}
 
-	protected override void BeginLayout()
+	protected override void OnLayoutStarting()
 	{
 		PrepareStartCanvas();
 
-		startCanvas = szg();
+		startCanvas = GetCanvas();
 		SetCanvasOffset(startCanvas, startCanvas.RunningY);
 
 		cellSpacing = table.TableFormat.CellSpacing.Points;
@@ -133,15 +134,15 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 		if (state.isFloating)
 		{
-			szk().acit().Push(table);
+			GetContext().GetFloatingTables().Push(table);
 		}
 	}
 
-	protected override void EndLayout()
+	protected override void OnLayoutCompleted()
 	{
 		if (state.isFloating)
 		{
-			szk().acit().Pop();
+			GetContext().GetFloatingTables().Pop();
 		}
 	}
 
@@ -196,12 +197,12 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 		TablePosition position;
 		if (!table.TryGetValue3<TablePosition>(Table.PositionProperty, out position))
 		{
-			position = TablePosition.MainTextFlow();
+			position = default(TablePosition);
 		}
 
 		state.position = position;
 		state.isFloating = position.IsFloating;
-		state.tableFormat = szk().acin().GetTableFormat(table);
+		state.tableFormat = GetContext().GetFormatProvider().GetTableFormat(table);
 
 		if (state.tableFormat.Borders != null)
 		{
@@ -214,12 +215,12 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 		}
 
 		// Borders that fail this check are dropped, so their widths below count as 0.
-		if (state.tableLeftBorder.HasValue) { Border border = state.tableLeftBorder.Value; if (!border.afnx()) { state.tableLeftBorder = null; } }
-		if (state.tableTopBorder.HasValue) { Border border = state.tableTopBorder.Value; if (!border.afnx()) { state.tableTopBorder = null; } }
-		if (state.tableRightBorder.HasValue) { Border border = state.tableRightBorder.Value; if (!border.afnx()) { state.tableRightBorder = null; } }
-		if (state.tableBottomBorder.HasValue) { Border border = state.tableBottomBorder.Value; if (!border.afnx()) { state.tableBottomBorder = null; } }
-		if (state.insideHorizontalBorder.HasValue) { Border border = state.insideHorizontalBorder.Value; if (!border.afnx()) { state.insideHorizontalBorder = null; } }
-		if (state.insideVerticalBorder.HasValue) { Border border = state.insideVerticalBorder.Value; if (!border.afnx()) { state.insideVerticalBorder = null; } }
+		if (state.tableLeftBorder.HasValue) { Border border = state.tableLeftBorder.Value; if (!border.IsVisible()) { state.tableLeftBorder = null; } }
+		if (state.tableTopBorder.HasValue) { Border border = state.tableTopBorder.Value; if (!border.IsVisible()) { state.tableTopBorder = null; } }
+		if (state.tableRightBorder.HasValue) { Border border = state.tableRightBorder.Value; if (!border.IsVisible()) { state.tableRightBorder = null; } }
+		if (state.tableBottomBorder.HasValue) { Border border = state.tableBottomBorder.Value; if (!border.IsVisible()) { state.tableBottomBorder = null; } }
+		if (state.insideHorizontalBorder.HasValue) { Border border = state.insideHorizontalBorder.Value; if (!border.IsVisible()) { state.insideHorizontalBorder = null; } }
+		if (state.insideVerticalBorder.HasValue) { Border border = state.insideVerticalBorder.Value; if (!border.IsVisible()) { state.insideVerticalBorder = null; } }
 
 		if (collapseBorders == false)
 		{
@@ -240,8 +241,8 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 		for (i = 0; i < table.Rows.Count; i++)
 		{
-			table.Rows[i].TryGetValue3<TableFormat>(TableRow.ahqm, out rowTableFormat);
-			RowLayout rowLayout = new RowLayout(table.Rows[i], szk().acin().GetTableRowFormat(table.Rows[i]), rowTableFormat);
+			table.Rows[i].TryGetValue3<TableFormat>(TableRow.TableFormatOverridesProperty, out rowTableFormat);
+			RowLayout rowLayout = new RowLayout(table.Rows[i], GetContext().GetFormatProvider().GetTableRowFormat(table.Rows[i]), rowTableFormat);
 
 			state.rows[i] = rowLayout;
 
@@ -255,12 +256,12 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 				rowLayout.rowInsideVerticalBorder = rowTableFormat.Borders.InsideVertical;
 			}
 
-			if (rowLayout.rowLeftBorder.HasValue) { Border border = rowLayout.rowLeftBorder.Value; if (!border.afnx()) { rowLayout.rowLeftBorder = null; } }
-			if (rowLayout.rowTopBorder.HasValue) { Border border = rowLayout.rowTopBorder.Value; if (!border.afnx()) { rowLayout.rowTopBorder = null; } }
-			if (rowLayout.rowRightBorder.HasValue) { Border border = rowLayout.rowRightBorder.Value; if (!border.afnx()) { rowLayout.rowRightBorder = null; } }
-			if (rowLayout.rowBottomBorder.HasValue) { Border border = rowLayout.rowBottomBorder.Value; if (!border.afnx()) { rowLayout.rowBottomBorder = null; } }
-			if (rowLayout.rowInsideHorizontalBorder.HasValue) { Border border = rowLayout.rowInsideHorizontalBorder.Value; if (!border.afnx()) { rowLayout.rowInsideHorizontalBorder = null; } }
-			if (rowLayout.rowInsideVerticalBorder.HasValue) { Border border = rowLayout.rowInsideVerticalBorder.Value; if (!border.afnx()) { rowLayout.rowInsideVerticalBorder = null; } }
+			if (rowLayout.rowLeftBorder.HasValue) { Border border = rowLayout.rowLeftBorder.Value; if (!border.IsVisible()) { rowLayout.rowLeftBorder = null; } }
+			if (rowLayout.rowTopBorder.HasValue) { Border border = rowLayout.rowTopBorder.Value; if (!border.IsVisible()) { rowLayout.rowTopBorder = null; } }
+			if (rowLayout.rowRightBorder.HasValue) { Border border = rowLayout.rowRightBorder.Value; if (!border.IsVisible()) { rowLayout.rowRightBorder = null; } }
+			if (rowLayout.rowBottomBorder.HasValue) { Border border = rowLayout.rowBottomBorder.Value; if (!border.IsVisible()) { rowLayout.rowBottomBorder = null; } }
+			if (rowLayout.rowInsideHorizontalBorder.HasValue) { Border border = rowLayout.rowInsideHorizontalBorder.Value; if (!border.IsVisible()) { rowLayout.rowInsideHorizontalBorder = null; } }
+			if (rowLayout.rowInsideVerticalBorder.HasValue) { Border border = rowLayout.rowInsideVerticalBorder.Value; if (!border.IsVisible()) { rowLayout.rowInsideVerticalBorder = null; } }
 
 			if (collapseBorders == false)
 			{
@@ -280,7 +281,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 		// A negative indent would push a nested table out of its cell, so it is clamped to 0
 		// there.
-		if (indentation < 0 && szg() is CellCanvas)
+		if (indentation < 0 && GetCanvas() is CellCanvas)
 		{
 			indentation = 0;
 		}
@@ -324,27 +325,27 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 		if (column == startColumn)
 		{
-			if (cellFormat.Borders.Left.afnx() || cellFormat.Borders.Left.afnw())
+			if (cellFormat.Borders.Left.IsVisible() || cellFormat.Borders.Left.IsWithoutTableBorder())
 			{
-				if (!cellFormat.Borders.Left.afnw())
+				if (!cellFormat.Borders.Left.IsWithoutTableBorder())
 				{
 					borders.leftBorder = cellFormat.Borders.Left;
 				}
 			}
 			else
 			{
-				if (rowTableFormat != null && (rowTableFormat.Borders.Left.afnx() || rowTableFormat.Borders.Left.afnw()))
+				if (rowTableFormat != null && (rowTableFormat.Borders.Left.IsVisible() || rowTableFormat.Borders.Left.IsWithoutTableBorder()))
 				{
 					if (column > 0)
 					{
-						if (rowTableFormat.Borders.InsideVertical.afnx())
+						if (rowTableFormat.Borders.InsideVertical.IsVisible())
 						{
 							borders.leftBorder = rowTableFormat.Borders.InsideVertical;
 						}
 					}
 					else
 					{
-						if (rowTableFormat.Borders.Left.afnx())
+						if (rowTableFormat.Borders.Left.IsVisible())
 						{
 							borders.leftBorder = rowTableFormat.Borders.Left;
 						}
@@ -352,14 +353,14 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 				}
 				else if (column > 0)
 				{
-					if (state.tableFormat.Borders.InsideVertical.afnx())
+					if (state.tableFormat.Borders.InsideVertical.IsVisible())
 					{
 						borders.leftBorder = state.tableFormat.Borders.InsideVertical;
 					}
 				}
 				else
 				{
-					if (state.tableFormat.Borders.Left.afnx())
+					if (state.tableFormat.Borders.Left.IsVisible())
 					{
 						borders.leftBorder = state.tableFormat.Borders.Left;
 					}
@@ -369,27 +370,27 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 		if (row == startRow)
 		{
-			if (cellFormat.Borders.Top.afnx() || cellFormat.Borders.Top.afnw())
+			if (cellFormat.Borders.Top.IsVisible() || cellFormat.Borders.Top.IsWithoutTableBorder())
 			{
-				if (!cellFormat.Borders.Top.afnw())
+				if (!cellFormat.Borders.Top.IsWithoutTableBorder())
 				{
 					borders.topBorder = cellFormat.Borders.Top;
 				}
 			}
 			else
 			{
-				if (rowTableFormat != null && (rowTableFormat.Borders.Top.afnx() || rowTableFormat.Borders.Top.afnw()))
+				if (rowTableFormat != null && (rowTableFormat.Borders.Top.IsVisible() || rowTableFormat.Borders.Top.IsWithoutTableBorder()))
 				{
 					if (row > 0)
 					{
-						if (rowTableFormat.Borders.InsideHorizontal.afnx())
+						if (rowTableFormat.Borders.InsideHorizontal.IsVisible())
 						{
 							borders.topBorder = rowTableFormat.Borders.InsideHorizontal;
 						}
 					}
 					else
 					{
-						if (rowTableFormat.Borders.Top.afnx())
+						if (rowTableFormat.Borders.Top.IsVisible())
 						{
 							borders.topBorder = rowTableFormat.Borders.Top;
 						}
@@ -397,14 +398,14 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 				}
 				else if (row > 0)
 				{
-					if (state.tableFormat.Borders.InsideHorizontal.afnx())
+					if (state.tableFormat.Borders.InsideHorizontal.IsVisible())
 					{
 						borders.topBorder = state.tableFormat.Borders.InsideHorizontal;
 					}
 				}
 				else
 				{
-					if (state.tableFormat.Borders.Top.afnx())
+					if (state.tableFormat.Borders.Top.IsVisible())
 					{
 						borders.topBorder = state.tableFormat.Borders.Top;
 					}
@@ -414,27 +415,27 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 		if (column == startColumn + cell.ColumnSpan - 1)
 		{
-			if (cellFormat.Borders.Right.afnx() || cellFormat.Borders.Right.afnw())
+			if (cellFormat.Borders.Right.IsVisible() || cellFormat.Borders.Right.IsWithoutTableBorder())
 			{
-				if (!cellFormat.Borders.Right.afnw())
+				if (!cellFormat.Borders.Right.IsWithoutTableBorder())
 				{
 					borders.rightBorder = cellFormat.Borders.Right;
 				}
 			}
 			else
 			{
-				if (rowTableFormat != null && (rowTableFormat.Borders.Right.afnx() || rowTableFormat.Borders.Right.afnw()))
+				if (rowTableFormat != null && (rowTableFormat.Borders.Right.IsVisible() || rowTableFormat.Borders.Right.IsWithoutTableBorder()))
 				{
 					if (column < table.GetColumns().Length - 1)
 					{
-						if (rowTableFormat.Borders.InsideVertical.afnx())
+						if (rowTableFormat.Borders.InsideVertical.IsVisible())
 						{
 							borders.rightBorder = rowTableFormat.Borders.InsideVertical;
 						}
 					}
 					else
 					{
-						if (rowTableFormat.Borders.Right.afnx())
+						if (rowTableFormat.Borders.Right.IsVisible())
 						{
 							borders.rightBorder = rowTableFormat.Borders.Right;
 						}
@@ -442,14 +443,14 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 				}
 				else if (column < table.GetColumns().Length - 1)
 				{
-					if (state.tableFormat.Borders.InsideVertical.afnx())
+					if (state.tableFormat.Borders.InsideVertical.IsVisible())
 					{
 						borders.rightBorder = state.tableFormat.Borders.InsideVertical;
 					}
 				}
 				else
 				{
-					if (state.tableFormat.Borders.Right.afnx())
+					if (state.tableFormat.Borders.Right.IsVisible())
 					{
 						borders.rightBorder = state.tableFormat.Borders.Right;
 					}
@@ -459,27 +460,27 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 		if (row == startRow + cell.RowSpan - 1)
 		{
-			if (cellFormat.Borders.Bottom.afnx() || cellFormat.Borders.Bottom.afnw())
+			if (cellFormat.Borders.Bottom.IsVisible() || cellFormat.Borders.Bottom.IsWithoutTableBorder())
 			{
-				if (!cellFormat.Borders.Bottom.afnw())
+				if (!cellFormat.Borders.Bottom.IsWithoutTableBorder())
 				{
 					borders.bottomBorder = cellFormat.Borders.Bottom;
 				}
 			}
 			else
 			{
-				if (rowTableFormat != null && (rowTableFormat.Borders.Bottom.afnx() || rowTableFormat.Borders.Bottom.afnw()))
+				if (rowTableFormat != null && (rowTableFormat.Borders.Bottom.IsVisible() || rowTableFormat.Borders.Bottom.IsWithoutTableBorder()))
 				{
 					if (row < table.Rows.Count - 1)
 					{
-						if (rowTableFormat.Borders.InsideHorizontal.afnx())
+						if (rowTableFormat.Borders.InsideHorizontal.IsVisible())
 						{
 							borders.bottomBorder = rowTableFormat.Borders.InsideHorizontal;
 						}
 					}
 					else
 					{
-						if (rowTableFormat.Borders.Bottom.afnx())
+						if (rowTableFormat.Borders.Bottom.IsVisible())
 						{
 							borders.bottomBorder = rowTableFormat.Borders.Bottom;
 						}
@@ -487,14 +488,14 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 				}
 				else if (row < table.Rows.Count - 1)
 				{
-					if (state.tableFormat.Borders.InsideHorizontal.afnx())
+					if (state.tableFormat.Borders.InsideHorizontal.IsVisible())
 					{
 						borders.bottomBorder = state.tableFormat.Borders.InsideHorizontal;
 					}
 				}
 				else
 				{
-					if (state.tableFormat.Borders.Bottom.afnx())
+					if (state.tableFormat.Borders.Bottom.IsVisible())
 					{
 						borders.bottomBorder = state.tableFormat.Borders.Bottom;
 					}
@@ -575,21 +576,21 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 		return elements;
 	}
 
-	public override Canvas GetCurrentCanvas()
+	public override Canvas ResolveCanvas()
 	{
 		if (tableCanvases.Count == 0)
 		{
 			return null;
 		}
 
-		return tableCanvases[tableCanvases.Count - 1].mqt();
+		return tableCanvases[tableCanvases.Count - 1].GetCanvas();
 	}
 
-	protected override void FinishLayout()
+	protected override void OnCanvasChanged()
 	{
 		if (!layoutCompleted)
 		{
-			szg().RunningY = GetCanvasOffset(szg());
+			GetCanvas().RunningY = GetCanvasOffset(GetCanvas());
 		}
 	}
 
@@ -633,7 +634,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 		if (pageCanvas.HeaderCanvas != null || pageCanvas.FooterCanvas != null)
 		{
-			List<CanvasElement> floatingElements = szk().achy().aefr(pageCanvas);
+			List<CanvasElement> floatingElements = GetContext().GetLayouter().GetFloatingElements(pageCanvas);
 
 			if (floatingElements != null)
 			{
@@ -641,27 +642,27 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 				{
 					CanvasElement floatingElement = floatingElements[i];
 
-					if (floatingElement.__n6b7e3456f2f5ffcba91ae018() != Cyledex.Toolkit.Documents.Shapes.TextWrappingStyle.InFrontOfText &&
-						floatingElement.__n6b7e3456f2f5ffcba91ae018() != Cyledex.Toolkit.Documents.Shapes.TextWrappingStyle.BehindText &&
-						table.IsAncestorOf(floatingElement.mqr()) == false)
+					if (floatingElement.TextWrapping() != Cyledex.Toolkit.Documents.Shapes.TextWrappingStyle.InFrontOfText &&
+						floatingElement.TextWrapping() != Cyledex.Toolkit.Documents.Shapes.TextWrappingStyle.BehindText &&
+						table.IsAncestorOf(floatingElement.GetElement()) == false)
 					{
-						BoxGeometry bounds = floatingElement.__nb386c9157dc8aff019883ba0();
+						BoxGeometry bounds = floatingElement.GetBounds();
 						SizeRange horizontalRange = new SizeRange(state.originX, double.MaxValue);
 
-						if (horizontalRange.sux(bounds.now()))
+						if (horizontalRange.Intersects(bounds.HorizontalRange()))
 						{
 							// floating object crosses the top edge of the canvas
 							double top = canvas.AbsoluteY;
-							if (bounds.nom() < top && bounds.noo() > top && bounds.noo() - top > minY)
+							if (bounds.Top() < top && bounds.Bottom() > top && bounds.Bottom() - top > minY)
 							{
-								minY = bounds.noo() - top;
+								minY = bounds.Bottom() - top;
 							}
 
 							// floating object crosses the bottom edge of the canvas
 							double bottom = canvas.AbsoluteY + canvas.MaxHeight;
-							if (bounds.nom() < bottom && bounds.noo() > bottom && bottom - bounds.nom() > maxY)
+							if (bounds.Top() < bottom && bounds.Bottom() > bottom && bottom - bounds.Top() > maxY)
 							{
-								maxY = bottom - bounds.nom();
+								maxY = bottom - bounds.Top();
 							}
 						}
 					}
@@ -682,7 +683,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 		{
 			LayoutRows(table.Rows.Count);
 
-			if (szl().hik())
+			if (GetPageState().IsLayoutPending())
 			{
 				return;
 			}
@@ -700,11 +701,11 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 	private void LayoutHeaderRows()
 	{
-		szk().acis(true);
+		GetContext().SetRepeatingHeader(true);
 
 		LayoutRows(state.headerRowCount);
 
-		szk().acis(false);
+		GetContext().SetRepeatingHeader(false);
 	}
 
 	/// <summary>
@@ -721,7 +722,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 		CellLayout cellLayout;
 		int n;
 
-		Canvas initialCanvas = szg();
+		Canvas initialCanvas = GetCanvas();
 
 		int i = 0;
 		while (i < count)
@@ -738,24 +739,24 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 				cell = row.Cells[j];
 				cellLayout = cellLayouts[cell];
 
-				if (cellLayout.cellFormat.TextDirection != TableCellTextDirection.Horizontal)
+				if (cellLayout.cellFormat.TextDirection != TableCellTextDirection.LeftToRight)
 				{
 					hasRotatedText = true;
 				}
 
-				if (cellLayout.rowSpan == 1 && cellLayout.cellFormat.TextDirection == TableCellTextDirection.Horizontal)
+				if (cellLayout.rowSpan == 1 && cellLayout.cellFormat.TextDirection == TableCellTextDirection.LeftToRight)
 				{
 					noSingleRowCells = false;
 
-					if (!szk().acir())
+					if (!GetContext().IsRepeatingHeader())
 					{
-						szh(GetCanvasForRow(i));
-						szk().acid().aavu(row, szg(), szg());
+						SetCanvas(GetCanvasForRow(i));
+						GetContext().GetCanvasTracker().RecordCanvases(row, GetCanvas(), GetCanvas());
 					}
 
 					LayoutCell(cell, i, n);
 
-					if (szl().hik())
+					if (GetPageState().IsLayoutPending())
 					{
 						return;
 					}
@@ -764,7 +765,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 					{
 						// While headers are being repeated, a break inside them restarts the table
 						// canvas from row 0, instead of rewinding to a row.
-						if (szk().acir())
+						if (GetContext().IsRepeatingHeader())
 						{
 							RestartFromFirstRow(initialCanvas);
 							return;
@@ -798,16 +799,16 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 				cell = row.Cells[k];
 				cellLayout = cellLayouts[cell];
 
-				if (cellLayout.rowSpan > 1 && cellLayout.cellFormat.TextDirection == TableCellTextDirection.Horizontal)
+				if (cellLayout.rowSpan > 1 && cellLayout.cellFormat.TextDirection == TableCellTextDirection.LeftToRight)
 				{
-					if (!szk().acir())
+					if (!GetContext().IsRepeatingHeader())
 					{
-						szh(GetCanvasForRow(i));
+						SetCanvas(GetCanvasForRow(i));
 					}
 
 					LayoutCell(cell, i, n);
 
-					if (szl().hik())
+					if (GetPageState().IsLayoutPending())
 					{
 						return;
 					}
@@ -840,11 +841,11 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 			{
 				cell = row.Cells[j];
 
-				if (cellLayouts[cell].cellFormat.TextDirection != TableCellTextDirection.Horizontal)
+				if (cellLayouts[cell].cellFormat.TextDirection != TableCellTextDirection.LeftToRight)
 				{
-					if (!szk().acir())
+					if (!GetContext().IsRepeatingHeader())
 					{
-						szh(GetCanvasForRow(r));
+						SetCanvas(GetCanvasForRow(r));
 					}
 
 					LayoutCell(cell, r, n);
@@ -874,7 +875,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 		{
 			for (int i = 0; i < tableCanvases.Count; i++)
 			{
-				if (tableCanvases[i].mqt() == canvas)
+				if (tableCanvases[i].GetCanvas() == canvas)
 				{
 					return tableCanvases[i];
 				}
@@ -885,7 +886,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 		if (!collapseBorders)
 		{
-			border = new BorderedElement(table, szg(), 0, szg().RunningY, 0, 0, state.tableLeftBorder, state.tableTopBorder, state.tableRightBorder, state.tableBottomBorder);
+			border = new BorderedElement(table, GetCanvas(), 0, GetCanvas().RunningY, 0, 0, state.tableLeftBorder, state.tableTopBorder, state.tableRightBorder, state.tableBottomBorder);
 		}
 
 		double y;
@@ -896,16 +897,16 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 		}
 		else
 		{
-			SizeRange range = GetMinMaxAvailableRunningY(szg());
+			SizeRange range = GetMinMaxAvailableRunningY(GetCanvas());
 
-			y = szg().RunningY > range.sut() ? szg().RunningY : range.sut();
+			y = GetCanvas().RunningY > range.Min ? GetCanvas().RunningY : range.Min;
 			y += state.tableTopBorderWidth + cellSpacing;
 		}
 
 		bool repeatHeader = state.headerRowCount > 0 && !suppressHeaderRepeat && tableCanvases.Count > 0;
 
-		CanvasLayout tableCanvas = new CanvasLayout(table, szg(), state.originX, y, border);
-		tableCanvas.vvn(repeatHeader);
+		CanvasLayout tableCanvas = new CanvasLayout(table, GetCanvas(), state.originX, y, border);
+		tableCanvas.SetRepeatHeader(repeatHeader);
 		tableCanvases.Add(tableCanvas);
 
 		return tableCanvas;
@@ -924,9 +925,9 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 		int firstIndex;
 		TableRowHeight rowHeight;
 
-		if (szk().acir())
+		if (GetContext().IsRepeatingHeader())
 		{
-			firstIndex = tableCanvases.IndexOf(GetOrCreateTableCanvas(szg()));
+			firstIndex = tableCanvases.IndexOf(GetOrCreateTableCanvas(GetCanvas()));
 		}
 		else if (rowCanvases.ContainsKey(row))
 		{
@@ -936,7 +937,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 		{
 			if (hasRotatedText)
 			{
-				GetOrCreateTableCanvas(szg());
+				GetOrCreateTableCanvas(GetCanvas());
 			}
 
 			firstIndex = 0;
@@ -950,9 +951,9 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 			double bottomPadding = 0;
 			bool rowPresent = hasRotatedText;
 
-			for (int k = 0; k < tableCanvas.vvi().Count; k++)
+			for (int k = 0; k < tableCanvas.GetCells().Count; k++)
 			{
-				TableCellLayout cell = tableCanvas.vvi()[k];
+				TableCellLayout cell = tableCanvas.GetCells()[k];
 
 				if (cell.GetRowIndex() <= row && cell.GetRowIndex() + cell.GetColumnSpan() - 1 >= row)
 				{
@@ -961,7 +962,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 				if (cell.GetRowIndex() + cell.GetColumnSpan() - 1 == row)
 				{
-					double cellHeight = cell.mrf() + cell.GetMinHeight();
+					double cellHeight = cell.GetHeight() + cell.GetMinHeight();
 
 					rowHeight = rowLayout.GetRowFormat().Height;
 					if (rowHeight.Rule == TableRowHeightRule.Exact || rowHeight.Rule == TableRowHeightRule.AtLeast)
@@ -983,7 +984,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 					if (cell.GetColumnSpan() > 1)
 					{
-						lastRowHeight -= tableCanvas.vvp().tbj(cell.GetRowIndex(), cell.GetRowIndex() + cell.GetColumnSpan() - 2);
+						lastRowHeight -= tableCanvas.GetRowHeights().GetHeight(cell.GetRowIndex(), cell.GetRowIndex() + cell.GetColumnSpan() - 2);
 					}
 
 					if (height < lastRowHeight)
@@ -1024,27 +1025,27 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 				}
 				else if (noSingleRowCells)
 				{
-					height = Length.agri(400).Points;
+					height = Length.FromTwips(400).Points;
 				}
 
-				tableCanvas.vvp().tbh(row, height, szk().acir() && szk().acij() == StoryType2.Body);
+				tableCanvas.GetRowHeights().SetHeight(row, height, GetContext().IsRepeatingHeader() && GetContext().GetStoryType() == StoryType2.Body);
 			}
 		}
 
 		// In body text nested in a child canvas, the row is reported with the first and last
 		// canvases it occupies. If the row has no height anywhere yet, the current canvas stands
 		// in for both.
-		if (szk().acij() == StoryType2.Body && szg().GetAncestorCanvasOrSelf<ChildCanvas>() != null && !szk().acir())
+		if (GetContext().GetStoryType() == StoryType2.Body && GetCanvas().GetAncestorCanvasOrSelf<ChildCanvas>() != null && !GetContext().IsRepeatingHeader())
 		{
 			Canvas firstCanvas = GetFirstCanvasForRow(row);
 			Canvas lastCanvas = GetLastCanvasForRow(row);
 
 			if (firstCanvas == null)
 			{
-				firstCanvas = lastCanvas = szg();
+				firstCanvas = lastCanvas = GetCanvas();
 			}
 
-			szk().acid().aavu(rowLayout.GetRow(), firstCanvas, lastCanvas);
+			GetContext().GetCanvasTracker().RecordCanvases(rowLayout.GetRow(), firstCanvas, lastCanvas);
 			CompleteRow(row, rowLayout, firstCanvas, lastCanvas);
 		}
 	}
@@ -1063,8 +1064,8 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 			CreateMissingCells(tableCanvas);
 			ApplyCellHeights(tableCanvas);
 
-			tableCanvas.mre(GetColumnsWidth(0, table.GetColumns().Length - 1));
-			tableCanvas.mrg(tableCanvas.vvp().tbj(0, table.Rows.Count - 1));
+			tableCanvas.SetWidth(GetColumnsWidth(0, table.GetColumns().Length - 1));
+			tableCanvas.SetHeight(tableCanvas.GetRowHeights().GetHeight(0, table.Rows.Count - 1));
 
 			ApplyHorizontalAlignment(tableCanvas);
 
@@ -1074,25 +1075,25 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 			}
 			else
 			{
-				BorderedElement border = tableCanvas.vvk();
-				border.mqw(tableCanvas.mqv() - cellSpacing);
-				border.mqy(tableCanvas.mqx() - cellSpacing);
-				border.mre(tableCanvas.mrd() + (2 * cellSpacing));
-				border.mrg(tableCanvas.mrf() + (2 * cellSpacing));
+				BorderedElement border = tableCanvas.GetBorderBox();
+				border.SetX(tableCanvas.GetX() - cellSpacing);
+				border.SetY(tableCanvas.GetY() - cellSpacing);
+				border.SetWidth(tableCanvas.GetWidth() + (2 * cellSpacing));
+				border.SetHeight(tableCanvas.GetHeight() + (2 * cellSpacing));
 			}
 
-			tableCanvas.mqt().RunningY = tableCanvas.mqx() + tableCanvas.mrf();
+			tableCanvas.GetCanvas().RunningY = tableCanvas.GetY() + tableCanvas.GetHeight();
 
 			if (collapseBorders)
 			{
-				int lastRow = tableCanvas.vvp().tbo();
+				int lastRow = tableCanvas.GetRowHeights().GetLastRow();
 				// Under collapsed borders, rowHeights[lastRow + 1] is the line below the
 				// fragment's last row.
-				tableCanvas.mqt().RunningY += state.rowHeights[lastRow + 1];
+				tableCanvas.GetCanvas().RunningY += state.rowHeights[lastRow + 1];
 			}
 			else
 			{
-				tableCanvas.mqt().RunningY += state.tableBottomBorderWidth;
+				tableCanvas.GetCanvas().RunningY += state.tableBottomBorderWidth;
 			}
 		}
 	}
@@ -1104,9 +1105,9 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 	/// </summary>
 	private void CreateMissingCells(CanvasLayout tableCanvas)
 	{
-		foreach (RowHeightEntry<int, double> entry in tableCanvas.vvp().tbl())
+		foreach (RowHeightEntry<int, double> entry in tableCanvas.GetRowHeights().GetEntries())
 		{
-			int row = entry.ezy();
+			int row = entry.GetKey();
 
 			int column = 0;
 			while (column < table.GetColumns().Length)
@@ -1115,7 +1116,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 				if (cellLayout != null && cellLayout.startColumn == column)
 				{
-					TableCellLayout cell = tableCanvas.vvi().SingleOrDefault(c => c.mqr() == cellLayout.cell);
+					TableCellLayout cell = tableCanvas.GetCells().SingleOrDefault(c => c.GetElement() == cellLayout.cell);
 
 					if (cell == null)
 					{
@@ -1125,7 +1126,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 						if (collapseBorders == false)
 						{
 							border = new BorderedElement(cellLayout.cell,
-											tableCanvas.mqt(),
+											tableCanvas.GetCanvas(),
 											cellLayout.leftX,
 											y, cellLayout.width, 0.0,
 											cellLayout.GetBorders().leftBorder,
@@ -1135,7 +1136,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 						}
 
 						cell = new TableCellLayout(cellLayout.cell,
-											 tableCanvas.mqt(),
+											 tableCanvas.GetCanvas(),
 											 cellLayout.leftX,
 											 y,
 											 cellLayout.width,
@@ -1152,7 +1153,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 						cell.SetMaxHeight(2 * cellSpacing + cellLayout.GetBorders().leftBorderWidth + cellLayout.GetBorders().rightBorderWidth);
 						cell.SetMinHeight(2 * cellSpacing + cellLayout.GetBorders().topBorderWidth + cellLayout.GetBorders().bottomBorderWidth);
 
-						tableCanvas.vvi().Add(cell);
+						tableCanvas.GetCells().Add(cell);
 					}
 				}
 
@@ -1163,15 +1164,15 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 	private void ApplyCellHeights(CanvasLayout tableCanvas)
 	{
-		List<TableCellLayout> cells = tableCanvas.vvi();
+		List<TableCellLayout> cells = tableCanvas.GetCells();
 		int cellsCount = cells.Count;
 
-		int lastRow = tableCanvas.vvp().tbo();
+		int lastRow = tableCanvas.GetRowHeights().GetLastRow();
 
-		foreach (RowHeightEntry<int, double> entry in tableCanvas.vvp().tbl())
+		foreach (RowHeightEntry<int, double> entry in tableCanvas.GetRowHeights().GetEntries())
 		{
-			int rowNumber = entry.ezy();
-			double rowHeight = entry.ezz();
+			int rowNumber = entry.GetKey();
+			double rowHeight = entry.GetValue();
 
 			for (int i = 0; i < cellsCount; i++)
 			{
@@ -1183,18 +1184,18 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 				{
 					if (cell.GetColumnSpan() == 1)
 					{
-						cell.mrg(rowHeight - cell.GetMinHeight());
+						cell.SetHeight(rowHeight - cell.GetMinHeight());
 					}
 					else
 					{
 						// A spanning cell's height is the sum of its rows on this fragment, minus
 						// the borders and spacing counted in its min height.
-						cell.mrg(tableCanvas.vvp().tbj(cell.GetRowIndex(), cell.GetRowIndex() + cell.GetColumnSpan() - 1) - cell.GetMinHeight());
+						cell.SetHeight(tableCanvas.GetRowHeights().GetHeight(cell.GetRowIndex(), cell.GetRowIndex() + cell.GetColumnSpan() - 1) - cell.GetMinHeight());
 					}
 
 					if (collapseBorders == false)
 					{
-						cell.GetBorders().mrg(cell.mrf());
+						cell.GetBorders().SetHeight(cell.GetHeight());
 					}
 
 					CellLayout cellLayout = GetCellLayout(cell.GetRowIndex(), cell.GetColumnIndex());
@@ -1205,13 +1206,13 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 						{
 							double borderHeight = collapseBorders ? state.rowHeights[rowNumber] : 0.0;
 
-							if (cellLayout.cellFormat.TextDirection == TableCellTextDirection.Horizontal)
+							if (cellLayout.cellFormat.TextDirection == TableCellTextDirection.LeftToRight)
 							{
 								// Centres the content inside the padded cell height. Example:
 								// height 40, collapsed border 2, padding 3+3, content 20 gives
 								// (40−2−6−20)/2 = 4. A negative offset (content taller than the
 								// cell) is ignored, so content stays top-aligned.
-								double offset = ((cell.mrf() - borderHeight) - cellLayout.cellFormat.Padding.Top.Points - cellLayout.cellFormat.Padding.Bottom.Points - cell.GetLayoutCursor().ContentHeight) / 2;
+								double offset = ((cell.GetHeight() - borderHeight) - cellLayout.cellFormat.Padding.Top.Points - cellLayout.cellFormat.Padding.Bottom.Points - cell.GetLayoutCursor().ContentHeight) / 2;
 								if (offset > 0)
 								{
 									cell.GetLayoutCursor().Y += offset;
@@ -1221,21 +1222,21 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 							{
 								// Rotated content is centred along the cell's rotated axis without
 								// the padding correction.
-								cell.GetLayoutCursor().Y += (cell.GetLayoutCursor().lyn() - cell.GetLayoutCursor().ContentHeight) / 2;
+								cell.GetLayoutCursor().Y += (cell.GetLayoutCursor().GetOffset() - cell.GetLayoutCursor().ContentHeight) / 2;
 							}
 
-							if (cell.GetCellFormat().TextDirection != TableCellTextDirection.Horizontal)
+							if (cell.GetCellFormat().TextDirection != TableCellTextDirection.LeftToRight)
 							{
-								cell.GetLayoutCursor().lyo(cell.GetLayoutCursor().ContentHeight);
+								cell.GetLayoutCursor().SetOffset(cell.GetLayoutCursor().ContentHeight);
 							}
 						}
 						else if (cellLayout.cellFormat.VerticalAlignment == TableCellVerticalAlignment.Bottom)
 						{
 							double borderHeight = collapseBorders ? state.rowHeights[rowNumber] : 0.0;
 
-							if (cellLayout.cellFormat.TextDirection == TableCellTextDirection.Horizontal)
+							if (cellLayout.cellFormat.TextDirection == TableCellTextDirection.LeftToRight)
 							{
-								double offset = (cell.mrf() - borderHeight) - cellLayout.cellFormat.Padding.Top.Points - cellLayout.cellFormat.Padding.Bottom.Points - cell.GetLayoutCursor().ContentHeight;
+								double offset = (cell.GetHeight() - borderHeight) - cellLayout.cellFormat.Padding.Top.Points - cellLayout.cellFormat.Padding.Bottom.Points - cell.GetLayoutCursor().ContentHeight;
 								if (offset > 0)
 								{
 									cell.GetLayoutCursor().Y += offset;
@@ -1243,12 +1244,12 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 							}
 							else
 							{
-								cell.GetLayoutCursor().Y += cell.GetLayoutCursor().lyn() - cell.GetLayoutCursor().ContentHeight;
+								cell.GetLayoutCursor().Y += cell.GetLayoutCursor().GetOffset() - cell.GetLayoutCursor().ContentHeight;
 							}
 
-							if (cell.GetCellFormat().TextDirection != TableCellTextDirection.Horizontal)
+							if (cell.GetCellFormat().TextDirection != TableCellTextDirection.LeftToRight)
 							{
-								cell.GetLayoutCursor().lyo(cell.GetLayoutCursor().ContentHeight);
+								cell.GetLayoutCursor().SetOffset(cell.GetLayoutCursor().ContentHeight);
 							}
 						}
 					}
@@ -1268,23 +1269,23 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 		switch (state.tableFormat.Alignment)
 		{
 			case TableHorizontalAlignment.Center:
-				offset = ((szg().Width - tableCanvas.mrd()) / 2.0);
+				offset = ((GetCanvas().Width - tableCanvas.GetWidth()) / 2.0);
 				break;
 			case TableHorizontalAlignment.Right:
-				offset = (szg().Width - tableCanvas.mrd());
+				offset = (GetCanvas().Width - tableCanvas.GetWidth());
 				break;
 			default:
 				return;
 		}
 
-		tableCanvas.mqw(tableCanvas.mqv() + offset);
-		for (int i = 0; i < tableCanvas.vvi().Count; i++)
+		tableCanvas.SetX(tableCanvas.GetX() + offset);
+		for (int i = 0; i < tableCanvas.GetCells().Count; i++)
 		{
-			TableCellLayout cell = tableCanvas.vvi()[i];
-			cell.mqw(cell.mqv() + offset);
-			if (tableCanvas.vvi()[i].GetLayoutCursor() != null)
+			TableCellLayout cell = tableCanvas.GetCells()[i];
+			cell.SetX(cell.GetX() + offset);
+			if (tableCanvas.GetCells()[i].GetLayoutCursor() != null)
 			{
-				tableCanvas.vvi()[i].GetLayoutCursor().X += offset;
+				tableCanvas.GetCells()[i].GetLayoutCursor().X += offset;
 			}
 		}
 	}
@@ -1298,7 +1299,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 	{
 		// These two conditions skip overlap handling and report the table as staying on the
 		// current page.
-		if (szk().acip() || szk().aciu())
+		if (GetContext().IsInFloatingTable() || GetContext().IsInHeaderFooter())
 		{
 			return LayoutStatus.TableResidesAtCurrentPage;
 		}
@@ -1310,14 +1311,14 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 			if (floatingElement != null)
 			{
-				BoxGeometry bounds = floatingElement.__nb386c9157dc8aff019883ba0();
-				tableCanvas.mqt().RunningY = tableCanvas.mqt().GetRelativeY(bounds.nom() + bounds.noq());
+				BoxGeometry bounds = floatingElement.GetBounds();
+				tableCanvas.GetCanvas().RunningY = tableCanvas.GetCanvas().GetRelativeY(bounds.Top() + bounds.Height());
 
-				SetCanvasOffset(tableCanvas.mqt(), tableCanvas.mqt().RunningY);
+				SetCanvasOffset(tableCanvas.GetCanvas(), tableCanvas.GetCanvas().RunningY);
 
-				if (tableCanvas.mqt().RunningY > GetMinMaxAvailableRunningY(tableCanvas.mqt()).suu())
+				if (tableCanvas.GetCanvas().RunningY > GetMinMaxAvailableRunningY(tableCanvas.GetCanvas()).Max)
 				{
-					tableCanvas.mqu(szi().__n90308f7cec94f1f26d5ba26c(tableCanvas.mqt()));
+					tableCanvas.SetCanvas(GetOwnerProvider().GetNextCanvas(tableCanvas.GetCanvas()));
 				}
 
 				pendingBreak = new PageBreak2(0, null);
@@ -1330,27 +1331,27 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 	private CanvasElement FindOverlappingFloatingObject(CanvasLayout tableCanvas)
 	{
-		List<CanvasElement> items = szk().achy().aefr(tableCanvas.mqt().PageCanvas);
+		List<CanvasElement> items = GetContext().GetLayouter().GetFloatingElements(tableCanvas.GetCanvas().PageCanvas);
 
 		if (items != null)
 		{
 			for (int i = 0; i < items.Count; i++)
 			{
-				if (table != items[i].mqr() &&
-					items[i].__n6b7e3456f2f5ffcba91ae018() != Cyledex.Toolkit.Documents.Shapes.TextWrappingStyle.BehindText &&
-					items[i].__n6b7e3456f2f5ffcba91ae018() != Cyledex.Toolkit.Documents.Shapes.TextWrappingStyle.InFrontOfText &&
-					table.IsAncestorOf(items[i].mqr()) == false)
+				if (table != items[i].GetElement() &&
+					items[i].TextWrapping() != Cyledex.Toolkit.Documents.Shapes.TextWrappingStyle.BehindText &&
+					items[i].TextWrapping() != Cyledex.Toolkit.Documents.Shapes.TextWrappingStyle.InFrontOfText &&
+					table.IsAncestorOf(items[i].GetElement()) == false)
 				{
-					BoxGeometry relativeBounds = tableCanvas.mqt().GetRelativeRect(items[i].__nb386c9157dc8aff019883ba0());
+					BoxGeometry relativeBounds = tableCanvas.GetCanvas().GetRelativeRect(items[i].GetBounds());
 
-					if (items[i].__n6b7e3456f2f5ffcba91ae018() == Cyledex.Toolkit.Documents.Shapes.TextWrappingStyle.TopAndBottom)
+					if (items[i].TextWrapping() == Cyledex.Toolkit.Documents.Shapes.TextWrappingStyle.TopAndBottom)
 					{
-						relativeBounds = new BoxGeometry(relativeBounds.nol(), relativeBounds.nom(), relativeBounds.non(), relativeBounds.noo());
+						relativeBounds = new BoxGeometry(relativeBounds.Left(), relativeBounds.Top(), relativeBounds.Right(), relativeBounds.Bottom());
 					}
 
-					BoxGeometry tableBounds = tableCanvas.mrk();
+					BoxGeometry tableBounds = tableCanvas.GetRectangle();
 
-					if (relativeBounds.nov(tableBounds))
+					if (relativeBounds.Intersects(tableBounds))
 					{
 						return items[i];
 					}
@@ -1370,10 +1371,10 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 	/// </summary>
 	private void CreateCollapsedBorders(CanvasLayout tableCanvas)
 	{
-		RowHeightMap rowMap = tableCanvas.vvp();
-		int lastRow = rowMap.tbo();
+		RowHeightMap rowMap = tableCanvas.GetRowHeights();
+		int lastRow = rowMap.GetLastRow();
 
-		int lineCount = tableCanvas.vvp().tbl().Count + 1;
+		int lineCount = tableCanvas.GetRowHeights().GetEntries().Count + 1;
 		int columnCount = table.GetColumns().Length;
 		int cornerCount = columnCount + 1;
 
@@ -1386,7 +1387,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 		for (int line = 0; line < lineCount; line++)
 		{
 			bool isHeaderLine;
-			int tableRow = rowMap.tbp(line, out isHeaderLine);
+			int tableRow = rowMap.GetRowOfLine(line, out isHeaderLine);
 
 			for (int corner = 0; corner < cornerCount; corner++)
 			{
@@ -1400,7 +1401,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 				Border? upperBorder = null;
 				if (line > 0)
 				{
-					upperBorder = borderGrid.verticalBorders[rowMap.tbp(line - 1), corner];
+					upperBorder = borderGrid.verticalBorders[rowMap.GetRowOfLine(line - 1), corner];
 					verticalBorders[line - 1, corner] = upperBorder;
 				}
 
@@ -1451,15 +1452,15 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 			}
 		}
 
-		double y = tableCanvas.mqx();
+		double y = tableCanvas.GetY();
 
 		for (int line = 0; line < lineCount; line++)
 		{
-			int tableRow = rowMap.tbp(line);
+			int tableRow = rowMap.GetRowOfLine(line);
 			// The bottom line of the fragment lies past lastRow, so it adds no height.
-			double rowHeight = tableRow <= lastRow ? rowMap.tbf(tableRow) : 0;
+			double rowHeight = tableRow <= lastRow ? rowMap.GetHeight(tableRow) : 0;
 
-			double x = tableCanvas.mqv();
+			double x = tableCanvas.GetX();
 
 			for (int corner = 0; corner < cornerCount; corner++)
 			{
@@ -1470,8 +1471,8 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 					{
 						double length = columnWidths[corner] - startOffsets[line, corner] - endOffsets[line, corner + 1];
 
-						BorderLine borderLine = new BorderLine(table, tableCanvas.mqt(), x + startOffsets[line, corner], y, length, border.Value.Width.Points, border.Value);
-						tableCanvas.vvj().Add(borderLine);
+						BorderLine borderLine = new BorderLine(table, tableCanvas.GetCanvas(), x + startOffsets[line, corner], y, length, border.Value.Width.Points, border.Value);
+						tableCanvas.GetBorderLines().Add(borderLine);
 					}
 				}
 
@@ -1483,8 +1484,8 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 						double width = border.Value.Width.Points;
 
 						// Vertical lines are centred on the column boundary, hence x − width/2.
-						BorderLine borderLine = new BorderLine(table, tableCanvas.mqt(), x - width / 2, y + verticalOffsets[line, corner], width, rowHeight - verticalOffsets[line, corner], border.Value);
-						tableCanvas.vvj().Add(borderLine);
+						BorderLine borderLine = new BorderLine(table, tableCanvas.GetCanvas(), x - width / 2, y + verticalOffsets[line, corner], width, rowHeight - verticalOffsets[line, corner], border.Value);
+						tableCanvas.GetBorderLines().Add(borderLine);
 					}
 				}
 
@@ -1650,7 +1651,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 			row = pendingBreak.GetRowIndex();
 		}
 
-		if (!szk().acir())
+		if (!GetContext().IsRepeatingHeader())
 		{
 			for (int i = tableCanvases.Count - 1; i >= 0; i--)
 			{
@@ -1659,7 +1660,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 		}
 		else
 		{
-			CanvasLayout tableCanvas = GetOrCreateTableCanvas(szg());
+			CanvasLayout tableCanvas = GetOrCreateTableCanvas(GetCanvas());
 			TruncateFromRow(tableCanvas, row);
 		}
 
@@ -1678,7 +1679,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 		pendingBreak = null;
 
-		szk().acid().aavv(state.rows[row].GetRow());
+		GetContext().GetCanvasTracker().ResetFrom(state.rows[row].GetRow());
 	}
 
 	/// <summary>
@@ -1686,15 +1687,15 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 	/// </summary>
 	private void TruncateFromRow(CanvasLayout tableCanvas, int row)
 	{
-		tableCanvas.vvp().tbi(row);
+		tableCanvas.GetRowHeights().RemoveFrom(row);
 
-		for (int i = tableCanvas.vvi().Count - 1; i >= 0; i--)
+		for (int i = tableCanvas.GetCells().Count - 1; i >= 0; i--)
 		{
-			TableCellLayout cell = tableCanvas.vvi()[i];
+			TableCellLayout cell = tableCanvas.GetCells()[i];
 
 			if (cell.GetRowIndex() >= row)
 			{
-				tableCanvas.vvi().RemoveAt(i);
+				tableCanvas.GetCells().RemoveAt(i);
 
 				if (cell.GetLayoutCursor() != null)
 				{
@@ -1703,7 +1704,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 			}
 		}
 
-		if (tableCanvas.vvo() == 0)
+		if (tableCanvas.GetRowCount() == 0)
 		{
 			tableCanvases.RemoveAt(tableCanvases.Count - 1);
 		}
@@ -1726,9 +1727,9 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 	{
 		for (int i = 0; i < tableCanvases.Count; i++)
 		{
-			if (tableCanvases[i].vvp().tbf(row) > 0)
+			if (tableCanvases[i].GetRowHeights().GetHeight(row) > 0)
 			{
-				return tableCanvases[i].mqt();
+				return tableCanvases[i].GetCanvas();
 			}
 		}
 
@@ -1739,9 +1740,9 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 	{
 		for (int i = tableCanvases.Count - 1; i >= 0; i--)
 		{
-			if (tableCanvases[i].vvp().tbf(row) > 0)
+			if (tableCanvases[i].GetRowHeights().GetHeight(row) > 0)
 			{
-				return tableCanvases[i].mqt();
+				return tableCanvases[i].GetCanvas();
 			}
 		}
 
@@ -1757,7 +1758,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 	{
 		CellLayout cellLayout = cellLayouts[cell];
 
-		szk().aciw().Push(cellLayout);
+		GetContext().GetCells().Push(cellLayout);
 
 		Brush background = cellLayout.cellFormat.Background;
 		bool backgroundPushed = false;
@@ -1766,35 +1767,35 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 		{
 			SolidColorBrush solidColorBrush = (SolidColorBrush)background;
 
-			if (solidColorBrush.Color.afvg() == false)
+			if (solidColorBrush.Color.IsTransparent() == false)
 			{
-				szk().acix().Push((Brush)solidColorBrush.Color);
+				GetContext().GetBackgrounds().Push((Brush)solidColorBrush.Color);
 
 				backgroundPushed = true;
 			}
 		}
 
-		szk().aciy().Push(cellLayout.GetElements());
+		GetContext().GetCellElements().Push(cellLayout.GetElements());
 
 		CellCanvas cellCanvas = CreateCellCanvas(cell, row, column);
 
-		Dictionary<PageCanvas, List<LayoutBox>> boxesByPage = szk().achy().aefb(cell.Elements, cell, cellCanvas);
+		Dictionary<PageCanvas, List<LayoutBox>> boxesByPage = GetContext().GetLayouter().LayoutElements(cell.Elements, cell, cellCanvas);
 
-		szk().aciy().Pop();
+		GetContext().GetCellElements().Pop();
 
 		if (backgroundPushed)
 		{
-			szk().acix().Pop();
+			GetContext().GetBackgrounds().Pop();
 		}
 
-		szk().aciw().Pop();
+		GetContext().GetCells().Pop();
 
-		if (szl().hik())
+		if (GetPageState().IsLayoutPending())
 		{
 			HandleKeepWithNext(cellLayout);
 		}
 
-		if (szl().hik())
+		if (GetPageState().IsLayoutPending())
 		{
 			return;
 		}
@@ -1815,9 +1816,9 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 		double width = cellLayout.width - cellLayout.cellFormat.Padding.Left.Points - cellLayout.cellFormat.Padding.Right.Points;
 
-		TableCellCanvasProvider provider = new TableCellCanvasProvider(szk(), szg().OwnerCanvasProvider, cell, width, PrepareCellCanvas);
+		TableCellCanvasProvider provider = new TableCellCanvasProvider(GetContext(), GetCanvas().OwnerCanvasProvider, cell, width, PrepareCellCanvas);
 
-		return provider.AddCanvas(szg());
+		return provider.AddCanvas(GetCanvas());
 	}
 
 	/// <summary>
@@ -1830,13 +1831,13 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 		CellLayout cellLayout = cellLayouts[cell];
 		TableCellFormat cellFormat = cellLayout.cellFormat;
 
-		szh(context.GetContext().ParentCanvas);
+		SetCanvas(context.GetContext().ParentCanvas);
 
-		CanvasLayout tableCanvas = GetOrCreateTableCanvas(szg());
+		CanvasLayout tableCanvas = GetOrCreateTableCanvas(GetCanvas());
 
-		if (tableCanvas.vvm())
+		if (tableCanvas.IsRepeatHeader())
 		{
-			tableCanvas.vvn(false);
+			tableCanvas.SetRepeatHeader(false);
 
 			// Header cells themselves must not trigger header repetition.
 			if (cellLayout.startRow > state.headerRowCount - 1)
@@ -1866,20 +1867,20 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 		}
 		else
 		{
-			cellCanvas.RowEquivalentMaxHeight = GetMinMaxAvailableRunningY(szg()).suu() - y;
+			cellCanvas.RowEquivalentMaxHeight = GetMinMaxAvailableRunningY(GetCanvas()).Max - y;
 			cellCanvas.MaxHeight = cellCanvas.RowEquivalentMaxHeight - cellLayout.GetBorders().bottomBorderWidth - cellFormat.Padding.Top.Points - cellFormat.Padding.Bottom.Points - topBorderHeight - bottomBorderHeight;
 		}
 
 		// Rotated text swaps axes. The canvas width becomes the row-span height less the padding,
 		// the canvas is centred on the cell, and the padding offsets flip sign for TopToBottom.
-		if (cellFormat.TextDirection != TableCellTextDirection.Horizontal)
+		if (cellFormat.TextDirection != TableCellTextDirection.LeftToRight)
 		{
 			double width = cellCanvas.Width;
 			double rowsHeight = 0;
 
 			for (int i = 0; i < cellLayout.rowSpan; i++)
 			{
-				if (tableCanvas.vvp().tbg(cellLayout.startRow + i, out double height))
+				if (tableCanvas.GetRowHeights().TryGetHeight(cellLayout.startRow + i, out double height))
 				{
 					rowsHeight += height;
 				}
@@ -1905,11 +1906,11 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 			cellCanvas.X = centerX - (textWidth / 2.0) + offsetX;
 			cellCanvas.Y = centerY - width / 2.0 + offsetY;
 			cellCanvas.MaxHeight = double.MaxValue;
-			cellCanvas.lyo(width);
+			cellCanvas.SetOffset(width);
 			cellCanvas.Width = textWidth;
 		}
 
-		if (cellFormat.TextDirection == TableCellTextDirection.Horizontal)
+		if (cellFormat.TextDirection == TableCellTextDirection.LeftToRight)
 		{
 			LimitCellHeight(cellLayout, cellCanvas);
 		}
@@ -1918,17 +1919,17 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 		if (!collapseBorders)
 		{
-			border = new BorderedElement(cell, szg(), cellLayout.leftX, y, cellLayout.width, 0, cellLayout.GetBorders().leftBorder, cellLayout.GetBorders().topBorder, cellLayout.GetBorders().rightBorder, cellLayout.GetBorders().bottomBorder);
+			border = new BorderedElement(cell, GetCanvas(), cellLayout.leftX, y, cellLayout.width, 0, cellLayout.GetBorders().leftBorder, cellLayout.GetBorders().topBorder, cellLayout.GetBorders().rightBorder, cellLayout.GetBorders().bottomBorder);
 		}
 
-		TableCellLayout cellBox = new TableCellLayout(cell, szg(), cellLayout.leftX, y, cellLayout.width, cellLayout.startRow, cellLayout.startColumn, cell.RowSpan, cell.ColumnSpan, cellCanvas, state.tableFormat, cellFormat, border, szk().acir());
+		TableCellLayout cellBox = new TableCellLayout(cell, GetCanvas(), cellLayout.leftX, y, cellLayout.width, cellLayout.startRow, cellLayout.startColumn, cell.RowSpan, cell.ColumnSpan, cellCanvas, state.tableFormat, cellFormat, border, GetContext().IsRepeatingHeader());
 
-		cellCanvas.lym(cellBox);
+		cellCanvas.SetResources(cellBox);
 
 		cellBox.SetMaxHeight(2 * cellSpacing + cellLayout.GetBorders().leftBorderWidth + cellLayout.GetBorders().rightBorderWidth);
 		cellBox.SetMinHeight(2 * cellSpacing + cellLayout.GetBorders().topBorderWidth + cellLayout.GetBorders().bottomBorderWidth);
 
-		tableCanvas.vvi().Add(cellBox);
+		tableCanvas.GetCells().Add(cellBox);
 	}
 
 	private void ProcessCellBoxes(TableCell cell, List<LayoutBox> boxes, CellCanvas[] canvases)
@@ -1938,7 +1939,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 		// Associate the laid-out boxes with their cells
 		for (int i = 0; i < boxes.Count; i++)
 		{
-			TableCellLayout cellBox = ((CellCanvas)boxes[i].mqt()).lyl();
+			TableCellLayout cellBox = ((CellCanvas)boxes[i].GetCanvas()).GetResources();
 
 			if (cellBox.GetChildren() == null)
 			{
@@ -1948,7 +1949,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 			cellBox.GetChildren().Add(boxes[i]);
 		}
 
-		List<TableCellLayout> cellBoxes = canvases.Select(c => c.lyl()).ToList();
+		List<TableCellLayout> cellBoxes = canvases.Select(c => c.GetResources()).ToList();
 
 		if (cellLayout.IsHeaderCell() && cellBoxes.Count > 1)
 		{
@@ -1966,40 +1967,40 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 		{
 			if (cellLayout.rowSpan == 1)
 			{
-				CanvasLayout tableCanvas = FindTableCanvas(cellBoxes[0].mqt());
+				CanvasLayout tableCanvas = FindTableCanvas(cellBoxes[0].GetCanvas());
 
 				// The row is the first body row on its fragment and cannot move back further. The
 				// break keeps it on the current canvas and skips the header repeat, which would
 				// otherwise recur without end.
-				if (tableCanvas.vvp().tbm() > 0 && (cellLayout.startRow == tableCanvas.vvp().tbn() || tableCanvas.vvp().tbn() == -1))
+				if (tableCanvas.GetRowHeights().GetHeaderRowCount() > 0 && (cellLayout.startRow == tableCanvas.GetRowHeights().GetFirstBodyRow() || tableCanvas.GetRowHeights().GetFirstBodyRow() == -1))
 				{
-					pendingBreak = new PageBreak2(-1, cellBoxes[0].mqt());
+					pendingBreak = new PageBreak2(-1, cellBoxes[0].GetCanvas());
 					suppressHeaderRepeat = true;
 
 					return;
 				}
 
 				// The whole row moves to the canvas where the content actually began.
-				pendingBreak = new PageBreak2(-1, cellBoxes[1].mqt());
+				pendingBreak = new PageBreak2(-1, cellBoxes[1].GetCanvas());
 				return;
 			}
 
 			// A spanning cell instead records that its last row continues on the next canvas.
 			int lastRow = cellLayout.startRow + cellLayout.rowSpan - 1;
-			rowCanvases[lastRow] = cellBoxes[1].mqt();
+			rowCanvases[lastRow] = cellBoxes[1].GetCanvas();
 		}
 
 		for (int i = 0; i < cellBoxes.Count; i++)
 		{
-			cellBoxes[i].mrg(cellBoxes[i].GetRunningY() + cellLayout.cellFormat.Padding.Top.Points + cellLayout.cellFormat.Padding.Bottom.Points);
+			cellBoxes[i].SetHeight(cellBoxes[i].GetRunningY() + cellLayout.cellFormat.Padding.Top.Points + cellLayout.cellFormat.Padding.Bottom.Points);
 
 			if (collapseBorders)
 			{
-				cellBoxes[i].mrg(cellBoxes[i].mrf() + state.rowHeights[cellLayout.startRow]);
+				cellBoxes[i].SetHeight(cellBoxes[i].GetHeight() + state.rowHeights[cellLayout.startRow]);
 			}
 			else
 			{
-				cellBoxes[i].GetBorders().mrg(cellBoxes[i].mrf());
+				cellBoxes[i].GetBorders().SetHeight(cellBoxes[i].GetHeight());
 			}
 		}
 	}
@@ -2011,24 +2012,24 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 	/// </summary>
 	private PageBreak2 GetHeaderBreak(CellLayout cellLayout, List<TableCellLayout> cellBoxes)
 	{
-		Canvas canvas = cellBoxes[0].mqt();
+		Canvas canvas = cellBoxes[0].GetCanvas();
 
-		if (szk().acir())
+		if (GetContext().IsRepeatingHeader())
 		{
 			return new PageBreak2(0, canvas);
 		}
 
 		CanvasLayout tableCanvas = FindTableCanvas(canvas);
 
-		// tbn() is −1 when the fragment has no body row yet.
-		int row = tableCanvas.vvp().tbn() == -1 ? cellLayout.startRow : tableCanvas.vvp().tbn();
+		// GetFirstBodyRow() is −1 when the fragment has no body row yet.
+		int row = tableCanvas.GetRowHeights().GetFirstBodyRow() == -1 ? cellLayout.startRow : tableCanvas.GetRowHeights().GetFirstBodyRow();
 		int breakRow;
 
-		if (szk().acid().aavw(state.rows[row].GetRow()))
+		if (GetContext().GetCanvasTracker().HasPrecedingOnSameCanvas(state.rows[row].GetRow()))
 		{
 			breakRow = row;
 		}
-		else if (row != cellLayout.startRow && szk().acid().aavw(state.rows[cellLayout.startRow].GetRow()))
+		else if (row != cellLayout.startRow && GetContext().GetCanvasTracker().HasPrecedingOnSameCanvas(state.rows[cellLayout.startRow].GetRow()))
 		{
 			breakRow = cellLayout.startRow;
 		}
@@ -2051,7 +2052,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 	/// </summary>
 	private double GetRowY(CanvasLayout tableCanvas, int row)
 	{
-		return tableCanvas.mqx() + cellSpacing + tableCanvas.vvp().tbj(0, row - 1);
+		return tableCanvas.GetY() + cellSpacing + tableCanvas.GetRowHeights().GetHeight(0, row - 1);
 	}
 
 	/// <summary>
@@ -2066,7 +2067,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 		{
 			if (state.rows[cellLayout.startRow].GetRequiredHeight() > cellCanvas.RowEquivalentMaxHeight)
 			{
-				if (szk().acid().aavw(state.rows[cellLayout.startRow].GetRow()) &&
+				if (GetContext().GetCanvasTracker().HasPrecedingOnSameCanvas(state.rows[cellLayout.startRow].GetRow()) &&
 					((TableCellCanvasProvider)cellCanvas.OwnerCanvasProvider).GetChildCanvases().Length == 1)
 				{
 					cellCanvas.MaxHeight = 0;
@@ -2080,7 +2081,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 		{
 			double rowHeight;
 
-			if (FindTableCanvas(cellCanvas.ParentCanvas).vvp().tbg(cellLayout.startRow, out rowHeight))
+			if (FindTableCanvas(cellCanvas.ParentCanvas).GetRowHeights().TryGetHeight(cellLayout.startRow, out rowHeight))
 			{
 				double height = rowHeight;
 
@@ -2114,7 +2115,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 	{
 		for (int i = 0; i < tableCanvases.Count; i++)
 		{
-			if (tableCanvases[i].mqt() == canvas)
+			if (tableCanvases[i].GetCanvas() == canvas)
 			{
 				return tableCanvases[i];
 			}
@@ -2125,9 +2126,9 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 	private TableCellLayout FindCellAt(CanvasLayout tableCanvas, int row, int column)
 	{
-		for (int i = 0; i < tableCanvas.vvi().Count; i++)
+		for (int i = 0; i < tableCanvas.GetCells().Count; i++)
 		{
-			TableCellLayout cell = tableCanvas.vvi()[i];
+			TableCellLayout cell = tableCanvas.GetCells()[i];
 
 			if (row >= cell.GetRowIndex() &&
 				row <= (cell.GetRowIndex() + cell.GetColumnSpan() - 1) &&
@@ -2324,7 +2325,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 	private void HandleKeepWithNext(CellLayout cellLayout)
 	{
-		if (szl().hil().gvn() == PendingLayoutReason.KeepWithNextChain)
+		if (GetPageState().GetPendingLayout().GetReason() == PendingLayoutReason.KeepWithNextChain)
 		{
 			BreakBeforeRow(cellLayout);
 		}
@@ -2344,12 +2345,12 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 		Paragraph firstParagraph = (Paragraph)cellLayout.cell.FindNext(cellLayout.cell, e => e is Paragraph, null, null);
 
-		if (!ReferenceEquals(szl().hil().gvl(), firstParagraph))
+		if (!ReferenceEquals(GetPageState().GetPendingLayout().GetElement(), firstParagraph))
 		{
 			return;
 		}
 
-		szl().hip();
+		GetPageState().ClearPendingLayout();
 		pendingBreak = new PageBreak2(cellLayout.startRow - 1, null);
 	}
 
@@ -2358,9 +2359,9 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 	/// </summary>
 	private void PrepareStartCanvas()
 	{
-		if (szl().him() != null && szl().him().gvn() == PendingLayoutReason.FloatingObjectSecondPlacementInvalid && ReferenceEquals(szl().him().gvl(), table))
+		if (GetPageState().GetLastPendingLayout() != null && GetPageState().GetLastPendingLayout().GetReason() == PendingLayoutReason.FloatingObjectSecondPlacementInvalid && ReferenceEquals(GetPageState().GetLastPendingLayout().GetElement(), table))
 		{
-			szh(szi().__n90308f7cec94f1f26d5ba26c(szg()));
+			SetCanvas(GetOwnerProvider().GetNextCanvas(GetCanvas()));
 		}
 	}
 
@@ -2378,7 +2379,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 	{
 		TableHorizontalPosition position = state.position.HorizontalPosition;
 		CanvasLayout tableCanvas = tableCanvases[0];
-		Canvas canvas = tableCanvas.mqt();
+		Canvas canvas = tableCanvas.GetCanvas();
 		Canvas columnCanvas;
 		Canvas sectionCanvas;
 
@@ -2422,7 +2423,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 		double x;
 
-		if (position.Type == TableHorizontalPositionType.Offset)
+		if (position.Type == TableHorizontalPositionType.AbsoluteOffset)
 		{
 			x = left + position.Offset.Points;
 		}
@@ -2434,16 +2435,16 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 					x = left;
 					break;
 				case TableHorizontalPositionAlignment.Center:
-					x = left + (right - left) / 2 - tableCanvas.mrd() / 2;
+					x = left + (right - left) / 2 - tableCanvas.GetWidth() / 2;
 					break;
 				case TableHorizontalPositionAlignment.Right:
-					x = right - tableCanvas.mrd();
+					x = right - tableCanvas.GetWidth();
 					break;
 				case TableHorizontalPositionAlignment.Inside:
-					x = szg().PageCanvas.PageIndex % 2 == 0 ? left : right - tableCanvas.mrd();
+					x = GetCanvas().PageCanvas.PageIndex % 2 == 0 ? left : right - tableCanvas.GetWidth();
 					break;
 				case TableHorizontalPositionAlignment.Outside:
-					x = szg().PageCanvas.PageIndex % 2 == 1 ? left : right - tableCanvas.mrd();
+					x = GetCanvas().PageCanvas.PageIndex % 2 == 1 ? left : right - tableCanvas.GetWidth();
 					break;
 				default:
 					throw new Exception(string.Format(ResourceStrings2.DecodeString(1197356060), typeof(TableHorizontalPositionPositioningBase), position.PositioningBase));
@@ -2454,7 +2455,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 			throw new Exception(string.Format(ResourceStrings2.DecodeString(1197356060), typeof(TableHorizontalPositionType), position.Type));
 		}
 
-		tableCanvas.vvq(x);
+		tableCanvas.SetAbsoluteX(x);
 	}
 
 	/// <summary>
@@ -2468,13 +2469,13 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 		Canvas columnCanvas;
 		Canvas sectionCanvas;
 
-		if (tableCanvas.mqt() is SectionCanvas)
+		if (tableCanvas.GetCanvas() is SectionCanvas)
 		{
-			columnCanvas = sectionCanvas = tableCanvas.mqt();
+			columnCanvas = sectionCanvas = tableCanvas.GetCanvas();
 		}
 		else
 		{
-			columnCanvas = tableCanvas.mqt();
+			columnCanvas = tableCanvas.GetCanvas();
 			sectionCanvas = columnCanvas.GetAncestorCanvas<SectionCanvas2>();
 		}
 
@@ -2498,7 +2499,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 				bottom = sectionCanvas.ParentCanvas.MaxHeight;
 				break;
 			case TableVerticalPositionPositioningBase.Paragraph:
-				top = szg().GetAbsoluteY(GetCanvasOffset(szg()));
+				top = GetCanvas().GetAbsoluteY(GetCanvasOffset(GetCanvas()));
 				bottom = top;
 				break;
 			default:
@@ -2507,7 +2508,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 		double y;
 
-		if (position.Type == TableVerticalPositionType.Offset)
+		if (position.Type == TableVerticalPositionType.AbsoluteOffset)
 		{
 			y = top + position.Offset.Points;
 		}
@@ -2525,16 +2526,16 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 						y = top;
 						break;
 					case TableVerticalPositionAlignment.Center:
-						y = top + (bottom - top) / 2 - tableCanvas.mrf() / 2;
+						y = top + (bottom - top) / 2 - tableCanvas.GetHeight() / 2;
 						break;
 					case TableVerticalPositionAlignment.Bottom:
-						y = bottom - tableCanvas.mrf();
+						y = bottom - tableCanvas.GetHeight();
 						break;
 					case TableVerticalPositionAlignment.Inside:
-						y = szg().PageCanvas.PageIndex % 2 == 0 ? top : bottom - tableCanvas.mrf();
+						y = GetCanvas().PageCanvas.PageIndex % 2 == 0 ? top : bottom - tableCanvas.GetHeight();
 						break;
 					case TableVerticalPositionAlignment.Outside:
-						y = szg().PageCanvas.PageIndex % 2 == 1 ? top : bottom - tableCanvas.mrf();
+						y = GetCanvas().PageCanvas.PageIndex % 2 == 1 ? top : bottom - tableCanvas.GetHeight();
 						break;
 					default:
 						throw new Exception(string.Format(ResourceStrings2.DecodeString(1197356060), typeof(TableVerticalPositionAlignment), position.Alignment));
@@ -2546,7 +2547,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 			throw new Exception(string.Format(ResourceStrings2.DecodeString(1197356060), typeof(TableVerticalPositionType), position.Type));
 		}
 
-		tableCanvas.vvr(y);
+		tableCanvas.SetAbsoluteY(y);
 	}
 
 	/// <summary>
@@ -2832,7 +2833,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 		private void TryResolveAutoFitWidths(out bool resolved)
 		{
 			TableWidth preferredWidth = owner.state.tableFormat.PreferredWidth;
-			double? tableWidth = preferredWidth.ahta(owner.szg().Width);
+			double? tableWidth = preferredWidth.ResolveAgainst(owner.GetCanvas().Width);
 
 			int[] firstColumns, lastColumns;
 			double[] widths;
@@ -2871,9 +2872,9 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 					for (int c = 0; c < ranges.Length; c++)
 					{
-						if (!ranges[c].sus() && !double.IsInfinity(ranges[c].suu()))
+						if (!ranges[c].IsFixed && !double.IsInfinity(ranges[c].Max))
 						{
-							double middle = (ranges[c].sut() + ranges[c].suu()) / 2;
+							double middle = (ranges[c].Min + ranges[c].Max) / 2;
 							ranges[c] = new SizeRange(middle, middle);
 							resolvedCount++;
 							fixedOne = true;
@@ -2894,7 +2895,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 			double total = 0;
 			for (int d = 0; d < ranges.Length; d++)
 			{
-				columnWidths[d] = ranges[d].sut();
+				columnWidths[d] = ranges[d].Min;
 				total += columnWidths[d];
 			}
 
@@ -2924,15 +2925,15 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 		private void CollectWidthConstraints(out int[] firstColumns, out int[] lastColumns, out double[] widths)
 		{
 			TableWidth preferredWidth = owner.state.tableFormat.PreferredWidth;
-			double? tableWidth = preferredWidth.ahta(owner.szg().Width);
+			double? tableWidth = preferredWidth.ResolveAgainst(owner.GetCanvas().Width);
 			int columnCount = owner.cellGrid.GetLength(1);
 
-			double availableWidth = tableWidth ?? owner.szg().Width;
+			double availableWidth = tableWidth ?? owner.GetCanvas().Width;
 
 			CellLayout[] cells = owner.cellLayouts.Values
 				.Where(c => c.cellFormat.PreferredWidth.Rule != TableWidthRule.Auto)
 				.OrderBy(c => c.columnSpan)
-				.ThenByDescending(c => c.cellFormat.PreferredWidth.ahta(availableWidth).Value)
+				.ThenByDescending(c => c.cellFormat.PreferredWidth.ResolveAgainst(availableWidth).Value)
 				.ToArray();
 
 			List<CellLayout> selected = new List<CellLayout>();
@@ -2978,7 +2979,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 			{
 				firstColumns[d] = selected[d].startColumn;
 				lastColumns[d] = selected[d].startColumn + selected[d].columnSpan - 1;
-				widths[d] = selected[d].cellFormat.PreferredWidth.ahta(availableWidth).Value;
+				widths[d] = selected[d].cellFormat.PreferredWidth.ResolveAgainst(availableWidth).Value;
 			}
 
 			if (coveredCount < columnCount && tableWidth.HasValue)
@@ -3010,7 +3011,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 				for (int j = firstColumns[i]; j <= lastColumns[i]; j++)
 				{
-					if (!spanRanges[j].sus())
+					if (!spanRanges[j].IsFixed)
 					{
 						double othersMin = 0;
 						double othersMax = 0;
@@ -3021,13 +3022,13 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 							{
 								if (l != j)
 								{
-									othersMin += spanRanges[l].sut();
+									othersMin += spanRanges[l].Min;
 
 									if (!double.IsInfinity(othersMax))
 									{
-										if (!double.IsInfinity(spanRanges[l].suu()))
+										if (!double.IsInfinity(spanRanges[l].Max))
 										{
-											othersMax += spanRanges[l].suu();
+											othersMax += spanRanges[l].Max;
 										}
 										else
 										{
@@ -3041,9 +3042,9 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 						double lower = !double.IsInfinity(othersMax) || othersMax < minWidth ? widths[i] - othersMax : minWidth;
 						double upper = widths[i] - othersMin;
 
-						SizeRange range = ranges[j].suw(new SizeRange(lower, upper));
+						SizeRange range = ranges[j].Intersect(new SizeRange(lower, upper));
 
-						if (range.sur())
+						if (range.IsEmpty)
 						{
 							throw new Exception(ResourceStrings2.DecodeString(1197441598));
 						}
@@ -3055,7 +3056,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 						ranges[j] = range;
 
-						if (ranges[j].sus())
+						if (ranges[j].IsFixed)
 						{
 							resolvedCount = resolvedCount + 1;
 						}

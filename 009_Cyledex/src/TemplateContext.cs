@@ -15,10 +15,10 @@ internal sealed class TemplateContext(Template template)
 
     public BindingSiteDependencies GetBindingSiteProvider(BindingSite obj) => (BindingSiteDependencies)GetOrAdd(BindingSiteKind.BindingSite, obj);
 
-    public CollectionInputElementCollectionItemProvider GetCollectionItemProvider(CollectionInputElement target) =>
-        (CollectionInputElementCollectionItemProvider)GetOrAdd(BindingSiteKind.CollectionInputElementCollectionItemProvider, target);
+    public CollectionItemProvider GetCollectionItemProvider(CollectionInputElement target) =>
+        (CollectionItemProvider)GetOrAdd(BindingSiteKind.CollectionInputElementCollectionItemProvider, target);
 
-    public AggregateFunctionResultProvider GetSummaryResultProvider(SummaryFieldElement owner) => (AggregateFunctionResultProvider)GetOrAdd(BindingSiteKind.AggregateFunctionResultProvider, owner);
+    public SummaryFieldWrapper GetSummaryResultProvider(SummaryFieldElement owner) => (SummaryFieldWrapper)GetOrAdd(BindingSiteKind.AggregateFunctionResultProvider, owner);
 
     public ElementWrapper2 GetDataContextProvider(CompositeElement obj) => (ElementWrapper2)GetOrAdd(BindingSiteKind.DataContextProvider, obj);
 
@@ -47,13 +47,13 @@ internal sealed class TemplateContext(Template template)
         {
             case BindingSiteKind.BindingSite: result = new BindingSiteDependencies((BindingSite)owner); break;
             case BindingSiteKind.ChartSeries: result = new ChartSeriesAdapter((ChartSeries)owner); break;
-            case BindingSiteKind.CollectionInputElementCollectionItemProvider: result = new CollectionInputElementCollectionItemProvider((CollectionInputElement)owner); break;
-            case BindingSiteKind.AggregateFunctionResultProvider: result = new AggregateFunctionResultProvider((SummaryFieldElement)owner); break;
+            case BindingSiteKind.CollectionInputElementCollectionItemProvider: result = new CollectionItemProvider((CollectionInputElement)owner); break;
+            case BindingSiteKind.AggregateFunctionResultProvider: result = new SummaryFieldWrapper((SummaryFieldElement)owner); break;
             // The provider class depends on the element's runtime type; an unlisted type throws.
             case BindingSiteKind.DataContextProvider:
                 switch (owner)
                 {
-                    case ListElement e: result = new ForEachCompositeItemProvider(e); break;
+                    case ListElement e: result = new ListElementNode(e); break;
                     case GroupElement e: result = new GroupByKeyItems(e); break;
                     case IfElement e: result = new IfElementContexts(e); break;
                     case HyperlinkElement e: result = new HyperlinkContextProvider(e); break;
@@ -85,7 +85,7 @@ internal sealed class TemplateContext(Template template)
         foreach (BindingTarget index in materialProvider.GetDependencyTargets())
         {
             ModelBindingBase newProvider = GetOrAdd(index.GetKind(), index.GetValue());
-            materialProvider.AddReferencer(newProvider);
+            materialProvider.AddProviderUsed(newProvider);
         }
     }
 
@@ -187,7 +187,7 @@ internal sealed class TemplateContext(Template template)
 
         List<ModelBindingBase> list = new List<ModelBindingBase>();
         list.AddRange(NodeExtensions.DistinctNodes(destructors));
-        IEnumerable<ModelBindingBase> postorderEnumeration = new ReadOnlyRowList<ModelBindingBase>(list);
+        IEnumerable<ModelBindingBase> postorderEnumeration = list.AsReadOnly();
 
         // All results are invalidated first, before any links are removed, so every dependent
         // provider is still reachable.
@@ -212,7 +212,7 @@ internal sealed class TemplateContext(Template template)
                 provider.RemoveProviderUsed(destructor);
             }
 
-            _registry.Remove(new BindingTarget(destructor.GetSiteKind(), destructor.GetOwner()));
+            _registry.Remove(destructor.CreateBindingReference());
         }
         _collectionModified = false;
 
@@ -221,9 +221,10 @@ internal sealed class TemplateContext(Template template)
         template.InvalidateCaches();
 
         // Each owning model object is handled once even if several destroyed providers share it.
-        foreach (ModelObject destructed in postorderEnumeration.OfType<IDependencySource>().Select(v => v.GetOwnerModelObject()).Distinct().ToArray())
+        foreach (ModelObject destructed in postorderEnumeration.OfType<IDependencySource>().Select(v => v.GetModelObject()).Where(m => m != null).Distinct().ToArray())
         {
-            destructed.SetName(string.Empty);
+            // Everything shown for the object may have changed.
+            destructed.OnPropertyChanged(string.Empty);
         }
     }
 

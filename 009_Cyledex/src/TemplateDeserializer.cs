@@ -1,4 +1,5 @@
 using Cyledex.Toolkit.Reporting.Data.DataSourcePackage;
+using ScriptingLanguage = Cyledex.Toolkit.Reporting.Model.ScriptingLanguage;
 using Cyledex.Toolkit.Reporting.Excel.Model;
 using Cyledex.Toolkit.Reporting.Model;
 using Cyledex.Toolkit.Reporting.Model.DataObjects;
@@ -8,6 +9,8 @@ using Cyledex.Toolkit.Reporting.TemplateManagement;
 using Cyledex.Xml;
 using System;
 using System.Xml.Linq;
+using AttachedProperties = Cyledex.Toolkit.Reporting.Excel.Model.AttachedProperties;
+using Cyledex.Toolkit.Reporting.Excel.Model.TemplateModelData.Serialization.V2;
 
 /// <summary>
 /// Restores the Excel-specific parts of a saved template: tagging shapes or named ranges, repeat
@@ -15,7 +18,7 @@ using System.Xml.Linq;
 /// </summary>
 internal sealed class TemplateDeserializer : ModelDataDeserializer
 {
-  protected override TemplateInfo CreateTemplate(
+  protected override ReportTemplate CreateTemplate(
     string path,
     bool isEncrypted,
     ScriptingLanguage scriptingLanguage,
@@ -79,10 +82,10 @@ internal sealed class TemplateDeserializer : ModelDataDeserializer
     XElement serializedVFO)
   {
     if (serializedVFO.TryGetAttributeEnum<ExcelDocumentObjectCode, ExcelDocumentObjectCodeValue>(SerializationV2Names.ModelDataNames.elm.excel._VisualFormatOverrideTargetObject, out ExcelDocumentObjectCode objectCode))
-      vfo.wad(ExcelDocumentObjectPropertyProvider.Instance.GetDocumentObjectByCode(objectCode));
+      vfo.TargetObject = (ExcelDocumentObjectPropertyProvider.Instance.GetDocumentObjectByCode(objectCode));
     if (!serializedVFO.TryGetAttributeEnum<ExcelDocumentObjectPropertyCode, ExcelPropertyCodeSerializer>(SerializationV2Names.ModelDataNames.elm.excel._VisualFormatOverrideFormatProperty, out ExcelDocumentObjectPropertyCode propertyCode))
       return;
-    vfo.waf(ExcelDocumentObjectPropertyProvider.Instance.GetDocumentObjectPropertyByCode(propertyCode));
+    vfo.TargetProperty = (ExcelDocumentObjectPropertyProvider.Instance.GetDocumentObjectPropertyByCode(propertyCode));
   }
 
   /// <summary>

@@ -1,3 +1,4 @@
+using Cyledex.Toolkit.Reporting.Model;
 /// <summary>
 /// Base type for template elements that are model nodes of conditional elements.
 /// </summary>

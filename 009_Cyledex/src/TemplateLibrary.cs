@@ -3,7 +3,7 @@ using Cyledex.Toolkit.Reporting.Model;
 using Cyledex.Toolkit.Reporting.TemplateManagement;
 using Cyledex.Xml;
 
-        sealed class ProductTypeSerializer : EnumSerialization<ProductTypeSerializer, ProductType>
+internal sealed class ProductTypeSerializer : EnumSerialization<ProductTypeSerializer, ProductType>
         {
             /// <summary>
             /// Each defined product type maps to a fixed display name; a value outside the switch
@@ -23,14 +23,4 @@ using Cyledex.Xml;
                         throw new InvalidValueException<ProductType>(item);
                 }
             }
-        }
-
-        /// <summary>
-        /// Base for text placeholder nodes; the protected constructor allows creation only through
-        /// derived types.
-        /// </summary>
-        abstract class TextPlaceholderBase : ModelNode<ITextPlaceholderElement>
-        {
-            protected TextPlaceholderBase()
-            { }
         }

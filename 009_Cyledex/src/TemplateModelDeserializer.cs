@@ -6,8 +6,11 @@ using Cyledex.Toolkit.Reporting.Model;
 using Cyledex.Toolkit.Reporting.Model.DataObjects;
 using Cyledex.Toolkit.Reporting.Word.Model;
 using Cyledex.Toolkit.Reporting.Data.DataSourcePackage;
+using ScriptingLanguage = Cyledex.Toolkit.Reporting.Model.ScriptingLanguage;
 using Cyledex.Toolkit.Reporting.TemplateManagement;
 using Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization.V2;
+using Cyledex.Toolkit.Reporting.Word.Model.TemplateModelData;
+using AttachedProperties = Cyledex.Toolkit.Reporting.Word.Model.AttachedProperties;
 
 /// <summary>
 /// Supplies the Office-specific pieces of model-data reading: template creation, id normalization,
@@ -15,12 +18,12 @@ using Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization.V2;
 /// </summary>
 internal sealed class TemplateModelDeserializer : ModelDataDeserializer
 {
-    protected override TemplateInfo CreateTemplate(string templateIdentifier, bool isTemplateConvertible,
+    protected override ReportTemplate CreateTemplate(string templateIdentifier, bool isTemplateConvertible,
         ScriptingLanguage scriptingLanguage, ProductType productType,
         Version productVersion, Version minOutputDocumentProductVersion, DataSourcePackage dataSourcePackage,
         UISettings templateUISettings)
     {
-        return new OfficeTemplate(templateIdentifier, isTemplateConvertible, scriptingLanguage, productType,
+        return new WordReportTemplate(templateIdentifier, isTemplateConvertible, scriptingLanguage, productType,
             productVersion, minOutputDocumentProductVersion, dataSourcePackage, templateUISettings);
     }
 
@@ -66,11 +69,11 @@ internal sealed class TemplateModelDeserializer : ModelDataDeserializer
         // instead of failing.
         WordDocumentObjectCode documentObjectCode;
         if (xVisualFormatOverride.TryGetAttributeEnum<WordDocumentObjectCode, WordDocumentObjectCodeConverter>(SerializationV2Names.ModelDataNames.elm.word._VisualFormatOverrideTargetObject, out documentObjectCode))
-            visualFormatOverride.SetTargetDocumentObject(WordDocumentObjectPropertyProvider.Instance.GetDocumentObjectByCode(documentObjectCode));
+            visualFormatOverride.TargetObject = WordDocumentObjectPropertyProvider.Instance.GetDocumentObjectByCode(documentObjectCode);
 
         WordDocumentObjectPropertyCode targetDocumentObjectPropertyCode;
         if (xVisualFormatOverride.TryGetAttributeEnum<WordDocumentObjectPropertyCode, WordPropertyCodeSerializer>(SerializationV2Names.ModelDataNames.elm.word._VisualFormatOverrideFormatProperty, out targetDocumentObjectPropertyCode))
-            visualFormatOverride.SetTargetFormatProperty(WordDocumentObjectPropertyProvider.Instance.GetDocumentObjectPropertyByCode(targetDocumentObjectPropertyCode));
+            visualFormatOverride.TargetProperty = WordDocumentObjectPropertyProvider.Instance.GetDocumentObjectPropertyByCode(targetDocumentObjectPropertyCode);
     }
 
     protected override IStoryIdentifier DeserializeStoryIdentifier(XElement xStoryIdentifier, int version)

@@ -35,9 +35,9 @@ internal sealed class TextBoxElement : CanvasShape, CellContent
     /// <summary>
     /// Layouts the internal content.
     /// </summary>
-    protected internal override void ArrangeContent()
+    protected internal override void ApplyPosition()
     {
-        Cyledex.Toolkit.Documents.Shapes.Shape shape = (Shape)(object)GetSource();
+        Cyledex.Toolkit.Documents.Shapes.Shape shape = (Shape)(object)GetElement();
         // With no layout, nothing is positioned and the method returns silently.
         if (GetLayout() != null)
         {
@@ -55,10 +55,10 @@ internal sealed class TextBoxElement : CanvasShape, CellContent
             BoxGeometry bounds = GetPosition();
             // Bounds are absolute, so subtracting the canvas origin gives canvas-relative
             // coordinates.
-            x = bounds.GetLeft() - GetCanvas().AbsoluteX;
-            y = bounds.GetTop() - GetCanvas().AbsoluteY;
+            x = bounds.Left() - GetCanvas().AbsoluteX;
+            y = bounds.Top() - GetCanvas().AbsoluteY;
             double height;
-            height = bounds.GetHeight();
+            height = bounds.Height();
 
             // The horizontal start is the same for every alignment: left margin plus left padding
             // plus left outline margin.
@@ -87,7 +87,7 @@ internal sealed class TextBoxElement : CanvasShape, CellContent
     ///     Gets all child elements.
     /// </summary>
     /// <returns>The list of child elements.</returns>
-    public IList<LayoutBox> GetFragmentView()
+    public IList<LayoutBox> GetItems()
     {
         // This returns the stored list itself, which is null until SetFragments is called.
         return _fragments;

@@ -61,7 +61,7 @@ internal sealed class TypeSpecRecord : BinaryRecord
     {
         // Only the high byte of the code reaches the bit test. The low byte does not affect the
         // result.
-        return BitOps.aalh((uint)(flags >> 8), 6);
+        return BitOps.IsBitSet((uint)(flags >> 8), 6);
     }
     public override string ToString()
     {

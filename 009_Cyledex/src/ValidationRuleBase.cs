@@ -28,7 +28,7 @@ internal abstract class ValidationRuleBase<T0> : IValidator
         {
             throw new Exception(string.Format(Strings.NotAnEditObjectShouldNotBeValidated, who, "standalone report"));
         }
-        IEnumerable<(string Name, RuleCheck<T0> Method)> rules = GetRules(who.OwnerTemplate.GetElementContainer());
+        IEnumerable<(string Name, RuleCheck<T0> Method)> rules = GetRules(new RuleSetContainer(who.OwnerTemplate.ScriptingLanguage));
         if (!string.IsNullOrEmpty(ruleName))
             rules = System.Linq.Enumerable.Where(rules, c => c.Name.Equals(ruleName));
 

@@ -13,7 +13,7 @@ internal sealed class ValueBindingResolver : ContextResultProvider
         ContextElement contextElement = GetContext();
         // Computes the data context before ValueBinding is read; if it is still null, an erroneous
         // result naming the element is returned.
-        contextElement.OwnerTemplate.GetXmlPathNavigation().ComputeDataContext(contextElement);
+        contextElement.OwnerTemplate.GetResultProviderDependenciesGraphValidator().GetDataContextProvider(contextElement);
 
         if (contextElement.ValueBinding != null)
             return contextElement.ValueBinding.Result;

@@ -15,6 +15,8 @@ using Extents = DocumentFormat.OpenXml.Drawing.Extents;
 using Transform2D = DocumentFormat.OpenXml.Drawing.Transform2D;
 using Picture = DocumentFormat.OpenXml.Drawing.Spreadsheet.Picture;
 using NonVisualDrawingProperties = DocumentFormat.OpenXml.Drawing.Spreadsheet.NonVisualDrawingProperties;
+using FromMarker = DocumentFormat.OpenXml.Drawing.Spreadsheet.FromMarker;
+using ToMarker = DocumentFormat.OpenXml.Drawing.Spreadsheet.ToMarker;
 
 internal sealed class WorksheetRenderer
 {
@@ -63,11 +65,11 @@ internal sealed class WorksheetRenderer
 		Dictionary<int, Row> rowsDict = new Dictionary<int, Row>();
 		// Sorting by row and then column makes rows append in ascending order, and cells within
 		// each row in column order, which the sheet XML expects.
-		foreach (PositionedItem item in exportContext.GetSheetModel().GetItems().OrderBy(p => p.Anchor().GetRowIndex()).ThenBy(p => p.Anchor().GetColumnIndex()))
+		foreach (PositionedItem item in exportContext.GetSheetModel().GetItems().OrderBy(p => p.Anchor.GetRow()).ThenBy(p => p.Anchor.GetColumn()))
 		{
 			cellModel = item as CellModel;
 			if (cellModel == null)
-				throw new Exception(string.Format(ResourceStrings2.DecodeString(1197419980), (object) item.GetType().Name, (object) item.Region().GetRow(), (object) item.Region().GetColumn()));
+				throw new Exception(string.Format(ResourceStrings2.DecodeString(1197419980), (object) item.GetType().Name, (object) item.Region.GetRow(), (object) item.Region.GetColumn()));
 
 			if (!cellModel.IsEmpty())
 				WriteCell(cellModel, sheetData, rowsDict);
@@ -86,7 +88,7 @@ internal sealed class WorksheetRenderer
 	private void WriteCell(CellModel cellModel, SheetData sheetData, Dictionary<int, Row> rowsDict)
 	{
 		Dictionary<int, Row> rows = rowsDict;
-		CellAddress region = cellModel.Region();
+		CellAddress region = cellModel.Region;
 		Row row;
 		if (!rows.TryGetValue(region.GetRow(), out row))
 		{
@@ -95,13 +97,13 @@ internal sealed class WorksheetRenderer
 			// without its old cells.
 			row = row != null ? (Row) row.CloneNode(false) : new Row();
 			Row newRow = row;
-			region = cellModel.Region();
+			region = cellModel.Region;
 			// The model's row is zero-based, while RowIndex is one-based, so model row 0 becomes
 			// row 1.
 			newRow.RowIndex = (UInt32Value) (uint) (region.GetRow() + 1);
 			sheetData.AppendChild<Row>(row);
 			Dictionary<int, Row> dictionary = rowsDict;
-			region = cellModel.Region();
+			region = cellModel.Region;
 			dictionary.Add(region.GetRow(), row);
 		}
 		Cell cell = CreateCell(cellModel);
@@ -116,7 +118,7 @@ internal sealed class WorksheetRenderer
 	private Cell CreateCell(CellModel cellModel)
 	{
 		Cell cell = cellModel.GetCell() != null ? (Cell) cellModel.GetCell().CloneNode(false) : new Cell();
-		string columnAndRowIdentifier = RangeParser.FormatAddress(cellModel.Region().GetRow(), cellModel.Region().GetColumn());
+		string columnAndRowIdentifier = RangeParser.FormatAddress(cellModel.Region.GetRow(), cellModel.Region.GetColumn());
 		cell.CellReference = (StringValue) columnAndRowIdentifier;
 		// A style index of 0 leaves whatever style the cloned template cell had.
 		if (cellModel.GetStyleIndex() > 0U)
@@ -136,8 +138,8 @@ internal sealed class WorksheetRenderer
 			throw new Exception(ResourceStrings2.DecodeString(1197419892));
 		if (templateAnchors == null)
 			throw new Exception(ResourceStrings2.DecodeString(1197413012));
-		if (!templateAnchors.TryGetValue(annotation.GetElementId(), out OpenXmlCompositeElement placeholderOpenXmlElem))
-			throw new Exception(string.Format(ResourceStrings2.DecodeString(1197413072), (object) annotation.GetElementId(), (object) ResourceStrings2.DecodeString(1197412973)));
+		if (!templateAnchors.TryGetValue(imageItem.GetElementId(), out OpenXmlCompositeElement placeholderOpenXmlElem))
+			throw new Exception(string.Format(ResourceStrings2.DecodeString(1197413072), (object) imageItem.GetElementId(), (object) ResourceStrings2.DecodeString(1197412973)));
 		// Each annotation gets its own copy, so one template anchor can serve any number of cells
 		// and stays unchanged in the dictionary.
 		openXmlCompositeElement1 = (OpenXmlCompositeElement) placeholderOpenXmlElem.Clone();
@@ -163,7 +165,8 @@ internal sealed class WorksheetRenderer
 				}
 				else
 				{
-					PartTypeInfo imagePartType = imageItem.IsSvg() ? ImagePartType.Svg : ImagePartType.Jpeg;
+					// Images were turned into PNG (ImageInspector.ToPng); barcodes are SVG.
+					PartTypeInfo imagePartType = imageItem.IsSvg() ? ImagePartType.Svg : ImagePartType.Png;
 					ImagePart imagePart = OpenXmlSupportedRelationshipExtensions.AddImagePart<DrawingsPart>(drawingsPart, imagePartType, (string) null);
 					string relationshipId = drawingsPart.GetIdOfPart((OpenXmlPart) imagePart);
 					if (imageItem.ImageData != null)
@@ -196,7 +199,7 @@ internal sealed class WorksheetRenderer
 	private void ResizeImage(OneCellAnchor anchor, ImageItem imageItem, ImageElementInstance instance)
 	{
 		// With no image data, or in placeholder-size mode, the template extents stay as they are.
-		if (imageItem.ImageData == null || instance.Definition.GetSizeMode() == ImageSizeMode.UsePlaceholderSize)
+		if (imageItem.ImageData == null || instance.ImageNode.GetSizeMode() == ImageSizeMode.UsePlaceholderSize)
 			return;
 		long imageWidth;
 		long imageHeight;
@@ -205,7 +208,7 @@ internal sealed class WorksheetRenderer
 		double verticalResolution;
 		try
 		{
-			ImageInspector.GetImageInfo(imageItem.ImageData, out int widthInPixels, out int heightInPixels, out horizontalResolution, out verticalResolution);
+			ImageInspector.GetImageSize(imageItem.ImageData, out int widthInPixels, out int heightInPixels, out horizontalResolution, out verticalResolution);
 			imageWidth = widthInPixels;
 			imageHeight = heightInPixels;
 			imageAspectRatio = (double) imageWidth / (double) imageHeight;
@@ -219,7 +222,7 @@ internal sealed class WorksheetRenderer
 			imageAspectRatio = 1d;
 			horizontalResolution = 96d;
 			verticalResolution = 96d;
-			executionContext.LogWarning(string.Concat(ResourceStrings2.DecodeString(1197413375), instance.Definition.Id, ResourceStrings2.DecodeString(1197413164)));
+			executionContext.LogWarning(string.Concat(ResourceStrings2.DecodeString(1197413375), instance.ImageNode.Id, ResourceStrings2.DecodeString(1197413164)));
 		}
 		Extent extent = anchor.Descendants<Extent>().FirstOrDefault<Extent>() ?? throw new Exception(ResourceStrings2.DecodeString(1197413151));
 		Extents extents = anchor.Descendants<Extents>().FirstOrDefault<Extents>() ?? throw new Exception(ResourceStrings2.DecodeString(1197413233));
@@ -228,7 +231,7 @@ internal sealed class WorksheetRenderer
 		double placeholderAspectRatio = (double) placeholderWidth / (double) placeholderHeight;
 		long newWidth;
 		long newHeight;
-		switch (instance.Definition.GetSizeMode())
+		switch (instance.ImageNode.GetSizeMode())
 		{
 			case ImageSizeMode.UsePlaceholderSize:
 				return;
@@ -281,7 +284,7 @@ internal sealed class WorksheetRenderer
 				}
 				break;
 			default:
-				throw new Exception(string.Format(ResourceStrings2.DecodeString(1197412480), (object) instance.Definition.GetSizeMode()));
+				throw new Exception(string.Format(ResourceStrings2.DecodeString(1197412480), (object) instance.ImageNode.GetSizeMode()));
 		}
 		Int64Value int64Value1;
 		// The anchor's xdr:ext and the picture's a:ext are kept equal, so the anchor box and the
@@ -301,8 +304,8 @@ internal sealed class WorksheetRenderer
 		if (a.FromMarker.ColumnId == null)
 			a.FromMarker.ColumnId = new ColumnId();
 		// Marker row and column indices are zero-based, taken straight from the cell's anchor.
-		a.FromMarker.RowId.Text = c.Anchor().GetRowIndex().ToString();
-		a.FromMarker.ColumnId.Text = c.Anchor().GetColumnIndex().ToString();
+		a.FromMarker.RowId.Text = c.Anchor.GetRow().ToString();
+		a.FromMarker.ColumnId.Text = c.Anchor.GetColumn().ToString();
 		return a;
 	}
 
@@ -340,11 +343,11 @@ internal sealed class WorksheetRenderer
 		if (oneCellAnchor1.FromMarker.ColumnId == null)
 			oneCellAnchor1.FromMarker.ColumnId = new ColumnId();
 		RowId rowId = oneCellAnchor1.FromMarker.RowId;
-		int num = c.Anchor().GetRowIndex();
+		int num = c.Anchor.GetRow();
 		string str1 = num.ToString();
 		rowId.Text = str1;
 		ColumnId columnId = oneCellAnchor1.FromMarker.ColumnId;
-		num = c.Anchor().GetColumnIndex();
+		num = c.Anchor.GetColumn();
 		string str2 = num.ToString();
 		columnId.Text = str2;
 		return oneCellAnchor1;
@@ -405,7 +408,7 @@ internal sealed class WorksheetRenderer
 					dataType = CellValues.Date;
 					// Date cells also get a date number format through the handler, so they
 					// display as dates.
-					dateCellHandler.ApplyDateFormat(a);
+					dateCellHandler.ApplyDateNumberFormat(a);
 				}
 				else if (value is string dateText && dateText.Equals(string.Empty))
 				{
@@ -434,7 +437,7 @@ internal sealed class WorksheetRenderer
 	{
 		foreach (TableItem tableItem in exportContext.GetSheetModel().GetTables())
 		{
-			CellAddress region = tableItem.Region();
+			CellAddress region = tableItem.Region;
 			string reference = region.ToReference();
 			// The table's ref attribute is replaced with the region the model computed for it.
 			tableItem.GetTablePart().Table.Reference = (StringValue) reference;

@@ -21,12 +21,12 @@ internal sealed class WorksheetTemplateProcessor
   private readonly WorksheetPart worksheetPart;
   private readonly StoryDataObject story;
   private readonly TemplateExecutionContext executionContext;
-  private readonly System.Collections.Generic.Dictionary<string, up> elementRanges;
+  private readonly System.Collections.Generic.Dictionary<string, NamedRangeEntry> elementRanges;
   private readonly System.Collections.Generic.Dictionary<int, OpenXmlCompositeElement> drawingAnchors;
   private readonly System.Collections.Generic.List<TableItem> tables;
   private readonly ExportContext2 exportContext;
 
-  public WorksheetTemplateProcessor(WorksheetPart worksheetPart, StoryDataObject story, WorkbookPart workbookPart, TemplateExecutionContext executionContext, SharedStringTable sharedStringTable, DateCellHandler dateCellHandler, System.Collections.Generic.Dictionary<string, up> elementRanges)
+  public WorksheetTemplateProcessor(WorksheetPart worksheetPart, StoryDataObject story, WorkbookPart workbookPart, TemplateExecutionContext executionContext, SharedStringTable sharedStringTable, DateCellHandler dateCellHandler, System.Collections.Generic.Dictionary<string, NamedRangeEntry> elementRanges)
   {
     this.worksheetPart = worksheetPart;
     this.story = story;
@@ -43,7 +43,14 @@ internal sealed class WorksheetTemplateProcessor
     // Tables are ordered by the two coordinates of their reference so that the export context
     // always sees them in a fixed order.
     tables = GetTables();
-    exportContext = ExportContext2.dbn(this.worksheetPart.Worksheet, this.sharedStringTable, tables);
+    exportContext = ExportContext2.Create(this.worksheetPart.Worksheet, this.sharedStringTable, tables);
+    // Every cell of every element's range gets a model before anything moves, so repeaters copy
+    // them and fields find them wherever they end up.
+    foreach (ReportingModel.DataObjects.Element element in EnumerateElements(story.GetElements()))
+    {
+      if (this.elementRanges.TryGetValue(element.Id, out NamedRangeEntry elementRange))
+        exportContext.EnsureTemplateCells(elementRange.ToRegion());
+    }
   }
 
   /// <summary>
@@ -53,7 +60,7 @@ internal sealed class WorksheetTemplateProcessor
   private System.Collections.Generic.Dictionary<int, OpenXmlCompositeElement> CollectDrawingAnchors()
   {
     System.Collections.Generic.Dictionary<int, OpenXmlCompositeElement> anchors = null;
-    foreach (ReportingModel.DataObjects.Element element in story.EnumerateElements())
+    foreach (ReportingModel.DataObjects.Element element in EnumerateElements(story.GetElements()))
     {
       if (element is ImageElementModel || element is BarcodeElementModel)
       {
@@ -68,11 +75,25 @@ internal sealed class WorksheetTemplateProcessor
     return anchors;
   }
 
+  /// <summary>The elements and all their descendants, parents first.</summary>
+  private static IEnumerable<ReportingModel.DataObjects.Element> EnumerateElements(IEnumerable<ReportingModel.DataObjects.Element> elements)
+  {
+    foreach (ReportingModel.DataObjects.Element element in elements)
+    {
+      yield return element;
+      if (element is ChildCollectionHolder container)
+      {
+        foreach (ReportingModel.DataObjects.Element child in EnumerateElements(container.GetElements()))
+          yield return child;
+      }
+    }
+  }
+
   private System.Collections.Generic.List<TableItem> GetTables()
   {
     if (worksheetPart.TableDefinitionParts == null)
       return new System.Collections.Generic.List<TableItem>();
-    return worksheetPart.TableDefinitionParts.Select(part => new TableItem(part)).OrderBy(table => table.__n6cd38427e7a475f0d7a323fe().adxu()).ThenBy(table => table.__n6cd38427e7a475f0d7a323fe().adxv()).ToList();
+    return worksheetPart.TableDefinitionParts.Select(part => new TableItem(part)).OrderBy(table => table.Anchor.GetRow()).ThenBy(table => table.Anchor.GetColumn()).ToList();
   }
 
   /// <summary>
@@ -111,16 +132,16 @@ internal sealed class WorksheetTemplateProcessor
   {
     foreach (ReportingModel.DataObjects.Element element in story.GetElements())
     {
-      up range = null;
+      NamedRangeEntry range = null;
       // Every top-level element must have a mapped range; a missing one fails the whole sheet
       // here, while ProcessElement silently skips unmapped children.
       if (!elementRanges.TryGetValue(element.Id, out range))
         throw new Exception(ResourceStrings2.DecodeString(1197419000) + element.Id + ResourceStrings2.DecodeString(1197418944));
-      ProcessElement(element, exportContext);
+      ProcessElement(element, exportContext.GetRootSelection());
     }
 
-    // tru runs once, after all elements are placed.
-    exportContext.tru();
+    // Complete runs once, after all elements are placed.
+    exportContext.Complete();
     return exportContext;
   }
 
@@ -187,10 +208,10 @@ internal sealed class WorksheetTemplateProcessor
   /// Recursive entry for every element; the selection passed in decides which area of cells the
   /// element's position is relative to.
   /// </summary>
-  private void ProcessElement(ReportingModel.DataObjects.Element element, asm rendererSelectionForElement)
+  private void ProcessElement(ReportingModel.DataObjects.Element element, CellSelection rendererSelectionForElement)
   {
-    var instance = executionContext.adat(element);
-    up range = null;
+    var instance = executionContext.GetElementInstance(element);
+    NamedRangeEntry range = null;
     if (!elementRanges.TryGetValue(instance.GetElement().Id, out range))
       return;
     var anchor = GetAnchor(range);
@@ -198,14 +219,14 @@ internal sealed class WorksheetTemplateProcessor
     // the default origin from adxt.
     var address = GetRelativeAddress(anchor, rendererSelectionForElement);
     // Height and width are inclusive spans: a range from row 2 to row 4 gives 3.
-    var position = new CellAddress(address.adxu(), address.adxv(), range.kcu() - range.kcq() + 1, range.kcs() - range.kco() + 1);
+    var position = new CellAddress(address.GetRow(), address.GetColumn(), range.LastColumn - range.FirstColumn + 1, range.LastRow - range.FirstRow + 1);
     // Children lying outside the parent's area are reported and skipped, not placed.
     if (!IsInsideParent(element, position, rendererSelectionForElement))
       return;
 
     // The instance scope wraps both the overrides and the fill, so both see this instance as
     // current.
-    using (executionContext.adau(instance))
+    using (executionContext.EnterElementInstance(instance))
     {
       // Overrides run before the fill, so fill steps such as ApplyValueKind then run on cells that
       // already have their overridden style.
@@ -248,16 +269,16 @@ internal sealed class WorksheetTemplateProcessor
     }
   }
 
-  private bool IsInsideParent(ReportingModel.DataObjects.Element element, CellAddress position, asm rendererSelectionForElement)
+  private bool IsInsideParent(ReportingModel.DataObjects.Element element, CellAddress position, CellSelection rendererSelectionForElement)
   {
     if (element.ParentElement != null)
     {
       // The parent area starts at the default origin and spans the selection's size, which matches
       // the origin used for positions under a repeater.
-      var parentArea = new CellAddress(CellAddress2.adxt(), rendererSelectionForElement.__nbf5669a72a489c85ced557be().abkd());
-      if (!parentArea.abke(position))
+      var parentArea = new CellAddress(CellAddress2.Zero(), rendererSelectionForElement.GetSize());
+      if (!parentArea.Contains(position))
       {
-        executionContext.adas(string.Format(ResourceStrings2.DecodeString(1197418869), element.DisplayInfo, element.ParentElement.DisplayInfo) + ResourceStrings2.DecodeString(1197420215));
+        executionContext.LogWarning(string.Format(ResourceStrings2.DecodeString(1197418869), element.DisplayInfo, element.ParentElement.DisplayInfo) + ResourceStrings2.DecodeString(1197420215), element);
         return false;
       }
     }
@@ -265,15 +286,14 @@ internal sealed class WorksheetTemplateProcessor
     return true;
   }
 
-  private void FillField(Execution.FieldElementInstance instance, CellAddress position, asm rendererSelectionForElement)
+  private void FillField(Execution.FieldElementInstance instance, CellAddress position, CellSelection rendererSelectionForElement)
   {
-    foreach (CellModel cell in rendererSelectionForElement.tsl().dsd(position))
+    foreach (CellModel cell in rendererSelectionForElement.GetCellsIn(position))
     {
       cell.SetValue(instance.ResultValue);
       // The value kind is applied only when the element defines a text mode; otherwise the cell
       // keeps its template style.
-      if (instance.aijh().drj()?.tui() != null)
-        ApplyValueKind(cell, instance.aijh().drj()?.tui().__nc7f7ada887d0c78bcb582038());
+      ApplyValueKind(cell, instance.GetFieldNode().GetValueBinding()?.DataType?.GetStyle());
     }
   }
 
@@ -281,65 +301,67 @@ internal sealed class WorksheetTemplateProcessor
   /// Each item in the collection gets a fresh selection from the repeater, and all children are
   /// processed against it inside that item's child scope.
   /// </summary>
-  private void FillList(Execution.ListElementInstance instance, CellAddress2 offset, CellAddress position, asm rendererSelectionForElement)
+  private void FillList(Execution.ListElementInstance instance, CellAddress2 offset, CellAddress position, CellSelection rendererSelectionForElement)
   {
-    var direction = instance.aikd().GetAttachedPropertyValue<ReportingModel.RepeaterElement, ExcelModel.RepeatDirection>(ExcelModel.AttachedProperties.RepeatDirection).Code;
-    var mode = instance.aikd().GetAttachedPropertyValue<ReportingModel.RepeaterElement, ExcelModel.RepeatMode>(ExcelModel.AttachedProperties.RepeatMode).Code;
-    var repeater = rendererSelectionForElement.tsq(position.abkc(), position.abkd(), offset, direction, mode);
+    var direction = instance.GetListNode().GetAttachedPropertyValue<ReportingModel.RepeaterElement, ExcelModel.RepeatDirection>(ExcelModel.AttachedProperties.RepeatDirection).Code;
+    var mode = instance.GetListNode().GetAttachedPropertyValue<ReportingModel.RepeaterElement, ExcelModel.RepeatMode>(ExcelModel.AttachedProperties.RepeatMode).Code;
+    var repeater = rendererSelectionForElement.CreateRepeater(position.GetAnchor(), position.GetSize(), offset, direction, mode);
     // item itself is unused; the current item is taken from the StartChildren scope.
     foreach (object item in instance.ResultCollection)
     {
       using (instance.StartChildren())
       {
-        var itemSelection = repeater.xjh();
-        foreach (ReportingModel.DataObjects.Element child in instance.aikd().krz())
+        var itemSelection = repeater.NextItem();
+        foreach (ReportingModel.DataObjects.Element child in instance.GetListNode().GetElements())
         {
           ProcessElement(child, itemSelection);
         }
       }
     }
+    repeater.Complete();
   }
 
-  private void FillGroup(Execution.GroupElementInstance instance, CellAddress2 offset, CellAddress position, asm rendererSelectionForElement)
+  private void FillGroup(Execution.GroupElementInstance instance, CellAddress2 offset, CellAddress position, CellSelection rendererSelectionForElement)
   {
-    var direction = instance.aiji().GetAttachedPropertyValue<ReportingModel.RepeaterElement, ExcelModel.RepeatDirection>(ExcelModel.AttachedProperties.RepeatDirection).Code;
-    var mode = instance.aiji().GetAttachedPropertyValue<ReportingModel.RepeaterElement, ExcelModel.RepeatMode>(ExcelModel.AttachedProperties.RepeatMode).Code;
-    var repeater = rendererSelectionForElement.tsq(position.abkc(), position.abkd(), offset, direction, mode);
+    var direction = instance.GetGroupNode().GetAttachedPropertyValue<ReportingModel.RepeaterElement, ExcelModel.RepeatDirection>(ExcelModel.AttachedProperties.RepeatDirection).Code;
+    var mode = instance.GetGroupNode().GetAttachedPropertyValue<ReportingModel.RepeaterElement, ExcelModel.RepeatMode>(ExcelModel.AttachedProperties.RepeatMode).Code;
+    var repeater = rendererSelectionForElement.CreateRepeater(position.GetAnchor(), position.GetSize(), offset, direction, mode);
     foreach (object item in instance.ResultCollection)
     {
       using (instance.StartChildren())
       {
-        var itemSelection = repeater.xjh();
-        foreach (ReportingModel.DataObjects.Element child in instance.aiji().krz())
+        var itemSelection = repeater.NextItem();
+        foreach (ReportingModel.DataObjects.Element child in instance.GetGroupNode().GetElements())
           ProcessElement(child, itemSelection);
       }
     }
+    repeater.Complete();
   }
 
-  private void FillImage(Execution.ImageElementInstance instance, CellAddress position, asm rendererSelectionForElement)
+  private void FillImage(Execution.ImageElementInstance instance, CellAddress position, CellSelection rendererSelectionForElement)
   {
     // Images and barcodes use only the top-left cell of the position; the picture is placed as an
     // annotation there.
-    var cell = rendererSelectionForElement.tsp(position.abkc());
+    var cell = rendererSelectionForElement.GetCell(position.GetAnchor());
     // The binary data is written back to the instance so that ImageItem and any later reader see
     // the same processed bytes.
-    instance.ResultBinaryData = ImageInspector.ezo(instance.ResultBinaryData);
-    var item = new ImageItem(instance.akdk.GetAttachedPropertyValue<ReportingModel.Element, ExcelModel.TaggingElementShape>(ExcelModel.AttachedProperties.TaggingElementShape).ShapeId, instance, instance.ResultBinaryData, false);
+    instance.ResultBinaryData = ImageInspector.ToPng(instance.ResultBinaryData);
+    var item = new ImageItem(instance.ImageNode.GetAttachedPropertyValue<ReportingModel.Element, ExcelModel.TaggingElementShape>(ExcelModel.AttachedProperties.TaggingElementShape).ShapeId, instance, instance.ResultBinaryData, false);
     cell.Annotations.Add(item);
   }
 
-  private void FillIf(Execution.IfElementInstance instance, CellAddress2 offset, CellAddress position, asm rendererSelectionForElement)
+  private void FillIf(Execution.IfElementInstance instance, CellAddress2 offset, CellAddress position, CellSelection rendererSelectionForElement)
   {
     if (instance == null)
       throw new ArgumentNullException(ResourceStrings2.DecodeString(1197420070));
     // A section is always created; when the condition is false, aaob is called on it instead of
     // filling any children.
-    var section = rendererSelectionForElement.tsr(position.abkc(), position.abkd(), offset);
+    var section = rendererSelectionForElement.CreateSection(position.GetAnchor(), position.GetSize(), offset);
     if (instance.ResultValue)
     {
       using (instance.StartChildren())
       {
-        foreach (ReportingModel.DataObjects.Element child in instance.aijm().krz())
+        foreach (ReportingModel.DataObjects.Element child in instance.GetIfNode().GetElements())
         {
           ProcessElement(child, section);
         }
@@ -347,37 +369,36 @@ internal sealed class WorksheetTemplateProcessor
     }
     else
     {
-      section.aaob();
+      section.Clear();
     }
   }
 
-  private void FillSummaryField(Execution.SummaryFieldElementInstance instance, CellAddress position, asm rendererSelectionForElement)
+  private void FillSummaryField(Execution.SummaryFieldElementInstance instance, CellAddress position, CellSelection rendererSelectionForElement)
   {
-    foreach (CellModel cell in rendererSelectionForElement.tsl().dsd(position))
+    foreach (CellModel cell in rendererSelectionForElement.GetCellsIn(position))
     {
       cell.SetValue(instance.ResultValue);
-      if (instance.aimy().pgx() != null)
-        ApplyValueKind(cell, new bsd?(instance.aimy().pgx().__nc7f7ada887d0c78bcb582038()));
+      ApplyValueKind(cell, instance.GetSummaryWrapper().GetResultType()?.GetStyle());
     }
   }
 
-  private void FillBarcode(Execution.BarcodeElementInstance instance, CellAddress position, asm rendererSelectionForElement)
+  private void FillBarcode(Execution.BarcodeElementInstance instance, CellAddress position, CellSelection rendererSelectionForElement)
   {
     byte[] imageData;
-    var cell = rendererSelectionForElement.tsp(position.abkc());
+    var cell = rendererSelectionForElement.GetCell(position.GetAnchor());
     // A null text, or a failure while generating, still adds an ImageItem with null data, so the
     // cell always gets its annotation.
     if (instance.ResultText != null)
     {
       try
       {
-        var svg = Cyledex.Toolkit.Reporting.Office.Execution.BarcodeImageGenerator.GenerateBarcodeSvgImage(instance.akdg.fbf(), instance.ResultText, Cyledex.Toolkit.Documents.Colors.Black, out bool _, out double _);
+        var svg = Cyledex.Toolkit.Reporting.Office.Execution.BarcodeImageGenerator.GenerateBarcodeSvgImage(instance.BarcodeNode.GetBarcodeSymbology(), instance.ResultText, Cyledex.Toolkit.Documents.Colors.Black, out bool _, out double _);
         // The SVG text is encoded as UTF-8 without a byte-order mark.
         imageData = new System.Text.UTF8Encoding(false).GetBytes(svg);
       }
       catch (Exception exception)
       {
-        executionContext.adas(string.Format(ResourceStrings2.DecodeString(1197420093), instance.akdg.DisplayInfo) + string.Format(ResourceStrings2.DecodeString(1197420132), instance.akdg.fbf(), exception.Message));
+        executionContext.LogWarning(string.Format(ResourceStrings2.DecodeString(1197420093), instance.BarcodeNode.DisplayInfo) + string.Format(ResourceStrings2.DecodeString(1197420132), instance.BarcodeNode.GetBarcodeSymbology(), exception.Message));
         imageData = null;
       }
     }
@@ -386,23 +407,23 @@ internal sealed class WorksheetTemplateProcessor
       imageData = null;
     }
 
-    var item = new ImageItem(instance.akdg.GetAttachedPropertyValue<ReportingModel.Element, ExcelModel.TaggingElementShape>(ExcelModel.AttachedProperties.TaggingElementShape).ShapeId, instance, imageData, true);
+    var item = new ImageItem(instance.BarcodeNode.GetAttachedPropertyValue<ReportingModel.Element, ExcelModel.TaggingElementShape>(ExcelModel.AttachedProperties.TaggingElementShape).ShapeId, instance, imageData, true);
     cell.Annotations.Add(item);
   }
 
-  private void FillLabel(Execution.LabelElementInstance instance, CellAddress position, asm rendererSelectionForElement)
+  private void FillLabel(Execution.LabelElementInstance instance, CellAddress position, CellSelection rendererSelectionForElement)
   {
-    foreach (CellModel cell in rendererSelectionForElement.tsl().dsd(position))
+    foreach (CellModel cell in rendererSelectionForElement.GetCellsIn(position))
     {
       cell.SetValue(instance.ResultText);
-      // Labels are always set to Bold, whatever text mode the template has.
-      ApplyValueKind(cell, new bsd?(bsd.Bold));
+      // A label's translation is always text.
+      ApplyValueKind(cell, ResultStyle.String);
     }
   }
 
-  private void FillVar(Execution.VarElementInstance instance, CellAddress position, asm rendererSelectionForElement)
+  private void FillVar(Execution.VarElementInstance instance, CellAddress position, CellSelection rendererSelectionForElement)
   {
-    foreach (CellModel cell in rendererSelectionForElement.tsl().dsd(position))
+    foreach (CellModel cell in rendererSelectionForElement.GetCellsIn(position))
     {
       // Variable elements only clear their cells; they never write their value to the sheet.
       cell.SetValue(null);
@@ -414,75 +435,90 @@ internal sealed class WorksheetTemplateProcessor
   /// A context has no cells of its own; its children are processed in the parent's selection,
   /// inside the context's child scope.
   /// </summary>
-  private void ProcessContext(Execution.ContextElementInstance instance, CellAddress position, asm rendererSelectionForElement)
+  private void ProcessContext(Execution.ContextElementInstance instance, CellAddress position, CellSelection rendererSelectionForElement)
   {
     using (instance.StartChildren())
     {
-      foreach (ReportingModel.DataObjects.Element child in instance.akdi.krz())
+      foreach (ReportingModel.DataObjects.Element child in instance.ContextNode.GetElements())
       {
         ProcessElement(child, rendererSelectionForElement);
       }
     }
   }
 
-  private CellAddress2 GetRelativeAddress(CellAddress2 anchor, asm rendererSelectionForElement)
+  private CellAddress2 GetRelativeAddress(CellAddress2 anchor, CellSelection rendererSelectionForElement)
   {
-    var origin = CellAddress2.adxt();
-    if (rendererSelectionForElement.tsn<ayk>(out ayk repeater))
-      origin = repeater.tsh();
+    var origin = CellAddress2.Zero();
+    if (rendererSelectionForElement.TryFindAncestor<RepeaterSelection>(out RepeaterSelection repeater))
+      origin = repeater.GetOrigin();
     var offset = anchor - origin;
-    return new CellAddress2(offset.xih(), offset.xig());
+    return new CellAddress2(offset.GetRow(), offset.GetColumn());
   }
 
-  private CellAddress2 GetAnchor(up range)
+  private CellAddress2 GetAnchor(NamedRangeEntry range)
   {
-    return new CellAddress2(range.kco(), range.kcq());
+    return new CellAddress2(range.FirstRow, range.FirstColumn);
   }
 
   /// <summary>
-  /// Any null or unknown text mode falls back to Bold.
+  /// The cell is written as the kind of its result type; without one (or for a type with no
+  /// simple kind) the kind follows the value itself.
   /// </summary>
-  private void ApplyValueKind(CellModel outputCell, bsd? textMode)
+  private void ApplyValueKind(CellModel outputCell, ResultStyle? resultStyle)
   {
-    var cell = outputCell;
     CellValueKind valueKind;
-    switch (textMode)
+    switch (resultStyle)
     {
-      case bsd.Normal:
-        valueKind = CellValueKind.Normal;
+      case ResultStyle.String:
+        valueKind = CellValueKind.Text;
         break;
-      case bsd.Italic:
-        valueKind = CellValueKind.Italic;
+      case ResultStyle.Number:
+        valueKind = CellValueKind.Number;
         break;
-      case bsd.Bold:
-        valueKind = CellValueKind.Bold;
+      case ResultStyle.Boolean:
+        valueKind = CellValueKind.Boolean;
         break;
-      case bsd.BoldItalic:
-        valueKind = CellValueKind.BoldItalic;
+      case ResultStyle.DateTime:
+        valueKind = CellValueKind.DateTime;
         break;
       default:
-        valueKind = CellValueKind.Bold;
+        valueKind = GetValueKind(outputCell.GetValue());
         break;
     }
 
-    cell.SetValueType(valueKind);
+    outputCell.SetValueType(valueKind);
   }
 
-  private void ApplyPropertyOverrides(Execution.ElementInstance instance, CellAddress position, asm rendererSelectionForElement)
+  private static CellValueKind GetValueKind(object value)
+  {
+    switch (value)
+    {
+      case bool _:
+        return CellValueKind.Boolean;
+      case DateTime _:
+        return CellValueKind.DateTime;
+      case short _: case ushort _: case int _: case uint _: case long _: case ulong _: case float _: case double _: case decimal _: case byte _: case sbyte _:
+        return CellValueKind.Number;
+      default:
+        return CellValueKind.Text;
+    }
+  }
+
+  private void ApplyPropertyOverrides(Execution.ElementInstance instance, CellAddress position, CellSelection rendererSelectionForElement)
   {
     IReadOnlyCollection<Execution.DocumentObjectPropertyOverrideValue> overrideValues = instance.DocumentObjectPropertyOverrideValues;
     // Without overrides the style is left alone and no per-cell work is done.
     if (overrideValues == null || overrideValues.Count == 0)
       return;
-    foreach (CellModel cell in rendererSelectionForElement.tsl().dsd(position))
+    foreach (CellModel cell in rendererSelectionForElement.GetCellsIn(position))
     {
       // Overrides start from the cell's current style index, so a property with no override keeps
       // its template value.
-      var propertyValues = new ait(cell.GetStyleIndex());
+      var propertyValues = new CellFormatDescription(cell.GetStyleIndex());
       foreach (Execution.DocumentObjectPropertyOverrideValue overrideValue in overrideValues)
       {
         // A property without a document object throws; objects other than Cell are ignored.
-        switch (((ExcelModel.ExcelDocumentObject)overrideValue.GetProperty().wac() ?? throw new Exception(ResourceStrings2.DecodeString(1197420118))).Code)
+        switch (((ExcelModel.ExcelDocumentObject)overrideValue.GetProperty().TargetObject ?? throw new Exception(ResourceStrings2.DecodeString(1197420118))).Code)
         {
           case ExcelModel.ExcelDocumentObjectCode.Cell:
             ApplyCellPropertyOverride(cell, propertyValues, position, rendererSelectionForElement, overrideValue);
@@ -490,59 +526,59 @@ internal sealed class WorksheetTemplateProcessor
         }
       }
 
-      // The handler is called only when pev reports a change, which avoids a new style for cells
+      // The handler is called only when something was set, which avoids a new style for cells
       // that were left as they were.
-      if (propertyValues.pev())
-        dateCellHandler.ufl(cell, propertyValues);
+      if (propertyValues.HasChanges())
+        dateCellHandler.ApplyStyle(cell, propertyValues);
     }
   }
 
-  private void ApplyCellPropertyOverride(CellModel outputCell, ait documentObjectPropertyValues, CellAddress position, asm rendererSelectionForElement, Execution.DocumentObjectPropertyOverrideValue documentObjectUpdateParameter)
+  private void ApplyCellPropertyOverride(CellModel outputCell, CellFormatDescription documentObjectPropertyValues, CellAddress position, CellSelection rendererSelectionForElement, Execution.DocumentObjectPropertyOverrideValue documentObjectUpdateParameter)
   {
-    var property = (ExcelModel.ExcelDocumentObjectProperty)documentObjectUpdateParameter.GetProperty().wae();
+    var property = (ExcelModel.ExcelDocumentObjectProperty)documentObjectUpdateParameter.GetProperty().TargetProperty;
     if (property == null)
       throw new Exception(ResourceStrings2.DecodeString(1197420465));
     switch (property.Code)
     {
       case ExcelModel.ExcelDocumentObjectPropertyCode.TextColor:
         // A non-colour value is reported and that colour override is skipped.
-        if (documentObjectUpdateParameter.Value is Execution.Color textColor)
+        if (documentObjectUpdateParameter.Value is Cyledex.Toolkit.Documents.Color textColor)
         {
-          documentObjectPropertyValues.pdy(textColor);
+          documentObjectPropertyValues.SetFontColor(textColor);
         }
         else
         {
-          executionContext.adar(ResourceStrings2.DecodeString(1197420438));
+          executionContext.LogWarning(ResourceStrings2.DecodeString(1197420438));
         }
         break;
       case ExcelModel.ExcelDocumentObjectPropertyCode.Bold:
         if (!TryConvertToBoolean(documentObjectUpdateParameter.Value, out bool bold))
-          executionContext.adar(ResourceStrings2.DecodeString(1197420350));
-        documentObjectPropertyValues.pec(bold);
+          executionContext.LogWarning(ResourceStrings2.DecodeString(1197420350));
+        documentObjectPropertyValues.SetFontBold(bold);
         break;
       case ExcelModel.ExcelDocumentObjectPropertyCode.Italic:
         if (!TryConvertToBoolean(documentObjectUpdateParameter.Value, out bool italic))
-          executionContext.adar(ResourceStrings2.DecodeString(1197420357));
-        documentObjectPropertyValues.peg(italic);
+          executionContext.LogWarning(ResourceStrings2.DecodeString(1197420357));
+        documentObjectPropertyValues.SetFontItalics(italic);
         break;
       case ExcelModel.ExcelDocumentObjectPropertyCode.Underline:
         if (!TryConvertToBoolean(documentObjectUpdateParameter.Value, out bool underline))
-          executionContext.adar(ResourceStrings2.DecodeString(1197419750));
-        documentObjectPropertyValues.pek(underline);
+          executionContext.LogWarning(ResourceStrings2.DecodeString(1197419750));
+        documentObjectPropertyValues.SetFontUnderline(underline);
         break;
       case ExcelModel.ExcelDocumentObjectPropertyCode.FontSize:
         if (!TryConvertToDouble(documentObjectUpdateParameter.Value, out double fontSize))
-          executionContext.adar(ResourceStrings2.DecodeString(1197419526));
-        documentObjectPropertyValues.peo(fontSize);
+          executionContext.LogWarning(ResourceStrings2.DecodeString(1197419526));
+        documentObjectPropertyValues.SetFontSizePoints(fontSize);
         break;
       case ExcelModel.ExcelDocumentObjectPropertyCode.CellBackgroundColor:
-        if (documentObjectUpdateParameter.Value is Execution.Color backgroundColor)
+        if (documentObjectUpdateParameter.Value is Cyledex.Toolkit.Documents.Color backgroundColor)
         {
-          documentObjectPropertyValues.pes(backgroundColor);
+          documentObjectPropertyValues.SetFillColor(backgroundColor);
         }
         else
         {
-          executionContext.adar(ResourceStrings2.DecodeString(1197419950));
+          executionContext.LogWarning(ResourceStrings2.DecodeString(1197419950));
         }
         break;
     }

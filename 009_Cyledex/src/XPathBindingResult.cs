@@ -12,12 +12,12 @@ internal sealed class XPathBindingResult : IInputItemProvider
 	{
 		// This runs before ValueBinding is read, so it takes effect before the binding result is
 		// looked at.
-		dxg().OwnerTemplate.ajev().nig(dxg());
-		if (dxg().ValueBinding == null)
+		GetSource().OwnerTemplate.GetResultProviderDependenciesGraphValidator().GetCollectionItemProvider(GetSource());
+		if (GetSource().ValueBinding == null)
 		{
-			return XPathResult.CreateErroneous(new Diagnostic[] { Diagnostic.Error(ResourceStrings2.DecodeString(1197268989) + dxg().GetType().Name + ResourceStrings2.DecodeString(1197268559)) });
+			return XPathResult.CreateErroneous(new Diagnostic[] { Diagnostic.Error(ResourceStrings2.DecodeString(1197268989) + GetSource().GetType().Name + ResourceStrings2.DecodeString(1197268559)) });
 		}
-		XPathResult xPathResult = dxg().ValueBinding.aioz().Result.AsXPath();
+		XPathResult xPathResult = GetSource().ValueBinding.Result.AsXPath();
 		// Only node sets are passed through; any other XPath result kind becomes an error.
 		if (xPathResult.Kind == XPathResultKind.NodeSet)
 		{

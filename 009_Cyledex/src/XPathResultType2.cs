@@ -32,18 +32,18 @@ internal sealed class XPathResultType2 : ResultType
     /// <see cref="T:System.DateTime" /> and <see cref="T:System.TimeSpan" /> and their nullable versions;
     /// any other type returns the default value.
     /// </summary>
-    public bsd GetStyle()
+    public ResultStyle GetStyle()
     {
         // Types are compared exactly, so enums, char and the unsigned or signed-byte numeric types
         // such as uint, sbyte, ushort and ulong fall through to ahsg.
         if (targetType == typeof(string))
         { 
-            return bsd.ahsh;
+            return ResultStyle.String;
         }
 
         if (targetType == typeof(bool) || targetType == typeof(bool?))
         {
-            return bsd.ahsj;
+            return ResultStyle.Boolean;
         }
 
         if (targetType == typeof(byte) || targetType == typeof(byte?) ||
@@ -54,20 +54,26 @@ internal sealed class XPathResultType2 : ResultType
                 targetType == typeof(double) || targetType == typeof(double?) ||
                 targetType == typeof(decimal) || targetType == typeof(decimal?))
         {
-            return bsd.ahsi;
+            return ResultStyle.Number;
         }
 
         if (targetType == typeof(DateTime) || targetType == typeof(Nullable<DateTime>))
         {
-            return bsd.ahsk;
+            return ResultStyle.DateTime;
         }
 
         // TimeSpan maps to the same style as DateTime.
         if (targetType == typeof(TimeSpan) || targetType == typeof(Nullable<TimeSpan>))
         {
-            return bsd.ahsk;
+            return ResultStyle.DateTime;
         }
 
-        return bsd.ahsg;
+        return ResultStyle.Unknown;
     }
+}
+
+internal static class ResultTypeExtensions
+{
+    /// <summary>The .NET type of an XPath result type; null for no type or a Power Fx type.</summary>
+    public static Type GetTargetTypeOrNull(this ResultType resultType) => (resultType as XPathResultType2)?.GetTargetType();
 }

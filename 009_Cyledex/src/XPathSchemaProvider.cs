@@ -46,8 +46,8 @@ internal sealed class XPathSchemaProvider :
         // The generic schema is built first. The cast relies on the overload below returning an
         // XPathEngineDataSourceSchema for any non-null schema; a null schema passes through the
         // cast as null.
-        DataSourceSchema aitn = DataSourceSchema.aitn(dataSource);
-        return (XPathEngineDataSourceSchema)this.CreateSchema(aitn);
+        DataSourceSchema schema = DataSourceSchema.FromSchemaObject(dataSource);
+        return (XPathEngineDataSourceSchema)this.CreateSchema(schema);
     }
 
     /// <summary>
@@ -55,7 +55,7 @@ internal sealed class XPathSchemaProvider :
     /// </summary>
     /// <param name="schema">A <see cref="DataSourceSchema"/> data source schema to convert.</param>
     /// <returns>Converted data source schema, or <see langword="null"/> if <paramref name="schema"/> is <see langword="null"/>.</returns>
-    public ScriptingEngineDataSourceSchema CreateSchema(DataSourceSchema schema)
+    public override ScriptingEngineDataSourceSchema CreateSchema(DataSourceSchema schema)
     {
         if (schema == null)
         {

@@ -31,7 +31,7 @@ internal sealed class XPathScriptContext(IBinding owner) : IBindingContext
     /// Level 0 is the nearest enclosing element that produces a data context; higher levels go
     /// further out.
     /// </summary>
-    public (bool HasItemsBefore, bool HasItemsAfter, IEnumerable<XmlNode> SchemaAwareSiblings) TryGetDataContextValue(int level)
+    public (bool hasValue, bool hasPreviousValue, IEnumerable<XmlNode> value) TryGetDataContextValue(int level)
     {
         Element? obj = Binding().Site.OwnerModelObject.GetAncestorOrSelf<Element>();
         if (obj is null)
@@ -74,7 +74,7 @@ internal sealed class XPathScriptContext(IBinding owner) : IBindingContext
         return (false, false, null);
     }
 
-    public (bool Found, object? Value) TryGetVariableValue(string variableName)
+    public (bool hasValue, object? value) TryGetVariableValue(string variableName)
     {
         Element element = Binding().Site.OwnerModelObject.GetAncestorOrSelf<Element>() ?? throw new Exception(ResourceStrings2.DecodeString(1197268788));
 
@@ -83,9 +83,9 @@ internal sealed class XPathScriptContext(IBinding owner) : IBindingContext
             return (false, null);
         }
 
-        if (variable!.GetValue() is not XPathResult xPathResult)
+        if (variable!.Value is not XPathResult xPathResult)
         {
-            throw new Exception(string.Format(ResourceStrings2.DecodeString(1197264650), variable.GetValue().GetType(), ResourceStrings2.DecodeString(1197264676)));
+            throw new Exception(string.Format(ResourceStrings2.DecodeString(1197264650), variable.Value.GetType(), ResourceStrings2.DecodeString(1197264676)));
         }
 
         switch (xPathResult.Kind)
@@ -130,13 +130,33 @@ internal sealed class XPathScriptContext(IBinding owner) : IBindingContext
     /// <summary>
     /// Both collection queries report found and valid with no items.
     /// </summary>
-    public (bool Found, bool Valid, IEnumerable<XmlNode> ItemsSoFar) TryGetCurrentlyProcessedListOrGroupElementResultingCollection()
+    public (bool hasValue, bool hasPreviousValue, IEnumerable<XmlNode> value) TryGetCurrentlyProcessedListOrGroupElementResultingCollection()
     {
         return (true, true, []);
     }
 
-    public (bool Found, bool Valid, IEnumerable<XmlNode> ItemsSoFar) TryGetLastProcessedListOrGroupElementResultingCollection()
+    public (bool hasValue, bool hasPreviousValue, IEnumerable<XmlNode> value) TryGetLastProcessedListOrGroupElementResultingCollection()
     {
         return (true, true, []);
+    }
+
+    /// <summary>
+    /// A data source of the template is found by name and sampled from its schema; a data source
+    /// without schema nodes is found but has no value.
+    /// </summary>
+    public (bool hasValue, bool hasPreviousValue, XmlElement value) TryGetDataSourceValue(string dataSourceName)
+    {
+        if (!Binding().OwnerTemplate.DataSources.TryGet(dataSourceName, out DataSource? dataSource))
+        {
+            return (false, false, null);
+        }
+
+        if (dataSource!.Result is XPathResult { Kind: XPathResultKind.NodeSet } xPathResult && xPathResult.AsNodeSet.OfType<DxsNode>().Any())
+        {
+            XmlElement? sample = new SampleXmlGenerator().Generate(xPathResult.AsNodeSet.OfType<DxsNode>()).OfType<XmlElement>().FirstOrDefault();
+            return (sample != null, true, sample!);
+        }
+
+        return (true, false, null!);
     }
 }

@@ -8,6 +8,7 @@ using Cyledex.Toolkit.PowerFx;
 using Cyledex.Toolkit.Reporting.Model;
 using Cyledex.Toolkit.Reporting.Model.DataObjects;
 using Cyledex.Toolkit.Reporting.Model.PowerFx.PowerFxRecords;
+using Cyledex.Toolkit.Reporting.Model.XPath;
 using Cyledex.Toolkit.Reporting.Model.XPath.ScriptingEngineData;
 using Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData;
 using Cyledex.Toolkit.Reporting.TemplateManagement;
@@ -56,8 +57,8 @@ internal sealed class StoryDataObject : ModelDataObject
 
     /// <summary>
     /// This runs lazily and walks the tree depth-first. A story yields its own elements first, then
-    /// each child story's full enumeration in order. Holder children come right after their holder
-    /// and are expanded only one level deep.
+    /// each child story's full enumeration in order. The descendants of a holder come right after
+    /// it, at any depth.
     /// </summary>
     public IEnumerable<Element> EnumerateElements()
     {
@@ -68,7 +69,7 @@ internal sealed class StoryDataObject : ModelDataObject
             var holder = element as ChildCollectionHolder;
             if (holder != null)
             {
-                foreach (var child in holder.ksa())
+                foreach (var child in holder.EnumerateDescendants())
                     yield return child;
             }
         }
@@ -110,18 +111,14 @@ internal sealed class XPathSchemaAdapter : DataSourceDefinition
     }
 
     /// <summary>
-    /// Explicit interface members forward to the typed getters, so callers that hold only the
+    /// The interface members forward to the typed getters, so callers that hold only the
     /// interface still get the XPath schema and data.
     /// </summary>
-    ScriptingEngineDataSourceSchema DataSourceDefinition.__n0f8895694408248a1ca72b2f()
-    {
-        return GetXPathSchema();
-    }
+    public DataSourceModel GetSource() => _dataSource;
 
-    object DataSourceDefinition.EngineDataValue
-    {
-        get { return GetEngineData(); }
-    }
+    public ScriptingEngineDataSourceSchema GetSchema() => GetXPathSchema();
+
+    public object Data => GetEngineData();
 }
 
 internal sealed class FormulaTypeConverter
@@ -144,20 +141,20 @@ internal sealed class FormulaTypeConverter
 
     private FormulaType GetFormulaType(DataTypeDescriptor type)
     {
-        TypeKind kind = type.fcg();
+        TypeKind kind = type.GetKind();
 
         // The primitive check runs first, so a type on the primitive list never reaches the
         // collection branch, even if the collection test would also match it.
         if (IsPrimitiveOrNullablePrimitive(type))
             return GetPrimitiveFormulaType(type);
 
-        if (type.fco())
+        if (type.IsCollection())
             return GetRecordsCollectionType(type);
 
         switch (kind)
         {
             case TypeKind.Class:
-            case TypeKind.Struct:
+            case TypeKind.Structure:
             case TypeKind.Interface:
                 return GetRecordType(type);
             case TypeKind.Delegate:
@@ -173,10 +170,10 @@ internal sealed class FormulaTypeConverter
     {
         // A nullable type is replaced by its type argument before the name comparison, so int?
         // maps the same way as int.
-        if (type.fcb() == typeof(Nullable<>).Name)
-            type = type.fcw(ResourceStrings2.DecodeString(1197425166)).adsc();
+        if (type.GetName() == typeof(Nullable<>).Name)
+            type = type.GetMember(ResourceStrings2.DecodeString(1197425166)).GetTypeInfo();
 
-        string typeName = type.fcb();
+        string typeName = type.GetName();
 
         if (typeName == ResourceStrings2.DecodeString(1197268098) ||
             typeName == ResourceStrings2.DecodeString(1197268121) ||
@@ -212,17 +209,17 @@ internal sealed class FormulaTypeConverter
         if (_recordTypes.TryGetValue(type, out var currentGenericType))
             return currentGenericType;
 
-        var genericType = new GenericRecordType(type.fcb());
+        var genericType = new GenericRecordType(type.GetName());
         _recordTypes.Add(type, genericType);
-        foreach (DotNetObjectSchemaMember member in type.fck())
+        foreach (DotNetObjectSchemaMember member in type.GetMembers())
         {
-            var formulaType = GetFormulaType(member.adsc());
+            var formulaType = GetFormulaType(member.GetTypeInfo());
             // Members whose type has no formula mapping are left out of the record, not added as
             // blank fields.
             if (formulaType == FormulaType.Blank)
                 continue;
 
-            genericType.AddField(member.adry(), formulaType);
+            genericType.AddField(member.GetName(), formulaType);
         }
 
         return genericType;
@@ -231,7 +228,7 @@ internal sealed class FormulaTypeConverter
     private TableType GetRecordsCollectionType(DataTypeDescriptor type)
     {
         // get the element type
-        var elementFormulaType = GetFormulaType(type.fct());
+        var elementFormulaType = GetFormulaType(type.GetElementType());
 
         return GetTableType(elementFormulaType);
     }
@@ -274,7 +271,7 @@ internal sealed class FormulaTypeConverter
     }
 }
 
-sealed class ExcelReportTemplate : TemplateInfo
+sealed class ExcelReportTemplate : ReportTemplate
 {
     public ExcelReportTemplate(string id, bool verboseErrorOutput, ScriptingLanguage scriptingLanguage, ProductType productType, Version moduleVersion, Version protocolVersion, Cyledex.Toolkit.Reporting.Data.DataSourcePackage.DataSourcePackage dataSourcePackage, UISettings uiSettings)
         : base(id, verboseErrorOutput, scriptingLanguage, productType, moduleVersion, protocolVersion, dataSourcePackage, uiSettings)
@@ -288,17 +285,17 @@ sealed class ExcelReportTemplate : TemplateInfo
     public static ExcelReportTemplate FromExcelTemplate(Cyledex.Toolkit.Reporting.Excel.Model.ExcelTemplate source)
     {
         ExcelReportTemplate excelTemplate = new ExcelReportTemplate(source);
-        excelTemplate.aehk();
+        excelTemplate.Freeze();
         return excelTemplate;
     }
 
     /// <summary>
     /// The package is opened read-only and disposed when this method returns.
     /// </summary>
-    public static bool TryLoad(Stream stream, [System.Diagnostics.CodeAnalysis.NotNullWhen(true)] out ExcelReportTemplate result, out ReadOnlyCollection<Diagnostic> diagnostics)
+    public static bool TryLoad(Stream stream, [System.Diagnostics.CodeAnalysis.NotNullWhen(true)] out ExcelReportTemplate result, out ReadOnlyCollection<Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Diagnostic> diagnostics)
     {
         using SpreadsheetDocument spreadsheetDocument = SpreadsheetDocument.Open(stream, false);
-        if (ModelDataLoader.jrv(spreadsheetDocument, out ModelData template))
+        if (Cyledex.Toolkit.Reporting.Excel.Model.TemplateModelData.ModelDataLoader.TryLoad(spreadsheetDocument, out ModelData template))
         {
             ModelDataDeserializationResult res= template.Load();
             // The loaded template is cast through object because its static type is not related to
@@ -310,9 +307,9 @@ sealed class ExcelReportTemplate : TemplateInfo
 
         // On failure the result is always null, and the diagnostics hold exactly one error.
         result = null;
-        diagnostics =  new List<Diagnostic>
+        diagnostics =  new List<Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Diagnostic>
         {
-            Diagnostic.CreateError(ResourceStrings2.DecodeString(1197412431))
+            Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Diagnostic.CreateError(ResourceStrings2.DecodeString(1197412431))
         }.AsReadOnly();
         return false;
     }
@@ -331,7 +328,7 @@ internal abstract class BinaryRecord : EmfPlusPen
     /// The record code is the first value read from the buffer. Derived constructors read the rest
     /// after it.
     /// </summary>
-    internal BinaryRecord(ref RecordBuffer stream) : this(stream.aexf())
+    internal BinaryRecord(ref RecordBuffer stream) : this(stream.GetRecordId())
     {
     }
 

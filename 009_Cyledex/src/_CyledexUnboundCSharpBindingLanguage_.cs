@@ -1,3 +1,15 @@
+// The PDFsharp classes the PDF font, string and filter classes below name under other names
+// (the font's ToUnicode map, internal in PDFsharp, is held as the dictionary it is).
+using BarcodeEncoder = PdfSharp.Pdf.Filters.Filter;
+using ColorProfileHolder = PdfSharp.Pdf.PdfDocument;
+using ConfigStore = PdfSharp.Pdf.PdfDictionary;
+using FontResolver = PdfSharp.Pdf.Advanced.PdfFontDescriptor;
+using GlyphOverlay = PdfSharp.Pdf.PdfDictionary;
+using MetaFactory = PdfSharp.Pdf.KeysBase;
+using OwnerDocument = PdfSharp.Pdf.PdfFontEncoding;
+using PlaceholderType = PdfSharp.Pdf.Filters.FilterParms;
+using StringKind = PdfSharp.Pdf.PdfStringEncoding;
+
 /// <summary>
 /// Splits text into values separated by whitespace and/or one list separator, optionally quoted.
 /// Leading whitespace is skipped on construction.
@@ -196,19 +208,19 @@ internal class DocumentPart : ConfigStore {
     /// Requires a node to have been set first.
     /// </summary>
     public bool HasNodeContent() {
-        return node.mtp();
+        return node.IsSymbolFont;
     }
     /// <summary>
     /// Start and end tags are dropped when no writer is set.
     /// </summary>
     internal void AppendStartTag(string name) {
         if (writer != null) {
-            writer.aejr(name);
+            writer.AddChars(name);
         }
     }
     internal void AppendEndTag(string name) {
         if (writer != null) {
-            writer.aejs(name);
+            writer.AddGlyphIndices(name);
         }
     }
     internal GlyphIndexTable GetWriter() {
@@ -237,7 +249,7 @@ internal class DocumentPart : ConfigStore {
         }
         builder.Append('+');
         if (name.StartsWith(ResourceStrings2.GetString(1197406596))) {
-            CollectionUtils.sua(builder, name, 1);
+            builder.Append(name, 1, name.Length - 1);
         } else {
             builder.Append(name);
         }
@@ -272,7 +284,7 @@ internal sealed class PdfStringObject : VisitableNode {
         kind = newKind;
     }
     internal override void Accept(ShapeVisitor visitor) {
-        visitor.jpj(ToString());
+        visitor.Write(ToString());
     }
 }
 internal sealed class PowerFxResultGenerator : IInputItemProvider {
@@ -284,11 +296,11 @@ internal sealed class PowerFxResultGenerator : IInputItemProvider {
     /// rather than throwing.
     /// </summary>
     protected override Cyledex.Toolkit.Reporting.Model.Result GenerateResult() {
-        GetSource().OwnerTemplate.ajev().nig(GetSource());
+        GetSource().OwnerTemplate.GetResultProviderDependenciesGraphValidator().GetCollectionItemProvider(GetSource());
         if (GetSource().ValueBinding == null) {
             return Cyledex.Toolkit.Reporting.Model.PowerFx.PowerFxResult.CreateErroneous(new Cyledex.Toolkit.Reporting.Model.Diagnostic[]{Cyledex.Toolkit.Reporting.Model.Diagnostic.Error(ResourceStrings2.GetString(1197268989) + GetSource().GetType().Name + ResourceStrings2.GetString(1197268559))});
         }
-        Microsoft.PowerFx.Types.FormulaType valueType = Cyledex.Toolkit.Reporting.Model.PowerFx.ResultExtensions.AsPowerFx(GetSource().ValueBinding.aioz().Result).Type;
+        Microsoft.PowerFx.Types.FormulaType valueType = Cyledex.Toolkit.Reporting.Model.PowerFx.ResultExtensions.AsPowerFx(GetSource().ValueBinding.Result).Type;
         Microsoft.PowerFx.Types.TableType tableType = valueType as Microsoft.PowerFx.Types.TableType;
         if (tableType != null) {
             return Cyledex.Toolkit.Reporting.Model.PowerFx.PowerFxResult.CreateCorrect(tableType.ToRecord());
@@ -304,14 +316,14 @@ internal sealed class XPathAggregateResultGenerator : SummaryFieldResultProvider
     /// return erroneous results, while unsupported aggregate functions throw.
     /// </summary>
     protected override Cyledex.Toolkit.Reporting.Model.Result GenerateResult() {
-        GetSummaryField().OwnerTemplate.ajev().nih(GetSummaryField());
+        GetSummaryField().OwnerTemplate.GetResultProviderDependenciesGraphValidator().GetSummaryResultProvider(GetSummaryField());
         if (GetSummaryField().ValueBinding == null) {
             return Cyledex.Toolkit.Reporting.Model.XPath.XPathResult.CreateErroneous(new Cyledex.Toolkit.Reporting.Model.Diagnostic[]{Cyledex.Toolkit.Reporting.Model.Diagnostic.Error(ResourceStrings2.GetString(1197268989) + GetSummaryField().GetType().Name + ResourceStrings2.GetString(1197268559))});
         }
-        if (GetSummaryField().ValueBinding.aioz().Result.IsErroneous) {
+        if (GetSummaryField().ValueBinding.Result.IsErroneous) {
             return Cyledex.Toolkit.Reporting.Model.XPath.XPathResult.CreateErroneous(new Cyledex.Toolkit.Reporting.Model.Diagnostic[]{Cyledex.Toolkit.Reporting.Model.Diagnostic.Error(ResourceStrings2.GetString(1197258255))});
         }
-        Cyledex.Toolkit.Reporting.Model.XPath.XPathResult valueResult = GetSummaryField().ValueBinding.aioz().Result as Cyledex.Toolkit.Reporting.Model.XPath.XPathResult;
+        Cyledex.Toolkit.Reporting.Model.XPath.XPathResult valueResult = GetSummaryField().ValueBinding.Result as Cyledex.Toolkit.Reporting.Model.XPath.XPathResult;
         if (valueResult == null || valueResult.Kind != Cyledex.Toolkit.Reporting.Model.XPath.XPathResultKind.NodeSet) {
             return Cyledex.Toolkit.Reporting.Model.XPath.XPathResult.CreateErroneous(new Cyledex.Toolkit.Reporting.Model.Diagnostic[]{Cyledex.Toolkit.Reporting.Model.Diagnostic.Error(ResourceStrings2.GetString(1197258337))});
         }
@@ -325,13 +337,13 @@ internal sealed class XPathAggregateResultGenerator : SummaryFieldResultProvider
         if (GetSummaryField().AggregateByBinding == null) {
             return Cyledex.Toolkit.Reporting.Model.XPath.XPathResult.CreateErroneous(new Cyledex.Toolkit.Reporting.Model.Diagnostic[]{Cyledex.Toolkit.Reporting.Model.Diagnostic.Error(ResourceStrings2.GetString(1197258656))});
         }
-        Cyledex.Toolkit.Reporting.Model.XPath.XPathResult aggregateByResult = GetSummaryField().AggregateByBinding.aioz().Result as Cyledex.Toolkit.Reporting.Model.XPath.XPathResult;
+        Cyledex.Toolkit.Reporting.Model.XPath.XPathResult aggregateByResult = GetSummaryField().AggregateByBinding.Result as Cyledex.Toolkit.Reporting.Model.XPath.XPathResult;
         // The type check comes before the error check, so an erroneous result of another kind
         // throws rather than returning a diagnostic.
         if (aggregateByResult == null) {
-            throw new Cyledex.ValueOfUnexpectedTypeException<Cyledex.Toolkit.Reporting.Model.XPath.XPathResult>(GetSummaryField().AggregateByBinding.aioz().Result);
+            throw new Cyledex.ValueOfUnexpectedTypeException<Cyledex.Toolkit.Reporting.Model.XPath.XPathResult>(GetSummaryField().AggregateByBinding.Result);
         }
-        if (GetSummaryField().AggregateByBinding.aioz().Result.IsErroneous) {
+        if (GetSummaryField().AggregateByBinding.Result.IsErroneous) {
             return Cyledex.Toolkit.Reporting.Model.XPath.XPathResult.CreateErroneous(new Cyledex.Toolkit.Reporting.Model.Diagnostic[]{Cyledex.Toolkit.Reporting.Model.Diagnostic.Error(ResourceStrings2.GetString(1197258655))});
         }
         // Every function, including Sum, Average and StdDev, takes the aggregate-by coercion type,
@@ -357,7 +369,7 @@ internal sealed class XPathAggregateResultGenerator : SummaryFieldResultProvider
         }
     }
 }
-internal abstract class RepeaterElementModel : ChildCollectionHolder, IDataObjectOwner {
+internal abstract class RepeaterElementModel : ChildCollectionHolder {
     private readonly Cyledex.Toolkit.Reporting.Model.DataObjects.ModelDataObjectCollection<SortDescriptor2> sortDescriptors;
     public RepeaterElementModel(string name) : base(name) {
         sortDescriptors = new Cyledex.Toolkit.Reporting.Model.DataObjects.ModelDataObjectCollection<SortDescriptor2>(this);
@@ -369,7 +381,7 @@ internal abstract class RepeaterElementModel : ChildCollectionHolder, IDataObjec
     public RepeaterElementModel(Cyledex.Toolkit.Reporting.Model.RepeaterElement element) : base(element) {
         sortDescriptors = new Cyledex.Toolkit.Reporting.Model.DataObjects.ModelDataObjectCollection<SortDescriptor2>(this, System.Linq.Enumerable.Select<Cyledex.Toolkit.Reporting.Model.SortDescriptor, SortDescriptor2>(element.SortDescriptors, descriptor => new SortDescriptor2(descriptor)));
     }
-    public Cyledex.Toolkit.Reporting.Model.DataObjects.ModelDataObjectCollection<SortDescriptor2> GetDataObjects() {
+    public Cyledex.Toolkit.Reporting.Model.DataObjects.ModelDataObjectCollection<SortDescriptor2> GetSortDescriptors() {
         return sortDescriptors;
     }
 }
@@ -378,7 +390,7 @@ internal abstract class ScriptingArtifacts {
     public abstract DataValueMarshaller DataMarshaller {
         get;
     }
-    public abstract Cyledex.Toolkit.Reporting.Model.Result CreateErroneousResult(Cyledex.Toolkit.Reporting.Model.Diagnostic[] diagnostics);
+    public abstract Cyledex.Toolkit.Reporting.Model.Result CreateErroneousResult(params Cyledex.Toolkit.Reporting.Model.Diagnostic[] diagnostics);
     private System.Collections.Generic.Dictionary<Cyledex.Toolkit.Reporting.Model.DataSource, Cyledex.Toolkit.Reporting.Model.ScriptingEngineDataSourceSchema> scriptingSchemas = new System.Collections.Generic.Dictionary<Cyledex.Toolkit.Reporting.Model.DataSource, Cyledex.Toolkit.Reporting.Model.ScriptingEngineDataSourceSchema>();
     public ScriptingArtifacts(Cyledex.Toolkit.Reporting.Model.Template template) {
         this.template = template;
@@ -401,7 +413,7 @@ internal abstract class ScriptingArtifacts {
     public Cyledex.Toolkit.Reporting.Model.ScriptingEngineDataSourceSchema GetScriptingSchema(Cyledex.Toolkit.Reporting.Model.DataSource dataSource) {
         Cyledex.Toolkit.Reporting.Model.ScriptingEngineDataSourceSchema schema;
         if (!ScriptingSchemas.TryGetValue(dataSource, out schema)) {
-            schema = DataMarshaller.__n9a486044fba4ff20df740cf9(dataSource.Schema);
+            schema = DataMarshaller.CreateSchema(dataSource.Schema);
             ScriptingSchemas.Add(dataSource, schema);
         }
         return schema;
@@ -506,7 +518,7 @@ internal sealed class TextEncoder : BarcodeEncoder {
     /// buffer is overwritten. Characters other than '!'..'u', 'z' and '~' are skipped, and decoding
     /// stops at "~&gt;". A lone '~' or a missing terminator throws.
     /// </summary>
-    public override byte[] Transform(byte[] data, PlaceholderType type) {
+    public override byte[] Decode(byte[] data, PlaceholderType type) {
         if (data == null) {
             throw new System.ArgumentNullException(ResourceStrings2.GetString(1197365827));
         }

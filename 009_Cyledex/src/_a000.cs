@@ -1217,16 +1217,16 @@ internal static class ScriptingEngineFactory
     /// <summary>
     /// Only XPath and PowerFx are supported; any other language throws InvalidValueException.
     /// </summary>
-    public static ht Create(Cyledex.Toolkit.Reporting.Model.ScriptingLanguage language)
+    public static IBindingFactory Create(Cyledex.Toolkit.Reporting.Model.ScriptingLanguage language)
     {
-        ht result;
+        IBindingFactory result;
         switch (language)
         {
             case Cyledex.Toolkit.Reporting.Model.ScriptingLanguage.XPath:
-                result = om.gyo();
+                result = XPathBindingFactory.Instance;
                 break;
             case Cyledex.Toolkit.Reporting.Model.ScriptingLanguage.PowerFx:
-                result = cu.cxa();
+                result = ModelElementFactory.Instance;
                 break;
             default:
                 throw new Cyledex.InvalidValueException<Cyledex.Toolkit.Reporting.Model.ScriptingLanguage>(language);
@@ -1324,19 +1324,19 @@ internal static class BarcodeSymbologyExtensions
     /// <summary>
     /// Only the three GS1 symbologies are mapped; any other value throws ArgumentException.
     /// </summary>
-    internal static bhl ToBarcodeType(this Cyledex.Toolkit.Reporting.Model.BarcodeSymbology symbology)
+    internal static Gs1BarcodeType ToBarcodeType(this Cyledex.Toolkit.Reporting.Model.BarcodeSymbology symbology)
     {
-        bhl result;
+        Gs1BarcodeType result;
         switch (symbology)
         {
             case Cyledex.Toolkit.Reporting.Model.BarcodeSymbology.Gs1Code128:
-                result = bhl.Code128;
+                result = Gs1BarcodeType.Code128;
                 break;
             case Cyledex.Toolkit.Reporting.Model.BarcodeSymbology.Gs1DataMatrix:
-                result = bhl.DataMatrix;
+                result = Gs1BarcodeType.DataMatrix;
                 break;
             case Cyledex.Toolkit.Reporting.Model.BarcodeSymbology.Gs1QrCode:
-                result = bhl.QrCode;
+                result = Gs1BarcodeType.QrCode;
                 break;
             default:
                 throw new System.ArgumentException(string.Format(ResourceStrings2.DecodeString(1197269822), symbology));
@@ -1373,12 +1373,12 @@ internal sealed class CharacterMapTable : BinaryRecord2
         try
         {
             CharacterMapTable.Segment segment;
-            this.format = reader.fal();
+            this.format = reader.ReadUInt16();
             // This 16-bit field is read only to advance the reader and is not kept.
-            reader.fal();
-            this.length = reader.fao();
-            this.language = reader.fao();
-            this.segmentCount = reader.fao();
+            reader.ReadUInt16();
+            this.length = reader.ReadUInt32();
+            this.language = reader.ReadUInt32();
+            this.segmentCount = reader.ReadUInt32();
             System.Collections.Generic.List<CharacterMapTable.Segment> segmentList = new System.Collections.Generic.List<CharacterMapTable.Segment>();
             // segmentCount comes straight from the data with no check against length, so a damaged
             // count makes reading fail; any failure is wrapped in an InvalidOperationException
@@ -1386,16 +1386,16 @@ internal sealed class CharacterMapTable : BinaryRecord2
             for (uint i = 0; i < this.segmentCount; i++)
             {
                 segment = default(CharacterMapTable.Segment);
-                segment.startCode = reader.fao();
-                segment.endCode = reader.fao();
-                segment.startGlyph = reader.fao();
+                segment.startCode = reader.ReadUInt32();
+                segment.endCode = reader.ReadUInt32();
+                segment.startGlyph = reader.ReadUInt32();
                 segmentList.Add(segment);
             }
             this.segments = segmentList.ToArray();
         }
         catch (System.Exception ex)
         {
-            throw new System.InvalidOperationException(ErrorMessages.zda(), ex);
+            throw new System.InvalidOperationException(ErrorMessages.InvalidTableData(), ex);
         }
     }
 

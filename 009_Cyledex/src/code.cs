@@ -11,7 +11,10 @@ using Cyledex.Toolkit.PowerFx;
 /// </summary>
 internal sealed class ModelElementFactory : IBindingFactory
 {
-    public ModelElementFactory()
+    /// <summary>The binding factory of Power Fx templates (see ScriptingEngineFactory).</summary>
+    public static ModelElementFactory Instance { get; } = new ModelElementFactory();
+
+    private ModelElementFactory()
     {
     }
 
@@ -30,7 +33,7 @@ internal sealed class ModelElementFactory : IBindingFactory
         return new PowerFxResultGenerator(a);
     }
 
-    public IListElementAdapter CreateListBinding(Cyledex.Toolkit.Reporting.Model.ListElement a)
+    public ListResultProvider CreateListBinding(Cyledex.Toolkit.Reporting.Model.ListElement a)
     {
         return new ListElementAdapter(a);
     }
@@ -62,7 +65,7 @@ internal sealed class FieldTypeValidator : IEvaluator
     {
     }
 
-    public override IEnumerable<(string, RuleCheck<Cyledex.Toolkit.Reporting.Model.FieldElement>)> GetFieldRules()
+    public override IEnumerable<(string, RuleCheck<Cyledex.Toolkit.Reporting.Model.FieldElement>)> GetRules()
     {
         yield return (ResourceStrings2.GetString(1197270689), new RuleCheck<Cyledex.Toolkit.Reporting.Model.FieldElement>(ValidateValueType));
     }
@@ -105,123 +108,82 @@ internal sealed class FieldTypeValidator : IEvaluator
     }
 }
 
+/// <summary>
+/// A node of the design-time dependency graph: it stands for one thing a binding result can
+/// depend on (a binding site, a data source, an element's data context, a variable, ...). A node
+/// knows the nodes it uses (its dependencies) and the nodes using it, so a change can invalidate
+/// everything that depends on it (see TemplateContext).
+/// </summary>
 internal abstract class ModelBindingBase
 {
-    #region Fields
-
-    private readonly HashSet<ModelBindingBase> children;
-
-    private readonly HashSet<ModelBindingBase> parents;
-
-    private readonly object value;
-    #endregion Fields
-
-    #region Abstract Methods
-
-    public abstract BindingTarget GetModelElement();
-    #endregion Abstract Methods
-
-    #region Abstract Methods
-
-    public abstract BindingSiteKind GetDescriptor();
-    #endregion Abstract Methods
-
-    #region Constructors
+    private readonly HashSet<ModelBindingBase> _providersUsed = new HashSet<ModelBindingBase>();
+    private readonly HashSet<ModelBindingBase> _providersUsing = new HashSet<ModelBindingBase>();
+    private readonly object _owner;
 
     /// <summary>
-    /// The wrapped value must be non-null because Equals, GetHashCode and ToString all call through
-    /// it.
+    /// The owner must be non-null because Equals, GetHashCode and ToString all call through it.
     /// </summary>
-    public ModelBindingBase(object a)
+    protected ModelBindingBase(object owner)
     {
-        if (a == null)
-        {
-            throw new ArgumentNullException(ResourceStrings2.GetString(1197272375));
-        }
-        this.value = a;
-        this.children = new HashSet<ModelBindingBase>();
-        this.parents = new HashSet<ModelBindingBase>();
+        _owner = owner ?? throw new ArgumentNullException(nameof(owner));
     }
-    #endregion Constructors
 
-    #region Methods
+    /// <summary>The object the node stands for (a model object, a data source name, ...).</summary>
+    public object GetOwner() => _owner;
 
-    public object GetValue()
-    {
-        return value;
-    }
+    /// <summary>The key the node is registered under in the TemplateContext.</summary>
+    public abstract BindingTarget CreateBindingReference();
+
+    public abstract BindingSiteKind GetSiteKind();
+
+    /// <summary>The keys of the nodes this node depends on.</summary>
+    public abstract IEnumerable<BindingTarget> GetDependencyTargets();
+
+    /// <summary>The nodes this node depends on (a live view).</summary>
+    public IEnumerable<ModelBindingBase> GetProvidersUsed() => _providersUsed;
+
+    /// <summary>The nodes that depend on this node (a live view).</summary>
+    public IEnumerable<ModelBindingBase> GetProvidersUsing() => _providersUsing;
+
+    public bool UsesProvider(ModelBindingBase provider) => _providersUsed.Contains(provider);
 
     /// <summary>
-    /// Returns the live set, so callers see later additions and removals.
+    /// Records that this node depends on <paramref name="provider"/>; both directions are kept in
+    /// step. Adding a dependency twice throws.
     /// </summary>
-    public IEnumerable<ModelBindingBase> GetChildren()
+    public void AddProviderUsed(ModelBindingBase provider)
     {
-        return children;
+        if (!_providersUsed.Add(provider))
+            throw new Exception(string.Format("The node {0} already uses {1}.", this, provider));
+        if (!provider._providersUsing.Add(this))
+            throw new Exception(string.Format("The node {0} is already used by {1}.", provider, this));
     }
 
-    public IEnumerable<ModelBindingBase> GetParents()
+    /// <summary>Undoes <see cref="AddProviderUsed"/>; throws if either side was not recorded.</summary>
+    public void RemoveProviderUsed(ModelBindingBase provider)
     {
-        return parents;
-    }
-
-    public abstract IEnumerable<BindingTarget> GetTargets();
-
-    public bool HasChild(ModelBindingBase a)
-    {
-        return children.Contains(a);
+        if (!_providersUsed.Remove(provider))
+            throw new Exception(string.Format("The node {0} does not use {1}.", this, provider));
+        if (!provider._providersUsing.Remove(this))
+            throw new Exception(string.Format("The node {0} is not used by {1}.", provider, this));
     }
 
     /// <summary>
-    /// Keeps both directions of the link in step. Adding a child that is already present, by Equals
-    /// on the wrapped value, throws.
+    /// Two nodes are equal when their owners are equal and they are of the same kind; the sets
+    /// rely on this.
     /// </summary>
-    public void AddChild(ModelBindingBase a)
+    public override bool Equals(object obj)
     {
-        if (!children.Add(a))
-        {
-            throw new Exception(string.Format(ResourceStrings2.GetString(1197272322), a));
-        }
-        // The root is never recorded in a child's parents, so bindings added directly under it
-        // report no parents.
-        if (!(this is RootElement) && !a.parents.Add(this))
-        {
-            throw new Exception(string.Format(ResourceStrings2.GetString(1197265577), a, this));
-        }
-    }
-
-    /// <summary>
-    /// Undoes both sides of the link and throws if either side was not recorded.
-    /// </summary>
-    public void RemoveChild(ModelBindingBase a)
-    {
-        if (!children.Remove(a))
-        {
-            throw new Exception(string.Format(ResourceStrings2.GetString(1197265618), a));
-        }
-        if (!a.parents.Remove(this))
-        {
-            throw new Exception(string.Format(ResourceStrings2.GetString(1197265532), this));
-        }
-    }
-
-    /// <summary>
-    /// Two bindings are equal when their wrapped values are equal; the child and parent sets rely
-    /// on this.
-    /// </summary>
-    public override bool Equals(object a)
-    {
-        var b = a as ModelBindingBase;
-        return b != null && GetValue().Equals(b.GetValue());
+        return obj is ModelBindingBase other && other.GetType() == GetType() && GetOwner().Equals(other.GetOwner());
     }
 
     public override int GetHashCode()
     {
-        return GetValue().GetHashCode()*GetType().GetHashCode();
+        return GetOwner().GetHashCode() * GetType().GetHashCode();
     }
 
     public override string ToString()
     {
-        return string.Format(ResourceStrings2.GetString(1197265897), GetDescriptor(), GetValue());
+        return string.Format("{0}: {1}", GetSiteKind(), GetOwner());
     }
-    #endregion Methods
 }

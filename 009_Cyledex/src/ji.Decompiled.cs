@@ -114,7 +114,7 @@ internal sealed class ChildRuleValidator<T0, T1> : IValidator where T0 : ModelOb
 		return selector;
 	}
 
-	IEnumerable<BrokenValidationRule> IValidator.__ndf8972c840d8d8953c24a2fc(ICopyableElement row, string ruleName)
+	IEnumerable<BrokenValidationRule> IValidator.Validate(ICopyableElement row, string ruleName)
 	{
 		if (!string.IsNullOrWhiteSpace(ruleName) && !GetRuleName().Equals(ruleName))
 		{
@@ -128,11 +128,9 @@ internal sealed class ChildRuleValidator<T0, T1> : IValidator where T0 : ModelOb
 
 	private bool TryValidate(T0 row, out BrokenValidationRule brokenValidationRule)
 	{
+		// The children's broken rules are computed on request (ModelObject.GetBrokenValidationRules),
+		// so nothing has to be refreshed first.
 		IEnumerable<T1> children = GetSelector().Invoke(row);
-		foreach (T1 child in children)
-		{
-			child.aiyz(string.Empty);
-		}
 		if (!BrokenValidationRule.TryGetHighestBrokenValidationRuleSeverity(children.SelectMany((T1 h) => h.GetBrokenValidationRules()), out var brokenRuleSeverity))
 		{
 			brokenValidationRule = null;
@@ -226,17 +224,17 @@ internal sealed class Deflater
 		state = (noWrap ? 16 : 0);
 		totalOut = 0L;
 		pending.Reset();
-		engine.jym();
+		engine.Reset();
 	}
 
 	public int GetAdler()
 	{
-		return engine.jyo();
+		return engine.Adler;
 	}
 
 	public long GetTotalOutput()
 	{
-		return engine.jyp();
+		return engine.TotalIn;
 	}
 
 	public long GetTotalInput()
@@ -256,12 +254,12 @@ internal sealed class Deflater
 
 	public bool IsFinished()
 	{
-		return state == 30 && pending.IsEmpty();
+		return state == 30 && pending.IsFlushed;
 	}
 
 	public bool NeedsInput()
 	{
-		return engine.jyk();
+		return engine.NeedsInput();
 	}
 
 	public void SetInput(byte[] buf)
@@ -275,7 +273,7 @@ internal sealed class Deflater
 		{
 			throw new InvalidOperationException(ResourceStrings2.DecodeString(1197363057));
 		}
-		engine.jyj(buf, off, len);
+		engine.SetInput(buf, off, len);
 	}
 
 	public void SetLevel(int level)
@@ -291,7 +289,7 @@ internal sealed class Deflater
 		if (this.level != level)
 		{
 			this.level = level;
-			engine.jys(level);
+			engine.SetLevel(level);
 		}
 	}
 
@@ -302,7 +300,7 @@ internal sealed class Deflater
 
 	public void SetDictionary(PresetDictionary strategy)
 	{
-		engine.jyr(strategy);
+		engine.Strategy = strategy;
 	}
 
 	public int Deflate(byte[] output)
@@ -331,19 +329,19 @@ internal sealed class Deflater
 				header |= 32;
 			}
 			header += 31 - header % 31;
-			pending.WriteShortBigEndian(header);
+			pending.WriteShortMSB(header);
 			if ((state & 1) != 0)
 			{
-				int adler = engine.jyo();
-				engine.jyn();
-				pending.WriteShortBigEndian(adler >> 16);
-				pending.WriteShortBigEndian(adler & 0xFFFF);
+				int adler = engine.Adler;
+				engine.ResetAdler();
+				pending.WriteShortMSB(adler >> 16);
+				pending.WriteShortMSB(adler & 0xFFFF);
 			}
 			state = 16 | (state & 0xC);
 		}
 		while (true)
 		{
-			int count = pending.ReadInto(output, offset, length);
+			int count = pending.Flush(output, offset, length);
 			offset += count;
 			totalOut += count;
 			length -= count;
@@ -351,7 +349,7 @@ internal sealed class Deflater
 			{
 				break;
 			}
-			if (engine.jyi((state & 4) != 0, (state & 8) != 0))
+			if (engine.Deflate((state & 4) != 0, (state & 8) != 0))
 			{
 				continue;
 			}
@@ -363,7 +361,7 @@ internal sealed class Deflater
 			{
 				if (level != 0)
 				{
-					for (int neededBits = 8 + (-pending.GetBitCount() & 7); neededBits > 0; neededBits -= 10)
+					for (int neededBits = 8 + (-pending.BitCount & 7); neededBits > 0; neededBits -= 10)
 					{
 						pending.WriteBits(2, 10);
 					}
@@ -372,12 +370,12 @@ internal sealed class Deflater
 			}
 			else if (state == 28)
 			{
-				pending.FlushBits();
+				pending.AlignToByte();
 				if (!noWrap)
 				{
-					int adler = engine.jyo();
-					pending.WriteShortBigEndian(adler >> 16);
-					pending.WriteShortBigEndian(adler & 0xFFFF);
+					int adler = engine.Adler;
+					pending.WriteShortMSB(adler >> 16);
+					pending.WriteShortMSB(adler & 0xFFFF);
 				}
 				state = 30;
 			}
@@ -397,7 +395,7 @@ internal sealed class Deflater
 			throw new InvalidOperationException();
 		}
 		state = 1;
-		engine.jyl(b, off, len);
+		engine.SetDictionary(b, off, len);
 	}
 }
 internal sealed class FunctionCallNode
@@ -438,18 +436,18 @@ internal sealed class FunctionCallNode
 		if (arguments != null)
 		{
 			bool first = true;
-			foreach (FunctionArgument argument in arguments.kdh())
+			foreach (FunctionArgument argument in arguments.GetTerms())
 			{
 				if (first)
 				{
 					first = false;
 				}
-				else if (!argument.ead().EndsWith(ResourceStrings2.DecodeString(1197406700)))
+				else if (!argument.GetText().EndsWith(ResourceStrings2.DecodeString(1197406700)))
 				{
 					stringBuilder.Append(ResourceStrings2.DecodeString(1197406310));
 				}
 				bool quote = false;
-				if (argument.eab() == ValueKind.String && !argument.ead().EndsWith(ResourceStrings2.DecodeString(1197406700)))
+				if (argument.GetValueKind() == ValueKind.String && !argument.GetText().EndsWith(ResourceStrings2.DecodeString(1197406700)))
 				{
 					quote = true;
 				}
@@ -640,9 +638,9 @@ internal sealed class DataPartContent
 	{
 		List<RelationshipEntry> list = Relationships;
 		RelationshipEntry entry = new RelationshipEntry();
-		entry.rje(part);
-		entry.rjg(relId);
-		entry.rji(link);
+		entry.SetPart(part);
+		entry.SetRelationshipId(relId);
+		entry.SetRelationshipType(link);
 		list.Add(entry);
 	}
 
@@ -703,18 +701,18 @@ internal sealed class ResourceBufferLoader : BinaryRecord2
 	{
 		try
 		{
-			ResourceHeader header = gwf.umg;
-			ResourceCounter counter = gwf.umc;
+			ResourceHeader header = Source.MaxpTable;
+			ResourceCounter counter = Source.HheaTable;
 			if (header == null || counter == null)
 			{
 				return;
 			}
-			int itemCount = header.iby;
-			int codeCount = counter.adjj - itemCount;
+			int itemCount = counter.HorizontalMetricCount;
+			int codeCount = header.NumGlyphs - itemCount;
 			Items = new ResourceItem[itemCount];
 			for (int i = 0; i < itemCount; i++)
 			{
-				Items[i] = new ResourceItem(gwf, fib);
+				Items[i] = new ResourceItem(Source, fib);
 			}
 			if (codeCount <= 0)
 			{
@@ -723,12 +721,12 @@ internal sealed class ResourceBufferLoader : BinaryRecord2
 			Codes = new short[codeCount];
 			for (int i = 0; i < codeCount; i++)
 			{
-				Codes[i] = fib.faq();
+				Codes[i] = fib.ReadInt16();
 			}
 		}
 		catch (Exception ex)
 		{
-			throw new InvalidOperationException(ErrorMessages.zda(), ex);
+			throw new InvalidOperationException(ErrorMessages.InvalidTableData(), ex);
 		}
 	}
 }

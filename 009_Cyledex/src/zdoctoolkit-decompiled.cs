@@ -14,11 +14,11 @@ internal sealed class ListElementNode : ElementWrapper2
 
 	public ListElement GetListElement()
 	{
-		// Throws InvalidCastException if upd() returns anything but a ListElement.
-		return (ListElement)upd();
+		// Throws InvalidCastException if GetElement() returns anything but a ListElement.
+		return (ListElement)GetElement();
 	}
 
-	public override IEnumerable<BindingTarget> __n42272b325d879d0caec8b533()
+	public override IEnumerable<BindingTarget> GetDependencyTargets()
 	{
 		// This runs only when enumerated and always yields exactly one target, the wrapped list
 		// element bound per collection item.

@@ -72,7 +72,7 @@ internal sealed class CustomXmlDataModel
 		wrapper.doc = wrapper.LoadInternalXmlDocument();
 		if (wrapper.doc == null)
 		{
-			fieldInfo.ReportGeneratorWarningV(Severity.Error, StringDecoder.DecodeString(1680077064));
+			fieldInfo.AddError(Severity.Error, StringDecoder.DecodeString(1680077064));
 			return null;
 		}
 
@@ -187,7 +187,7 @@ internal sealed class CustomXmlDataModel
 		XmlNode datadef = doc.SelectSingleNode(@"/ad:DataDefinition", nsmgr);
 		if (datadef == null)
 		{
-			GetGenerator().ReportGeneratorWarningV(Severity.Error, StringDecoder.DecodeString(1680078523));
+			GetGenerator().AddError(Severity.Error, StringDecoder.DecodeString(1680078523));
 			return false;
 		}
 
@@ -230,12 +230,12 @@ internal sealed class CustomXmlDataModel
 			{
 				// in case data is specified within the document DefaultDataSource is not set.
 				GetGenerator().SetDefaultDataSource(DataSourceFactory.CreateDataSource(DataKind.DotNetObject));
-				GetGenerator().ReportGeneratorWarningV(Severity.Error, StringDecoder.DecodeString(1680078824));
+				GetGenerator().AddError(Severity.Error, StringDecoder.DecodeString(1680078824));
 			}
 		}
 		else
 		{
-			GetGenerator().ReportGeneratorWarningV(Severity.Error, StringDecoder.DecodeString(1680078688));
+			GetGenerator().AddError(Severity.Error, StringDecoder.DecodeString(1680078688));
 		}
 
 		// read element definitions
@@ -255,12 +255,12 @@ internal sealed class CustomXmlDataModel
 			}
 
 			// Second pass; link the definitions.
-			foreach (ElementDefinitionBase ed in GetGenerator().ElementDefinitionCollection.Values)
-				ed.LinkChildren();
+			foreach (ElementDefinitionBase linked in GetGenerator().ElementDefinitionCollection.Values)
+				linked.LinkChildren();
 		}
 		else
 		{
-			GetGenerator().ReportGeneratorWarningV(Severity.Error, StringDecoder.DecodeString(1680078076));
+			GetGenerator().AddError(Severity.Error, StringDecoder.DecodeString(1680078076));
 		}
 
 		// Missing sources or definitions are reported but still return true, so only a missing
@@ -277,7 +277,7 @@ internal sealed class CustomXmlDataModel
 		XmlElement node;
 		if (!elementDefinitionsMap.TryGetValue(id, out node))
 		{
-			GetGenerator().ReportGeneratorWarningV(Severity.Error, String.Format(StringDecoder.DecodeString(1680077951), id));
+			GetGenerator().AddError(Severity.Error, String.Format(StringDecoder.DecodeString(1680077951), id));
 			return null;
 		}
 		return node;
@@ -293,7 +293,7 @@ internal sealed class CustomXmlDataModel
 		XmlElement node;
 		if (!elementDefinitionsMap.TryGetValue(id, out node))
 		{
-			GetGenerator().ReportGeneratorWarningV(Severity.Error, String.Format(StringDecoder.DecodeString(1680077951), id));
+			GetGenerator().AddError(Severity.Error, String.Format(StringDecoder.DecodeString(1680077951), id));
 			return null;
 		}
 		// The child name is an XPath expression relative to the definition element; a null result,
@@ -347,7 +347,7 @@ internal sealed class CustomXmlDataModel
 		XmlElement node;
 		if (!elementDefinitionsMap.TryGetValue(id, out node))
 		{
-			GetGenerator().ReportGeneratorWarningV(Severity.Error, String.Format(StringDecoder.DecodeString(1680077951), id));
+			GetGenerator().AddError(Severity.Error, String.Format(StringDecoder.DecodeString(1680077951), id));
 			return null;
 		}
 		return XmlAttributeHelpers.GetAttributeValue(node, attributeName, warnIfMissing);

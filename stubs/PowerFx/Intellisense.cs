@@ -86,6 +86,7 @@ namespace Microsoft.PowerFx.Intellisense
     {
         IEnumerable<IIntellisenseSuggestion> Suggestions { get; }
         SignatureHelp.SignatureHelp SignatureHelp { get; }
+        int ReplacementStartIndex { get; }
     }
 
     public interface IPowerFxScope
@@ -98,6 +99,7 @@ namespace Microsoft.PowerFx.Intellisense
     {
         public IEnumerable<IIntellisenseSuggestion> Suggestions { get; set; }
         public SignatureHelp.SignatureHelp SignatureHelp { get; set; }
+        public int ReplacementStartIndex { get; set; }
     }
 }
 
@@ -143,6 +145,7 @@ namespace Microsoft.PowerFx
             {
                 Suggestions = candidates.Where(c => c.DisplayText.Text.StartsWith(prefix, StringComparison.OrdinalIgnoreCase)).ToList(),
                 SignatureHelp = signatures.Length == 0 ? null : new Microsoft.PowerFx.Intellisense.SignatureHelp.SignatureHelp { Signatures = signatures },
+                ReplacementStartIndex = start,
             };
         }
     }

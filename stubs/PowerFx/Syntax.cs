@@ -1,4 +1,4 @@
-// Stand-in for Microsoft.PowerFx (not served): tokens, syntax nodes and the parser (Microsoft.PowerFx.Syntax,
+// Stand-in for Microsoft.PowerFx (not served): tokens, the lexer, syntax nodes and the parser (Microsoft.PowerFx.Syntax,
 // Microsoft.PowerFx.Core.Parser). Covers names, dotted names, literals, operators, calls, records, tables and "As".
 using System;
 using System.Collections.Generic;
@@ -63,7 +63,7 @@ namespace Microsoft.PowerFx.Syntax
         public override string ToString() => Name.Value;
     }
 
-    public enum NodeKind { Blank, Error, FirstName, DottedName, Parent, Self, StrLit, NumLit, DecLit, BoolLit, BinaryOp, UnaryOp, UnaryOpLit = UnaryOp, VariadicOp, Call, List, Record, Table, As, StrInterp }
+    public enum NodeKind { Blank, Error, FirstName, DottedName, Parent, Self, StrLit, NumLit, DecLit, BoolLit, BinaryOp, UnaryOp, UnaryOpLit = UnaryOp, VariadicOp, Call, List, Record, RecordNode = Record, Table, As, StrInterp, ParenExpr }
 
     public enum BinaryOp { Or, And, Concat, Add, Mul, Div, Power, Equal, NotEqual, Less, LessEqual, Greater, GreaterEqual, In, Exactin, Error }
 
@@ -87,8 +87,12 @@ namespace Microsoft.PowerFx.Syntax
                 min = Math.Min(min, span.Min);
                 lim = Math.Max(lim, span.Lim);
             }
-            if (this is CallNode call && call.ParenClose != null)
-                lim = Math.Max(lim, call.ParenClose.Span.Lim);
+            if (this is CallNode call)
+            {
+                min = Math.Min(min, call.Head.Span.Min);
+                if (call.ParenClose != null)
+                    lim = Math.Max(lim, call.ParenClose.Span.Lim);
+            }
             return new Span(min, lim);
         }
 
@@ -96,6 +100,7 @@ namespace Microsoft.PowerFx.Syntax
         public override string ToString() => Script == null ? Kind.ToString() : GetCompleteSpan().GetFragment(Script);
 
         public CallNode AsCall() => this as CallNode;
+        public ErrorNode AsError() => this as ErrorNode;
         public DottedNameNode AsDottedName() => this as DottedNameNode;
         public FirstNameNode AsFirstName() => this as FirstNameNode;
         public BinaryOpNode AsBinaryOp() => this as BinaryOpNode;
@@ -226,6 +231,13 @@ namespace Microsoft.PowerFx.Syntax
         public Identifier Right { get; }
         public override NodeKind Kind => NodeKind.As;
         public override IEnumerable<TexlNode> Children => new[] { Left };
+    }
+
+    /// <summary>The tokens of a formula, white space and comments included.</summary>
+    public sealed class TexlLexer
+    {
+        public static TexlLexer InvariantLexer { get; } = new TexlLexer();
+        public IReadOnlyList<Token> LexSource(string text) => Core.Parser.TexlParser.Tokenize(text);
     }
 
     public sealed class ParseResult
@@ -529,7 +541,10 @@ namespace Microsoft.PowerFx.Core.Parser
             }
         }
     }
+}
 
+namespace Microsoft.PowerFx.Syntax
+{
     /// <summary>Finds the deepest node whose span holds a position.</summary>
     public static class FindNodeVisitor
     {

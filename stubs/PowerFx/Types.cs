@@ -27,13 +27,19 @@ namespace Microsoft.PowerFx.Core.Types
         Error, Boolean, Number, Decimal, String, Hyperlink, DateTime, Date, Time, Image, PenImage, Media, Color,
         Blob, Record, Table, Enum, Unknown, Guid, OptionSet, OptionSetValue, View, ViewValue, Control, DataEntity,
         Metadata, Attachment, File, LazyRecord, LazyTable, NamedValue, UntypedObject, Polymorphic, DateTimeNoTimeZone,
-        ObjNull, AppInfo, TimeZoneInfo, Void,
+        ObjNull, AppInfo, TimeZoneInfo, Void, Currency,
     }
 
     public sealed class DType
     {
         public DType(DKind kind) { Kind = kind; }
         public DKind Kind { get; }
+        public bool IsRecord => Kind == DKind.Record;
+        public bool IsRecordNonObjNull => Kind == DKind.Record;
+        public bool IsEnum => Kind == DKind.Enum;
+        public bool IsPrimitive => Kind is DKind.Boolean or DKind.Number or DKind.Decimal or DKind.String or DKind.Hyperlink or DKind.DateTime
+            or DKind.Date or DKind.Time or DKind.Image or DKind.PenImage or DKind.Media or DKind.Color or DKind.Blob or DKind.Currency
+            or DKind.Guid or DKind.DateTimeNoTimeZone;
         public override string ToString() => Kind.ToString();
     }
 }
@@ -61,7 +67,7 @@ namespace Microsoft.PowerFx.Types
         public static readonly FormulaType OptionSetValue = new OptionSetValueType(new DName("OptionSetValue"), null);
 
         internal abstract DKind Kind { get; }
-        internal DType _type => new DType(Kind);
+        public DType _type => new DType(Kind);
         public override bool Equals(object other) => other is FormulaType t && t.GetType() == GetType();
         public override int GetHashCode() => GetType().GetHashCode();
         public override string ToString() => GetType().Name;

@@ -1,4 +1,4 @@
-// Stand-in for Microsoft.PowerFx (not served): formula values (Microsoft.PowerFx.Types) and expression errors.
+// Stand-in for Microsoft.PowerFx (not served): formula values (Microsoft.PowerFx.Types), expression errors and values read from JSON.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -245,5 +245,42 @@ namespace Microsoft.PowerFx.Types
         private readonly List<DValue<RecordValue>> _rows;
         public InMemoryTableValue(RecordType recordType, IEnumerable<RecordValue> records) : base(recordType) { _rows = records.Select(r => DValue<RecordValue>.Of(r)).ToList(); }
         public override IEnumerable<DValue<RecordValue>> Rows => _rows;
+    }
+}
+
+namespace Microsoft.PowerFx.Types
+{
+    using System.Text.Json;
+
+    /// <summary>Formula values from JSON: an object becomes a record, an array a table, the rest primitive values.</summary>
+    public static class FormulaValueJSON
+    {
+        public static FormulaValue FromJson(string jsonString)
+        {
+            using (var document = JsonDocument.Parse(jsonString))
+                return FromJson(document.RootElement);
+        }
+
+        private static FormulaValue FromJson(JsonElement element)
+        {
+            switch (element.ValueKind)
+            {
+                case JsonValueKind.Object:
+                    return FormulaValue.NewRecordFromFields(element.EnumerateObject().Select(p => new NamedValue(p.Name, FromJson(p.Value))).ToList());
+                case JsonValueKind.Array:
+                    var records = element.EnumerateArray().Select(FromJson)
+                        .Select(v => v as RecordValue ?? FormulaValue.NewRecordFromFields(new NamedValue("Value", v))).ToList();
+                    return FormulaValue.NewTable(records.FirstOrDefault()?.Type ?? RecordType.Empty(), records);
+                case JsonValueKind.String:
+                    return FormulaValue.New(element.GetString());
+                case JsonValueKind.Number:
+                    return FormulaValue.New(element.GetDouble());
+                case JsonValueKind.True:
+                case JsonValueKind.False:
+                    return FormulaValue.New(element.GetBoolean());
+                default:
+                    return FormulaValue.NewBlank();
+            }
+        }
     }
 }

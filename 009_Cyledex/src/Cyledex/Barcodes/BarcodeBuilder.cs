@@ -1,8 +1,11 @@
 using System.Drawing;
-using Cyledex.Barcodes.Zxing.Common;
-using Cyledex.Barcodes.Zxing.Datamatrix;
-using Cyledex.Barcodes.Zxing.PDF417;
-using Cyledex.Barcodes.Zxing.QrCode;
+using ZXing;
+using ZXing.Common;
+using ZXing.Datamatrix;
+using ZXing.PDF417;
+using ZXing.QrCode;
+using ZXing.QrCode.Internal;
+using SvgBarcodeWriter = ZXing.BarcodeWriterSvg;
 
 namespace Cyledex.Barcodes
 {
@@ -77,7 +80,7 @@ namespace Cyledex.Barcodes
 
 			// Unlike the path variant, the size is read from the returned image rather than from
 			// the renderer.
-			SvgBarcode.SvgBarcodeImage barcode = barcodeWriter.Write(payload);
+			SvgBarcode.SvgImage barcode = barcodeWriter.Write(payload);
 			if (hasFixedAspectRatio)
 			{
 				var width = barcode.Width;
@@ -114,7 +117,7 @@ namespace Cyledex.Barcodes
 
 		/// <summary>
 		/// The GS1 variants reuse the plain formats. The GS1 difference is carried only by
-		/// AddGs1FormatProcessor in BuildEncodingOptions.
+		/// GS1Format in BuildEncodingOptions.
 		/// </summary>
 		private static BarcodeFormat ConvertToBarcodeFormat(Symbology symbology)
 		{
@@ -175,15 +178,15 @@ namespace Cyledex.Barcodes
 				case Symbology.Aztec:
 					// For Aztec, ErrorCorrection is a percentage of the symbol given to error
 					// correction, not a level.
-					encodingOptions = new Cyledex.Barcodes.Zxing.Aztec.AztecEncodingOptions { ErrorCorrection = 33 };
+					encodingOptions = new ZXing.Aztec.AztecEncodingOptions { ErrorCorrection = 33 };
 					break;
 				case Symbology.Code128:
-					encodingOptions = new Cyledex.Barcodes.Zxing.OneD.Code128EncodingOptions();
+					encodingOptions = new ZXing.OneD.Code128EncodingOptions();
 					break;
 				case Symbology.DataMatrix:
 					// FORCE_SQUARE keeps the module grid square, which the fixed aspect ratio
 					// relies on.
-					encodingOptions = new DatamatrixEncodingOptions { SymbolShape = Cyledex.Barcodes.Zxing.Datamatrix.Encoder.SymbolShapeHint.FORCE_SQUARE };
+					encodingOptions = new DatamatrixEncodingOptions { SymbolShape = ZXing.Datamatrix.Encoder.SymbolShapeHint.FORCE_SQUARE };
 					break;
 				case Symbology.Pdf417:
 					encodingOptions = new PDF417EncodingOptions();
@@ -194,13 +197,13 @@ namespace Cyledex.Barcodes
 					encodingOptions = new QrCodeEncodingOptions { ErrorCorrection = ErrorCorrectionLevel.L };
 					break;
 				case Symbology.Gs1Code128:
-					encodingOptions = new Cyledex.Barcodes.Zxing.OneD.Code128EncodingOptions { AddGs1FormatProcessor = true };
+					encodingOptions = new ZXing.OneD.Code128EncodingOptions { GS1Format = true };
 					break;
 				case Symbology.Gs1DataMatrix:
-					encodingOptions = new DatamatrixEncodingOptions { AddGs1FormatProcessor = true, SymbolShape = Cyledex.Barcodes.Zxing.Datamatrix.Encoder.SymbolShapeHint.FORCE_SQUARE };
+					encodingOptions = new DatamatrixEncodingOptions { GS1Format = true, SymbolShape = ZXing.Datamatrix.Encoder.SymbolShapeHint.FORCE_SQUARE };
 					break;
 				case Symbology.Gs1QrCode:
-					encodingOptions = new QrCodeEncodingOptions { AddGs1FormatProcessor = true };
+					encodingOptions = new QrCodeEncodingOptions { GS1Format = true };
 					break;
 				default:
 					encodingOptions = new EncodingOptions();

@@ -149,7 +149,7 @@ namespace Cyledex.CyledexTypeSystem.Data
 		/// </returns>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return ClrValue != null ? ClrValue.GetHashCode() : base.GetHashCode();
 		}
 
 		/// <summary>

@@ -168,12 +168,12 @@ namespace Cyledex.Toolkit.Documents
 
             // The direct format is consulted only when the run has one set, so an empty format
             // does not hide the styles.
-            if (run.IsValueSet(Run.ahcd) && Format.agph<CharacterFormat>(run.CharacterFormat, property, alternativeProperty, ref result))
+            if (run.IsValueSet(Run.CharacterFormatProperty) && Format.agph<CharacterFormat>(run.CharacterFormat, property, alternativeProperty, ref result))
             {
                 return result;
             }
 
-            if (run.Style != null && Format.agpg<CharacterStyle, CharacterFormat>(run.Style, CharacterStyle.afuy, property, alternativeProperty, ref result))
+            if (run.Style != null && Format.agpg<CharacterStyle, CharacterFormat>(run.Style, Style.BaseFormat, property, alternativeProperty, ref result))
             {
                 return result;
             }
@@ -183,13 +183,13 @@ namespace Cyledex.Toolkit.Documents
             Paragraph paragraph = run.GetAncestor<Paragraph>();
             if (paragraph != null && paragraph.Style != null)
             {
-                if (Format.agpg<ParagraphStyle, CharacterFormat>(paragraph.Style, ParagraphStyle.ahal, property, alternativeProperty, ref result))
+                if (Format.agpg<ParagraphStyle, CharacterFormat>(paragraph.Style, ParagraphStyle.CharacterFormatProperty, property, alternativeProperty, ref result))
                 {
                     return result;
                 }
             }
             else if (document != null && document.DefaultParagraphStyle != null &&
-                Format.agpg<ParagraphStyle, CharacterFormat>(document.DefaultParagraphStyle, ParagraphStyle.ahal, property, alternativeProperty, ref result))
+                Format.agpg<ParagraphStyle, CharacterFormat>(document.DefaultParagraphStyle, ParagraphStyle.CharacterFormatProperty, property, alternativeProperty, ref result))
             {
                 return result;
             }
@@ -205,13 +205,13 @@ namespace Cyledex.Toolkit.Documents
                     // of its own.
                     if (table != null && table.Style != null)
                     {
-                        if (Tables.TableFormat.ahpq<CharacterFormat>(table, cell, table.Style, Tables.TableStyle.ahqz, property, alternativeProperty, context, ref result))
+                        if (Tables.TableFormat.ahpq<CharacterFormat>(table, cell, table.Style, Tables.TableStyle.CharacterFormatProperty, property, alternativeProperty, context, ref result))
                         {
                             return result;
                         }
                     }
                     else if (document != null && document.DefaultTableStyle != null &&
-                        Tables.TableFormat.ahpq<CharacterFormat>(table, cell, document.DefaultTableStyle, Tables.TableStyle.ahqz, property, alternativeProperty, context, ref result))
+                        Tables.TableFormat.ahpq<CharacterFormat>(table, cell, document.DefaultTableStyle, Tables.TableStyle.CharacterFormatProperty, property, alternativeProperty, context, ref result))
                     {
                         return result;
                     }
@@ -232,7 +232,7 @@ namespace Cyledex.Toolkit.Documents
 
             if (context.HasValue && context.Value.ttw())
             {
-                return DefaultValues.yqa;
+                return DefaultValues.Instance;
             }
 
             // When an alternative property is given, the fallback default comes from it instead of
@@ -272,7 +272,7 @@ namespace Cyledex.Toolkit.Documents
             // set on the paragraph.
             if (context.HasValue && context.Value.ttv() == CharacterFormatResolveMode.Bullet)
             {
-                ListLevel listLevel = (ListLevel)ParagraphFormat.ahah(paragraph, ParagraphFormat.agzo, null, null);
+                ListLevel listLevel = (ListLevel)ParagraphFormat.ResolveParagraphValue(paragraph, ParagraphFormat.ParagraphListLevelProperty, null, null);
                 if (listLevel != null)
                 {
                     CharacterFormat numberFormat = listLevel.NumberCharacterFormat;
@@ -283,7 +283,7 @@ namespace Cyledex.Toolkit.Documents
                 }
             }
 
-            if (paragraph.IsValueSet(Paragraph.agxz) &&
+            if (paragraph.IsValueSet(Paragraph.ParagraphMarkCharacterFormatProperty) &&
                 Format.agph<CharacterFormat>(paragraph.ParagraphMarkCharacterFormat, property, alternativeProperty, ref result))
             {
                 return result;
@@ -292,13 +292,13 @@ namespace Cyledex.Toolkit.Documents
             Document document = paragraph.OwnerDocument;
             if (paragraph.Style != null)
             {
-                if (Format.agpg<ParagraphStyle, CharacterFormat>(paragraph.Style, ParagraphStyle.ahal, property, alternativeProperty, ref result))
+                if (Format.agpg<ParagraphStyle, CharacterFormat>(paragraph.Style, ParagraphStyle.CharacterFormatProperty, property, alternativeProperty, ref result))
                 {
                     return result;
                 }
             }
             else if (document != null && document.DefaultParagraphStyle != null &&
-                Format.agpg<ParagraphStyle, CharacterFormat>(document.DefaultParagraphStyle, ParagraphStyle.ahal, property, alternativeProperty, ref result))
+                Format.agpg<ParagraphStyle, CharacterFormat>(document.DefaultParagraphStyle, ParagraphStyle.CharacterFormatProperty, property, alternativeProperty, ref result))
             {
                 return result;
             }
@@ -330,7 +330,7 @@ namespace Cyledex.Toolkit.Documents
             if (GetParentObject() is CharacterStyle characterStyle)
             {
                 object styleResult = null;
-                Format.agpg<CharacterStyle, CharacterFormat>(characterStyle, CharacterStyle.afuy, property, alternativeProperty, ref styleResult);
+                Format.agpg<CharacterStyle, CharacterFormat>(characterStyle, Style.BaseFormat, property, alternativeProperty, ref styleResult);
                 if (styleResult != null)
                 {
                     return styleResult;
@@ -351,7 +351,7 @@ namespace Cyledex.Toolkit.Documents
             if (GetParentObject() is ParagraphStyle paragraphStyle)
             {
                 object styleResult = null;
-                Format.agpg<ParagraphStyle, CharacterFormat>(paragraphStyle, CharacterStyle.afuy, property, alternativeProperty, ref styleResult);
+                Format.agpg<ParagraphStyle, CharacterFormat>(paragraphStyle, ParagraphStyle.CharacterFormatProperty, property, alternativeProperty, ref styleResult);
                 if (styleResult != null)
                 {
                     return styleResult;
@@ -384,7 +384,7 @@ namespace Cyledex.Toolkit.Documents
 
             if (context.HasValue && context.Value.ttw())
             {
-                return DefaultValues.yqa;
+                return DefaultValues.Instance;
             }
 
             return alternativeProperty == null

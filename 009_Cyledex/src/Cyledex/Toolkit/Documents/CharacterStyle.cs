@@ -39,6 +39,7 @@ namespace Cyledex.Toolkit.Documents
         /// </value>
         public CharacterFormat CharacterFormat
         {
+            get { return (CharacterFormat)GetValue(BaseFormat); }
             // Stores the given format under the BaseFormat key inherited from the base type.
             set
             {
@@ -52,10 +53,16 @@ namespace Cyledex.Toolkit.Documents
         /// </summary>
         internal ParagraphStyle LinkedParagraphStyle
         {
+            get { return GetValue(ParagraphStyleKey); }
             set
             {
                 SetValue(ParagraphStyleKey, value);
             }
+        }
+    
+        internal override Style Clone2()
+        {
+            return (Style)Clone();
         }
     }
 }

@@ -15,17 +15,17 @@ namespace Cyledex.Toolkit.Documents
         /// Each key is a slot in the sparse property store of DocumentObject; a value that was
         /// never set is read back as the key's default.
         /// </summary>
-        internal static readonly PropertyKey<string> NameProperty;
+        internal static readonly PropertyKey<string> NameProperty = new PropertyKey<string>();
 
-        internal static readonly PropertyKey<byte[]> PanoseProperty;
+        internal static readonly PropertyKey<byte[]> PanoseProperty = new PropertyKey<byte[]>();
 
-        internal static readonly PropertyKey<byte[]> RegularEmbeddedFontFileProperty;
+        internal static readonly PropertyKey<byte[]> RegularEmbeddedFontFileProperty = new PropertyKey<byte[]>();
 
-        internal static readonly PropertyKey<byte[]> BoldEmbeddedFontFileProperty;
+        internal static readonly PropertyKey<byte[]> BoldEmbeddedFontFileProperty = new PropertyKey<byte[]>();
 
-        internal static readonly PropertyKey<byte[]> ItalicEmbeddedFontFileProperty;
+        internal static readonly PropertyKey<byte[]> ItalicEmbeddedFontFileProperty = new PropertyKey<byte[]>();
 
-        internal static readonly PropertyKey<byte[]> BoldItalicEmbeddedFontFileProperty;
+        internal static readonly PropertyKey<byte[]> BoldItalicEmbeddedFontFileProperty = new PropertyKey<byte[]>();
 
         #region Constructors
 

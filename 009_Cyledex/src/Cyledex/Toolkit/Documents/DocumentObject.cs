@@ -556,8 +556,26 @@ namespace Cyledex.Toolkit.Documents
                 else
                     index = 0;
                 CachedPropertyMaxIndex[tDocumentObjectModel] = index;
+                RegisterDeclaredKeys(tDocumentObjectModel);
             }
             return index;
+        }
+
+        /// <summary>
+        /// Keys made by field initializers know no owner; each takes the next slot of the type that
+        /// declares it.
+        /// </summary>
+        private static void RegisterDeclaredKeys(Type type)
+        {
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (!(field.GetValue(null) is FormatOverride key) || key.GetPosition() >= 0)
+                    continue;
+                ((IRegistrableKey)key).Register(type, AllocatePropertyIndex(type), field.Name);
+                if (!AddedEntries.TryGetValue(type, out HashSet<FormatOverride> accessors))
+                    AddedEntries.Add(type, accessors = new HashSet<FormatOverride>());
+                accessors.Add(key);
+            }
         }
 
         /// <summary>
@@ -624,6 +642,18 @@ namespace Cyledex.Toolkit.Documents
             }
 
             return accessor.GetValue();
+        }
+
+        /// <summary>
+        /// Reads an owned format; an unset one is created and stored on first read, so settings made
+        /// through the returned object stick.
+        /// </summary>
+        internal P GetOrCreate<P>(PropertyKey<P> accessor) where P : DocumentObject, new()
+        {
+            P value = GetValue(accessor);
+            if (value == null)
+                SetValue(accessor, value = new P());
+            return value;
         }
 
         internal object GetValue(FormatOverride accessor)
@@ -744,7 +774,7 @@ namespace Cyledex.Toolkit.Documents
                 if (value != null)
                     AddReference((DocumentObject)value);
             }
-            else if (accessor.GetKind() == PropertyKind.Value)
+            else if (accessor.GetKind() == PropertyKind.Normal)
             {
                 _propValues[accessor.GetPosition()] = value;
                 _propValuesBitArray[accessor.GetPosition()] = true;
@@ -865,15 +895,15 @@ namespace Cyledex.Toolkit.Documents
         /// context's new document when cloning or importing a document, and stays the same
         /// otherwise. Document clones keep no owner here.
         /// </summary>
-        internal DocumentObject CloneInternal(CloneOptions cloneContext)
+        internal DocumentObject CloneInternal(CloneContext cloneContext)
         {
             Type type = GetType();
 
             DocumentObject clone = (DocumentObject)GetParameterlessConstructorForType(type).Invoke(null);
             if (!(clone is Document))
             {
-                if (cloneContext != null && (cloneContext.GetState() == CloneMode.DocumentCloning || cloneContext.GetState() == CloneMode.Importing))
-                    clone.SetOwnerDocument(cloneContext.GetNewOwnerDocument());
+                if (cloneContext != null && (cloneContext.GetCloneMode() == CloneMode.DocumentCloning || cloneContext.GetCloneMode() == CloneMode.Importing))
+                    clone.SetOwnerDocument(cloneContext.GetTargetDocument());
                 else
                     clone.SetOwnerDocument(_ownerDocument);
             }
@@ -882,8 +912,8 @@ namespace Cyledex.Toolkit.Documents
                 // The clone is recorded in the maps before its properties are copied, so nested
                 // clones can look up their originals. The same object cannot be cloned twice in
                 // one context, because Add would throw.
-                cloneContext.GetOriginalToClone().Add(this, clone);
-                cloneContext.GetCloneToOriginal().Add(clone, this);
+                cloneContext.GetObjectMap().Add(this, clone);
+                cloneContext.GetReferenceMap().Add(clone, this);
             }
 
             // OnCloned runs before the properties are copied, so the clone is still empty when it
@@ -894,7 +924,7 @@ namespace Cyledex.Toolkit.Documents
             return clone;
         }
 
-        private void CloneAllProperties(DocumentObject clone, CloneOptions cloneContext)
+        private void CloneAllProperties(DocumentObject clone, CloneContext cloneContext)
         {
             var accessors = GetProperties(GetType());
 
@@ -919,17 +949,17 @@ namespace Cyledex.Toolkit.Documents
                     // General cloning shares the target. Document cloning records the reference so
                     // it can be resolved once all objects exist. Importing clones the target into
                     // the new document.
-                    if (cloneContext == null || cloneContext.GetState() == CloneMode.General)
+                    if (cloneContext == null || cloneContext.GetCloneMode() == CloneMode.SubTreeCloning)
                         clone.SetValue(accessor, oldValue);
-                    else if (cloneContext.GetState() == CloneMode.DocumentCloning)
-                        cloneContext.GetReferenceRelations().Add(new CloneReference(clone, accessor, (DocumentObject)oldValue));
-                    else if (cloneContext.GetState() == CloneMode.Importing)
+                    else if (cloneContext.GetCloneMode() == CloneMode.DocumentCloning)
+                        cloneContext.GetPendingItems().Add(new CloneReference(clone, accessor, (DocumentObject)oldValue));
+                    else if (cloneContext.GetCloneMode() == CloneMode.Importing)
                     {
-                        DocumentObject objToSet = cloneContext.GetNewOwnerDocument().CloneObject((DocumentObject)oldValue, cloneContext);
+                        DocumentObject objToSet = cloneContext.GetTargetDocument().CloneObject((DocumentObject)oldValue, cloneContext);
                         clone.SetValue(accessor, objToSet);
                     }
                     else
-                        throw new Exception(string.Format(StringTable.DecodeString(1197352726), cloneContext.GetState()));
+                        throw new Exception(string.Format(StringTable.DecodeString(1197352726), cloneContext.GetCloneMode()));
                 }
                 else if (accessor.GetKind() == PropertyKind.TreeNode || accessor.GetKind() == PropertyKind.CompositeFormatProperty)
                 {
@@ -967,7 +997,7 @@ namespace Cyledex.Toolkit.Documents
             }
         }
 
-        internal virtual void OnCloned(DocumentObject clone, CloneOptions cloneContext)
+        internal virtual void OnCloned(DocumentObject clone, CloneContext cloneContext)
         {
         }
 

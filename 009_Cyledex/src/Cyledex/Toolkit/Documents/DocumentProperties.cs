@@ -11,7 +11,7 @@ namespace Cyledex.Toolkit.Documents
         /// <summary>
         /// The key for the built-in properties value stored through SetValue.
         /// </summary>
-        internal static readonly PropertyKey<BuiltInDocumentProperties> BuiltInKey;
+        internal static readonly PropertyKey<BuiltInDocumentProperties> BuiltInKey = new PropertyKey<BuiltInDocumentProperties>();
 
         /// <summary>
         /// Creates a new <see cref="DocumentProperties"/> instance.
@@ -26,6 +26,7 @@ namespace Cyledex.Toolkit.Documents
         public BuiltInDocumentProperties BuiltIn
         {
             // The setter is private, so callers cannot swap the built-in properties object.
+            get { return GetValue(BuiltInKey); }
             private set { SetValue(BuiltInKey, value); }
         }
     }

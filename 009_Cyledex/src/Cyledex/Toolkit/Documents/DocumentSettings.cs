@@ -11,9 +11,9 @@ namespace Cyledex.Toolkit.Documents
         /// <summary>
         /// Keys under which the settings values are stored through SetValue.
         /// </summary>
-        internal static readonly PropertyKey<Length> DefaultTabWidthKey;
-        internal static readonly PropertyKey<bool> EvenAndOddHeadersFootersKey;
-        internal static readonly PropertyKey<LayoutOptions> LayoutOptionsKey;
+        internal static readonly PropertyKey<Length> DefaultTabWidthKey = new PropertyKey<Length>("DefaultTabWidth", Length.FromCentimeters(1.27));
+        internal static readonly PropertyKey<bool> EvenAndOddHeadersFootersKey = new PropertyKey<bool>();
+        internal static readonly PropertyKey<LayoutOptions> LayoutOptionsKey = new PropertyKey<LayoutOptions>("LayoutOptions", o => new LayoutOptions());
 
         /// <summary>
         /// Creates a new <see cref="DocumentSettings"/> instance.
@@ -28,6 +28,7 @@ namespace Cyledex.Toolkit.Documents
         public Length DefaultTabWidth
         {
             // The tab width is stored as a Length and not as a raw number.
+            get { return GetValue(DefaultTabWidthKey); }
             set { SetValue(DefaultTabWidthKey, value); }
         }
 
@@ -38,6 +39,7 @@ namespace Cyledex.Toolkit.Documents
         {
             // The property name differs from its key name, but both refer to the same stored
             // value.
+            get { return GetValue(EvenAndOddHeadersFootersKey); }
             set { SetValue(EvenAndOddHeadersFootersKey, value); }
         }
 
@@ -47,6 +49,7 @@ namespace Cyledex.Toolkit.Documents
         public LayoutOptions LayoutOptions
         {
             // The setter is private, so the layout options object cannot be replaced from outside.
+            get { return GetValue(LayoutOptionsKey); }
             private set { SetValue(LayoutOptionsKey, value); }
         }
     }

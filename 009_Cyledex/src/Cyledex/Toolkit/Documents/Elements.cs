@@ -68,8 +68,8 @@ namespace Cyledex.Toolkit.Documents
                 // Both ends anchor to this element, so the range covers the whole element,
                 // including its boundaries.
                 return new ContentRange(
-                    new ContentPosition(null, this, 0, ContentPositionAnchor.StartOfElement),
-                    new ContentPosition(null, this, 0, ContentPositionAnchor.EndOfElement));
+                    new ContentPosition(null, this, 0, ContentPositionKind.StartOfElement),
+                    new ContentPosition(null, this, 0, ContentPositionKind.EndOfElement));
             }
         }
 
@@ -599,14 +599,14 @@ namespace Cyledex.Toolkit.Documents
                 var rangeParent = owner as CompositeElement;
                 if (rangeParent != null)
                     return new ContentRange(
-                        new ContentPosition(null, rangeParent, 0, ContentPositionAnchor.StartOfElementContent),
-                        new ContentPosition(null, rangeParent, 0, ContentPositionAnchor.EndOfElementContent));
+                        new ContentPosition(null, rangeParent, 0, ContentPositionKind.StartOfElementContent),
+                        new ContentPosition(null, rangeParent, 0, ContentPositionKind.EndOfElementContent));
 
                 var story = owner as Story;
                 if (story != null)
                     return new ContentRange(
-                        new ContentPosition(story, null, 0, ContentPositionAnchor.StartOfStory),
-                        new ContentPosition(story, null, 0, ContentPositionAnchor.EndOfStory));
+                        new ContentPosition(story, null, 0, ContentPositionKind.StartOfStory),
+                        new ContentPosition(story, null, 0, ContentPositionKind.EndOfStory));
 
                 throw new Exception(String.Format("Range of range parent {0} is not supported", GetOwner().GetType()));
             }
@@ -676,7 +676,7 @@ namespace Cyledex.Toolkit.Documents
             }
         }
 
-        internal ElementCollection CloneWithOwner(DocumentObject p, CloneOptions options)
+        internal ElementCollection CloneWithOwner(DocumentObject p, CloneContext options)
         {
             // The clone keeps the allowed types. Items are deep-cloned and added through Add, so
             // sibling links and ownership are rebuilt for the new owner.
@@ -770,10 +770,10 @@ namespace Cyledex.Toolkit.Documents
         /// </summary>
         internal EmfImageGenerator ResolveEmfImageGenerator()
         {
-            if (this.EmfImageGenerator != EmfImageGenerator.Unset)
+            if (this.EmfImageGenerator != EmfImageGenerator.Default)
                 return this.EmfImageGenerator;
 
-            if (DefaultEmfImageGenerator != EmfImageGenerator.Unset)
+            if (DefaultEmfImageGenerator != EmfImageGenerator.Default)
                 return DefaultEmfImageGenerator;
 
             return BuiltinEmfImageGenerator;

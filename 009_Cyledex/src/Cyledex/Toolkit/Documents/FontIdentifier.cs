@@ -13,15 +13,21 @@ namespace Cyledex.Toolkit.Documents
 		/// All four keys are registered under the same override that GetFormatKey returns. Their
 		/// validators accept every value, so null and empty names are stored as given.
 		/// </summary>
-		internal static readonly PropertyKey<string> AsciiFontKey = new PropertyKey<string>(CharacterFormat.afud, tq.dyb(210386057), (string _) => true);
+		internal static readonly PropertyKey<string> AsciiFontKey = new PropertyKey<string>(CharacterFormat.afud, ResourceStrings2.GetString(210386057), (string _) => true);
 
-		internal static readonly PropertyKey<string> BidiFontKey = new PropertyKey<string>(CharacterFormat.afud, tq.dyb(210386436), (string _) => true);
+		internal static readonly PropertyKey<string> BidiFontKey = new PropertyKey<string>(CharacterFormat.afud, ResourceStrings2.GetString(210386436), (string _) => true);
 
-		internal static readonly PropertyKey<string> EastAsiaFontKey = new PropertyKey<string>(CharacterFormat.afud, tq.dyb(210386319), (string _) => true);
+		internal static readonly PropertyKey<string> EastAsiaFontKey = new PropertyKey<string>(CharacterFormat.afud, ResourceStrings2.GetString(210386319), (string _) => true);
 
-		internal static readonly PropertyKey<string> OtherFontKey = new PropertyKey<string>(CharacterFormat.afud, tq.dyb(210386454), (string _) => true);
+		internal static readonly PropertyKey<string> OtherFontKey = new PropertyKey<string>(CharacterFormat.afud, ResourceStrings2.GetString(210386454), (string _) => true);
 
-		internal override FormatOverride GetFormatKey()
+		// The same keys under the names the DOCX writer uses.
+		internal static readonly PropertyKey<string> ASCIIFontNameProperty = AsciiFontKey;
+		internal static readonly PropertyKey<string> ComplexScriptsFontNameProperty = BidiFontKey;
+		internal static readonly PropertyKey<string> EastAsiaFontNameProperty = EastAsiaFontKey;
+		internal static readonly PropertyKey<string> HighAnsiFontNameProperty = OtherFontKey;
+
+		internal override FormatOverride GetPropertyDefinitions()
 		{
 			return CharacterFormat.afud;
 		}
@@ -31,11 +37,12 @@ namespace Cyledex.Toolkit.Documents
 		/// </summary>
 		public string FontNameAscii
 		{
+			get { return GetValue(AsciiFontKey); }
 			set
 			{
 				// The value is written only through the property store under AsciiFontKey. The
 				// other setters follow the same pattern with their own keys.
-				agid(AsciiFontKey, value);
+				SetValue(AsciiFontKey, value);
 			}
 		}
 
@@ -44,9 +51,10 @@ namespace Cyledex.Toolkit.Documents
 		/// </summary>
 		public string FontNameBidi
 		{
+			get { return GetValue(BidiFontKey); }
 			set
 			{
-				agid(BidiFontKey, value);
+				SetValue(BidiFontKey, value);
 			}
 		}
 
@@ -56,9 +64,10 @@ namespace Cyledex.Toolkit.Documents
 		/// </summary>
 		public string FontNameEastAsia
 		{
+			get { return GetValue(EastAsiaFontKey); }
 			set
 			{
-				agid(EastAsiaFontKey, value);
+				SetValue(EastAsiaFontKey, value);
 			}
 		}
 
@@ -74,9 +83,10 @@ namespace Cyledex.Toolkit.Documents
 		/// </summary>
 		public string FontNameOther
 		{
+			get { return GetValue(OtherFontKey); }
 			set
 			{
-				agid(OtherFontKey, value);
+				SetValue(OtherFontKey, value);
 			}
 		}
 

@@ -13,7 +13,7 @@ namespace Cyledex.Toolkit.Documents
     /// Only a setter is exposed for this switch; its value is stored through the DocumentObject
     /// property store under this key.
     /// </summary>
-    internal static readonly PropertyKey<bool> DoNotUseHangingIndentationAsNumberingTabStopProperty;
+    internal static readonly PropertyKey<bool> DoNotUseHangingIndentationAsNumberingTabStopProperty = new PropertyKey<bool>();
 
     /// <summary>
     /// Instances are created only inside the library, so callers reach these switches through an
@@ -26,6 +26,7 @@ namespace Cyledex.Toolkit.Documents
     /// </summary>
     public bool DoNotUseHangingIndentationAsNumberingTabStop
     {
+      get { return GetValue(DoNotUseHangingIndentationAsNumberingTabStopProperty); }
       set { SetValue(DoNotUseHangingIndentationAsNumberingTabStopProperty, value); }
     }
   }

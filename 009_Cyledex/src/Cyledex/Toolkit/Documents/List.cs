@@ -12,7 +12,7 @@ namespace Cyledex.Toolkit.Documents
     /// <summary>
     /// The title has no public getter; it is only written through SetValue under this key.
     /// </summary>
-    internal static readonly PropertyKey<string> TitleOption;
+    internal static readonly PropertyKey<string> TitleOption = new PropertyKey<string>();
 
     private ListLevelCollection _list;
     private DocumentObjectCollection<ListLevel> _levelList;
@@ -110,7 +110,7 @@ namespace Cyledex.Toolkit.Documents
     /// The copy gets its own level collection owned by the clone, so edits to the clone's levels do
     /// not change this list.
     /// </summary>
-    internal override void OnCloned(DocumentObject destObject, CloneOptions context)
+    internal override void OnCloned(DocumentObject destObject, CloneContext context)
     {
       List to = (List)destObject;
 

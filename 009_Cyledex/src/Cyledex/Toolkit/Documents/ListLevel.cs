@@ -17,6 +17,8 @@ namespace Cyledex.Toolkit.Documents
         /// <summary>
         /// A level that never sets an alignment reads as left-aligned.
         /// </summary>
+        private static readonly PropertyKey<CharacterFormat> _numberCharacterFormat = new PropertyKey<CharacterFormat>("NumberCharacterFormat");
+        private static readonly PropertyKey<ParagraphFormat> _paragraphFormat = new PropertyKey<ParagraphFormat>("ParagraphFormat");
         private static readonly PropertyKey<ListNumberAlignment> _numberAlignment = new PropertyKey<ListNumberAlignment>("NumberAlignment", ListNumberAlignment.Left);
         private static readonly PropertyKey<bool> _isLegal = new PropertyKey<bool>("IsLegal");
         private static readonly PropertyKey<string> _numberFormat = new PropertyKey<string>("NumberFormat");
@@ -43,7 +45,7 @@ namespace Cyledex.Toolkit.Documents
             StartAt = 1;
             // The top level has no enclosing level, so its numbering never restarts. Every deeper
             // level restarts when the level just above it advances, so depth _3 restarts after _2.
-            RestartAfterLevel = depth == ListDepth._0 ? ListDepth._Off : (depth - 1);
+            RestartAfterLevel = depth == ListDepth.One ? ListDepth.None : (depth - 1);
             NumberAlignment = ListNumberAlignment.Left;
             NumberTrailingCharacter = ListNumberTrailingCharacter.Tab;
         }
@@ -59,6 +61,7 @@ namespace Cyledex.Toolkit.Documents
         /// </summary>
         public ListDepth Depth
         {
+            get { return GetValue(_depth); }
             private set => SetValue(_depth, value);
         }
 
@@ -67,6 +70,7 @@ namespace Cyledex.Toolkit.Documents
         /// </summary>
         public ListNumberAlignment NumberAlignment
         {
+            get { return GetValue(_numberAlignment); }
             set => SetValue(_numberAlignment, value);
         }
 
@@ -75,6 +79,7 @@ namespace Cyledex.Toolkit.Documents
         /// </summary>
         public CharacterFormat NumberCharacterFormat
         {
+            get { return GetValue(_numberCharacterFormat); }
             set => SetValue(_numberCharacterFormat, value);
         }
 
@@ -83,6 +88,7 @@ namespace Cyledex.Toolkit.Documents
         /// </summary>
         public bool IsLegal
         {
+            get { return GetValue(_isLegal); }
             set => SetValue(_isLegal, value);
         }
 
@@ -91,6 +97,7 @@ namespace Cyledex.Toolkit.Documents
         /// </summary>
         public string NumberFormat
         {
+            get { return GetValue(_numberFormat); }
             set => SetValue(_numberFormat, value);
         }
 
@@ -99,6 +106,7 @@ namespace Cyledex.Toolkit.Documents
         /// </summary>
         public NumberStyle NumberStyle
         {
+            get { return GetValue(_numberStyle); }
             set => SetValue(_numberStyle, value);
         }
 
@@ -113,6 +121,7 @@ namespace Cyledex.Toolkit.Documents
         /// </summary>
         public ParagraphFormat ParagraphFormat
         {
+            get { return GetValue(_paragraphFormat); }
             set => SetValue(_paragraphFormat, value);
         }
 
@@ -121,6 +130,7 @@ namespace Cyledex.Toolkit.Documents
         /// </summary>
         public ListDepth RestartAfterLevel
         {
+            get { return GetValue(_restartAfterLevel); }
             set => SetValue(_restartAfterLevel, value);
         }
 
@@ -129,6 +139,7 @@ namespace Cyledex.Toolkit.Documents
         /// </summary>
         public int StartAt
         {
+            get { return GetValue(_startAt); }
             set => SetValue(_startAt, value);
         }
 
@@ -137,6 +148,7 @@ namespace Cyledex.Toolkit.Documents
         /// </summary>
         public ListNumberTrailingCharacter NumberTrailingCharacter
         {
+            get { return GetValue(_numberTrailingCharacter); }
             set => SetValue(_numberTrailingCharacter, value);
         }
 
@@ -152,7 +164,7 @@ namespace Cyledex.Toolkit.Documents
         /// </summary>
         internal static bool IsValidDepth(ListDepth depth)
         {
-            return depth >= ListDepth._0 && depth <= ListDepth._8;
+            return depth >= ListDepth.One && depth <= ListDepth.Nine;
         }
 
         #endregion methods

@@ -19,3 +19,22 @@ namespace Cyledex.Toolkit.Documents
         public static HtmlLoadOptions Html => new HtmlLoadOptions();
     }
 }
+
+namespace Cyledex.Toolkit.Documents
+{
+    /// <summary>
+    /// Options for loading a Word (DOCX) document.
+    /// </summary>
+    [ComVisible(true)]
+    public sealed class WordLoadOptions : LoadOptions
+    {
+    }
+
+    /// <summary>
+    /// Options for loading an HTML document.
+    /// </summary>
+    [ComVisible(true)]
+    public sealed class HtmlLoadOptions : LoadOptions
+    {
+    }
+}

@@ -1,5 +1,5 @@
 using System.Runtime.InteropServices;
-using Cyledex.Toolkit.Utils;
+using System.ComponentModel;
 
 namespace Cyledex.Toolkit.Documents
 {

@@ -97,7 +97,7 @@ namespace Cyledex.Toolkit.Documents
 		/// <returns>SDT element which acts as a container. </returns>
 		public static SdtElement UnwrapNestedSdt(SdtElement sdt)
 		{
-			if (sdt.SdtProperties == null || PropertyLookup.hpg(sdt.SdtProperties, XmlNames10.DefaultName) == null)
+			if (sdt.SdtProperties == null || PropertyLookup.FindChild(sdt.SdtProperties, XmlNames10.DefaultName) == null)
 			{
 				return sdt;
 			}
@@ -110,7 +110,7 @@ namespace Cyledex.Toolkit.Documents
 				return sdt;
 			}
 
-			if (wrappingSdt.SdtProperties == null || PropertyLookup.hpg(wrappingSdt.SdtProperties, XmlNames10.SecondaryName) == null)
+			if (wrappingSdt.SdtProperties == null || PropertyLookup.FindChild(wrappingSdt.SdtProperties, XmlNames10.SecondaryName) == null)
 			{
 				return sdt;
 			}
@@ -152,7 +152,7 @@ namespace Cyledex.Toolkit.Documents
 			//remove everything except TableCellProperties
 			var elements = cell.ChildElements.Where(e => !(e is TableCellProperties)).ToArray();
 
-			PropertyLookup.hpt(elements);
+			PropertyLookup.Detach(elements);
 
 			foreach (var element in elements)
 			{
@@ -319,7 +319,7 @@ namespace Cyledex.Toolkit.Documents
 			// This snapshot is taken before the template is appended, so the template is not moved
 			// into itself. The SDT's old content ends up after the cell properties.
 			var sdtElements = GetSdtContentElement(sdtElement).Elements().ToArray();
-			PropertyLookup.hpt(sdtElements);
+			PropertyLookup.Detach(sdtElements);
 			AppendToSdtContent(sdtElement, new[] {template});
 
 			foreach (var element in sdtElements)
@@ -448,7 +448,7 @@ namespace Cyledex.Toolkit.Documents
 			{
 				Extent = new Wp.Extent()
 				{
-					Cx = (long)Length.FromPoints(100).agrh(), Cy = (long)Length.FromPoints(50).agrh()
+					Cx = (long)Length.FromPoints(100).ToEmu(), Cy = (long)Length.FromPoints(50).ToEmu()
 				},
 				DocProperties = new Wp.DocProperties() {Id = 30U, Name = "Drawing1"},
 				NonVisualGraphicFrameDrawingProperties = new Wp.NonVisualGraphicFrameDrawingProperties(

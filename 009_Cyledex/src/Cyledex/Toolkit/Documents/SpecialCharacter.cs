@@ -9,7 +9,7 @@ namespace Cyledex.Toolkit.Documents
 	[ComVisible(true)]
 	public class SpecialCharacter : Element
 	{
-		private static readonly PropertyKey<SpecialCharacterType> TypeProperty;
+		private static readonly PropertyKey<SpecialCharacterType> TypeProperty = new PropertyKey<SpecialCharacterType>();
 
 		/// <summary>
 		/// Serves for internal purposes only and should not be used at all!
@@ -33,6 +33,7 @@ namespace Cyledex.Toolkit.Documents
 		/// <value>The type.</value>
 		public SpecialCharacterType Type
 		{
+			get { return GetValue(TypeProperty); }
 			private set { base.SetValue(TypeProperty, value); }
 		}
 

@@ -60,8 +60,8 @@ namespace Cyledex.Toolkit.Documents
 				// Both ends are anchors rather than fixed offsets, so the range still covers the
 				// whole story after later edits.
 				return new ContentRange(
-					new ContentPosition(this, null, 0, ContentPositionAnchor.StartOfStory),
-					new ContentPosition(this, null, 0, ContentPositionAnchor.EndOfStory));
+					new ContentPosition(this, null, 0, ContentPositionKind.StartOfStory),
+					new ContentPosition(this, null, 0, ContentPositionKind.EndOfStory));
 			}
 		}
 
@@ -77,7 +77,7 @@ namespace Cyledex.Toolkit.Documents
 		/// <summary>
 		/// Serves for internal purposes only and should not be used ever!
 		/// </summary>
-		internal override void OnCloned(DocumentObject b, CloneOptions c)
+		internal override void OnCloned(DocumentObject b, CloneContext c)
 		{
 			// The clone gets its own copy of the elements, owned by the clone, so edits to one
 			// story never show in the other.

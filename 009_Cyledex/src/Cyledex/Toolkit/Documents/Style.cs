@@ -8,8 +8,9 @@ namespace Cyledex.Toolkit.Documents
 	[ComVisible(true)]
 	public abstract class Style : DocumentObject
 	{
-		static readonly PropertyKey<string> NameProperty;
-		static internal readonly PropertyKey<Style> BaseStyleProperty;
+		static readonly PropertyKey<string> NameProperty = new PropertyKey<string>("Name");
+		static internal readonly PropertyKey<Style> BaseStyleProperty = new PropertyKey<Style>("BaseStyle");
+		static internal readonly PropertyKey<Format> BaseFormat = new PropertyKey<Format>("BaseFormat");
 
 		/// <summary>
 		/// The name goes through the same property the style list checks for uniqueness.
@@ -30,11 +31,13 @@ namespace Cyledex.Toolkit.Documents
 		/// <value>The name of the style.</value>
 		public string Name
 		{
+			get { return GetValue(NameProperty); }
 			set { base.SetValue(NameProperty, value); }
 		}
 		
 		public Style BaseStyle
 		{
+			get { return GetValue(BaseStyleProperty); }
 			set { base.SetValue(BaseStyleProperty, value); }
 		}
 

@@ -177,14 +177,14 @@ namespace Cyledex.Toolkit.Fonts
 			// slant with bold simulated, then the first file with both simulated. For example, a
 			// family with only regular and bold files gets its bold-italic from the bold file with
 			// italic simulated.
-			RecordSource face = _fonts.FirstOrDefault(f => f.GetTypeface().IsBold() == requiresBold && f.GetTypeface().IsItalic() == requiresItalic);
+			RecordSource face = _fonts.FirstOrDefault(f => f.OS2Table.IsBold() == requiresBold && f.OS2Table.IsItalic() == requiresItalic);
 
 			if (face != null)
 			{
 				return new Typeface(face, this, style, FontStyleSimulation.None);
 			}
 
-			face = _fonts.FirstOrDefault(f => f.GetTypeface().IsBold() == requiresBold);
+			face = _fonts.FirstOrDefault(f => f.OS2Table.IsBold() == requiresBold);
 			if (face != null)
 			{
 				if (requiresItalic)
@@ -197,7 +197,7 @@ namespace Cyledex.Toolkit.Fonts
 				}
 			}
 
-			face = _fonts.FirstOrDefault(f => f.GetTypeface().IsItalic() == requiresItalic);
+			face = _fonts.FirstOrDefault(f => f.OS2Table.IsItalic() == requiresItalic);
 			if (face != null)
 			{
 				if (requiresBold)
@@ -227,14 +227,28 @@ namespace Cyledex.Toolkit.Fonts
 
 		internal byte[] GetPreferredFontBytes()
 		{
-			RecordSource face = _fonts.FirstOrDefault(f => !f.GsubTable.IsBold() && !f.GsubTable.IsItalic());
+			RecordSource face = _fonts.FirstOrDefault(f => !f.OS2Table.IsBold() && !f.OS2Table.IsItalic());
 			//In case we can't find Regular font, return the first font in the family
 			if (face == null)
 			{
 				// Throws if the family holds no font files.
 				face = _fonts.First();
 			}
-			return face.GsubTable.Data;
+			return face.GetFontFile().Bytes;
+		}
+
+		/// <summary>
+		/// The PANOSE classification of the regular face; the font manager ranks fallback
+		/// families by their distance to it.
+		/// </summary>
+		internal byte[] GetFingerPrintSignature()
+		{
+			return GetRegularTypeface().GetFace().OS2Table.Panose;
+		}
+
+		internal Typeface GetBestMatchingFamilyTypeface()
+		{
+			return GetRegularTypeface();
 		}
 
 		internal Typeface GetTypeface(FontStyle style)
@@ -266,7 +280,7 @@ namespace Cyledex.Toolkit.Fonts
 		/// </summary>
 		public byte[][] GetFontFiles()
 		{
-			return _fonts.Select(f => f.GetSourceFont().Bytes).ToArray();
+			return _fonts.Select(f => f.GetFontFile().Bytes).ToArray();
 		}
 
 		/// <summary>

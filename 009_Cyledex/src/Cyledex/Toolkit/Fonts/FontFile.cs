@@ -158,18 +158,18 @@ namespace Cyledex.Toolkit.Fonts
         /// </summary>
         private static int CreateAllTypefaces_Implementation(List<RecordSource> openTypeFontFaces, FontFile fontFile, BinaryDataReader reader)
         {
-            uint tag = reader.ReadUint();
+            uint tag = reader.ReadUInt32();
             if (tag == TrueTypeCollectionTag)
             {
                 // TrueType collection.
-                reader.SkipUint();
-                uint numFonts = reader.ReadUint();
+                reader.Skip(4);
+                uint numFonts = reader.ReadUInt32();
                 List<int> offsets = new List<int>();
                 // All offsets are read before any face, because each Seek moves the reader away
                 // from the offset table.
                 for (int n = 0; n < numFonts; n++)
                 {
-                    offsets.Add(reader.ReadOffset());
+                    offsets.Add(reader.ReadInt32());
                 }
 
                 int count = 0;

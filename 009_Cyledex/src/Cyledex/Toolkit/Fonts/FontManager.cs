@@ -147,7 +147,7 @@ namespace Cyledex.Toolkit.Fonts
                     }
                 }
 
-                fontFamily.AddTypefaceMetrics(openTypeFontFace);
+                fontFamily.AddFontFile(openTypeFontFace);
             }
 
             // Must run after the families dictionary is filled, because the fallback fingerprints

@@ -206,9 +206,9 @@ namespace Cyledex.Toolkit.Fonts
         /// </summary>
         private string GetNonClassifiedName()
         {
-            if (GetFace().OS2Table.Italic())
+            if (GetFace().OS2Table.IsItalic())
             {
-                if (GetFace().OS2Table.Bold())
+                if (GetFace().OS2Table.IsBold())
                 {
                     return @"-BoldItalic";
                 }
@@ -219,7 +219,7 @@ namespace Cyledex.Toolkit.Fonts
             }
             else
             {
-                if (GetFace().OS2Table.Bold())
+                if (GetFace().OS2Table.IsBold())
                 {
                     return @"-Bold";
                 }

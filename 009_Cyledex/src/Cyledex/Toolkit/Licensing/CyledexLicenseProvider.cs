@@ -247,6 +247,10 @@ namespace Cyledex.Toolkit.Licensing
             if (signedXmlDoc == null)
                 throw new Exception(ErrorMessages.ParameterOfTypeXmlDocumentNullError);
 
+            // Without the vendor's public key nothing can be verified, so every licence is refused.
+            if (string.IsNullOrEmpty(LicenseSource.RsaPublicKey))
+                return false;
+
             RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(2048);
             try
             {

@@ -17,6 +17,12 @@ namespace Cyledex.Toolkit.PowerFx
   /// </summary>
   internal class PowerFxEngine
   {
+    /// <summary>Names of the option sets Power Fx itself provides.</summary>
+    internal static class WellKnownNames
+    {
+      public const string WebColor = "Color";
+    }
+
     private readonly Lazy<Dictionary<string, OptionSet>> _optionSets;
 
     public PowerFxEngine(ImmutableArray<OptionSet> optionSets)

@@ -42,7 +42,7 @@ namespace Cyledex.Xml.XPath
         // Skips the default, xml and xmlns prefixes, which the manager already defines or which
         // cannot be bound again.
         if (prefix == string.Empty ||
-            prefix.Equals(XmlAttributesProvider.XmlPrefix) ||
+            prefix.Equals("xml") ||
             prefix.Equals("xmlns"))
           continue;
 
@@ -72,7 +72,7 @@ namespace Cyledex.Xml.XPath
       catch (XPathException xPathException)
       {
         // Only XPathException is caught and turned into an error; any other exception propagates.
-        errors = new SingleItemCollection<XPathExecutionError>(new XPathExecutionError(xPathException.Message));
+        errors = new SingleItemList<XPathExecutionError>(new XPathExecutionError(xPathException.Message));
         return null;
       }
 

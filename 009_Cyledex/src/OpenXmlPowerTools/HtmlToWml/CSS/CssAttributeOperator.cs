@@ -1,8 +1,4 @@
-using Cyledex.Toolkit.Commons.Text;
 using Cyledex.Toolkit.Documents.Shapes;
-using Cyledex.Toolkit.Reporting.Common.Word;
-using Cyledex.Toolkit.Reporting.Common.Word.Tools.Image;
-using Cyledex.Toolkit.Reporting.Common.Word.Tools.Xaml;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Drawing;
 using DocumentFormat.OpenXml.Packaging;

@@ -1,6 +1,3 @@
-using Cyledex.Toolkit.Reporting.Common.Word;
-using Cyledex.Toolkit.Reporting.Common.Word.Tools.Image;
-using Cyledex.Toolkit.Reporting.Common.Word.Tools.Xaml;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;

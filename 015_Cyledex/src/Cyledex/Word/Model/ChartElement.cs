@@ -1,7 +1,6 @@
 using Cyledex.Word.Model.Data;
 using Cyledex.Word.Model.Definitions;
 using System.Collections.Generic;
-using Cyledex.Word.Drawing;
 
 namespace Cyledex.Word.Model
 {

@@ -47,12 +47,12 @@ namespace Cyledex.Word.Model
  			// A value that is not a string is reported, but the URI parse below still runs and
  			// then fails because the value is not a string.
  			if (!(GetValueObject().FinalValue is string))
- 				this.GetGenerator().SendVerboseMessageTranslate(Severity.Error, string.Format(Resources.ValErrHyperlinkNotString, this.ValueBinding, this.GetValueObject().GetStringValue(), typeof(string).FullName));
+ 				this.GetGenerator().AddError(Severity.Error, string.Format(Resources.ValErrHyperlinkNotString, this.ValueBinding, this.GetValueObject().ActualTypeDescription, typeof(string).FullName));
 
  			Uri uri;
  			if (!Uri.TryCreate(this.Value as string, UriKind.Absolute, out uri))
  			{
- 				this.GetGenerator().SendVerboseMessageTranslate(Severity.Error, string.Format(Resources.ValErrInvalidHyperLinkValue, this.Value));
+ 				this.GetGenerator().AddError(Severity.Error, string.Format(Resources.ValErrInvalidHyperLinkValue, this.Value));
  				// A placeholder URI is used so Uri is never null after a value change, even when
  				// the value is invalid.
  				uri = new Uri("local://invalid");

@@ -69,7 +69,7 @@ namespace Cyledex.Word.Model
 					value = newValue;
 				else
 				{
-					this.GetGenerator().SendVerboseMessageTranslate(Severity.Error, string.Format(Resources.ValErrDataOfWrongType, this.ValueBinding, this.ValueBinding.GetResult().ValueObject.GetStringValue()));
+					this.GetGenerator().AddError(Severity.Error, string.Format(Resources.ValErrDataOfWrongType, this.ValueBinding, this.ValueBinding.GetResult().ValueObject.ActualTypeDescription));
 					return;
 				}
 			}
@@ -77,7 +77,7 @@ namespace Cyledex.Word.Model
 			if (value != null && !(value is bool))
 			{
 				value = null;
-				this.GetGenerator().SendVerboseMessageTranslate(Severity.Error, string.Format(Resources.ValErrDataOfWrongType, this.ValueBinding, this.ValueBinding.GetResult().ValueObject.GetStringValue()));
+				this.GetGenerator().AddError(Severity.Error, string.Format(Resources.ValErrDataOfWrongType, this.ValueBinding, this.ValueBinding.GetResult().ValueObject.ActualTypeDescription));
 				return;
 			}
 

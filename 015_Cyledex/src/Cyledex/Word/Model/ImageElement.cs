@@ -52,7 +52,7 @@ namespace Cyledex.Word.Model
 				}
 				catch
 				{
-					GetGenerator().SendVerboseMessageTranslate(Severity.Error, string.Format(Resources.ValErrImageBase64Invalid, this.ValueBinding, this.GetValueObject().GetStringValue()));
+					GetGenerator().AddError(Severity.Error, string.Format(Resources.ValErrImageBase64Invalid, this.ValueBinding, this.GetValueObject().ActualTypeDescription));
 					return;
 				}
 			}
@@ -61,7 +61,7 @@ namespace Cyledex.Word.Model
 			// null value sets Value to null.
 			if (value != null && (!(value is byte[])))
 			{
-				GetGenerator().SendVerboseMessageTranslate(Severity.Error, string.Format(Resources.ValErrDataOfWrongType, this.ValueBinding, value.GetType()));
+				GetGenerator().AddError(Severity.Error, string.Format(Resources.ValErrDataOfWrongType, this.ValueBinding, value.GetType()));
 				return;
 			}
 

@@ -54,9 +54,9 @@ namespace Cyledex.Word.Model
             // unsorted.
             if (GetValueObject() != null && !GetValueObject().IsEnumerable())
             {
-                GetGenerator().LogMessage(Severity.Error,
+                GetGenerator().AddError(Severity.Error,
                     string.Format(AppStrings.ListElement_Init_ValueShouldBeCollection,
-                        GetType().Name, ValueBinding, GetValueObject().BindingPath));
+                        GetType().Name, ValueBinding, GetValueObject().ActualTypeDescription));
                 Value = null;
             }
             else
@@ -153,7 +153,7 @@ namespace Cyledex.Word.Model
                     // sorting carries on.
                     if (!progr1.IsSuccessful)
                     {
-                        _documentGenerator.LogMessage(Severity.Warning,
+                        _documentGenerator.AddError(Severity.Warning,
                             string.Format(AppStrings.ListElement_DoSort_Failed, progr1.ErrorMessage));
 
                         return 0;
@@ -164,7 +164,7 @@ namespace Cyledex.Word.Model
                     BindingResult progr2 = sortDescr.Binding.GetResult();
                     if (!progr2.IsSuccessful)
                     {
-                        _documentGenerator.LogMessage(Severity.Warning,
+                        _documentGenerator.AddError(Severity.Warning,
                             string.Format(AppStrings.ListElement_DoSort_Failed, progr2.ErrorMessage));
 
                         return 0;

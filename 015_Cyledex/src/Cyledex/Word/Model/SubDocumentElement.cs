@@ -69,9 +69,9 @@ namespace Cyledex.Word.Model
                 }
                 catch
                 {
-                    GetGenerator().LogMessage(
+                    GetGenerator().AddError(
                         Severity.Error,
-                        string.Format(AppStrings.SubDocument_Init_BindingNotResolved, ValueBinding, GetValueObject().BindingPath));
+                        string.Format(AppStrings.SubDocument_Init_BindingNotResolved, ValueBinding, GetValueObject().ActualTypeDescription));
                     return;
                 }
             }
@@ -80,7 +80,7 @@ namespace Cyledex.Word.Model
             // and Value is left unassigned.
             if (value != null && !(value is byte[]))
             {
-                GetGenerator().LogMessage(
+                GetGenerator().AddError(
                     Severity.Error,
                     string.Format(AppStrings.SubDocument_Init_BindingReturnedWrongType, ValueBinding, value.GetType()));
                 return;

@@ -115,9 +115,9 @@ namespace Cyledex.Word.Model
 
             if (GetValueObject() != null && !GetValueObject().IsEnumerable())
             {
-                GetGenerator().LogMessage(
+                GetGenerator().AddError(
                     Severity.Error,
-                    string.Format(AppStrings.SummaryField_Init_BindingNotACollection, ValueBinding, GetValueObject().BindingPath));
+                    string.Format(AppStrings.SummaryField_Init_BindingNotACollection, ValueBinding, GetValueObject().ActualTypeDescription));
                 return;
             }
 
@@ -306,7 +306,7 @@ namespace Cyledex.Word.Model
             if (type == typeof(decimal?))
                 return ((decimal?[])values).Sum();
 
-            GetGenerator().LogMessage(Severity.Error,
+            GetGenerator().AddError(Severity.Error,
                 string.Format(AppStrings.SummaryField_Aggregate_NonNumericSource, type, AggregateFunction));
             return null;
         }
@@ -334,7 +334,7 @@ namespace Cyledex.Word.Model
             if (type == typeof(decimal?))
                 return ((decimal?[])values).Average();
 
-            GetGenerator().LogMessage(Severity.Error,
+            GetGenerator().AddError(Severity.Error,
                 string.Format(AppStrings.SummaryField_Aggregate_NonNumericSource, type, AggregateFunction));
             return null;
         }
@@ -366,7 +366,7 @@ namespace Cyledex.Word.Model
             if (type == typeof(DateTime?))
                 return ((DateTime?[])values).Min();
 
-            GetGenerator().LogMessage(Severity.Error,
+            GetGenerator().AddError(Severity.Error,
                 string.Format(AppStrings.SummaryField_Aggregate_NonComparableSource, type, AggregateFunction));
             return null;
         }
@@ -398,7 +398,7 @@ namespace Cyledex.Word.Model
             if (type == typeof(DateTime?))
                 return ((DateTime?[])values).Max();
 
-            GetGenerator().LogMessage(Severity.Error,
+            GetGenerator().AddError(Severity.Error,
                 string.Format(AppStrings.SummaryField_Aggregate_NonComparableSource, type, AggregateFunction));
             return null;
         }
@@ -422,7 +422,7 @@ namespace Cyledex.Word.Model
                 return StdDev(x);
             }
 
-            GetGenerator().LogMessage(Severity.Error,
+            GetGenerator().AddError(Severity.Error,
                 string.Format(AppStrings.SummaryField_Aggregate_NonNumericSource, type, AggregateFunction));
             return null;
         }

@@ -11,9 +11,9 @@ namespace Cyledex.Toolkit.Documents.Fields
         /// <summary>
         /// Keys under which the check box values are stored through SetValue.
         /// </summary>
-        internal static readonly PropertyKey<bool> IsCheckedKey;
-        internal static readonly PropertyKey<bool> AutoSizeKey;
-        internal static readonly PropertyKey<Length> SizeKey;
+        internal static readonly PropertyKey<bool> IsCheckedKey = new PropertyKey<bool>();
+        internal static readonly PropertyKey<bool> AutoSizeKey = new PropertyKey<bool>();
+        internal static readonly PropertyKey<Length> SizeKey = new PropertyKey<Length>();
 
         /// <summary>
         /// Creates a new <see cref="CheckBox"/> element.
@@ -27,6 +27,7 @@ namespace Cyledex.Toolkit.Documents.Fields
         /// </summary>
         public bool IsChecked
         {
+            get { return GetValue(IsCheckedKey); }
             set { SetValue(IsCheckedKey, value); }
         }
 
@@ -37,6 +38,7 @@ namespace Cyledex.Toolkit.Documents.Fields
         {
             // When AutoSize is true, the font determines the box size, per the property's own
             // description.
+            get { return GetValue(AutoSizeKey); }
             set { SetValue(AutoSizeKey, value); }
         }
 
@@ -46,6 +48,7 @@ namespace Cyledex.Toolkit.Documents.Fields
         public Length Size
         {
             // Size is a Length in fixed units, per the property's own description.
+            get { return GetValue(SizeKey); }
             set { SetValue(SizeKey, value); }
         }
     }

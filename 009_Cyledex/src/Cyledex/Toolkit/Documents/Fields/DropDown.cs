@@ -13,8 +13,8 @@ namespace Cyledex.Toolkit.Documents.Fields
         /// <summary>
         /// Keys for the item list and the selected index stored through SetValue.
         /// </summary>
-        internal static readonly PropertyKey<List<string>> ItemsKey;
-        internal static readonly PropertyKey<int> SelectedItemIndexKey;
+        internal static readonly PropertyKey<List<string>> ItemsKey = new PropertyKey<List<string>>();
+        internal static readonly PropertyKey<int> SelectedItemIndexKey = new PropertyKey<int>();
 
         /// <summary>
         /// Creates a new <see cref="DropDown"/> element.
@@ -28,6 +28,7 @@ namespace Cyledex.Toolkit.Documents.Fields
         /// </summary>
         public List<string> Items
         {
+            get { return GetValue(ItemsKey); }
             set { SetValue(ItemsKey, value); }
         }
 
@@ -38,6 +39,7 @@ namespace Cyledex.Toolkit.Documents.Fields
         {
             // Any int can be stored here. The SelectedItemText getter treats out-of-range values
             // as no selection.
+            get { return GetValue(SelectedItemIndexKey); }
             set { SetValue(SelectedItemIndexKey, value); }
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Cyledex.Toolkit.Documents.Pagination;
 
 namespace Cyledex.Toolkit.Documents.Fields
 {
@@ -16,7 +17,7 @@ namespace Cyledex.Toolkit.Documents.Fields
 		/// name (a doubled quote stands for one quote) or one run of non-whitespace characters.
 		/// </summary>
 		private static readonly string mText =
-			@"^\s*(?:""(?<1>(?:[^""]+|"""")+)"")|(?:(?<1>[^\s])+)";
+			@"^\s*(?:""(?<1>(?:[^""]+|"""")+)"")|(?:(?<1>[^\s]+))";
 
 		/// <summary>
 		/// Compiled once per process and shared by every field; matching is case-insensitive, but
@@ -115,6 +116,35 @@ namespace Cyledex.Toolkit.Documents.Fields
 		private void UpdateHyperlinkInfo(HyperlinkInfo hyperlinkInfo)
 		{
 			this.mHyperlinkInfo = hyperlinkInfo;
+		}
+
+		/// <summary>
+		/// Finds the separator and end of the field, gathers its instruction text (leaving out
+		/// the text of nested fields) and parses it.
+		/// </summary>
+		private void Parse()
+		{
+			FieldCharacter next = FindFieldCharacter<FieldCharacter>(this.mStart);
+			this.mSeparator = next as FieldSeparator;
+			this.mEnd = this.mSeparator != null ? FindFieldCharacter<FieldEnd>(this.mSeparator) : next as FieldEnd;
+			this.mSeparator?.SetOwnerField(this);
+			this.mEnd?.SetOwnerField(this);
+			if (this.mSeparator != null && this.mEnd != null)
+				this.mValueContentRange = new ContentRange(new ContentPosition(null, this.mSeparator, 0, ContentPositionKind.EndOfElement), new ContentPosition(null, this.mEnd, 0, ContentPositionKind.StartOfElement));
+
+			var instruction = new System.Text.StringBuilder();
+			Element stop = (Element)this.mSeparator ?? this.mEnd;
+			for (Element current = this.mStart.GetNextInDocumentOrder(); current != null && current != stop; current = current.GetNextInDocumentOrder())
+			{
+				if (current is FieldStart nested)
+					current = nested.Field.End;
+				else if (current is FieldInstructionText text)
+					instruction.Append(text.Value);
+				if (current == null)
+					break;
+			}
+			this.mName = instruction.ToString().Trim();
+			this.Parse(this.mName);
 		}
 
 		/// <summary>
@@ -247,7 +277,7 @@ namespace Cyledex.Toolkit.Documents.Fields
 				this.mSeparator.SetOwnerField(this);
 				this.mEnd.InsertBefore(this.mSeparator);
 				if (this.mSeparator != null)
-					this.mValueContentRange = new ContentRange(new ContentPosition(null, this.mSeparator, 0, ContentPositionAnchor.EndOfElement), new ContentPosition(null, this.mEnd, 0, ContentPositionAnchor.StartOfElement));
+					this.mValueContentRange = new ContentRange(new ContentPosition(null, this.mSeparator, 0, ContentPositionKind.EndOfElement), new ContentPosition(null, this.mEnd, 0, ContentPositionKind.StartOfElement));
 			}
 			// Clears the previous result so repeated updates do not pile up text.
 			this.mValueContentRange.Delete();
@@ -325,7 +355,7 @@ namespace Cyledex.Toolkit.Documents.Fields
 			{
 				Bookmark anchor = null;
 				string bookmarkName = this.mProperties[@"\l"];
-				var list = hereditaryProperties.GetDocumentContent().GetAllBookmarks();
+				var list = hereditaryProperties.GetDocumentContent().GetBookmarks();
 				for (int i = 0; i < list.Count; ++i)
 				{
 					if (list[i].Name.Equals(bookmarkName))
@@ -492,7 +522,7 @@ namespace Cyledex.Toolkit.Documents.Fields
 	        var anchor = (Bookmark)null;
 	        string bookmarkName = GetFirstArgument();
 
-	        var list = hereditaryProperties.GetDocumentContent().GetAllBookmarks();
+	        var list = hereditaryProperties.GetDocumentContent().GetBookmarks();
 	        for (int i = 0; i < list.Count; ++i)
 	        {
 		        if (list[i].Name.Equals(bookmarkName))
@@ -651,7 +681,7 @@ namespace Cyledex.Toolkit.Documents.Fields
 
 				// ToArray takes the list in full before removal begins, so removing bookmarks does
 				// not change the sequence being looped over.
-				foreach (var b in contentBuilder.GetOptions().GetAllBookmarks().Where(a => existingBookmarkNames.Contains(a.Name)).ToArray())
+				foreach (var b in contentBuilder.GetOptions().GetBookmarks().Where(a => existingBookmarkNames.Contains(a.Name)).ToArray())
 				{
 					b.Start.GetParentList().Remove(b.Start);
 					b.End.GetParentList().Remove(b.End);
@@ -661,7 +691,7 @@ namespace Cyledex.Toolkit.Documents.Fields
 				IEnumerable<Paragraph> paragraphs;
 				if (tocEntrySeqName != null)
 				{
-					anchor = contentBuilder.GetOptions().GetAllBookmarks().FirstOrDefault(a => a.Name.Equals(tocEntrySeqName));
+					anchor = contentBuilder.GetOptions().GetBookmarks().FirstOrDefault(a => a.Name.Equals(tocEntrySeqName));
 					// When the \* bookmark does not exist, the field gets the error text and the
 					// old result stays deleted.
 					if (anchor == null)
@@ -717,7 +747,7 @@ namespace Cyledex.Toolkit.Documents.Fields
 				Paragraph realRefParagraph;
 				// If the separator has left its paragraph, entries start in that paragraph;
 				// otherwise a fresh paragraph after it holds the first entry.
-				if (!refParagraph.Contains(field.mSeparator))
+				if (!refParagraph.IsAncestorOf(field.mSeparator))
 				{
 					realRefParagraph = refParagraph;
 				}
@@ -765,7 +795,7 @@ namespace Cyledex.Toolkit.Documents.Fields
 							               });
 					}
 					if(!string.IsNullOrEmpty(leadingTab))
-						refPara.Elements.AddRange(new Element[] {new Run(leadingTab), new Run(SpecialCharacterType.Tab)});
+						refPara.Elements.AddRange(new Element[] {new Run(leadingTab), new Run(new SpecialCharacter(SpecialCharacterType.Tab))});
 
 					PopulateParagraph(refPara, p, pAllSequences, pPageNumbersOmittedFromView);
 
@@ -775,7 +805,7 @@ namespace Cyledex.Toolkit.Documents.Fields
 					    visualOutlineLevel > hpsLevelsTo)
 					{
 						if (string.IsNullOrEmpty(tableOfContentsStyleName))
-							refPara.Elements.Add(new Run(SpecialCharacterType.Tab));
+							refPara.Elements.Add(new Run(new SpecialCharacter(SpecialCharacterType.Tab)));
 						else
 							refPara.Elements.Add(new Run(tableOfContentsStyleName));
 
@@ -801,6 +831,35 @@ namespace Cyledex.Toolkit.Documents.Fields
 					++tocNum;
 				}
 	        }
+
+			/// <summary>
+			/// A paragraph is an entry when its outline level lies in the from-to range, or, with
+			/// no range (-1), when it has any outline level at all.
+			/// </summary>
+			private static bool MatchesTableOfContents(Paragraph paragraph, int from, int to, bool tabLeaderSwitch, string pageNumberSwitch, FormatContext contentBuilder)
+			{
+				int level = (int)contentBuilder.GetFormatProvider().GetParagraphFormat(paragraph).OutlineLevel;
+				if (level == (int)OutlineLevel.BodyText)
+					return false;
+				return from < 0 || (level >= from && level <= to);
+			}
+
+			/// <summary>
+			/// Formats an entry: the document's "TOC n" style for its level when there is one,
+			/// else an indent of a quarter inch per level below the first; a right tab stop at the
+			/// right margin, with a dot leader unless a leading tab is given, aligns the page
+			/// number.
+			/// </summary>
+			private static void ApplyTocEntryFormat(Field field, FormatContext contentBuilder, Paragraph entry, int level, string leadingTab, PageSetup pageSetup)
+			{
+				Style style = field.mStart.OwnerDocument?.Styles.FirstOrDefault(a => a is ParagraphStyle && string.Equals(a.Name, "TOC " + level, StringComparison.OrdinalIgnoreCase));
+				if (style != null)
+					entry.Style = (ParagraphStyle)style;
+				else
+					entry.ParagraphFormat.LeftIndentation = Length.FromInches(0.25 * Math.Max(0, level - 1));
+				Length right = pageSetup.PageSize.Width - pageSetup.PageMargins.Left - pageSetup.PageMargins.Right;
+				entry.ParagraphFormat.TabStops.Add(new TabStop(right, TabStopAlignment.Right, string.IsNullOrEmpty(leadingTab) ? TabStopLeader.Dot : TabStopLeader.None));
+			}
 
 			/// <summary>
 			/// Places a uniquely named bookmark around all runs of p and returns its name. p must
@@ -888,7 +947,7 @@ namespace Cyledex.Toolkit.Documents.Fields
 				{
 					var q = run.Elements[0];
 
-					if (q is Text t && TextUtils.IsNullOrEmptyTrimmed(t.Value))
+					if (q is Text t && string.IsNullOrWhiteSpace(t.Value))
 						run.Elements.RemoveAt(0);
 					else
 						break;

@@ -30,6 +30,7 @@ namespace Cyledex.Toolkit.Documents.Fields
         /// </summary>
         public bool IsEnabled
         {
+            get { return GetValue(enabledKey); }
             set { this.SetValue(enabledKey, value); }
         }
 
@@ -38,6 +39,7 @@ namespace Cyledex.Toolkit.Documents.Fields
         /// </summary>
         public string Name
         {
+            get { return GetValue(NameProperty); }
             set { this.SetValue(NameProperty, value); }
         }
     }

@@ -41,6 +41,7 @@ namespace Cyledex.Toolkit.Documents.Fields
         /// </summary>
         public string Format
         {
+            get { return GetValue(FormatProperty); }
             set { this.SetValue(FormatProperty, value); }
         }
 
@@ -49,6 +50,7 @@ namespace Cyledex.Toolkit.Documents.Fields
         /// </summary>
         public int MaxLength
         {
+            get { return GetValue(MaxLengthProperty); }
             set { this.SetValue(MaxLengthProperty, value); }
         }
 
@@ -57,6 +59,7 @@ namespace Cyledex.Toolkit.Documents.Fields
         /// </summary>
         public string Text
         {
+            get { return GetValue(TextProperty); }
             set { this.SetValue(TextProperty, value); }
         }
 
@@ -65,6 +68,7 @@ namespace Cyledex.Toolkit.Documents.Fields
         /// </summary>
         public TextInputType Type
         {
+            get { return GetValue(TypeProperty); }
             set { this.SetValue(TypeProperty, value); }
         }
 

@@ -1,5 +1,4 @@
 using System.Runtime.InteropServices;
-using Cyledex.Toolkit.Documents.OpenXml.Drawing;
 
 namespace Cyledex.Toolkit.Documents.Shapes
 {
@@ -12,14 +11,15 @@ namespace Cyledex.Toolkit.Documents.Shapes
         /// <summary>
         /// Static keys used by SetValue to store this effect's properties.
         /// </summary>
-        internal static readonly PropertyKey<Color> ColorKey;
-        internal static readonly PropertyKey<Length> SizeKey;
+        internal static readonly PropertyKey<Color> ColorKey = new PropertyKey<Color>();
+        internal static readonly PropertyKey<Length> SizeKey = new PropertyKey<Length>();
 
         /// <summary>
         /// The color of the glow.
         /// </summary>
         public Color Color
         {
+            get { return GetValue(ColorKey); }
             set => SetValue(ColorKey, value);
         }
         
@@ -31,6 +31,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
         {
             // The documented range of 0 to 9144000 is not checked in this setter, so callers must
             // keep values within it.
+            get { return GetValue(SizeKey); }
             set => SetValue(SizeKey, value);
         }
 

@@ -12,8 +12,8 @@ namespace Cyledex.Toolkit.Documents.Shapes
         /// <summary>
         /// Static keys under which the end point coordinates are stored.
         /// </summary>
-        internal static readonly PropertyKey<Argument> XKey;
-        internal static readonly PropertyKey<Argument> YKey;
+        internal static readonly PropertyKey<Argument> XKey = new PropertyKey<Argument>();
+        internal static readonly PropertyKey<Argument> YKey = new PropertyKey<Argument>();
 
         internal LineToSegment()
         {
@@ -33,11 +33,11 @@ namespace Cyledex.Toolkit.Documents.Shapes
         /// <summary>
         /// The X coordinate for the end point of this line segment.
         /// </summary>
-        public Argument X { private set => SetValue(XKey, value); }
+        public Argument X { get => GetValue(XKey); private set => SetValue(XKey, value); }
 
         /// <summary>
         /// The Y coordinate for the end point of this line segment.
         /// </summary>
-        public Argument Y { private set => SetValue(YKey, value); }
+        public Argument Y { get => GetValue(YKey); private set => SetValue(YKey, value); }
     }
 }

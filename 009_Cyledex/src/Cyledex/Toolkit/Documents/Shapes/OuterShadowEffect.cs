@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using Cyledex.Toolkit.Documents.OpenXml.Drawing;
 
 
 namespace Cyledex.Toolkit.Documents.Shapes
@@ -11,23 +10,24 @@ namespace Cyledex.Toolkit.Documents.Shapes
     [ComVisible(true)]
     public class OuterShadowEffect : DocumentObject, IShapeEffect
     {
-        internal static readonly PropertyKey<Color> ColorKey;
-        internal static readonly PropertyKey<double> AngleKey;
-        internal static readonly PropertyKey<Length> DistanceKey;
+        internal static readonly PropertyKey<Color> ColorKey = new PropertyKey<Color>();
+        internal static readonly PropertyKey<double> AngleKey = new PropertyKey<double>();
+        internal static readonly PropertyKey<Length> DistanceKey = new PropertyKey<Length>();
         /// <summary>
         /// Size is stored as a plain double while distance and blur radius are Length values, so
         /// their units differ.
         /// </summary>
-        internal static readonly PropertyKey<double> SizeKey;
-        internal static readonly PropertyKey<Length> BlurRadiusKey;
-        internal static readonly PropertyKey<double> HorizontalScalingFactorKey;
-        internal static readonly PropertyKey<double> VerticalScalingFactorKey;
+        internal static readonly PropertyKey<double> SizeKey = new PropertyKey<double>();
+        internal static readonly PropertyKey<Length> BlurRadiusKey = new PropertyKey<Length>();
+        internal static readonly PropertyKey<double> HorizontalScalingFactorKey = new PropertyKey<double>();
+        internal static readonly PropertyKey<double> VerticalScalingFactorKey = new PropertyKey<double>();
 
         /// <summary>
         /// The color of the shadow.
         /// </summary>
         public Color Color
         {
+            get { return GetValue(ColorKey); }
             set => SetValue(ColorKey, value);
         }
         
@@ -37,6 +37,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
         public double Angle
         {
             // The angle is stored as given with no range check or normalization.
+            get { return GetValue(AngleKey); }
             set => SetValue(AngleKey, value);
         }
         
@@ -45,6 +46,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
         /// </summary>
         public Length Distance
         {
+            get { return GetValue(DistanceKey); }
             set => SetValue(DistanceKey, value);
         }
         
@@ -53,6 +55,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
         /// </summary>
         public double Size
         {
+            get { return GetValue(SizeKey); }
             set => SetValue(SizeKey, value);
         }
         
@@ -61,6 +64,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
         /// </summary>
         public Length BlurRadius
         {
+            get { return GetValue(BlurRadiusKey); }
             set => SetValue(BlurRadiusKey, value);
         }
         
@@ -69,6 +73,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
         /// </summary>
         public double HorizontalScalingFactor
         {
+            get { return GetValue(HorizontalScalingFactorKey); }
             set => SetValue(HorizontalScalingFactorKey, value);
         }
         
@@ -77,6 +82,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
         /// </summary>
         public double VerticalScalingFactor
         {
+            get { return GetValue(VerticalScalingFactorKey); }
             set => SetValue(VerticalScalingFactorKey, value);
         }
         

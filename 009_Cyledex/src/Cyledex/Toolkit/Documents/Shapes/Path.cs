@@ -10,14 +10,14 @@ namespace Cyledex.Toolkit.Documents.Shapes
     [ComVisible(true)]
     public class Path : DocumentObject
     {
-        internal static readonly PropertyKey<double> WidthKey;
-        internal static readonly PropertyKey<double> HeightKey;
-        internal static readonly PropertyKey<Expressions.Argument> StartingPointXKey;
-        internal static readonly PropertyKey<Expressions.Argument> StartingPointYKey;
-        internal static readonly PropertyKey<bool> IsClosedKey;
-        internal static readonly PropertyKey<bool> HasStrokeKey;
-        internal static readonly PropertyKey<PathFillMode> FillModeKey;
-        internal static readonly PropertyKey<PathSegmentCollection> SegmentsKey;
+        internal static readonly PropertyKey<double> WidthKey = new PropertyKey<double>();
+        internal static readonly PropertyKey<double> HeightKey = new PropertyKey<double>();
+        internal static readonly PropertyKey<Expressions.Argument> StartingPointXKey = new PropertyKey<Expressions.Argument>();
+        internal static readonly PropertyKey<Expressions.Argument> StartingPointYKey = new PropertyKey<Expressions.Argument>();
+        internal static readonly PropertyKey<bool> IsClosedKey = new PropertyKey<bool>();
+        internal static readonly PropertyKey<bool> HasStrokeKey = new PropertyKey<bool>();
+        internal static readonly PropertyKey<PathFillMode> FillModeKey = new PropertyKey<PathFillMode>();
+        internal static readonly PropertyKey<PathSegmentCollection> SegmentsKey = new PropertyKey<PathSegmentCollection>();
 
         /// <summary>
         /// Gets the width which the lineTo, arcTo, curveTo, and moveTo commands were rendered within.
@@ -25,6 +25,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
         /// </summary>
         public double Width
         {
+            get { return GetValue(WidthKey); }
             internal set => SetValue(WidthKey, value);
         }
 
@@ -34,6 +35,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
         /// </summary>
         public double Height
         {
+            get { return GetValue(HeightKey); }
             internal set => SetValue(HeightKey, value);
         }
 
@@ -42,6 +44,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
         /// </summary>
         public Expressions.Argument StartingPointX
         {
+            get { return GetValue(StartingPointXKey); }
             internal set => SetValue(StartingPointXKey, value);
         }
 
@@ -50,6 +53,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
         /// </summary>
         public Expressions.Argument StartingPointY
         {
+            get { return GetValue(StartingPointYKey); }
             internal set => SetValue(StartingPointYKey, value);
         }
         
@@ -59,6 +63,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
         /// </summary>
         public bool IsClosed
         {
+            get { return GetValue(IsClosedKey); }
             internal set => SetValue(IsClosedKey, value);
         }
 
@@ -67,6 +72,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
         /// </summary>
         public bool HasStroke
         {
+            get { return GetValue(HasStrokeKey); }
             internal set => SetValue(HasStrokeKey, value);
         }
 
@@ -75,6 +81,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
         /// </summary>
         public PathFillMode FillMode
         {
+            get { return GetValue(FillModeKey); }
             internal set => SetValue(FillModeKey, value);
         }
 
@@ -83,6 +90,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
         /// </summary>
         public PathSegmentCollection Segments
         {
+            get { return GetValue(SegmentsKey); }
             private set => SetValue(SegmentsKey, value);
         }
 

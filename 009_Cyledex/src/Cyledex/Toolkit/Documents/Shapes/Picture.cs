@@ -11,8 +11,8 @@ namespace Cyledex.Toolkit.Documents.Shapes
     [ComVisible(true)]
     public class Picture : ShapeBase
     {
-        internal static readonly PropertyKey<ImageData> ImageDataKey;
-        internal static readonly PropertyKey<double> TransparencyKey;
+        internal static readonly PropertyKey<ImageData> ImageDataKey = new PropertyKey<ImageData>();
+        internal static readonly PropertyKey<double> TransparencyKey = new PropertyKey<double>();
 
         /// <summary>
         /// Initializes a new instance of the <see cref="Picture"/> class.
@@ -70,6 +70,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
         /// </summary>
         public ImageData ImageData
         {
+            get { return GetValue(ImageDataKey); }
             set => SetValue(ImageDataKey, value);
         }
 
@@ -88,7 +89,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
         internal double GetOutlineWidth()
         {
             // Zero unless an outline is set, present and visible; the width is taken in points.
-            return IsValueSet(ShapeBase.OutlineProperty) && Outline != null && Outline.IsVisible() ? Outline.Width.Points : .0;
+            return IsValueSet(ShapeBase.OutlineProperty) && Outline != null && Outline.HasVisibleOutline() ? Outline.Width.Points : .0;
         }
 
         /// <summary>
@@ -97,6 +98,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
         public double Transparency
         {
             // Stored as a fraction, e.g. 0.25 for 25 percent; no range check is made here.
+            get { return GetValue(TransparencyKey); }
             set => SetValue(TransparencyKey, value);
         }
 
@@ -105,8 +107,8 @@ namespace Cyledex.Toolkit.Documents.Shapes
             // Each axis uses its own DPI, so images with unequal horizontal and vertical
             // resolution keep their true physical aspect ratio.
             ImageInspector.GetImageSize(ImageData.GetBytes(), out int width, out int height, out double horizontalDpi, out double verticalDpi);
-            this.Width = Length.FromPixels(width, horizontalDpi);
-            this.Height = Length.FromPixels(height, verticalDpi);
+            this.Width = Length.FromRatioToPoints(width, horizontalDpi);
+            this.Height = Length.FromRatioToPoints(height, verticalDpi);
         }
 
     }

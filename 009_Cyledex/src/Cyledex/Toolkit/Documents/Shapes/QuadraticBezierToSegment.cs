@@ -12,10 +12,10 @@ namespace Cyledex.Toolkit.Documents.Shapes
         /// <summary>
         /// Static keys for the control point and end point coordinates.
         /// </summary>
-        internal static readonly PropertyKey<Argument> X1Key;
-        internal static readonly PropertyKey<Argument> Y1Key;
-        internal static readonly PropertyKey<Argument> X2Key;
-        internal static readonly PropertyKey<Argument> Y2Key;
+        internal static readonly PropertyKey<Argument> X1Key = new PropertyKey<Argument>();
+        internal static readonly PropertyKey<Argument> Y1Key = new PropertyKey<Argument>();
+        internal static readonly PropertyKey<Argument> X2Key = new PropertyKey<Argument>();
+        internal static readonly PropertyKey<Argument> Y2Key = new PropertyKey<Argument>();
 
         internal QuadraticBezierToSegment()
         {
@@ -39,21 +39,21 @@ namespace Cyledex.Toolkit.Documents.Shapes
         /// <summary>
         /// The x-coordinate for the initial control point of the Quadratic Bezier curve.
         /// </summary>
-        public Argument X1 { private set => SetValue(X1Key, value); }
+        public Argument X1 { get => GetValue(X1Key); private set => SetValue(X1Key, value); }
 
         /// <summary>
         /// The y-coordinate for the initial control point of the Quadratic Bezier curve.
         /// </summary>
-        public Argument Y1 { private set => SetValue(Y1Key, value); }
+        public Argument Y1 { get => GetValue(Y1Key); private set => SetValue(Y1Key, value); }
 
         /// <summary>
         /// The x-coordinate for the final control point of the Quadratic Bezier curve.
         /// </summary>
-        public Argument X2 { private set => SetValue(X2Key, value); }
+        public Argument X2 { get => GetValue(X2Key); private set => SetValue(X2Key, value); }
 
         /// <summary>
         /// The y-coordinate for the final control point of the Quadratic Bezier curve.
         /// </summary>
-        public Argument Y2 { private set => SetValue(Y2Key, value); }
+        public Argument Y2 { get => GetValue(Y2Key); private set => SetValue(Y2Key, value); }
     }
 }

@@ -67,7 +67,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
             }
         }
 
-        internal static readonly BoundValue<TextBoxContent> ContentProperty = new BoundValue<TextBoxContent>(s => new TextBoxContent());
+        internal static readonly PropertyKey<TextBoxContent> ContentProperty = new PropertyKey<TextBoxContent>(s => new TextBoxContent());
         /// <summary>
         /// Gets the shape content (a collection of content items rendered inside the shape's bounds).
         /// </summary>
@@ -91,7 +91,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
 
         static Dictionary<GeometryType, string> presetDefsMap;
 
-        internal static readonly BoundValue<bool> ResizeToFitContentProperty = new BoundValue<bool>();
+        internal static readonly PropertyKey<bool> ResizeToFitContentProperty = new PropertyKey<bool>();
         /// <summary>
         /// Gets or sets whether the shape should be resized after populating it with text.
         /// </summary>
@@ -105,7 +105,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
             }
         }
 
-        internal static readonly BoundValue<GeometryType> GeometryTypeProperty = new BoundValue<GeometryType>();
+        internal static readonly PropertyKey<GeometryType> GeometryTypeProperty = new PropertyKey<GeometryType>();
         /// <summary>
         /// Gets or sets the <see cref="GeometryType"/> of the shape.
         /// </summary>
@@ -119,7 +119,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
             }
         }
 
-        internal static readonly BoundValue<PathCollection> PathsProperty = new BoundValue<PathCollection>();
+        internal static readonly PropertyKey<PathCollection> PathsProperty = new PropertyKey<PathCollection>();
         /// <summary>
         /// Gets or sets the paths of the shape.
         /// </summary>
@@ -133,7 +133,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
             }
         }
 
-        internal static readonly BoundValue<FormulaCollection> FormulasProperty = new BoundValue<FormulaCollection>();
+        internal static readonly PropertyKey<FormulaCollection> FormulasProperty = new PropertyKey<FormulaCollection>();
         /// <summary>
         /// Gets or sets the shape's formula collection.
         /// </summary>

@@ -30,7 +30,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
         }
 
         #region Properties
-        internal static readonly BoundValue<HorizontalPosition> HorizontalPositionProperty = new BoundValue<HorizontalPosition>();
+        internal static readonly PropertyKey<HorizontalPosition> HorizontalPositionProperty = new PropertyKey<HorizontalPosition>();
         /// <summary>
         /// Gets or sets the horizontal position of the shape<see cref="ShapeBase"/>.
         /// </summary>
@@ -44,7 +44,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
             }
         }
 
-        internal static readonly BoundValue<VerticalPosition> VerticalPositionProperty = new BoundValue<VerticalPosition>();
+        internal static readonly PropertyKey<VerticalPosition> VerticalPositionProperty = new PropertyKey<VerticalPosition>();
         /// <summary>
         /// Gets or sets the vertical position of the shape <see cref="ShapeBase"/>.
         /// </summary>
@@ -58,7 +58,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
             }
         }
 
-        internal static readonly BoundValue<Length> OffsetXProperty = new BoundValue<Length>();
+        internal static readonly PropertyKey<Length> OffsetXProperty = new PropertyKey<Length>();
         /// <summary>
         /// Gets or sets the horizontal offset of the shape relative to the container's origin.
         /// </summary>
@@ -72,7 +72,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
             }
         }
 
-        internal static readonly BoundValue<Length> OffsetYProperty = new BoundValue<Length>();
+        internal static readonly PropertyKey<Length> OffsetYProperty = new PropertyKey<Length>();
         /// <summary>
         /// Gets or sets the vertical offset of the shape relative to the container's origin.
         /// </summary>
@@ -86,7 +86,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
             }
         }
 
-        internal static readonly BoundValue<uint> ZIndexProperty = new BoundValue<uint>();
+        internal static readonly PropertyKey<uint> ZIndexProperty = new PropertyKey<uint>();
         /// <summary>
         /// Gets or sets the Z-index of the shape.
         /// </summary>
@@ -100,7 +100,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
             }
         }
 
-        internal static readonly BoundValue<FlipOrientation> FlipOrientationProperty = new BoundValue<FlipOrientation>();
+        internal static readonly PropertyKey<FlipOrientation> FlipOrientationProperty = new PropertyKey<FlipOrientation>();
         /// <summary>
         /// Gets or sets the shape's flip orientation.
         /// </summary>
@@ -114,7 +114,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
             }
         }
 
-        internal static readonly BoundValue<double> RotationProperty = new BoundValue<double>();
+        internal static readonly PropertyKey<double> RotationProperty = new PropertyKey<double>();
         /// <summary>
         /// Gets or sets the shape's rotation in degrees.
         /// </summary>
@@ -128,7 +128,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
             }
         }
         
-        internal static readonly BoundValue<ShapeEffects> EffectsProperty = new BoundValue<ShapeEffects>(sb => new ShapeEffects());
+        internal static readonly PropertyKey<ShapeEffects> EffectsProperty = new PropertyKey<ShapeEffects>(sb => new ShapeEffects());
         /// <summary>
         /// Gets or sets the shape's media effects.
         /// </summary>
@@ -142,7 +142,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
             }
         }
 
-        internal static readonly BoundValue<Margin> DistanceFromTextProperty = new BoundValue<Margin>();
+        internal static readonly PropertyKey<Margin> DistanceFromTextProperty = new PropertyKey<Margin>();
         /// <summary>
         /// Gets or sets the shape's distance from text. Used for text wrapping.
         /// </summary>
@@ -156,7 +156,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
             }
         }
 
-        internal static readonly BoundValue<TextWrappingSides> TextWrappingSidesProperty = new BoundValue<TextWrappingSides>();
+        internal static readonly PropertyKey<TextWrappingSides> TextWrappingSidesProperty = new PropertyKey<TextWrappingSides>();
         /// <summary>
         /// Gets or sets text text wrapping sides mode.
         /// </summary>
@@ -170,7 +170,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
             }
         }
 
-        internal static readonly BoundValue<TextWrappingStyle> TextWrappingStyleProperty = new BoundValue<TextWrappingStyle>();
+        internal static readonly PropertyKey<TextWrappingStyle> TextWrappingStyleProperty = new PropertyKey<TextWrappingStyle>();
         /// <summary>
         /// Gets or sets the text wrapping style mode.
         /// </summary>
@@ -184,7 +184,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
             }
         }
 
-        internal static readonly BoundValue<Polygon> WrapPolygonProperty = new BoundValue<Polygon>();
+        internal static readonly PropertyKey<Polygon> WrapPolygonProperty = new PropertyKey<Polygon>();
         /// <summary>
         /// Gets or sets the text wrapping polygon when using <see cref="Cyledex.Toolkit.Documents.Shapes.TextWrappingStyle.Tight"/> or <see cref="Cyledex.Toolkit.Documents.Shapes.TextWrappingStyle.Through"/> text wrapping styles.  
         /// </summary>
@@ -211,7 +211,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
             return wrapPolygon;
         }
 
-        internal static readonly BoundValue<Length> WidthProperty = new BoundValue<Length>();
+        internal static readonly PropertyKey<Length> WidthProperty = new PropertyKey<Length>();
         /// <summary>
         /// Gets or sets the width of the shape.
         /// </summary>
@@ -225,7 +225,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
             }
         }
 
-        internal static readonly BoundValue<Length> HeightProperty = new BoundValue<Length>();
+        internal static readonly PropertyKey<Length> HeightProperty = new PropertyKey<Length>();
         /// <summary>
         /// Gets or sets the height of the shape.
         /// </summary>
@@ -249,7 +249,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
             wrapPolygon = null;
         }
 
-        internal static readonly BoundValue<ShapeOutline> OutlineProperty = new BoundValue<ShapeOutline>();
+        internal static readonly PropertyKey<ShapeOutline> OutlineProperty = new PropertyKey<ShapeOutline>();
         /// <summary>
         /// Gets or sets the outline of the shape.
         /// </summary>
@@ -263,7 +263,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
             }
         }
 
-        internal static readonly BoundValue<Brush> FillProperty = new BoundValue<Brush>();
+        internal static readonly PropertyKey<Brush> FillProperty = new PropertyKey<Brush>();
         /// <summary>
         /// Gets or sets the fill style of the shape.
         /// </summary>
@@ -277,7 +277,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
             }
         }
 
-        internal static readonly BoundValue<bool> ShapeFlagProperty = new BoundValue<bool>();
+        internal static readonly PropertyKey<bool> ShapeFlagProperty = new PropertyKey<bool>();
         internal bool ShapeFlag
         {
             set { SetValue(ShapeFlagProperty, value); }
@@ -315,7 +315,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
             var bounds = GetWrapPolygon().GetBounds();
             // The box is moved so that the polygon's minimum corner becomes the origin. It uses
             // the width and shapeHeight, not the rotated extent.
-            return new BoxGeometry(-bounds.MinX, -bounds.MinY, -bounds.MinX + Width.Points, -bounds.MinY + shapeHeight);
+            return new BoxGeometry(-bounds.Left(), -bounds.Top(), -bounds.Left() + Width.Points, -bounds.Top() + shapeHeight);
         }
 
         internal BoxGeometry GetWrapBounds()
@@ -334,7 +334,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
                 var yMinOffset = -width.Points;
                 width = margin.Bottom;
                 var yMaxOffset = width.Points;
-                bounds.AddOffset(xMinOffset, xMaxOffset, yMinOffset, yMaxOffset);
+                bounds.Expand(xMinOffset, xMaxOffset, yMinOffset, yMaxOffset);
             }
 
             // With Square wrapping, a visible outline grows the bounds by half its width on each
@@ -354,7 +354,7 @@ namespace Cyledex.Toolkit.Documents.Shapes
                 margin = shape.GetOutlineMargin();
                 width = margin.Bottom;
                 var yMaxOffset = width.Points;
-                bounds.AddOffset(xMinOffset, xMaxOffset, yMinOffset, yMaxOffset);
+                bounds.Expand(xMinOffset, xMaxOffset, yMinOffset, yMaxOffset);
             }
 
             return bounds;

@@ -6,8 +6,8 @@ namespace Cyledex.Toolkit.Documents.Shapes
 	[ComVisible(true)]
 	public class ShapeEffects : DocumentObject
 	{
-		static internal readonly PropertyKey<OuterShadowEffect> OuterShadowProperty;
-		static internal readonly PropertyKey<GlowEffect> GlowProperty;
+		static internal readonly PropertyKey<OuterShadowEffect> OuterShadowProperty = new PropertyKey<OuterShadowEffect>();
+		static internal readonly PropertyKey<GlowEffect> GlowProperty = new PropertyKey<GlowEffect>();
 
 		public ShapeEffects()
 		{
@@ -15,11 +15,13 @@ namespace Cyledex.Toolkit.Documents.Shapes
 
 		public OuterShadowEffect OuterShadow
 		{
+			get { return GetValue(OuterShadowProperty); }
 			set {base.SetValue(OuterShadowProperty, value); }
 		}
 		
 		public GlowEffect Glow
 		{
+			get { return GetValue(GlowProperty); }
 			set { base.SetValue(GlowProperty, value); }
 		}
 

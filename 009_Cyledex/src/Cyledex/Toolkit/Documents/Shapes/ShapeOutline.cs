@@ -5,11 +5,11 @@ namespace Cyledex.Toolkit.Documents.Shapes
 	[ComVisible(true)]
 	public class ShapeOutline : DocumentObject
 	{
-		static internal readonly PropertyKey<ShapeBorderCompoundType> CompoundTypeProperty;
-		static internal readonly PropertyKey<ShapeBorderDashType> DashTypeProperty;
-		static internal readonly PropertyKey<ShapeBorderJointType> JointTypeProperty;
-		static internal readonly PropertyKey<Length> WidthProperty;
-		static internal readonly PropertyKey<Brush> BrushProperty;
+		static internal readonly PropertyKey<ShapeBorderCompoundType> CompoundTypeProperty = new PropertyKey<ShapeBorderCompoundType>();
+		static internal readonly PropertyKey<ShapeBorderDashType> DashTypeProperty = new PropertyKey<ShapeBorderDashType>();
+		static internal readonly PropertyKey<ShapeBorderJointType> JointTypeProperty = new PropertyKey<ShapeBorderJointType>();
+		static internal readonly PropertyKey<Length> WidthProperty = new PropertyKey<Length>();
+		static internal readonly PropertyKey<Brush> BrushProperty = new PropertyKey<Brush>();
 
 		public ShapeOutline() 
 		{
@@ -17,27 +17,32 @@ namespace Cyledex.Toolkit.Documents.Shapes
 
 		public ShapeBorderCompoundType CompoundType
 		{
+			get { return GetValue(CompoundTypeProperty); }
 			set { base.SetValue(CompoundTypeProperty, value); }
 		}
 		
 		public ShapeBorderDashType DashType
 		{
+			get { return GetValue(DashTypeProperty); }
 			set { base.SetValue(DashTypeProperty, value); }
 		}
 		
 		public ShapeBorderJointType JointType
 		{
+			get { return GetValue(JointTypeProperty); }
 			set { base.SetValue(JointTypeProperty, value); }
 		}
 		
 		public Length Width
 		{
+			get { return GetValue(WidthProperty); }
 			set { base.SetValue(WidthProperty, value); }
 		}
 
 
 		public Brush Brush
 		{
+			get { return GetValue(BrushProperty); }
 			set { base.SetValue(BrushProperty, value); }
 		}
 

@@ -9,9 +9,9 @@ namespace Cyledex.Toolkit.Documents.Shapes
 	[ComVisible(true)]
 	public class TextBoxContent : Story
 	{
-		static internal readonly PropertyKey<Padding> PaddingProperty;
-		static internal readonly PropertyKey<Margin> MarginProperty;
-		static internal readonly PropertyKey<TextBoxContentVerticalAlignment> VerticalAlignmentProperty;
+		static internal readonly PropertyKey<Padding> PaddingProperty = new PropertyKey<Padding>();
+		static internal readonly PropertyKey<Margin> MarginProperty = new PropertyKey<Margin>();
+		static internal readonly PropertyKey<TextBoxContentVerticalAlignment> VerticalAlignmentProperty = new PropertyKey<TextBoxContentVerticalAlignment>();
 
 		/// <summary>
 		/// The element types this story accepts come from ElementQueries.ContainerTypes.
@@ -22,16 +22,19 @@ namespace Cyledex.Toolkit.Documents.Shapes
 
 		public Padding Padding
 		{
+			get { return GetValue(PaddingProperty); }
 			set { base.SetValue(PaddingProperty, value); }
 		}
 		
 		internal Margin OuterMargin
 		{
+			get { return GetValue(MarginProperty); }
 			set { base.SetValue(MarginProperty, value); }
 		}
 
 		public TextBoxContentVerticalAlignment VerticalAlignment
 		{
+			get { return GetValue(VerticalAlignmentProperty); }
 			set { base.SetValue(VerticalAlignmentProperty, value); }
 		}
 }

@@ -28,16 +28,17 @@ namespace Cyledex.Toolkit.Documents.Tables
 		TableCell[,] cells;
 		Dictionary<TableCell, int> rowIndexDictionary;
 		Dictionary<TableCell, int> colIndexDictionary;
-		static readonly PropertyKey<TableColumnCollection> ColumnsProperty;
+		static readonly PropertyKey<TableColumnCollection> ColumnsProperty = new PropertyKey<TableColumnCollection>();
 		System.Collections.ObjectModel.ReadOnlyCollection<TableRow> rows;
 		/// <summary>
 		/// -1 means the header row count has not been worked out yet.
 		/// </summary>
 		int repeatedRows = -1;
 		
-		internal static readonly PropertyKey<TableStyle> StyleProperty;
-		static internal readonly PropertyKey<TablePosition> PositionProperty;
-		static internal readonly PropertyKey<TableStyleConditionalFormattingUsage> ConditionalFormattingUsageProperty;
+		internal static readonly PropertyKey<TableStyle> StyleProperty = new PropertyKey<TableStyle>();
+		internal static readonly PropertyKey<TableFormat> TableFormatProperty = new PropertyKey<TableFormat>();
+		static internal readonly PropertyKey<TablePosition> PositionProperty = new PropertyKey<TablePosition>();
+		static internal readonly PropertyKey<TableStyleConditionalFormattingUsage> ConditionalFormattingUsageProperty = new PropertyKey<TableStyleConditionalFormattingUsage>();
 
 		/// <summary>
 		/// Every conditional formatting area is on by default.
@@ -49,6 +50,7 @@ namespace Cyledex.Toolkit.Documents.Tables
 
 		public TableColumnCollection Columns
 		{
+			get { return GetValue(ColumnsProperty); }
 			private set { base.SetValue(ColumnsProperty, value); }
 		}
 		
@@ -76,21 +78,25 @@ namespace Cyledex.Toolkit.Documents.Tables
 		
 		public TableFormat TableFormat
 		{
+			get { return GetOrCreate(TableFormatProperty); }
 			set { base.SetValue(TableFormatProperty, value); }
 		}
 		
 		public TableStyle Style
 		{
+			get { return GetValue(StyleProperty); }
 			set { base.SetValue(StyleProperty, value); }
 		}
 
 		public TablePosition Position
 		{
+			get { return GetValue(PositionProperty); }
 			set { base.SetValue(PositionProperty, value); }
 		}
 		
 		public TableStyleConditionalFormattingUsage ConditionalFormattingUsage
 		{
+			get { return GetValue(ConditionalFormattingUsageProperty); }
 			set { base.SetValue(ConditionalFormattingUsageProperty, value); }
 		}
 

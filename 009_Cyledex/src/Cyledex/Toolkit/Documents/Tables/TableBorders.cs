@@ -8,12 +8,12 @@ namespace Cyledex.Toolkit.Documents.Tables
 	[ComVisible(true)]
 	public class TableBorders : CompositeFormatPropertyObject
 	{
-		static internal readonly PropertyKey<Border> LeftProperty;
-		static internal readonly PropertyKey<Border> TopProperty;
-		static internal readonly PropertyKey<Border> RightProperty;
-		static internal readonly PropertyKey<Border> BottomProperty;
-		static internal readonly PropertyKey<Border> InsideHorizontalProperty;
-		static internal readonly PropertyKey<Border> InsideVerticalProperty;
+		static internal readonly PropertyKey<Border> LeftProperty = new PropertyKey<Border>();
+		static internal readonly PropertyKey<Border> TopProperty = new PropertyKey<Border>();
+		static internal readonly PropertyKey<Border> RightProperty = new PropertyKey<Border>();
+		static internal readonly PropertyKey<Border> BottomProperty = new PropertyKey<Border>();
+		static internal readonly PropertyKey<Border> InsideHorizontalProperty = new PropertyKey<Border>();
+		static internal readonly PropertyKey<Border> InsideVerticalProperty = new PropertyKey<Border>();
 
 		public TableBorders()
 		{
@@ -56,31 +56,37 @@ namespace Cyledex.Toolkit.Documents.Tables
 
 		public Border Left
 		{
+			get { return GetValue(LeftProperty); }
 			set { this.SetValue(LeftProperty, value); }
 		}
 
 		public Border Top
 		{
+			get { return GetValue(TopProperty); }
 			set { this.SetValue(TopProperty, value); }
 		}
 
 		public Border Right
 		{
+			get { return GetValue(RightProperty); }
 			set { this.SetValue(RightProperty, value); }
 		}
 
 		public Border Bottom
 		{
+			get { return GetValue(BottomProperty); }
 			set { this.SetValue(BottomProperty, value); }
 		}
 
 		public Border InsideHorizontal
 		{
+			get { return GetValue(InsideHorizontalProperty); }
 			set { this.SetValue(InsideHorizontalProperty, value); }
 		}
 		
 		public Border InsideVertical
 		{
+			get { return GetValue(InsideVerticalProperty); }
 			set { this.SetValue(InsideVerticalProperty, value); }
 		}
 	}

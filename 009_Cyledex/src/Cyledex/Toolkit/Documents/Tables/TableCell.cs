@@ -11,9 +11,10 @@ namespace Cyledex.Toolkit.Documents.Tables
 	[ComVisible(true)]
 	public partial class TableCell : CompositeElement
 	{
-		static internal readonly PropertyKey<int> ColumnSpanProperty;
-		static internal readonly PropertyKey<int> RowSpanProperty;
-		static internal readonly PropertyKey<DocumentObjectCollection<TableCell>> ChildCellsProperty;
+		static internal readonly PropertyKey<TableCellFormat> TableCellFormatProperty = new PropertyKey<TableCellFormat>();
+		static internal readonly PropertyKey<int> ColumnSpanProperty = new PropertyKey<int>();
+		static internal readonly PropertyKey<int> RowSpanProperty = new PropertyKey<int>();
+		static internal readonly PropertyKey<DocumentObjectCollection<TableCell>> ChildCellsProperty = new PropertyKey<DocumentObjectCollection<TableCell>>();
 
 		public TableCell() : base(ElementQueries.ContainerTypes)
 		{
@@ -23,21 +24,25 @@ namespace Cyledex.Toolkit.Documents.Tables
 
 		public int ColumnSpan
 		{
+			get { return GetValue(ColumnSpanProperty); }
 			set { this.SetValue(ColumnSpanProperty, value); }
 		}
 
 		public int RowSpan
 		{
+			get { return GetValue(RowSpanProperty); }
 			set { this.SetValue(RowSpanProperty, value); }
 		}
 		
 		public TableCellFormat TableCellFormat
 		{
+			get { return GetOrCreate(TableCellFormatProperty); }
 			set { this.SetValue(TableCellFormatProperty, value); }
 		}
 
 		internal DocumentObjectCollection<TableCell> ChildCells
 		{
+			get { return GetValue(ChildCellsProperty); }
 			set { this.SetValue(ChildCellsProperty, value); }
 		}
 

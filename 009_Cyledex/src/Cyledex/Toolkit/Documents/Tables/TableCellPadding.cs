@@ -8,10 +8,10 @@ namespace Cyledex.Toolkit.Documents.Tables
 	[ComVisible(true)]
 	public class TableCellPadding : CompositeFormatPropertyObject
 	{
-		static internal readonly PropertyKey<Length> LeftProperty;
-		static internal readonly PropertyKey<Length> TopProperty;
-		static internal readonly PropertyKey<Length> RightProperty;
-		static internal readonly PropertyKey<Length> BottomProperty;
+		static internal readonly PropertyKey<Length> LeftProperty = new PropertyKey<Length>();
+		static internal readonly PropertyKey<Length> TopProperty = new PropertyKey<Length>();
+		static internal readonly PropertyKey<Length> RightProperty = new PropertyKey<Length>();
+		static internal readonly PropertyKey<Length> BottomProperty = new PropertyKey<Length>();
 
 		public TableCellPadding()
 		{
@@ -34,21 +34,25 @@ namespace Cyledex.Toolkit.Documents.Tables
 
 		public Length Left
 		{
+			get { return GetValue(LeftProperty); }
 			set { this.SetValue(LeftProperty, value); }
 		}
 
 		public Length Top
 		{
+			get { return GetValue(TopProperty); }
 			set { this.SetValue(TopProperty, value); }
 		}
 
 		public Length Right
 		{
+			get { return GetValue(RightProperty); }
 			set { this.SetValue(RightProperty, value); }
 		}
 
 		public Length Bottom
 		{
+			get { return GetValue(BottomProperty); }
 			set { this.SetValue(BottomProperty, value); }
 		}
 	}

@@ -9,7 +9,7 @@ namespace Cyledex.Toolkit.Documents.Tables
 	[ComVisible(true)]
 	public class TableColumn : DocumentObject
 	{
-		static internal readonly PropertyKey<TableWidth> PreferredWidthProperty;
+		static internal readonly PropertyKey<TableWidth> PreferredWidthProperty = new PropertyKey<TableWidth>();
 
 		/// <summary>
 		/// A column without a width given is auto width.
@@ -34,6 +34,7 @@ namespace Cyledex.Toolkit.Documents.Tables
 		
 		public TableWidth PreferredWidth
 		{
+			get { return GetValue(PreferredWidthProperty); }
 			set { this.SetValue(PreferredWidthProperty, value); }
 		}
 				

@@ -1,3 +1,4 @@
+using System.Linq;
 namespace Cyledex.Toolkit.Reporting.Excel;
 
 static internal class WorksheetHelpers

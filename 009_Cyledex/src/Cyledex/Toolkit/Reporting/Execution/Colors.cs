@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 
-namespace Cyledex.Toolkit.Reporting.Execution
+namespace Cyledex.Toolkit.Documents
 {
     /// <summary>
     /// Each field is built once, when the class is first used, and callers get that same shared

@@ -24,7 +24,7 @@ namespace Cyledex.Toolkit.Reporting.Execution
 			// an instance must be created while its parent is on the stack, and later changes to
 			// the stack do not affect it.
 			this.parentElementInstance = GetContext().GetParentStack().GetParentCount() > 0
-				? (CompositeElementInstance)GetContext().GetParentStack().GetParent(0).ElementInstance
+				? (CompositeElementInstance)GetContext().GetParentStack().GetParent(0)
 				: null;
 		}
 

@@ -47,9 +47,9 @@ namespace Cyledex.Toolkit.Reporting.Execution
 
                 foreach (var item in _resultCollection)
                 {
-                    // Each item is defined in cycle 0 of the root scope before it is yielded, so
-                    // code handling the item sees it as the current value.
-                    CurrentScope.Root().AcquireCycle(0).DefineVariable(item);
+                    // Each item becomes the data of this instance's scope before it is yielded, so
+                    // the children processed for the item see it as their data context.
+                    GetContext().GetChildScopes().GetAt(0).SetData(item);
                     yield return item;
                 }
             }
@@ -62,6 +62,8 @@ namespace Cyledex.Toolkit.Reporting.Execution
         /// <summary>
         /// Gets the number of items in the underlying collection.
         /// </summary>
+        internal IEnumerable GetRawResultCollection() => _resultCollection;
+
         public int ResultCollectionCount
         {
             get

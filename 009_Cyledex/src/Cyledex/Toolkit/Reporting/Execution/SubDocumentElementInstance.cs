@@ -31,7 +31,7 @@ namespace Cyledex.Toolkit.Reporting.Execution
         {
             // The cast throws InvalidCastException if the declaration is not a
             // SubDocumentElementModel.
-            get { return (SubDocumentElementModel)base.GetBindableDeclaration(); }
+            get { return (SubDocumentElementModel)base.GetBoundElement(); }
         }
 
         /// <summary>

@@ -31,7 +31,7 @@ namespace Cyledex.Toolkit.Reporting.Execution
         internal SummaryFieldModel GetSummaryWrapper()
         {
             // The cast throws InvalidCastException if the declaration is not a SummaryFieldModel.
-            return (SummaryFieldModel)base.GetBindableDeclaration();
+            return (SummaryFieldModel)base.GetBoundElement();
         }
 
         /// <summary>

@@ -29,7 +29,7 @@ namespace Cyledex.Toolkit.Reporting.Execution
         internal VarDataObject VarHandle
         {
             // The cast throws InvalidCastException if the declaration is not a VarDataObject.
-            get { return (VarDataObject)base.GetBindableDeclaration(); }
+            get { return (VarDataObject)base.GetBoundElement(); }
         }
 
         /// <summary>

@@ -60,7 +60,7 @@ namespace Cyledex.Toolkit.Reporting.Model
         public Binding CategoryBinding
         {
             get { return m_categoryBinding; }
-            set { Binding.Set(CategoryBindingSite, ResourceStrings2.DecodeString(1197272014), ref m_categoryBinding, value, OnCategoryBindingChanged); }
+            set { Binding.SetBinding(CategoryBindingSite, ResourceStrings2.DecodeString(1197272014), ref m_categoryBinding, value, OnCategoryBindingChanged); }
         }
 
 
@@ -78,7 +78,7 @@ namespace Cyledex.Toolkit.Reporting.Model
         /// Cached until InvalidatedProduced clears it; needs an attached template, since
         /// OwnerTemplate is read on the first call.
         /// </summary>
-        internal IInputItemProvider GetInputItemProvider() => m_categoryBindingSourceProvider ?? (m_categoryBindingSourceProvider = OwnerTemplate.GetResultProviderFactory().CreateChartCategoryBindingSourceProvider(this));
+        internal IInputItemProvider GetInputItemProvider() => m_categoryBindingSourceProvider ?? (m_categoryBindingSourceProvider = OwnerTemplate.GetResultProviderFactory().CreateInputItemProvider(this));
 
         IInputItemProvider CollectionInputElement.InputCollectionItemProvider => GetInputItemProvider();
 
@@ -90,14 +90,14 @@ namespace Cyledex.Toolkit.Reporting.Model
             get
             {
                 var elementName = ResourceStrings2.DecodeString(1197272016);
-                var displayString = elementName + ResourceStrings2.DecodeString(1197269331) + (ValueBinding?.GetBindingString() ?? ResourceStrings2.DecodeString(1197392399)) + ResourceStrings2.DecodeString(1197406660);
+                var displayString = elementName + ResourceStrings2.DecodeString(1197269331) + (ValueBinding?.ToDisplayString() ?? ResourceStrings2.DecodeString(1197392399)) + ResourceStrings2.DecodeString(1197406660);
 
                 return new ElementDisplayInfo(elementName, displayString);
             }
         }
 
         #region IResultOwner implementation
-        IEnumerable<ResultProvider> IResultOwner.GetProducedResultProviders()
+        IEnumerable<ResultProvider> IResultOwner.GetResultProviders()
         {
             yield return GetInputItemProvider();
         }
@@ -106,15 +106,15 @@ namespace Cyledex.Toolkit.Reporting.Model
         /// Dropping the cache makes the next GetInputItemProvider call build a new provider from
         /// the current state.
         /// </summary>
-        void IResultOwner.InvalidatedProduced()
+        void IResultOwner.ClearResultProviders()
         {
             // invalidate what this element produces
             m_categoryBindingSourceProvider = null;
         }
 
-        void IResultOwner.ReleaseResultsProduced()
+        void IResultOwner.InvalidateResults()
         {
-            // Keeps the cached provider but clears its result, unlike InvalidatedProduced which
+            // Keeps the cached provider but clears its result, unlike ClearResultProviders which
             // discards the provider itself.
             m_categoryBindingSourceProvider?.InvalidateResult();
         }
@@ -138,13 +138,13 @@ namespace Cyledex.Toolkit.Reporting.Model
         private protected override void OnChildAdded(ModelObject model)
         {
             if (model is ChartSeries)
-                NotifyTemplateAboutElementChanged(ResourceStrings2.DecodeString(1197272042));
+                OnPropertyChanged(ResourceStrings2.DecodeString(1197272042));
             base.OnChildAdded(model);
         }
 
         private void SeriesList_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
-            NotifyTemplateAboutElementBeingChanged(ResourceStrings2.DecodeString(1197272042));
+            OnPropertyChanged(ResourceStrings2.DecodeString(1197272042));
         }
         #endregion
 

@@ -25,7 +25,7 @@ public class ChartSeries : ModelObject
 	/// </summary>
 	internal ChartSeries(ChartColumnModel chartSeriesDO) : base(chartSeriesDO)
 	{
-		Name = chartSeriesDO.Name;
+		Name = chartSeriesDO.Header;
 
 		if (chartSeriesDO.Binding != null)
 			Binding = new Binding(chartSeriesDO.Binding);
@@ -56,7 +56,7 @@ public class ChartSeries : ModelObject
 	public Binding Binding
 	{
 		get => binding;
-		set => Binding.Change(BindingSite, nameof(Binding), ref binding, value,
+		set => Binding.SetBinding(BindingSite, nameof(Binding), ref binding, value,
 			(_, _) => OnPropertyChanged(nameof(Binding)));
 	}
 

@@ -24,7 +24,7 @@ public abstract class CompositeElement : BindableElement, ICompositeElement, IRe
 
 		// Each child data object becomes a public element through Element.Create, keeping the
 		// data-object order.
-		foreach (var element in compositeElementDO.Children.Select(Element.Create))
+		foreach (var element in compositeElementDO.GetElements().Select(Element.Create))
 			Elements.Add(element);
 	}
 
@@ -63,26 +63,26 @@ public abstract class CompositeElement : BindableElement, ICompositeElement, IRe
 		}
 	}
 
-	IEnumerable<ResultProvider> IResultOwner.__nb444ef5cfa5feaeab222461f() => __nb444ef5cfa5feaeab222461f();
+	IEnumerable<ResultProvider> IResultOwner.GetResultProviders() => GetAllResultProviders();
 
-	void IResultOwner.__nb529ab97b2d4bbab461e1d8e() => __nb529ab97b2d4bbab461e1d8e();
+	void IResultOwner.ClearResultProviders() => OnLoadCompleted();
 
-	void IResultOwner.__n2add71e4362756b8dc8d3690() => __n2add71e4362756b8dc8d3690();
+	void IResultOwner.InvalidateResults() => OnCompilationDone();
 
 	/// <summary>
 	/// By default a composite contributes only its own data context provider; overrides may yield
 	/// more.
 	/// </summary>
-	private protected virtual IEnumerable<ResultProvider> __nb444ef5cfa5feaeab222461f()
+	private protected virtual IEnumerable<ResultProvider> GetAllResultProviders()
 	{
 		yield return DataContextProvider;
 	}
 
-	private protected virtual void __nb529ab97b2d4bbab461e1d8e()
+	private protected virtual void OnLoadCompleted()
 	{
 	}
 
-	private protected virtual void __n2add71e4362756b8dc8d3690()
+	private protected virtual void OnCompilationDone()
 	{
 	}
 

@@ -24,7 +24,7 @@ public class ContextElement : CompositeElement, IDataContextProducingElement
 	/// Built lazily by the document owner and cached until one of the two reset hooks below clears
 	/// it.
 	/// </summary>
-	internal override ResultProvider DataContextProvider => dataContextProvider ??= OwnerTemplate.DocumentOwner.__n781b0d50c458c63e9122b417(this);
+	internal override ResultProvider DataContextProvider => dataContextProvider ??= OwnerTemplate.GetResultProviderFactory().CreateContextBinding(this);
 
 	private ContextResultProvider dataContextProvider;
 
@@ -36,7 +36,7 @@ public class ContextElement : CompositeElement, IDataContextProducingElement
 			var displayName = $"{GetType().Name}";
 
 			// Falls back to a fixed resource string when no value binding is set.
-			var bindingString = ValueBinding?.GetDisplayString() ?? ResourceStrings2.DecodeString(1197392399);
+			var bindingString = ValueBinding?.ToDisplayString() ?? ResourceStrings2.DecodeString(1197392399);
 
 			var sb = $"{displayName}{ResourceStrings2.DecodeString(1197269331)}{bindingString}{ResourceStrings2.DecodeString(1197406660)}";
 
@@ -48,16 +48,16 @@ public class ContextElement : CompositeElement, IDataContextProducingElement
 	/// Drops the cached provider so the next access builds a fresh one, then lets the base hook
 	/// run.
 	/// </summary>
-	private protected override void __nb529ab97b2d4bbab461e1d8e()
+	private protected override void OnLoadCompleted()
 	{
 		dataContextProvider = null;
-		base.__nb529ab97b2d4bbab461e1d8e();
+		base.OnLoadCompleted();
 	}
 
-	private protected override void __n2add71e4362756b8dc8d3690()
+	private protected override void OnCompilationDone()
 	{
 		dataContextProvider = null;
-		base.__n2add71e4362756b8dc8d3690();
+		base.OnCompilationDone();
 	}
 
 	private protected override IEnumerable<IValidator> GetValidators()

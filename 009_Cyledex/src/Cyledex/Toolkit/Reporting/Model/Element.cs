@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Runtime.InteropServices;
 using Cyledex.Toolkit.Reporting.Model.DataObjects;
-using Cyledex.Toolkit.Validation;
 
 namespace Cyledex.Toolkit.Reporting.Model
 {
@@ -143,14 +142,14 @@ namespace Cyledex.Toolkit.Reporting.Model
 			// base child handling.
 			if (sender is DocumentObjectPropertyOverride)
 			{
-				SetDirty(nameof(DocumentObjectPropertyOverrides));
+				OnPropertyChanged(nameof(DocumentObjectPropertyOverrides));
 			}
 			base.OnChildAdded(sender);
 		}
 
 		private void OnDocumentObjectPropertyOverridesCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
 		{
-			SetDirty(nameof(DocumentObjectPropertyOverrides));
+			OnPropertyChanged(nameof(DocumentObjectPropertyOverrides));
 		}
 
 		/// <summary>

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using Cyledex.Toolkit.AutomationInterfaces;
-using Cyledex.Toolkit.Validation;
 
 namespace Cyledex.Toolkit.Reporting.Model
 {
@@ -57,7 +55,7 @@ namespace Cyledex.Toolkit.Reporting.Model
 			{
 				const string name = "Field element";
 				// With no binding, the text shows "NONE", e.g. "Field element: NONE.".
-				return new ElementDisplayInfo(name, name + ": " + (ValueBinding?.GetExpression() ?? "NONE") + ".");
+				return new ElementDisplayInfo(name, name + ": " + (ValueBinding?.ToDisplayString() ?? "NONE") + ".");
 			}
 		}
 		#endregion

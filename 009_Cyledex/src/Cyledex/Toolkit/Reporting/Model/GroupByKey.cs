@@ -53,7 +53,7 @@ namespace Cyledex.Toolkit.Reporting.Model
                 // InitBindingValue receives the old and new binding together with the change
                 // handler, so that a nested change on the binding is raised as a change of this
                 // key's Binding property.
-                Binding.InitBindingValue(BindingSite,
+                Binding.SetBinding(BindingSite,
                     nameof(Binding),
                     ref _binding,
                     value,
@@ -91,7 +91,7 @@ namespace Cyledex.Toolkit.Reporting.Model
         private protected override void OnAttach()
         {
             if(IsAttachedToTemplate)
-                OwnerTemplate.Infrastructure.NameRouter.Add(OwnerElement);
+                OwnerTemplate.GetResultProviderDependenciesGraphValidator().InvalidateCompositeElement(OwnerElement);
             
             base.OnAttach();
         }
@@ -108,7 +108,7 @@ namespace Cyledex.Toolkit.Reporting.Model
             // A renamed key must be re-registered, or template expressions would keep resolving
             // the old name. Keys that are not attached to a template have no router to update.
             if (propertyName == nameof(Name) && IsAttachedToTemplate)
-                OwnerTemplate.Infrastructure.NameRouter.Update(this);
+                OwnerTemplate.GetResultProviderDependenciesGraphValidator().InvalidateGroupByKey(this);
 
             base.OnPropertyHasChanged(propertyName);
         }

@@ -62,7 +62,7 @@ namespace Cyledex.Toolkit.Reporting.Model
         {
             get
             {
-                return _dataContextProvider ??= OwnerTemplate.Factory.CreateGroupResultProvider(this);
+                return _dataContextProvider ??= OwnerTemplate.GetResultProviderFactory().CreateGroupBinding(this);
             }
         }
 
@@ -121,7 +121,7 @@ namespace Cyledex.Toolkit.Reporting.Model
         private void GroupByKeys_Collection_Changed(object sender, NotifyCollectionChangedEventArgs e)
         {
             if (IsAttachedToTemplate)
-                OwnerTemplate.Infrastructure.NameRouter.Add(this);
+                OwnerTemplate.GetResultProviderDependenciesGraphValidator().InvalidateCompositeElement(this);
 
             OnPropertyHasChanged(nameof(GroupByKeys));
         }

@@ -38,7 +38,7 @@ namespace Cyledex.Toolkit.Reporting.Model
         {
             get
             {
-                return _dataContextProvider ??= OwnerTemplate.Factory.CreateCompositeResultProvider(this);
+                return _dataContextProvider ??= OwnerTemplate.GetResultProviderFactory().CreateElementBinding(this);
             }
         }
 

@@ -33,7 +33,7 @@ namespace Cyledex.Toolkit.Reporting.Model
         internal IfElement(IfElementModel ifMDO)
             : base(ifMDO)
         {
-            Invert = ifMDO.Invert;
+            Invert = ifMDO.GetInvert();
         }
 
         internal override ElementType Type => ElementType.If;
@@ -63,7 +63,7 @@ namespace Cyledex.Toolkit.Reporting.Model
         {
             get
             {
-                return _dataContextProvider ??= OwnerTemplate.Factory.CreateCompositeResultProvider(this);
+                return _dataContextProvider ??= OwnerTemplate.GetResultProviderFactory().CreateElementBinding(this);
             }
         }
 

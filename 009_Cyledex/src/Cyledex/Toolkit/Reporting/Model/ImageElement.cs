@@ -30,7 +30,7 @@ namespace Cyledex.Toolkit.Reporting.Model
         {
             // The size mode is set through the property, so loading can raise a change
             // notification.
-            SizeMode = imageMDO.SizeMode;
+            SizeMode = imageMDO.GetSizeMode();
         }
 
         internal override ElementType Type => ElementType.Image;

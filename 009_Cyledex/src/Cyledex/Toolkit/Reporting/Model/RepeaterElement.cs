@@ -53,7 +53,7 @@ namespace Cyledex.Toolkit.Reporting.Model
 				throw new Exception($"'{GetType().Name}' must be attached to a template before being used in any script.");
 
 			return _inputCollectionItemProvider ??
-			       (_inputCollectionItemProvider = OwnerTemplate.GetModelDataBindingProvider().CreateInputCollectionItemProvider(this));
+			       (_inputCollectionItemProvider = OwnerTemplate.GetResultProviderFactory().CreateInputItemProvider(this));
 		}
 
 		IInputItemProvider CollectionInputElement.InputCollectionItemProvider => BuildInputCollectionItemProvider();
@@ -107,14 +107,14 @@ namespace Cyledex.Toolkit.Reporting.Model
 		{
 			if (sender is SortDescriptor)
 			{
-				NotifyPropertyChanged("SortDescriptors");
+				OnPropertyChanged("SortDescriptors");
 			}
 			base.OnChildAdded(sender);
 		}
 
 		private void SortDescriptors_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
 		{
-			NotifyPropertyChanged("SortDescriptors");
+			OnPropertyChanged("SortDescriptors");
 		}
 
 		/// <inheritdoc />

@@ -25,7 +25,7 @@ namespace Cyledex.Toolkit.Reporting.Model
 		/// </summary>
 		internal SortDescriptor(SortDescriptor2 sortDescriptorMDO) : base(sortDescriptorMDO)
 		{
-			SortDirection = sortDescriptorMDO.GetSortDirection();
+			SortDirection = sortDescriptorMDO.GetDirection();
 			if (sortDescriptorMDO.GetBinding() != null)
 				Binding = new Binding(sortDescriptorMDO.GetBinding());
 		}
@@ -56,9 +56,7 @@ namespace Cyledex.Toolkit.Reporting.Model
 		public Binding? Binding
 		{
 			get => _binding;
-			// The change-notification name is taken from ReportVariable.Binding, which evaluates
-			// to the text "Binding", the same as this property's name.
-			set => Binding.Configure(this.BindingSite, nameof(ReportVariable.Binding), ref _binding, value, Binding_PropertyChanged);
+			set => Binding.SetBinding(this.BindingSite, nameof(Binding), ref _binding, value, Binding_PropertyChanged);
 		}
 
 		/// <summary>

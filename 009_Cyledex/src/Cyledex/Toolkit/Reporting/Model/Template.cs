@@ -207,7 +207,7 @@ namespace Cyledex.Toolkit.Reporting.Model
             get
             {
                 var type = ResourceStrings2.DecodeString(1197271418);
-                var description = type + ResourceStrings2.DecodeString(1197269331) + (ValueBinding?.GetPathText() ?? ResourceStrings2.DecodeString(1197392399)) + ResourceStrings2.DecodeString(1197406660);
+                var description = type + ResourceStrings2.DecodeString(1197269331) + (ValueBinding?.ToDisplayString() ?? ResourceStrings2.DecodeString(1197392399)) + ResourceStrings2.DecodeString(1197406660);
                 return new ElementDisplayInfo(type, description);
             }
         }
@@ -325,14 +325,14 @@ namespace Cyledex.Toolkit.Reporting.Model
         /// </summary>
         internal IInputItemProvider InputCollectionItemProvider => _inputCollectionItemProvider ?? (_inputCollectionItemProvider = OwnerTemplate.GetResultProviderFactory().CreateInputItemProvider(this));
         IInputItemProvider CollectionInputElement.InputCollectionItemProvider => InputCollectionItemProvider;
-        internal SummaryFieldResultProvider AggregateFunctionResultProvider => _aggregateFunctionResultProvider ?? (_aggregateFunctionResultProvider = OwnerTemplate.GetResultProviderFactory().CreateSummaryResultProvider(this));
+        internal SummaryFieldResultProvider AggregateFunctionResultProvider => _aggregateFunctionResultProvider ?? (_aggregateFunctionResultProvider = OwnerTemplate.GetResultProviderFactory().CreateSummaryFieldBinding(this));
         Result ITextPlaceholderElement.DisplayResult => AggregateFunctionResultProvider.Result;
         public override ElementDisplayInfo DisplayInfo
         {
             get
             {
                 var type = ResourceStrings2.DecodeString(1197271368);
-                var description = type + ResourceStrings2.DecodeString(1197269331) + (ValueBinding?.GetPathText() ?? ResourceStrings2.DecodeString(1197392399)) + ResourceStrings2.DecodeString(1197406660);
+                var description = type + ResourceStrings2.DecodeString(1197269331) + (ValueBinding?.ToDisplayString() ?? ResourceStrings2.DecodeString(1197392399)) + ResourceStrings2.DecodeString(1197406660);
                 return new ElementDisplayInfo(type, description);
             }
         }
@@ -376,7 +376,7 @@ namespace Cyledex.Toolkit.Reporting.Model
         {
             if (propertyName == ResourceStrings2.DecodeString(1197410867))
             {
-                OwnerTemplate.GetResultTracker().InvalidateOwner(this);
+                OwnerTemplate.GetResultProviderDependenciesGraphValidator().InvalidateSummaryField(this);
             }
 
             base.OnPropertyHasChanged(propertyName);

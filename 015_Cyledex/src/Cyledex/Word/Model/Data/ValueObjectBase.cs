@@ -78,9 +78,9 @@ namespace Cyledex.Word.Model.Data
         /// <summary>
         /// Value must be non-null here, otherwise GetType throws.
         /// </summary>
-        internal virtual string OnGetBoundType()
+        internal virtual string ActualTypeDescription
         {
-            return Value.GetType().FullName;
+            get { return Value.GetType().FullName; }
         }
 
         /// <summary>

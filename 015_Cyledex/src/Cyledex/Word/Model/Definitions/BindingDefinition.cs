@@ -105,7 +105,7 @@ namespace Cyledex.Word.Model.Definitions
             }
             catch
             {
-                ownerDocumentGenerator.ThrowException(Severity.Error, string.Format(TextRes.Get("DataExp_XmlLoadTypeError"), this.SourceText, this.Path, typeBoundTo));
+                ownerDocumentGenerator.AddError(Severity.Error, string.Format(TextRes.Get("DataExp_XmlLoadTypeError"), this.SourceText, this.Path, typeBoundTo));
             }
 
             return true;

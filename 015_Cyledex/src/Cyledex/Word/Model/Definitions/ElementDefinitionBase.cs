@@ -124,7 +124,7 @@ namespace Cyledex.Word.Model.Definitions
 			// Each child id must already be registered in the generator's element map, otherwise
 			// the indexer lookup fails during enumeration.
 			foreach (string currId in this.childIds)
-				yield return this.GetGenerator().Elements[currId];
+				yield return this.GetGenerator().ElementDefinitionCollection[currId];
 		}
 
 		/// <summary>
@@ -179,7 +179,7 @@ namespace Cyledex.Word.Model.Definitions
 		{
 			// The lookup uses the id stored on this definition, so an id must already be set; when
 			// no XML element carries that id, nothing is loaded and the current state is kept.
-			XmlElement elementXElement = this.GetGenerator().ElementDefinitionsXDom.GetElementById(this.GetElementId());
+			XmlElement elementXElement = this.GetGenerator().ElementDefinitionsXDom.GetElement(this.GetElementId());
 			if (elementXElement != null)
 				OnDeserialize(elementXElement);
 		}
@@ -223,7 +223,7 @@ namespace Cyledex.Word.Model.Definitions
 			foreach (string id in this.childIds)
 			{
 				// set back-links
-				this.GetGenerator().Elements[id].SetParent(this);
+				this.GetGenerator().ElementDefinitionCollection[id].SetParent(this);
 			}
 		}
 		

@@ -78,9 +78,9 @@ namespace Cyledex.Word.Model.Definitions
 			
 			{
 				string renderModeStr = XmlAttributeHelpers.GetAttribute(elementXElement, Resources.AttrRenderMode);
-				// A missing render mode falls back to rendering all items; any other value has to
-				// be an integer enum value.
-				RenderMode = string.IsNullOrEmpty(renderModeStr) ? ListRenderMode.AllItems : (ListRenderMode)int.Parse(renderModeStr);
+				// A missing render mode falls back to Unknown (items loaded arbitrarily); any other
+				// value has to be an integer enum value.
+				RenderMode = string.IsNullOrEmpty(renderModeStr) ? ListRenderMode.Unknown : (ListRenderMode)int.Parse(renderModeStr);
 			}
 		}
 	}

@@ -6,6 +6,7 @@ using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Drawing;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;
+using ColorSchemeIndexValues = DocumentFormat.OpenXml.Wordprocessing.ColorSchemeIndexValues;
 
 namespace Cyledex.Toolkit.Documents.Loading.Word
 {

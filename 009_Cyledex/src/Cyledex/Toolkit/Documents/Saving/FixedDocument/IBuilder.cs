@@ -6,17 +6,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
 
-using Cyledex.Toolkit.Reporting.ReportExpressions;
 using Cyledex.Toolkit.Documents.Fields;
 using Cyledex.Toolkit.Documents.Shapes;
 using Cyledex.Toolkit.Documents.Pagination;
 using Cyledex.Toolkit.Documents.Tables;
 using Cyledex.Toolkit.Fonts;
-using Cyledex.Toolkit.Format;
 using SixLabors.ImageSharp;
-using Cyledex.Toolkit.Resources;
 
-using Cyledex.Toolkit.Utils;
 using DocumentFormat.OpenXml;
 
 namespace Cyledex.Toolkit.Documents.Saving.FixedDocument

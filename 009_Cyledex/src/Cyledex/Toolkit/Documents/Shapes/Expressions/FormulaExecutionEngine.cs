@@ -74,7 +74,7 @@ namespace Cyledex.Toolkit.Documents.Shapes.Expressions
                 "hd2" => _shapeHeight / 2.0,
                 "hd3" => _shapeHeight / 3.0,
                 "hd4" => _shapeHeight / 4.0,
-                "hd8" => _shapeHeight / 4.0,
+                "hd8" => _shapeHeight / 8.0,
                 "vc" => _shapeHeight / 2.0,
                 "hc" => _shapeWidth / 2.0,
                 "ss" => _shapeWidth < _shapeHeight ? _shapeWidth : _shapeHeight,

@@ -2,8 +2,6 @@ using System;
 using System.Diagnostics;
 using Cyledex.Toolkit.Reporting.Data;
 using Cyledex.Toolkit.Reporting.Data.Hdm;
-using Cyledex.Toolkit.Reporting.Data.WebApi;
-using Cyledex.Toolkit.Reporting.Package.DataSources;
 using System.Runtime.InteropServices;
 
 namespace Cyledex.Toolkit.Reporting.Data.DataSourcePackage

@@ -149,16 +149,16 @@ namespace Cyledex.Toolkit.Reporting.Data.DataSourcePackage
       }
 
       // The root element name decides which reader is used; any other name throws below.
-      if (xDataSourcePackage.Name == LegacyNames.PackageElementNames.DATA_SOURCE_PACKAGE_XML)
+      if (xDataSourcePackage.Name == LegacyNames.PackageElementNames.PackageRoot)
       {
-        packageFormat = LoadFormat.Terse;
+        packageFormat = LoadFormat.Legacy;
         return DataSourcePackageReader.ReadDataSourcePackage(xDataSourcePackage);
       }
 
-      if (xDataSourcePackage.Name == ModernNames.PackageNames.ELEM_DATA_SOURCE_PACKAGE_NAME)
+      if (xDataSourcePackage.Name == ModernNames.PackageNames.RootElement)
       {
-        packageFormat = LoadFormat.Legacy;
-        return DataSourcePackageReader2.LoadXml(xDataSourcePackage);
+        packageFormat = LoadFormat.Modern;
+        return DataSourcePackageReader2.Read(xDataSourcePackage);
       }
 
       throw new Exception("The XML may not be a valid save file produced by the Cyledex Data Source Package Editor. Please provide the correct source.");
@@ -179,7 +179,7 @@ namespace Cyledex.Toolkit.Reporting.Data.DataSourcePackage
       ValidatePackageSchema();
       XElement xDataSourcePackage;
       if (useLegacyFormat)
-        xDataSourcePackage = LegacyPackageWriter.Save(this);
+        xDataSourcePackage = LegacyPackageWriter.BuildPackageXml(this);
       else
         xDataSourcePackage = DataSourcePackageSerializer.SerializePackage(this);
 
@@ -261,7 +261,9 @@ namespace Cyledex.Toolkit.Reporting.Data.DataSourcePackage
         {
           switch (this.ScriptingLanguage)
           {
+            // XPath packages (and older ones that name no language) hold XML schemas only.
             case ScriptingLanguage.NotSpecified:
+            case ScriptingLanguage.XPath:
               {
                 if (dataSource.Schema is XmlDataSourceSchema)
                   continue;

@@ -1,6 +1,5 @@
 using Cyledex.Diagnostics;
 using Cyledex.Toolkit.Reporting.Data.Hdm;
-using Cyledex.Toolkit.Reporting.Package.DataSources;
 using System;
 using System.Runtime.InteropServices;
 

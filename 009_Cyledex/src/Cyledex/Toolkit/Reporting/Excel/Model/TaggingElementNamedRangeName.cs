@@ -1,3 +1,5 @@
+using System.Linq;
+using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Text.RegularExpressions;
 
@@ -11,7 +13,10 @@ internal static class TaggingElementNamedRangeName
     /// <summary>
     /// This regex has just one group, which contains the whole yet unparsed range name
     /// </summary>
-    static private readonly Regex _elementRangeNamePattern = new(@"^__element_(.*)$", RegexOptions.Compiled);
+    // The add-in names the ranges "{ElementType}_{ElementId}" (TaggingElementManager.GetElementRangeName
+    // in 011); the "__element_" prefix of the format note above is accepted too. Group 1 is the
+    // type and group 2 the id (the pattern had one group while the code reads two).
+    static private readonly Regex _elementRangeNamePattern = new(@"^(?:__element_)?([A-Za-z]+)_(.+)$", RegexOptions.Compiled);
 
     /// <summary>
     /// This regex has two groups - one for the element type and one for the element id

@@ -7,6 +7,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.PowerFx
     using System.Diagnostics.CodeAnalysis;
     using System.Linq;
     using System.Threading;
+    using Cyledex.Toolkit.Documents;
     using Cyledex.Toolkit.PowerFx;
     using Microsoft.PowerFx;
     using Microsoft.PowerFx.Core.Utils;
@@ -79,7 +80,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.PowerFx
             if (gs1Data == null)
                 return null;
 
-            return FormulaValue.New(gs1Data.GetGs1Encoded(BarcodeSymbologyExtensions.ToBarcodeType(barcodeElementMDO.BarcodeType)));
+            return FormulaValue.New(gs1Data.GetGs1Encoded(BarcodeSymbologyExtensions.ToBarcodeType(barcodeElementMDO.GetBarcodeSymbology())));
         }
 
         private StringValue? GetGs1String(BarcodeElementModel barcodeElementMDO, TableValue gs1ElementTable, TemplateExecutionContext execution)
@@ -89,7 +90,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.PowerFx
             if (gs1Data == null)
                 return null;
 
-            return FormulaValue.New(gs1Data.GetGs1Encoded(BarcodeSymbologyExtensions.ToBarcodeType(barcodeElementMDO.BarcodeType)));
+            return FormulaValue.New(gs1Data.GetGs1Encoded(BarcodeSymbologyExtensions.ToBarcodeType(barcodeElementMDO.GetBarcodeSymbology())));
         }
 
         private GroupedAttributeBuilder? GetGs1Data(ValueBoundElement elementMDO, Gs1Element gs1ElementRecord, TemplateExecutionContext execution)
@@ -117,7 +118,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.PowerFx
                     return null;
                 }
 
-                result.AddGs1Value(gs1ElementValue.Key, gs1ElementValue.Value, gs1ElementValue.Ai);
+                result.AddElement(gs1ElementValue.Key, gs1ElementValue.Value, gs1ElementValue.Ai);
             }
 
             if (result.Validate(out string? errMsg) != true)
@@ -186,7 +187,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.PowerFx
                      
                 dataMatrix.SetColumnHeader(serieIdx, serie.Header);
 
-                if (serie.SerieValueBinding == null)
+                if (serie.Binding == null)
                 {
                     execution.AddProcessingGeneralError($"Chart element with ID {chartElementMDO.Id} has an empty binding for its series with header '{serie.Header}'.", chartElementMDO);
                     return null;
@@ -195,7 +196,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.PowerFx
                 //extract series values
                 for (int recordIdx = 0; recordIdx < records.Length; recordIdx++)
                 {
-                    if(TryExecuteBinding(serie.SerieValueBinding, records[recordIdx], execution, out FormulaValue? dataPoint) != true)
+                    if(TryExecuteBinding(serie.Binding, records[recordIdx], execution, out FormulaValue? dataPoint) != true)
                         return null;
 
                     double dataPoint2;
@@ -235,7 +236,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.PowerFx
         private PowerFxEngine CreatePowerFxEngine()
         {
             return new(GetScriptingEngineDataSources()
-                .Select(k => k.GetScriptingEngineSchema())
+                .Select(k => k.GetSchema())
                 .Where(k => k != null)
                 .Cast<PowerFxEngineDataSourceSchema>()
                 .SelectMany(k => (IEnumerable<OptionSet>)k.OptionSets)
@@ -260,14 +261,14 @@ namespace Cyledex.Toolkit.Reporting.Execution.PowerFx
             List<DocumentObjectPropertyOverrideValue> result = new();
             foreach (DocumentObjectPropertyOverride2 documentObjectPropertyOverrideMDO in documentObjectPropertyOverrideMDOs)
             {
-                BindingModel? binding = documentObjectPropertyOverrideMDO.DocumentObjectPropertyOverrideBinding;
+                BindingModel? binding = documentObjectPropertyOverrideMDO.Binding;
                 if (binding == null)
                 {
                     execution.AddProcessingGeneralError("Document object property override is missing a binding.", documentObjectPropertyOverrideMDO);
                     continue;
                 }
 
-                DocumentObjectPropertyDescriptor? propertyDescriptor = documentObjectPropertyOverrideMDO.DocumentObjectPropertyDescriptor;
+                IDocumentObjectProperty? propertyDescriptor = documentObjectPropertyOverrideMDO.TargetProperty;
                 if (propertyDescriptor == null)
                 {
                     execution.AddProcessingGeneralError("Document object property override is missing a property descriptor.", documentObjectPropertyOverrideMDO);
@@ -302,10 +303,10 @@ namespace Cyledex.Toolkit.Reporting.Execution.PowerFx
             TemplateExecutionContext execution,
             out object? propertyOverrideNetValue)
         {
-            if (documentObjectPropertyOverrideMDO.DocumentObjectPropertyDescriptor == null)
+            if (documentObjectPropertyOverrideMDO.TargetProperty == null)
                 throw new Exception("Property descriptor is missing.");
 
-            switch (documentObjectPropertyOverrideMDO.DocumentObjectPropertyDescriptor.PropertyType)
+            switch (documentObjectPropertyOverrideMDO.TargetProperty.PropertyType)
             {
                 case DocumentObjectPropertyType.Integer:
                     // The integer case accepts only decimal values, so the number arm below is
@@ -372,7 +373,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.PowerFx
 
                     Color colorValue = propertyOverridePowerFxValue switch
                     {
-                        ColorValue colorValue1 => new Color(colorValue1.Value.ToArgb()),
+                        ColorValue colorValue1 => Color.FromArgb((uint)colorValue1.Value.ToArgb()),
                         OptionSetValue optionSetValue when optionSetValue.Type is { } t && t.OptionSetName.Value == PowerFxEngine.WellKnownNames.WebColor => GetColorFromColorOptionSet(optionSetValue),
                         _ => throw new Exception($"Unable to convert value of type {propertyOverridePowerFxValue.Type.GetName()}.")
                     };
@@ -381,7 +382,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.PowerFx
                     return;
                 
                 default:
-                    throw new Exception($"The binding result value cannot be applied to the {nameof(DocumentObjectPropertyType)}.{documentObjectPropertyOverrideMDO.DocumentObjectPropertyDescriptor.PropertyType.ToString()} document object property.");
+                    throw new Exception($"The binding result value cannot be applied to the {nameof(DocumentObjectPropertyType)}.{documentObjectPropertyOverrideMDO.TargetProperty.PropertyType.ToString()} document object property.");
             }
         }
 
@@ -503,7 +504,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.PowerFx
                     // A data source binding resolves to the formula value of a nested data source
                     // looked up by name. A non-record data source is treated as impossible and
                     // throws.
-                    if (!GetScriptingEngineDataSources().TryGetNestedDataSource(dataSourceBindingSourceMDL.DataSourceName, out DataSourceDefinition? dataSource))
+                    if (!GetScriptingEngineDataSources().TryGetByName(dataSourceBindingSourceMDL.DataSourceName, out DataSourceDefinition? dataSource))
                     {
                         execution.AddProcessingGeneralError($"Evaluation of expression result failed. Unable to find data source with name '{dataSourceBindingSourceMDL.DataSourceName}'.");
                         value = FormulaValue.NewBlank();
@@ -513,20 +514,20 @@ namespace Cyledex.Toolkit.Reporting.Execution.PowerFx
                     if (dataSource is not RecordSourceDataSource recordSourceDataSource)
                         throw new Exception($"Unexpected data source type. Actual {dataSource.GetType()}.");
                     
-                    value = recordSourceDataSource.FormulaValue;
+                    value = recordSourceDataSource.GetValue();
                     return true;
                 }
                 // A data context binding reads the top of the current data context stack.
                 case DataContextBindingSource:
                 {
-                    if (execution.CurrentBindingContext.DataContextStackCount == 0)
+                    if (execution.Stack.Count < 2)
                     {
                         execution.AddProcessingGeneralError("Unable to execute binding. Missing data context for resolving elements.");
                         value = FormulaValue.NewBlank();
                         return false;
                     }
 
-                    bindingSourceValue = execution.CurrentBindingContext.PeekBindingSource(0).BindingSourceObject;
+                    bindingSourceValue = execution.Stack.Peek(0).ExecutionContextObject;
                     if (bindingSourceValue == null)
                     {
                         execution.AddProcessingGeneralError("Unable to execute binding. Current data context is empty.");
@@ -607,7 +608,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.PowerFx
         /// </summary>
         private ReadOnlyRecordTable SortRepeaterElementOutputCollection(RepeaterElementModel repeaterElementMDO, ReadOnlyRecordTable tableValue, TemplateExecutionContext execution)
         {
-            if (repeaterElementMDO.SortBindings.Count > 0)
+            if (repeaterElementMDO.GetSortDescriptors().Count > 0)
             {
                 RecordSortComparer repeaterSortBindingValueComparer = new RecordSortComparer(execution, repeaterElementMDO);
                 var sorted = tableValue.Rows.ToArray();
@@ -679,7 +680,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.PowerFx
             if (optionSetValue != null && TryLocalizeOptionSetValue(optionSetValue, out string? printResult2))
                 return printResult2;
             
-            string formatString = GetFormatString(fieldElementMDO.DisplayFormat);
+            string formatString = GetFormatString(fieldElementMDO.GetFormattingInfo());
             
             // When formatting fails, the error is reported and the text from TryFormatValue is
             // still returned.
@@ -775,7 +776,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.PowerFx
                     FormulaValue[] keyValues = new FormulaValue[groupByKeyBindings.Count];
                     for (int groupByKeyBindingIdx = 0; groupByKeyBindingIdx < groupByKeyBindings.Count; groupByKeyBindingIdx++)
                     {
-                        BindingModel? groupKeyBinding = groupByKeyBindings[groupByKeyBindingIdx].GroupByKeyBinding;
+                        BindingModel? groupKeyBinding = groupByKeyBindings[groupByKeyBindingIdx].Binding;
                         if (groupKeyBinding == null)
                         {
                             execution.AddProcessingGeneralError("Group by key binding cannot be null.");
@@ -839,7 +840,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.PowerFx
 
                 // The nested table is typed with the group record type, not with the input record
                 // type.
-                groupRecord[groupRecordType.GroupingKey] = new DataTableValue(groupRecordType, [.. groupRecords.Select(rv => DValue<RecordValue>.Of(rv))]);
+                groupRecord["Values"] = new DataTableValue(groupRecordType, [.. groupRecords.Select(rv => DValue<RecordValue>.Of(rv))]);
                 groupRecordIdx++;
             }
 
@@ -896,7 +897,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.PowerFx
 
             // The inversion also applies to the false result produced on errors, so an inverted
             // condition that fails to evaluate yields true.
-            return r ^ ifElementMDO.InvertCondition;
+            return r ^ ifElementMDO.GetInvert();
         }
 
         /// <inheritdoc />
@@ -973,7 +974,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.PowerFx
             // A blank or error result is only a warning and produces empty output.
             if (bindingResultValue2 is BlankValue or ErrorValue)
             {
-                execution.AddProcessingWarning($"The evaluation of the expression of element with ID = '{summaryFieldElementMDO.Id}' resulted in an error or in an empty collection.");
+                execution.LogWarning($"The evaluation of the expression of element with ID = '{summaryFieldElementMDO.Id}' resulted in an error or in an empty collection.");
                 return (null, string.Empty);
             }
 
@@ -1045,7 +1046,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.PowerFx
                 case DateType:
                     break;
                 default:
-                    execution.AddProcessingWarning($"{summaryFieldElementMDO.DisplayInfo.Name} with ID '{summaryFieldElementMDO.Id}' uses an aggregation expression of type {aggregationItemType.GetName()}. For values of this type a summarized value cannot be calculated.");
+                    execution.LogWarning($"{summaryFieldElementMDO.DisplayInfo.Name} with ID '{summaryFieldElementMDO.Id}' uses an aggregation expression of type {aggregationItemType.GetName()}. For values of this type a summarized value cannot be calculated.");
                     aggregationItemType = null;
                     return false;
             }
@@ -1131,7 +1132,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.PowerFx
             }
             else
             {
-                execution.AddProcessingWarning($"{summaryFieldElementMDO.DisplayInfo.Name} with ID '{summaryFieldElementMDO.Id}' uses '{summaryFieldElementMDO.GetAggregateFunction()}' aggregation function for a value of type '{valueType.GetName()}'. The result is not changed.");
+                execution.LogWarning($"{summaryFieldElementMDO.DisplayInfo.Name} with ID '{summaryFieldElementMDO.Id}' uses '{summaryFieldElementMDO.GetAggregateFunction()}' aggregation function for a value of type '{valueType.GetName()}'. The result is not changed.");
                 aggregatedValue = FormulaValue.NewBlank();
                 return false;
             }
@@ -1169,7 +1170,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.PowerFx
             }
             else
             {
-                execution.AddProcessingWarning($"{summaryFieldElementMDO.DisplayInfo.Name} with ID '{summaryFieldElementMDO.Id}' uses '{summaryFieldElementMDO.GetAggregateFunction()}' aggregation function for a value of type '{valueType.GetName()}'. The result is not changed.");
+                execution.LogWarning($"{summaryFieldElementMDO.DisplayInfo.Name} with ID '{summaryFieldElementMDO.Id}' uses '{summaryFieldElementMDO.GetAggregateFunction()}' aggregation function for a value of type '{valueType.GetName()}'. The result is not changed.");
                 aggregatedValue = FormulaValue.NewBlank();
                 return false;
             }
@@ -1206,7 +1207,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.PowerFx
             }
             else
             {
-                execution.AddProcessingWarning($"{summaryFieldElementMDO.DisplayInfo.Name} with ID '{summaryFieldElementMDO.Id}' uses '{summaryFieldElementMDO.GetAggregateFunction()}' aggregation function for a value of type '{valueType.GetName()}'. The result is not changed.");
+                execution.LogWarning($"{summaryFieldElementMDO.DisplayInfo.Name} with ID '{summaryFieldElementMDO.Id}' uses '{summaryFieldElementMDO.GetAggregateFunction()}' aggregation function for a value of type '{valueType.GetName()}'. The result is not changed.");
                 aggregatedValue = FormulaValue.NewBlank();
                 return false;
             }
@@ -1227,7 +1228,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.PowerFx
             }
             else
             {
-                execution.AddProcessingWarning($"{summaryFieldElementMDO.DisplayInfo.Name} with ID '{summaryFieldElementMDO.Id}' uses '{summaryFieldElementMDO.GetAggregateFunction()}' aggregation function for a value of type '{valueType.GetName()}'. The result is not changed.");
+                execution.LogWarning($"{summaryFieldElementMDO.DisplayInfo.Name} with ID '{summaryFieldElementMDO.Id}' uses '{summaryFieldElementMDO.GetAggregateFunction()}' aggregation function for a value of type '{valueType.GetName()}'. The result is not changed.");
                 aggregatedValue = FormulaValue.NewBlank();
                 return false;
             }
@@ -1263,7 +1264,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.PowerFx
             }
             else
             {
-                execution.AddProcessingWarning($"{summaryFieldElementMDO.DisplayInfo.Name} with ID '{summaryFieldElementMDO.Id}' uses '{summaryFieldElementMDO.GetAggregateFunction()}' aggregation function for a value of type '{valueType.GetName()}'. The result is not changed.");
+                execution.LogWarning($"{summaryFieldElementMDO.DisplayInfo.Name} with ID '{summaryFieldElementMDO.Id}' uses '{summaryFieldElementMDO.GetAggregateFunction()}' aggregation function for a value of type '{valueType.GetName()}'. The result is not changed.");
                 aggregatedValue = FormulaValue.NewBlank();
                 return false;
             }

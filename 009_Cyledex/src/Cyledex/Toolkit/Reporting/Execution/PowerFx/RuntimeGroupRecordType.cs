@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Cyledex.Toolkit.Reporting.Evaluation;
 using Microsoft.PowerFx.Types;
 
 namespace Cyledex.Toolkit.Reporting.Execution.PowerFx;
@@ -18,8 +17,8 @@ internal class RuntimeGroupRecordType : RecordType
         TemplateExecutionContext templateExecution)
     {
         var templateExecutionEngine =
-            templateExecution.GetAssociatedObject() as PowerFxTemplateExecutionEngine ??
-            throw new ValueOfUnexpectedTypeException<PowerFxTemplateExecutionEngine>(templateExecution.GetAssociatedObject());
+            templateExecution.GetEngine() as PowerFxTemplateExecutionEngine ??
+            throw new ValueOfUnexpectedTypeException<PowerFxTemplateExecutionEngine>(templateExecution.GetEngine());
 
         // This must be set before BuildGroupKeyFields, which infers each key formula against the
         // record type of this collection.
@@ -61,12 +60,12 @@ internal class RuntimeGroupRecordType : RecordType
         for (int groupByKeyIndex = 0; groupByKeyIndex < groupElement.GetDataObjects().Count; groupByKeyIndex++)
         {
             GroupByBindingModel groupBy = groupElement.GetDataObjects()[groupByKeyIndex];
-            BindingModel? groupByValue = groupBy.Value;
+            BindingModel? groupByValue = groupBy.Binding;
             FormulaType scriptResultType;
             if (groupByValue is not null)
             {
                 templateExecutionEngine.TryGetBindingScriptResultType(
-                    groupByValue.Text,
+                    groupByValue.BindingScript,
                     _inputRecordCollectionType.ToRecord(),
                     templateExecution,
                     out scriptResultType,
@@ -81,12 +80,12 @@ internal class RuntimeGroupRecordType : RecordType
             // A key becomes a field only if it has a non-blank name that is not "Values" and was
             // not taken by an earlier key, so the first occurrence wins. Keys that are skipped get
             // no index entry, and lookups by their index return false.
-            if (groupBy.As is not null &&
-                !string.IsNullOrWhiteSpace(groupBy.As) &&
-                !this.TryGetFieldType(groupBy.As, out _))
+            if (groupBy.Name is not null &&
+                !string.IsNullOrWhiteSpace(groupBy.Name) &&
+                !this.TryGetFieldType(groupBy.Name, out _))
             {
-                groupByKeyFieldIndexToNameMappings.Add(groupByKeyIndex, groupBy.As);
-                groupByKeyFieldNameToTypeMappings.Add(groupBy.As, scriptResultType);
+                groupByKeyFieldIndexToNameMappings.Add(groupByKeyIndex, groupBy.Name);
+                groupByKeyFieldNameToTypeMappings.Add(groupBy.Name, scriptResultType);
             }
         }
     }

@@ -8,15 +8,12 @@ using System.Xml;
 using System.Globalization;
 using Cyledex.Xml.XPath;
 using System.Linq;
-using Cyledex.Toolkit.Reporting.Model.DataObjects.DocumentObjects;
-using Cyledex.Toolkit.Reporting.Model.DataObjects.RuntimeObjects;
-using Cyledex.Toolkit.Reporting.Model.DataObjects.TemplateObjects;
 using System.Collections;
 using System.Diagnostics.CodeAnalysis;
 using System.Text.RegularExpressions;
 using Cyledex.Xml;
 using static Cyledex.Xml.XPath.XPathExecutor;
-using Cyledex.Toolkit.Reporting.Model.DataObjects.TemplateObjects.Elements.Table;
+using Color = Cyledex.Toolkit.Documents.Color;
 
 
 namespace Cyledex.Toolkit.Reporting.Execution.XPath
@@ -83,7 +80,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 
 		private string GetStringFromBindingValue(XPathValue bindingResultValue, BarcodeElementModel barcodeElementMDO, TemplateExecutionContext execution)
 		{
-			if (!TryGetScalarValueFromXmlValue(bindingResultValue, barcodeElementMDO.GetValueBinding().DataType?.Type, 
+			if (!TryGetScalarValueFromXmlValue(bindingResultValue, barcodeElementMDO.GetValueBinding().DataType.GetTargetTypeOrNull(), 
 					out object barcodeValueObj, out _, out var resultTypeConversionError))
 			{
 				execution.LogWarning($"The template contains Barcode element(s) with the same Id ({barcodeElementMDO.Id}) for which the XPath expression result can not be converted to " +
@@ -139,19 +136,19 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 				bool.TryParse(
 					element.GetAttribute(XPathNames.SimpleTypeElementNames._generateControlCharacter.LocalName, XPathNames.SimpleTypeElementNames._generateControlCharacter.NamespaceName), 
 					out bool generateControlCharacter);
-				dataManager.Add(identifier, value, generateControlCharacter);
+				dataManager.AddElement(identifier, value, generateControlCharacter);
 			}
 
 			if (!dataManager.Validate(out string error))
 			{ 
 				execution.LogWarning($"The template contains a GS1 element (Parameter '{barcodeElementMDO.Id}')" +
-				                     $" that cannot be created from the data content '{dataManager.DataContent}' because {error}.\n" +
+				                     $" that cannot be created from the data content '{dataManager.GetOriginalData()}' because {error}.\n" +
 				                     $"Processing will continue skipping this element.",barcodeElementMDO);
 				return null;
 			}
 			// The content depends on the symbology, so the same GS1 data can produce different
 			// strings for different barcode types.
-			return dataManager.GetContent(BarcodeSymbologyExtensions.ToBarcodeType(barcodeElementMDO.Symbology));
+			return dataManager.GetGs1Encoded(BarcodeSymbologyExtensions.ToBarcodeType(barcodeElementMDO.GetBarcodeSymbology()));
 		}
 
 		/// <summary>
@@ -222,25 +219,25 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 			for (int j = 0; j < chartElementMDO.GetSeries().Count; j++)
 			{
 				var series = chartElementMDO.GetSeries()[j];
-				if(string.IsNullOrWhiteSpace(series.GetSeriesHeader()))
+				if(string.IsNullOrWhiteSpace(series.Header))
 				{
 					execution.LogWarning($"The template contains Chart element(s) with an empty series header - SeriesArea." +
 						$"\nProcessing will continue adding an empty DataMatrix instance to the template data source instead.");
 					return null;
 				}
 					
-				matrix.SetColumnHeader(j, series.GetSeriesHeader());
-				if (series.GetValues() == null)
+				matrix.SetColumnHeader(j, series.Header);
+				if (series.Binding == null)
 				{
 					execution.LogWarning($"The template contains Chart element(s) with the same Id ({chartElementMDO.Id}) for which the values XPath expression of the " +
-						$"series element with header '{series.GetSeriesHeader()}' is not defined." +
+						$"series element with header '{series.Header}' is not defined." +
 					$"\nProcessing will continue adding an empty DataMatrix instance to the template data source instead.");
 					return null;
 				}
 
 				for (int i = 0; i < contextNodes.Length; i++)
 				{
-					if(!TryExecuteBinding(series.GetValues(), contextNodes[i], execution, out XPathValue seriesResult))
+					if(!TryExecuteBinding(series.Binding, contextNodes[i], execution, out XPathValue seriesResult))
 					{
 						return null;
 					}
@@ -250,7 +247,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 					{
 						execution.LogWarning(
 							$"The template contains Chart element(s) with the same Id ({chartElementMDO.Id}) for which the values XPath expression of the " +
-							$"series element with header '{series.GetSeriesHeader()}' result can not be converted to an instance of type 'Cyledex.Toolkit.Reporting.Model.ScriptingEngineData.DataMatrix', which is required." +
+							$"series element with header '{series.Header}' result can not be converted to an instance of type 'Cyledex.Toolkit.Reporting.Model.ScriptingEngineData.DataMatrix', which is required." +
 							$"\nAny errors encountered while converting follow:" +
 							resultTypeConversionError +
 							$"\nProcessing will continue adding an empty DataMatrix instance to the template data source instead.");
@@ -288,7 +285,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 			// One shared executor is built from the namespaces of every data source, so prefixes
 			// must not collide across data sources.
 			var xPathExecutor = new XPathExecutor(false);
-			foreach (DataSourceModel dataSource in ReportDataSources.DataSources)
+			foreach (DataSourceModel dataSource in GetTemplate().GetDocumentDataSources())
 			{
 				xPathExecutor.AddNamespaces(CreateXPathExecutor_CreateXmlNamespaceManagerForDataSource(dataSource));
 			}
@@ -299,15 +296,15 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 		{
 			// A data source without a schema contributes an empty namespace manager, so only
 			// unprefixed names resolve against it.
-			if (dataSource.SchemaName == null)
+			if (dataSource.ValueType == null)
 			{
 				var nameTable = new NameTable();
 				return new XmlNamespaceManager(nameTable);
 			}
 
-			if (!DataSourceNameToScriptingEngineDataMappings.TryGetValue(dataSource, out DataSourceDefinition scriptEngineData))
+			if (!GetScriptingEngineDataSources().TryGetByReference(dataSource, out DataSourceDefinition scriptEngineData))
 			{
-				throw new Exception($"Could not find ScriptEngineData matching DataSource with SchemaName '{dataSource.AbsoluteName}'");
+				throw new Exception($"Could not find ScriptEngineData matching DataSource with name '{dataSource.GetName()}'");
 			}
 
 			if (scriptEngineData is not XPathSchemaAdapter typedScriptEngineData)
@@ -321,6 +318,33 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 		}
 
 		/// <summary>
+		/// Legacy templates (made before sorting of groups existed) sort the input rows before
+		/// grouping; other templates sort the groups.
+		/// </summary>
+		private bool UseInputDataOrderForDataSorting => GetTemplate().IsLegacyTemplateDescriptor();
+
+		/// <summary>The format string of a field or summary field; blank formats give null.</summary>
+		private static string NormalizeFormatString(IFormattingInfo formattingInfo)
+		{
+			string formatString = GetFormatString(formattingInfo);
+			return string.IsNullOrWhiteSpace(formatString) ? null : formatString;
+		}
+
+		/// <summary>Whether a group key name can be written as an XML attribute name.</summary>
+		private static bool IsValidXmlName(string name)
+		{
+			try
+			{
+				XmlConvert.VerifyNCName(name);
+				return true;
+			}
+			catch (XmlException)
+			{
+				return false;
+			}
+		}
+
+		/// <summary>
 		/// Gets a reference to the <see cref="Cyledex.Xml.XPath.XPathExecutor"/> used by the execution engine during the template execution.
 		/// </summary>
 		public XPathExecutor XPathExecutor { get; }
@@ -330,7 +354,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 
 		protected override ScriptingEngineDataSourceSchema GetScriptingEngineDataSourceSchema(DataSourceBase dataSourceSchema)
 		{
-			return ScriptingEngineSchemaManager.Instance.ProvideXPathEngineDataSourceSchema(dataSourceSchema);
+			return XPathSchemaProvider.GetInstance().CreateSchema(dataSourceSchema);
 		}
 		#endregion
 
@@ -349,25 +373,25 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 
 			foreach (DocumentObjectPropertyOverride2 documentObjectPropertyOverrideMDO in documentObjectPropertyOverrideMDOs)
 			{
-				if (documentObjectPropertyOverrideMDO.DataBinding == null)
+				if (documentObjectPropertyOverrideMDO.TargetObject == null)
 				{
 					toReturn.Add(new DocumentObjectPropertyOverrideValue(documentObjectPropertyOverrideMDO, null));
-					execution.LogWarning($"Document object property override has null '{nameof(DocumentObjectPropertyOverride2.DataBinding)}'.");
+					execution.LogWarning($"Document object property override has null '{nameof(DocumentObjectPropertyOverride2.TargetObject)}'.");
 					continue;
 				}
 
-				if (documentObjectPropertyOverrideMDO.ElementProperty == null)
+				if (documentObjectPropertyOverrideMDO.TargetProperty == null)
 				{
 					toReturn.Add(new DocumentObjectPropertyOverrideValue(documentObjectPropertyOverrideMDO, null));
-					execution.LogWarning($"Document object property override has null '{nameof(DocumentObjectPropertyOverride2.ElementProperty)}'.");
+					execution.LogWarning($"Document object property override has null '{nameof(DocumentObjectPropertyOverride2.TargetProperty)}'.");
 					continue;
 				}
 
-				BindingModel dataBindingMDO = documentObjectPropertyOverrideMDO.ValueBinding;
+				BindingModel dataBindingMDO = documentObjectPropertyOverrideMDO.Binding;
 				if (dataBindingMDO == null)
 				{
 					toReturn.Add(new DocumentObjectPropertyOverrideValue(documentObjectPropertyOverrideMDO, null));
-					execution.LogWarning($"Document object property override's '{nameof(DocumentObjectPropertyOverride2.DataBinding)}' is not specified.");
+					execution.LogWarning($"Document object property override's '{nameof(DocumentObjectPropertyOverride2.Binding)}' is not specified.");
 					continue;
 				}
 
@@ -387,12 +411,12 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 				// This call only checks convertibility to the declared type. The converted value
 				// is discarded and the raw XPathValue is passed on for conversion by property
 				// kind.
-				if (!TryGetScalarValueFromXmlValue(bindingResultValue, documentObjectPropertyOverrideMDO.ValueBinding.DataType?.Type, out _, out _, out _))
+				if (!TryGetScalarValueFromXmlValue(bindingResultValue, documentObjectPropertyOverrideMDO.Binding.DataType.GetTargetTypeOrNull(), out _, out _, out _))
 				{
 					toReturn.Add(new DocumentObjectPropertyOverrideValue(documentObjectPropertyOverrideMDO, null));
 
 					execution.LogWarning($"The expression result of a property override binding could not be converted " +
-						string.Format("to the expected concrete .Net type of the '{0}' property.", documentObjectPropertyOverrideMDO.ElementProperty.PropertyType));
+						string.Format("to the expected concrete .Net type of the '{0}' property.", documentObjectPropertyOverrideMDO.TargetProperty.PropertyType));
 					continue;
 				}
 
@@ -404,12 +428,12 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 
 		private object ProcessElementDocumentObjectPropertyOverrides_ValidateAndConvertPropertyOverrideValue(DocumentObjectPropertyOverride2 documentObjectPropertyOverrideMDO, object propertyOverrideValue, TemplateExecutionContext execution)
 		{
-			if(documentObjectPropertyOverrideMDO.ElementProperty == null)
+			if(documentObjectPropertyOverrideMDO.TargetProperty == null)
 			{
 				throw new Exception("Attempt to validate and convert property override value when the property override element definition does not specify which property is overriden.");
 			}
 
-			DocumentObjectPropertyType propertyType = documentObjectPropertyOverrideMDO.ElementProperty.PropertyType;
+			DocumentObjectPropertyType propertyType = documentObjectPropertyOverrideMDO.TargetProperty.PropertyType;
 			switch (propertyType)
 			{
 				case DocumentObjectPropertyType.Integer:
@@ -627,7 +651,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 					// valid hex resolves as the name.
 					if (Color.TryGetFromName(colorExpressionResult, out Color color))
 						return color;
-					if (Color.TryGetFromHex(colorExpressionResult, out color))
+					if (Color.TryFromHex(colorExpressionResult, out color))
 						return color;
 
 					execution.LogWarning($"The result of property override expression ('{colorExpressionResult}') is neither a valid color hex value nor a known color name.");
@@ -675,12 +699,12 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 			// as an empty value rather than an error.
 			if (!bindingSourceValue.IsNull())
 			{
-				if (!string.IsNullOrWhiteSpace(bindingMDO.Path))
+				if (!string.IsNullOrWhiteSpace(bindingMDO.BindingScript))
 				{
-					(bool successful, XPathValue result, string errorMessage) = ExecuteXPath(bindingMDO, bindingSourceValue, bindingMDO.Path, execution);
+					(bool successful, XPathValue result, string errorMessage) = ExecuteXPath(bindingMDO, bindingSourceValue, bindingMDO.BindingScript, execution);
 					if (!successful)
 					{
-						execution.LogWarning($"The template contains a bindable element with an XPath relative to the binding source node-set that cannot be executed. Binding source node-set '{bindingMDO.Path}'. Node-set context '{bindingMDO.BindingSource}'. Binding result will be null." +
+						execution.LogWarning($"The template contains a bindable element with an XPath relative to the binding source node-set that cannot be executed. Binding source node-set '{bindingMDO.BindingScript}'. Node-set context '{bindingMDO.BindingSource}'. Binding result will be null." +
 							"Failure reason:" +
 							errorMessage);
 						bindingResultValue = result;
@@ -708,7 +732,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 			{
 				case DataSourceBindingSource dataSourceBindingSourceMDL:
 				{
-					if (!DataSourceNameToScriptingEngineDataMappings.TryGetValue(dataSourceBindingSourceMDL.DataSourceName, out DataSourceDefinition dataSourceSchemaMDO))
+					if (!GetScriptingEngineDataSources().TryGetByName(dataSourceBindingSourceMDL.DataSourceName, out DataSourceDefinition dataSourceSchemaMDO))
 					{
 						execution.LogWarning($"Data binding develares data source scope '{dataSourceBindingSourceMDL.DataSourceName}', but a node-set was not found. Skipping to the next binding-able.");
 						value = XPathValue.GetNull();
@@ -957,7 +981,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 
 		private XPathValue SortRepeaterElementOutputCollection(RepeaterElementModel repeaterElementMDO, XPathValue collection, TemplateExecutionContext execution)
 		{
-			if(repeaterElementMDO.SortOptions.Count > 0)
+			if(repeaterElementMDO.GetSortDescriptors().Count > 0)
 			{
 				var sorter = new SortComparer(execution, repeaterElementMDO);
 				// ToArray materializes one XPathValue per item, which SortComparer then orders
@@ -986,7 +1010,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 		/// <returns>The actual result for the <paramref name="fieldElementMDO"/> element. 
 		/// This is the <c>fieldValue</c> expression-object that is to be used for the actual field result calculation as well as
 		/// the string display text value that equivalent to the return result.</returns>
-		protected override (object fieldResultValue, string displayValue) ProvideElementResult_Field(FieldElementModel fieldElementMDO, TemplateExecutionContext execution)
+		protected override (object result, string printResult) ProvideElementResult_Field(FieldElementModel fieldElementMDO, TemplateExecutionContext execution)
 		{
 			if(fieldElementMDO.GetValueBinding() == null)
 			{
@@ -997,12 +1021,12 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 			{
 				// A failed binding can still carry a string result, for example from an XPath that
 				// errored after producing text. That string is shown rather than dropped.
-				object failedBindingResult = bindingResultValue.GetKind() == XPathResultType3.String ? bindingResultValue.Value : null;
+				object failedBindingResult = bindingResultValue.GetKind() == XPathResultType3.ScalarValue && bindingResultValue.Value is string ? bindingResultValue.Value : null;
 				return new(failedBindingResult, failedBindingResult?.ToString() ?? string.Empty);
 			}
 			// An empty string result and an empty node-set both display as empty and produce a
 			// null value, so no conversion warning is raised for them.
-			if (bindingResultValue.GetKind() == XPathResultType3.String && object.Equals(bindingResultValue.Value, string.Empty))
+			if (bindingResultValue.GetKind() == XPathResultType3.ScalarValue && object.Equals(bindingResultValue.Value, string.Empty))
 			{
 				return new(null, string.Empty);
 			}
@@ -1012,9 +1036,9 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 				return new(null, string.Empty);
 			}
 
-			if (!TryGetScalarValueFromXmlValue(bindingResultValue, fieldElementMDO.GetValueBinding().DataType?.Type, out object bindingResult, out var conversionResult, out string resultTypeConversionError))
+			if (!TryGetScalarValueFromXmlValue(bindingResultValue, fieldElementMDO.GetValueBinding().DataType.GetTargetTypeOrNull(), out object bindingResult, out var conversionResult, out string resultTypeConversionError))
 			{
-				string rawExpression = fieldElementMDO.GetValueBinding().Path;
+				string rawExpression = fieldElementMDO.GetValueBinding().BindingScript;
 				// Matches text that begins with optional whitespace, "iif" and "(". Whitespace is
 				// allowed between iif and the parenthesis, and the match is case-sensitive.
 				if(rawExpression != null && _iifExpressionScriptRegex.IsMatch(rawExpression))
@@ -1054,7 +1078,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 				}
 			}
 
-			string fieldOrResultFormat = NormalizeFormatString(fieldElementMDO.DisplayTextFormat);
+			string fieldOrResultFormat = NormalizeFormatString(fieldElementMDO.GetFormattingInfo());
 			string displayText;
 			// Formatting applies only when there is both a value and a non-blank format. A null
 			// value becomes the empty string and is returned as "" rather than null.
@@ -1158,7 +1182,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 			string concatenatedString = GetConcatenatedStringFromXmlNodeSet(bindingResultValue);
 			// The concatenated text is converted to the binding's declared type. For example,
 			// nodes "12" and "34" become "1234", which can convert to the int 1234.
-			if (!TryGetScalarValueFromXmlValue(XPathValue.Create((object)concatenatedString), fieldElementMDO.GetValueBinding()?.DataType?.Type, out object resultValue, out var conversionErrorType, out _))
+			if (!TryGetScalarValueFromXmlValue(XPathValue.Create((object)concatenatedString), fieldElementMDO.GetValueBinding()?.DataType.GetTargetTypeOrNull(), out object resultValue, out var conversionErrorType, out _))
 			{
 				switch (conversionErrorType)
 				{
@@ -1219,7 +1243,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 			// When input data order drives sorting, the sort runs on the raw rows before grouping,
 			// so the rows inside each group follow the sort order. Otherwise the sort runs after
 			// grouping, on the group elements.
-			if(ReportDataSources.UseInputDataOrderForDataSorting)
+			if(UseInputDataOrderForDataSorting)
 			{
 				bindingResultValue = SortRepeaterElementOutputCollection(groupElementMDO, bindingResultValue, execution);
 			}
@@ -1235,7 +1259,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 			XPathValue groupedBindingResultValue = ProcessGroupElement_DoGrouping(groupElementMDO, bindingResultValue, execution);
 
 			XPathValue groupedSortedBindingResultValue;
-			if(ReportDataSources.UseInputDataOrderForDataSorting)
+			if(UseInputDataOrderForDataSorting)
 			{
 				groupedSortedBindingResultValue = groupedBindingResultValue;
 			}
@@ -1279,7 +1303,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 				{ 
 					// A failed or unconvertible key becomes null. The row still joins a group, the
 					// one whose key holds null in that slot.
-					groupKeys[i] = ProcessGroupElement_DoGrouping_GetGroupKeyValue(groupingBindingsMDOs[i].GroupByBinding, bindingResultValueItem, execution);
+					groupKeys[i] = ProcessGroupElement_DoGrouping_GetGroupKeyValue(groupingBindingsMDOs[i].Binding, bindingResultValueItem, execution);
 				}
 
 				var groupKey = new GroupKeyBag(groupKeys);
@@ -1316,7 +1340,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 				return null;
 			}
 
-			if(!TryGetScalarValueFromXmlValue(groupKeyResult, groupByKeyBindingMDO.DataType?.Type, out var groupingKey, out var resultTypeConversionValue, out var errorMessageBuilder))
+			if(!TryGetScalarValueFromXmlValue(groupKeyResult, groupByKeyBindingMDO.DataType.GetTargetTypeOrNull(), out var groupingKey, out var resultTypeConversionValue, out var errorMessageBuilder))
 			{
 				execution.LogWarning($"A XPathExpression result was to be used by a grouping construct element instance to create a grouping key while creating Document XML element instance representing the grouping key, however the expression result could not be converted to the required grouping key .Net type. " +
 					$"No grouping key value is created and the construct will not aggregate new context objects per the grouping semantic." + errorMessageBuilder);
@@ -1330,20 +1354,20 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 			// Each group gets its own XmlDocument, with the group element as its root. Rows are
 			// imported into that document.
 			var document = new XmlDocument();
-			var group = document.CreateElement(XPathNames.cyledexdg.Group.LocalName, DG.DG_TEMPLATE_NAMESPACE);
+			var group = document.CreateElement(XPathNames.cyledexdg.Group.LocalName, XPathNames.cyledexdg.NS);
 			document.AppendChild(group);
 			for (int i = 0; i < groupKeyBag.GetGroupKeyCount(); i++)
 			{
 				// The index is shared with the key bag, because keys were built in the same
 				// binding order.
 				GroupByBindingModel groupingBinding = groupElementMDO.GetDataObjects()[i];
-				if (groupingBinding.GroupingDataSchemaElementName == null || string.IsNullOrWhiteSpace(groupingBinding.GroupingDataSchemaElementName))
+				if (groupingBinding.Name == null || string.IsNullOrWhiteSpace(groupingBinding.Name))
 				{
 					execution.LogWarning($"The template contains Group an element with '{i+1}' number of grouping bindings, but the grouping key did not define a custom data element name that will be used in the data that is generates. Key will be ignored during data binding (will not be present in the data).");
 					continue;
 				}
 
-				if (!DG.IsValidElementName(groupingBinding.GroupingDataSchemaElementName))
+				if (!IsValidXmlName(groupingBinding.Name))
 				{
 					execution.LogWarning($"The template contains Group an element with '{i + 1}' number of grouping bindings, but the grouping key defined a custom data element name whihc is not a valid XML element name. Key will be ignored during data binding (will not be present in the data). However, the key can be accessed explicitly from XPath bindings using its Name as prefix." );
 					continue;
@@ -1352,7 +1376,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 				// The key is written as an attribute in the template namespace, although the
 				// variable is named as an element. Bindings with no name or an invalid name leave
 				// no attribute at all.
-				var groupKeyElement = document.CreateAttribute(groupingBinding.GroupingDataSchemaElementName, DG.DG_TEMPLATE_NAMESPACE);
+				var groupKeyElement = document.CreateAttribute(groupingBinding.Name, XPathNames.cyledexdg.NS);
 				group.Attributes.Append(groupKeyElement);
 				// The key is written in its XPath string form, so numbers and booleans follow
 				// XPath text rules rather than .NET ToString.
@@ -1375,7 +1399,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 			if (!TryGetBindableElementValueBindingValue(hyperlinkElementMDO, execution, out var bindingResultValue))
 				return null;
 
-			if (!TryGetScalarValueFromXmlValue(bindingResultValue, hyperlinkElementMDO.GetValueBinding().DataType?.Type, out var resultValue, out _, out var resultTypeConversionError))
+			if (!TryGetScalarValueFromXmlValue(bindingResultValue, hyperlinkElementMDO.GetValueBinding().DataType.GetTargetTypeOrNull(), out var resultValue, out _, out var resultTypeConversionError))
 			{
 				execution.LogWarning($"The template contains at least one hyperlink element with the same Id '{hyperlinkElementMDO.Id}' for which the binding result could not be converted to the expected type (string or System.Uri)." +
 					$"No hyperlic will be inserted in the place of the hyperlink element." +
@@ -1447,7 +1471,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 			}
 			// Reverse flips the outcome: with Reverse set, a true condition skips the subtree and
 			// false processes it. A non-bool value counts as false before the flip.
-			return (resultValue is bool boolResult ? boolResult : false) ^ ifElementMDO.Reverse;
+			return (resultValue is bool boolResult ? boolResult : false) ^ ifElementMDO.GetInvert();
 		}
 
 		/// <summary>
@@ -1538,7 +1562,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 		/// <param name="execution">An <see cref="TemplateExecutionContext"/> object that represents a template execution. It provides access to the current execution context 
 		/// as well as logging the progress and errors during the template execution.</param>
 		/// <returns>The actual result for the <paramref name="summaryFieldElementMDO"/> element - the aggregated value and its display text to be inserted in the place of the element.</returns>
-		protected override (object fieldResultValue, string displayValue) ProvideElementResult_SummaryField(SummaryFieldModel summaryFieldElementMDO, TemplateExecutionContext execution)
+		protected override (object result, string printResult) ProvideElementResult_SummaryField(SummaryFieldModel summaryFieldElementMDO, TemplateExecutionContext execution)
 		{
 			if (summaryFieldElementMDO.GetValueBinding() == null)
 			{
@@ -1589,7 +1613,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 
 			// If the aggregate binding declares no type, items are converted as int. Non-integer
 			// text then fails conversion and the summary is empty.
-			Type itemType = summaryFieldElementMDO.GetAggregateBy().DataType?.Type ?? typeof(int);
+			Type itemType = summaryFieldElementMDO.GetAggregateBy().DataType.GetTargetTypeOrNull() ?? typeof(int);
 
 			// Count() runs the filter once here and again in the foreach when nulls are ignored.
 			// The array length and the loop agree because the source does not change between the

@@ -30,7 +30,7 @@ internal abstract class ModelDataObject : IAttachedPropertyHost
 
 	internal bool IsTemplateFrozen => GetIsTemplateFrozen();
 
-	AttachedPropertyBag IAttachedPropertyHost.__n5fb35619af908b78db1d95b9() => _attachedPropertyBag;
+	AttachedPropertyBag IAttachedPropertyHost.GetLocalPropertyBag() => _attachedPropertyBag;
 
 	public ModelDataObject Parent
 	{
@@ -145,8 +145,8 @@ internal abstract class ModelDataObject : IAttachedPropertyHost
 	{
 		ThrowIfTemplateFrozen();
 
-		((IAttachedPropertyHost)this).__n806b6f6df06152d76dc1a6ff().SetValue(attachedProperty, value);
+		((IAttachedPropertyHost)this).GetPropertyBag().SetValue(attachedProperty, value);
 	}
 
-	AttachedPropertyBag IAttachedPropertyHost.__n806b6f6df06152d76dc1a6ff() => _attachedPropertyBag ??= new(this);
+	AttachedPropertyBag IAttachedPropertyHost.GetPropertyBag() => _attachedPropertyBag ??= new(this);
 }

@@ -35,16 +35,16 @@ namespace Cyledex.Toolkit.Reporting.Model.PowerFx
                 return;
 
             // Only templates using the PowerFx language can build this engine.
-            if (OwnerTemplate.ScriptingLanguage != ScriptingLanguage.PowerFx)
+            if (GetTemplate().ScriptingLanguage != ScriptingLanguage.PowerFx)
             {
-                throw new InvalidValueException<ScriptingLanguage>(OwnerTemplate.ScriptingLanguage);
+                throw new InvalidValueException<ScriptingLanguage>(GetTemplate().ScriptingLanguage);
             }
 
             // Every schema is cast to PowerFxEngineDataSourceSchema; any other schema type throws
             // InvalidCastException here.
-            var optionSets = ScriptingEngineDataSourceSchemas.Values.Cast<PowerFxEngineDataSourceSchema>().SelectMany(a => a.OptionSets).ToImmutableArray();
+            var optionSets = ScriptingSchemas.Values.Cast<PowerFxEngineDataSourceSchema>().SelectMany(a => a.OptionSets).ToImmutableArray();
             _powerFxEngine = new PowerFxEngine(optionSets);
-            foreach (var dataSource in OwnerTemplate.DataSources)
+            foreach (var dataSource in GetTemplate().DataSources)
             {
                 if (dataSource.Schema != null)
                 {

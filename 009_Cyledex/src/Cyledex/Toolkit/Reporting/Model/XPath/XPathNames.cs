@@ -94,5 +94,61 @@ namespace Cyledex.Toolkit.Reporting.Model.XPath
 
 			public static readonly XName  arrayEdt = XName.Get(@"arrayEdt",   NS);
 		}
+
+		/// <summary>Names of the toolkit's XPath extension functions, called with the prefix PFX bound to NS.</summary>
+		internal static class MethodNames
+		{
+			internal static class Cfx
+			{
+				public const string NS = @"http://schemas.cyledex.com/reporting/xpath-functions";
+				public const string PFX = @"cfx";
+
+				public const string AddDays = @"AddDays";
+				public const string AddMonths = @"AddMonths";
+				public const string AddYears = @"AddYears";
+				public const string absolute = @"absolute";
+				public const string asList = @"asList";
+				public const string chr = @"chr";
+				public const string coalesce = @"coalesce";
+				public const string current = @"current";
+				public const string currentItems = @"currentItems";
+				public const string dataSource = @"dataSource";
+				public const string dateTime = @"dateTime";
+				public const string day = @"day";
+				public const string decodeB64 = @"decodeB64";
+				public const string download = @"download";
+				public const string downloadB64 = @"downloadB64";
+				public const string encodeB64 = @"encodeB64";
+				public const string format = @"format";
+				public const string gs1 = @"gs1";
+				public const string gs1element = @"gs1element";
+				public const string gs1print = @"gs1print";
+				public const string hour = @"hour";
+				public const string iif = @"iif";
+				public const string indexof = @"indexof";
+				public const string ison = @"ison";
+				public const string join = @"join";
+				public const string label = @"label";
+				public const string lastItems = @"lastItems";
+				public const string lower = @"lower";
+				public const string millisecond = @"millisecond";
+				public const string minute = @"minute";
+				public const string month = @"month";
+				public const string nodeIndex = @"nodeIndex";
+				public const string none = @"none";
+				public const string now = @"now";
+				public const string replace = @"replace";
+				public const string round = @"round";
+				public const string rownumber = @"rownumber";
+				public const string second = @"second";
+				public const string skip = @"skip";
+				public const string splitTokens = @"splitTokens";
+				public const string take = @"take";
+				public const string upper = @"upper";
+				public const string value = @"value";
+				public const string variable = @"variable";
+				public const string year = @"year";
+			}
+		}
 	}
 }

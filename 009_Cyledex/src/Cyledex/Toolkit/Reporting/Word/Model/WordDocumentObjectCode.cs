@@ -1,15 +1,4 @@
 using System.Runtime.InteropServices;
-using DocumentFormat.OpenXml.Wordprocessing;
-using Cyledex.Toolkit.Documents;
-using Cyledex.Toolkit.Documents.Shapes;
-using Cyledex.Toolkit.Documents.Tables;
-using Cyledex.Toolkit.Reporting.LayoutEngine;
-using Cyledex.Toolkit.Reporting.Word.FormatConverter;
-using Cyledex.Toolkit.Serialization.Json.Linq;
-using DocumentFormat.OpenXml.Drawing;
-using Charts = DocumentFormat.OpenXml.Drawing.Charts;
-using OpenXml = DocumentFormat.OpenXml.Wordprocessing;
-using Word = Cyledex.Toolkit.Documents;
 
 namespace Cyledex.Toolkit.Reporting.Word.Model
 {
@@ -47,6 +36,9 @@ namespace Cyledex.Toolkit.Reporting.Word.Model
         /// <summary>
         /// Specifies a <see cref="Word.ShapeBase"/> document object.
         /// </summary>
-        Shape = 100
+        Shape = 100,
+
+        /// <summary>The name the Word add-in uses for <see cref="Text"/> (same value).</summary>
+        EntireDocument = Text
     }
 }

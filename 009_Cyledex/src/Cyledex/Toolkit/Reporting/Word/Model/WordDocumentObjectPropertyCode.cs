@@ -1,16 +1,4 @@
-using System;
 using System.Runtime.InteropServices;
-using DocumentFormat.OpenXml.Wordprocessing;
-using Cyledex.Toolkit.Documents;
-using Cyledex.Toolkit.Documents.Shapes;
-using Cyledex.Toolkit.Documents.Tables;
-using Cyledex.Toolkit.Reporting.LayoutEngine;
-using Cyledex.Toolkit.Reporting.Word.FormatConverter;
-using Cyledex.Toolkit.Serialization.Json.Linq;
-using DocumentFormat.OpenXml.Drawing;
-using Charts = DocumentFormat.OpenXml.Drawing.Charts;
-using OpenXml = DocumentFormat.OpenXml.Wordprocessing;
-using Word = Cyledex.Toolkit.Documents;
 
 namespace Cyledex.Toolkit.Reporting.Word.Model
 {
@@ -63,6 +51,12 @@ namespace Cyledex.Toolkit.Reporting.Word.Model
         /// <summary>
         /// Specifies the color of a shape outline. Must be a string in the form of #RRGGBBAA.
         /// </summary>
-        ShapeOutlineColor = 1001
+        ShapeOutlineColor = 1001,
+
+        /// <summary>The name the Word add-in uses for <see cref="TextColor"/> (same value).</summary>
+        FontColor = TextColor,
+
+        /// <summary>The name the Word add-in uses for <see cref="TableCellBackgroundColor"/> (same value).</summary>
+        Highlighting = TableCellBackgroundColor
     }
 }

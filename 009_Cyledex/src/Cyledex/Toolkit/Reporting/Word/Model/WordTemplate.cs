@@ -13,6 +13,7 @@ using Cyledex.Toolkit.Reporting.Model;
 using Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData;
 using Cyledex.Toolkit.Reporting.TemplateManagement;
 using Cyledex.Toolkit.Reporting.Word.Model.TemplateModelData;
+using Diagnostic = Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Diagnostic;
 
 namespace Cyledex.Toolkit.Reporting.Word.Model
 {
@@ -34,7 +35,7 @@ namespace Cyledex.Toolkit.Reporting.Word.Model
             // then Body finds no stories.
             switch (modelDataDeserializationResult.Format)
             {
-                case DataFormatType.Xml:
+                case ModelDataFormat.V1:
                     {
                         StoryInfo storyInfo = StoryInfoBuilder.Build(wordprocessingDocument, this);
                         BuildElementStructure(new SingleItemList<StoryInfo>(storyInfo));

@@ -382,7 +382,7 @@ namespace Cyledex.Word.Model.Data.Xml
 
             if (bindingWithColumnSource.Source == null)
             {
-                documentGenerator.ThrowException(Severity.Warning,
+                documentGenerator.AddError(Severity.Warning,
                     string.Format(TextRes.Get("DataExp_ImageColumnHasNoValues")));
                 return null;
             }
@@ -400,7 +400,7 @@ namespace Cyledex.Word.Model.Data.Xml
                 BindingResult r = bindingWithColumnSource.GetResult();
                 if (!r.IsSuccessful)
                 {
-                    documentGenerator.ThrowException(Severity.Warning, 
+                    documentGenerator.AddError(Severity.Warning, 
                         string.Format(TextRes.Get("DataExp_EvalError"), r.ErrorMessage));
                     return null;
                 }

@@ -1,3 +1,4 @@
+using System;
 using System.Xml.Linq;
 using DocumentFormat.OpenXml.Packaging;
 using Cyledex.Toolkit.Reporting.Excel.Model.TemplateModelData.Serialization.V2;

@@ -30,7 +30,7 @@ namespace Cyledex.Toolkit.Reporting.Model.PowerFx.PowerFxRecords
         #endregion
 
         public GroupRecordType(GroupElement groupElement, TableType inputRecordCollectionType, PowerFxEngine powerFxEngine)
-            : base(GetRecordTypeName(groupElement.Id), ReportResources.GroupRecordTypeSyntax_UserVisibleTypeName)
+            : base(GetRecordTypeName(groupElement.Id), Cyledex.Toolkit.Reporting.Resources.GroupRecordTypeSyntax_UserVisibleTypeName)
         {
             var inputRecordType = inputRecordCollectionType.ToRecord();
             // GroupItems is added before the keys, so a key named GroupItems is skipped by the
@@ -135,7 +135,7 @@ namespace Cyledex.Toolkit.Reporting.Model.PowerFx.PowerFxRecords
 
         private static string GetInferredKeyFieldName_ExpressionFieldBased(string originFieldName)
         {
-            return originFieldName ?? String.Empty;
+            return originFieldName ?? string.Empty;
         }
 
         #endregion

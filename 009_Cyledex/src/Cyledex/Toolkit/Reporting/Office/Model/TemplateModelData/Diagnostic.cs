@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData
 {
 	/// <summary>
-	/// Describes a diagnostic yelded by an operation like model data deserialization or loading a <see cref="TemplateInfo"/>.
+	/// Describes a diagnostic yelded by an operation like model data deserialization or loading a <see cref="ReportTemplate"/>.
 	/// This diagnostic is Cyledex specific and should not be confused with similar classes in Open XML SDK or plain .NET.
 	/// </summary>
 	[ComVisible(true)]

@@ -46,10 +46,10 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData
 		}
 
 		/// <summary>
-		/// Returns the <see cref="TemplateInfo"/> header part of the template model data.
-		/// The result <see cref="TemplateInfo"/> has no children.
+		/// Returns the <see cref="ReportTemplate"/> header part of the template model data.
+		/// The result <see cref="ReportTemplate"/> has no children.
 		/// </summary>
-		/// <returns>Deserialized <see cref="TemplateInfo"/> header part of the template model data.</returns>
+		/// <returns>Deserialized <see cref="ReportTemplate"/> header part of the template model data.</returns>
 		/// <exception cref="Exception">Thrown when <see cref="DataObject"/> is of unexpected type.</exception>
 		public ModelDataDeserializationResult LoadHeaderOnly()
 		{

@@ -16,15 +16,15 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData
 		public ModelDataFormat Format { get; }
 
 		[System.Diagnostics.CodeAnalysis.MaybeNull]
-		private TemplateInfo _template;
-		public TemplateInfo Template
+		private ReportTemplate _template;
+		public ReportTemplate Template
 		{
 			// Reading Template before it has been set throws instead of returning null, so callers
 			// should check diagnostics first.
 			get
 			{
 				if (_template == null)
-					throw new System.Exception($"{typeof(TemplateInfo)} is null");
+					throw new System.Exception($"{typeof(ReportTemplate)} is null");
 
 				return _template;
 			}

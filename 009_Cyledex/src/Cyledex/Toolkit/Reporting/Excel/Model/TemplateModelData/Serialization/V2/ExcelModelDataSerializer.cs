@@ -1,6 +1,8 @@
+using System;
 using System.Xml.Linq;
 using Cyledex.Toolkit.Reporting.Execution;
 using Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization.V2;
+using Cyledex.Toolkit.Reporting.Excel.Model.TemplateModelData.Serialization.V2;
 using Cyledex.Xml;
 
 namespace Cyledex.Toolkit.Reporting.Excel.Model.TemplateModelData.Serialization.V2;

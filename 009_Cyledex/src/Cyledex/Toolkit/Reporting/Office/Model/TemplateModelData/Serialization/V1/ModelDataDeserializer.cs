@@ -10,10 +10,11 @@ using Cyledex.Toolkit.Reporting.Data.DataSourcePackage;
 using Cyledex.Toolkit.Reporting.Model;
 using Cyledex.Toolkit.Reporting.Model.DataObjects;
 using Cyledex.Toolkit.Reporting.Model.DataSources.DotNetObject.SchemaDescription;
-using Cyledex.Toolkit.Reporting.Office.Resources;
 using Cyledex.Toolkit.Reporting.TemplateManagement;
 using Cyledex.Xml;
 using ScriptingLanguage = Cyledex.Toolkit.Reporting.Model.ScriptingLanguage;
+using XmlDataSourceSchema = Cyledex.Toolkit.Reporting.Data.DataSourcePackage.XmlDataSourceSchema;
+using Element = Cyledex.Toolkit.Reporting.Model.DataObjects.Element;
 
 namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization.V1
 {
@@ -117,7 +118,7 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
 
             // Deserialize the project data elements 
             DeserializeElements(projectDataXElement);
-            _result.Template.KickstartUpdateOperationsIfAnyPending();
+            _result.Template.ResolveBindingAmbiguities();
 
             return _result;
         }
@@ -138,21 +139,21 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
                 dataSource = pair.Key;
                 if (dataSource != null)
                 {
-                    _result.Template.GetDataSources().Add(dataSource);
+                    _result.Template.GetDocumentDataSources().Add(dataSource);
                 }
 
                 pair = dataSourceToDataSectionTypeMappings.FirstOrDefault(kvp => kvp.Value == DataSectionType.Main);
                 dataSource = pair.Key;
                 if (dataSource != null)
                 {
-                    _result.Template.GetDataSources().Add(dataSource);
+                    _result.Template.GetDocumentDataSources().Add(dataSource);
                 }
 
                 pair = dataSourceToDataSectionTypeMappings.FirstOrDefault(kvp => kvp.Value == DataSectionType.General);
                 dataSource = pair.Key;
                 if (dataSource != null)
                 {
-                    _result.Template.GetDataSources().Add(dataSource);
+                    _result.Template.GetDocumentDataSources().Add(dataSource);
                 }
             }
             else
@@ -160,7 +161,7 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
                 // For other product types every data source is added in file order.
                 foreach (DataSourceModel dataSource in dataSources)
                 {
-                    _result.Template.GetDataSources().Add(dataSource);
+                    _result.Template.GetDocumentDataSources().Add(dataSource);
                 }
             }
         }
@@ -239,7 +240,7 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
                 string schemaId = dataSourceSchemaXElement.GetAttributeString(TemplateXmlNames._DS_Schema_Id) ?? Guid.NewGuid().ToString("D");
                 // Only XML schemas can be rebuilt here. A JSON data source with a schema element
                 // throws.
-                dataSource.Description = dataFormat switch
+                dataSource.ValueType = dataFormat switch
                 {
                     DataFormat.None => null,
                     DataFormat.Json => throw new Exception(Strings.Deserializer_Error_JSONDataSourcePackageFormatNotSupportedHere),
@@ -312,11 +313,11 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
             
             // Only XML schema descriptions can be converted. A null description gives a package
             // data source without a schema.
-            var dataSourceSchemaDSP = dataSource.Description switch
+            var dataSourceSchemaDSP = dataSource.ValueType switch
             {
                 null => null,
                 XmlSchemaSource xmlSchemaSource => XmlDataSourceSchema.From(xmlSchemaSource.GetSchemaSet()),
-                _ => throw new Exception(string.Format(Strings.Deserializer_Error_UnexpectedDataSourceDescriptionData, dataSource.Description.GetType()))
+                _ => throw new Exception(string.Format(Strings.Deserializer_Error_UnexpectedDataSourceDescriptionData, dataSource.ValueType.GetType()))
             };
             
             // The last argument marks the package data source as main only for the Main section
@@ -483,7 +484,7 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
             {
                 // The body story is added to the template before its elements are filled in.
                 StoryDataObject bodyStory = new StoryDataObject(GetBodyStoryIdentifier());
-                _result.Template.GetContainedObjects().Add(bodyStory);
+                _result.Template.GetStories().Add(bodyStory);
 
                 // For each top level element (children are reconstructed by the recursive process):
                 foreach (KeyValuePair<string, XElement> kvp in elementIdToElementXElementMappings)
@@ -528,7 +529,7 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
                         elementIdToElementXElementMappings,
                         elementIdToChildElementIdsMappings,
                         elementIdToParentElementIdMappings);
-                    compositeBindableElement.GetChildModelObjects().Add(childElement);
+                    compositeBindableElement.GetElements().Add(childElement);
                 }
             }
 
@@ -579,7 +580,7 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
                 ElementType.Label => new LabelDataObject(id),
                 ElementType.Var => new VarDataObject(id),
                 ElementType.Context => new ContextElementModel(id),
-                _ => throw new Exception(string.Format(Strings.Deserializer_Error_DeserializationLogicMissingForModelObjectElementType, TemplateXmlNames.Elements, modelObjectType)),
+                _ => throw new Exception(string.Format(Strings.Deserializer_Error_DeserializationLogicMissingForModelObjectElementType, TemplateXmlNames.ELM_Element, modelObjectType)),
             };
 
             // Type-specific reading. Each branch also reads the shared name, overrides and, where
@@ -739,14 +740,14 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
         {
             DeserializeElement_BindableElement(subDocumentElement, elementXElement);
             // The sub-document format is required. A missing or unparsable value throws.
-            subDocumentElement.SetSubDocumentFormat(elementXElement.GetAttributeEnum<SubDocumentFormat>(TemplateXmlNames._ELM_SubDocument_DocumentFormat) ?? throw new Exception(string.Format(Strings.Deserializer_Error_ValueTakenFromAttributeNotParsableToSerializedEnumValue, TemplateXmlNames._ELM_SubDocument_DocumentFormat)));
+            subDocumentElement.SetDocumentFormat(elementXElement.GetAttributeEnum<SubDocumentFormat>(TemplateXmlNames._ELM_SubDocument_DocumentFormat) ?? throw new Exception(string.Format(Strings.Deserializer_Error_ValueTakenFromAttributeNotParsableToSerializedEnumValue, TemplateXmlNames._ELM_SubDocument_DocumentFormat)));
         }
         
         private void DeserializeElement_BarcodeElement(BarcodeElementModel barcodeElement, XElement elementXElement)
         {
             DeserializeElement_BindableElement(barcodeElement, elementXElement);
             // The barcode symbology is required. A missing or unparsable value throws.
-            barcodeElement.SetSymbology(elementXElement.GetAttributeEnum<BarcodeSymbology>(TemplateXmlNames._ELM_Barcode_Symbology) ?? throw new Exception(string.Format(Strings.Deserializer_Error_ValueTakenFromAttributeNotParsableToSerializedEnumValue, TemplateXmlNames._ELM_Barcode_Symbology)));
+            barcodeElement.SetBarcodeSymbology(elementXElement.GetAttributeEnum<BarcodeSymbology>(TemplateXmlNames._ELM_Barcode_Symbology) ?? throw new Exception(string.Format(Strings.Deserializer_Error_ValueTakenFromAttributeNotParsableToSerializedEnumValue, TemplateXmlNames._ELM_Barcode_Symbology)));
         }
 
         private void DeserializeElement_LabelElement(LabelDataObject labelElement, XElement elementXElement)
@@ -791,7 +792,7 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
                 XElement visualFormatXElement = visualFormatOverrideXElement.Element(TemplateXmlNames.ELM_VisualFormatOverride_Binding);
                 if (visualFormatXElement != null)
                 {
-                    visualFormatOverride.SetNewValueBinding(DeserializeBinding(visualFormatXElement, null));
+                    visualFormatOverride.Binding = DeserializeBinding(visualFormatXElement, null);
                 }
                 element.DocumentObjectPropertyOverrides.Add(visualFormatOverride);
             }
@@ -896,9 +897,9 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
             ResultType resultType = DeserializeResultType(resultTypeString);
 
             var valueBinding = new BindingModel(bindingId);
-            valueBinding.SetBindingSource(bindingSource);
-            valueBinding.SetPath(path);
-            valueBinding.SetResultDataType(resultType);
+            valueBinding.BindingSource = bindingSource;
+            valueBinding.BindingScript = path;
+            valueBinding.DataType = resultType;
             return valueBinding;
         }
 
@@ -931,7 +932,7 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
                 return null;
             }
 
-            return XPathResultType2.FromClrType(clrType);
+            return XPathResultType2.Of(clrType);
         }
 
         private SortDescriptor2 DeserializeSortDescriptor(XElement sortDescriptorXElement)
@@ -942,8 +943,8 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
             // A sort descriptor may lack a binding and then keeps a null binding.
             BindingModel valueBinding = bindingXElement != null ? DeserializeBinding(bindingXElement, SortDescriptorBindingSource.Get()) : null;
             var sortDescriptor = new SortDescriptor2();
-            sortDescriptor.SetSortDirection(sortDirection);
-            sortDescriptor.SetValueBinding(valueBinding);
+            sortDescriptor.SetDirection(sortDirection);
+            sortDescriptor.SetBinding(valueBinding);
             return sortDescriptor;
         }
 
@@ -955,8 +956,8 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
             BindingModel valueBinding = DeserializeBinding(groupByKeyXElement, GroupByKeyBindingSource.Get());
 
             var groupByKey = new GroupByBindingModel();
-            groupByKey.SetGroupByKeyName(groupByKeyName);
-            groupByKey.SetValueBinding(valueBinding);
+            groupByKey.Name = groupByKeyName;
+            groupByKey.Binding = valueBinding;
             return groupByKey;
         }
 
@@ -968,8 +969,8 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
             BindingModel valueBinding = bindingXElement != null ? DeserializeBinding(bindingXElement, GroupByKeyBindingSource.Get()) : null;
 
             var chartSeries = new ChartColumnModel();
-            chartSeries.SetName(name);
-            chartSeries.SetValueBinding(valueBinding);
+            chartSeries.Header = name;
+            chartSeries.Binding = valueBinding;
             return chartSeries;
         }
 
@@ -1166,7 +1167,7 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
 
         protected abstract void DeserializeVisualFormatOverrideTargetDocumentObjectAndProperty(DocumentObjectPropertyOverride2 documentObjectPropertyOverride, XElement visualFormatOverrideXElement);
 
-        protected abstract TemplateInfo CreateTemplate(string revisionId, bool legacyCompatibilityMode, ScriptingLanguage scriptingLanguage, ProductType productType, Version modifiedProductVersion, Version minimumProductVersion, DataSourcePackage dataSourcePackage, UISettings uISettings);
+        protected abstract ReportTemplate CreateTemplate(string revisionId, bool legacyCompatibilityMode, ScriptingLanguage scriptingLanguage, ProductType productType, Version modifiedProductVersion, Version minimumProductVersion, DataSourcePackage dataSourcePackage, UISettings uISettings);
 
         protected abstract IStoryIdentifier GetBodyStoryIdentifier();
     }

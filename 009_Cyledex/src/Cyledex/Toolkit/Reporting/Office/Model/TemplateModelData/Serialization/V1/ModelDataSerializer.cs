@@ -7,6 +7,8 @@ using Cyledex.Toolkit.Reporting.Model;
 using Cyledex.Toolkit.Reporting.Model.XPath;
 using Cyledex.Toolkit.Reporting.TemplateManagement;
 using Cyledex.Xml;
+using XmlDataSourceSchema = Cyledex.Toolkit.Reporting.Model.XmlDataSourceSchema;
+using ScriptingLanguage = Cyledex.Toolkit.Reporting.Model.ScriptingLanguage;
 
 namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization.V1
 {
@@ -53,7 +55,9 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
             // always as 6.1. Without that mode the attribute is absent.
             if (_template.LegacyCompatibilityMode) elm_ProjectDataXElement.AddAttribute(TemplateXmlNames._LegacyCompatibilityProductVersion, new Version(6,1).ToString());
             elm_ProjectDataXElement.AddAttribute(TemplateXmlNames._RevisionId, _template.GetRevisionId());
-            elm_ProjectDataXElement.AddAttribute(TemplateXmlNames._ScriptingLanguage, (int) _template.ScriptingLanguage);
+            // Written as the text the reader switches on (TemplateXmlNames.Values), not as an
+            // integer: ModelDataDeserializer.GetScriptingLanguageFromString accepts only those.
+            elm_ProjectDataXElement.AddAttribute(TemplateXmlNames._ScriptingLanguage, _template.ScriptingLanguage == ScriptingLanguage.PowerFx ? TemplateXmlNames.Values.PowerFx : TemplateXmlNames.Values.Xml);
         }
 
         private void SerializeDataSources(XElement elm_ProjectDataXElement)
@@ -88,7 +92,9 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
                     throw new Exception(string.Format(ResourceStrings2.DecodeString(1197254222), dataSource.Schema.GetType()));
             }
             
-            elm_DataSourceXElement.AddAttribute(TemplateXmlNames._DS_DataSource_SchemaFormat, (int) dsSchemaFormat);
+            // Written as the text the reader switches on (TemplateXmlNames.Values). The reader
+            // takes Xml or Json only; a source without a schema is read back as Xml with no schema.
+            elm_DataSourceXElement.AddAttribute(TemplateXmlNames._DS_DataSource_SchemaFormat, dsSchemaFormat == DataFormat.Json ? TemplateXmlNames.Values.Json : TemplateXmlNames.Values.Xml);
 
             // For CyledexAx templates every data source needs a tag that maps to a data section
             // type. A null tag or an unknown tag throws before the schema or preview data is
@@ -153,7 +159,7 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
         private void SerializeDataSourceSchema(DataSourceSchema dataSourceSchema, XElement elm_DataSourceXElement)
         {
             XElement elm_DataSourceSchemaXElement = elm_DataSourceXElement.AddElement(TemplateXmlNames.DS_Schema);
-            elm_DataSourceSchemaXElement.AddAttribute(TemplateXmlNames._DS_Schema_Id, dataSourceSchema.GetSchemaId());
+            elm_DataSourceSchemaXElement.AddAttribute(TemplateXmlNames._DS_Schema_Id, dataSourceSchema.Name ?? Guid.NewGuid().ToString("D"));
 
             // Kept in step with the switch in SerializeDataSource, which already rejects non-XML
             // schemas. This branch is a second guard.
@@ -520,8 +526,8 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
             if (element.Value != null)
             {
                 XElement elm_Label_ValueXElement = elementXElement.AddElement(TemplateXmlNames.ELM_Label_Value);
-                elm_Label_ValueXElement.AddAttribute(TemplateXmlNames._ELM_Label_Value_LabelCode, element.Value.LabelCode);
-                elm_Label_ValueXElement.AddAttribute(TemplateXmlNames._ELM_Label_Value_LabelName, element.Value.LabelName);
+                elm_Label_ValueXElement.AddAttribute(TemplateXmlNames._ELM_Label_Value_LabelCode, element.Value.Code);
+                elm_Label_ValueXElement.AddAttribute(TemplateXmlNames._ELM_Label_Value_LabelName, element.Value.Name);
                 // A missing origin, or one that cannot be parsed, marks the label code as manually
                 // entered. Otherwise the selection path is stored, and the data section is stored
                 // only when the origin points at a data source.

@@ -15,6 +15,36 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
         /// </summary>
         public const string NoNamespace = "";
 
+        /// <summary>
+        /// Attribute values of the version 1 model data: element type names (as
+        /// <c>ElementType.ToString()</c> writes them), data formats, scripting languages and the
+        /// data-context binding source. Constants, so the reader can switch on them.
+        /// </summary>
+        public static class Values
+        {
+            public const string Field = "Field";
+            public const string List = "List";
+            public const string Group = "Group";
+            public const string Image = "Image";
+            public const string SubDocument = "SubDocument";
+            public const string If = "If";
+            public const string Chart = "Chart";
+            public const string Hyperlink = "Hyperlink";
+            public const string SummaryField = "SummaryField";
+            public const string Barcode = "Barcode";
+            public const string Label = "Label";
+            public const string Var = "Var";
+            public const string Context = "Context";
+            /// <summary>Schema format of a JSON data source.</summary>
+            public const string Json = "Json";
+            /// <summary>Schema format of an XML data source, and the XPath scripting language.</summary>
+            public const string Xml = "Xml";
+            /// <summary>The Power Fx scripting language.</summary>
+            public const string PowerFx = "PowerFx";
+            /// <summary>Binding source text of a data-context binding.</summary>
+            public const string DataContext = "DataContext";
+        }
+
         /// <summary>The unique product ID used to generate the template</summary>
         public static readonly XName _ProductId = XName.Get(ResourceStrings2.DecodeString(1197253710), string.Empty);
 

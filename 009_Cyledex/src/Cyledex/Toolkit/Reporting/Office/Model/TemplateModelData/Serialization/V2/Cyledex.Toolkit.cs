@@ -18,6 +18,8 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
     public static class ModelDataNames
     {
       public static readonly XNamespace MainNamespace = (XNamespace) "urn:cyledex/toolkit/2012/reporting-template-definition";
+      /// <summary>Short name for MainNamespace.</summary>
+      public static XNamespace NS => MainNamespace;
       public static readonly XName Template = MainNamespace + ("Template");
       /// <summary>
       /// Names with a leading underscore are attribute names with no namespace. The other names are
@@ -32,14 +34,14 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
       public static readonly XName _ScriptingLanguage = (XName) ("ScriptingLanguage");
       public static readonly XName DataSourcePackage = MainNamespace + ("DataSourcePackage");
 
-      public static class DataSourceNames
+      public static class ds
       {
         public static readonly XName DataSources = SerializationV2Names.ModelDataNames.MainNamespace + ("DataSources");
         public static readonly XName DataSource = SerializationV2Names.ModelDataNames.MainNamespace + ("DataSource");
         public static readonly XName _DataSourceName = (XName) ("DataSourceName");
       }
 
-      public static class ElementNames
+      public static class elm
       {
         public static readonly XName Stories = SerializationV2Names.ModelDataNames.MainNamespace + ("Stories");
         public static readonly XName Story = SerializationV2Names.ModelDataNames.MainNamespace + ("Story");
@@ -116,6 +118,11 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
         public static readonly XName _BindingSource = (XName) ("BindingSource");
         public static readonly XName _BindingScript = (XName) ("BindingScript");
         public static readonly XName _BindingResultType = (XName) ("SummaryFieldResultType");
+        /// <summary>
+        /// The text the serializer writes into _BindingSource for a data-context binding source
+        /// (see ModelDataSerializer.SerializeBinding). A const, so the reader can switch on it.
+        /// </summary>
+        public const string _BindingSource_DataContext = "DataContext";
 
         public static class excel
         {
@@ -124,6 +131,8 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
           /// namespace.
           /// </summary>
           public static readonly XNamespace ExcelNamespace = (XNamespace) ("urn:cyledex/toolkit/2012/excel-reporting-content-definition");
+          /// <summary>Short name for ExcelNamespace.</summary>
+          public static XNamespace NS => ExcelNamespace;
           public static readonly XName _ElementTaggingElementShape = ExcelNamespace + ("ElementTaggingElementShape");
           public static readonly XName _ElementTaggingElementNamedRange = ExcelNamespace + ("ElementTaggingElementNamedRange");
           public static readonly XName _ElementRepeatDirection = ExcelNamespace + ("ElementRepeatDirection");
@@ -134,9 +143,11 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
           public static readonly XName _StoryOrderIndex = ExcelNamespace + ("StoryOrderIndex");
         }
 
-        public static class WordElementNames
+        public static class word
         {
           public static readonly XNamespace WordNamespace = (XNamespace) ("urn:cyledex/toolkit/2012/word-reporting-content-definition");
+          /// <summary>Short name for WordNamespace.</summary>
+          public static XNamespace NS => WordNamespace;
           /// <summary>
           /// The local name is "ElementRepeatMode", not the member name. It differs from the Excel
           /// _ElementRepeatMode only by namespace.
@@ -149,7 +160,7 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
         }
       }
 
-      public static class UINames
+      public static class ui
       {
         public static readonly XName UISettings = SerializationV2Names.ModelDataNames.MainNamespace + ("UISettings");
         public static readonly XName _ElementAppearanceType = (XName) ("ElementAppearanceType");
@@ -339,7 +350,7 @@ namespace Cyledex.Toolkit.Reporting.TemplateManagement
     }
 
     private protected OfficeTemplate(
-      TemplateInfo templateInfo,
+      ReportTemplate templateInfo,
       Stream templateStream)
       : base((ReportTemplate) templateInfo)
     {
@@ -410,7 +421,7 @@ namespace Cyledex.Toolkit.Reporting.TemplateManagement
       // The package is assigned after all data sources are added. The descriptor service is then
       // invalidated so that it reflects the new package.
       this.DataSourcePackage = dataSourcePackageDSP;
-      this.GetOfficeTemplateDescriptorService().Invalidate();
+      this.InvalidateCaches();
     }
 
     private void AddDataSourceFromDataSourcePackage(

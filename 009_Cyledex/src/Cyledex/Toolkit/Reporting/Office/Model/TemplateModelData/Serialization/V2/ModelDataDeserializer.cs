@@ -11,6 +11,11 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
     using Cyledex.Toolkit.Reporting.Model.DataObjects;
     using Cyledex.Toolkit.Reporting.TemplateManagement;
     using Cyledex.Xml;
+    using ScriptingLanguage = Cyledex.Toolkit.Reporting.Model.ScriptingLanguage;
+    using HdmDataSourceSchema = Cyledex.Toolkit.Reporting.Data.DataSourcePackage.HdmDataSourceSchema;
+    using XmlDataSourceSchema = Cyledex.Toolkit.Reporting.Data.DataSourcePackage.XmlDataSourceSchema;
+    using Element = Cyledex.Toolkit.Reporting.Model.DataObjects.Element;
+    using Diagnostic = Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Diagnostic;
 
     #region internal abstract class ModelDataDeserializer : IModelDataDeserializer
 
@@ -47,7 +52,7 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
 
         protected abstract void DeserializeVisualFormatOverrideTargetDocumentObjectAndProperty(DocumentObjectPropertyOverride2 documentObjectPropertyOverride, XElement visualFormatOverrideXElement);
 
-        protected abstract TemplateInfo CreateTemplate(
+        protected abstract ReportTemplate CreateTemplate(
             string revisionId,
             bool legacyCompatibilityMode,
             ScriptingLanguage scriptingLanguage,
@@ -531,7 +536,7 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
                 // An override without a binding child is still added, just with no binding.
                 if (TryDeserializeBinding(visualFormatOverrideXElement, SerializationV2Names.ModelDataNames.elm.VisualFormatOverrideBinding, null, out BindingModel? binding))
                 {
-                    documentObjectOverride.SetBinding(binding);
+                    documentObjectOverride.Binding = binding;
                 }
 
                 element.DocumentObjectPropertyOverrides.Add(documentObjectOverride);
@@ -616,7 +621,7 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
             TryDeserializeBinding(sortDescriptorXElement, SerializationV2Names.ModelDataNames.elm.SortDescriptorBinding, null, out BindingModel? binding);
 
             var sortDescriptor = new SortDescriptor2();
-            sortDescriptor.SetSortDirection(sortDirection);
+            sortDescriptor.SetDirection(sortDirection);
             sortDescriptor.SetBinding(binding);
             return sortDescriptor;
         }
@@ -628,8 +633,8 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
             TryDeserializeBinding(groupByKeyXElement, SerializationV2Names.ModelDataNames.elm.GroupByKeyBinding, null, out BindingModel? binding);
 
             var groupByKey = new GroupByBindingModel();
-            groupByKey.SetName(groupByKeyName);
-            groupByKey.SetBinding(binding);
+            groupByKey.Name = groupByKeyName;
+            groupByKey.Binding = binding;
             return groupByKey;
         }
 
@@ -639,8 +644,8 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
             TryDeserializeBinding(chartSeriesXElement, SerializationV2Names.ModelDataNames.elm.ChartSeriesBinding, null, out BindingModel? binding);
 
             var chartSeries = new ChartColumnModel();
-            chartSeries.SetName(chartSeriesName);
-            chartSeries.SetBinding(binding);
+            chartSeries.Header = chartSeriesName;
+            chartSeries.Binding = binding;
             return chartSeries;
         }
 
@@ -690,9 +695,9 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
             ResultType? resultType = DeserializeResultType(resultTypeString);
 
             var newBinding = new BindingModel(bindingId);
-            newBinding.SetSource(bindingSource);
-            newBinding.SetScript(bindingScript);
-            newBinding.SetResultType(resultType);
+            newBinding.BindingSource = bindingSource;
+            newBinding.BindingScript = bindingScript;
+            newBinding.DataType = resultType;
             binding = newBinding;
 
             return true;
@@ -737,7 +742,7 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
         {
             // Type.GetType resolves names outside mscorlib only when they are assembly-qualified.
             // An unresolved name throws rather than returning null.
-            return XPathResultType2.Get(Type.GetType(resultTypeString) ?? throw new Exception(Strings.ReportTemplateDeserializer_CantGetDotNetType + resultTypeString + Strings.ReportTemplateDeserializer_DotNetTypeInvalid));
+            return XPathResultType2.Of(Type.GetType(resultTypeString) ?? throw new Exception(Strings.ReportTemplateDeserializer_CantGetDotNetType + resultTypeString + Strings.ReportTemplateDeserializer_DotNetTypeInvalid));
         }
 
         private DataSourcePackage DeserializeDataSourcePackage(XElement templateXElement)

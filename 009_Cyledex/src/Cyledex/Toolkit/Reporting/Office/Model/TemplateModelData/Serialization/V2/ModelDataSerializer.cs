@@ -182,7 +182,7 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
                 case SubDocumentElement: elementClassXName = SerializationV2Names.ModelDataNames.elm.SubDocument; break;
                 case BarcodeElement: elementClassXName = SerializationV2Names.ModelDataNames.elm.Barcode; break;
                 case LabelElement: elementClassXName = SerializationV2Names.ModelDataNames.elm.Label; break;
-                default: throw new Exception(string.Format(Res.V2_UnexpectedValue, element.GetType()));
+                default: throw new Exception(string.Format(Strings.ModelDataSerializer_ElementType_Invalid, element.GetType()));
             }
 
             XElement elementXElement = elementsXElement.AddElement(elementClassXName);
@@ -457,8 +457,8 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
             {
                 XElement valueXElement = elementXElement.AddElement(SerializationV2Names.ModelDataNames.elm.LabelValue);
                 
-                valueXElement.AddAttribute(SerializationV2Names.ModelDataNames.elm._LabelValueLabelCode, element.Value.LabelCode);
-                valueXElement.AddAttribute(SerializationV2Names.ModelDataNames.elm._LabelValueLabelName, element.Value.LabelName);
+                valueXElement.AddAttribute(SerializationV2Names.ModelDataNames.elm._LabelValueLabelCode, element.Value.Code);
+                valueXElement.AddAttribute(SerializationV2Names.ModelDataNames.elm._LabelValueLabelName, element.Value.Name);
                 
                 if (element.Value.Origin != null)
                 {

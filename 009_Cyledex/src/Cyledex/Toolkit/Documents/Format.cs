@@ -1,0 +1,65 @@
+using System.Runtime.InteropServices;
+
+namespace Cyledex.Toolkit.Documents
+{
+    /// <summary>
+    /// Base of the formats (character, paragraph, table, row, cell). A value is read through the
+    /// owner's resolution chain: the format itself, then styles, then document defaults.
+    /// </summary>
+    [ComVisible(true)]
+    public abstract class Format : DocumentObject
+    {
+        protected Format()
+        {
+        }
+
+        internal abstract object ResolveEffectiveValue(FormatOverride property, FormatOverride alternativeProperty, ResolveContext? context);
+
+        /// <summary>
+        /// The effective value of a property (or of the nested property alternativeProperty inside
+        /// it).
+        /// </summary>
+        internal object agpc(FormatOverride property, FormatOverride alternativeProperty, ResolveContext? context)
+        {
+            return ResolveEffectiveValue(property, alternativeProperty, context);
+        }
+
+        /// <summary>
+        /// True when the format sets the property (and, with a nested property, when the set value
+        /// also sets that one); result then holds the value.
+        /// </summary>
+        internal static bool agph<TFormat>(TFormat format, FormatOverride property, FormatOverride alternativeProperty, ref object result)
+            where TFormat : Format
+        {
+            if (format == null || !format.TryGetValue2(property, out object value))
+                return false;
+            if (alternativeProperty == null)
+            {
+                result = value;
+                return true;
+            }
+            if (value is DocumentObject nested && nested.TryGetValue2(alternativeProperty, out object nestedValue))
+            {
+                result = nestedValue;
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Walks the style and its base styles; the first style whose format (held under formatKey)
+        /// sets the property gives the result.
+        /// </summary>
+        internal static bool agpg<TStyle, TFormat>(TStyle style, FormatOverride formatKey, FormatOverride property, FormatOverride alternativeProperty, ref object result)
+            where TStyle : Style
+            where TFormat : Format
+        {
+            for (Style current = style; current != null; current = current.BaseStyle)
+            {
+                if (current.TryGetValue2(formatKey, out object format) && agph(format as TFormat, property, alternativeProperty, ref result))
+                    return true;
+            }
+            return false;
+        }
+    }
+}
