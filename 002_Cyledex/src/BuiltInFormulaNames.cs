@@ -162,15 +162,16 @@ internal sealed class FormulaEvaluator
   private FormulaEvaluator.Node CreateArgumentNode(Cyledex.Documents.ObjectModel.Shapes.Expressions.Argument argument) {
     // An absent argument becomes a null child. Only operations that never read that child may
     // receive it.
-    if(argument.IsNone) {
+    if(argument.Kind==Cyledex.Documents.ObjectModel.Shapes.Expressions.ArgumentKind.Formula && argument.FormulaName==null) {
       return null;
     }
     switch(argument.Kind) {
-      case Cyledex.Documents.ObjectModel.Shapes.Expressions.ArgumentKind.Number: {
+      case Cyledex.Documents.ObjectModel.Shapes.Expressions.ArgumentKind.Literal: {
         return new FormulaEvaluator.ConstantNode(argument.LiteralValue);
       }
 
-      case Cyledex.Documents.ObjectModel.Shapes.Expressions.ArgumentKind.Formula: {
+      case Cyledex.Documents.ObjectModel.Shapes.Expressions.ArgumentKind.Formula:
+      case Cyledex.Documents.ObjectModel.Shapes.Expressions.ArgumentKind.Variable: {
         return this.ResolveFormula(argument.FormulaName);
       }
     }

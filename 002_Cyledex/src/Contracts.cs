@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using PdfDocument = PdfSharp.Pdf.PdfDocument;
 
 internal enum CloneMode
 {
@@ -32,8 +33,8 @@ internal interface ICloneableCollection : IEnumerable, ICloneable
 
 internal interface PermissionCheckBase
 {
-    bool CanRead();
-    bool CanWrite();
+    bool CanAccessRegistry();
+    bool CanAccessDns();
 }
 
 internal enum ValueFormatKind

@@ -1,3 +1,4 @@
+using Cyledex.Documents.ObjectModel.Shapes;
 internal sealed partial class DocumentImporter
 {
     private sealed partial class ShapeConverter
@@ -8,13 +9,13 @@ internal sealed partial class DocumentImporter
         /// attribute is present, so the caller's values act as defaults. If the transform is
         /// absent, nothing changes.
         /// </summary>
-        private void ApplyGroupTransform(Cyledex.Documents.ObjectModel.Shapes.ShapeGroup group, Cyledex.OpenXml.Office2010.Word.DrawingGroup.GroupShapeProperties properties, ref double childOffsetX, ref double childOffsetY, ref double scaleX, ref double scaleY)
+        private void ApplyGroupTransform(Cyledex.Documents.ObjectModel.Shapes.ShapeGroup group, DocumentFormat.OpenXml.Office2010.Word.DrawingGroup.GroupShapeProperties properties, ref double childOffsetX, ref double childOffsetY, ref double scaleX, ref double scaleY)
         {
-            Cyledex.OpenXml.Drawing.TransformGroup transform = ((Cyledex.OpenXml.OpenXmlElement)properties).GetFirstChild<Cyledex.OpenXml.Drawing.TransformGroup>();
+            DocumentFormat.OpenXml.Drawing.TransformGroup transform = ((DocumentFormat.OpenXml.OpenXmlElement)properties).GetFirstChild<DocumentFormat.OpenXml.Drawing.TransformGroup>();
             if ((object)transform != null)
             {
-                bool flipHorizontal = (Cyledex.OpenXml.OpenXmlComparableSimpleValue<bool>)transform.HorizontalFlip != (Cyledex.OpenXml.OpenXmlComparableSimpleValue<bool>)null && ((Cyledex.OpenXml.OpenXmlSimpleType)transform.HorizontalFlip).HasValue && ((Cyledex.OpenXml.OpenXmlSimpleValue<bool>)transform.HorizontalFlip).Value;
-                bool flipVertical = (Cyledex.OpenXml.OpenXmlComparableSimpleValue<bool>)transform.VerticalFlip != (Cyledex.OpenXml.OpenXmlComparableSimpleValue<bool>)null && ((Cyledex.OpenXml.OpenXmlSimpleType)transform.VerticalFlip).HasValue && ((Cyledex.OpenXml.OpenXmlSimpleValue<bool>)transform.VerticalFlip).Value;
+                bool flipHorizontal = (DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<bool>)transform.HorizontalFlip != (DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<bool>)null && ((DocumentFormat.OpenXml.OpenXmlSimpleType)transform.HorizontalFlip).HasValue && ((DocumentFormat.OpenXml.OpenXmlSimpleValue<bool>)transform.HorizontalFlip).Value;
+                bool flipVertical = (DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<bool>)transform.VerticalFlip != (DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<bool>)null && ((DocumentFormat.OpenXml.OpenXmlSimpleType)transform.VerticalFlip).HasValue && ((DocumentFormat.OpenXml.OpenXmlSimpleValue<bool>)transform.VerticalFlip).Value;
                 // If neither flip is set, FlipOrientation keeps whatever value the group already
                 // had.
                 if (flipHorizontal && !flipVertical)
@@ -31,13 +32,13 @@ internal sealed partial class DocumentImporter
                 }
                 if ((object)transform.Offset != null)
                 {
-                    if ((Cyledex.OpenXml.OpenXmlComparableSimpleValue<long>)((Cyledex.OpenXml.Drawing.Point2DType)transform.Offset).X != (Cyledex.OpenXml.OpenXmlComparableSimpleValue<long>)null && ((Cyledex.OpenXml.OpenXmlSimpleType)((Cyledex.OpenXml.Drawing.Point2DType)transform.Offset).X).HasValue)
+                    if ((DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<long>)((DocumentFormat.OpenXml.Drawing.Point2DType)transform.Offset).X != (DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<long>)null && ((DocumentFormat.OpenXml.OpenXmlSimpleType)((DocumentFormat.OpenXml.Drawing.Point2DType)transform.Offset).X).HasValue)
                     {
-                        group.OffsetX = Cyledex.Documents.ObjectModel.Length.acsx(((Cyledex.OpenXml.OpenXmlSimpleValue<long>)((Cyledex.OpenXml.Drawing.Point2DType)transform.Offset).X).Value);
+                        group.OffsetX = Cyledex.Documents.ObjectModel.Length.FromEmus(((DocumentFormat.OpenXml.OpenXmlSimpleValue<long>)((DocumentFormat.OpenXml.Drawing.Point2DType)transform.Offset).X).Value);
                     }
-                    if ((Cyledex.OpenXml.OpenXmlComparableSimpleValue<long>)((Cyledex.OpenXml.Drawing.Point2DType)transform.Offset).Y != (Cyledex.OpenXml.OpenXmlComparableSimpleValue<long>)null && ((Cyledex.OpenXml.OpenXmlSimpleType)((Cyledex.OpenXml.Drawing.Point2DType)transform.Offset).Y).HasValue)
+                    if ((DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<long>)((DocumentFormat.OpenXml.Drawing.Point2DType)transform.Offset).Y != (DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<long>)null && ((DocumentFormat.OpenXml.OpenXmlSimpleType)((DocumentFormat.OpenXml.Drawing.Point2DType)transform.Offset).Y).HasValue)
                     {
-                        group.OffsetY = Cyledex.Documents.ObjectModel.Length.acsx(((Cyledex.OpenXml.OpenXmlSimpleValue<long>)((Cyledex.OpenXml.Drawing.Point2DType)transform.Offset).Y).Value);
+                        group.OffsetY = Cyledex.Documents.ObjectModel.Length.FromEmus(((DocumentFormat.OpenXml.OpenXmlSimpleValue<long>)((DocumentFormat.OpenXml.Drawing.Point2DType)transform.Offset).Y).Value);
                     }
                 }
 
@@ -47,15 +48,15 @@ internal sealed partial class DocumentImporter
                 double height = 0d;
                 if ((object)transform.Extents != null)
                 {
-                    if ((Cyledex.OpenXml.OpenXmlComparableSimpleValue<long>)((Cyledex.OpenXml.Drawing.PositiveSize2DType)transform.Extents).Cx != (Cyledex.OpenXml.OpenXmlComparableSimpleValue<long>)null && ((Cyledex.OpenXml.OpenXmlSimpleType)((Cyledex.OpenXml.Drawing.PositiveSize2DType)transform.Extents).Cx).HasValue)
+                    if ((DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<long>)((DocumentFormat.OpenXml.Drawing.PositiveSize2DType)transform.Extents).Cx != (DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<long>)null && ((DocumentFormat.OpenXml.OpenXmlSimpleType)((DocumentFormat.OpenXml.Drawing.PositiveSize2DType)transform.Extents).Cx).HasValue)
                     {
-                        width = ((Cyledex.OpenXml.OpenXmlSimpleValue<long>)((Cyledex.OpenXml.Drawing.PositiveSize2DType)transform.Extents).Cx).Value;
-                        group.Width = Cyledex.Documents.ObjectModel.Length.acsx(width);
+                        width = ((DocumentFormat.OpenXml.OpenXmlSimpleValue<long>)((DocumentFormat.OpenXml.Drawing.PositiveSize2DType)transform.Extents).Cx).Value;
+                        group.Width = Cyledex.Documents.ObjectModel.Length.FromEmus(width);
                     }
-                    if ((Cyledex.OpenXml.OpenXmlComparableSimpleValue<long>)((Cyledex.OpenXml.Drawing.PositiveSize2DType)transform.Extents).Cy != (Cyledex.OpenXml.OpenXmlComparableSimpleValue<long>)null && ((Cyledex.OpenXml.OpenXmlSimpleType)((Cyledex.OpenXml.Drawing.PositiveSize2DType)transform.Extents).Cy).HasValue)
+                    if ((DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<long>)((DocumentFormat.OpenXml.Drawing.PositiveSize2DType)transform.Extents).Cy != (DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<long>)null && ((DocumentFormat.OpenXml.OpenXmlSimpleType)((DocumentFormat.OpenXml.Drawing.PositiveSize2DType)transform.Extents).Cy).HasValue)
                     {
-                        height = ((Cyledex.OpenXml.OpenXmlSimpleValue<long>)((Cyledex.OpenXml.Drawing.PositiveSize2DType)transform.Extents).Cy).Value;
-                        group.Height = Cyledex.Documents.ObjectModel.Length.acsx(height);
+                        height = ((DocumentFormat.OpenXml.OpenXmlSimpleValue<long>)((DocumentFormat.OpenXml.Drawing.PositiveSize2DType)transform.Extents).Cy).Value;
+                        group.Height = Cyledex.Documents.ObjectModel.Length.FromEmus(height);
                     }
                 }
 
@@ -63,37 +64,37 @@ internal sealed partial class DocumentImporter
                 // ChildOffset alone is present.
                 if ((object)transform.ChildExtents != null)
                 {
-                    if ((object)transform.ChildOffset != null && (Cyledex.OpenXml.OpenXmlComparableSimpleValue<long>)((Cyledex.OpenXml.Drawing.Point2DType)transform.ChildOffset).X != (Cyledex.OpenXml.OpenXmlComparableSimpleValue<long>)null && ((Cyledex.OpenXml.OpenXmlSimpleType)((Cyledex.OpenXml.Drawing.Point2DType)transform.ChildOffset).X).HasValue)
+                    if ((object)transform.ChildOffset != null && (DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<long>)((DocumentFormat.OpenXml.Drawing.Point2DType)transform.ChildOffset).X != (DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<long>)null && ((DocumentFormat.OpenXml.OpenXmlSimpleType)((DocumentFormat.OpenXml.Drawing.Point2DType)transform.ChildOffset).X).HasValue)
                     {
                         // The child offset is stored negated and in points, so that adding it to a
                         // child coordinate moves the child space origin to zero. It is read only
                         // when ChildExtents is present.
-                        childOffsetX = -Cyledex.Documents.ObjectModel.Length.acsx(((Cyledex.OpenXml.OpenXmlSimpleValue<long>)((Cyledex.OpenXml.Drawing.Point2DType)transform.ChildOffset).X).Value).Points;
+                        childOffsetX = -Cyledex.Documents.ObjectModel.Length.FromEmus(((DocumentFormat.OpenXml.OpenXmlSimpleValue<long>)((DocumentFormat.OpenXml.Drawing.Point2DType)transform.ChildOffset).X).Value).Points;
                     }
-                    if ((object)transform.ChildOffset != null && (Cyledex.OpenXml.OpenXmlComparableSimpleValue<long>)((Cyledex.OpenXml.Drawing.Point2DType)transform.ChildOffset).Y != (Cyledex.OpenXml.OpenXmlComparableSimpleValue<long>)null && ((Cyledex.OpenXml.OpenXmlSimpleType)((Cyledex.OpenXml.Drawing.Point2DType)transform.ChildOffset).Y).HasValue)
+                    if ((object)transform.ChildOffset != null && (DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<long>)((DocumentFormat.OpenXml.Drawing.Point2DType)transform.ChildOffset).Y != (DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<long>)null && ((DocumentFormat.OpenXml.OpenXmlSimpleType)((DocumentFormat.OpenXml.Drawing.Point2DType)transform.ChildOffset).Y).HasValue)
                     {
-                        childOffsetY = -Cyledex.Documents.ObjectModel.Length.acsx(((Cyledex.OpenXml.OpenXmlSimpleValue<long>)((Cyledex.OpenXml.Drawing.Point2DType)transform.ChildOffset).Y).Value).Points;
+                        childOffsetY = -Cyledex.Documents.ObjectModel.Length.FromEmus(((DocumentFormat.OpenXml.OpenXmlSimpleValue<long>)((DocumentFormat.OpenXml.Drawing.Point2DType)transform.ChildOffset).Y).Value).Points;
                     }
-                    if ((Cyledex.OpenXml.OpenXmlComparableSimpleValue<long>)((Cyledex.OpenXml.Drawing.PositiveSize2DType)transform.ChildExtents).Cx != (Cyledex.OpenXml.OpenXmlComparableSimpleValue<long>)null && ((Cyledex.OpenXml.OpenXmlSimpleType)((Cyledex.OpenXml.Drawing.PositiveSize2DType)transform.ChildExtents).Cx).HasValue)
+                    if ((DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<long>)((DocumentFormat.OpenXml.Drawing.PositiveSize2DType)transform.ChildExtents).Cx != (DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<long>)null && ((DocumentFormat.OpenXml.OpenXmlSimpleType)((DocumentFormat.OpenXml.Drawing.PositiveSize2DType)transform.ChildExtents).Cx).HasValue)
                     {
                         // The ratio is group extent over child extent, both in the same raw units,
                         // so the units cancel. For example, 2000 over 1000 gives 2. If Extents or
                         // its Cx was absent, width is still 0 and the scale becomes 0. A child Cx
                         // of 0 gives infinity or NaN, because this is double division.
-                        scaleX = width / ((Cyledex.OpenXml.OpenXmlSimpleValue<long>)((Cyledex.OpenXml.Drawing.PositiveSize2DType)transform.ChildExtents).Cx).Value;
+                        scaleX = width / ((DocumentFormat.OpenXml.OpenXmlSimpleValue<long>)((DocumentFormat.OpenXml.Drawing.PositiveSize2DType)transform.ChildExtents).Cx).Value;
                     }
-                    if ((Cyledex.OpenXml.OpenXmlComparableSimpleValue<long>)((Cyledex.OpenXml.Drawing.PositiveSize2DType)transform.ChildExtents).Cy != (Cyledex.OpenXml.OpenXmlComparableSimpleValue<long>)null && ((Cyledex.OpenXml.OpenXmlSimpleType)((Cyledex.OpenXml.Drawing.PositiveSize2DType)transform.ChildExtents).Cy).HasValue)
+                    if ((DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<long>)((DocumentFormat.OpenXml.Drawing.PositiveSize2DType)transform.ChildExtents).Cy != (DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<long>)null && ((DocumentFormat.OpenXml.OpenXmlSimpleType)((DocumentFormat.OpenXml.Drawing.PositiveSize2DType)transform.ChildExtents).Cy).HasValue)
                     {
                         // This uses the same ratio as scaleX but with the heights. It also has the
                         // same outcome when height was never read or the child Cy is 0.
-                        scaleY = height / ((Cyledex.OpenXml.OpenXmlSimpleValue<long>)((Cyledex.OpenXml.Drawing.PositiveSize2DType)transform.ChildExtents).Cy).Value;
+                        scaleY = height / ((DocumentFormat.OpenXml.OpenXmlSimpleValue<long>)((DocumentFormat.OpenXml.Drawing.PositiveSize2DType)transform.ChildExtents).Cy).Value;
                     }
                 }
 
-                if ((Cyledex.OpenXml.OpenXmlComparableSimpleValue<int>)transform.Rotation != (Cyledex.OpenXml.OpenXmlComparableSimpleValue<int>)null && ((Cyledex.OpenXml.OpenXmlSimpleType)transform.Rotation).HasValue)
+                if ((DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<int>)transform.Rotation != (DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<int>)null && ((DocumentFormat.OpenXml.OpenXmlSimpleType)transform.Rotation).HasValue)
                 {
                     // DrawingML angles are in 60000ths of a degree, so 5400000 becomes 90 degrees.
-                    group.Rotation = ((Cyledex.OpenXml.OpenXmlSimpleValue<int>)transform.Rotation).Value / 60000d;
+                    group.Rotation = ((DocumentFormat.OpenXml.OpenXmlSimpleValue<int>)transform.Rotation).Value / 60000d;
                 }
             }
         }
@@ -102,17 +103,17 @@ internal sealed partial class DocumentImporter
         /// Builds a canvas from its background fill, its outline and its supported child elements.
         /// Missing formatting leaves Fill or Outline unset.
         /// </summary>
-        private Cyledex.Documents.ObjectModel.Shapes.DrawingCanvas ConvertCanvas(Cyledex.OpenXml.Office2010.Word.DrawingCanvas.WordprocessingCanvas canvas, Cyledex.OpenXml.Packaging.OpenXmlPart part)
+        private Cyledex.Documents.ObjectModel.Shapes.DrawingCanvas ConvertCanvas(DocumentFormat.OpenXml.Office2010.Word.DrawingCanvas.WordprocessingCanvas canvas, DocumentFormat.OpenXml.Packaging.OpenXmlPart part)
         {
             Cyledex.Documents.ObjectModel.Shapes.DrawingCanvas result = new Cyledex.Documents.ObjectModel.Shapes.DrawingCanvas();
-            Cyledex.OpenXml.OpenXmlElement fillElement;
+            DocumentFormat.OpenXml.OpenXmlElement fillElement;
             Cyledex.Documents.ObjectModel.Shapes.ShapeBase shape;
             if ((object)canvas.BackgroundFormatting != null)
             {
                 // The first child of a recognised fill type is used, and later fill elements are
                 // ignored.
-                fillElement = System.Linq.Enumerable.FirstOrDefault<Cyledex.OpenXml.OpenXmlElement>((System.Collections.Generic.IEnumerable<Cyledex.OpenXml.OpenXmlElement>)canvas.BackgroundFormatting, new System.Func<Cyledex.OpenXml.OpenXmlElement, bool>((Cyledex.OpenXml.OpenXmlElement element) => {
-                    return (object)element is Cyledex.OpenXml.Drawing.SolidFill || (object)element is Cyledex.OpenXml.Drawing.GradientFill || (object)element is Cyledex.OpenXml.Drawing.PatternFill || (object)element is Cyledex.OpenXml.Drawing.BlipFill || (object)element is Cyledex.OpenXml.Drawing.NoFill;
+                fillElement = System.Linq.Enumerable.FirstOrDefault<DocumentFormat.OpenXml.OpenXmlElement>((System.Collections.Generic.IEnumerable<DocumentFormat.OpenXml.OpenXmlElement>)canvas.BackgroundFormatting, new System.Func<DocumentFormat.OpenXml.OpenXmlElement, bool>((DocumentFormat.OpenXml.OpenXmlElement element) => {
+                    return (object)element is DocumentFormat.OpenXml.Drawing.SolidFill || (object)element is DocumentFormat.OpenXml.Drawing.GradientFill || (object)element is DocumentFormat.OpenXml.Drawing.PatternFill || (object)element is DocumentFormat.OpenXml.Drawing.BlipFill || (object)element is DocumentFormat.OpenXml.Drawing.NoFill;
                 }));
                 
                 if ((object)fillElement != null)
@@ -131,11 +132,11 @@ internal sealed partial class DocumentImporter
                 ApplyOutline(canvas.WholeFormatting.Outline, null, result.Outline);
             }
 
-            foreach (Cyledex.OpenXml.OpenXmlElement child in ((Cyledex.OpenXml.OpenXmlElement)canvas).ChildElements)
+            foreach (DocumentFormat.OpenXml.OpenXmlElement child in ((DocumentFormat.OpenXml.OpenXmlElement)canvas).ChildElements)
             {
                 // Only pictures, shapes and groups become child shapes. Any other child element is
                 // skipped.
-                if ((object)child is Cyledex.OpenXml.Drawing.Pictures.Picture || (object)child is Cyledex.OpenXml.Office2010.Word.DrawingShape.WordprocessingShape || (object)child is Cyledex.OpenXml.Office2010.Word.DrawingGroup.WordprocessingGroup)
+                if ((object)child is DocumentFormat.OpenXml.Drawing.Pictures.Picture || (object)child is DocumentFormat.OpenXml.Office2010.Word.DrawingShape.WordprocessingShape || (object)child is DocumentFormat.OpenXml.Office2010.Word.DrawingGroup.WordprocessingGroup)
                 {
                     shape = ConvertShapeElement(child, part);
                     // A child that fails to convert is dropped rather than added as null, so
@@ -154,9 +155,9 @@ internal sealed partial class DocumentImporter
         /// Returns null when the reference has no relationship id, or when the id does not resolve
         /// to a chart part in the given part.
         /// </summary>
-        private ChartShape ConvertChart(Cyledex.OpenXml.Drawing.Charts.ChartReference chartReference, Cyledex.OpenXml.Packaging.OpenXmlPart part)
+        private ChartShape ConvertChart(DocumentFormat.OpenXml.Drawing.Charts.ChartReference chartReference, DocumentFormat.OpenXml.Packaging.OpenXmlPart part)
         {
-            string relationshipId = ((Cyledex.OpenXml.OpenXmlComparableSimpleReference<string>)((Cyledex.OpenXml.Drawing.Charts.RelationshipIdType)chartReference).Id)?.Value;
+            string relationshipId = ((DocumentFormat.OpenXml.OpenXmlComparableSimpleReference<string>)((DocumentFormat.OpenXml.Drawing.Charts.RelationshipIdType)chartReference).Id)?.Value;
             if (string.IsNullOrEmpty(relationshipId))
             {
                 return null;
@@ -164,7 +165,7 @@ internal sealed partial class DocumentImporter
 
             // The lookup is relative to the given part, so the relationship must belong to that
             // part.
-            Cyledex.OpenXml.Packaging.ChartPart chartPart = (object)((Cyledex.OpenXml.Packaging.OpenXmlPartContainer)part).GetPartById(relationshipId) as Cyledex.OpenXml.Packaging.ChartPart;
+            DocumentFormat.OpenXml.Packaging.ChartPart chartPart = (object)((DocumentFormat.OpenXml.Packaging.OpenXmlPartContainer)part).GetPartById(relationshipId) as DocumentFormat.OpenXml.Packaging.ChartPart;
             if ((object)chartPart == null)
             {
                 return null;
@@ -182,40 +183,40 @@ internal sealed partial class DocumentImporter
         /// Sets the text distances and the size from an inline drawing. Any missing distance counts
         /// as zero. A missing extent leaves the existing width and height unchanged.
         /// </summary>
-        public void ApplyInlineProperties(Cyledex.OpenXml.Drawing.Wordprocessing.Inline inline, Cyledex.Documents.ObjectModel.Shapes.ShapeBase shape)
+        public void ApplyInlineProperties(DocumentFormat.OpenXml.Drawing.Wordprocessing.Inline inline, Cyledex.Documents.ObjectModel.Shapes.ShapeBase shape)
         {
             Cyledex.Documents.ObjectModel.Length left = (Cyledex.Documents.ObjectModel.Length)0;
             Cyledex.Documents.ObjectModel.Length top = (Cyledex.Documents.ObjectModel.Length)0;
             Cyledex.Documents.ObjectModel.Length right = (Cyledex.Documents.ObjectModel.Length)0;
             Cyledex.Documents.ObjectModel.Length bottom = (Cyledex.Documents.ObjectModel.Length)0;
-            if ((Cyledex.OpenXml.OpenXmlComparableSimpleValue<uint>)inline.DistanceFromLeft != (Cyledex.OpenXml.OpenXmlComparableSimpleValue<uint>)null && ((Cyledex.OpenXml.OpenXmlSimpleType)inline.DistanceFromLeft).HasValue)
+            if ((DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<uint>)inline.DistanceFromLeft != (DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<uint>)null && ((DocumentFormat.OpenXml.OpenXmlSimpleType)inline.DistanceFromLeft).HasValue)
             {
-                left = Cyledex.Documents.ObjectModel.Length.acsx(((Cyledex.OpenXml.OpenXmlSimpleValue<uint>)inline.DistanceFromLeft).Value);
+                left = Cyledex.Documents.ObjectModel.Length.FromEmus(((DocumentFormat.OpenXml.OpenXmlSimpleValue<uint>)inline.DistanceFromLeft).Value);
             }
-            if ((Cyledex.OpenXml.OpenXmlComparableSimpleValue<uint>)inline.DistanceFromTop != (Cyledex.OpenXml.OpenXmlComparableSimpleValue<uint>)null && ((Cyledex.OpenXml.OpenXmlSimpleType)inline.DistanceFromTop).HasValue)
+            if ((DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<uint>)inline.DistanceFromTop != (DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<uint>)null && ((DocumentFormat.OpenXml.OpenXmlSimpleType)inline.DistanceFromTop).HasValue)
             {
-                top = Cyledex.Documents.ObjectModel.Length.acsx(((Cyledex.OpenXml.OpenXmlSimpleValue<uint>)inline.DistanceFromTop).Value);
+                top = Cyledex.Documents.ObjectModel.Length.FromEmus(((DocumentFormat.OpenXml.OpenXmlSimpleValue<uint>)inline.DistanceFromTop).Value);
             }
-            if ((Cyledex.OpenXml.OpenXmlComparableSimpleValue<uint>)inline.DistanceFromRight != (Cyledex.OpenXml.OpenXmlComparableSimpleValue<uint>)null && ((Cyledex.OpenXml.OpenXmlSimpleType)inline.DistanceFromRight).HasValue)
+            if ((DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<uint>)inline.DistanceFromRight != (DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<uint>)null && ((DocumentFormat.OpenXml.OpenXmlSimpleType)inline.DistanceFromRight).HasValue)
             {
-                right = Cyledex.Documents.ObjectModel.Length.acsx(((Cyledex.OpenXml.OpenXmlSimpleValue<uint>)inline.DistanceFromRight).Value);
+                right = Cyledex.Documents.ObjectModel.Length.FromEmus(((DocumentFormat.OpenXml.OpenXmlSimpleValue<uint>)inline.DistanceFromRight).Value);
             }
-            if ((Cyledex.OpenXml.OpenXmlComparableSimpleValue<uint>)inline.DistanceFromBottom != (Cyledex.OpenXml.OpenXmlComparableSimpleValue<uint>)null && ((Cyledex.OpenXml.OpenXmlSimpleType)inline.DistanceFromBottom).HasValue)
+            if ((DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<uint>)inline.DistanceFromBottom != (DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<uint>)null && ((DocumentFormat.OpenXml.OpenXmlSimpleType)inline.DistanceFromBottom).HasValue)
             {
-                bottom = Cyledex.Documents.ObjectModel.Length.acsx(((Cyledex.OpenXml.OpenXmlSimpleValue<uint>)inline.DistanceFromBottom).Value);
+                bottom = Cyledex.Documents.ObjectModel.Length.FromEmus(((DocumentFormat.OpenXml.OpenXmlSimpleValue<uint>)inline.DistanceFromBottom).Value);
             }
             // The margin is always assigned, so distances from an earlier source are replaced even
             // when no attribute is present.
             shape.DistanceFromText = new Cyledex.Documents.ObjectModel.Margin(left, top, right, bottom);
             if ((object)inline.Extent != null)
             {
-                if ((Cyledex.OpenXml.OpenXmlComparableSimpleValue<long>)inline.Extent.Cx != (Cyledex.OpenXml.OpenXmlComparableSimpleValue<long>)null && ((Cyledex.OpenXml.OpenXmlSimpleType)inline.Extent.Cx).HasValue)
+                if ((DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<long>)inline.Extent.Cx != (DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<long>)null && ((DocumentFormat.OpenXml.OpenXmlSimpleType)inline.Extent.Cx).HasValue)
                 {
-                    shape.Width = Cyledex.Documents.ObjectModel.Length.acsx(((Cyledex.OpenXml.OpenXmlSimpleValue<long>)inline.Extent.Cx).Value);
+                    shape.Width = Cyledex.Documents.ObjectModel.Length.FromEmus(((DocumentFormat.OpenXml.OpenXmlSimpleValue<long>)inline.Extent.Cx).Value);
                 }
-                if ((Cyledex.OpenXml.OpenXmlComparableSimpleValue<long>)inline.Extent.Cy != (Cyledex.OpenXml.OpenXmlComparableSimpleValue<long>)null && ((Cyledex.OpenXml.OpenXmlSimpleType)inline.Extent.Cy).HasValue)
+                if ((DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<long>)inline.Extent.Cy != (DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<long>)null && ((DocumentFormat.OpenXml.OpenXmlSimpleType)inline.Extent.Cy).HasValue)
                 {
-                    shape.Height = Cyledex.Documents.ObjectModel.Length.acsx(((Cyledex.OpenXml.OpenXmlSimpleValue<long>)inline.Extent.Cy).Value);
+                    shape.Height = Cyledex.Documents.ObjectModel.Length.FromEmus(((DocumentFormat.OpenXml.OpenXmlSimpleValue<long>)inline.Extent.Cy).Value);
                 }
             }
         }

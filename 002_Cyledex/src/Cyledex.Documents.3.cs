@@ -22,7 +22,7 @@ internal sealed class PageImageBuilder : IBuilder
 	/// Canvas of the page currently being built; set in BeginPage and read in EndPage for the page
 	/// indices.
 	/// </summary>
-	private Cyledex.Documents.ObjectModel.Pagination.PageCanvas can;
+	private SectionPage can;
 	/// <summary>
 	/// Drawing surface for the current page; recreated in every BeginPage, so no state carries over
 	/// between pages.
@@ -54,29 +54,29 @@ internal sealed class PageImageBuilder : IBuilder
 	}
 
 	/// <inheritdoc/>
-	public void BeginPage(Cyledex.Documents.ObjectModel.Pagination.PageCanvas canvas)
+	public void BeginPage(SectionPage canvas)
 	{
 		can = canvas;
 
 		// Bitmap size is the page size times the scale factors, e.g. a 600 x 800 page at ScaleX =
 		// ScaleY = 2 gives a 1200 x 1600 bitmap.
-		double w = canvas.Width * options.ScaleX;
+		double w = canvas.GetWidth() * options.ScaleX;
 		// Height comes from MaxHeight, not a fixed height, so the bitmap covers the tallest extent
 		// the canvas allows.
-		double h = canvas.MaxHeight * options.ScaleY;
+		double h = canvas.GetHeight() * options.ScaleY;
 
-		met = PageBitmap.meb(
-			LengthValue.wzz(w), LengthValue.wzz(h));
+		met = PageBitmap.Create(
+			LengthValue.FromPoints(w), LengthValue.FromPoints(h));
 
-		bui = RenderCanvas.bxn(met);
+		bui = RenderCanvas.Create(met);
 		// The scale is set once on the surface, so every later call can pass unscaled page
 		// coordinates.
-		bui.bya(options.ScaleX, options.ScaleY);
+		bui.Scale(options.ScaleX, options.ScaleY);
 
 		Brush back;
 		// The page's own background wins; DefaultPageBackground is used only when the document
 		// sets none.
-		if (!doc.acji<Brush>(Document.backgroundKey, out back) && options.DefaultPageBackground != null)
+		if (!doc.TryGetValue<Brush>(Document.backgroundKey, out back) && options.DefaultPageBackground != null)
 		{
 			back = options.DefaultPageBackground;
 		}
@@ -92,14 +92,14 @@ internal sealed class PageImageBuilder : IBuilder
 		// One page is encoded into one byte array and handed to the result with its page and
 		// section indices.
 		System.IO.MemoryStream img = new System.IO.MemoryStream();
-		met.mem(img);
+		met.Save(img);
 		
 		// store the image
 		byte[] buf = img.ToArray();
 
-		PageImage image = new PageImage(can.PageIndex, can.SectionPageIndex, can.StartingSection, buf);
+		PageImage image = new PageImage(can.GetPageIndex(), can.GetSectionPageIndex(), can.GetSection(), buf);
 
-		ima.adct(image);
+		ima.AddPage(image);
 	}
 
 	/// <inheritdoc/>
@@ -117,7 +117,7 @@ internal sealed class PageImageBuilder : IBuilder
 		double y2)
 	{
 		StrokePen pen = GetSolidPen(color, thickness, ShapeBorderDashType.Solid);
-		bui.bxr(pen, (float)x1, (float)y1, (float)x2, (float)y2);
+		bui.DrawLine(pen, (float)x1, (float)y1, (float)x2, (float)y2);
 	}
 
 	/// <inheritdoc/>
@@ -128,7 +128,7 @@ internal sealed class PageImageBuilder : IBuilder
 		double w,
 		double h)
 	{
-		bui.bxx(
+		bui.FillRectangle(
 			this.GetColor(color), (float)x, (float)y, (float)w, (float)h);
 	}
 
@@ -142,8 +142,8 @@ internal sealed class PageImageBuilder : IBuilder
 		double w,
 		double h)
 	{
-		bui.bxx(GetColor(fillColor), (float)x, (float)y, (float)w, (float)h);
-		bui.bxu(GetSolidPen(strokeColor, strokeThickness, ShapeBorderDashType.Solid), (float)x, (float)y, (float)w, (float)h);
+		bui.FillRectangle(GetColor(fillColor), (float)x, (float)y, (float)w, (float)h);
+		bui.DrawRectangle(GetSolidPen(strokeColor, strokeThickness, ShapeBorderDashType.Solid), (float)x, (float)y, (float)w, (float)h);
 	}
 
 	/// <inheritdoc/>
@@ -170,7 +170,7 @@ internal sealed class PageImageBuilder : IBuilder
 
 			// Each path may override or drop the fill, so the fill is resolved per path; a null
 			// result leaves the path unfilled.
-			Brush fill = PathHelper.zop(path, fillColor);
+			Brush fill = PathHelper.GetFillBrush(path, fillColor);
 
 			StrokePen pen = null;
 			if (path.HasStroke && strokeColor != null)
@@ -178,9 +178,9 @@ internal sealed class PageImageBuilder : IBuilder
 
 			// Fill is painted before the stroke so the outline stays on top.
 			if (fill != null)
-				bui.bxy(GetColor(fill, new RectF((float)x, (float)y, (float)w, (float)h)), gp);
+				bui.FillPath(GetColor(fill, new RectF((float)x, (float)y, (float)w, (float)h)), gp);
 			if (pen != null)
-				bui.bxt(pen, gp);
+				bui.DrawPath(pen, gp);
 		}
 	}
 
@@ -197,29 +197,29 @@ internal sealed class PageImageBuilder : IBuilder
 		PathBuilder gp = new PathBuilder();
 		// The four bars are left, top, right and bottom. Top and bottom are shortened by 2 *
 		// thickness so the corners are not covered twice.
-		gp.lvr(new RectF((float)x, (float)y, (float)thickness, (float)h));
-		gp.lvr(new RectF((float)(x + thickness), (float)y, (float)(w - thickness * 2), (float)thickness));
-		gp.lvr(new RectF((float)(x + w - thickness), (float)y, (float)(thickness), (float)h));
-		gp.lvr(new RectF((float)(x + thickness), (float)(y + h - thickness), (float)(w - thickness * 2), (float)thickness));
+		gp.AddRectangle(new RectF((float)x, (float)y, (float)thickness, (float)h));
+		gp.AddRectangle(new RectF((float)(x + thickness), (float)y, (float)(w - thickness * 2), (float)thickness));
+		gp.AddRectangle(new RectF((float)(x + w - thickness), (float)y, (float)(thickness), (float)h));
+		gp.AddRectangle(new RectF((float)(x + thickness), (float)(y + h - thickness), (float)(w - thickness * 2), (float)thickness));
 
 		// The border is drawn by clipping to the four bars and then filling a shape through that
 		// clip. bxw at the end restores the state saved here.
-		bui.bxq();
-		bui.byb(gp);
+		bui.Save();
+		bui.SetClip(gp);
 
 		switch (jointType)
 		{
 			case ShapeBorderJointType.Round:
 				// Round joints get the same square fill as the default case; only Bevel changes
 				// the outline.
-				bui.bxx(GetColor(strokeColor), (float)x, (float)y, (float)w, (float)h);
+				bui.FillRectangle(GetColor(strokeColor), (float)x, (float)y, (float)w, (float)h);
 				break;
 			case ShapeBorderJointType.Bevel:
 				// Bevel cuts each corner by half the thickness, e.g. thickness 4 gives 2-unit
 				// diagonal cuts at all four corners.
 				double diag = thickness / 2;
 				PathBuilder path = new PathBuilder();
-				path.lvp(new PointF2[]{
+				path.AddPolygon(new PointF2[]{
 					new PointF2((float)x, (float)(y + h - diag)),
 					new PointF2((float)x, (float)(y + diag)),
 					new PointF2((float)(x + diag), (float)y),
@@ -229,14 +229,14 @@ internal sealed class PageImageBuilder : IBuilder
 					new PointF2((float)(x + w - diag), (float)(y + h)),
 					new PointF2((float)(x + diag), (float)(y + h))
 				});
-				bui.bxy(GetColor(strokeColor), path);
+				bui.FillPath(GetColor(strokeColor), path);
 				break;
 			default:
-				bui.bxx(GetColor(strokeColor), (float)x, (float)y, (float)w, (float)h);
+				bui.FillRectangle(GetColor(strokeColor), (float)x, (float)y, (float)w, (float)h);
 				break;
 		}
 
-		bui.bxw();
+		bui.Restore();
 	}
 
 	/// <inheritdoc/>
@@ -247,8 +247,8 @@ internal sealed class PageImageBuilder : IBuilder
 		double h,
 		bool inverse = false)
 	{
-		bui.bxq();
-		bui.byb(new RectF((float)x, (float)y, (float)w, (float)h));
+		bui.Save();
+		bui.SetClip(new RectF((float)x, (float)y, (float)w, (float)h));
 	}
 
 	/// <inheritdoc/>
@@ -269,31 +269,31 @@ internal sealed class PageImageBuilder : IBuilder
 		if (inverse)
 		{
 			Path pt = new Path();
-			pt.StartingPointX = Argument.Literal(-100000);
-			pt.StartingPointY = Argument.Literal(-100000);
+			pt.SetStartingPointX(Argument.Literal(-100000));
+			pt.SetStartingPointY(Argument.Literal(-100000));
 			pt.Segments.Add(new LineToSegment(Argument.Literal(100000), Argument.Literal(-100000)));
 			pt.Segments.Add(new LineToSegment(Argument.Literal(100000), Argument.Literal(100000)));
 			pt.Segments.Add(new LineToSegment(Argument.Literal(-100000), Argument.Literal(100000)));
 			clippingPaths.Add(pt);
 		}
 
-		bui.bxq();
-		bui.byb(GetGraphicsPath(clippingPaths, shape, false, false, x, y, w, h));
+		bui.Save();
+		bui.SetClip(GetGraphicsPath(clippingPaths, shape, false, false, x, y, w, h));
 	}
 
 	/// <inheritdoc/>
 	public void ClearClipRegion()
 	{
-		bui.bxw();
+		bui.Restore();
 	}
 
 	/// <inheritdoc/>
 	public void SuspendClipRegion()
 	{
-		bui.bxq();
+		bui.Save();
 		// Suspending pushes a new very large clip rather than removing the active one;
 		// ClearClipRegion undoes it.
-		bui.byb(RectF.dzj(0, 0, 100000, 100000));
+		bui.SetClip(RectF.FromLTWH(0, 0, 100000, 100000));
 	}
 
 	/// <inheritdoc/>
@@ -304,16 +304,16 @@ internal sealed class PageImageBuilder : IBuilder
 	{
 		// Rotation happens about (cx, cy): move there, rotate, move back. The angle comes in
 		// radians and is turned into degrees, e.g. PI/2 becomes 90.
-		bui.bxq();
-		bui.byc((float)cx, (float)cy);
-		bui.bxz((float)((angle * 180) / Math.PI));
-		bui.byc(-(float)cx, -(float)cy);
+		bui.Save();
+		bui.Translate((float)cx, (float)cy);
+		bui.Rotate((float)((angle * 180) / Math.PI));
+		bui.Translate(-(float)cx, -(float)cy);
 	}
 
 	/// <inheritdoc/>
 	public void ClearRotateTransform()
 	{
-		bui.bxw();
+		bui.Restore();
 	}
 
 	/// <inheritdoc/>
@@ -323,16 +323,16 @@ internal sealed class PageImageBuilder : IBuilder
 		double cx,
 		double cy)
 	{
-		bui.bxq();
-		bui.byc((float)cx, (float)cy);
-		bui.bya((float)scaleX, (float)scaleY);
-		bui.byc(-(float)cx, -(float)cy);
+		bui.Save();
+		bui.Translate((float)cx, (float)cy);
+		bui.Scale((float)scaleX, (float)scaleY);
+		bui.Translate(-(float)cx, -(float)cy);
 	}
 
 	/// <inheritdoc/>
 	public void ClearScaleTransform()
 	{
-		bui.bxw();
+		bui.Restore();
 	}
 
 	/// <inheritdoc/>
@@ -358,7 +358,7 @@ internal sealed class PageImageBuilder : IBuilder
 		BrushHandle fillBrush = GetColor(color);
 		BrushHandle markerBrush = GetColor(highlightColor);
 
-		TextOptions strFormat = bui.bxp().byq(showTabLeaders);
+		TextOptions strFormat = bui.Factory().CreateTextOptions(showTabLeaders);
 
 		double ax;
 		// Character spacing or kerning forces drawing one code point at a time, with manual
@@ -413,8 +413,8 @@ internal sealed class PageImageBuilder : IBuilder
 	{
 		// y is a baseline; lifting it by the font's aetl value gives the top edge the surface
 		// expects.
-		bui.bxv(
-			text, f, fillBrush, (float)x, (float)(y - font.aetl()), strFormat);
+		bui.DrawString(
+			text, f, fillBrush, (float)x, (float)(y - font.GetTopIndentation()), strFormat);
 	}
 
 	private void DrawUnderlineAndStrikeout(Cyledex.Drawing.Font font, BrushHandle strikeoutBrush, BrushHandle underlineBrush, double x, double y, double width)
@@ -427,7 +427,7 @@ internal sealed class PageImageBuilder : IBuilder
 			double pos = h * font.Typeface.Metrics.UnderlinePosition / font.CellSpace;
 			double thick = h * font.Typeface.Metrics.UnderlineThickness / font.CellSpace;
 
-			bui.bxx(underlineBrush, (float)x, (float)(y - pos), (float)width, (float)thick);
+			bui.FillRectangle(underlineBrush, (float)x, (float)(y - pos), (float)width, (float)thick);
 		}
 
 		if ((font.Style & FontStyle.Strikeout) == FontStyle.Strikeout)
@@ -435,7 +435,7 @@ internal sealed class PageImageBuilder : IBuilder
 			double pos = h * font.Typeface.Metrics.StrikethroughPosition / font.CellSpace;
 			double thick = h * font.Typeface.Metrics.StrikethroughThickness / font.CellSpace;
 
-			bui.bxx(strikeoutBrush, (float)x, (float)(y - pos), (float)width, (float)thick);
+			bui.FillRectangle(strikeoutBrush, (float)x, (float)(y - pos), (float)width, (float)thick);
 		}
 	}
 
@@ -454,8 +454,8 @@ internal sealed class PageImageBuilder : IBuilder
 	public void DrawImage(ImageInfo info, string path, double x, double y, double w, double h)
 	{
 		System.IO.MemoryStream ms = new System.IO.MemoryStream(info.Data);
-		DecodedImage img = DecodedImage.ipf(ms);
-		bui.bxs(img, (float)x, (float)y, (float)w, (float)h);
+		DecodedImage img = DecodedImage.FromStream(ms);
+		bui.DrawImage(img, (float)x, (float)y, (float)w, (float)h);
 	}
 
 	/// <inheritdoc/>
@@ -467,24 +467,24 @@ internal sealed class PageImageBuilder : IBuilder
 
 	private FontHandle GetFont(Cyledex.Drawing.Font font, bool index)
 	{
-		return bui.bxp().bym(font.FontFamily.Name, (float)font.Size, font.IsBold, font.IsItalic, font.IsUnderline, font.IsStrikeout);
+		return bui.Factory().CreateFont(font.FontFamily.Name, (float)font.Size, font.IsBold, font.IsItalic, font.IsUnderline, font.IsStrikeout);
 	}
 
 	private BrushHandle GetColor(Brush color, RectF pathBounds = default(RectF))
 	{
 		if (color is SolidColorBrush)
 		{
-			var cl = ((SolidColorBrush)color).Color.abwm();
-			return bui.bxp().byp(cl);
+			var cl = ((SolidColorBrush)color).Color.ToArgbColor();
+			return bui.Factory().CreateSolidBrush(cl);
 		}
 		if (color is Cyledex.Documents.ObjectModel.LinearGradientBrush)
 		{
 			// Only the first and last gradient stops are used; middle stops are ignored. An empty
 			// stop list throws.
-			var cl1 = ((LinearGradientBrush)color).GradientStops.First().Color.abwm();
-			var cl2 = ((LinearGradientBrush)color).GradientStops.Last().Color.abwm();
+			var cl1 = ((LinearGradientBrush)color).GradientStops.First().Color.ToArgbColor();
+			var cl2 = ((LinearGradientBrush)color).GradientStops.Last().Color.ToArgbColor();
 			var angle = ((LinearGradientBrush)color).Angle;
-			return bui.bxp().byn(new RectF(pathBounds.dzk(), pathBounds.dzm(), pathBounds.dzo(), pathBounds.dzq()), cl1, cl2, angle);
+			return bui.Factory().CreateGradientBrush(new RectF(pathBounds.GetX(), pathBounds.GetY(), pathBounds.GetWidth(), pathBounds.GetHeight()), cl1, cl2, angle);
 		}
 
 		// Brushes that are neither solid nor linear gradient get a fixed palette color.
@@ -498,7 +498,7 @@ internal sealed class PageImageBuilder : IBuilder
 	{
 		// A zero thickness returns a solid pen at once, whatever the dash type.
 		if (thick == 0)
-			return bui.bxp().byo(NamedColors.PaletteColor134, (float)thick, DashStyle2.Solid);
+			return bui.Factory().CreatePen(NamedColors.PaletteColor134, (float)thick, DashStyle2.Solid);
 
 		DashStyle2 da;
 		switch (dashType)
@@ -525,16 +525,16 @@ internal sealed class PageImageBuilder : IBuilder
 		if (color is SolidColorBrush)
 		{
 			var c = ((SolidColorBrush)color).Color;
-			if (c.abwg())
+			if (c.IsTransparent())
 			{
-				bui.bxp().byo(NamedColors.PaletteColor134, (float)thick, DashStyle2.Solid);
+				bui.Factory().CreatePen(NamedColors.PaletteColor134, (float)thick, DashStyle2.Solid);
 			}
 
-			pen = bui.bxp().byo(c.abwm(), (float)thick, da);
+			pen = bui.Factory().CreatePen(c.ToArgbColor(), (float)thick, da);
 		}
 		else
 		{
-			pen = bui.bxp().byo(NamedColors.PaletteColor008, (float)thick, da);
+			pen = bui.Factory().CreatePen(NamedColors.PaletteColor008, (float)thick, da);
 		}
 
 		return pen;
@@ -555,7 +555,7 @@ internal sealed class PageImageBuilder : IBuilder
 		for (int i = 0; i < paths.Count; i++)
 		{
 			PathBuilder path = GetGraphicsPath(paths[i], shape, atInside, atCenter, x, y, w, h);
-			gp.lvs(path, false);
+			gp.AddPath(path, false);
 		}
 
 		return gp;
@@ -573,21 +573,21 @@ internal sealed class PageImageBuilder : IBuilder
 	{
 		// Works out the path's own coordinate size and the scale that maps it into the ow x oh
 		// box.
-		PathHelper.zoq(ow, oh, path, out double shw, out double shh, out double scaleX, out double scaleY);
+		PathHelper.GetPathSizeAndScaling(ow, oh, path, out double shw, out double shh, out double scaleX, out double scaleY);
 
 		var pathUnitToPt = new PathTransform(shape, ox, oy, ow, oh, shw, shh);
 
 		// current point either of PathMoveTo, PathLineTo, PathCurveTo. 
 		// Should be updated after processing all the above actions
-		double cx = ox + pathUnitToPt.abfn(path.StartingPointX) * scaleX;
-		double cy = oy + pathUnitToPt.abfn(path.StartingPointY) * scaleY;
+		double cx = ox + pathUnitToPt.Transform(path.StartingPointX) * scaleX;
+		double cy = oy + pathUnitToPt.Transform(path.StartingPointY) * scaleY;
 		// Moves the point according to the inside or center border placement.
-		PathHelper.zor(ox, oy, ow, oh, ref cx, ref cy, atInside, atCenter);
+		PathHelper.FlipPoint(ox, oy, ow, oh, ref cx, ref cy, atInside, atCenter);
 
 		PathBuilder gp = new PathBuilder();
 
 		// Every path begins a new figure.
-		gp.lvk();
+		gp.StartFigure();
 
 		double startAngle, swingAngle;
 
@@ -597,16 +597,16 @@ internal sealed class PageImageBuilder : IBuilder
 
 			if (seg is CloseSegment)
 			{
-				gp.lvl();
+				gp.CloseFigure();
 				continue;
 			}
 			var mt = seg as MoveToSegment;
 			if (mt != null)
 			{
-				var x1 = ox + pathUnitToPt.abfn(mt.X) * scaleX;
-				var y1 = oy + pathUnitToPt.abfn(mt.Y) * scaleY;
-				PathHelper.zor(ox, oy, ow, oh, ref x1, ref y1, atInside, atCenter);
-				gp.lvk();
+				var x1 = ox + pathUnitToPt.Transform(mt.X) * scaleX;
+				var y1 = oy + pathUnitToPt.Transform(mt.Y) * scaleY;
+				PathHelper.FlipPoint(ox, oy, ow, oh, ref x1, ref y1, atInside, atCenter);
+				gp.StartFigure();
 
 				cx = x1;
 				cy = y1;
@@ -615,10 +615,10 @@ internal sealed class PageImageBuilder : IBuilder
 			var lt = seg as LineToSegment;
 			if (lt != null)
 			{
-				var x1 = ox + pathUnitToPt.abfn(lt.X) * scaleX;
-				var y1 = oy + pathUnitToPt.abfn(lt.Y) * scaleY;
-				PathHelper.zor(ox, oy, ow, oh, ref x1, ref y1, atInside, atCenter);
-				gp.lvo(new PointF2((float)cx, (float)cy), new PointF2((float)x1, (float)y1));
+				var x1 = ox + pathUnitToPt.Transform(lt.X) * scaleX;
+				var y1 = oy + pathUnitToPt.Transform(lt.Y) * scaleY;
+				PathHelper.FlipPoint(ox, oy, ow, oh, ref x1, ref y1, atInside, atCenter);
+				gp.AddLine(new PointF2((float)cx, (float)cy), new PointF2((float)x1, (float)y1));
 
 				cx = x1;
 				cy = y1;
@@ -627,10 +627,10 @@ internal sealed class PageImageBuilder : IBuilder
 			var ar = seg as ArcToSegment;
 			if (ar != null)
 			{
-				double rx = pathUnitToPt.abfn(ar.WidthRadius);
-				double ry = pathUnitToPt.abfn(ar.HeightRadius);
-				startAngle = pathUnitToPt.abfn(ar.StartAngle);
-				swingAngle = pathUnitToPt.abfn(ar.SwingAngle);
+				double rx = pathUnitToPt.Transform(ar.WidthRadius);
+				double ry = pathUnitToPt.Transform(ar.HeightRadius);
+				startAngle = pathUnitToPt.Transform(ar.StartAngle);
+				swingAngle = pathUnitToPt.Transform(ar.SwingAngle);
 
 				// Angles bigger than 10 in size are taken as 1/60000-degree units, e.g. 5400000
 				// becomes 90.
@@ -651,7 +651,7 @@ internal sealed class PageImageBuilder : IBuilder
 				var swingAngleRad = (swingAngle) * Math.PI / 180;
 
 				double crx, cry, cex, cey, chw, chh;
-				PathHelper.zos(ref rx, ref ry, ref startAngleRad, ref endAngleRad, ref swingAngleRad, scaleX, scaleY, out crx, out cry, out cex, out cey, out chw, out chh);
+				PathHelper.GetEllipseBoundaries(ref rx, ref ry, ref startAngleRad, ref endAngleRad, ref swingAngleRad, scaleX, scaleY, out crx, out cry, out cex, out cey, out chw, out chh);
 
 				// The arc helper returns offsets; they are made absolute relative to the current
 				// point.
@@ -663,7 +663,7 @@ internal sealed class PageImageBuilder : IBuilder
 				startAngle = startAngleRad * 180 / Math.PI;
 				swingAngle = swingAngleRad * 180 / Math.PI;
 
-				gp.lvt((float)crx, (float)cry, (float)rx * 2, (float)ry * 2, (float)startAngle, (float)swingAngle);
+				gp.AddArc((float)crx, (float)cry, (float)rx * 2, (float)ry * 2, (float)startAngle, (float)swingAngle);
 
 				cx = cex;
 				cy = cey;
@@ -672,10 +672,10 @@ internal sealed class PageImageBuilder : IBuilder
 			var qu = seg as QuadraticBezierToSegment;
 			if (qu != null)
 			{
-				var x1 = ox + pathUnitToPt.abfn(qu.X1) * scaleX;
-				var y1 = oy + pathUnitToPt.abfn(qu.Y1) * scaleY;
-				var x2 = ox + pathUnitToPt.abfn(qu.X2) * scaleX;
-				var y2 = oy + pathUnitToPt.abfn(qu.Y2) * scaleY;
+				var x1 = ox + pathUnitToPt.Transform(qu.X1) * scaleX;
+				var y1 = oy + pathUnitToPt.Transform(qu.Y1) * scaleY;
+				var x2 = ox + pathUnitToPt.Transform(qu.X2) * scaleX;
+				var y2 = oy + pathUnitToPt.Transform(qu.Y2) * scaleY;
 
 				// A quadratic curve is raised to a cubic: each control point lies 2/3 of the way
 				// from an end point toward the quadratic control point.
@@ -688,7 +688,7 @@ internal sealed class PageImageBuilder : IBuilder
 				double eX = x2;
 				double eY = y2;
 
-				gp.lvq(new PointF2((float)cx, (float)cy), new PointF2((float)c1X, (float)c1Y), new PointF2((float)c2X, (float)c2Y), new PointF2((float)eX, (float)eY));
+				gp.AddBezier(new PointF2((float)cx, (float)cy), new PointF2((float)c1X, (float)c1Y), new PointF2((float)c2X, (float)c2Y), new PointF2((float)eX, (float)eY));
 
 				cx = eX;
 				cy = eY;
@@ -697,14 +697,14 @@ internal sealed class PageImageBuilder : IBuilder
 			var cb = seg as CubicBezierToSegment;
 			if (cb != null)
 			{
-				var x1 = ox + pathUnitToPt.abfn(cb.X1) * scaleX;
-				var y1 = oy + pathUnitToPt.abfn(cb.Y1) * scaleY;
-				var x2 = ox + pathUnitToPt.abfn(cb.X2) * scaleX;
-				var y2 = oy + pathUnitToPt.abfn(cb.Y2) * scaleY;
-				var x3 = ox + pathUnitToPt.abfn(cb.X3) * scaleX;
-				var y3 = oy + pathUnitToPt.abfn(cb.Y3) * scaleY;
+				var x1 = ox + pathUnitToPt.Transform(cb.X1) * scaleX;
+				var y1 = oy + pathUnitToPt.Transform(cb.Y1) * scaleY;
+				var x2 = ox + pathUnitToPt.Transform(cb.X2) * scaleX;
+				var y2 = oy + pathUnitToPt.Transform(cb.Y2) * scaleY;
+				var x3 = ox + pathUnitToPt.Transform(cb.X3) * scaleX;
+				var y3 = oy + pathUnitToPt.Transform(cb.Y3) * scaleY;
 
-				gp.lvq(new PointF2((float)cx, (float)cy), new PointF2((float)x1, (float)y1), new PointF2((float)x2, (float)y2), new PointF2((float)x3, (float)y3));
+				gp.AddBezier(new PointF2((float)cx, (float)cy), new PointF2((float)x1, (float)y1), new PointF2((float)x2, (float)y2), new PointF2((float)x3, (float)y3));
 
 				cx = x3;
 				cy = y3;
@@ -724,21 +724,21 @@ internal sealed class MoveToExRecord : EmfRecord
 {
 	#region fields
 
-	private agl.EmfPathData _image;
+	private EmfPathData _image;
 
 	#endregion
 
 	/// <summary>
 	/// Constructs a <see cref="MoveToExRecord"/> instance.
 	/// </summary>
-	public MoveToExRecord(agl.EmfPathData image)
+	public MoveToExRecord(EmfPathData image)
 	{
 		SetPayload(image);
 	}
 
-	public override bez.EmfRecordType RecordType()
+	public override EmfRecordType RecordType()
 	{
-		return bez.EmfRecordType.EMR_MOVETOEX;
+		return EmfRecordType.EMR_MOVETOEX;
 	}
 
 	public override uint RecordSize()
@@ -749,12 +749,12 @@ internal sealed class MoveToExRecord : EmfRecord
 
 	#region accessors
 
-	public agl.EmfPathData Payload()
+	public EmfPathData Payload()
 	{
 		return _image;
 	}
 
-	private void SetPayload(agl.EmfPathData image)
+	private void SetPayload(EmfPathData image)
 	{
 		_image = image;
 	}

@@ -785,5 +785,5 @@ internal static class XmlNames6
     public static System.Xml.Linq.XName Name782 = XmlNamespace + ResourceStrings.hwa(1626296129);
     public static System.Xml.Linq.XName Name783 = XmlNamespace + ResourceStrings.hwa(1626314722);
     public static System.Xml.Linq.XName[] PrimaryElementNames = new System.Xml.Linq.XName[]{Name071, Name684, Name721, Name343, Name322, Name271, Name305};
-    public static System.Xml.Linq.XName[] SecondaryElementNames = new System.Xml.Linq.XName[]{Name082, Name133, Name163, Name164, Name242, Name242, Name438, Name439, Name454, Name530, Name506, Name509, Name607, Name648, Name651, Name654, Name780, Name781, ahy.FirstName};
+    public static System.Xml.Linq.XName[] SecondaryElementNames = new System.Xml.Linq.XName[]{Name082, Name133, Name163, Name164, Name242, Name242, Name438, Name439, Name454, Name530, Name506, Name509, Name607, Name648, Name651, Name654, Name780, Name781, ApiXmlNames.FirstName};
 }

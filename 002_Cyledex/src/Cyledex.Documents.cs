@@ -1,12 +1,12 @@
 using ObjectModel = Cyledex.Documents.ObjectModel;
-using Wp = Cyledex.OpenXml.Wordprocessing;
+using Wp = DocumentFormat.OpenXml.Wordprocessing;
 
 internal sealed partial class DocumentImporter {
     /// <summary>
     /// Builds a fresh format from a run properties element; each property is copied only when its
     /// element is present, so absent ones keep the CharacterFormat defaults.
     /// </summary>
-    private ObjectModel.CharacterFormat ReadCharacterFormat(Cyledex.OpenXml.OpenXmlCompositeElement properties) {
+    private ObjectModel.CharacterFormat ReadCharacterFormat(DocumentFormat.OpenXml.OpenXmlCompositeElement properties) {
         ObjectModel.CharacterFormat format = new ObjectModel.CharacterFormat();
 
         Wp.Shading shading = properties.GetFirstChild<Wp.Shading>();
@@ -75,7 +75,7 @@ internal sealed partial class DocumentImporter {
         Wp.Kern kern = properties.GetFirstChild<Wp.Kern>();
         if (kern != null && kern.Val?.Value != null) {
             // Kerning is given in half-points and stored as points, so 24 becomes 12.
-            format.Kerning = ObjectModel.Length.FromHalfPoints(kern.Val.Value).Points;
+            format.Kerning = ObjectModel.Length.FromHalfPoints(kern.Val.Value).Points > 0;
         }
 
         Wp.Languages languages = properties.GetFirstChild<Wp.Languages>();
@@ -99,13 +99,13 @@ internal sealed partial class DocumentImporter {
                 throw new System.Exception(string.Format(ResourceStrings.GetString(1626270510), position.Val.Value));
             }
             // Position is given in half-points; a value of -6 lowers the text by 3 points.
-            format.VerticalOffset = ObjectModel.Length.FromHalfPoints(offset);
+            format.Position = ObjectModel.Length.FromHalfPoints(offset);
         }
 
         Wp.CharacterScale scale = properties.GetFirstChild<Wp.CharacterScale>();
         if (scale != null && scale.Val != null && scale.Val.HasValue) {
             // The stored value is a percentage, so 150 becomes a scale factor of 1.5.
-            format.Scaling = scale.Val.Value / 100d;
+            format.Scaling = (int)scale.Val.Value;
         }
 
         Wp.FontSize fontSize = properties.GetFirstChild<Wp.FontSize>();
@@ -142,9 +142,9 @@ internal sealed partial class DocumentImporter {
             // Only superscript and subscript are mapped; baseline or any other value leaves
             // VerticalPosition unchanged.
             if (verticalPosition == Wp.VerticalPositionValues.Superscript) {
-                format.VerticalPosition = ObjectModel.CharacterVerticalPosition.Superscript;
+                format.Superscript = true;
             } else if (verticalPosition == Wp.VerticalPositionValues.Subscript) {
-                format.VerticalPosition = ObjectModel.CharacterVerticalPosition.Subscript;
+                format.Subscript = true;
             }
         }
 
@@ -155,7 +155,7 @@ internal sealed partial class DocumentImporter {
             ObjectModel.Color underlineColor = ResolveColor(underline.Color, underline.ThemeColor, underline.ThemeShade, underline.ThemeTint, ObjectModel.Color.Empty, ObjectModel.Color.Empty);
             // A null brush, rather than a default colour, is stored when no underline colour
             // resolves.
-            format.UnderlineBrush = underlineColor != ObjectModel.Color.Empty ? (ObjectModel.Brush)underlineColor : null;
+            format.UnderlineColor = underlineColor;
             if (underline.Val != null && underline.Val.HasValue) {
                 format.UnderlineType = ToUnderlineType(underline.Val.Value);
             }
@@ -169,23 +169,23 @@ internal sealed partial class DocumentImporter {
     /// </summary>
     private ObjectModel.UnderlineType ToUnderlineType(Wp.UnderlineValues value) {
         switch (value) {
-        case Wp.UnderlineValues.None:
+        case var _ when value == Wp.UnderlineValues.None:
             return ObjectModel.UnderlineType.None;
-        case Wp.UnderlineValues.Dash:
+        case var _ when value == Wp.UnderlineValues.Dash:
             return ObjectModel.UnderlineType.Dashed;
-        case Wp.UnderlineValues.DotDash:
+        case var _ when value == Wp.UnderlineValues.DotDash:
             return ObjectModel.UnderlineType.DotDash;
-        case Wp.UnderlineValues.DotDotDash:
+        case var _ when value == Wp.UnderlineValues.DotDotDash:
             return ObjectModel.UnderlineType.DotDotDash;
-        case Wp.UnderlineValues.Dotted:
+        case var _ when value == Wp.UnderlineValues.Dotted:
             return ObjectModel.UnderlineType.Dotted;
-        case Wp.UnderlineValues.Double:
+        case var _ when value == Wp.UnderlineValues.Double:
             return ObjectModel.UnderlineType.Double;
-        case Wp.UnderlineValues.WavyDouble:
+        case var _ when value == Wp.UnderlineValues.WavyDouble:
             return ObjectModel.UnderlineType.DoubleWave;
-        case Wp.UnderlineValues.Single:
+        case var _ when value == Wp.UnderlineValues.Single:
             return ObjectModel.UnderlineType.Single;
-        case Wp.UnderlineValues.Wave:
+        case var _ when value == Wp.UnderlineValues.Wave:
             return ObjectModel.UnderlineType.Wave;
         default:
             return ObjectModel.UnderlineType.Single;
@@ -199,52 +199,52 @@ internal sealed partial class DocumentImporter {
     private ObjectModel.Brush ToHighlightBrush(Wp.HighlightColorValues value) {
         ObjectModel.SolidColorBrush brush;
         switch (value) {
-        case Wp.HighlightColorValues.Black:
+        case var _ when value == Wp.HighlightColorValues.Black:
             brush = (ObjectModel.SolidColorBrush)ObjectModel.Colors.Black;
             break;
-        case Wp.HighlightColorValues.Blue:
+        case var _ when value == Wp.HighlightColorValues.Blue:
             brush = (ObjectModel.SolidColorBrush)new ObjectModel.Color(0xFF0000FFu);
             break;
-        case Wp.HighlightColorValues.Cyan:
+        case var _ when value == Wp.HighlightColorValues.Cyan:
             brush = (ObjectModel.SolidColorBrush)new ObjectModel.Color(0xFF00FFFFu);
             break;
-        case Wp.HighlightColorValues.DarkBlue:
+        case var _ when value == Wp.HighlightColorValues.DarkBlue:
             brush = (ObjectModel.SolidColorBrush)new ObjectModel.Color(0xFF00008Bu);
             break;
-        case Wp.HighlightColorValues.DarkCyan:
+        case var _ when value == Wp.HighlightColorValues.DarkCyan:
             brush = (ObjectModel.SolidColorBrush)new ObjectModel.Color(0xFF008B8Bu);
             break;
-        case Wp.HighlightColorValues.DarkGray:
+        case var _ when value == Wp.HighlightColorValues.DarkGray:
             brush = (ObjectModel.SolidColorBrush)new ObjectModel.Color(0xFFA9A9A9u);
             break;
-        case Wp.HighlightColorValues.DarkGreen:
+        case var _ when value == Wp.HighlightColorValues.DarkGreen:
             brush = (ObjectModel.SolidColorBrush)new ObjectModel.Color(0xFF006400u);
             break;
-        case Wp.HighlightColorValues.DarkMagenta:
+        case var _ when value == Wp.HighlightColorValues.DarkMagenta:
             brush = (ObjectModel.SolidColorBrush)new ObjectModel.Color(0xFF800080u);
             break;
-        case Wp.HighlightColorValues.DarkRed:
+        case var _ when value == Wp.HighlightColorValues.DarkRed:
             brush = (ObjectModel.SolidColorBrush)new ObjectModel.Color(0xFF8B0000u);
             break;
-        case Wp.HighlightColorValues.DarkYellow:
+        case var _ when value == Wp.HighlightColorValues.DarkYellow:
             brush = (ObjectModel.SolidColorBrush)new ObjectModel.Color(0xFF808000u);
             break;
-        case Wp.HighlightColorValues.Green:
+        case var _ when value == Wp.HighlightColorValues.Green:
             brush = (ObjectModel.SolidColorBrush)new ObjectModel.Color(0xFF00FF00u);
             break;
-        case Wp.HighlightColorValues.LightGray:
+        case var _ when value == Wp.HighlightColorValues.LightGray:
             brush = (ObjectModel.SolidColorBrush)new ObjectModel.Color(0xFFD3D3D3u);
             break;
-        case Wp.HighlightColorValues.Magenta:
+        case var _ when value == Wp.HighlightColorValues.Magenta:
             brush = (ObjectModel.SolidColorBrush)new ObjectModel.Color(0xFFFF00FFu);
             break;
-        case Wp.HighlightColorValues.Red:
+        case var _ when value == Wp.HighlightColorValues.Red:
             brush = (ObjectModel.SolidColorBrush)new ObjectModel.Color(0xFFFF0000u);
             break;
-        case Wp.HighlightColorValues.White:
+        case var _ when value == Wp.HighlightColorValues.White:
             brush = (ObjectModel.SolidColorBrush)ObjectModel.Colors.White;
             break;
-        case Wp.HighlightColorValues.Yellow:
+        case var _ when value == Wp.HighlightColorValues.Yellow:
             brush = (ObjectModel.SolidColorBrush)new ObjectModel.Color(0xFFFFFF00u);
             break;
         default:

@@ -12,6 +12,7 @@ using Cyledex.Barcodes;
 using Cyledex.Documents.ObjectModel;
 using Cyledex.Documents.ObjectModel.Pagination;
 using Cyledex.Documents.ObjectModel.Tables;
+using DecodeHintType = ZXing.DecodeHintType;
 
 internal sealed class NumeralConverter
 {
@@ -66,31 +67,30 @@ internal sealed partial class ElementCanvasTracker
     public ElementCanvasTracker(LayoutContext context)
     {
         layoutContext = context;
-        iys();
     }
     /// <summary>
-    /// Records which canvases hold an element, only for floated layout. ackx() holds the element's
+    /// Records which canvases hold an element, only for floated layout. GetLayoutIndex() holds the element's
     /// index in entries, with -1 meaning not yet tracked. A null canvas argument leaves that slot
     /// as it was, and at least one of the two must be non-null.
     /// </summary>
-    public void RecordCanvases(Element element, Canvas primaryCanvas, Canvas secondaryCanvas)
+    public void RecordCanvases(Element element, LayoutNode primaryCanvas, LayoutNode secondaryCanvas)
     {
-        if (layoutContext.znw() != ze.Floated)
+        if (layoutContext.GetStoryLocation() != StoryLocation.Floated)
             return;
-        if (layoutContext.zoe())
+        if (layoutContext.GetMode() != LayoutMode.Normal)
             return;
-        if ((primaryCanvas ?? secondaryCanvas).GetAncestorCanvasOrSelf<CanvasBlock>() == null)
+        if ((primaryCanvas ?? secondaryCanvas).GetAncestor<ColumnBox>() == null)
             return;
         ElementEntry entry;
-        if (element.ackx() == -1)
+        if (element.GetLayoutIndex() == -1)
         {
-            element.acky(entries.Count);
+            element.SetLayoutIndex(entries.Count);
             entry = new ElementEntry(element);
             entries.Add(entry);
         }
         else
         {
-            entry = entries[element.ackx()];
+            entry = entries[element.GetLayoutIndex()];
         }
         if (primaryCanvas != null)
             entry.SetPrimaryCanvas(primaryCanvas);
@@ -103,11 +103,11 @@ internal sealed partial class ElementCanvasTracker
     /// </summary>
     public void ResetFromElement(Element element)
     {
-        if (!(element.GetAncestor<Story>() is Body))
+        if (!(element.FindAncestor<Story>() is Body))
             return;
-        if (layoutContext.zoe())
+        if (layoutContext.GetMode() != LayoutMode.Normal)
             return;
-        int startIndex = element.ackx();
+        int startIndex = element.GetLayoutIndex();
         for (int index = startIndex; index < entries.Count; index++)
         {
             entries[index].SetPrimaryCanvas(null);
@@ -118,17 +118,17 @@ internal sealed partial class ElementCanvasTracker
     /// Walks back over earlier paragraphs and rows to find content already placed in the same block
     /// at this level or shallower. On reaching a table cell or row that contains the element, the
     /// walk jumps to that row's index and climbs one canvas level before going on. It returns true
-    /// at once if the block fails the ckr().uav() test.
+    /// at once if the block's section part ended with a forced break.
     /// </summary>
     public bool HasPriorCanvasContent(Element element)
     {
-        _ = entries[element.ackx()];
-        Canvas canvas = entries[element.ackx()].GetPrimaryCanvas();
-        CanvasBlock block = canvas.GetAncestorCanvasOrSelf<CanvasBlock>() ?? null;
-        int level = entries[element.ackx()].GetCanvasLevel();
-        if (!block.ckr().uav())
+        _ = entries[element.GetLayoutIndex()];
+        LayoutNode canvas = entries[element.GetLayoutIndex()].GetPrimaryCanvas();
+        ColumnBox block = canvas.GetAncestor<ColumnBox>() ?? null;
+        int level = entries[element.GetLayoutIndex()].GetCanvasLevel();
+        if (block.GetSectionElement().IsForcedBreak())
             return true;
-        int index = element.ackx();
+        int index = element.GetLayoutIndex();
         while (index > 0)
         {
             index--;
@@ -136,17 +136,17 @@ internal sealed partial class ElementCanvasTracker
                 ElementEntry previous = entries[index];
                 if (previous.GetElement() is Paragraph || previous.GetElement() is TableRow)
                 {
-                    if (previous.GetSecondaryCanvas() != null && (previous.GetSecondaryCanvas().GetAncestorCanvasOrSelf<FloatingCanvas>() == null && previous.GetCanvasLevel() <= level))
+                    if (previous.GetSecondaryCanvas() != null && (previous.GetSecondaryCanvas().GetAncestor<Bounds>() == null && previous.GetCanvasLevel() <= level))
                     {
-                        if (canvas.Type == CanvasKind.TableCell && previous.GetCanvasLevel() == level && previous.GetSecondaryCanvas() != canvas || previous.GetElement() is TableRow && ((TableRow)previous.GetElement()).aciw(element))
+                        if (canvas.GetKind() == ElementKind.TableCell && previous.GetCanvasLevel() == level && previous.GetSecondaryCanvas() != canvas || previous.GetElement() is TableRow && ((TableRow)previous.GetElement()).IsAncestorOf(element))
                         {
-                            index = previous.GetElement().GetAncestorOrSelf<TableRow>().ackx();
+                            index = previous.GetElement().FindAncestorOrSelf<TableRow>().GetLayoutIndex();
                             _ = entries[index];
-                            canvas = canvas.ParentCanvas;
-                            level = canvas.Level;
+                            canvas = canvas.GetParent();
+                            level = canvas.GetLevel();
                             continue;
                         }
-                        else if (previous.GetSecondaryCanvas().GetAncestorCanvasOrSelf<CanvasBlock>() != block)
+                        else if (previous.GetSecondaryCanvas().GetAncestor<ColumnBox>() != block)
                         {
                             break;
                         }
@@ -160,32 +160,32 @@ internal sealed partial class ElementCanvasTracker
         }
         return false;
     }
-    public bool IsInPrimaryCanvas(Element element, CanvasBlock block)
+    public bool IsInPrimaryCanvas(Element element, ColumnBox block)
     {
-        _ = entries[element.ackx()];
-        return entries[element.ackx()].GetPrimaryCanvas().GetAncestorCanvasOrSelf<CanvasBlock>() == block;
+        _ = entries[element.GetLayoutIndex()];
+        return entries[element.GetLayoutIndex()].GetPrimaryCanvas().GetAncestor<ColumnBox>() == block;
     }
-    public bool IsInSecondaryCanvas(Element element, CanvasBlock block)
+    public bool IsInSecondaryCanvas(Element element, ColumnBox block)
     {
-        _ = entries[element.ackx()];
-        return entries[element.ackx()].GetSecondaryCanvas().GetAncestorCanvasOrSelf<CanvasBlock>() == block;
+        _ = entries[element.GetLayoutIndex()];
+        return entries[element.GetLayoutIndex()].GetSecondaryCanvas().GetAncestor<ColumnBox>() == block;
     }
     private sealed class ElementEntry
     {
         private Element element;
-        private Canvas primaryCanvas;
-        private Canvas secondaryCanvas;
+        private LayoutNode primaryCanvas;
+        private LayoutNode secondaryCanvas;
         public ElementEntry(Element value)
         {
             SetElement(value);
         }
         public Element GetElement() => element;
         private void SetElement(Element value) => element = value;
-        public int GetCanvasLevel() => GetPrimaryCanvas().Level;
-        public Canvas GetPrimaryCanvas() => primaryCanvas;
-        public void SetPrimaryCanvas(Canvas value) => primaryCanvas = value;
-        public Canvas GetSecondaryCanvas() => secondaryCanvas;
-        public void SetSecondaryCanvas(Canvas value) => secondaryCanvas = value;
+        public int GetCanvasLevel() => GetPrimaryCanvas().GetLevel();
+        public LayoutNode GetPrimaryCanvas() => primaryCanvas;
+        public void SetPrimaryCanvas(LayoutNode value) => primaryCanvas = value;
+        public LayoutNode GetSecondaryCanvas() => secondaryCanvas;
+        public void SetSecondaryCanvas(LayoutNode value) => secondaryCanvas = value;
         public override string ToString()
         {
             string canvases = string.Empty;
@@ -223,13 +223,13 @@ internal abstract class LexicalToken
         kind = tokenKind;
         if (tokenKind == TokenKind.Start)
         {
-            owner.euw.btu(this);
+            owner.GetStartTokens().Add(this);
         }
         else if (tokenKind == TokenKind.End)
         {
-            owner.evf.btu(this);
+            owner.GetEndTokens().Add(this);
         }
-        owner.euy.btu(this);
+        owner.GetTokens().Add(this);
     }
     /// <summary>
     /// Text is cut lazily from the owner's source text and cached. SetText can override it.
@@ -238,7 +238,7 @@ internal abstract class LexicalToken
     {
         if (text == null)
         {
-            text = owner.eve.Substring(start, length);
+            text = owner.GetText().Substring(start, length);
         }
         return text;
     }
@@ -283,12 +283,12 @@ internal sealed class SparseSeries
             storageIndex = key;
         return true;
     }
-    public double GetValue(int key) => TryGetStorageIndex(key, out int storageIndex) ? entries[storageIndex].wyg() : 0d;
+    public double GetValue(int key) => TryGetStorageIndex(key, out int storageIndex) ? entries[storageIndex].GetValue() : 0d;
     public bool TryGetValue(int key, out double value)
     {
         if (TryGetStorageIndex(key, out int storageIndex))
         {
-            value = entries[storageIndex].wyg();
+            value = entries[storageIndex].GetValue();
             return true;
         }
         value = 0d;
@@ -366,7 +366,7 @@ internal sealed class SparseSeries
         int last = ToRangeIndex(toKey, false);
         for (int index = first; index <= last; index++)
         {
-            sum += entries[index].wyg();
+            sum += entries[index].GetValue();
         }
         return sum;
     }
@@ -396,6 +396,10 @@ internal sealed class SparseSeries
     /// </summary>
     public int ToStorageIndex(int index) => index < 0 || index > entries.Count ? throw new Exception(string.Format(ResourceStrings.hwa(1626266634), index)) : index < baseCount ? index : gapStart + index - baseCount;
 }
+// XsltVariable is a variable of the reporting's XSLT context (ProcessingContext, XPathNavigatorWrapper,
+// XsltExtensionFunction: report generation, issue 5). It is built with those: define REPORTING_XSLT
+// once they are in the build.
+#if REPORTING_XSLT
 internal sealed class XsltVariable : IXsltContextVariable
 {
     private string prefix;
@@ -426,6 +430,7 @@ internal sealed class XsltVariable : IXsltContextVariable
         return null;
     }
 }
+#endif
 internal sealed class ByteBufferSource : BufferBase
 {
     private byte[] buffer;

@@ -1,14 +1,14 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Cyledex.OpenXml.Packaging;
-using Cyledex.OpenXml.Wordprocessing;
-using Paragraph = Cyledex.OpenXml.Wordprocessing.Paragraph;
-using Run = Cyledex.OpenXml.Wordprocessing.Run;
-using Table = Cyledex.OpenXml.Wordprocessing.Table;
-using Text = Cyledex.OpenXml.Wordprocessing.Text;
-using TableRow = Cyledex.OpenXml.Wordprocessing.TableRow;
-using Cyledex.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Wordprocessing;
+using Paragraph = DocumentFormat.OpenXml.Wordprocessing.Paragraph;
+using Run = DocumentFormat.OpenXml.Wordprocessing.Run;
+using Table = DocumentFormat.OpenXml.Wordprocessing.Table;
+using Text = DocumentFormat.OpenXml.Wordprocessing.Text;
+using TableRow = DocumentFormat.OpenXml.Wordprocessing.TableRow;
+using DocumentFormat.OpenXml;
 using ObjectModel = Cyledex.Documents.ObjectModel;
 
 // ReSharper disable once CheckNamespace

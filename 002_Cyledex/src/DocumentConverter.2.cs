@@ -1,10 +1,12 @@
 using System;
 using Cyledex.Documents.ObjectModel;
-using Cyledex.OpenXml.Wordprocessing;
-using Cyledex.OpenXml;
+using DocumentFormat.OpenXml.Wordprocessing;
+using DocumentFormat.OpenXml;
 using ObjectModel = Cyledex.Documents.ObjectModel;
 using Tables = Cyledex.Documents.ObjectModel.Tables;
-using W = Cyledex.OpenXml.Wordprocessing;
+using W = DocumentFormat.OpenXml.Wordprocessing;
+using Color = Cyledex.Documents.ObjectModel.Color;
+using Border = Cyledex.Documents.ObjectModel.Border;
 
 internal sealed partial class DocumentConverter
 {
@@ -20,7 +22,7 @@ internal sealed partial class DocumentConverter
 		UnderlineType underlineType;
 		// With no underline property at all, null is returned so an inherited underline still
 		// applies. An explicit None is written to override it.
-		if (!font.TryGetPropertyValue(CharacterFormat.UnderlinePropertyKey, out underlineType))
+		if (!font.TryGetValue(CharacterFormat.UnderlineTypeKey, out underlineType))
 			return null;
 
 		var underline = new W.Underline();
@@ -59,13 +61,12 @@ internal sealed partial class DocumentConverter
 				break;
 		}
 
-		Brush foreBrush;
-		// The underline color is written only when a brush is present and not null. Otherwise the
+		Color underlineColor;
+		// The underline color is written only when one is set and not empty. Otherwise the
 		// consumer's default underline color applies.
-		if (font.TryGetPropertyValue(CharacterFormat.UnderlineColorPropertyKey, out foreBrush) && foreBrush != null)
+		if (font.TryGetValue(CharacterFormat.UnderlineColorKey, out underlineColor) && !underlineColor.IsEmpty)
 		{
-			var unColor = GetBrushColor(foreBrush);
-            underline.Color = unColor.Value;
+            underline.Color = underlineColor.ToHexString();
 		}
 
 		return underline;
@@ -79,21 +80,13 @@ internal sealed partial class DocumentConverter
 	/// <returns>The <see cref="W.VerticalTextAlignment"/>.</returns>
 	private W.VerticalTextAlignment GetVerticalTextAlignment(CharacterFormat font)
 	{
-		CharacterVerticalPosition charPos;
-
-		// Only sub and superscript produce an element. Baseline or any other position returns
-		// null, so no alignment is written.
-		if (font.TryGetPropertyValue(CharacterFormat.VerticalPositionPropertyKey, out charPos))
-		{
-			switch (charPos)
-			{
-				case CharacterVerticalPosition.Subscript:
-					return new W.VerticalTextAlignment { Val = W.VerticalPositionValues.Subscript };
-				case CharacterVerticalPosition.Superscript:
-					return new W.VerticalTextAlignment { Val = W.VerticalPositionValues.Superscript };
-			}
-			return null;
-		}
+		// Superscript is checked before subscript; a flag set to false writes Baseline, so it can
+		// cancel a raised or lowered position inherited from a style.
+		bool superscript, subscript;
+		if (font.TryGetValue(CharacterFormat.SuperscriptKey, out superscript))
+			return new W.VerticalTextAlignment { Val = superscript ? W.VerticalPositionValues.Superscript : W.VerticalPositionValues.Baseline };
+		if (font.TryGetValue(CharacterFormat.SubscriptKey, out subscript))
+			return new W.VerticalTextAlignment { Val = subscript ? W.VerticalPositionValues.Subscript : W.VerticalPositionValues.Baseline };
 		return null;
 	}
 
@@ -109,7 +102,7 @@ internal sealed partial class DocumentConverter
 
 		// Color is written before the style is mapped, so even borders that end up as Nil or None
 		// below keep the source color.
-		dest.Color = src.Color.Value;
+		dest.Color = src.Color.ToHexString();
 
 		// Zero spacing leaves the Space attribute off rather than writing 0. Non-zero spacing is
 		// truncated to whole points, so 2.7pt becomes 2.
@@ -159,8 +152,8 @@ internal sealed partial class DocumentConverter
 					break;
 			}
 		}
-		// Size is always written from the width in whole points, whatever the style.
-		dest.Size = (UInt32)src.Width.PointsInInt;
+		// Size is written in eighths of a point (w:sz), whatever the style; a 0.5 pt line gives 4.
+		dest.Size = (UInt32)Math.Round(src.Width.ToEighthPoints());
 	}
 
     //paragraph related stuff
@@ -173,7 +166,7 @@ internal sealed partial class DocumentConverter
 	private W.OutlineLevel GetOutlineLevel(ParagraphFormat paraFormat)
 	{
 		Cyledex.Documents.ObjectModel.OutlineLevel outlineLevel;
-		if (!paraFormat.TryGetPropertyValue(ParagraphFormat.OutlineLevelPropertyKey, out outlineLevel))
+		if (!paraFormat.TryGetValue(ParagraphFormat.OutlineLevelProperty, out outlineLevel))
 			return null;
 		// The model's BodyText is 0 while the markup uses 9 for body text, so heading levels shift
 		// down by one: model level 1 becomes markup 0, level 9 becomes 8.
@@ -201,7 +194,7 @@ internal sealed partial class DocumentConverter
 
         // Any alignment other than center, justify or right, including left, is written explicitly
         // as left.
-        if (paraFormat.TryGetPropertyValue(ParagraphFormat.HorizontalAlignmentPropertyKey, out alignment))
+        if (paraFormat.TryGetValue(ParagraphFormat.AlignmentProperty, out alignment))
         {
             switch (alignment)
             {
@@ -228,7 +221,7 @@ internal sealed partial class DocumentConverter
 	private NumberingProperties GetNumberingProperties(ParagraphFormat paraFormat)
 	{
 		ObjectModel.ListLevel listLevel;
-		if (!paraFormat.TryGetPropertyValue(ParagraphFormat.ListLevelPropertyKey, out listLevel))
+		if (!paraFormat.TryGetValue(ParagraphFormat.ListLevelProperty, out listLevel))
 			return null;
 
 		// A property that is present but null is written as numbering id 0 and level 0, which
@@ -240,8 +233,8 @@ internal sealed partial class DocumentConverter
 		// A numbering instance is created on first use for a list and looked up afterwards, so
 		// every paragraph of the same list shares one numbering id. The level's owner is assumed
 		// to be a List; any other owner makes the cast throw.
-		if (!numberingInstances.TryGetValue((ObjectModel.List)listLevel.Owner, out instance))
-			instance = CreateNumbering((ObjectModel.List)listLevel.Owner);
+		if (!numberingInstances.TryGetValue(listLevel.FindAncestor<ObjectModel.List>(), out instance))
+			instance = CreateNumbering(listLevel.FindAncestor<ObjectModel.List>());
 
 		var nid = instance.NumberID.Value;
 
@@ -262,7 +255,7 @@ internal sealed partial class DocumentConverter
 	{
 		ObjectModel.ParagraphBorders borders;
 
-		if (!paraFormat.TryGetPropertyValue(ParagraphFormat.BordersPropertyKey, out borders) || borders == null)
+		if (!paraFormat.TryGetValue(ParagraphFormat.BordersProperty, out borders) || borders == null)
 			return null;
 
 		// If none of the six sides is initialized there is nothing to write, so the element is
@@ -328,12 +321,12 @@ internal sealed partial class DocumentConverter
 
 		// Paragraph shading writes only the fill color taken from the brush. A null brush is
 		// treated as no shading.
-		if (!paraFormat.TryGetPropertyValue(ParagraphFormat.BackgroundPropertyKey, out background) || background == null)
+		if (!paraFormat.TryGetValue(ParagraphFormat.BackgroundProperty, out background) || background == null)
 			return null;
 
         var backColor = GetBrushColor(background);
         
-        return new Shading { Fill = backColor.Value };
+        return new Shading { Fill = backColor.ToHexString() };
     }
 
 	/// <summary>
@@ -349,7 +342,7 @@ internal sealed partial class DocumentConverter
 
 		// A missing, null or empty tab collection produces no tabs element, so inherited tab stops
 		// are kept.
-		if (!paraFormat.TryGetPropertyValue(ParagraphFormat.TabStopsPropertyKey, out tabStopCollection) || tabStopCollection == null ||
+		if (!paraFormat.TryGetValue(ParagraphFormat.TabStopsProperty, out tabStopCollection) || tabStopCollection == null ||
 			tabStopCollection.Count == 0)
 			return null;
 
@@ -411,7 +404,7 @@ internal sealed partial class DocumentConverter
 			}
 
 			// The position is written in whole twips, a twentieth of a point, so 36pt becomes 720.
-			tabStop.Position = ts.Position.IntTwips;
+			tabStop.Position = (int)ts.Position.ToTwips();
 		}
 
 		return tabs;
@@ -432,7 +425,7 @@ internal sealed partial class DocumentConverter
 		Tables.TableFormat format;
 
 		Tables.TableStyle tableStyle;
-		if (table.TryGetPropertyValue(Tables.Table.StylePropertyKey, out tableStyle) && tableStyle != null)
+		if (table.TryGetValue(Tables.Table.StylePropData, out tableStyle) && tableStyle != null)
             tableProperties.TableStyle = new TableStyle { Val = GetStyleId(tableStyle) };
 
 		var tbLook = new TableLook();
@@ -456,12 +449,12 @@ internal sealed partial class DocumentConverter
 		Tables.TablePosition tablePosition;
 		// Position properties are written only for floating tables. Inline tables omit them
 		// entirely.
-		if (table.TryGetPropertyValue(Tables.Table.PositionKey, out tablePosition) && tablePosition.IsFloating)
+		if (table.TableFormat.TryGetValue(Tables.TableFormat.PositionProperty, out tablePosition) && tablePosition.IsFloating)
 			tableProperties.TablePositionProperties = BuildTablePositionProperties(tablePosition);
 
 		// Each builder may return null. Assigning null leaves that child out, so only properties
 		// that are present are emitted.
-		if (table.TryGetPropertyValue(Tables.Table.FormattingPropertyKey, out format) && format != null)
+		if (table.TryGetValue(Tables.Table.TableFormatKey, out format) && format != null)
 		{
             tableProperties.Shading = GetTableShading(format);
 
@@ -497,7 +490,7 @@ internal sealed partial class DocumentConverter
 
 		Tables.TableFormat format;
 
-		if (row.TryGetPropertyValue(Tables.TableRow.FormattingPropertyKey, out format) && format != null)
+		if (row.TryGetValue(Tables.TableRow.TableFormatOverridesProperty, out format) && format != null)
 		{
             tableRowProperties.Shading = GetTableShading(format);
 
@@ -597,14 +590,14 @@ internal sealed partial class DocumentConverter
 
 		// A missing background and an explicit null background are treated alike: no shading
 		// element is written.
-		if (!tableFormat.TryGetPropertyValue(Tables.TableFormat.BackgroundPropertyKey, out background) || background == null)
+		if (!tableFormat.TryGetValue(Tables.TableFormat.BackgroundProperty, out background) || background == null)
 			return null;
 
         var backColor = GetBrushColor(background);
 
         // Only the fill is set, so the shading pattern and pattern color are left to the
         // consumer's defaults.
-        return new Shading { Fill = backColor.Value };
+        return new Shading { Fill = backColor.ToHexString() };
 	}
 
 	/// <summary>
@@ -617,44 +610,44 @@ internal sealed partial class DocumentConverter
 		Tables.TableBorders tableBorders;
 
 		// A missing border set and a null one both yield no borders element.
-		if (!format.TryGetPropertyValue(Tables.TableFormat.BordersPropertyKey, out tableBorders) || tableBorders == null)
+		if (!format.TryGetValue(Tables.TableFormat.BordersProperty, out tableBorders) || tableBorders == null)
 			return null;
 
 		var cyleDexTableBorders = new TableBorders();
 
 		//set preserved border types
-		if (tableBorders.IsInitialized(Tables.TableBorders.LabelLeft))
+		if (tableBorders.HasValue(Tables.TableBorders.LeftKey))
 		{
 			cyleDexTableBorders.LeftBorder = new LeftBorder();
 			// Table borders never carry a distance from text, so space is always left unset.
 			ApplyBorder(tableBorders.Left, Length.Zero, cyleDexTableBorders.LeftBorder);
 		}
 
-		if (tableBorders.IsInitialized(Tables.TableBorders.LabelTop))
+		if (tableBorders.HasValue(Tables.TableBorders.TopKey))
 		{
 			cyleDexTableBorders.TopBorder = new TopBorder();
 			ApplyBorder(tableBorders.Top, Length.Zero, cyleDexTableBorders.TopBorder);
 		}
 		
-		if (tableBorders.IsInitialized(Tables.TableBorders.LabelRight))
+		if (tableBorders.HasValue(Tables.TableBorders.RightKey))
 		{
 			cyleDexTableBorders.RightBorder = new RightBorder();
 			ApplyBorder(tableBorders.Right, Length.Zero, cyleDexTableBorders.RightBorder);
 		}
 
-		if (tableBorders.IsInitialized(Tables.TableBorders.LabelBottom))
+		if (tableBorders.HasValue(Tables.TableBorders.BottomKey))
 		{
 			cyleDexTableBorders.BottomBorder =  new BottomBorder();
 			ApplyBorder(tableBorders.Bottom, Length.Zero, cyleDexTableBorders.BottomBorder);
 		}
 
-		if (tableBorders.IsInitialized(Tables.TableBorders.LabelInsideHorizontal))
+		if (tableBorders.HasValue(Tables.TableBorders.InsideHorizontalKey))
 		{
 			cyleDexTableBorders.InsideHorizontalBorder = new InsideHorizontalBorder();
 			ApplyBorder(tableBorders.InsideHorizontal, Length.Zero, cyleDexTableBorders.InsideHorizontalBorder);
 		}
 
-		if (tableBorders.IsInitialized(Tables.TableBorders.LabelInsideVertical))
+		if (tableBorders.HasValue(Tables.TableBorders.InsideVerticalKey))
 		{
 			cyleDexTableBorders.InsideVerticalBorder = new InsideVerticalBorder();
 			ApplyBorder(tableBorders.InsideVertical, Length.Zero, cyleDexTableBorders.InsideVerticalBorder);

@@ -2,13 +2,13 @@ using System;
 using System.Globalization;
 using Cyledex.Documents.ObjectModel;
 using Cyledex.Documents.ObjectModel.Tables;
-using Cyledex.OpenXml;
-using Cyledex.OpenXml.Wordprocessing;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Wordprocessing;
 using TableCell = Cyledex.Documents.ObjectModel.Tables.TableCell;
 using TableRow = Cyledex.Documents.ObjectModel.Tables.TableRow;
 using TableWidth = Cyledex.Documents.ObjectModel.Tables.TableWidth;
 using TableRowHeight = Cyledex.Documents.ObjectModel.Tables.TableRowHeight;
-using Wordprocessing = Cyledex.OpenXml.Wordprocessing;
+using Wordprocessing = DocumentFormat.OpenXml.Wordprocessing;
 
 sealed partial class DocumentConverter
 {
@@ -22,25 +22,25 @@ sealed partial class DocumentConverter
 	{
 		TableCellPadding cellPadding;
 		// A missing or null padding object means no default margins at all.
-		if (!tableFormat.TryGetPropertyValue(TableFormat.CellsPaddingProperty, out cellPadding) || 
+		if (!tableFormat.TryGetValue(TableFormat.DefaultCellPaddingProperty, out cellPadding) || 
 			cellPadding == null)
 			return null;
 
 		TableCellMarginDefault cellMargin = new TableCellMarginDefault();
 		Length paddingValue;
-		if (cellPadding.TryGetPropertyValue(TableCellPadding.LeftPaddingProperty, out paddingValue))
+		if (cellPadding.TryGetValue(TableCellPadding.LeftPaddingProperty, out paddingValue))
 			cellMargin.StartMargin = new StartMargin
 				{ Type = TableWidthUnitValues.Dxa, Width = paddingValue.ToTwips().ToString(CultureInfo.InvariantCulture)};
 
-		if (cellPadding.TryGetPropertyValue(TableCellPadding.TopPaddingProperty, out paddingValue))
+		if (cellPadding.TryGetValue(TableCellPadding.TopPaddingProperty, out paddingValue))
 			cellMargin.TopMargin = new TopMargin
 				{ Type = TableWidthUnitValues.Dxa, Width = paddingValue.ToTwips().ToString(CultureInfo.InvariantCulture)};
 
-		if (cellPadding.TryGetPropertyValue(TableCellPadding.RightPaddingProperty, out paddingValue))
+		if (cellPadding.TryGetValue(TableCellPadding.RightPaddingProperty, out paddingValue))
 			cellMargin.EndMargin = new EndMargin
 				{ Type = TableWidthUnitValues.Dxa, Width = paddingValue.ToTwips().ToString(CultureInfo.InvariantCulture)};
 
-		if (cellPadding.TryGetPropertyValue(TableCellPadding.BottomPaddingProperty, out paddingValue))
+		if (cellPadding.TryGetValue(TableCellPadding.BottomPaddingProperty, out paddingValue))
 			cellMargin.BottomMargin = new BottomMargin
 				{ Type = TableWidthUnitValues.Dxa, Width = paddingValue.ToTwips().ToString(CultureInfo.InvariantCulture)};
 
@@ -57,7 +57,7 @@ sealed partial class DocumentConverter
 	private TableCellSpacing BuildTableCellSpacing(TableFormat tableFormat)
 	{
 		Length cellSpacing;
-		if (!tableFormat.TryGetPropertyValue(TableFormat.CellSpacingProperty, out cellSpacing))
+		if (!tableFormat.TryGetValue(TableFormat.CellSpacingProperty, out cellSpacing))
 			return null;
 
 		return new TableCellSpacing
@@ -70,7 +70,7 @@ sealed partial class DocumentConverter
 	private TableIndentation BuildTableIndentation(TableFormat tableFormat)
 	{
 		Length leftIndent;
-		if (!tableFormat.TryGetPropertyValue(TableFormat.LeftIndentProperty, out leftIndent))
+		if (!tableFormat.TryGetValue(TableFormat.LeftIndentationProperty, out leftIndent))
 			return null;
 
 		// Unlike the margin widths, the indentation width is set as a number rather than a
@@ -78,14 +78,14 @@ sealed partial class DocumentConverter
 		return new TableIndentation
 			{
 				Type = TableWidthUnitValues.Dxa,
-				Width = leftIndent.ToTwips()
+				Width = (int)leftIndent.ToTwips()
 			};
 	}
 
 	private TableJustification BuildTableJustification(TableFormat tableFormat)
 	{
 		TableHorizontalAlignment horAlignment;
-		if (!tableFormat.TryGetPropertyValue(TableFormat.TableAlignmentProperty, out horAlignment))
+		if (!tableFormat.TryGetValue(TableFormat.AlignmentProperty, out horAlignment))
 			return null;
 
 		TableRowAlignmentValues alignmentValue;
@@ -113,16 +113,16 @@ sealed partial class DocumentConverter
 		};
 	}
 
-	private TableLayout BuildTableLayout(TableFormat tableFormat)
+	private DocumentFormat.OpenXml.Wordprocessing.TableLayout BuildTableLayout(TableFormat tableFormat)
 	{
 		bool autoFit;
 		// Fixed layout is only written when AutoFit is present and false; a missing or true value
 		// leaves Word's default autofit layout.
-		if (tableFormat.TryGetPropertyValue(TableFormat.AutoFitProperty, out autoFit) == false ||
+		if (tableFormat.TryGetValue(TableFormat.AutomaticallyResizeProperty, out autoFit) == false ||
 			autoFit)
 			return null;
 
-		return new TableLayout
+		return new DocumentFormat.OpenXml.Wordprocessing.TableLayout
 		{
 			//See Section 17.7.6.2, Autofit Layout
 			//fixed indicates table's layout should be fixed and determined by desired geometry of tblGrid element
@@ -138,7 +138,7 @@ sealed partial class DocumentConverter
 	private TableStyleColumnBandSize BuildColumnBandSize(TableFormat tableFormat)
 	{
 		int value;
-		if (tableFormat.TryGetPropertyValue(TableFormat.TableColumnBandSizeProperty, out value) == false)
+		if (tableFormat.TryGetValue(TableFormat.ColumnBandSizeProperty, out value) == false)
 			return null;
 
 		TableStyleColumnBandSize styleColumnBandSize =
@@ -155,8 +155,8 @@ sealed partial class DocumentConverter
 	private TableStyleRowBandSize BuildRowBandSize(TableFormat tableFormat)
 	{
 		int value;
-		if (tableFormat.TryGetPropertyValue(
-			TableFormat.TableRowBandSizeProperty, out value) == false)
+		if (tableFormat.TryGetValue(
+			TableFormat.RowBandSizeProperty, out value) == false)
 			return null;
 
 		TableStyleRowBandSize styleRowBandSize = new TableStyleRowBandSize();
@@ -168,7 +168,7 @@ sealed partial class DocumentConverter
 	private Wordprocessing.TableWidth BuildTableWidth(TableFormat tableFormat)
 	{
 		TableWidth tableWidth;
-		if (!tableFormat.TryGetPropertyValue(TableFormat.TableWidthProperty, out tableWidth))
+		if (!tableFormat.TryGetValue(TableFormat.PreferredWidthProperty, out tableWidth))
 			return null;
 
 		switch (tableWidth.Rule)
@@ -211,13 +211,13 @@ sealed partial class DocumentConverter
 
 		switch (tablePosition.HorizontalPosition.PositioningBase)
 		{
-			case TableHorizontalPositionPositioningBase.Column:
+			case Cyledex.Documents.ObjectModel.Shapes.HorizontalPositionPositioningBase.Column:
 				tablePositionProperties.HorizontalAnchor = HorizontalAnchorValues.Text;
 				break;
-			case TableHorizontalPositionPositioningBase.Margin:
+			case Cyledex.Documents.ObjectModel.Shapes.HorizontalPositionPositioningBase.Margin:
 				tablePositionProperties.HorizontalAnchor = HorizontalAnchorValues.Margin;
 				break;
-			case TableHorizontalPositionPositioningBase.Page:
+			case Cyledex.Documents.ObjectModel.Shapes.HorizontalPositionPositioningBase.Page:
 				tablePositionProperties.HorizontalAnchor = HorizontalAnchorValues.Page;
 				break;
 			default:
@@ -230,29 +230,29 @@ sealed partial class DocumentConverter
 		// alignment; the two are never both set.
 		switch (tablePosition.HorizontalPosition.Type)
 		{
-			case TableHorizontalPositionType.AbsoluteOffset:
-				tablePositionProperties.TablePositionX = tablePosition.HorizontalPosition.Offset.ToTwips() + 1;
+			case Cyledex.Documents.ObjectModel.Shapes.HorizontalPositionType.AbsoluteOffset:
+				tablePositionProperties.TablePositionX = (int)Length.FromPoints(tablePosition.HorizontalPosition.Offset).ToTwips() + 1;
 				break;
-			case TableHorizontalPositionType.Alignment:
+			case Cyledex.Documents.ObjectModel.Shapes.HorizontalPositionType.Alignment:
 				switch (tablePosition.HorizontalPosition.Alignment)
 				{
-					case TableHorizontalPositionAlignment.Center:
+					case Cyledex.Documents.ObjectModel.Shapes.HorizontalPositionAlignment.Center:
 						tablePositionProperties.TablePositionXAlignment = 
 							HorizontalAlignmentValues.Center;
 						break;
-					case TableHorizontalPositionAlignment.Inside:
+					case Cyledex.Documents.ObjectModel.Shapes.HorizontalPositionAlignment.Inside:
 						tablePositionProperties.TablePositionXAlignment = 
 							HorizontalAlignmentValues.Inside;
 						break;
-					case TableHorizontalPositionAlignment.Left:
+					case Cyledex.Documents.ObjectModel.Shapes.HorizontalPositionAlignment.Left:
 						tablePositionProperties.TablePositionXAlignment = 
 							HorizontalAlignmentValues.Left;
 						break;
-					case TableHorizontalPositionAlignment.Outside:
+					case Cyledex.Documents.ObjectModel.Shapes.HorizontalPositionAlignment.Outside:
 						tablePositionProperties.TablePositionXAlignment = 
 							HorizontalAlignmentValues.Outside;
 						break;
-					case TableHorizontalPositionAlignment.Right:
+					case Cyledex.Documents.ObjectModel.Shapes.HorizontalPositionAlignment.Right:
 						tablePositionProperties.TablePositionXAlignment = 
 							HorizontalAlignmentValues.Right;
 						break;
@@ -271,13 +271,13 @@ sealed partial class DocumentConverter
 
 		switch (tablePosition.VerticalPosition.PositioningBase)
 		{
-			case TableVerticalPositionPositioningBase.Paragraph:
+			case Cyledex.Documents.ObjectModel.Shapes.VerticalPositionPositioningBase.Paragraph:
 				tablePositionProperties.VerticalAnchor = VerticalAnchorValues.Text;
 				break;
-			case TableVerticalPositionPositioningBase.Margin:
+			case Cyledex.Documents.ObjectModel.Shapes.VerticalPositionPositioningBase.Margin:
 				tablePositionProperties.VerticalAnchor = VerticalAnchorValues.Margin;
 				break;
-			case TableVerticalPositionPositioningBase.Page:
+			case Cyledex.Documents.ObjectModel.Shapes.VerticalPositionPositioningBase.Page:
 				tablePositionProperties.VerticalAnchor = VerticalAnchorValues.Page;
 				break;
 			default:
@@ -289,29 +289,29 @@ sealed partial class DocumentConverter
 		// Same rule as horizontally: either a Y offset or a Y alignment is written, never both.
 		switch (tablePosition.VerticalPosition.Type)
 		{
-			case TableVerticalPositionType.AbsoluteOffset:
-				tablePositionProperties.TablePositionY = tablePosition.VerticalPosition.Offset.ToTwips() + 1;
+			case Cyledex.Documents.ObjectModel.Shapes.VerticalPositionType.AbsoluteOffset:
+				tablePositionProperties.TablePositionY = (int)Length.FromPoints(tablePosition.VerticalPosition.Offset).ToTwips() + 1;
 				break;
-			case TableVerticalPositionType.Alignment:
+			case Cyledex.Documents.ObjectModel.Shapes.VerticalPositionType.Alignment:
 				switch (tablePosition.VerticalPosition.Alignment)
 				{
-					case TableVerticalPositionAlignment.Center:
+					case Cyledex.Documents.ObjectModel.Shapes.VerticalPositionAlignment.Center:
 						tablePositionProperties.TablePositionYAlignment = 
 							VerticalAlignmentValues.Center;
 						break;
-					case TableVerticalPositionAlignment.Inside:
+					case Cyledex.Documents.ObjectModel.Shapes.VerticalPositionAlignment.Inside:
 						tablePositionProperties.TablePositionYAlignment = 
 							VerticalAlignmentValues.Inside;
 						break;
-					case TableVerticalPositionAlignment.Bottom:
+					case Cyledex.Documents.ObjectModel.Shapes.VerticalPositionAlignment.Bottom:
 						tablePositionProperties.TablePositionYAlignment = 
 							VerticalAlignmentValues.Bottom;
 						break;
-					case TableVerticalPositionAlignment.Outside:
+					case Cyledex.Documents.ObjectModel.Shapes.VerticalPositionAlignment.Outside:
 						tablePositionProperties.TablePositionYAlignment = 
 							VerticalAlignmentValues.Outside;
 						break;
-					case TableVerticalPositionAlignment.Top:
+					case Cyledex.Documents.ObjectModel.Shapes.VerticalPositionAlignment.Top:
 						tablePositionProperties.TablePositionYAlignment = 
 							VerticalAlignmentValues.Top;
 						break;
@@ -337,7 +337,7 @@ sealed partial class DocumentConverter
 	private TableRowProperties BuildTableRowProperties(TableRow tableRow)
 	{
 		TableRowFormat tableRowFormat;
-		if (!tableRow.TryGetPropertyValue(TableRow.RowFormatProperty, out tableRowFormat) ||
+		if (!tableRow.TryGetValue(TableRow.TableRowFormatProperty, out tableRowFormat) ||
 			tableRowFormat == null)
 			return null;
 
@@ -390,8 +390,8 @@ sealed partial class DocumentConverter
 	private CantSplit BuildCantSplit(TableRowFormat rowFormat)
 	{
 		bool splitRowAcrossPages;
-		if (!rowFormat.TryGetPropertyValue(
-			TableRowFormat.SplitRowAcrossPagesProperty, out splitRowAcrossPages))
+		if (!rowFormat.TryGetValue(
+			TableRowFormat.AllowBreakAcrossPagesProperty, out splitRowAcrossPages))
 			return null;
 
 		// Splitting across pages is the Word default, so CantSplit is only emitted when the model
@@ -405,8 +405,8 @@ sealed partial class DocumentConverter
 	private Wordprocessing.TableRowHeight BuildRowHeight(TableRowFormat rowFormat)
 	{
 		TableRowHeight tableRowHeight;
-		if (!rowFormat.TryGetPropertyValue(
-			TableRowFormat.RowHeightProperty, out tableRowHeight))
+		if (!rowFormat.TryGetValue(
+			TableRowFormat.HeightProperty, out tableRowHeight))
 			return null;
 
 		switch (tableRowHeight.Rule)
@@ -432,7 +432,7 @@ sealed partial class DocumentConverter
 	private TableHeader BuildTableHeader(TableRowFormat rowFormat)
 	{
 		bool headingRow;
-		if (!rowFormat.TryGetPropertyValue(TableRowFormat.HeadingRowProperty, out headingRow))
+		if (!rowFormat.TryGetValue(TableRowFormat.RepeatOnEachPageProperty, out headingRow))
 			return null;
 
 		if (headingRow == true)
@@ -455,8 +455,8 @@ sealed partial class DocumentConverter
 		tableCellProperties.VerticalMerge = BuildVerticalMerge(tableCell);
 
 		TableCellFormat tableCellFormat;
-		if (tableCell.TryGetPropertyValue(
-			TableCell.CellFormatProperty, out tableCellFormat) && 
+		if (tableCell.TryGetValue(
+			TableCell.TableCellFormatProperty, out tableCellFormat) && 
 			tableCellFormat != null)
 		{
 			tableCellProperties.Shading = BuildShading(tableCellFormat);
@@ -502,7 +502,7 @@ sealed partial class DocumentConverter
 	{
 		int span;
 		// A span of one or less means no horizontal merge, so no gridSpan is written.
-		if (tableCell.TryGetPropertyValue(TableCell.CellMergedProperty, out span) && span > 1)
+		if (tableCell.TryGetValue(TableCell.ColumnSpanProperty, out span) && span > 1)
 			return new GridSpan
 			{
 				Val = span,
@@ -516,7 +516,7 @@ sealed partial class DocumentConverter
 		int span;
 		// Only spans above one mark the cell as a continuation of a vertical merge; a span of
 		// zero, one or a missing value yields no merge element.
-		if (tableCell.TryGetPropertyValue(TableCell.CellVMergedProperty, out span) && span > 1)
+		if (tableCell.TryGetValue(TableCell.RowSpanProperty, out span) && span > 1)
 			return new VerticalMerge
 			{
 				Val = MergedCellValues.Continue
@@ -531,17 +531,17 @@ sealed partial class DocumentConverter
 	private Shading BuildShading(TableCellFormat cellFormat)
 	{
 		Brush shadingBrush;
-		if (!cellFormat.TryGetPropertyValue(
+		if (!cellFormat.TryGetValue(
 			TableCellFormat.BackgroundProperty, out shadingBrush) || 
 			shadingBrush == null)
 			return null;
 
 		// A transparent brush becomes a clear pattern with no fill, so a background inherited from
 		// a style is not painted over.
-		if (GetBrushColor(shadingBrush).IsTransparent)
+		if (GetBrushColor(shadingBrush).IsTransparent())
 			return new Shading { Val = ShadingPatternValues.Clear };
 
-		return new Shading { Fill = GetBrushColor(shadingBrush).ToHex() };
+		return new Shading { Fill = GetBrushColor(shadingBrush).ToHexString() };
 	}
 	#endregion
 }

@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using Cyledex.OpenXml;
-using Cyledex.OpenXml.Packaging;
-using Cyledex.OpenXml.Wordprocessing;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Wordprocessing;
 using Cyledex.Documents.ObjectModel;
 using Cyledex.Documents.ObjectModel.Tables;
-using TableCellBorders = Cyledex.OpenXml.Wordprocessing.TableCellBorders;
-using TableCellVerticalAlignment = Cyledex.OpenXml.Wordprocessing.TableCellVerticalAlignment;
-using TextDirection = Cyledex.OpenXml.Wordprocessing.TextDirection;
+using TableCellBorders = DocumentFormat.OpenXml.Wordprocessing.TableCellBorders;
+using TableCellVerticalAlignment = DocumentFormat.OpenXml.Wordprocessing.TableCellVerticalAlignment;
+using TextDirection = DocumentFormat.OpenXml.Wordprocessing.TextDirection;
 using TableWidth = Cyledex.Documents.ObjectModel.Tables.TableWidth;
 using CellBorders = Cyledex.Documents.ObjectModel.Tables.TableCellBorders;
 using CellVerticalAlignment = Cyledex.Documents.ObjectModel.Tables.TableCellVerticalAlignment;
@@ -19,14 +19,14 @@ internal sealed partial class DocumentConverter
 	private TableCellMargin CreateCellMargin(TableCellFormat cellFormat)
 	{
 		TableCellPadding tableCellPadding;
-		if (!cellFormat.TryGetPropertyValue<TableCellPadding>(TableCellFormat.PaddingProperty, out tableCellPadding) || tableCellPadding == null)
+		if (!cellFormat.TryGetValue<TableCellPadding>(TableCellFormat.PaddingProperty, out tableCellPadding) || tableCellPadding == null)
 		{
 			return null;
 		}
 
 		var topCellMargin = new TableCellMargin();
 		Length length;
-		if (tableCellPadding.TryGetPropertyValue<Length>(TableCellPadding.LeftProperty, out length))
+		if (tableCellPadding.TryGetValue<Length>(TableCellPadding.LeftPaddingProperty, out length))
 		{
 			topCellMargin.LeftMargin = new LeftMargin
 			{
@@ -36,7 +36,7 @@ internal sealed partial class DocumentConverter
 		}
 
 		Length length2;
-		if (tableCellPadding.TryGetPropertyValue<Length>(TableCellPadding.TopProperty, out length2))
+		if (tableCellPadding.TryGetValue<Length>(TableCellPadding.TopPaddingProperty, out length2))
 		{
 			topCellMargin.TopMargin = new TopMargin
 			{
@@ -46,7 +46,7 @@ internal sealed partial class DocumentConverter
 		}
 
 		Length length3;
-		if (tableCellPadding.TryGetPropertyValue<Length>(TableCellPadding.RightProperty, out length3))
+		if (tableCellPadding.TryGetValue<Length>(TableCellPadding.RightPaddingProperty, out length3))
 		{
 			topCellMargin.RightMargin = new RightMargin
 			{
@@ -56,7 +56,7 @@ internal sealed partial class DocumentConverter
 		}
 
 		Length length4;
-		if (tableCellPadding.TryGetPropertyValue<Length>(TableCellPadding.BottomProperty, out length4))
+		if (tableCellPadding.TryGetValue<Length>(TableCellPadding.BottomPaddingProperty, out length4))
 		{
 			topCellMargin.BottomMargin = new BottomMargin
 			{
@@ -72,7 +72,7 @@ internal sealed partial class DocumentConverter
 	private TableCellBorders CreateCellBorders(TableCellFormat cellFormat)
 	{
 		CellBorders tableCellBorders;
-		if (!cellFormat.TryGetPropertyValue<CellBorders>(TableCellFormat.BordersProperty, out tableCellBorders) ||
+		if (!cellFormat.TryGetValue<CellBorders>(TableCellFormat.BordersProperty, out tableCellBorders) ||
 			tableCellBorders == null)
 		{
 			return null;
@@ -81,38 +81,38 @@ internal sealed partial class DocumentConverter
 		var tableCellBorders2 = new TableCellBorders();
 		// Only the sides that were explicitly set produce elements. Unset sides stay absent so
 		// they can inherit from the table.
-		if (tableCellBorders.IsPropertySet(CellBorders.LeftProperty))
+		if (tableCellBorders.HasValue(CellBorders.LeftBorderProperty))
 		{
 			tableCellBorders2.LeftBorder = new LeftBorder();
 			// Length.Zero is passed as the second argument for every side.
 			this.ApplyBorder(tableCellBorders.Left, Length.Zero, tableCellBorders2.LeftBorder);
 		}
 
-		if (tableCellBorders.IsPropertySet(CellBorders.TopProperty))
+		if (tableCellBorders.HasValue(CellBorders.TopBorderProperty))
 		{
 			tableCellBorders2.TopBorder = new TopBorder();
 			this.ApplyBorder(tableCellBorders.Top, Length.Zero, tableCellBorders2.TopBorder);
 		}
 
-		if (tableCellBorders.IsPropertySet(CellBorders.RightProperty))
+		if (tableCellBorders.HasValue(CellBorders.RightBorderProperty))
 		{
 			tableCellBorders2.RightBorder = new RightBorder();
 			this.ApplyBorder(tableCellBorders.Right, Length.Zero, tableCellBorders2.RightBorder);
 		}
 
-		if (tableCellBorders.IsPropertySet(CellBorders.BottomProperty))
+		if (tableCellBorders.HasValue(CellBorders.BottomBorderProperty))
 		{
 			tableCellBorders2.BottomBorder = new BottomBorder();
 			this.ApplyBorder(tableCellBorders.Bottom, Length.Zero, tableCellBorders2.BottomBorder);
 		}
 
-		if (tableCellBorders.IsPropertySet(CellBorders.InsideHorizontalProperty))
+		if (tableCellBorders.HasValue(CellBorders.InsideHorizontalBorderProperty))
 		{
 			tableCellBorders2.InsideHorizontalBorder = new InsideHorizontalBorder();
 			this.ApplyBorder(tableCellBorders.InsideHorizontal, Length.Zero, tableCellBorders2.InsideHorizontalBorder);
 		}
 
-		if (tableCellBorders.IsPropertySet(CellBorders.InsideVerticalProperty))
+		if (tableCellBorders.HasValue(CellBorders.InsideVerticalBorderProperty))
 		{
 			tableCellBorders2.InsideVerticalBorder = new InsideVerticalBorder();
 			this.ApplyBorder(tableCellBorders.InsideVertical, Length.Zero, tableCellBorders2.InsideVerticalBorder);
@@ -124,7 +124,7 @@ internal sealed partial class DocumentConverter
 	private TableCellVerticalAlignment CreateCellVerticalAlignment(TableCellFormat cellFormat)
 	{
 		CellVerticalAlignment tableCellVerticalAlignment;
-		if (!cellFormat.TryGetPropertyValue<CellVerticalAlignment>(TableCellFormat.VerticalAlignmentProperty, out tableCellVerticalAlignment))
+		if (!cellFormat.TryGetValue<CellVerticalAlignment>(TableCellFormat.VerticalAlignmentProperty, out tableCellVerticalAlignment))
 		{
 			return null;
 		}
@@ -163,7 +163,7 @@ internal sealed partial class DocumentConverter
 		int typeAsInt;
 		double num;
 		TableWidth tableWidth;
-		if (!cellFormat.TryGetPropertyValue<TableWidth>(TableCellFormat.WidthProperty, out tableWidth))
+		if (!cellFormat.TryGetValue<TableWidth>(TableCellFormat.PreferredWidthProperty, out tableWidth))
 		{
 			return null;
 		}
@@ -184,7 +184,7 @@ internal sealed partial class DocumentConverter
 				// The width is held in points and written in twips (1/20 pt). For example, 72 pt
 				// becomes 1440.
 				length = Length.FromPoints(tableWidth.Value);
-				typeAsInt = length.ToTwips();
+				typeAsInt = (int)length.ToTwips();
 				tableCellWidth.Width = typeAsInt.ToString(CultureInfo.InvariantCulture);
 				return tableCellWidth;
 
@@ -206,7 +206,7 @@ internal sealed partial class DocumentConverter
 	private TextDirection CreateTextDirection(TableCellFormat cellFormat)
 	{
 		TableCellTextDirection tableCellTextDirection;
-		if (!cellFormat.TryGetPropertyValue<TableCellTextDirection>(TableCellFormat.TextDirectionProperty, out tableCellTextDirection))
+		if (!cellFormat.TryGetValue<TableCellTextDirection>(TableCellFormat.TextDirectionProperty, out tableCellTextDirection))
 		{
 			return null;
 		}
@@ -251,10 +251,11 @@ internal sealed partial class DocumentConverter
 		// therefore match the insertion order that WriteNumberingPart later appends.
 		value.AbstractNumberId = this.abstractNumberings.Count;
 		this.abstractNumberings.Add(list, value);
-		// The count is read after this list was added, so the first list gets 1001, written as
-		// four hex digits "03E9". Each list gets a distinct Nsid as long as this dictionary only
-		// grows.
-		var text = (this.abstractNumberings.Count + 1000).ToString("X4");
+		// The count is read after this list was added, so the first list gets 1001. w:nsid is a
+		// four-byte hexBinary, so it is written as eight hex digits "000003E9" (four digits, as
+		// before, fail schema validation). Each list gets a distinct Nsid as long as this
+		// dictionary only grows.
+		var text = (this.abstractNumberings.Count + 1000).ToString("X8");
 		var value2 = new Nsid
 		{
 			Val = text

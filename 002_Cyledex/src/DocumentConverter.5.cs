@@ -1,7 +1,8 @@
+using Cyledex.Documents.ObjectModel.Properties;
 using System;
 using System.Collections.Generic;
-using Cyledex.OpenXml.Packaging;
-using Cyledex.OpenXml.Wordprocessing;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Wordprocessing;
 using ObjectModel = Cyledex.Documents.ObjectModel;
 
 // ReSharper disable once CheckNamespace
@@ -16,40 +17,40 @@ internal sealed partial class DocumentConverter
     private SectionProperties CreateSectionProperties(ObjectModel.Section section)
     {
         var secPr = section.PageSetup;
-        Cyledex.OpenXml.Wordprocessing.SectionProperties sectionProps = new Cyledex.OpenXml.Wordprocessing.SectionProperties();
-        Cyledex.OpenXml.Wordprocessing.LineNumberType lineNumType;
-        Cyledex.OpenXml.Wordprocessing.PageBorders pageBorders;
+        DocumentFormat.OpenXml.Wordprocessing.SectionProperties sectionProps = new DocumentFormat.OpenXml.Wordprocessing.SectionProperties();
+        DocumentFormat.OpenXml.Wordprocessing.LineNumberType lineNumType;
+        DocumentFormat.OpenXml.Wordprocessing.PageBorders pageBorders;
         ObjectModel.Length length;
-        Cyledex.OpenXml.Wordprocessing.PageNumberType pgNumType;
-        Cyledex.OpenXml.Wordprocessing.PageMargin pageMargin;
-        Cyledex.OpenXml.Wordprocessing.PaperSource paperSource;
+        DocumentFormat.OpenXml.Wordprocessing.PageNumberType pgNumType;
+        DocumentFormat.OpenXml.Wordprocessing.PageMargin pageMargin;
+        DocumentFormat.OpenXml.Wordprocessing.PaperSource paperSource;
         ObjectModel.HeaderFooterSet headerFooterSet;
-        Cyledex.OpenXml.Wordprocessing.SectionType sectionType;
-        Cyledex.OpenXml.Wordprocessing.Columns columns;
+        DocumentFormat.OpenXml.Wordprocessing.SectionType sectionType;
+        DocumentFormat.OpenXml.Wordprocessing.Columns columns;
         int i;
-        Cyledex.OpenXml.Wordprocessing.PageSize pageSize;
+        DocumentFormat.OpenXml.Wordprocessing.PageSize pageSize;
 
         // Line numbering is written only when a restart mode other than NoRestart is set. With
         // NoRestart no lnNumType element is emitted at all.
-        if (secPr.LineNumbersRestartType != ObjectModel.LineNumbersRestartType.NoRestart)
+        if (secPr.LineNumbersRestartType != ObjectModel.LineNumbersRestartType.None)
         {
-            lineNumType = new Cyledex.OpenXml.Wordprocessing.LineNumberType();
+            lineNumType = new DocumentFormat.OpenXml.Wordprocessing.LineNumberType();
             sectionProps.Append(lineNumType);
             // The casts to short assume the count and the starting number fit in 16 bits. Larger
             // values wrap instead of failing.
             lineNumType.CountBy = (short)secPr.LineNumbersCountBy;
             // Distance is a string attribute, so the twips value is formatted with the invariant
             // culture to keep locale digit grouping out of the XML.
-            lineNumType.Distance = secPr.LineNumbersDistanceFromText.ConvertToTwips().ToString(System.Globalization.CultureInfo.InvariantCulture);
+            lineNumType.Distance = secPr.LineNumbersDistanceFromText.ToTwips().ToString(System.Globalization.CultureInfo.InvariantCulture);
             // Only Continuous and NewSection map to a restart value. Any other mode leaves Restart
             // unset.
             switch (secPr.LineNumbersRestartType)
             {
                 case ObjectModel.LineNumbersRestartType.Continuous:
-                    lineNumType.Restart = Cyledex.OpenXml.Wordprocessing.LineNumberRestartValues.Continuous;
+                    lineNumType.Restart = DocumentFormat.OpenXml.Wordprocessing.LineNumberRestartValues.Continuous;
                     break;
                 case ObjectModel.LineNumbersRestartType.NewSection:
-                    lineNumType.Restart = Cyledex.OpenXml.Wordprocessing.LineNumberRestartValues.NewSection;
+                    lineNumType.Restart = DocumentFormat.OpenXml.Wordprocessing.LineNumberRestartValues.NewSection;
                     break;
             }
 
@@ -58,7 +59,7 @@ internal sealed partial class DocumentConverter
 
         if (secPr.TryGetValue(ObjectModel.PageSetup.PageBordersProperty, out ObjectModel.PageBorders borders))
         {
-            pageBorders = new Cyledex.OpenXml.Wordprocessing.PageBorders();
+            pageBorders = new DocumentFormat.OpenXml.Wordprocessing.PageBorders();
             // The pgBorders element is attached before its children are filled in, so an empty
             // pgBorders is written when no side has a set border.
             sectionProps.AppendChild(pageBorders);
@@ -68,7 +69,7 @@ internal sealed partial class DocumentConverter
                 // positioning leaves OffsetFrom unset. Both cases keep this mapping as it stands.
                 if (offsetsRelative == ObjectModel.PageBordersRelativePositioning.Text)
                 {
-                    pageBorders.OffsetFrom = Cyledex.OpenXml.Wordprocessing.PageBorderOffsetValues.Page;
+                    pageBorders.OffsetFrom = DocumentFormat.OpenXml.Wordprocessing.PageBorderOffsetValues.Page;
                 }
             }
 
@@ -79,10 +80,10 @@ internal sealed partial class DocumentConverter
                 switch (applyTo)
                 {
                     case ObjectModel.PageBordersApplyTo.FirstPageOnly:
-                        pageBorders.Display = Cyledex.OpenXml.Wordprocessing.PageBorderDisplayValues.FirstPage;
+                        pageBorders.Display = DocumentFormat.OpenXml.Wordprocessing.PageBorderDisplayValues.FirstPage;
                         break;
                     case ObjectModel.PageBordersApplyTo.AllPagesExteptFirstPage:
-                        pageBorders.Display = Cyledex.OpenXml.Wordprocessing.PageBorderDisplayValues.NotFirstPage;
+                        pageBorders.Display = DocumentFormat.OpenXml.Wordprocessing.PageBorderDisplayValues.NotFirstPage;
                         break;
                 }
             }
@@ -90,9 +91,9 @@ internal sealed partial class DocumentConverter
             // A side is written only when its border style is present and IsSet() is true. A
             // missing space-from-text value falls back to zero, so ApplyBorder always gets a
             // length.
-            if (borders.TryGetValue(ObjectModel.PageBorders.LeftBorderStyleProperty, out ObjectModel.Border leftBr) && leftBr.IsSet())
+            if (borders.TryGetValue(ObjectModel.PageBorders.LeftBorderStyleProperty, out ObjectModel.Border leftBr) && leftBr.IsInitialized())
             {
-                pageBorders.LeftBorder = new Cyledex.OpenXml.Wordprocessing.LeftBorder();
+                pageBorders.LeftBorder = new DocumentFormat.OpenXml.Wordprocessing.LeftBorder();
                 if (!borders.TryGetValue(ObjectModel.PageBorders.LeftBorderSpaceFromTextProperty, out length))
                 {
                     length = ObjectModel.Length.Zero;
@@ -102,9 +103,9 @@ internal sealed partial class DocumentConverter
                     pageBorders.LeftBorder);
             }
 
-            if (borders.TryGetValue(ObjectModel.PageBorders.TopBorderStyleProperty, out ObjectModel.Border topBr) && topBr.IsSet())
+            if (borders.TryGetValue(ObjectModel.PageBorders.TopBorderStyleProperty, out ObjectModel.Border topBr) && topBr.IsInitialized())
             {
-                pageBorders.TopBorder = new Cyledex.OpenXml.Wordprocessing.TopBorder();
+                pageBorders.TopBorder = new DocumentFormat.OpenXml.Wordprocessing.TopBorder();
                 if (!borders.TryGetValue(ObjectModel.PageBorders.TopBorderSpaceFromTextProperty, out length))
                 {
                     length = ObjectModel.Length.Zero;
@@ -113,9 +114,9 @@ internal sealed partial class DocumentConverter
                 ApplyBorder(topBr, length, pageBorders.TopBorder);
             }
 
-            if (borders.TryGetValue(ObjectModel.PageBorders.RightBorderStyleProperty, out ObjectModel.Border rightBr) && rightBr.IsSet())
+            if (borders.TryGetValue(ObjectModel.PageBorders.RightBorderStyleProperty, out ObjectModel.Border rightBr) && rightBr.IsInitialized())
             {
-                pageBorders.RightBorder = new Cyledex.OpenXml.Wordprocessing.RightBorder();
+                pageBorders.RightBorder = new DocumentFormat.OpenXml.Wordprocessing.RightBorder();
                 if (!borders.TryGetValue(ObjectModel.PageBorders.RightBorderSpaceFromTextProperty, out length))
                 {
                     length = ObjectModel.Length.Zero;
@@ -124,9 +125,9 @@ internal sealed partial class DocumentConverter
                 ApplyBorder(rightBr, length, pageBorders.RightBorder);
             }
 
-            if (borders.TryGetValue(ObjectModel.PageBorders.BottomBorderStyleProperty, out ObjectModel.Border bottomBr) && bottomBr.IsSet())
+            if (borders.TryGetValue(ObjectModel.PageBorders.BottomBorderStyleProperty, out ObjectModel.Border bottomBr) && bottomBr.IsInitialized())
             {
-                pageBorders.BottomBorder = new Cyledex.OpenXml.Wordprocessing.BottomBorder();
+                pageBorders.BottomBorder = new DocumentFormat.OpenXml.Wordprocessing.BottomBorder();
                 if (!borders.TryGetValue(ObjectModel.PageBorders.BottomBorderSpaceFromTextProperty, out length))
                 {
                     length = ObjectModel.Length.Zero;
@@ -139,18 +140,18 @@ internal sealed partial class DocumentConverter
 
         // Margins are always written. Left, right, header, footer and gutter are cast to uint, so
         // a negative twips value wraps to a very large number. Top and bottom stay signed ints.
-        pageMargin = new Cyledex.OpenXml.Wordprocessing.PageMargin();
+        pageMargin = new DocumentFormat.OpenXml.Wordprocessing.PageMargin();
         sectionProps.Append(pageMargin);
-        pageMargin.Left = (uint)secPr.PageMargins.Left.ConvertToTwips();
-        pageMargin.Right = (uint)secPr.PageMargins.Right.ConvertToTwips();
-        pageMargin.Top = (int)secPr.PageMargins.Top.ConvertToTwips();
-        pageMargin.Bottom = (int)secPr.PageMargins.Bottom.ConvertToTwips();
-        pageMargin.Header = (uint)secPr.PageMargins.Header.ConvertToTwips();
-        pageMargin.Footer = (uint)secPr.PageMargins.Footer.ConvertToTwips();
-        pageMargin.Gutter = (uint)secPr.PageMargins.Gutter.ConvertToTwips();
+        pageMargin.Left = (uint)secPr.PageMargins.Left.ToTwips();
+        pageMargin.Right = (uint)secPr.PageMargins.Right.ToTwips();
+        pageMargin.Top = (int)secPr.PageMargins.Top.ToTwips();
+        pageMargin.Bottom = (int)secPr.PageMargins.Bottom.ToTwips();
+        pageMargin.Header = (uint)secPr.PageMargins.Header.ToTwips();
+        pageMargin.Footer = (uint)secPr.PageMargins.Footer.ToTwips();
+        pageMargin.Gutter = (uint)secPr.PageMargins.Gutter.ToTwips();
         // pgNumType is always emitted. Without a starting number it keeps the numbering running on
         // from the previous section.
-        pgNumType = new Cyledex.OpenXml.Wordprocessing.PageNumberType();
+        pgNumType = new DocumentFormat.OpenXml.Wordprocessing.PageNumberType();
         sectionProps.Append(pgNumType);
         if (secPr.PageNumbersStartingNumber != null)
         {
@@ -160,74 +161,74 @@ internal sealed partial class DocumentConverter
         switch (secPr.PageNumbersStyle)
         {
             case ObjectModel.NumberStyle.Decimal:
-                pgNumType.Format = Cyledex.OpenXml.Wordprocessing.NumberFormatValues.Decimal;
+                pgNumType.Format = DocumentFormat.OpenXml.Wordprocessing.NumberFormatValues.Decimal;
                 break;
             // DecimalZero has no separate format here and is written as plain Decimal, which is
             // also the fallback for any unlisted style.
             case ObjectModel.NumberStyle.DecimalZero:
-                pgNumType.Format = Cyledex.OpenXml.Wordprocessing.NumberFormatValues.Decimal;
+                pgNumType.Format = DocumentFormat.OpenXml.Wordprocessing.NumberFormatValues.Decimal;
                 break;
             case ObjectModel.NumberStyle.UpperRoman:
-                pgNumType.Format = Cyledex.OpenXml.Wordprocessing.NumberFormatValues.UpperRoman;
+                pgNumType.Format = DocumentFormat.OpenXml.Wordprocessing.NumberFormatValues.UpperRoman;
                 break;
             case ObjectModel.NumberStyle.LowerRoman:
-                pgNumType.Format = Cyledex.OpenXml.Wordprocessing.NumberFormatValues.LowerRoman;
+                pgNumType.Format = DocumentFormat.OpenXml.Wordprocessing.NumberFormatValues.LowerRoman;
                 break;
             case ObjectModel.NumberStyle.UpperLetter:
-                pgNumType.Format = Cyledex.OpenXml.Wordprocessing.NumberFormatValues.UpperLetter;
+                pgNumType.Format = DocumentFormat.OpenXml.Wordprocessing.NumberFormatValues.UpperLetter;
                 break;
             case ObjectModel.NumberStyle.LowerLetter:
-                pgNumType.Format = Cyledex.OpenXml.Wordprocessing.NumberFormatValues.LowerLetter;
+                pgNumType.Format = DocumentFormat.OpenXml.Wordprocessing.NumberFormatValues.LowerLetter;
                 break;
             case ObjectModel.NumberStyle.Bullet:
-                pgNumType.Format = Cyledex.OpenXml.Wordprocessing.NumberFormatValues.Bullet;
+                pgNumType.Format = DocumentFormat.OpenXml.Wordprocessing.NumberFormatValues.Bullet;
                 break;
             case ObjectModel.NumberStyle.None:
-                pgNumType.Format = Cyledex.OpenXml.Wordprocessing.NumberFormatValues.None;
+                pgNumType.Format = DocumentFormat.OpenXml.Wordprocessing.NumberFormatValues.None;
                 break;
             default:
-                pgNumType.Format = Cyledex.OpenXml.Wordprocessing.NumberFormatValues.Decimal;
+                pgNumType.Format = DocumentFormat.OpenXml.Wordprocessing.NumberFormatValues.Decimal;
                 break;
         }
 
         // pgSz is always emitted. Width and height stay unset when the section has no PageSize,
         // and only Landscape sets Orient.
-        pageSize = new Cyledex.OpenXml.Wordprocessing.PageSize();
+        pageSize = new DocumentFormat.OpenXml.Wordprocessing.PageSize();
         sectionProps.Append(pageSize);
         if (secPr.Orientation == ObjectModel.Orientation.Landscape)
         {
-            pageSize.Orient = Cyledex.OpenXml.Wordprocessing.PageOrientationValues.Landscape;
+            pageSize.Orient = DocumentFormat.OpenXml.Wordprocessing.PageOrientationValues.Landscape;
         }
 
         if (secPr.PageSize != null)
         {
-            pageSize.Width = (uint)secPr.PageSize.Width.ConvertToTwips();
-            pageSize.Height = (uint)secPr.PageSize.Height.ConvertToTwips();
+            pageSize.Width = (uint)secPr.PageSize.Width.ToTwips();
+            pageSize.Height = (uint)secPr.PageSize.Height.ToTwips();
         }
 
-        sectionType = new Cyledex.OpenXml.Wordprocessing.SectionType();
+        sectionType = new DocumentFormat.OpenXml.Wordprocessing.SectionType();
         sectionProps.Append(sectionType);
         // Unknown section starts fall back to NextPage, the same as NewPage.
         switch (section.Start)
         {
             case ObjectModel.SectionStart.NewPage:
-                sectionType.Val = Cyledex.OpenXml.Wordprocessing.SectionMarkValues.NextPage;
+                sectionType.Val = DocumentFormat.OpenXml.Wordprocessing.SectionMarkValues.NextPage;
                 break;
             case ObjectModel.SectionStart.Continuous:
-                sectionType.Val = Cyledex.OpenXml.Wordprocessing.SectionMarkValues.Continuous;
+                sectionType.Val = DocumentFormat.OpenXml.Wordprocessing.SectionMarkValues.Continuous;
                 break;
             case ObjectModel.SectionStart.EvenPage:
-                sectionType.Val = Cyledex.OpenXml.Wordprocessing.SectionMarkValues.EvenPage;
+                sectionType.Val = DocumentFormat.OpenXml.Wordprocessing.SectionMarkValues.EvenPage;
                 break;
             case ObjectModel.SectionStart.OddPage:
-                sectionType.Val = Cyledex.OpenXml.Wordprocessing.SectionMarkValues.OddPage;
+                sectionType.Val = DocumentFormat.OpenXml.Wordprocessing.SectionMarkValues.OddPage;
                 break;
             default:
-                sectionType.Val = Cyledex.OpenXml.Wordprocessing.SectionMarkValues.NextPage;
+                sectionType.Val = DocumentFormat.OpenXml.Wordprocessing.SectionMarkValues.NextPage;
                 break;
         }
 
-        columns = new Cyledex.OpenXml.Wordprocessing.Columns();
+        columns = new DocumentFormat.OpenXml.Wordprocessing.Columns();
         sectionProps.Append(columns);
         // EqualWidth is written only for more than one column, so a single-column section carries
         // no equal-width flag.
@@ -245,7 +246,7 @@ internal sealed partial class DocumentConverter
         // gets its own width and space, but only when there are at least two columns.
         if (secPr.TextColumnsEvenlySpaced)
         {
-            columns.Space = (secPr.TextColumnsSpaceAfter.ConvertToTwips()).ToString(System.Globalization.CultureInfo.InvariantCulture);
+            columns.Space = (secPr.TextColumnsSpaceAfter.ToTwips()).ToString(System.Globalization.CultureInfo.InvariantCulture);
             if (secPr.TextColumns.Count > 1)
             {
                 columns.ColumnCount = (short)secPr.TextColumns.Count;
@@ -255,10 +256,10 @@ internal sealed partial class DocumentConverter
         {
             for (i = 0; i < secPr.TextColumns.Count; i++)
             {
-                Cyledex.OpenXml.Wordprocessing.Column curumn = new Cyledex.OpenXml.Wordprocessing.Column();
+                DocumentFormat.OpenXml.Wordprocessing.Column curumn = new DocumentFormat.OpenXml.Wordprocessing.Column();
                 columns.Append(curumn);
-                curumn.Space = secPr.TextColumns[i].SpaceAfter.ConvertToTwips().ToString(System.Globalization.CultureInfo.InvariantCulture);
-                curumn.Width = secPr.TextColumns[i].Width.ConvertToTwips().ToString(System.Globalization.CultureInfo.InvariantCulture);
+                curumn.Space = secPr.TextColumns[i].SpaceAfter.ToTwips().ToString(System.Globalization.CultureInfo.InvariantCulture);
+                curumn.Width = secPr.TextColumns[i].Width.ToTwips().ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 
@@ -299,22 +300,22 @@ internal sealed partial class DocumentConverter
 
         // titlePg is emitted only when the flag is present and true, so a first-page header or
         // footer shows only when this is set.
-        if (section.TryGetValue(ObjectModel.Section.DifferentFirstPageProperty, out bool dfp) && dfp)
+        if (section.TryGetValue(ObjectModel.Section.FirstPageHeaderFooterDiffersProperty, out bool dfp) && dfp)
         {
-            sectionProps.Append(new Cyledex.OpenXml.Wordprocessing.TitlePage() { Val = true });
+            sectionProps.Append(new DocumentFormat.OpenXml.Wordprocessing.TitlePage() { Val = true });
         }
 
-        if (section.TryGetValue(ObjectModel.Section.HeaderFooterSetProperty, out headerFooterSet) && headerFooterSet != null)
+        if (section.TryGetValue(ObjectModel.Section.HeadersFootersProperty, out headerFooterSet) && headerFooterSet != null)
         {
             // The out value is not used afterwards.
-            headerFooterSet.TryGetValue(ObjectModel.HeaderFooterSet.RunOfHeaderFooterCollectionProperty, out ObjectModel.HeaderFooter runOfHeaderFooter);
+            headerFooterSet.TryGetValue(ObjectModel.HeaderFooterSet.HeaderDefaultKey, out ObjectModel.HeaderFooter runOfHeaderFooter);
 
             // Each entry gets its own new part and a reference whose relationship id comes from
             // the main document part. The part's root element is set before AnchorFactory writes
             // into it.
             foreach (KeyValuePair<ObjectModel.HeaderFooterType, ObjectModel.HeaderFooter> pair in headerFooterSet)
             {
-                Cyledex.OpenXml.Wordprocessing.HeaderFooterValues type;
+                DocumentFormat.OpenXml.Wordprocessing.HeaderFooterValues type;
                 ObjectModel.HeaderFooter hf = pair.Value;
 
                 ObjectModel.HeaderFooterType hfType = pair.Key;
@@ -323,37 +324,37 @@ internal sealed partial class DocumentConverter
                 {
                     case ObjectModel.HeaderFooterType.HeaderDefault:
                         isHeader = true;
-                        type = Cyledex.OpenXml.Wordprocessing.HeaderFooterValues.Default;
+                        type = DocumentFormat.OpenXml.Wordprocessing.HeaderFooterValues.Default;
                         break;
                     case ObjectModel.HeaderFooterType.HeaderFirstPage:
                         isHeader = true;
-                        type = Cyledex.OpenXml.Wordprocessing.HeaderFooterValues.First;
+                        type = DocumentFormat.OpenXml.Wordprocessing.HeaderFooterValues.First;
                         break;
                     case ObjectModel.HeaderFooterType.HeaderEvenPages:
                         isHeader = true;
-                        type = Cyledex.OpenXml.Wordprocessing.HeaderFooterValues.Even;
+                        type = DocumentFormat.OpenXml.Wordprocessing.HeaderFooterValues.Even;
                         break;
 
                     case ObjectModel.HeaderFooterType.FooterDefault:
                         isHeader = false;
-                        type = Cyledex.OpenXml.Wordprocessing.HeaderFooterValues.Default;
+                        type = DocumentFormat.OpenXml.Wordprocessing.HeaderFooterValues.Default;
                         break;
                     case ObjectModel.HeaderFooterType.FooterFirstPage:
                         isHeader = false;
-                        type = Cyledex.OpenXml.Wordprocessing.HeaderFooterValues.First;
+                        type = DocumentFormat.OpenXml.Wordprocessing.HeaderFooterValues.First;
                         break;
                     case ObjectModel.HeaderFooterType.FooterEvenPages:
                         isHeader = false;
-                        type = Cyledex.OpenXml.Wordprocessing.HeaderFooterValues.Even;
+                        type = DocumentFormat.OpenXml.Wordprocessing.HeaderFooterValues.Even;
                         break;
                     default:
                         // Header/footer types outside the six known ones stop the whole conversion
                         // rather than being skipped.
-                        throw new Exception(string.Format(Strings.Writers.UnexpectedEnumValue, typeof(ObjectModel.HeaderFooterType), hfType));
+                        throw new Exception(string.Format(Cyledex.Documents.ObjectModel.Properties.Strings.Writers.UnexpectedEnumValue, typeof(ObjectModel.HeaderFooterType), hfType));
                 }
 
                 OpenXmlPart part;
-                OpenXmlPartRootElement root;
+                DocumentFormat.OpenXml.OpenXmlPartRootElement root;
                 string rId;
 
                 if (isHeader)
@@ -361,28 +362,29 @@ internal sealed partial class DocumentConverter
                     HeaderPart headerPart = mainDocumentPart.AddNewPart<HeaderPart>();
                     part = headerPart;
                     rId = mainDocumentPart.GetIdOfPart(headerPart);
-                    root = headerPart.Header = new Cyledex.OpenXml.Wordprocessing.Header();
+                    root = headerPart.Header = new DocumentFormat.OpenXml.Wordprocessing.Header();
                 }
                 else
                 {
                     FooterPart footerPart = mainDocumentPart.AddNewPart<FooterPart>();
                     part = footerPart;
                     rId = mainDocumentPart.GetIdOfPart(footerPart);
-                    root = footerPart.Footer = new Cyledex.OpenXml.Wordprocessing.Footer();
+                    root = footerPart.Footer = new DocumentFormat.OpenXml.Wordprocessing.Footer();
                 }
 
                 if (isHeader)
                 {
-                    sectionProps.Append(new Cyledex.OpenXml.Wordprocessing.HeaderReference() { Id = rId, Type = type });
+                    sectionProps.Append(new DocumentFormat.OpenXml.Wordprocessing.HeaderReference() { Id = rId, Type = type });
                 }
                 else
                 {
-                    sectionProps.Append(new Cyledex.OpenXml.Wordprocessing.FooterReference() { Id = rId, Type = type });
+                    sectionProps.Append(new DocumentFormat.OpenXml.Wordprocessing.FooterReference() { Id = rId, Type = type });
                 }
 
                 new AnchorFactory(this, hf, part, root).Write();
             }
         }
+        SchemaOrder.Sort(sectionProps, SchemaOrder.SectionProperties);
         return sectionProps;
     }
 
@@ -399,7 +401,7 @@ internal sealed partial class DocumentConverter
             case ObjectModel.LinearGradientBrush gradient:
                 return gradient.GradientStops[0].Color;
             default:
-               throw new Exception(string.Format(Strings.Writers.BrushTypeNotSupported, brush.GetType()));
+               throw new Exception(string.Format(Cyledex.Documents.ObjectModel.Properties.Strings.Writers.BrushTypeNotSupported, brush.GetType()));
         }
     }
 }

@@ -1,3 +1,4 @@
+using Cyledex.Documents.ObjectModel.Properties;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -6,8 +7,8 @@ using Cyledex.Documents.ObjectModel;
 using Cyledex.Documents.ObjectModel.Fields;
 using Cyledex.Documents.ObjectModel.Shapes;
 using Cyledex.Documents.ObjectModel.Tables;
-using Cyledex.OpenXml;
-using W = Cyledex.OpenXml.Wordprocessing;
+using DocumentFormat.OpenXml;
+using W = DocumentFormat.OpenXml.Wordprocessing;
 
 internal sealed partial class DocumentConverter
 {
@@ -207,7 +208,7 @@ internal sealed partial class DocumentConverter
             {
                 // Only a text input shows a result between the separator and the end; check boxes
                 // and drop-downs leave that result empty.
-                rootElement.AppendChild(new W.Text(((TextInput)field).GetDisplayText()));
+                rootElement.AppendChild(new W.Text(((TextInput)field).GetCustomTag() ?? ((TextInput)field).Text ?? string.Empty));
             }
             rootElement.AppendChild(new W.FieldChar { FieldCharType = W.FieldCharValues.End });
 
@@ -237,19 +238,19 @@ internal sealed partial class DocumentConverter
 
                 // Each check box setting is written only when it is set on the model, so unset
                 // values are left to the consumer's defaults.
-                if (checkBox.IsValueSet(CheckBox.AutoSizeProperty))
+                if (checkBox.HasValue(CheckBox.AutoSizeKey))
                 {
                     W.AutomaticallySizeFormField autoSize = new W.AutomaticallySizeFormField { Val = checkBox.AutoSize };
                     docxCheckBox.AppendChild(autoSize);
                 }
 
-                if (checkBox.IsValueSet(CheckBox.IsCheckedProperty))
+                if (checkBox.HasValue(CheckBox.IsCheckedKey))
                 {
                     W.DefaultCheckBoxFormFieldState defaultIsChecked = new W.DefaultCheckBoxFormFieldState { Val = checkBox.IsChecked };
                     docxCheckBox.AppendChild(defaultIsChecked);
                 }
 
-                if (checkBox.IsValueSet(CheckBox.SizeProperty))
+                if (checkBox.HasValue(CheckBox.SizeKey))
                 {
                     // The size is written in half-points, for example 10 pt becomes "20".
                     W.FormFieldSize checkBoxSize = new W.FormFieldSize { Val = checkBox.Size.ToHalfPoints().ToString(CultureInfo.InvariantCulture) };
@@ -264,25 +265,25 @@ internal sealed partial class DocumentConverter
                 formFieldProperties.AppendChild(textInputElement);
 
                 // A default text is written only when it is set and not empty.
-                if (textInput.IsValueSet(TextInput.TextProperty) && !String.IsNullOrEmpty(textInput.Text))
+                if (textInput.HasValue(TextInput.TextKey) && !String.IsNullOrEmpty(textInput.Text))
                 {
                     W.DefaultTextBoxFormFieldString defaultTextBoxString = new W.DefaultTextBoxFormFieldString { Val = textInput.Text };
                     textInputElement.AppendChild(defaultTextBoxString);
                 }
 
-                if (textInput.IsValueSet(TextInput.FormatProperty))
+                if (textInput.HasValue(TextInput.FormatKey))
                 {
                     var format = new W.Format { Val = textInput.Format };
                     textInputElement.AppendChild(format);
                 }
 
-                if (textInput.IsValueSet(TextInput.MaxLengthProperty))
+                if (textInput.HasValue(TextInput.MaxLengthKey))
                 {
                     var maxLen = new W.MaxLength { Val = (Int16)textInput.MaxLength };
                     textInputElement.AppendChild(maxLen);
                 }
 
-                if (textInput.IsValueSet(TextInput.TypeProperty))
+                if (textInput.HasValue(TextInput.TypeKey))
                 {
                     // Types not listed here, such as a regular text input, write no type element.
                     switch (textInput.Type)
@@ -313,7 +314,7 @@ internal sealed partial class DocumentConverter
                 W.DropDownListFormField dropDownElement = new W.DropDownListFormField();
                 formFieldProperties.AppendChild(dropDownElement);
 
-                if (dropDown.IsValueSet(DropDown.SelectedItemIndexProperty))
+                if (dropDown.HasValue(DropDown.SelectedItemIndexKey))
                 {
                     W.DefaultDropDownListItemIndex defaultIndex = new W.DefaultDropDownListItemIndex { Val = dropDown.SelectedItemIndex };
                     dropDownElement.AppendChild(defaultIndex);
@@ -322,7 +323,7 @@ internal sealed partial class DocumentConverter
                 List<String> dropDownItems;
                 // Items are written in list order, so DefaultDropDownListItemIndex refers to their
                 // position in the list.
-                if (dropDown.TryGetValue(DropDown.ItemsProperty, out dropDownItems))
+                if (dropDown.TryGetValue(DropDown.ItemsKey, out dropDownItems))
                 {
                     for (int i = 0; i < dropDownItems.Count; i++)
                     {
@@ -415,7 +416,14 @@ internal sealed partial class DocumentConverter
             W.Table tableElement = new W.Table();
             containerStack.Peek().AppendChild(tableElement);
 
-            // The grid is written before the table properties and the rows.
+            // The table properties come first, then the grid, then the rows (the order of CT_Tbl;
+            // the grid was written first before, which Word reads as a damaged table).
+            W.TableProperties tableProperties = converter.GetTableProperties(table);
+            if (tableProperties != null)
+            {
+                tableElement.Append(tableProperties);
+            }
+
             W.TableGrid grid = new W.TableGrid();
             tableElement.Append(grid);
 
@@ -429,12 +437,6 @@ internal sealed partial class DocumentConverter
                 {
                     column.Width = Length.FromPoints(table.Columns[i].PreferredWidth.Value).ToTwips().ToString(CultureInfo.InvariantCulture);
                 }
-            }
-
-            W.TableProperties tableProperties = converter.GetTableProperties(table);
-            if (tableProperties != null)
-            {
-                tableElement.Append(tableProperties);
             }
 
             WriteElements(table.Elements, tableElement);
@@ -464,13 +466,13 @@ internal sealed partial class DocumentConverter
         /// </summary>
         private void AppendVerticalMergeCells(TableRow row, W.TableRow rowElement)
         {
-            var table = row.GetAncestor<Table>();
+            var table = row.FindAncestor<Table>();
             var index = table.Rows.IndexOf(row);
 
             OpenXmlElement insert = null;
             // i moves by the column span of the cell found, so a cell spanning several columns is
             // visited only once.
-            for (int i = 0; index < table.Rows.Count && i < table.GetColumns().Length; )
+            for (int i = 0; index < table.Rows.Count && i < table.GetColumnCache().Length; )
             {
                 var cell = table.GetCellAt(index, i);
                 if (cell == null)
@@ -482,7 +484,7 @@ internal sealed partial class DocumentConverter
 
                 // A cell owned by this row is already written, so it only becomes the point after
                 // which the next placeholder goes.
-                if (cell.GetAncestor<TableRow>() == row)
+                if (cell.FindAncestor<TableRow>() == row)
                 {
                     W.TableCell cellElement = cellMap[cell];
                     if (cellElement.Parent == rowElement)

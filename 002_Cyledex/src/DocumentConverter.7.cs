@@ -1,7 +1,7 @@
 using System;
 using Cyledex.Documents.ObjectModel.Shapes;
-using Cyledex.OpenXml;
-using Drawing = Cyledex.OpenXml.Wordprocessing.Drawing;
+using DocumentFormat.OpenXml;
+using Drawing = DocumentFormat.OpenXml.Wordprocessing.Drawing;
 
 internal sealed partial class DocumentConverter
 {
@@ -13,27 +13,27 @@ internal sealed partial class DocumentConverter
 			/// </summary>
 			private Drawing CreateDrawing(ShapeBase a)
 			{
-				Cyledex.OpenXml.Drawing.GraphicData b;
+				DocumentFormat.OpenXml.Drawing.GraphicData b;
 				Drawing c = new Drawing();
-				Cyledex.OpenXml.Drawing.Graphic d = new Cyledex.OpenXml.Drawing.Graphic();
-				b = new Cyledex.OpenXml.Drawing.GraphicData();
+				DocumentFormat.OpenXml.Drawing.Graphic d = new DocumentFormat.OpenXml.Drawing.Graphic();
+				b = new DocumentFormat.OpenXml.Drawing.GraphicData();
 				d.GraphicData = b;
 				if (a is Picture)
 				{
-					Cyledex.OpenXml.Drawing.Pictures.Picture g = this.rkd((Picture)a);
-					b.AppendChild<Cyledex.OpenXml.Drawing.Pictures.Picture>(g);
+					DocumentFormat.OpenXml.Drawing.Pictures.Picture g = this.CreatePicture((Picture)a);
+					b.AppendChild<DocumentFormat.OpenXml.Drawing.Pictures.Picture>(g);
 					b.Uri = ResourceStrings.hwa(1626262207);
 				}
 				else if (a is Shape)
 				{
-					Cyledex.OpenXml.Office2010.Word.DrawingShape.WordprocessingShape h = this.rke((Shape)a);
-					b.AppendChild<Cyledex.OpenXml.Office2010.Word.DrawingShape.WordprocessingShape>(h);
+					DocumentFormat.OpenXml.Office2010.Word.DrawingShape.WordprocessingShape h = this.CreateShape((Shape)a);
+					b.AppendChild<DocumentFormat.OpenXml.Office2010.Word.DrawingShape.WordprocessingShape>(h);
 					b.Uri = ResourceStrings.hwa(1626262368);
 				}
 				else if (a is ShapeGroup)
 				{
-					Cyledex.OpenXml.Office2010.Word.DrawingGroup.WordprocessingGroup i = this.rkk((ShapeGroup)a);
-					b.AppendChild<Cyledex.OpenXml.Office2010.Word.DrawingGroup.WordprocessingGroup>(i);
+					DocumentFormat.OpenXml.Office2010.Word.DrawingGroup.WordprocessingGroup i = this.CreateGroup((ShapeGroup)a);
+					b.AppendChild<DocumentFormat.OpenXml.Office2010.Word.DrawingGroup.WordprocessingGroup>(i);
 					b.Uri = ResourceStrings.hwa(1626262328);
 				}
 				else
@@ -44,37 +44,37 @@ internal sealed partial class DocumentConverter
 					{
 						throw new Exception(string.Format(ResourceStrings.hwa(1626262407), a.GetType()));
 					}
-					Cyledex.OpenXml.Office2010.Word.DrawingCanvas.WordprocessingCanvas j = this.rkl((DrawingCanvas)a);
-					b.AppendChild<Cyledex.OpenXml.Office2010.Word.DrawingCanvas.WordprocessingCanvas>(j);
+					DocumentFormat.OpenXml.Office2010.Word.DrawingCanvas.WordprocessingCanvas j = this.CreateCanvas((DrawingCanvas)a);
+					b.AppendChild<DocumentFormat.OpenXml.Office2010.Word.DrawingCanvas.WordprocessingCanvas>(j);
 					b.Uri = ResourceStrings.hwa(1626262512);
 				}
 				// Inline drawings sit in the text flow; every other wrapping style becomes a
 				// floating anchor, with the graphic appended after the anchor's own positioning
 				// children.
-				if (a.TextWrappingStyle == WrappingStyle.InlineWithText)
+				if (a.TextWrappingStyle == TextWrappingStyle.InLineWithText)
 				{
-					Cyledex.OpenXml.Drawing.Wordprocessing.Inline e = this.CreateInline(a);
+					DocumentFormat.OpenXml.Drawing.Wordprocessing.Inline e = this.CreateInline(a);
 					c.Inline = e;
 					e.Graphic = d;
 				}
 				else
 				{
-					Cyledex.OpenXml.Drawing.Wordprocessing.Anchor f = this.CreateAnchor(a);
+					DocumentFormat.OpenXml.Drawing.Wordprocessing.Anchor f = this.CreateAnchor(a);
 					c.Anchor = f;
-					f.AppendChild<Cyledex.OpenXml.Drawing.Graphic>(d);
+					f.AppendChild<DocumentFormat.OpenXml.Drawing.Graphic>(d);
 				}
 				return c;
 			}
 
-			private Cyledex.OpenXml.Drawing.Wordprocessing.Inline CreateInline(ShapeBase a)
+			private DocumentFormat.OpenXml.Drawing.Wordprocessing.Inline CreateInline(ShapeBase a)
 			{
 				// The inline element is created with its document properties as the only initial
 				// child.
 				OpenXmlElement[] g = new OpenXmlElement[1];
 				OpenXmlElement[] h = g;
 				int i = 0;
-				Cyledex.OpenXml.Drawing.Wordprocessing.DocProperties j = new Cyledex.OpenXml.Drawing.Wordprocessing.DocProperties();
-				Cyledex.OpenXml.Drawing.Wordprocessing.DocProperties docProperties = j;
+				DocumentFormat.OpenXml.Drawing.Wordprocessing.DocProperties j = new DocumentFormat.OpenXml.Drawing.Wordprocessing.DocProperties();
+				DocumentFormat.OpenXml.Drawing.Wordprocessing.DocProperties docProperties = j;
 				DocumentConverter parent = this.converter;
 				// Each drawing takes the converter's next identifier and advances the counter, so
 				// identifiers stay unique across every drawing this converter emits.
@@ -83,28 +83,28 @@ internal sealed partial class DocumentConverter
 				docProperties.Id = num;
 				j.Name = string.Empty;
 				h[i] = j;
-				Cyledex.OpenXml.Drawing.Wordprocessing.Inline k = new Cyledex.OpenXml.Drawing.Wordprocessing.Inline(g);
-				k.DistanceFromLeft = (uint)a.DistanceFromText.Left.acst();
-				k.DistanceFromTop = (uint)a.DistanceFromText.Top.acst();
-				k.DistanceFromRight = (uint)a.DistanceFromText.Right.acst();
-				k.DistanceFromBottom = (uint)a.DistanceFromText.Bottom.acst();
-				k.Extent = new Cyledex.OpenXml.Drawing.Wordprocessing.Extent
+				DocumentFormat.OpenXml.Drawing.Wordprocessing.Inline k = new DocumentFormat.OpenXml.Drawing.Wordprocessing.Inline(g);
+				k.DistanceFromLeft = (uint)a.DistanceFromText.Left.ToWholeEmus();
+				k.DistanceFromTop = (uint)a.DistanceFromText.Top.ToWholeEmus();
+				k.DistanceFromRight = (uint)a.DistanceFromText.Right.ToWholeEmus();
+				k.DistanceFromBottom = (uint)a.DistanceFromText.Bottom.ToWholeEmus();
+				k.Extent = new DocumentFormat.OpenXml.Drawing.Wordprocessing.Extent
 				{
-					Cx = (long)a.Width.acst(),
-					Cy = (long)a.Height.acst()
+					Cx = (long)a.Width.ToWholeEmus(),
+					Cy = (long)a.Height.ToWholeEmus()
 				};
 				ShapeOutline shapeOutline;
 				// The outline width is applied equally to all four edges of the effect extent;
 				// without an outline, or when the stored value is null, no effect extent is
 				// written.
-				if (a.acji(ShapeBase.OutlineKey, out shapeOutline) && shapeOutline != null)
+				if (a.TryGetValue(ShapeBase.OutlineProperty, out shapeOutline) && shapeOutline != null)
 				{
-					k.EffectExtent = new Cyledex.OpenXml.Drawing.Wordprocessing.EffectExtent
+					k.EffectExtent = new DocumentFormat.OpenXml.Drawing.Wordprocessing.EffectExtent
 					{
-						LeftEdge = (long)shapeOutline.Width.acst(),
-						TopEdge = (long)shapeOutline.Width.acst(),
-						RightEdge = (long)shapeOutline.Width.acst(),
-						BottomEdge = (long)shapeOutline.Width.acst()
+						LeftEdge = (long)shapeOutline.Width.ToWholeEmus(),
+						TopEdge = (long)shapeOutline.Width.ToWholeEmus(),
+						RightEdge = (long)shapeOutline.Width.ToWholeEmus(),
+						BottomEdge = (long)shapeOutline.Width.ToWholeEmus()
 					};
 				}
 				return k;

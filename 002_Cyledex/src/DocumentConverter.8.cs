@@ -1,15 +1,15 @@
 using Cyledex.Documents.ObjectModel;
 using Cyledex.Documents.ObjectModel.Shapes;
-using Cyledex.OpenXml;
-using Cyledex.OpenXml.Packaging;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
 using System;
 using System.Linq;
-using D = Cyledex.OpenXml.Drawing;
-using Np = Cyledex.OpenXml.Drawing.Pictures;
-using W = Cyledex.OpenXml.Wordprocessing;
-using Wpc = Cyledex.OpenXml.Office2010.Word.DrawingCanvas;
-using Wpg = Cyledex.OpenXml.Office2010.Word.DrawingGroup;
-using Wps = Cyledex.OpenXml.Office2010.Word.DrawingShape;
+using D = DocumentFormat.OpenXml.Drawing;
+using Np = DocumentFormat.OpenXml.Drawing.Pictures;
+using W = DocumentFormat.OpenXml.Wordprocessing;
+using Wpc = DocumentFormat.OpenXml.Office2010.Word.DrawingCanvas;
+using Wpg = DocumentFormat.OpenXml.Office2010.Word.DrawingGroup;
+using Wps = DocumentFormat.OpenXml.Office2010.Word.DrawingShape;
 
 internal sealed partial class DocumentConverter
 {
@@ -19,7 +19,7 @@ internal sealed partial class DocumentConverter
 		{
 			// The shared counter gives every drawing element a distinct id, including those
 			// written by nested factories for text-box content.
-			Np.Picture o = new Np.Picture(new Np.NonVisualPictureProperties(new Np.NonVisualDrawingProperties { Id = rjb.idCounter ++, Name = string.Empty }, new Np.NonVisualPictureDrawingProperties()));
+			Np.Picture o = new Np.Picture(new Np.NonVisualPictureProperties(new Np.NonVisualDrawingProperties { Id = converter.idCounter ++, Name = string.Empty }, new Np.NonVisualPictureDrawingProperties()));
 			Np.BlipFill p = new Np.BlipFill();
 			o.BlipFill = p;
 			D.Blip q = new D.Blip();
@@ -27,7 +27,7 @@ internal sealed partial class DocumentConverter
 			double b;
 			// Amount is in thousandths of a percent of opacity, so a value of 0.25 gives 75000.
 			// Zero or an absent value writes no modulation, leaving the image fully opaque.
-			if (a.acji(Cyledex.Documents.ObjectModel.Shapes.Picture.adis, out b) && b > 0.0)
+			if (a.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.Picture.TransparencyProperty, out b) && b > 0.0)
 			{
 				D.AlphaModulationFixed l = new D.AlphaModulationFixed { Amount = (int)((1.0 - b) * 100000.0) };
 				q.AppendChild(l);
@@ -38,44 +38,44 @@ internal sealed partial class DocumentConverter
 			{
 				// A relationship id already recorded for this image is reused, and no new part is
 				// created.
-				if (!rjb.rgb.TryGetValue(a.ImageData, out e))
+				if (!converter.imageIds.TryGetValue(a.ImageData, out e))
 				{
 					ImagePart c;
 					// The image part must belong to the part that holds the drawing, because the
 					// embed id is resolved against that part's relationships. Any other part type
 					// throws.
-					if (rjd is MainDocumentPart)
+					if (part is MainDocumentPart)
 					{
-						c = (rjd as MainDocumentPart).AddImagePart(ImagePartType.Jpeg);
+						c = (part as MainDocumentPart).AddImagePart(ImagePartType.Jpeg);
 					}
 
-					else if (rjd is HeaderPart)
+					else if (part is HeaderPart)
 					{
-						c = (rjd as HeaderPart).AddImagePart(ImagePartType.Jpeg);
+						c = (part as HeaderPart).AddImagePart(ImagePartType.Jpeg);
 					}
 
-					else if (rjd is FooterPart)
+					else if (part is FooterPart)
 					{
-						c = (rjd as FooterPart).AddImagePart(ImagePartType.Jpeg);
+						c = (part as FooterPart).AddImagePart(ImagePartType.Jpeg);
 					}
 
-					else if (rjd is EndnotesPart)
+					else if (part is EndnotesPart)
 					{
-						c = (rjd as EndnotesPart).AddImagePart(ImagePartType.Jpeg);
+						c = (part as EndnotesPart).AddImagePart(ImagePartType.Jpeg);
 					}
 
-					else if (rjd is FootnotesPart)
+					else if (part is FootnotesPart)
 					{
-						c = (rjd as FootnotesPart).AddImagePart(ImagePartType.Jpeg);
+						c = (part as FootnotesPart).AddImagePart(ImagePartType.Jpeg);
 					}
 
 					else
 					{
-						throw new Exception(string.Format(@"Unsupported main part type: {0}.", rjd.GetType()));
+						throw new Exception(string.Format(@"Unsupported main part type: {0}.", part.GetType()));
 					}
 
-					e = rjd.GetIdOfPart(c);
-					c.FeedData(new System.IO.MemoryStream(a.ImageData.adhe()));
+					e = part.GetIdOfPart(c);
+					c.FeedData(new System.IO.MemoryStream(a.ImageData.GetBytes()));
 				}
 
 				q.Embed = e;
@@ -117,7 +117,7 @@ internal sealed partial class DocumentConverter
 			D.Stretch k = new D.Stretch { FillRectangle = new D.FillRectangle() };
 			p.AppendChild(k);
 			Np.ShapeProperties d = new Np.ShapeProperties();
-			rkh(a, d);
+			ApplyShapeProperties(a, d);
 			o.AppendChild(d);
 			return o;
 		}
@@ -127,7 +127,7 @@ internal sealed partial class DocumentConverter
 			Wps.WordprocessingShape d = new Wps.WordprocessingShape();
 			d.Append(new Wps.NonVisualDrawingShapeProperties());
 			Wps.ShapeProperties b = new Wps.ShapeProperties();
-			rkh(a, b);
+			ApplyShapeProperties(a, b);
 			d.AppendChild(b);
 			Wps.TextBodyProperties c = new Wps.TextBodyProperties();
 			// The text box is added only for non-empty content. Body properties are always
@@ -147,12 +147,12 @@ internal sealed partial class DocumentConverter
 		{
 			Wps.TextBoxInfo2 c = new Wps.TextBoxInfo2();
 			TextBoxContent b;
-			if (a.acji(Cyledex.Documents.ObjectModel.Shapes.Shape.ContentProperty, out b) && b != null)
+			if (a.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.Shape.ContentProperty, out b) && b != null)
 			{
 				c.TextBoxContent = new W.TextBoxContent();
-				// The nested factory shares rjb, so ids and the image lookup carry over into the
+				// The nested factory shares the converter, so ids and the image lookup carry over into the
 				// text box.
-				AnchorFactory d = new AnchorFactory(rjb, a.Content, rjd, c.TextBoxContent);
+				AnchorFactory d = new AnchorFactory(converter, a.Content, part, c.TextBoxContent);
 				d.Write();
 			}
 
@@ -165,16 +165,16 @@ internal sealed partial class DocumentConverter
 		private void ApplyTextBodyProperties(Cyledex.Documents.ObjectModel.Shapes.Shape a, Wps.TextBodyProperties b)
 		{
 			Padding c;
-			if (a.Content.acji(Cyledex.Documents.ObjectModel.Shapes.TextBoxContent.PaddingKey, out c))
+			if (a.Content.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.TextBoxContent.PaddingKey, out c))
 			{
-				b.LeftInset = c.Left.acst();
-				b.TopInset = c.Top.acst();
-				b.RightInset = c.Right.acst();
-				b.BottomInset = c.Bottom.acst();
+				b.LeftInset = c.Left.ToWholeEmus();
+				b.TopInset = c.Top.ToWholeEmus();
+				b.RightInset = c.Right.ToWholeEmus();
+				b.BottomInset = c.Bottom.ToWholeEmus();
 			}
 
 			TextBoxContentVerticalAlignment d;
-			if (a.Content.acji(Cyledex.Documents.ObjectModel.Shapes.TextBoxContent.VerticalAlignmentKey, out d))
+			if (a.Content.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.TextBoxContent.VerticalAlignmentKey, out d))
 			{
 				// Top alignment sets no anchor and falls back to the default.
 				switch (d)
@@ -205,13 +205,13 @@ internal sealed partial class DocumentConverter
 			b.AppendChild(c);
 			Length g;
 			// Zero or absent values are left out, so the defaults apply.
-			if (a.acji(Cyledex.Documents.ObjectModel.Shapes.OuterShadowEffect.adhs, out g) && g != Cyledex.Documents.ObjectModel.Length.Zero)
+			if (a.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.OuterShadowEffect.BlurRadiusKey, out g) && g != Cyledex.Documents.ObjectModel.Length.Zero)
 			{
-				c.BlurRadius = g.acst();
+				c.BlurRadius = g.ToWholeEmus();
 			}
 
 			double d;
-			if (a.acji(Cyledex.Documents.ObjectModel.Shapes.OuterShadowEffect.adhq, out d) && d > 0)
+			if (a.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.OuterShadowEffect.AngleKey, out d) && d > 0)
 			{
 				// Direction is in 60000ths of a degree, so 45 becomes 2700000. Zero is skipped
 				// because it equals the default.
@@ -219,14 +219,14 @@ internal sealed partial class DocumentConverter
 			}
 
 			Length e;
-			if (a.acji(Cyledex.Documents.ObjectModel.Shapes.OuterShadowEffect.adhr, out e) && e != Cyledex.Documents.ObjectModel.Length.Zero)
+			if (a.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.OuterShadowEffect.DistanceKey, out e) && e != Cyledex.Documents.ObjectModel.Length.Zero)
 			{
-				c.Distance = e.acst();
+				c.Distance = e.ToWholeEmus();
 			}
 
-			if (a.acji(Cyledex.Documents.ObjectModel.Shapes.OuterShadowEffect.adhp, out Color f) && f != Cyledex.Documents.ObjectModel.Color.Empty)
+			if (a.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.OuterShadowEffect.ColorKey, out Color f) && f != Cyledex.Documents.ObjectModel.Color.Empty)
 			{
-				c.RgbColorModelHex = aqy.scs(f);
+				c.RgbColorModelHex = new D.RgbColorModelHex { Val = f.ToHexString() };
 			}
 		}
 
@@ -234,15 +234,16 @@ internal sealed partial class DocumentConverter
 		{
 			D.Glow c = new D.Glow();
 			b.AppendChild(c);
-			if (a.acji(Cyledex.Documents.ObjectModel.Shapes.OuterShadowEffect.adhp, out Color d) && d != Cyledex.Documents.ObjectModel.Color.Empty)
+			// The glow's own colour (slip mended: the outer shadow's colour key was read here).
+			if (a.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.GlowEffect.ColorKey, out Color d) && d != Cyledex.Documents.ObjectModel.Color.Empty)
 			{
-				c.RgbColorModelHex = aqy.scs(d);
+				c.RgbColorModelHex = new D.RgbColorModelHex { Val = d.ToHexString() };
 			}
 
 			Length e;
-			if (a.acji(Cyledex.Documents.ObjectModel.Shapes.GlowEffect.adgs, out e) && e != Cyledex.Documents.ObjectModel.Length.Zero)
+			if (a.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.GlowEffect.SizeKey, out e) && e != Cyledex.Documents.ObjectModel.Length.Zero)
 			{
-				c.Radius = e.acst();
+				c.Radius = e.ToWholeEmus();
 			}
 		}
 
@@ -255,10 +256,10 @@ internal sealed partial class DocumentConverter
 			long e = 0;
 			// Only a group nested in another composite takes its own offset. A top-level group
 			// stays at the origin and is placed by its anchor.
-			if (a.GetAncestor<CompositeShapeBase>() != null)
+			if (a.FindAncestor<CompositeShapeBase>() != null)
 			{
-				d = a.OffsetX.acst();
-				e = a.OffsetY.acst();
+				d = a.OffsetX.ToWholeEmus();
+				e = a.OffsetY.ToWholeEmus();
 			}
 
 			c.GroupShapeProperties.Append(new D.Transform2D(new D.Offset
@@ -267,8 +268,8 @@ internal sealed partial class DocumentConverter
 				Y = e
 			}, new D.Extents
 			{
-				Cx = a.Width.acst(),
-				Cy = a.Height.acst()
+				Cx = a.Width.ToWholeEmus(),
+				Cy = a.Height.ToWholeEmus()
 			}));
 			foreach (ShapeBase b in a.Shapes)
 			{
@@ -288,7 +289,7 @@ internal sealed partial class DocumentConverter
 			Wpc.WordprocessingCanvas d = new Wpc.WordprocessingCanvas();
 			OpenXmlElement c;
 			Brush e;
-			if (a.acji(Cyledex.Documents.ObjectModel.Shapes.ShapeBase.adld, out e) && e != null)
+			if (a.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.ShapeBase.FillProperty, out e) && e != null)
 			{
 				c = CreateFill(e);
 				if (c != null)
@@ -339,7 +340,7 @@ internal sealed partial class DocumentConverter
 				SolidColorBrush k = a as SolidColorBrush;
 				return new D.SolidFill {
 					RgbColorModelHex = new D.RgbColorModelHex {
-						Val = k.Color.abwq()
+						Val = k.Color.ToHexString()
 					}
 				};
 			}
@@ -353,9 +354,12 @@ internal sealed partial class DocumentConverter
 					GradientStop d = l.GradientStops[c];
 					D.GradientStop e = new D.GradientStop();
 					e.RgbColorModelHex = new D.RgbColorModelHex {
-						Val = d.Color.abwq()
+						Val = d.Color.ToHexString()
 					};
 					e.Position = (int)(d.Offset * 100000);
+					if (b.GradientStopList == null)
+						b.GradientStopList = new D.GradientStopList();
+					b.GradientStopList.Append(e);
 				}
 
 				return b;

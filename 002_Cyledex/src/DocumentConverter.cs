@@ -6,21 +6,21 @@ using System.Linq;
 using Cyledex.Documents.ObjectModel;
 using Cyledex.Documents.ObjectModel.Shapes;
 using Cyledex.Documents.ObjectModel.Tables;
-using Cyledex.OpenXml;
-using Cyledex.OpenXml.Packaging;
-using Cyledex.OpenXml.Wordprocessing;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Wordprocessing;
 using Document = Cyledex.Documents.ObjectModel.Document;
 using Style = Cyledex.Documents.ObjectModel.Style;
 using Color = Cyledex.Documents.ObjectModel.Color;
 using List = Cyledex.Documents.ObjectModel.List;
-using Body = Cyledex.OpenXml.Wordprocessing.Body;
-using CharacterScale = Cyledex.OpenXml.Wordprocessing.CharacterScale;
-using Kern = Cyledex.OpenXml.Wordprocessing.Kern;
-using Languages = Cyledex.OpenXml.Wordprocessing.Languages;
-using Position = Cyledex.OpenXml.Wordprocessing.Position;
-using RunFonts = Cyledex.OpenXml.Wordprocessing.RunFonts;
-using Shading = Cyledex.OpenXml.Wordprocessing.Shading;
-using Spacing = Cyledex.OpenXml.Wordprocessing.Spacing;
+using Body = DocumentFormat.OpenXml.Wordprocessing.Body;
+using CharacterScale = DocumentFormat.OpenXml.Wordprocessing.CharacterScale;
+using Kern = DocumentFormat.OpenXml.Wordprocessing.Kern;
+using Languages = DocumentFormat.OpenXml.Wordprocessing.Languages;
+using Position = DocumentFormat.OpenXml.Wordprocessing.Position;
+using RunFonts = DocumentFormat.OpenXml.Wordprocessing.RunFonts;
+using Shading = DocumentFormat.OpenXml.Wordprocessing.Shading;
+using Spacing = DocumentFormat.OpenXml.Wordprocessing.Spacing;
 
 internal sealed partial class DocumentConverter
 {
@@ -61,7 +61,7 @@ internal sealed partial class DocumentConverter
         using (wordprocessingDocument)
         {
             mainDocumentPart = wordDocument.AddMainDocumentPart();
-            mainDocumentPart.Document = new Cyledex.OpenXml.Wordprocessing.Document();
+            mainDocumentPart.Document = new DocumentFormat.OpenXml.Wordprocessing.Document();
             mainDocumentPart.Document.Body = new Body();
             // Settings and styles are written before the body. The styles step also fills
             // styleIds, which GetStyleId needs for any later lookup.
@@ -110,7 +110,7 @@ internal sealed partial class DocumentConverter
         });
         // The non-short-circuit & still gives true only when the key is present and its value is
         // true. When the key is missing, the out value is false.
-        if (settings.TryGetValue(DocumentSettings.evenAndOddHeadersKey, out bool evenAndOddHeaders) & evenAndOddHeaders)
+        if (settings.TryGetValue(DocumentSettings.evenAndOddPageHeadersFootersDifferProperty, out bool evenAndOddHeaders) & evenAndOddHeaders)
         {
             documentSettingsPart.Settings.Append(new OpenXmlElement[1]
             {
@@ -194,7 +194,7 @@ internal sealed partial class DocumentConverter
     }
     private void WriteStyle(Style sourceStyle, Styles styles)
     {
-        Cyledex.OpenXml.Wordprocessing.Style style = new Cyledex.OpenXml.Wordprocessing.Style();
+        DocumentFormat.OpenXml.Wordprocessing.Style style = new DocumentFormat.OpenXml.Wordprocessing.Style();
         // The style is attached to Styles before its properties are set, so a throw later in this
         // method leaves a partial style in the part.
         styles.AppendChild(style);
@@ -213,7 +213,7 @@ internal sealed partial class DocumentConverter
         if (sourceStyle is CharacterStyle)
         {
             style.Type = StyleValues.Character;
-            if (sourceStyle.IsValueSet(CharacterStyle.characterFormatKey))
+            if (sourceStyle.HasValue(CharacterStyle.CharacterFormatKey))
             {
                 style.StyleRunProperties = CreateStyleRunProperties(((CharacterStyle)sourceStyle).CharacterFormat);
             }
@@ -232,11 +232,11 @@ internal sealed partial class DocumentConverter
         else if (sourceStyle is ParagraphStyle)
         {
             style.Type = StyleValues.Paragraph;
-            if (sourceStyle.IsValueSet(ParagraphStyle.characterFormatKey))
+            if (sourceStyle.HasValue(ParagraphStyle.CharacterFormatProperty))
             {
                 style.StyleRunProperties = CreateStyleRunProperties(((ParagraphStyle)sourceStyle).CharacterFormat);
             }
-            if (sourceStyle.IsValueSet(ParagraphStyle.paragraphFormatKey))
+            if (sourceStyle.HasValue(ParagraphStyle.ParagraphFormatProperty))
             {
                 style.StyleParagraphProperties = CreateStyleParagraphProperties(((ParagraphStyle)sourceStyle).ParagraphFormat);
             }
@@ -261,73 +261,73 @@ internal sealed partial class DocumentConverter
                 throw new Exception(string.Format(ResourceStrings.GetString(1626260480), sourceStyle.GetType()));
             }
             style.Type = StyleValues.Table;
-            if (sourceStyle.IsValueSet(Cyledex.Documents.ObjectModel.Tables.TableStyle.characterFormatKey))
+            if (sourceStyle.HasValue(Cyledex.Documents.ObjectModel.Tables.TableStyle.CharacterFormatProperty))
             {
                 style.StyleRunProperties = CreateStyleRunProperties(((Cyledex.Documents.ObjectModel.Tables.TableStyle)sourceStyle).CharacterFormat);
             }
-            if (sourceStyle.IsValueSet(Cyledex.Documents.ObjectModel.Tables.TableStyle.paragraphFormatKey))
+            if (sourceStyle.HasValue(Cyledex.Documents.ObjectModel.Tables.TableStyle.ParagraphFormatProperty))
             {
                 style.StyleParagraphProperties = CreateStyleParagraphProperties(((Cyledex.Documents.ObjectModel.Tables.TableStyle)sourceStyle).ParagraphFormat);
             }
-            if (sourceStyle.IsValueSet(Cyledex.Documents.ObjectModel.Tables.TableStyle.tableFormatKey))
+            if (sourceStyle.HasValue(Cyledex.Documents.ObjectModel.Tables.TableStyle.TableFormatProperty))
             {
                 style.StyleTableProperties = GetStyleTableProperties(((Cyledex.Documents.ObjectModel.Tables.TableStyle)sourceStyle).TableFormat);
             }
-            if (sourceStyle.IsValueSet(Cyledex.Documents.ObjectModel.Tables.TableStyle.tableCellFormatKey))
+            if (sourceStyle.HasValue(Cyledex.Documents.ObjectModel.Tables.TableStyle.TableCellFormatProperty))
             {
                 style.StyleTableCellProperties = BuildStyleCellProperties(((Cyledex.Documents.ObjectModel.Tables.TableStyle)sourceStyle).TableCellFormat);
             }
             // Each conditional region is written only when it is present and non-null. The regions
             // are emitted in a fixed order: rows, columns, bands, then corner cells.
-            if (sourceStyle.TryGetValue(Cyledex.Documents.ObjectModel.Tables.TableStyle.conditionalFormattingKey, out Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormattingSet conditionalSet) && conditionalSet != null)
+            if (sourceStyle.TryGetValue(Cyledex.Documents.ObjectModel.Tables.TableStyle.ConditionalFormattingsProperty, out Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormattingSet conditionalSet) && conditionalSet != null)
             {
-                if (conditionalSet.TryGetValue(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormattingSet.firstRowKey, out Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting firstRow) && firstRow != null)
+                if (conditionalSet.TryGetValue(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormattingSet.FirstRowProperty, out Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting firstRow) && firstRow != null)
                 {
                     WriteConditionalFormatting(firstRow, style, TableStyleOverrideValues.FirstRow);
                 }
-                if (conditionalSet.TryGetValue(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormattingSet.lastRowKey, out Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting lastRow) && lastRow != null)
+                if (conditionalSet.TryGetValue(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormattingSet.LastRowProperty, out Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting lastRow) && lastRow != null)
                 {
                     WriteConditionalFormatting(lastRow, style, TableStyleOverrideValues.LastRow);
                 }
-                if (conditionalSet.TryGetValue(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormattingSet.firstColumnKey, out Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting firstColumn) && firstColumn != null)
+                if (conditionalSet.TryGetValue(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormattingSet.FirstColumnProperty, out Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting firstColumn) && firstColumn != null)
                 {
                     WriteConditionalFormatting(firstColumn, style, TableStyleOverrideValues.FirstColumn);
                 }
-                if (conditionalSet.TryGetValue(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormattingSet.lastColumnKey, out Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting lastColumn) && lastColumn != null)
+                if (conditionalSet.TryGetValue(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormattingSet.LastColumnProperty, out Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting lastColumn) && lastColumn != null)
                 {
                     WriteConditionalFormatting(lastColumn, style, TableStyleOverrideValues.LastColumn);
                 }
-                if (conditionalSet.TryGetValue(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormattingSet.oddRowBandKey, out Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting oddRowBand) && oddRowBand != null)
+                if (conditionalSet.TryGetValue(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormattingSet.OddBandedRowsProperty, out Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting oddRowBand) && oddRowBand != null)
                 {
                     // Odd row bands map to Band1Horizontal and even row bands to Band2Horizontal.
                     // The column bands below follow the same pattern with the vertical values.
                     WriteConditionalFormatting(oddRowBand, style, TableStyleOverrideValues.Band1Horizontal);
                 }
-                if (conditionalSet.TryGetValue(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormattingSet.evenRowBandKey, out Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting evenRowBand) && evenRowBand != null)
+                if (conditionalSet.TryGetValue(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormattingSet.EvenBandedRowsProperty, out Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting evenRowBand) && evenRowBand != null)
                 {
                     WriteConditionalFormatting(evenRowBand, style, TableStyleOverrideValues.Band2Horizontal);
                 }
-                if (conditionalSet.TryGetValue(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormattingSet.oddColumnBandKey, out Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting oddColumnBand) && oddColumnBand != null)
+                if (conditionalSet.TryGetValue(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormattingSet.OddBandedColumnsProperty, out Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting oddColumnBand) && oddColumnBand != null)
                 {
                     WriteConditionalFormatting(oddColumnBand, style, TableStyleOverrideValues.Band1Vertical);
                 }
-                if (conditionalSet.TryGetValue(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormattingSet.evenColumnBandKey, out Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting evenColumnBand) && evenColumnBand != null)
+                if (conditionalSet.TryGetValue(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormattingSet.EvenBandedColumnsProperty, out Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting evenColumnBand) && evenColumnBand != null)
                 {
                     WriteConditionalFormatting(evenColumnBand, style, TableStyleOverrideValues.Band2Vertical);
                 }
-                if (conditionalSet.TryGetValue(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormattingSet.topLeftCellKey, out Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting topLeftCell) && topLeftCell != null)
+                if (conditionalSet.TryGetValue(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormattingSet.TopLeftCellProperty, out Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting topLeftCell) && topLeftCell != null)
                 {
                     WriteConditionalFormatting(topLeftCell, style, TableStyleOverrideValues.NorthWestCell);
                 }
-                if (conditionalSet.TryGetValue(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormattingSet.topRightCellKey, out Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting topRightCell) && topRightCell != null)
+                if (conditionalSet.TryGetValue(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormattingSet.TopRightCellProperty, out Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting topRightCell) && topRightCell != null)
                 {
                     WriteConditionalFormatting(topRightCell, style, TableStyleOverrideValues.NorthEastCell);
                 }
-                if (conditionalSet.TryGetValue(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormattingSet.bottomLeftCellKey, out Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting bottomLeftCell) && bottomLeftCell != null)
+                if (conditionalSet.TryGetValue(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormattingSet.BottomLeftCellProperty, out Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting bottomLeftCell) && bottomLeftCell != null)
                 {
                     WriteConditionalFormatting(bottomLeftCell, style, TableStyleOverrideValues.SouthWestCell);
                 }
-                if (conditionalSet.TryGetValue(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormattingSet.bottomRightCellKey, out Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting bottomRightCell) && bottomRightCell != null)
+                if (conditionalSet.TryGetValue(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormattingSet.BottomRightCellProperty, out Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting bottomRightCell) && bottomRightCell != null)
                 {
                     WriteConditionalFormatting(bottomRightCell, style, TableStyleOverrideValues.SouthEastCell);
                 }
@@ -337,44 +337,29 @@ internal sealed partial class DocumentConverter
                 style.Default = true;
             }
         }
-        // PrimaryStyle is appended to every exported style, so all of them show up in the style
-        // gallery.
-        style.Append(new OpenXmlElement[1]
-        {
-            new PrimaryStyle()
-        });
+        // PrimaryStyle (w:qFormat) is set on every exported style, so all of them show up in the
+        // style gallery. Both are set through the typed properties, which keep the schema order
+        // (uiPriority before qFormat, both before pPr/rPr).
+        style.PrimaryStyle = new PrimaryStyle();
         // UI priority is 0 for the default style of its type, 9 for names with the resource
         // prefix, and 39 for everything else. Lower numbers sort earlier in Word's list.
+        int uiPriority;
         if (style.Default != null && style.Default.HasValue && style.Default.Value)
         {
-            style.Append(new OpenXmlElement[1]
-            {
-                new UIPriority
-                {
-                    Val = 0
-                }
-            });
+            uiPriority = 0;
         }
         else if (sourceStyle.Name.StartsWith(ResourceStrings.GetString(1626260733)))
         {
-            style.Append(new OpenXmlElement[1]
-            {
-                new UIPriority
-                {
-                    Val = 9
-                }
-            });
+            uiPriority = 9;
         }
         else
         {
-            style.Append(new OpenXmlElement[1]
-            {
-                new UIPriority
-                {
-                    Val = 39
-                }
-            });
+            uiPriority = 39;
         }
+        style.UIPriority = new UIPriority
+        {
+            Val = uiPriority
+        };
     }
     /// <summary>
     /// This throws for any style not listed in document.Styles, including a BaseStyle or linked
@@ -391,26 +376,26 @@ internal sealed partial class DocumentConverter
     /// <summary>
     /// Builds one tblStylePr override for the given region from whichever sub-formats are set.
     /// </summary>
-    private void WriteConditionalFormatting(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting formatting, Cyledex.OpenXml.Wordprocessing.Style style, TableStyleOverrideValues type)
+    private void WriteConditionalFormatting(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting formatting, DocumentFormat.OpenXml.Wordprocessing.Style style, TableStyleOverrideValues type)
     {
         TableStyleProperties tableStyleProperties = new TableStyleProperties();
-        if (formatting.TryGetValue<CharacterFormat>(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting.characterFormatKey, out CharacterFormat characterFormat) && characterFormat != null)
+        if (formatting.TryGetValue<CharacterFormat>(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting.CharacterFormatProperty, out CharacterFormat characterFormat) && characterFormat != null)
         {
             tableStyleProperties.RunPropertiesBaseStyle = CreateRunPropertiesBaseStyle(characterFormat);
         }
-        if (formatting.TryGetValue<ParagraphFormat>(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting.paragraphFormatKey, out ParagraphFormat paragraphFormat) && paragraphFormat != null)
+        if (formatting.TryGetValue<ParagraphFormat>(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting.ParagraphFormatProperty, out ParagraphFormat paragraphFormat) && paragraphFormat != null)
         {
             tableStyleProperties.StyleParagraphProperties = CreateStyleParagraphProperties(paragraphFormat);
         }
-        if (formatting.TryGetValue<Cyledex.Documents.ObjectModel.Tables.TableFormat>(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting.tableFormatKey, out Cyledex.Documents.ObjectModel.Tables.TableFormat tableFormat) && tableFormat != null)
+        if (formatting.TryGetValue<Cyledex.Documents.ObjectModel.Tables.TableFormat>(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting.TableFormatProperty, out Cyledex.Documents.ObjectModel.Tables.TableFormat tableFormat) && tableFormat != null)
         {
             tableStyleProperties.TableStyleConditionalFormattingTableProperties = GetTableConditionalFormattingProperties(tableFormat);
         }
-        if (formatting.TryGetValue<Cyledex.Documents.ObjectModel.Tables.TableRowFormat>(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting.tableRowFormatKey, out Cyledex.Documents.ObjectModel.Tables.TableRowFormat rowFormat) && rowFormat != null)
+        if (formatting.TryGetValue<Cyledex.Documents.ObjectModel.Tables.TableRowFormat>(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting.TableRowFormatProperty, out Cyledex.Documents.ObjectModel.Tables.TableRowFormat rowFormat) && rowFormat != null)
         {
             tableStyleProperties.TableStyleConditionalFormattingTableRowProperties = BuildConditionalRowProperties(rowFormat);
         }
-        if (formatting.TryGetValue<Cyledex.Documents.ObjectModel.Tables.TableCellFormat>(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting.tableCellFormatKey, out Cyledex.Documents.ObjectModel.Tables.TableCellFormat cellFormat) && cellFormat != null)
+        if (formatting.TryGetValue<Cyledex.Documents.ObjectModel.Tables.TableCellFormat>(Cyledex.Documents.ObjectModel.Tables.TableStyleConditionalFormatting.TableCellFormatProperty, out Cyledex.Documents.ObjectModel.Tables.TableCellFormat cellFormat) && cellFormat != null)
         {
             tableStyleProperties.TableStyleConditionalFormattingTableCellProperties = BuildConditionalCellProperties(cellFormat);
         }
@@ -423,49 +408,49 @@ internal sealed partial class DocumentConverter
         }
     }
     /// <summary>
-    /// Returns null when no scale is set or the scale is exactly 1.0, because 100% is the default.
-    /// Otherwise the value is a truncated percentage: 1.5 gives 150, and 0.333 gives 33.
+    /// Returns null when no scale is set or the scale is 100 (percent), the default.
     /// </summary>
     private CharacterScale CreateCharacterScale(CharacterFormat format)
     {
-        if (!format.TryGetValue<double>(CharacterFormat.scaleKey, out double scale) || scale == 1.0)
+        // The scale is a percentage; 100 is the default and is not written.
+        if (!format.TryGetValue<int>(CharacterFormat.ScalingKey, out int scale) || scale == 100)
         {
             return null;
         }
         return new CharacterScale
         {
-            Val = (int)(scale * 100.0)
+            Val = scale
         };
     }
     /// <summary>
     /// A brush is always written as a hex colour. The Color object from GetBrushColor is not tested
     /// for transparency here, unlike the page background.
     /// </summary>
-    private Cyledex.OpenXml.Wordprocessing.Color CreateColor(CharacterFormat format)
+    private DocumentFormat.OpenXml.Wordprocessing.Color CreateColor(CharacterFormat format)
     {
-        if (!format.TryGetValue<Brush>(CharacterFormat.colorKey, out Brush brush) || brush == null)
+        if (!format.TryGetValue<Brush>(CharacterFormat.ForegroundKey, out Brush brush) || brush == null)
         {
             return null;
         }
         Color color = GetBrushColor(brush);
-        return new Cyledex.OpenXml.Wordprocessing.Color
+        return new DocumentFormat.OpenXml.Wordprocessing.Color
         {
             Val = color.ToHexString()
         };
     }
     /// <summary>
-    /// Kerning thresholds of 1000 pt or more are skipped. Otherwise points become half-points, so
-    /// 12 pt gives 24. A negative value cast to uint would wrap.
+    /// Returns null when kerning is not set or off.
     /// </summary>
     private Kern CreateKern(CharacterFormat format)
     {
-        if (!format.TryGetValue<double>(CharacterFormat.kerningKey, out double kerning) || kerning > 1000.0)
+        // Kerning is an on/off flag here; on is written as kerning from 1 pt (2 half-points) up.
+        if (!format.TryGetValue<bool>(CharacterFormat.KerningKey, out bool kerning) || !kerning)
         {
             return null;
         }
         return new Kern
         {
-            Val = (uint)Length.FromPoints(kerning).ToHalfPoints()
+            Val = 2u
         };
     }
     /// <summary>
@@ -474,7 +459,7 @@ internal sealed partial class DocumentConverter
     /// </summary>
     private Languages CreateLanguages(CharacterFormat format)
     {
-        if (!format.TryGetValue<CultureInfo>(CharacterFormat.languageKey, out CultureInfo culture) || culture == null)
+        if (!format.TryGetValue<CultureInfo>(CharacterFormat.LanguageKey, out CultureInfo culture) || culture == null)
         {
             return null;
         }
@@ -490,7 +475,7 @@ internal sealed partial class DocumentConverter
     /// </summary>
     private Position CreatePosition(CharacterFormat format)
     {
-        if (!format.TryGetValue<Length>(CharacterFormat.positionKey, out Length position))
+        if (!format.TryGetValue<Length>(CharacterFormat.PositionKey, out Length position))
         {
             return null;
         }
@@ -505,24 +490,24 @@ internal sealed partial class DocumentConverter
     /// </summary>
     private RunFonts CreateRunFonts(CharacterFormat format)
     {
-        if (!format.TryGetValue<FontIdentifier>(CharacterFormat.fontKey, out FontIdentifier font) || font == null)
+        if (!format.TryGetValue<FontIdentifier>(CharacterFormat.FontProperty, out FontIdentifier font) || font == null)
         {
             return null;
         }
         RunFonts runFonts = new RunFonts();
-        if (font.TryGetValue<string>(FontIdentifier.asciiKey, out string asciiFont) && !string.IsNullOrEmpty(asciiFont))
+        if (font.TryGetValue<string>(FontIdentifier.FontNameAsciiKey, out string asciiFont) && !string.IsNullOrEmpty(asciiFont))
         {
             runFonts.Ascii = asciiFont;
         }
-        if (font.TryGetValue<string>(FontIdentifier.complexScriptKey, out string complexScriptFont) && !string.IsNullOrEmpty(complexScriptFont))
+        if (font.TryGetValue<string>(FontIdentifier.FontNameBidiKey, out string complexScriptFont) && !string.IsNullOrEmpty(complexScriptFont))
         {
             runFonts.ComplexScript = complexScriptFont;
         }
-        if (font.TryGetValue<string>(FontIdentifier.eastAsiaKey, out string eastAsiaFont) && !string.IsNullOrEmpty(eastAsiaFont))
+        if (font.TryGetValue<string>(FontIdentifier.FontNameEastAsiaKey, out string eastAsiaFont) && !string.IsNullOrEmpty(eastAsiaFont))
         {
             runFonts.EastAsia = eastAsiaFont;
         }
-        if (font.TryGetValue<string>(FontIdentifier.highAnsiKey, out string highAnsiFont) && !string.IsNullOrEmpty(highAnsiFont))
+        if (font.TryGetValue<string>(FontIdentifier.FontNameOtherKey, out string highAnsiFont) && !string.IsNullOrEmpty(highAnsiFont))
         {
             runFonts.HighAnsi = highAnsiFont;
         }
@@ -531,13 +516,13 @@ internal sealed partial class DocumentConverter
     /// <summary>
     /// Font size is stored in half-points, so 11 pt becomes "22" and 10.5 pt becomes "21".
     /// </summary>
-    private Cyledex.OpenXml.Wordprocessing.FontSize CreateFontSize(CharacterFormat format)
+    private DocumentFormat.OpenXml.Wordprocessing.FontSize CreateFontSize(CharacterFormat format)
     {
-        if (!format.TryGetValue<double>(CharacterFormat.sizeKey, out double size))
+        if (!format.TryGetValue<double>(CharacterFormat.FontSizeKey, out double size))
         {
             return null;
         }
-        return new Cyledex.OpenXml.Wordprocessing.FontSize
+        return new DocumentFormat.OpenXml.Wordprocessing.FontSize
         {
             Val = Length.FromPoints(size).ToHalfPoints().ToString(CultureInfo.InvariantCulture)
         };
@@ -548,7 +533,7 @@ internal sealed partial class DocumentConverter
     /// </summary>
     private Shading CreateShading(CharacterFormat format)
     {
-        if (!format.TryGetValue<Brush>(CharacterFormat.backgroundKey, out Brush brush) || brush == null)
+        if (!format.TryGetValue<Brush>(CharacterFormat.BackgroundKey, out Brush brush) || brush == null)
         {
             return null;
         }
@@ -564,7 +549,7 @@ internal sealed partial class DocumentConverter
     /// </summary>
     private Spacing CreateSpacing(CharacterFormat format)
     {
-        if (!format.TryGetValue<Length>(CharacterFormat.spacingKey, out Length spacing))
+        if (!format.TryGetValue<Length>(CharacterFormat.SpacingKey, out Length spacing))
         {
             return null;
         }

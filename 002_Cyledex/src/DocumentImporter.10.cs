@@ -2,14 +2,14 @@ using System.Collections.Generic;
 using System.Linq;
 using Cyledex.Documents.ObjectModel;
 using Cyledex.Documents.ObjectModel.Fields;
-using Cyledex.OpenXml.Packaging;
-using Cyledex.OpenXml.Wordprocessing;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Wordprocessing;
 using CheckBox = Cyledex.Documents.ObjectModel.Fields.CheckBox;
-using OpenXmlCheckBox = Cyledex.OpenXml.Wordprocessing.CheckBox;
-using OpenXmlHyperlink = Cyledex.OpenXml.Wordprocessing.Hyperlink;
-using OpenXmlTextInput = Cyledex.OpenXml.Wordprocessing.TextInput;
+using OpenXmlCheckBox = DocumentFormat.OpenXml.Wordprocessing.CheckBox;
+using OpenXmlHyperlink = DocumentFormat.OpenXml.Wordprocessing.Hyperlink;
+using OpenXmlTextInput = DocumentFormat.OpenXml.Wordprocessing.TextInput;
 using Run = Cyledex.Documents.ObjectModel.Run;
-using TableCell = Cyledex.OpenXml.Wordprocessing.TableCell;
+using TableCell = DocumentFormat.OpenXml.Wordprocessing.TableCell;
 using TextInput = Cyledex.Documents.ObjectModel.Fields.TextInput;
 
 // ReSharper disable once CheckNamespace
@@ -140,8 +140,8 @@ internal sealed partial class DocumentImporter
 			// The form field is inserted just before its FieldStart in the same collection, so
 			// readers walking forward meet the field object before the start marker; if the
 			// FieldStart is not in that collection, IndexOf gives -1 and Insert throws.
-			int nodeIndex = parentFieldStart.ElementCollection.IndexOf(parentFieldStart);
-			parentFieldStart.ElementCollection.Insert(nodeIndex, formField);
+			int nodeIndex = ((System.Collections.IList)parentFieldStart.GetContainingList()).IndexOf(parentFieldStart);
+			((System.Collections.IList)parentFieldStart.GetContainingList()).Insert(nodeIndex, formField);
 
 			if (formFields == null)
 			{
@@ -194,7 +194,7 @@ internal sealed partial class DocumentImporter
 		private TextInput CreateTextInput(OpenXmlTextInput text)
 		{
 			var ti = new TextInput();
-			var format = text.GetFirstChild<Format>();
+			var format = text.GetFirstChild<DocumentFormat.OpenXml.Wordprocessing.Format>();
 			if (format != null && format.Val != null && format.Val.HasValue)
 			{
 				ti.Format = format.Val.Value;
@@ -218,22 +218,22 @@ internal sealed partial class DocumentImporter
 				// Unknown type values fall back to plain text, as does a missing type element.
 				switch (textBoxType.Val.Value)
 				{
-					case TextBoxFormFieldValues.Calculated:
+					case var _ when textBoxType.Val.Value == TextBoxFormFieldValues.Calculated:
 						ti.Type = TextInputType.Expression;
 						break;
-					case TextBoxFormFieldValues.CurrentDate:
+					case var _ when textBoxType.Val.Value == TextBoxFormFieldValues.CurrentDate:
 						ti.Type = TextInputType.CurrentDate;
 						break;
-					case TextBoxFormFieldValues.CurrentTime:
+					case var _ when textBoxType.Val.Value == TextBoxFormFieldValues.CurrentTime:
 						ti.Type = TextInputType.CurrentTime;
 						break;
-					case TextBoxFormFieldValues.Date:
+					case var _ when textBoxType.Val.Value == TextBoxFormFieldValues.Date:
 						ti.Type = TextInputType.Date;
 						break;
-					case TextBoxFormFieldValues.Number:
+					case var _ when textBoxType.Val.Value == TextBoxFormFieldValues.Number:
 						ti.Type = TextInputType.Number;
 						break;
-					case TextBoxFormFieldValues.RegularText:
+					case var _ when textBoxType.Val.Value == TextBoxFormFieldValues.Regular:
 						ti.Type = TextInputType.Text;
 						break;
 					default:
@@ -278,7 +278,7 @@ internal sealed partial class DocumentImporter
 			return dropDown;
 		}
 
-		private void WriteDrawing(Cyledex.OpenXml.Wordprocessing.Drawing drawing)
+		private void WriteDrawing(DocumentFormat.OpenXml.Wordprocessing.Drawing drawing)
 		{
 			string instructionText;
 			// The instruction text comes back only through the out parameter; when it is null the
@@ -306,12 +306,12 @@ internal sealed partial class DocumentImporter
 			}
 		}
 
-		private void RegisterShapeType(Cyledex.OpenXml.Vml.Shapetype shapeType)
+		private void RegisterShapeType(DocumentFormat.OpenXml.Vml.Shapetype shapeType)
 		{
 			owner.noteReader.RegisterShapeType(shapeType);
 		}
 
-		private void WriteVmlShape(Cyledex.OpenXml.Vml.Shape shape)
+		private void WriteVmlShape(DocumentFormat.OpenXml.Vml.Shape shape)
 		{
 			var s = owner.noteReader.CreateShape(CurrentPart, shape);
 			if (s != null)
@@ -320,7 +320,7 @@ internal sealed partial class DocumentImporter
 			}
 		}
 
-		private void WriteVmlLine(Cyledex.OpenXml.Vml.Line line)
+		private void WriteVmlLine(DocumentFormat.OpenXml.Vml.Line line)
 		{
 			var s = owner.noteReader.CreateShape(CurrentPart, line);
 			if (s != null)
@@ -329,7 +329,7 @@ internal sealed partial class DocumentImporter
 			}
 		}
 
-		private void WriteVmlRectangle(Cyledex.OpenXml.Vml.Rectangle rectangle)
+		private void WriteVmlRectangle(DocumentFormat.OpenXml.Vml.Rectangle rectangle)
 		{
 			var s = owner.noteReader.CreateShape(CurrentPart, rectangle);
 			if (s != null)
@@ -338,7 +338,7 @@ internal sealed partial class DocumentImporter
 			}
 		}
 
-		private void WriteVmlRoundRectangle(Cyledex.OpenXml.Vml.RoundRectangle roundRectangle)
+		private void WriteVmlRoundRectangle(DocumentFormat.OpenXml.Vml.RoundRectangle roundRectangle)
 		{
 			var s = owner.noteReader.CreateShape(CurrentPart, roundRectangle);
 			if (s != null)

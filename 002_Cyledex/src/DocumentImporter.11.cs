@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Cyledex.OpenXml;
-using Cyledex.OpenXml.Packaging;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
 
 using Cyledex.Documents.ObjectModel;
 using Cyledex.Documents.ObjectModel.Shapes;
 
-using Vml = Cyledex.OpenXml.Vml;
+using Vml = DocumentFormat.OpenXml.Vml;
 
 internal sealed partial class DocumentImporter
 {
@@ -155,22 +155,22 @@ internal sealed partial class DocumentImporter
                             {
                                 switch (textWrap.Type.Value)
                                 {
-                                    case Vml.Wordprocessing.WrapValues.Square:
+                                    case var _ when textWrap.Type.Value == Vml.Wordprocessing.WrapValues.Square:
                                     {
                                         oShape.TextWrappingStyle = TextWrappingStyle.Square;
                                         break;
                                     }
-                                    case Vml.Wordprocessing.WrapValues.Through:
+                                    case var _ when textWrap.Type.Value == Vml.Wordprocessing.WrapValues.Through:
                                     {
                                         oShape.TextWrappingStyle = TextWrappingStyle.Through;
                                         break;
                                     }
-                                    case Vml.Wordprocessing.WrapValues.Tight:
+                                    case var _ when textWrap.Type.Value == Vml.Wordprocessing.WrapValues.Tight:
                                     {
                                         oShape.TextWrappingStyle = TextWrappingStyle.Tight;
                                         break;
                                     }
-                                    case Vml.Wordprocessing.WrapValues.TopAndBottom:
+                                    case var _ when textWrap.Type.Value == Vml.Wordprocessing.WrapValues.TopAndBottom:
                                     {
                                         oShape.TextWrappingStyle = TextWrappingStyle.TopAndBottom;
                                         break;

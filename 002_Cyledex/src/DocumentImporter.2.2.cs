@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using Cyledex.OpenXml.Packaging;
-using Cyledex.OpenXml.Vml;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Vml;
 using Shapes = Cyledex.Documents.ObjectModel.Shapes;
 
 // ReSharper disable once CheckNamespace

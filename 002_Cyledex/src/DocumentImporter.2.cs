@@ -1,8 +1,9 @@
 using System;
 using Cyledex.Documents.ObjectModel;
 using Cyledex.Documents.ObjectModel.Tables;
-using Cyledex.OpenXml;
-using Cyledex.OpenXml.Wordprocessing;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Wordprocessing;
+using Border = Cyledex.Documents.ObjectModel.Border;
 
 internal sealed partial class DocumentImporter
 {
@@ -28,13 +29,13 @@ internal sealed partial class DocumentImporter
       pf.Background = (Brush)ResolveColor(eShading.Fill, eShading.ThemeFill, eShading.ThemeFillShade, eShading.ThemeFillTint, Colors.Transparent, Colors.Transparent);
     }
     //
-    Cyledex.OpenXml.Wordprocessing.ParagraphBorders eParagraphBorders = elPr.GetFirstChild<Cyledex.OpenXml.Wordprocessing.ParagraphBorders>();
+    DocumentFormat.OpenXml.Wordprocessing.ParagraphBorders eParagraphBorders = elPr.GetFirstChild<DocumentFormat.OpenXml.Wordprocessing.ParagraphBorders>();
     // This is called even when the borders element is missing, in which case the borders become
     // null.
     pf.Borders = ReadParagraphBorders(eParagraphBorders);
     //
     bool? bOn;
-    bOn = OnOffFlagReader.OnOffTypeToBool(elPr.GetFirstChild<KeepLines>());
+    bOn = OnOffFlagReader.ReadFlag(elPr.GetFirstChild<KeepLines>());
     // On/off flags are only copied when the element is present, so a missing flag keeps the
     // default rather than being set to false.
     if (bOn.HasValue)
@@ -42,7 +43,7 @@ internal sealed partial class DocumentImporter
       pf.KeepLinesTogether = bOn.Value;
     }
     //
-    bOn = OnOffFlagReader.OnOffTypeToBool(elPr.GetFirstChild<KeepNext>());
+    bOn = OnOffFlagReader.ReadFlag(elPr.GetFirstChild<KeepNext>());
     if (bOn.HasValue)
     {
       pf.KeepWithNext = bOn.Value;
@@ -82,13 +83,13 @@ internal sealed partial class DocumentImporter
         // Hanging takes priority over first-line when both are present, and is stored as a
         // negative offset, so a hanging value of 360 twips gives a first-line offset of -360
         // twips.
-        pf.FirstLineIndentationOffset = -Length.FromString(eInd.Hanging.Value, LengthUnits.Twip);
+        pf.SpecialIndentation = Length.Zero - Length.FromString(eInd.Hanging.Value, LengthUnits.Twip);
       }
       else
       {
         if (null != eInd.FirstLine && null != eInd.FirstLine.Value && eInd.FirstLine.HasValue)
         {
-          pf.FirstLineIndentationOffset = Length.FromString(eInd.FirstLine.Value, LengthUnits.Twip);
+          pf.SpecialIndentation = Length.FromString(eInd.FirstLine.Value, LengthUnits.Twip);
         }
       }
     }
@@ -115,7 +116,7 @@ internal sealed partial class DocumentImporter
           // A line value that is not a plain number is read as a length with a unit, and an unset
           // or auto rule is then treated as at-least so it is never divided by 240.
           Length l = Length.FromString(eSpacing.Line.Value, LengthUnits.Twip);
-          lineSpacing = l.ToTwip();
+          lineSpacing = l.ToTwips();
           if(rule == LineSpacingRuleValues.Auto)
             rule = LineSpacingRuleValues.AtLeast;
         }
@@ -123,11 +124,11 @@ internal sealed partial class DocumentImporter
         // line spacing
         switch (rule)
         {
-          case LineSpacingRuleValues.Exact:
-            pf.LineSpacing = LineSpacing.Exactly(Length.FromTwip(lineSpacing));
+          case var _ when rule == LineSpacingRuleValues.Exact:
+            pf.LineSpacing = LineSpacing.Exactly(Length.FromTwips(lineSpacing));
             break;
-          case LineSpacingRuleValues.AtLeast:
-            pf.LineSpacing = LineSpacing.AtLeast(Length.FromTwip(lineSpacing));
+          case var _ when rule == LineSpacingRuleValues.AtLeast:
+            pf.LineSpacing = LineSpacing.AtLeast(Length.FromTwips(lineSpacing));
             break;
           default:
             // Numeric line values under the default rule are in 240ths of a line, so 360 gives 1.5
@@ -163,19 +164,19 @@ internal sealed partial class DocumentImporter
       ReadNumbering (eNumberingProperties, pf);
     }
     //
-    bOn = OnOffFlagReader.OnOffTypeToBool(elPr.GetFirstChild<MirrorIndents>());
+    bOn = OnOffFlagReader.ReadFlag(elPr.GetFirstChild<MirrorIndents>());
     if (bOn.HasValue)
     {
       pf.MirrorIndents = bOn.Value;
     }
     //
-    bOn = OnOffFlagReader.OnOffTypeToBool(elPr.GetFirstChild<ContextualSpacing>());
+    bOn = OnOffFlagReader.ReadFlag(elPr.GetFirstChild<ContextualSpacing>());
     if (bOn.HasValue)
     {
       pf.NoSpaceBetweenParagraphsOfSameStyle = bOn.Value;
     }
     //
-    Cyledex.OpenXml.Wordprocessing.OutlineLevel eOutlineLevel = elPr.GetFirstChild<Cyledex.OpenXml.Wordprocessing.OutlineLevel>();
+    DocumentFormat.OpenXml.Wordprocessing.OutlineLevel eOutlineLevel = elPr.GetFirstChild<DocumentFormat.OpenXml.Wordprocessing.OutlineLevel>();
     if (null != eOutlineLevel && null != eOutlineLevel.Val && eOutlineLevel.Val.HasValue)
     {
       int val = eOutlineLevel.Val.Value;
@@ -187,13 +188,13 @@ internal sealed partial class DocumentImporter
         pf.OutlineLevel = (Cyledex.Documents.ObjectModel.OutlineLevel) (val + 1);
     }
     //
-    bOn = OnOffFlagReader.OnOffTypeToBool(elPr.GetFirstChild<PageBreakBefore>());
+    bOn = OnOffFlagReader.ReadFlag(elPr.GetFirstChild<PageBreakBefore>());
     if (bOn.HasValue)
     {
       pf.PageBreakBefore = bOn.Value;
     }
     //
-    bOn = OnOffFlagReader.OnOffTypeToBool(elPr.GetFirstChild<BiDi>());
+    bOn = OnOffFlagReader.ReadFlag(elPr.GetFirstChild<BiDi>());
     if (bOn.HasValue)
     {
       pf.RightToLeft = bOn.Value;
@@ -211,10 +212,10 @@ internal sealed partial class DocumentImporter
       }
     }
     //
-    bOn = OnOffFlagReader.OnOffTypeToBool(elPr.GetFirstChild<WidowControl>());
+    bOn = OnOffFlagReader.ReadFlag(elPr.GetFirstChild<WidowControl>());
     if (bOn.HasValue)
     {
-      pf.WidowOrphanControl = bOn.Value;
+      pf.WidowControl = bOn.Value;
     }
 
     // Every read paragraph format is tracked, including those read from styles.
@@ -226,13 +227,13 @@ internal sealed partial class DocumentImporter
   {
     switch (jv)
     {
-      case JustificationValues.Left:
+      case var _ when jv == JustificationValues.Left:
         return HorizontalAlignment.Left;
-      case JustificationValues.Right:
+      case var _ when jv == JustificationValues.Right:
         return HorizontalAlignment.Right;
-      case JustificationValues.Center:
+      case var _ when jv == JustificationValues.Center:
         return HorizontalAlignment.Center;
-      case JustificationValues.Both:
+      case var _ when jv == JustificationValues.Both:
         return HorizontalAlignment.Justify;
       default:
         // Values other than left, right, center and both fall back to left alignment.
@@ -245,9 +246,9 @@ internal sealed partial class DocumentImporter
     TabStopCollection tsc = new TabStopCollection();
     for (int k = 0; k < eTabs.ChildElements.Count; ++k)
     {
-      if (eTabs.ChildElements[k] is Cyledex.OpenXml.Wordprocessing.TabStop)
+      if (eTabs.ChildElements[k] is DocumentFormat.OpenXml.Wordprocessing.TabStop)
       {
-        Cyledex.OpenXml.Wordprocessing.TabStop ts = (Cyledex.OpenXml.Wordprocessing.TabStop)eTabs.ChildElements[k];
+        DocumentFormat.OpenXml.Wordprocessing.TabStop ts = (DocumentFormat.OpenXml.Wordprocessing.TabStop)eTabs.ChildElements[k];
         // Tab stops that cannot be converted are skipped.
         Cyledex.Documents.ObjectModel.TabStop? newTs = CreateTabStop(ts);
         if (newTs != null)
@@ -261,7 +262,7 @@ internal sealed partial class DocumentImporter
     return tsc.Count > 0 ? tsc : null;
   }
 
-  private Cyledex.Documents.ObjectModel.ParagraphBorders ReadParagraphBorders(Cyledex.OpenXml.Wordprocessing.ParagraphBorders eParagProps)
+  private Cyledex.Documents.ObjectModel.ParagraphBorders ReadParagraphBorders(DocumentFormat.OpenXml.Wordprocessing.ParagraphBorders eParagProps)
   {
     Cyledex.Documents.ObjectModel.ParagraphBorders pb = null;
     if (null != eParagProps)
@@ -328,7 +329,7 @@ internal sealed partial class DocumentImporter
     {
       // The level is cast directly to the list depth, so the numeric values of the two are assumed
       // to match.
-      pf.ListDepth = (ListDepth)eNumPr.NumberingLevelReference.Val.Value;
+      pf.ListDepthValue = (ListDepth)eNumPr.NumberingLevelReference.Val.Value;
     }
 
     if (numId.HasValue)
@@ -337,11 +338,15 @@ internal sealed partial class DocumentImporter
       // numbering the format already had.
       if (numId.Value != 0)
       {
-        pf.Numbering = GetList(numId.Value);
+        pf.ListDefinition = GetList(numId.Value);
       }
       else
-        pf.Numbering = null;
+        pf.ListDefinition = null;
     }
+
+    // The list and level are turned into a list level once the whole document is read
+    // (ProcessDeferredFormatting).
+    _paraFormatsWithNumbering.Add(pf);
   }
 
   /// <summary>
@@ -358,7 +363,7 @@ internal sealed partial class DocumentImporter
       tf.Alignment = ConvertTableAlignment(eJustification.Val.Value);
     }
     //
-    TableLayout eTableLayout = container.GetFirstChild<TableLayout>();
+    DocumentFormat.OpenXml.Wordprocessing.TableLayout eTableLayout = container.GetFirstChild<DocumentFormat.OpenXml.Wordprocessing.TableLayout>();
     if (null != eTableLayout && null != eTableLayout.Type && eTableLayout.Type.HasValue)
     {
       if (eTableLayout.Type.Value == TableLayoutValues.Fixed)
@@ -373,7 +378,7 @@ internal sealed partial class DocumentImporter
       tf.Background = ReadCellShading(eShading);
     }
     //
-    Cyledex.OpenXml.Wordprocessing.TableBorders eTableBorders = container.GetFirstChild<Cyledex.OpenXml.Wordprocessing.TableBorders>();
+    DocumentFormat.OpenXml.Wordprocessing.TableBorders eTableBorders = container.GetFirstChild<DocumentFormat.OpenXml.Wordprocessing.TableBorders>();
     if (null != eTableBorders)
     {
       // Border colors are ignored when the properties come from a table property exceptions
@@ -410,7 +415,7 @@ internal sealed partial class DocumentImporter
       tf.LeftIndentation = li.Value;
     }
     //
-    Cyledex.OpenXml.Wordprocessing.TableWidth ePreferredSize = container.GetFirstChild<Cyledex.OpenXml.Wordprocessing.TableWidth>();
+    DocumentFormat.OpenXml.Wordprocessing.TableWidth ePreferredSize = container.GetFirstChild<DocumentFormat.OpenXml.Wordprocessing.TableWidth>();
     Cyledex.Documents.ObjectModel.Tables.TableWidth? tw = ReadTableWidth(ePreferredSize);
     if (null != tw)
     {
@@ -443,10 +448,10 @@ internal sealed partial class DocumentImporter
     // only. Any other pattern gives no background.
     switch (pattern)
     {
-      case ShadingPatternValues.Clear:
+      case var _ when pattern == ShadingPatternValues.Clear:
         return (Brush)ResolveColor(eShading.Fill, eShading.ThemeFill, eShading.ThemeFillShade,
           eShading.ThemeFillTint, Colors.Transparent, Colors.Transparent);
-      case ShadingPatternValues.Solid:
+      case var _ when pattern == ShadingPatternValues.Solid:
         return (Brush)ResolveColor(eShading.Color, null, null, null,
           Colors.Transparent, Colors.Transparent);
       default:
@@ -458,11 +463,11 @@ internal sealed partial class DocumentImporter
   {
     switch (jv)
     {
-      case TableRowAlignmentValues.Left:
+      case var _ when jv == TableRowAlignmentValues.Left:
         return TableHorizontalAlignment.Left;
-      case TableRowAlignmentValues.Right:
+      case var _ when jv == TableRowAlignmentValues.Right:
         return TableHorizontalAlignment.Right;
-      case TableRowAlignmentValues.Center:
+      case var _ when jv == TableRowAlignmentValues.Center:
         return TableHorizontalAlignment.Center;
       default:
         // Any alignment not mapped above is read as left.
@@ -470,7 +475,7 @@ internal sealed partial class DocumentImporter
     }
   }
 
-  private Cyledex.Documents.ObjectModel.Tables.TableBorders ReadTableBorders(Cyledex.OpenXml.Wordprocessing.TableBorders eTblPrBorders, bool ignoreColor)
+  private Cyledex.Documents.ObjectModel.Tables.TableBorders ReadTableBorders(DocumentFormat.OpenXml.Wordprocessing.TableBorders eTblPrBorders, bool ignoreColor)
   {
     Cyledex.Documents.ObjectModel.Tables.TableBorders tb = null;
     if (null != eTblPrBorders)
@@ -522,9 +527,9 @@ internal sealed partial class DocumentImporter
     }
     switch (type)
     {
-      case TableWidthUnitValues.Auto:
+      case var _ when type == TableWidthUnitValues.Auto:
         return Cyledex.Documents.ObjectModel.Tables.TableWidth.Auto();
-      case TableWidthUnitValues.Dxa:
+      case var _ when type == TableWidthUnitValues.Dxa:
         {
           if (null == eTableWidthType.Width || !eTableWidthType.Width.HasValue)
           {
@@ -537,9 +542,9 @@ internal sealed partial class DocumentImporter
           {
             throw new Exception(string.Format(ResourceStrings.GetString(1626270592), eTableWidthType.Width.Value));
           }
-          return Cyledex.Documents.ObjectModel.Tables.TableWidth.Fixed(Length.FromTwip(tableWidth));
+          return Cyledex.Documents.ObjectModel.Tables.TableWidth.Fixed(Length.FromTwips(tableWidth));
         }
-      case TableWidthUnitValues.Pct:
+      case var _ when type == TableWidthUnitValues.Pct:
         {
           if (null == eTableWidthType.Width || !eTableWidthType.Width.HasValue)
           {

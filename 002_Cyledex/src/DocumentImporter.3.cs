@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Cyledex.Documents.ObjectModel;
 using Cyledex.Documents.ObjectModel.Tables;
-using Cyledex.OpenXml;
-using Cyledex.OpenXml.Wordprocessing;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Wordprocessing;
 
 internal sealed partial class DocumentImporter
 {
@@ -31,18 +31,18 @@ internal sealed partial class DocumentImporter
             // place.
             if (marginWidth != null && marginWidth.Width.HasValue && (marginWidth.Type == null || marginWidth.Type.Value == TableWidthValues.Dxa))
             {
-                result.Left = Length.acsu(marginWidth.Width.Value);
+                result.Left = Length.FromTwips(marginWidth.Width.Value);
             }
         }
         else
         {
-            Length? startLength = OnOffFlagReader.pqn(margins.StartMargin);
+            Length? startLength = OnOffFlagReader.GetLength(margins.StartMargin);
             if (startLength.HasValue)
             {
                 result.Left = startLength.Value;
             }
         }
-        Length? value = OnOffFlagReader.pqn(margins.TopMargin);
+        Length? value = OnOffFlagReader.GetLength(margins.TopMargin);
         if (value.HasValue)
         {
             result.Top = value.Value;
@@ -52,18 +52,18 @@ internal sealed partial class DocumentImporter
             marginWidth = margins.TableCellRightMargin;
             if (marginWidth != null && marginWidth.Width.HasValue && (marginWidth.Type == null || marginWidth.Type.Value == TableWidthValues.Dxa))
             {
-                result.Right = Length.acsu(marginWidth.Width.Value);
+                result.Right = Length.FromTwips(marginWidth.Width.Value);
             }
         }
         else
         {
-            value = OnOffFlagReader.pqn(margins.EndMargin);
+            value = OnOffFlagReader.GetLength(margins.EndMargin);
             if (value.HasValue)
             {
                 result.Right = value.Value;
             }
         }
-        Length? bottomLength = OnOffFlagReader.pqn(margins.BottomMargin);
+        Length? bottomLength = OnOffFlagReader.GetLength(margins.BottomMargin);
         if (bottomLength.HasValue)
         {
             result.Bottom = bottomLength.Value;
@@ -81,7 +81,7 @@ internal sealed partial class DocumentImporter
         {
             if (indentation.Type == null || indentation.Type.Value == TableWidthUnitValues.Dxa)
             {
-                return Length.acsz(indentation.Width.InnerText, LengthUnits.Twip);
+                return Length.FromString(indentation.Width.InnerText, LengthUnits.Twip);
             }
         }
         return Length.Zero;
@@ -98,17 +98,17 @@ internal sealed partial class DocumentImporter
         if (cantSplit != null)
         {
             TableRowFormat tableRowFormat = result;
-            flag = OnOffFlagReader.pqi(cantSplit);
+            flag = OnOffFlagReader.ReadFlag(cantSplit);
             tableRowFormat.AllowBreakAcrossPages = !flag ?? false;
         }
-        Cyledex.OpenXml.Wordprocessing.TableRowHeight rowHeight = properties.GetFirstChild<Cyledex.OpenXml.Wordprocessing.TableRowHeight>();
+        DocumentFormat.OpenXml.Wordprocessing.TableRowHeight rowHeight = properties.GetFirstChild<DocumentFormat.OpenXml.Wordprocessing.TableRowHeight>();
         if (rowHeight != null)
         {
             result.Height = ConvertRowHeight(rowHeight);
         }
         // Only an explicit true sets RepeatOnEachPage. False or missing leaves the default
         // unchanged.
-        flag = OnOffFlagReader.pqi(properties.GetFirstChild<TableHeader>());
+        flag = OnOffFlagReader.ReadFlag(properties.GetFirstChild<TableHeader>());
         if (flag.GetValueOrDefault())
         {
             result.RepeatOnEachPage = true;
@@ -121,12 +121,12 @@ internal sealed partial class DocumentImporter
     /// With an Exact or AtLeast rule but no height value, the result falls back to Auto. Any other
     /// rule value also gives Auto.
     /// </summary>
-    private Cyledex.Documents.ObjectModel.Tables.TableRowHeight ConvertRowHeight(Cyledex.OpenXml.Wordprocessing.TableRowHeight rowHeight)
+    private Cyledex.Documents.ObjectModel.Tables.TableRowHeight ConvertRowHeight(DocumentFormat.OpenXml.Wordprocessing.TableRowHeight rowHeight)
     {
         Length? height = default(Length?);
         if (rowHeight.Val != null && rowHeight.Val.HasValue)
         {
-            height = Length.acsu(rowHeight.Val.Value);
+            height = Length.FromTwips(rowHeight.Val.Value);
         }
         if (rowHeight.HeightType == null || !rowHeight.HeightType.HasValue)
         {
@@ -138,13 +138,13 @@ internal sealed partial class DocumentImporter
         }
         switch (rowHeight.HeightType.Value)
         {
-            case HeightRuleValues.Exact:
+            case var _ when rowHeight.HeightType.Value == HeightRuleValues.Exact:
                 if (!height.HasValue)
                 {
                     return Cyledex.Documents.ObjectModel.Tables.TableRowHeight.Auto();
                 }
                 return Cyledex.Documents.ObjectModel.Tables.TableRowHeight.Exact(height.Value);
-            case HeightRuleValues.AtLeast:
+            case var _ when rowHeight.HeightType.Value == HeightRuleValues.AtLeast:
                 if (!height.HasValue)
                 {
                     return Cyledex.Documents.ObjectModel.Tables.TableRowHeight.Auto();
@@ -162,12 +162,12 @@ internal sealed partial class DocumentImporter
     private TableCellFormat ConvertCellFormat(OpenXmlCompositeElement properties)
     {
         TableCellFormat result = new TableCellFormat();
-        Cyledex.OpenXml.Wordprocessing.Shading shading = properties.GetFirstChild<Cyledex.OpenXml.Wordprocessing.Shading>();
+        DocumentFormat.OpenXml.Wordprocessing.Shading shading = properties.GetFirstChild<DocumentFormat.OpenXml.Wordprocessing.Shading>();
         if (shading != null)
         {
             result.Background = ReadCellShading(shading);
         }
-        Cyledex.OpenXml.Wordprocessing.TableCellBorders borders = properties.GetFirstChild<Cyledex.OpenXml.Wordprocessing.TableCellBorders>();
+        DocumentFormat.OpenXml.Wordprocessing.TableCellBorders borders = properties.GetFirstChild<DocumentFormat.OpenXml.Wordprocessing.TableCellBorders>();
         if (borders != null)
         {
             result.Borders = ConvertCellBorders(borders);
@@ -190,19 +190,19 @@ internal sealed partial class DocumentImporter
         {
             result.PreferredWidth = width.Value;
         }
-        Cyledex.OpenXml.Wordprocessing.TextDirection textDirection = properties.GetFirstChild<Cyledex.OpenXml.Wordprocessing.TextDirection>();
+        DocumentFormat.OpenXml.Wordprocessing.TextDirection textDirection = properties.GetFirstChild<DocumentFormat.OpenXml.Wordprocessing.TextDirection>();
         if (textDirection != null && textDirection.Val != null && textDirection.Val.HasValue)
         {
             result.TextDirection = ConvertTextDirection(textDirection.Val.Value);
         }
-        Cyledex.OpenXml.Wordprocessing.TableCellVerticalAlignment verticalAlignment = properties.GetFirstChild<Cyledex.OpenXml.Wordprocessing.TableCellVerticalAlignment>();
+        DocumentFormat.OpenXml.Wordprocessing.TableCellVerticalAlignment verticalAlignment = properties.GetFirstChild<DocumentFormat.OpenXml.Wordprocessing.TableCellVerticalAlignment>();
         if (verticalAlignment != null && verticalAlignment.Val != null && verticalAlignment.Val.HasValue)
         {
             result.VerticalAlignment = ConvertVerticalAlignment(verticalAlignment.Val.Value);
         }
         // noWrap is inverted, so noWrap true gives WrapText false. When the flag cannot be read,
         // wrapping is not touched.
-        bool? noWrap = OnOffFlagReader.pqi(properties.GetFirstChild<NoWrap>());
+        bool? noWrap = OnOffFlagReader.ReadFlag(properties.GetFirstChild<NoWrap>());
         if (noWrap.HasValue)
         {
             result.WrapText = !(noWrap ?? false);
@@ -214,7 +214,7 @@ internal sealed partial class DocumentImporter
     /// Returns null only for a null input. Each side that is missing keeps its default in the new
     /// borders object.
     /// </summary>
-    private Cyledex.Documents.ObjectModel.Tables.TableCellBorders ConvertCellBorders(Cyledex.OpenXml.Wordprocessing.TableCellBorders borders)
+    private Cyledex.Documents.ObjectModel.Tables.TableCellBorders ConvertCellBorders(DocumentFormat.OpenXml.Wordprocessing.TableCellBorders borders)
     {
         Cyledex.Documents.ObjectModel.Tables.TableCellBorders result = null;
         if (borders != null)
@@ -255,22 +255,22 @@ internal sealed partial class DocumentImporter
             return null;
         }
         TableCellPadding result = new TableCellPadding();
-        Length? value = OnOffFlagReader.pqn(margins.LeftMargin);
+        Length? value = OnOffFlagReader.GetLength(margins.LeftMargin);
         if (value.HasValue)
         {
             result.Left = value.Value;
         }
-        value = OnOffFlagReader.pqn(margins.TopMargin);
+        value = OnOffFlagReader.GetLength(margins.TopMargin);
         if (value.HasValue)
         {
             result.Top = value.Value;
         }
-        value = OnOffFlagReader.pqn(margins.RightMargin);
+        value = OnOffFlagReader.GetLength(margins.RightMargin);
         if (value.HasValue)
         {
             result.Right = value.Value;
         }
-        value = OnOffFlagReader.pqn(margins.BottomMargin);
+        value = OnOffFlagReader.GetLength(margins.BottomMargin);
         if (value.HasValue)
         {
             result.Bottom = value.Value;
@@ -286,14 +286,14 @@ internal sealed partial class DocumentImporter
     {
         switch (direction)
         {
-            case TextDirectionValues.BottomToTopLeftToRight:
-            case TextDirectionValues.TopToBottomRightToLeft:
+            case var _ when direction == TextDirectionValues.BottomToTopLeftToRight:
+            case var _ when direction == TextDirectionValues.TopToBottomRightToLeft:
                 return TableCellTextDirection.BottomToTop;
-            case TextDirectionValues.LeftToRight:
-            case TextDirectionValues.LeftToRightTopToBottom:
+            case var _ when direction == TextDirectionValues.LeftToRightTopToBottom2010:
+            case var _ when direction == TextDirectionValues.LefToRightTopToBottom:
                 return TableCellTextDirection.LeftToRight;
-            case TextDirectionValues.TopToBottom:
-            case TextDirectionValues.TopToBottomLeftToRight:
+            case var _ when direction == TextDirectionValues.TopToBottomRightToLeft2010:
+            case var _ when direction == TextDirectionValues.TopToBottomLeftToRightRotated:
                 return TableCellTextDirection.TopToBottom;
             default:
                 return TableCellTextDirection.LeftToRight;
@@ -307,11 +307,11 @@ internal sealed partial class DocumentImporter
     {
         switch (alignment)
         {
-            case TableVerticalAlignmentValues.Bottom:
+            case var _ when alignment == TableVerticalAlignmentValues.Bottom:
                 return Cyledex.Documents.ObjectModel.Tables.TableCellVerticalAlignment.Bottom;
-            case TableVerticalAlignmentValues.Center:
+            case var _ when alignment == TableVerticalAlignmentValues.Center:
                 return Cyledex.Documents.ObjectModel.Tables.TableCellVerticalAlignment.Center;
-            case TableVerticalAlignmentValues.Top:
+            case var _ when alignment == TableVerticalAlignmentValues.Top:
                 return Cyledex.Documents.ObjectModel.Tables.TableCellVerticalAlignment.Top;
             default:
                 return Cyledex.Documents.ObjectModel.Tables.TableCellVerticalAlignment.Top;
@@ -378,7 +378,7 @@ internal sealed partial class DocumentImporter
         {
             return list;
         }
-        Cyledex.OpenXml.Wordprocessing.Numbering numbering = MainPart.NumberingDefinitionsPart.Numbering;
+        DocumentFormat.OpenXml.Wordprocessing.Numbering numbering = MainPart.NumberingDefinitionsPart.Numbering;
         NumberingInstance numberingInstance = numbering.Elements<NumberingInstance>().FirstOrDefault(filter.MatchesNumberId);
         if (numberingInstance == null)
         {
@@ -428,7 +428,7 @@ internal sealed partial class DocumentImporter
         // If a level conversion throws, the list stays registered with its levels only partly
         // filled.
         list = new List();
-        list.afgv = abstractGuid;
+        list.ListId = abstractGuid;
         document.Lists.Add(list);
         ListsById.Add(filter.targetNumberId, list);
         // The order of levels does not matter here, because each level writes to its own slot
@@ -449,7 +449,7 @@ internal sealed partial class DocumentImporter
         List list = new List();
         document.Lists.Add(list);
         ListsById.Add(numberId, list);
-        list.actr(ListTemplateType.ArabicDecimalNumber);
+        list.ApplyTemplate(ListTemplateType.ArabicDecimalNumber);
         return list;
     }
 
@@ -462,7 +462,7 @@ internal sealed partial class DocumentImporter
         ListLevel listLevel = list.Levels[levelIndex];
         // When the legal-numbering flag is missing or unreadable, the level is set to not legal
         // rather than keeping its previous value.
-        bool? isLegal = OnOffFlagReader.pqh(level.IsLegalNumberingStyle);
+        bool? isLegal = OnOffFlagReader.ReadFlag(level.IsLegalNumberingStyle);
         if (isLegal.HasValue)
         {
             listLevel.IsLegal = isLegal.Value;
@@ -480,10 +480,10 @@ internal sealed partial class DocumentImporter
         {
             switch (level.LevelJustification.Val.Value)
             {
-                case LevelJustificationValues.Center:
+                case var _ when level.LevelJustification.Val.Value == LevelJustificationValues.Center:
                     listLevel.NumberAlignment = ListNumberAlignment.Center;
                     break;
-                case LevelJustificationValues.Right:
+                case var _ when level.LevelJustification.Val.Value == LevelJustificationValues.Right:
                     listLevel.NumberAlignment = ListNumberAlignment.Right;
                     break;
                 default:
@@ -505,32 +505,32 @@ internal sealed partial class DocumentImporter
         {
             switch (level.NumberingFormat.Val.Value)
             {
-                case NumberFormatValues.Decimal:
-                case NumberFormatValues.DecimalFullWidth:
-                case NumberFormatValues.DecimalFullWidth2:
-                case NumberFormatValues.DecimalHalfWidth:
-                case NumberFormatValues.DecimalEnclosedCircle:
-                case NumberFormatValues.DecimalEnclosedFullstop:
-                case NumberFormatValues.DecimalEnclosedParen:
-                case NumberFormatValues.DecimalEnclosedCircleChinese:
+                case var _ when level.NumberingFormat.Val.Value == NumberFormatValues.Decimal:
+                case var _ when level.NumberingFormat.Val.Value == NumberFormatValues.DecimalFullWidth:
+                case var _ when level.NumberingFormat.Val.Value == NumberFormatValues.DecimalFullWidth2:
+                case var _ when level.NumberingFormat.Val.Value == NumberFormatValues.DecimalHalfWidth:
+                case var _ when level.NumberingFormat.Val.Value == NumberFormatValues.DecimalEnclosedCircle:
+                case var _ when level.NumberingFormat.Val.Value == NumberFormatValues.DecimalEnclosedFullstop:
+                case var _ when level.NumberingFormat.Val.Value == NumberFormatValues.DecimalEnclosedParen:
+                case var _ when level.NumberingFormat.Val.Value == NumberFormatValues.DecimalEnclosedCircleChinese:
                     listLevel.NumberStyle = NumberStyle.Decimal;
                     break;
-                case NumberFormatValues.DecimalZero:
+                case var _ when level.NumberingFormat.Val.Value == NumberFormatValues.DecimalZero:
                     listLevel.NumberStyle = NumberStyle.DecimalZero;
                     break;
-                case NumberFormatValues.LowerLetter:
+                case var _ when level.NumberingFormat.Val.Value == NumberFormatValues.LowerLetter:
                     listLevel.NumberStyle = NumberStyle.LowerLetter;
                     break;
-                case NumberFormatValues.LowerRoman:
+                case var _ when level.NumberingFormat.Val.Value == NumberFormatValues.LowerRoman:
                     listLevel.NumberStyle = NumberStyle.LowerRoman;
                     break;
-                case NumberFormatValues.None:
+                case var _ when level.NumberingFormat.Val.Value == NumberFormatValues.None:
                     listLevel.NumberStyle = NumberStyle.None;
                     break;
-                case NumberFormatValues.UpperLetter:
+                case var _ when level.NumberingFormat.Val.Value == NumberFormatValues.UpperLetter:
                     listLevel.NumberStyle = NumberStyle.UpperLetter;
                     break;
-                case NumberFormatValues.UpperRoman:
+                case var _ when level.NumberingFormat.Val.Value == NumberFormatValues.UpperRoman:
                     listLevel.NumberStyle = NumberStyle.UpperRoman;
                     break;
                 default:
@@ -563,10 +563,10 @@ internal sealed partial class DocumentImporter
         {
             switch (level.LevelSuffix.Val.Value)
             {
-                case LevelSuffixValues.Tab:
+                case var _ when level.LevelSuffix.Val.Value == LevelSuffixValues.Tab:
                     listLevel.NumberTrailingCharacter = ListNumberTrailingCharacter.Tab;
                     break;
-                case LevelSuffixValues.Space:
+                case var _ when level.LevelSuffix.Val.Value == LevelSuffixValues.Space:
                     listLevel.NumberTrailingCharacter = ListNumberTrailingCharacter.Space;
                     break;
                 default:

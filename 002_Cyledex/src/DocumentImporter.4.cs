@@ -7,14 +7,14 @@ using System.Linq;
 using Cyledex.Documents.ObjectModel;
 using Cyledex.Documents.ObjectModel.Shapes;
 using Cyledex.Documents.ObjectModel.Tables;
-using Cyledex.OpenXml;
-using Drawing = Cyledex.OpenXml.Drawing;
-using Cyledex.OpenXml.Packaging;
-using Cyledex.OpenXml.Wordprocessing;
-using w10 = Cyledex.OpenXml.Office2010.Word;
+using DocumentFormat.OpenXml;
+using Drawing = DocumentFormat.OpenXml.Drawing;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Wordprocessing;
+using w10 = DocumentFormat.OpenXml.Office2010.Word;
 using Color = Cyledex.Documents.ObjectModel.Color;
 using Table = Cyledex.Documents.ObjectModel.Tables.Table;
-using Font = Cyledex.OpenXml.Wordprocessing.Font;
+using Font = DocumentFormat.OpenXml.Wordprocessing.Font;
 using PageBorders = Cyledex.Documents.ObjectModel.PageBorders;
 
 /// <summary>
@@ -32,7 +32,7 @@ internal sealed partial class DocumentImporter
 		private Stack<double> offsetStack;
 		private Stack<double> offsetXStack;
 		private Stack<double> marginStack;
-		private static Dictionary<Drawing.ShapeTypeValues, GeometryType> GeometryByShapeType;
+		private static Dictionary<string, GeometryType> GeometryByShapeType;
 
 		public ShapeConverter(DocumentImporter owner)
 		{
@@ -195,34 +195,34 @@ internal sealed partial class DocumentImporter
 		switch (themeFont)
 		{
 			// HighAnsi and Ascii both resolve to the Latin typeface of the scheme.
-			case (ThemeFontValues.MajorHighAnsi):
-			case (ThemeFontValues.MajorAscii):
+			case var _ when themeFont == ThemeFontValues.MajorHighAnsi:
+			case var _ when themeFont == ThemeFontValues.MajorAscii:
 				if (fontScheme.MajorFont.LatinFont.Typeface.HasValue == false)
 					return null;
 				return fontScheme.MajorFont.LatinFont.Typeface.Value;
 
-			case (ThemeFontValues.MajorBidi):
+			case var _ when themeFont == ThemeFontValues.MajorBidi:
 				if (fontScheme.MajorFont.ComplexScriptFont.Typeface.HasValue == false)
 					return null;
 				return fontScheme.MajorFont.ComplexScriptFont.Typeface.Value;
 
-			case (ThemeFontValues.MajorEastAsia):
+			case var _ when themeFont == ThemeFontValues.MajorEastAsia:
 				if (fontScheme.MajorFont.EastAsianFont.Typeface.HasValue == false)
 					return null;
 				return fontScheme.MajorFont.EastAsianFont.Typeface.Value;
 
-			case (ThemeFontValues.MinorHighAnsi):
-			case (ThemeFontValues.MinorAscii):
+			case var _ when themeFont == ThemeFontValues.MinorHighAnsi:
+			case var _ when themeFont == ThemeFontValues.MinorAscii:
 				if (fontScheme.MinorFont.LatinFont.Typeface.HasValue == false)
 					return null;
 				return fontScheme.MinorFont.LatinFont.Typeface.Value;
 
-			case (ThemeFontValues.MinorBidi):
+			case var _ when themeFont == ThemeFontValues.MinorBidi:
 				if (fontScheme.MinorFont.ComplexScriptFont.Typeface.HasValue == false)
 					return null;
 				return fontScheme.MinorFont.ComplexScriptFont.Typeface.Value;
 
-			case (ThemeFontValues.MinorEastAsia):
+			case var _ when themeFont == ThemeFontValues.MinorEastAsia:
 				if (fontScheme.MinorFont.EastAsianFont.Typeface.HasValue == false)
 					return null;
 				return fontScheme.MinorFont.EastAsianFont.Typeface.Value;
@@ -253,40 +253,40 @@ internal sealed partial class DocumentImporter
 		Color? color;
 		switch (colorName)
 		{
-			case (ThemeColorValues.Accent1):
+			case var _ when colorName == ThemeColorValues.Accent1:
 				color = ReadColor2(colorScheme.Accent1Color);
 				break;
-			case (ThemeColorValues.Accent2):
+			case var _ when colorName == ThemeColorValues.Accent2:
 				color = ReadColor2(colorScheme.Accent2Color);
 				break;
-			case (ThemeColorValues.Accent3):
+			case var _ when colorName == ThemeColorValues.Accent3:
 				color = ReadColor2(colorScheme.Accent3Color);
 				break;
-			case (ThemeColorValues.Accent4):
+			case var _ when colorName == ThemeColorValues.Accent4:
 				color = ReadColor2(colorScheme.Accent4Color);
 				break;
-			case (ThemeColorValues.Accent5):
+			case var _ when colorName == ThemeColorValues.Accent5:
 				color = ReadColor2(colorScheme.Accent5Color);
 				break;
-			case (ThemeColorValues.Accent6):
+			case var _ when colorName == ThemeColorValues.Accent6:
 				color = ReadColor2(colorScheme.Accent6Color);
 				break;
-			case (ThemeColorValues.Dark1):
+			case var _ when colorName == ThemeColorValues.Dark1:
 				color = ReadColor2(colorScheme.Dark1Color);
 				break;
-			case (ThemeColorValues.Dark2):
+			case var _ when colorName == ThemeColorValues.Dark2:
 				color = ReadColor2(colorScheme.Dark2Color);
 				break;
-			case (ThemeColorValues.FollowedHyperlink):
+			case var _ when colorName == ThemeColorValues.FollowedHyperlink:
 				color = ReadColor2(colorScheme.FollowedHyperlinkColor);
 				break;
-			case (ThemeColorValues.Hyperlink):
+			case var _ when colorName == ThemeColorValues.Hyperlink:
 				color = ReadColor2(colorScheme.Hyperlink);
 				break;
-			case (ThemeColorValues.Light1):
+			case var _ when colorName == ThemeColorValues.Light1:
 				color = ReadColor2(colorScheme.Light1Color);
 				break;
-			case (ThemeColorValues.Light2):
+			case var _ when colorName == ThemeColorValues.Light2:
 				color = ReadColor2(colorScheme.Light2Color);
 				break;
 			default:
@@ -363,125 +363,125 @@ internal sealed partial class DocumentImporter
 	{
 		switch (sysColor)
 		{
-			case (Drawing.SystemColorValues.ActiveBorder):
+			case var _ when sysColor == Drawing.SystemColorValues.ActiveBorder:
 				{
 					return Color.Create(SystemColors.ActiveBorderColor);
 				}
-			case (Drawing.SystemColorValues.ActiveCaption):
+			case var _ when sysColor == Drawing.SystemColorValues.ActiveCaption:
 				{
 					return Color.Create(SystemColors.ActiveCaptionColor);
 				}
-			case (Drawing.SystemColorValues.ApplicationWorkspace):
+			case var _ when sysColor == Drawing.SystemColorValues.ApplicationWorkspace:
 				{
 					return Color.Create(SystemColors.AppWorkspaceColor);
 				}
-			case (Drawing.SystemColorValues.Background):
+			case var _ when sysColor == Drawing.SystemColorValues.Background:
 				{
 					// Background has no direct WPF counterpart and uses the control colour, the
 					// same as ButtonFace.
 					return Color.Create(SystemColors.ControlColor);
 				}
-			case (Drawing.SystemColorValues.ButtonFace):
+			case var _ when sysColor == Drawing.SystemColorValues.ButtonFace:
 				{
 					return Color.Create(SystemColors.ControlColor);
 				}
-			case (Drawing.SystemColorValues.ButtonHighlight):
+			case var _ when sysColor == Drawing.SystemColorValues.ButtonHighlight:
 				{
 					return Color.Create(SystemColors.ControlLightColor);
 				}
-			case (Drawing.SystemColorValues.ButtonShadow):
+			case var _ when sysColor == Drawing.SystemColorValues.ButtonShadow:
 				{
 					return Color.Create(SystemColors.ControlDarkDarkColor);
 				}
-			case (Drawing.SystemColorValues.ButtonText):
+			case var _ when sysColor == Drawing.SystemColorValues.ButtonText:
 				{
 					return Color.Create(SystemColors.ControlTextColor);
 				}
-			case (Drawing.SystemColorValues.CaptionText):
+			case var _ when sysColor == Drawing.SystemColorValues.CaptionText:
 				{
 					return Color.Create(SystemColors.ActiveCaptionTextColor);
 				}
-			case (Drawing.SystemColorValues.GradientActiveCaption):
+			case var _ when sysColor == Drawing.SystemColorValues.GradientActiveCaption:
 				{
 					return Color.Create(SystemColors.GradientActiveCaptionColor);
 				}
-			case (Drawing.SystemColorValues.GradientInactiveCaption):
+			case var _ when sysColor == Drawing.SystemColorValues.GradientInactiveCaption:
 				{
 					return Color.Create(SystemColors.GradientInactiveCaptionColor);
 				}
-			case (Drawing.SystemColorValues.GrayText):
+			case var _ when sysColor == Drawing.SystemColorValues.GrayText:
 				{
 					return Color.Create(SystemColors.GrayTextColor);
 				}
-			case (Drawing.SystemColorValues.Highlight):
+			case var _ when sysColor == Drawing.SystemColorValues.Highlight:
 				{
 					return Color.Create(SystemColors.HighlightColor);
 				}
-			case (Drawing.SystemColorValues.HighlightText):
+			case var _ when sysColor == Drawing.SystemColorValues.HighlightText:
 				{
 					return Color.Create(SystemColors.HighlightTextColor);
 				}
-			case (Drawing.SystemColorValues.HotLight):
+			case var _ when sysColor == Drawing.SystemColorValues.HotLight:
 				{
 					return Color.Create(SystemColors.HotTrackColor);
 				}
-			case (Drawing.SystemColorValues.InactiveBorder):
+			case var _ when sysColor == Drawing.SystemColorValues.InactiveBorder:
 				{
 					return Color.Create(SystemColors.InactiveBorderColor);
 				}
-			case (Drawing.SystemColorValues.InactiveCaption):
+			case var _ when sysColor == Drawing.SystemColorValues.InactiveCaption:
 				{
 					return Color.Create(SystemColors.InactiveCaptionColor);
 				}
-			case (Drawing.SystemColorValues.InactiveCaptionText):
+			case var _ when sysColor == Drawing.SystemColorValues.InactiveCaptionText:
 				{
 					return Color.Create(SystemColors.InactiveCaptionTextColor);
 				}
-			case (Drawing.SystemColorValues.InfoBack):
+			case var _ when sysColor == Drawing.SystemColorValues.InfoBack:
 				{
 					return Color.Create(SystemColors.InfoColor);
 				}
-			case (Drawing.SystemColorValues.InfoText):
+			case var _ when sysColor == Drawing.SystemColorValues.InfoText:
 				{
 					return Color.Create(SystemColors.InfoTextColor);
 				}
-			case (Drawing.SystemColorValues.Menu):
+			case var _ when sysColor == Drawing.SystemColorValues.Menu:
 				{
 					return Color.Create(SystemColors.MenuColor);
 				}
-			case (Drawing.SystemColorValues.MenuBar):
+			case var _ when sysColor == Drawing.SystemColorValues.MenuBar:
 				{
 					return Color.Create(SystemColors.MenuBarColor);
 				}
-			case (Drawing.SystemColorValues.MenuHighlight):
+			case var _ when sysColor == Drawing.SystemColorValues.MenuHighlight:
 				{
 					return Color.Create(SystemColors.MenuHighlightColor);
 				}
-			case (Drawing.SystemColorValues.MenuText):
+			case var _ when sysColor == Drawing.SystemColorValues.MenuText:
 				{
 					return Color.Create(SystemColors.MenuTextColor);
 				}
-			case (Drawing.SystemColorValues.ScrollBar):
+			case var _ when sysColor == Drawing.SystemColorValues.ScrollBar:
 				{
 					return Color.Create(SystemColors.ScrollBarColor);
 				}
-			case (Drawing.SystemColorValues.ThreeDDarkShadow):
+			case var _ when sysColor == Drawing.SystemColorValues.ThreeDDarkShadow:
 				{
 					return Color.Create(SystemColors.ControlDarkColor);
 				}
-			case (Drawing.SystemColorValues.ThreeDLight):
+			case var _ when sysColor == Drawing.SystemColorValues.ThreeDLight:
 				{
 					return Color.Create(SystemColors.ControlLightColor);
 				}
-			case (Drawing.SystemColorValues.Window):
+			case var _ when sysColor == Drawing.SystemColorValues.Window:
 				{
 					return Color.Create(SystemColors.WindowColor);
 				}
-			case (Drawing.SystemColorValues.WindowFrame):
+			case var _ when sysColor == Drawing.SystemColorValues.WindowFrame:
 				{
 					return Color.Create(SystemColors.WindowFrameColor);
 				}
-			case (Drawing.SystemColorValues.WindowText):
+			case var _ when sysColor == Drawing.SystemColorValues.WindowText:
 				{
 					return Color.Create(SystemColors.WindowTextColor);
 				}
@@ -496,22 +496,22 @@ internal sealed partial class DocumentImporter
 		float h, l, s;
 		// GetHSL takes its out parameters in the order h, s, l, which is not the order they are
 		// declared in.
-		color.GetHSL(out h, out s, out l);
+		color.ToHsl(out h, out s, out l);
 		// No clamping happens here. amount is at most 1 because it comes from a byte / 255, so
 		// lightness can only fall.
 		l *= amount;
-		color = HslColor.FromHSL(color.GetAlpha(), h, s, l);
+		color = HslColor.FromHsl(color.GetAlpha(), h, s, l);
 		return color;
 	}
 
 	private HslColor ApplyLuminanceOffset(HslColor color, float amount)
 	{
 		float h, l, s;
-		color.GetHSL(out h, out s, out l);
+		color.ToHsl(out h, out s, out l);
 		// Blends lightness towards 1. With amount 1 the value is unchanged; with amount 0 the
 		// result is full lightness.
 		l = (l * amount) + (1 - amount);
-		color = HslColor.FromHSL(color.GetAlpha(), h, s, l);
+		color = HslColor.FromHsl(color.GetAlpha(), h, s, l);
 		return color;
 	}
 
@@ -523,7 +523,7 @@ internal sealed partial class DocumentImporter
 	/// Returns null when the source has no page borders. When Display or OffsetFrom is absent or
 	/// has an unlisted value, the object model default is kept.
 	/// </summary>
-	private PageBorders ConvertPageBorders(Cyledex.OpenXml.Wordprocessing.PageBorders pageBorders)
+	private PageBorders ConvertPageBorders(DocumentFormat.OpenXml.Wordprocessing.PageBorders pageBorders)
 	{
 		PageBorders resPageBorders = null;
 		if (pageBorders == null)
@@ -535,10 +535,10 @@ internal sealed partial class DocumentImporter
 		{
 			switch (pageBorders.Display?.Value)
 			{
-				case (PageBorderDisplayValues.FirstPage):
+				case var _ when pageBorders.Display?.Value == PageBorderDisplayValues.FirstPage:
 					resPageBorders.ApplyTo = PageBordersApplyTo.FirstPageOnly;
 					break;
-				case (PageBorderDisplayValues.NotFirstPage):
+				case var _ when pageBorders.Display?.Value == PageBorderDisplayValues.NotFirstPage:
 					resPageBorders.ApplyTo = PageBordersApplyTo.AllPagesExteptFirstPage;
 					break;
 			}
@@ -548,10 +548,10 @@ internal sealed partial class DocumentImporter
 		{
 			switch (pageBorders.OffsetFrom?.Value)
 			{
-				case (PageBorderOffsetValues.Page):
+				case var _ when pageBorders.OffsetFrom?.Value == PageBorderOffsetValues.Page:
 					resPageBorders.RelativePositioning = PageBordersRelativePositioning.Page;
 					break;
-				case (PageBorderOffsetValues.Text):
+				case var _ when pageBorders.OffsetFrom?.Value == PageBorderOffsetValues.Text:
 					resPageBorders.RelativePositioning = PageBordersRelativePositioning.Text;
 					break;
 			}
@@ -616,13 +616,14 @@ internal sealed partial class DocumentImporter
 	/// </summary>
 	private void ResolveListLevel(ParagraphFormat abstractParaFormat)
 	{
-		if (abstractParaFormat.IsSet(ParagraphFormat.ListInfoProperty) ||
-			abstractParaFormat.IsSet(ParagraphFormat.ListLevelNumberProperty))
+		if (abstractParaFormat.HasValue(ParagraphFormat.ListProperty) ||
+			abstractParaFormat.HasValue(ParagraphFormat.ListDepthProperty))
 		{
-			var list = abstractParaFormat.ListInfo;
-			if (list != null && ListLevel.IsValidListLevelNumber(abstractParaFormat.ListLevelNumber))
+			var list = abstractParaFormat.ListDefinition;
+			int levelNumber = (int)abstractParaFormat.ListDepthValue;
+			if (list != null && levelNumber >= 0 && levelNumber <= 8)
 			{
-				var level = list.Levels[abstractParaFormat.ListLevelNumber];
+				var level = list.Levels[levelNumber];
 				abstractParaFormat.ListLevel = level;
 			}
 			else
@@ -631,14 +632,14 @@ internal sealed partial class DocumentImporter
 			}
 			// Both intermediate properties are cleared once resolved, so only ListLevel stays set
 			// on the format.
-			abstractParaFormat.ResetValue(ParagraphFormat.ListInfoProperty);
-			abstractParaFormat.ResetValue(ParagraphFormat.ListLevelNumberProperty);
+			abstractParaFormat.ResetValue(ParagraphFormat.ListProperty);
+			abstractParaFormat.ResetValue(ParagraphFormat.ListDepthProperty);
 		}
 	}
 
 	private void FinalizeTable(Table table)
 	{
-		table.NormalizeTable();
+		table.Normalize();
 	}
 
 	private void ProcessStoryTables()
@@ -649,7 +650,7 @@ internal sealed partial class DocumentImporter
 		{
 			foreach (Story story in document.CollectStories())
 			{
-				foreach (var t in story.GetContentCache().GetTables())
+				foreach (var t in story.Range.Tables)
 				{
 					PostprocessTableCellsNumberedFields(t);
 				}

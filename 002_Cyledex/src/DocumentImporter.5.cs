@@ -3,10 +3,10 @@ using System.IO;
 using System.Linq;
 using System.Collections.Generic;
 
-using Cyledex.OpenXml;
-using Cyledex.OpenXml.Packaging;
-using Cyledex.OpenXml.Drawing;
-using Cyledex.OpenXml.Office2010.Word.DrawingShape;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Drawing;
+using DocumentFormat.OpenXml.Office2010.Word.DrawingShape;
 
 using Cyledex.Documents.ObjectModel;
 using Cyledex.Documents.ObjectModel.Shapes;
@@ -14,10 +14,10 @@ using Cyledex.Documents.ObjectModel.Shapes.Expressions;
 
 using Picture = Cyledex.Documents.ObjectModel.Shapes.Picture;
 using Shape = Cyledex.Documents.ObjectModel.Shapes.Shape;
-using Outline = Cyledex.OpenXml.Drawing.Outline;
-using BlipFill = Cyledex.OpenXml.Drawing.Pictures.BlipFill;
-using ShapeProperties = Cyledex.OpenXml.Office2010.Word.DrawingShape.ShapeProperties;
-using ShapeStyle = Cyledex.OpenXml.Office2010.Word.DrawingShape.ShapeStyle;
+using Outline = DocumentFormat.OpenXml.Drawing.Outline;
+using BlipFill = DocumentFormat.OpenXml.Drawing.Pictures.BlipFill;
+using ShapeProperties = DocumentFormat.OpenXml.Office2010.Word.DrawingShape.ShapeProperties;
+using ShapeStyle = DocumentFormat.OpenXml.Office2010.Word.DrawingShape.ShapeStyle;
 
 internal sealed partial class DocumentImporter
 {
@@ -56,22 +56,22 @@ internal sealed partial class DocumentImporter
                 {
                     if (transform.Offset.X != null && transform.Offset.X.HasValue)
                     {
-                        shapeBase.OffsetX = Length.FromEmu(transform.Offset.X.Value);
+                        shapeBase.OffsetX = Length.FromEmus(transform.Offset.X.Value);
                     }
                     if (transform.Offset.Y != null && transform.Offset.Y.HasValue)
                     {
-                        shapeBase.OffsetY = Length.FromEmu(transform.Offset.Y.Value);
+                        shapeBase.OffsetY = Length.FromEmus(transform.Offset.Y.Value);
                     }
                 }
                 if (transform.Extents != null)
                 {
                     if (transform.Extents.Cx != null && transform.Extents.Cx.HasValue)
                     {
-                        shapeBase.Width = Length.FromEmu(transform.Extents.Cx.Value);
+                        shapeBase.Width = Length.FromEmus(transform.Extents.Cx.Value);
                     }
                     if (transform.Extents.Cy != null && transform.Extents.Cy.HasValue)
                     {
-                        shapeBase.Height = Length.FromEmu(transform.Extents.Cy.Value);
+                        shapeBase.Height = Length.FromEmus(transform.Extents.Cy.Value);
                     }
                 }
                 if (transform.Rotation != null && transform.Rotation.HasValue)
@@ -96,7 +96,7 @@ internal sealed partial class DocumentImporter
 
             // Only the first fill-type child is used. The dynamic-color result of ReadBrush is not
             // used here.
-            OpenXmlElement fill = commonTransformable.FirstOrDefault(e => e is NoFill || e is SolidFill || e is GradientFill || e is Cyledex.OpenXml.Drawing.BlipFill || e is PatternFill || e is GroupFill);
+            OpenXmlElement fill = commonTransformable.FirstOrDefault(e => e is NoFill || e is SolidFill || e is GradientFill || e is DocumentFormat.OpenXml.Drawing.BlipFill || e is PatternFill || e is GroupFill);
             if (fill != null)
             {
                 bool dynamicColor;
@@ -108,7 +108,7 @@ internal sealed partial class DocumentImporter
             {
                 // A new outline is created only when none exists yet. This way, an outline already
                 // supplied by a theme style is refined rather than replaced.
-                if (!shapeBase.IsDefined(ShapeBase.OutlineKey) && shapeBase.Outline == null)
+                if (!shapeBase.HasValue(ShapeBase.OutlineProperty) && shapeBase.Outline == null)
                 {
                     shapeBase.Outline = new ShapeOutline();
                 }
@@ -133,9 +133,9 @@ internal sealed partial class DocumentImporter
             {
                 blipFill = (BlipFill)source;
             }
-            else if (source is Cyledex.OpenXml.Drawing.Pictures.Picture)
+            else if (source is DocumentFormat.OpenXml.Drawing.Pictures.Picture)
             {
-                blipFill = ((Cyledex.OpenXml.Drawing.Pictures.Picture)source).BlipFill;
+                blipFill = ((DocumentFormat.OpenXml.Drawing.Pictures.Picture)source).BlipFill;
             }
             else
             {
@@ -143,7 +143,7 @@ internal sealed partial class DocumentImporter
             }
             Blip blip = blipFill.Blip;
             Picture picture = new Picture();
-            Cyledex.OpenXml.Drawing.Pictures.ShapeProperties shapeProperties = source.GetFirstChild<Cyledex.OpenXml.Drawing.Pictures.ShapeProperties>();
+            DocumentFormat.OpenXml.Drawing.Pictures.ShapeProperties shapeProperties = source.GetFirstChild<DocumentFormat.OpenXml.Drawing.Pictures.ShapeProperties>();
             if (shapeProperties != null)
             {
                 ApplyTransform(picture, shapeProperties);
@@ -257,19 +257,19 @@ internal sealed partial class DocumentImporter
 
                 if (textBody.LeftInset != null && textBody.LeftInset.HasValue)
                 {
-                    w = Length.FromEmu(textBody.LeftInset.Value);
+                    w = Length.FromEmus(textBody.LeftInset.Value);
                 }
                 if (textBody.TopInset != null && textBody.TopInset.HasValue)
                 {
-                    top = Length.FromEmu(textBody.TopInset.Value);
+                    top = Length.FromEmus(textBody.TopInset.Value);
                 }
                 if (textBody.RightInset != null && textBody.RightInset.HasValue)
                 {
-                    h = Length.FromEmu(textBody.RightInset.Value);
+                    h = Length.FromEmus(textBody.RightInset.Value);
                 }
                 if (textBody.BottomInset != null && textBody.BottomInset.HasValue)
                 {
-                    bottom = Length.FromEmu(textBody.BottomInset.Value);
+                    bottom = Length.FromEmus(textBody.BottomInset.Value);
                 }
 
                 shape.Content.Padding = new Padding(w, top, h, bottom);
@@ -280,11 +280,11 @@ internal sealed partial class DocumentImporter
                 {
                     switch (textBody.Anchor.Value)
                     {
-                        case TextAnchoringTypeValues.Center:
+                        case var _ when textBody.Anchor.Value == TextAnchoringTypeValues.Center:
                             shape.Content.VerticalAlignment = TextBoxContentVerticalAlignment.Center;
                             break;
 
-                        case TextAnchoringTypeValues.Bottom:
+                        case var _ when textBody.Anchor.Value == TextAnchoringTypeValues.Bottom:
                             shape.Content.VerticalAlignment = TextBoxContentVerticalAlignment.Bottom;
                             break;
                     }
@@ -346,8 +346,8 @@ internal sealed partial class DocumentImporter
                         if (sg.Formula != null && sg.Formula.HasValue)
                         {
                             string form = sg.Formula.Value;
-                            var formula = shape.ParseFormula(name, form);
-                            shape.Formulas.AddInternal(formula);
+                            var formula = shape.CreateFormula(name, form);
+                            shape.Formulas.AddOrReplace(formula);
                         }
                     }
                 }
@@ -361,7 +361,7 @@ internal sealed partial class DocumentImporter
             LineReference l = style.LineReference;
             if (l != null && l.Index != null && l.Index.HasValue && l.Index.Value > 0)
             {
-                if (!shape.IsDefined(ShapeBase.OutlineKey) && shape.Outline == null)
+                if (!shape.HasValue(ShapeBase.OutlineProperty) && shape.Outline == null)
                 {
                     shape.Outline = new ShapeOutline();
                 }
@@ -391,7 +391,7 @@ internal sealed partial class DocumentImporter
         {
             ShapeGroup result = new ShapeGroup();
 
-            Cyledex.OpenXml.Office2010.Word.DrawingGroup.GroupShapeProperties props = source.GetFirstChild<Cyledex.OpenXml.Office2010.Word.DrawingGroup.GroupShapeProperties>();
+            DocumentFormat.OpenXml.Office2010.Word.DrawingGroup.GroupShapeProperties props = source.GetFirstChild<DocumentFormat.OpenXml.Office2010.Word.DrawingGroup.GroupShapeProperties>();
             // These defaults mean no translation and no scaling. They apply when the group has no
             // group-shape properties.
             double translateX = 0;
@@ -423,9 +423,9 @@ internal sealed partial class DocumentImporter
             {
                 // Only these three element kinds become members. Other children, such as the group
                 // properties, are skipped, and a null conversion result is not added.
-                if (child is Cyledex.OpenXml.Drawing.Pictures.Picture ||
+                if (child is DocumentFormat.OpenXml.Drawing.Pictures.Picture ||
                    child is WordprocessingShape ||
-                   child is Cyledex.OpenXml.Office2010.Word.DrawingGroup.GroupShape)
+                   child is DocumentFormat.OpenXml.Office2010.Word.DrawingGroup.GroupShape)
                 {
                     ShapeBase c = ConvertShapeElement(child, sourcePart);
                     if (c != null)

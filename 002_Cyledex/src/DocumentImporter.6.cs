@@ -5,34 +5,24 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Xml.Linq;
 
-using Cyledex.OpenXml;
-using Cyledex.OpenXml.Drawing;
-using Cyledex.OpenXml.Drawing.Wordprocessing;
-using Cyledex.OpenXml.Drawing.Diagrams;
-using Cyledex.OpenXml.Packaging;
-using Cyledex.OpenXml.Validation;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Drawing;
+using DocumentFormat.OpenXml.Drawing.Wordprocessing;
+using DocumentFormat.OpenXml.Drawing.Diagrams;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Validation;
 
-using dm = Cyledex.OpenXml.Drawing.Wordprocessing;
+using dm = DocumentFormat.OpenXml.Drawing.Wordprocessing;
 
 using Cyledex.Documents.ObjectModel;
-using Cyledex.Documents.ObjectModel.Fonts;
+
 using Cyledex.Documents.ObjectModel.Shapes;
 
 using SD = System.Drawing;
 using SDI = System.Drawing.Imaging;
-using DW = Cyledex.OpenXml.Drawing.Wordprocessing;
-using Anchor = Cyledex.OpenXml.Drawing.Wordprocessing.Anchor;
-using Cyledex.OpenXml.Drawing.Charts;
-using Cyledex.Documents.ObjectModel.Spreadsheet;
-using Cyledex.Documents.ObjectModel.Shapes.Charts.Data;
-using Cyledex.Documents.ObjectModel.Shapes.Charts;
-using Cyledex.Documents.ObjectModel.Shapes.Charts.Styling;
-using Cyledex.Documents.ObjectModel.Drawings;
-using Cyledex.Documents.ObjectModel.Shapes.Charts.Axes;
-using Cyledex.Documents.ObjectModel.Drawings.Fills;
-using Cyledex.Documents.ObjectModel.Formatting;
-using Cyledex.Documents.ObjectModel.Drawings3D;
-using Cyledex.Documents.ObjectModel.Shapes.Math;
+using DW = DocumentFormat.OpenXml.Drawing.Wordprocessing;
+using Anchor = DocumentFormat.OpenXml.Drawing.Wordprocessing.Anchor;
+using DocumentFormat.OpenXml.Drawing.Charts;
 
 internal sealed partial class DocumentImporter
 {
@@ -141,28 +131,28 @@ internal sealed partial class DocumentImporter
             // case here and a member in HorizontalPositionPositioningBase.
             switch (hp.RelativeFrom.Value)
             {
-                case Cyledex.OpenXml.Drawing.Wordprocessing.HorizontalRelativePositionValues.Character:
+                case var _ when hp.RelativeFrom.Value == DocumentFormat.OpenXml.Drawing.Wordprocessing.HorizontalRelativePositionValues.Character:
                     hpbase = HorizontalPositionPositioningBase.Character;
                     break;
-                case Cyledex.OpenXml.Drawing.Wordprocessing.HorizontalRelativePositionValues.Column:
+                case var _ when hp.RelativeFrom.Value == DocumentFormat.OpenXml.Drawing.Wordprocessing.HorizontalRelativePositionValues.Column:
                     hpbase = HorizontalPositionPositioningBase.Column;
                     break;
-                case Cyledex.OpenXml.Drawing.Wordprocessing.HorizontalRelativePositionValues.InsideMargin:
+                case var _ when hp.RelativeFrom.Value == DocumentFormat.OpenXml.Drawing.Wordprocessing.HorizontalRelativePositionValues.InsideMargin:
                     hpbase = HorizontalPositionPositioningBase.InsideMargin;
                     break;
-                case Cyledex.OpenXml.Drawing.Wordprocessing.HorizontalRelativePositionValues.LeftMargin:
+                case var _ when hp.RelativeFrom.Value == DocumentFormat.OpenXml.Drawing.Wordprocessing.HorizontalRelativePositionValues.LeftMargin:
                     hpbase = HorizontalPositionPositioningBase.LeftMargin;
                     break;
-                case Cyledex.OpenXml.Drawing.Wordprocessing.HorizontalRelativePositionValues.Margin:
+                case var _ when hp.RelativeFrom.Value == DocumentFormat.OpenXml.Drawing.Wordprocessing.HorizontalRelativePositionValues.Margin:
                     hpbase = HorizontalPositionPositioningBase.Margin;
                     break;
-                case Cyledex.OpenXml.Drawing.Wordprocessing.HorizontalRelativePositionValues.OutsideMargin:
+                case var _ when hp.RelativeFrom.Value == DocumentFormat.OpenXml.Drawing.Wordprocessing.HorizontalRelativePositionValues.OutsideMargin:
                     hpbase = HorizontalPositionPositioningBase.OutsideMargin;
                     break;
-                case Cyledex.OpenXml.Drawing.Wordprocessing.HorizontalRelativePositionValues.Page:
+                case var _ when hp.RelativeFrom.Value == DocumentFormat.OpenXml.Drawing.Wordprocessing.HorizontalRelativePositionValues.Page:
                     hpbase = HorizontalPositionPositioningBase.Page;
                     break;
-                case Cyledex.OpenXml.Drawing.Wordprocessing.HorizontalRelativePositionValues.RightMargin:
+                case var _ when hp.RelativeFrom.Value == DocumentFormat.OpenXml.Drawing.Wordprocessing.HorizontalRelativePositionValues.RightMargin:
                     hpbase = HorizontalPositionPositioningBase.RightMargin;
                     break;
                 default:
@@ -213,7 +203,7 @@ internal sealed partial class DocumentImporter
                 // passed as the percentage offset.
                 double val = (double)i / 1000;
 
-                ds.HorizontalPosition = Cyledex.Documents.ObjectModel.Shapes.HorizontalPosition.PercentageOffset(val, hpbase);
+                ds.HorizontalPosition = Cyledex.Documents.ObjectModel.Shapes.HorizontalPosition.PercentageOffset((int)Math.Round(val), hpbase);
             }
             else
                 throw new Exception("'HorizontalPosition' element is invalid.");
@@ -237,28 +227,28 @@ internal sealed partial class DocumentImporter
             // Unlisted vertical reference frames throw, in the same way as the horizontal switch.
             switch (vp.RelativeFrom.Value)
             {
-                case Cyledex.OpenXml.Drawing.Wordprocessing.VerticalRelativePositionValues.BottomMargin:
+                case var _ when vp.RelativeFrom.Value == DocumentFormat.OpenXml.Drawing.Wordprocessing.VerticalRelativePositionValues.BottomMargin:
                     vpbase = VerticalPositionPositioningBase.BottomMargin;
                     break;
-                case Cyledex.OpenXml.Drawing.Wordprocessing.VerticalRelativePositionValues.InsideMargin:
+                case var _ when vp.RelativeFrom.Value == DocumentFormat.OpenXml.Drawing.Wordprocessing.VerticalRelativePositionValues.InsideMargin:
                     vpbase = VerticalPositionPositioningBase.InsideMargin;
                     break;
-                case Cyledex.OpenXml.Drawing.Wordprocessing.VerticalRelativePositionValues.Line:
+                case var _ when vp.RelativeFrom.Value == DocumentFormat.OpenXml.Drawing.Wordprocessing.VerticalRelativePositionValues.Line:
                     vpbase = VerticalPositionPositioningBase.Line;
                     break;
-                case Cyledex.OpenXml.Drawing.Wordprocessing.VerticalRelativePositionValues.Margin:
+                case var _ when vp.RelativeFrom.Value == DocumentFormat.OpenXml.Drawing.Wordprocessing.VerticalRelativePositionValues.Margin:
                     vpbase = VerticalPositionPositioningBase.Margin;
                     break;
-                case Cyledex.OpenXml.Drawing.Wordprocessing.VerticalRelativePositionValues.OutsideMargin:
+                case var _ when vp.RelativeFrom.Value == DocumentFormat.OpenXml.Drawing.Wordprocessing.VerticalRelativePositionValues.OutsideMargin:
                     vpbase = VerticalPositionPositioningBase.OutsideMargin;
                     break;
-                case Cyledex.OpenXml.Drawing.Wordprocessing.VerticalRelativePositionValues.Page:
+                case var _ when vp.RelativeFrom.Value == DocumentFormat.OpenXml.Drawing.Wordprocessing.VerticalRelativePositionValues.Page:
                     vpbase = VerticalPositionPositioningBase.Page;
                     break;
-                case Cyledex.OpenXml.Drawing.Wordprocessing.VerticalRelativePositionValues.Paragraph:
+                case var _ when vp.RelativeFrom.Value == DocumentFormat.OpenXml.Drawing.Wordprocessing.VerticalRelativePositionValues.Paragraph:
                     vpbase = VerticalPositionPositioningBase.Paragraph;
                     break;
-                case Cyledex.OpenXml.Drawing.Wordprocessing.VerticalRelativePositionValues.TopMargin:
+                case var _ when vp.RelativeFrom.Value == DocumentFormat.OpenXml.Drawing.Wordprocessing.VerticalRelativePositionValues.TopMargin:
                     vpbase = VerticalPositionPositioningBase.TopMargin;
                     break;
                 default:
@@ -303,7 +293,7 @@ internal sealed partial class DocumentImporter
                 // Same thousandths scale as the horizontal case: 25000 gives 25.0.
                 double val = (double)i / 1000;
 
-                ds.VerticalPosition = Cyledex.Documents.ObjectModel.Shapes.VerticalPosition.PercentageOffset(val, vpbase);
+                ds.VerticalPosition = Cyledex.Documents.ObjectModel.Shapes.VerticalPosition.PercentageOffset((int)Math.Round(val), vpbase);
             }
             else
                 throw new Exception("'VerticalPosition' element is invalid.");
@@ -442,13 +432,13 @@ internal sealed partial class DocumentImporter
             // map to Both.
             switch (wrapText)
             {
-                case DW.WrapTextValues.Largest:
+                case var _ when wrapText == DW.WrapTextValues.Largest:
                     ds.TextWrappingSides = Cyledex.Documents.ObjectModel.Shapes.TextWrappingSides.Largest;
                     break;
-                case DW.WrapTextValues.Left:
+                case var _ when wrapText == DW.WrapTextValues.Left:
                     ds.TextWrappingSides = Cyledex.Documents.ObjectModel.Shapes.TextWrappingSides.Left;
                     break;
-                case DW.WrapTextValues.Right:
+                case var _ when wrapText == DW.WrapTextValues.Right:
                     ds.TextWrappingSides = Cyledex.Documents.ObjectModel.Shapes.TextWrappingSides.Right;
                     break;
                 default:

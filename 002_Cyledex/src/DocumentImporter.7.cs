@@ -1,5 +1,6 @@
  using System;
  using System.Collections.Generic;
+using Cyledex.Documents.ObjectModel.Shapes;
  using System.Linq;
 
 internal sealed partial class DocumentImporter
@@ -11,16 +12,16 @@ internal sealed partial class DocumentImporter
         /// always wins. When it is absent, a default is written only if the property was never set,
         /// so values inherited from a style or theme survive a later, sparser outline.
         /// </summary>
-        public void ApplyOutline(Cyledex.OpenXml.Drawing.Outline outline, Cyledex.OpenXml.OpenXmlElement docPart, Cyledex.Documents.ObjectModel.Shapes.ShapeOutline shapeOutline)
+        public void ApplyOutline(DocumentFormat.OpenXml.Drawing.Outline outline, DocumentFormat.OpenXml.OpenXmlElement docPart, Cyledex.Documents.ObjectModel.Shapes.ShapeOutline shapeOutline)
         {
             // Width is in EMUs. When absent and unset, 0.75 pt is used.
             if (outline.Width != null && outline.Width.HasValue)
-                shapeOutline.Width = Cyledex.Documents.ObjectModel.Length.FromEMU(outline.Width.Value);
-            else if (!shapeOutline.IsPropertySet(Cyledex.Documents.ObjectModel.Shapes.ShapeOutline.WidthKey))
+                shapeOutline.Width = Cyledex.Documents.ObjectModel.Length.FromEmus(outline.Width.Value);
+            else if (!shapeOutline.HasValue(Cyledex.Documents.ObjectModel.Shapes.ShapeOutline.WidthKey))
                 shapeOutline.Width = Cyledex.Documents.ObjectModel.Length.FromPoints(.75);
 
             // The first fill-type child is taken and any later ones are ignored.
-            var fill = outline.FirstOrDefault(f => { return f is Cyledex.OpenXml.Drawing.SolidFill || f is Cyledex.OpenXml.Drawing.GradientFill || f is Cyledex.OpenXml.Drawing.PatternFill || f is Cyledex.OpenXml.Drawing.BlipFill || f is Cyledex.OpenXml.Drawing.NoFill; });
+            var fill = outline.FirstOrDefault(f => { return f is DocumentFormat.OpenXml.Drawing.SolidFill || f is DocumentFormat.OpenXml.Drawing.GradientFill || f is DocumentFormat.OpenXml.Drawing.PatternFill || f is DocumentFormat.OpenXml.Drawing.BlipFill || f is DocumentFormat.OpenXml.Drawing.NoFill; });
             if (fill != null)
             {
                 // Only SolidFill, GradientFill and NoFill produce a result here. PatternFill and
@@ -31,25 +32,25 @@ internal sealed partial class DocumentImporter
                 if (b != null || noFill)
                     shapeOutline.Brush = b;
             }
-            else if (!shapeOutline.IsPropertySet(Cyledex.Documents.ObjectModel.Shapes.ShapeOutline.BrushKey))
+            else if (!shapeOutline.HasValue(Cyledex.Documents.ObjectModel.Shapes.ShapeOutline.BrushKey))
                 shapeOutline.Brush = Cyledex.Documents.ObjectModel.Brushes.Transparent;
 
             // The first join child decides. If none is present and the property is unset, the join
             // falls back to Miter.
-            var joint = (Cyledex.OpenXml.OpenXmlElement)outline.FirstOrDefault(f => { return f is Cyledex.OpenXml.Drawing.Miter || f is Cyledex.OpenXml.Drawing.Round || f is Cyledex.OpenXml.Drawing.LineJoinBevel; });
-            if (joint is Cyledex.OpenXml.Drawing.Miter)
+            var joint = (DocumentFormat.OpenXml.OpenXmlElement)outline.FirstOrDefault(f => { return f is DocumentFormat.OpenXml.Drawing.Miter || f is DocumentFormat.OpenXml.Drawing.Round || f is DocumentFormat.OpenXml.Drawing.LineJoinBevel; });
+            if (joint is DocumentFormat.OpenXml.Drawing.Miter)
                 shapeOutline.JointType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderJointType.Miter;
-            else if (joint is Cyledex.OpenXml.Drawing.Round)
+            else if (joint is DocumentFormat.OpenXml.Drawing.Round)
                 shapeOutline.JointType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderJointType.Round;
-            else if (joint is Cyledex.OpenXml.Drawing.LineJoinBevel)
+            else if (joint is DocumentFormat.OpenXml.Drawing.LineJoinBevel)
                 shapeOutline.JointType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderJointType.Bevel;
-            else if (!shapeOutline.IsPropertySet(Cyledex.Documents.ObjectModel.Shapes.ShapeOutline.JointTypeKey))
+            else if (!shapeOutline.HasValue(Cyledex.Documents.ObjectModel.Shapes.ShapeOutline.JointTypeKey))
                 shapeOutline.JointType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderJointType.Miter;
 
 
             // The cast is safe because the predicate only matches PresetDash elements. A custom
             // dash is not matched and falls through to the default.
-            var dash = (Cyledex.OpenXml.Drawing.PresetDash)outline.FirstOrDefault(f => { return f is Cyledex.OpenXml.Drawing.PresetDash; });
+            var dash = (DocumentFormat.OpenXml.Drawing.PresetDash)outline.FirstOrDefault(f => { return f is DocumentFormat.OpenXml.Drawing.PresetDash; });
             if (dash != null && dash.Val != null && dash.Val.HasValue)
             {
                 // Preset names map many-to-one onto the model's dash types; values without their
@@ -57,25 +58,25 @@ internal sealed partial class DocumentImporter
                 // to RoundDot.
                 switch (dash.Val.Value)
                 {
-                    case Cyledex.OpenXml.Drawing.PresetLineDashValues.Dash: shapeOutline.DashType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderDashType.Dash; break;
+                    case var _ when dash.Val.Value == DocumentFormat.OpenXml.Drawing.PresetLineDashValues.Dash: shapeOutline.DashType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderDashType.Dash; break;
 
-                    case Cyledex.OpenXml.Drawing.PresetLineDashValues.DashDot:
-                    case Cyledex.OpenXml.Drawing.PresetLineDashValues.SystemDashDot:
+                    case var _ when dash.Val.Value == DocumentFormat.OpenXml.Drawing.PresetLineDashValues.DashDot:
+                    case var _ when dash.Val.Value == DocumentFormat.OpenXml.Drawing.PresetLineDashValues.SystemDashDot:
                         shapeOutline.DashType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderDashType.DashDot; break;
-                    case Cyledex.OpenXml.Drawing.PresetLineDashValues.Dot:
-                    case Cyledex.OpenXml.Drawing.PresetLineDashValues.SystemDot:
+                    case var _ when dash.Val.Value == DocumentFormat.OpenXml.Drawing.PresetLineDashValues.Dot:
+                    case var _ when dash.Val.Value == DocumentFormat.OpenXml.Drawing.PresetLineDashValues.SystemDot:
                         shapeOutline.DashType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderDashType.RoundDot; break;
-                    case Cyledex.OpenXml.Drawing.PresetLineDashValues.LargeDash: shapeOutline.DashType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderDashType.LongDash; break;
-                    case Cyledex.OpenXml.Drawing.PresetLineDashValues.LargeDashDot: shapeOutline.DashType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderDashType.LongDashDot; break;
-                    case Cyledex.OpenXml.Drawing.PresetLineDashValues.LargeDashDotDot:
-                    case Cyledex.OpenXml.Drawing.PresetLineDashValues.SystemDashDotDot:
+                    case var _ when dash.Val.Value == DocumentFormat.OpenXml.Drawing.PresetLineDashValues.LargeDash: shapeOutline.DashType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderDashType.LongDash; break;
+                    case var _ when dash.Val.Value == DocumentFormat.OpenXml.Drawing.PresetLineDashValues.LargeDashDot: shapeOutline.DashType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderDashType.LongDashDot; break;
+                    case var _ when dash.Val.Value == DocumentFormat.OpenXml.Drawing.PresetLineDashValues.LargeDashDotDot:
+                    case var _ when dash.Val.Value == DocumentFormat.OpenXml.Drawing.PresetLineDashValues.SystemDashDotDot:
                         shapeOutline.DashType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderDashType.LongDashDotDot; break;
-                    case Cyledex.OpenXml.Drawing.PresetLineDashValues.Solid: shapeOutline.DashType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderDashType.Solid; break;
-                    case Cyledex.OpenXml.Drawing.PresetLineDashValues.SystemDash: shapeOutline.DashType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderDashType.SquareDot; break;
+                    case var _ when dash.Val.Value == DocumentFormat.OpenXml.Drawing.PresetLineDashValues.Solid: shapeOutline.DashType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderDashType.Solid; break;
+                    case var _ when dash.Val.Value == DocumentFormat.OpenXml.Drawing.PresetLineDashValues.SystemDash: shapeOutline.DashType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderDashType.SquareDot; break;
                     default: shapeOutline.DashType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderDashType.Solid; break;                            
                 }
             }
-            else if (!shapeOutline.IsPropertySet(Cyledex.Documents.ObjectModel.Shapes.ShapeOutline.DashTypeKey))
+            else if (!shapeOutline.HasValue(Cyledex.Documents.ObjectModel.Shapes.ShapeOutline.DashTypeKey))
                 shapeOutline.DashType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderDashType.Solid;
 
             // An unrecognised compound value becomes Single, the same as the unset default.
@@ -83,15 +84,15 @@ internal sealed partial class DocumentImporter
             {
                 switch (outline.CompoundLineType.Value)
                 {
-                    case Cyledex.OpenXml.Drawing.CompoundLineValues.Double: shapeOutline.CompoundType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderCompoundType.Double; break;
-                    case Cyledex.OpenXml.Drawing.CompoundLineValues.Single: shapeOutline.CompoundType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderCompoundType.Single; break;
-                    case Cyledex.OpenXml.Drawing.CompoundLineValues.ThickThin: shapeOutline.CompoundType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderCompoundType.ThickThin; break;
-                    case Cyledex.OpenXml.Drawing.CompoundLineValues.ThinThick: shapeOutline.CompoundType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderCompoundType.ThinThick; break;
-                    case Cyledex.OpenXml.Drawing.CompoundLineValues.Triple: shapeOutline.CompoundType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderCompoundType.Triple; break;
+                    case var _ when outline.CompoundLineType.Value == DocumentFormat.OpenXml.Drawing.CompoundLineValues.Double: shapeOutline.CompoundType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderCompoundType.Double; break;
+                    case var _ when outline.CompoundLineType.Value == DocumentFormat.OpenXml.Drawing.CompoundLineValues.Single: shapeOutline.CompoundType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderCompoundType.Single; break;
+                    case var _ when outline.CompoundLineType.Value == DocumentFormat.OpenXml.Drawing.CompoundLineValues.ThickThin: shapeOutline.CompoundType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderCompoundType.ThickThin; break;
+                    case var _ when outline.CompoundLineType.Value == DocumentFormat.OpenXml.Drawing.CompoundLineValues.ThinThick: shapeOutline.CompoundType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderCompoundType.ThinThick; break;
+                    case var _ when outline.CompoundLineType.Value == DocumentFormat.OpenXml.Drawing.CompoundLineValues.Triple: shapeOutline.CompoundType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderCompoundType.Triple; break;
                     default: shapeOutline.CompoundType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderCompoundType.Single; break;
                 }
             }
-            else if (!shapeOutline.IsPropertySet(Cyledex.Documents.ObjectModel.Shapes.ShapeOutline.CompoundTypeKey))
+            else if (!shapeOutline.HasValue(Cyledex.Documents.ObjectModel.Shapes.ShapeOutline.CompoundTypeKey))
                 shapeOutline.CompoundType = Cyledex.Documents.ObjectModel.Shapes.ShapeBorderCompoundType.Single;
         }
 
@@ -102,27 +103,27 @@ internal sealed partial class DocumentImporter
         /// always run in this fixed order: shade, tint, alpha, saturation, luminance. Reordering
         /// them changes the result.
         /// </summary>
-        public Cyledex.Documents.ObjectModel.Color ReadColor(Cyledex.OpenXml.OpenXmlElement cc, Cyledex.OpenXml.OpenXmlElement docpart)
+        public Cyledex.Documents.ObjectModel.Color ReadColor(DocumentFormat.OpenXml.OpenXmlElement cc, DocumentFormat.OpenXml.OpenXmlElement docpart)
         {
             HslColor color;
-            if (cc is Cyledex.OpenXml.Drawing.SchemeColor)
+            if (cc is DocumentFormat.OpenXml.Drawing.SchemeColor)
             {
-                var sc = (Cyledex.OpenXml.Drawing.SchemeColor)cc;
+                var sc = (DocumentFormat.OpenXml.Drawing.SchemeColor)cc;
                 if (sc.Val == null || !sc.Val.HasValue) return Cyledex.Documents.ObjectModel.Color.Empty;
                 // Scheme colours are looked up through the content reader using docpart. Callers
                 // may pass null here, as the effect readers do.
                 color = owner.contentReader.GetColor(sc.Val.Value, docpart).ToHslColor();
             }
-            else if (cc is Cyledex.OpenXml.Drawing.RgbColorModelHex)
+            else if (cc is DocumentFormat.OpenXml.Drawing.RgbColorModelHex)
             {
-                var rgb = (Cyledex.OpenXml.Drawing.RgbColorModelHex)cc;
+                var rgb = (DocumentFormat.OpenXml.Drawing.RgbColorModelHex)cc;
                 if (rgb.Val == null || !rgb.Val.HasValue) return Cyledex.Documents.ObjectModel.Color.Empty;
                 color = Cyledex.Documents.ObjectModel.Color.FromHex(rgb.Val.Value).ToHslColor();
             }
             else return Cyledex.Documents.ObjectModel.Color.Empty;
 
 
-            var shade = cc.GetFirstChild<Cyledex.OpenXml.Drawing.Shade>();
+            var shade = cc.GetFirstChild<DocumentFormat.OpenXml.Drawing.Shade>();
             if (shade != null && shade.Val != null && shade.Val.HasValue)
             {
                 // Drawing percentages are in thousandths of a percent. For example, 50000 / 100000
@@ -130,30 +131,30 @@ internal sealed partial class DocumentImporter
                 var coef = (float)shade.Val.Value / 100000;
                 color = ShadeColor(color, coef);
             }
-            var tint = cc.GetFirstChild<Cyledex.OpenXml.Drawing.Tint>();
+            var tint = cc.GetFirstChild<DocumentFormat.OpenXml.Drawing.Tint>();
             if (tint != null && tint.Val != null && tint.Val.HasValue)
             {
                 var coef = (float)tint.Val.Value / 100000;
                 color = TintColor(color, coef);
             }
 
-            var alpha = cc.GetFirstChild<Cyledex.OpenXml.Drawing.Alpha>();
+            var alpha = cc.GetFirstChild<DocumentFormat.OpenXml.Drawing.Alpha>();
             if (alpha != null && alpha.Val != null && alpha.Val.HasValue)
             {
                 var coef = (float)alpha.Val.Value / 100000;
                 // Alpha replaces the colour's alpha outright rather than multiplying it. For
                 // example, 40000 gives an alpha of 0.4.
-                color = new HslColor(coef, color.R, color.G, color.B);
+                color = new HslColor(coef, color.GetRed(), color.GetGreen(), color.GetBlue());
             }
 
-            var satMod = cc.GetFirstChild<Cyledex.OpenXml.Drawing.SaturationModulation>();
+            var satMod = cc.GetFirstChild<DocumentFormat.OpenXml.Drawing.SaturationModulation>();
             if (satMod != null && satMod.Val != null && satMod.Val.HasValue)
             {
                 var coef = (float)satMod.Val.Value / 100000;
                 color = SaturateColor(color, coef);
             }
-            var lumMod = cc.GetFirstChild<Cyledex.OpenXml.Drawing.LuminanceModulation>();
-            var lumOff = cc.GetFirstChild<Cyledex.OpenXml.Drawing.LuminanceOffset>();
+            var lumMod = cc.GetFirstChild<DocumentFormat.OpenXml.Drawing.LuminanceModulation>();
+            var lumOff = cc.GetFirstChild<DocumentFormat.OpenXml.Drawing.LuminanceOffset>();
 
             // A luminance offset is only applied together with a luminance modulation. An offset
             // on its own is ignored.
@@ -175,27 +176,27 @@ internal sealed partial class DocumentImporter
         /// </summary>
         internal static HslColor ShadeColor(HslColor color, float lMod)
         {
-            color = color.ConvertToHSL();
-            float h, s, l; color.GetHSL(out h, out s, out l);
+            color = color.ToLinear();
+            float h, s, l; color.ToHsl(out h, out s, out l);
             l = l * lMod;
-            color = HslColor.FromHSL(color.A, h, s, l);
-            color = color.ConvertToRGB();
+            color = HslColor.FromHsl(color.GetAlpha(), h, s, l);
+            color = color.ToSrgb();
             return color;
         }
         internal static HslColor TintColor(HslColor color, float tint)
         {
-            color = color.ConvertToHSL();
+            color = color.ToLinear();
 
             // tint 1.0 leaves the components unchanged. tint 0.25 moves each one 75% of the way
             // toward 1, so 0.2 becomes 0.2 + 0.8 × 0.75 = 0.8.
             var inverseTint = 1 - tint;
 
-            color = new HslColor(color.A,
-                          (1.0f - color.R) * inverseTint + color.R,
-                          (1.0f - color.G) * inverseTint + color.G,
-                          (1.0f - color.B) * inverseTint + color.B);
+            color = new HslColor(color.GetAlpha(),
+                          (1.0f - color.GetRed()) * inverseTint + color.GetRed(),
+                          (1.0f - color.GetGreen()) * inverseTint + color.GetGreen(),
+                          (1.0f - color.GetBlue()) * inverseTint + color.GetBlue());
 
-            color = color.ConvertToRGB();
+            color = color.ToSrgb();
             return color;
         }
         /// <summary>
@@ -204,10 +205,10 @@ internal sealed partial class DocumentImporter
         /// </summary>
         private HslColor SaturateColor(HslColor color, float satMod)
         {
-            float h, s, l; color.GetHSL(out h, out s, out l);
+            float h, s, l; color.ToHsl(out h, out s, out l);
             s = s * satMod;
             if (s > 1) s = 1;
-            color = HslColor.FromHSL(color.A, h, s, l);
+            color = HslColor.FromHsl(color.GetAlpha(), h, s, l);
             return color;
         }
 
@@ -217,21 +218,21 @@ internal sealed partial class DocumentImporter
         /// </summary>
         private HslColor ApplyLuminance(HslColor color, float lMod, float lOff)
         {
-            float h, s, l; color.GetHSL(out h, out s, out l);
+            float h, s, l; color.ToHsl(out h, out s, out l);
             l = l * lMod + lOff;
-            color = HslColor.FromHSL(color.A, h, s, l);
+            color = HslColor.FromHsl(color.GetAlpha(), h, s, l);
             return color;
         }
         /// <summary>
         /// Returns null when no brush can be built. noFill is true only for an explicit NoFill, so
         /// the caller can tell "clear it" apart from "unknown".
         /// </summary>
-        public Cyledex.Documents.ObjectModel.Brush ReadBrush(Cyledex.OpenXml.OpenXmlElement fill, Cyledex.OpenXml.OpenXmlElement docpart, out bool noFill)
+        public Cyledex.Documents.ObjectModel.Brush ReadBrush(DocumentFormat.OpenXml.OpenXmlElement fill, DocumentFormat.OpenXml.OpenXmlElement docpart, out bool noFill)
         {
-            if (fill is Cyledex.OpenXml.Drawing.SolidFill)
+            if (fill is DocumentFormat.OpenXml.Drawing.SolidFill)
             {
                 noFill = false;
-                var sf = (Cyledex.OpenXml.Drawing.SolidFill)fill;
+                var sf = (DocumentFormat.OpenXml.Drawing.SolidFill)fill;
                 // An empty solidFill, or one whose colour resolves to Empty, yields no brush
                 // rather than a transparent one.
                 if (sf.FirstChild == null) return null;
@@ -239,30 +240,30 @@ internal sealed partial class DocumentImporter
                 if (color.IsEmpty) return null;
                 return new Cyledex.Documents.ObjectModel.SolidColorBrush(color);
             }
-            else if (fill is Cyledex.OpenXml.Drawing.GradientFill)
+            else if (fill is DocumentFormat.OpenXml.Drawing.GradientFill)
             {
                 noFill = false;
-                var gr = (Cyledex.OpenXml.Drawing.GradientFill)fill;
+                var gr = (DocumentFormat.OpenXml.Drawing.GradientFill)fill;
                 if (gr.GradientStopList == null) return null;
                 var list = new List<Cyledex.Documents.ObjectModel.GradientStop>();
                 // Stops are kept in document order. Position is in 1/100000, so 50000 sits at the
                 // middle (0.5), and a missing position becomes 0.
-                foreach (Cyledex.OpenXml.Drawing.GradientStop gs in gr.GradientStopList)
+                foreach (DocumentFormat.OpenXml.Drawing.GradientStop gs in gr.GradientStopList)
                 {
                     var pos = gs.Position != null && gs.Position.HasValue ? (double)(gs.Position.Value) / 100000 : 0;
                     // A stop whose colour cannot be read is still added, carrying Color.Empty.
                     var col = ReadColor(gs.FirstChild, docpart);
                     list.Add(new Cyledex.Documents.ObjectModel.GradientStop(pos, col));
                 }
-                var gradFill = (Cyledex.OpenXml.OpenXmlElement)fill.FirstOrDefault(f => { return f is Cyledex.OpenXml.Drawing.LinearGradientFill || f is Cyledex.OpenXml.Drawing.PathGradientFill; });
-                if (gradFill is Cyledex.OpenXml.Drawing.LinearGradientFill)
+                var gradFill = (DocumentFormat.OpenXml.OpenXmlElement)fill.FirstOrDefault(f => { return f is DocumentFormat.OpenXml.Drawing.LinearGradientFill || f is DocumentFormat.OpenXml.Drawing.PathGradientFill; });
+                if (gradFill is DocumentFormat.OpenXml.Drawing.LinearGradientFill)
                 {
-                    var ang = ((Cyledex.OpenXml.Drawing.LinearGradientFill)gradFill).Angle;
+                    var ang = ((DocumentFormat.OpenXml.Drawing.LinearGradientFill)gradFill).Angle;
                     // The angle is in 60000ths of a degree. For example, 5400000 / 60000 = 90
                     // degrees, and a missing angle becomes 0.
                     return new Cyledex.Documents.ObjectModel.LinearGradientBrush(ang != null && ang.HasValue ? (double)ang.Value / 60000 : 0, list.ToArray());
                 }
-                else if (gradFill is Cyledex.OpenXml.Drawing.PathGradientFill)
+                else if (gradFill is DocumentFormat.OpenXml.Drawing.PathGradientFill)
                 {
                     // Path gradients are represented as a linear gradient at a fixed 135 degrees.
                     return new Cyledex.Documents.ObjectModel.LinearGradientBrush(135, list.ToArray());
@@ -270,7 +271,7 @@ internal sealed partial class DocumentImporter
                 // A gradient with neither a linear nor a path child produces no brush.
                 return null;
             }
-            else if (fill is Cyledex.OpenXml.Drawing.NoFill)
+            else if (fill is DocumentFormat.OpenXml.Drawing.NoFill)
             {
                 noFill = true;
                 return null;
@@ -279,18 +280,18 @@ internal sealed partial class DocumentImporter
             return null;
         }
 
-        public void ReadEffects(Cyledex.OpenXml.Drawing.EffectList effectList, Cyledex.Documents.ObjectModel.Shapes.ShapeEffects effects)
+        public void ReadEffects(DocumentFormat.OpenXml.Drawing.EffectList effectList, Cyledex.Documents.ObjectModel.Shapes.ShapeEffects effects)
         {
             // Only outer shadow and glow are read. A later element of the same kind replaces the
             // one set by an earlier element.
             foreach (var element in effectList.ChildElements)
             {
-                if (element is Cyledex.OpenXml.Drawing.OuterShadow) this.ReadOuterShadow((Cyledex.OpenXml.Drawing.OuterShadow)element, effects);
-                else if (element is Cyledex.OpenXml.Drawing.Glow) this.ReadGlow((Cyledex.OpenXml.Drawing.Glow)element, effects);
+                if (element is DocumentFormat.OpenXml.Drawing.OuterShadow) this.ReadOuterShadow((DocumentFormat.OpenXml.Drawing.OuterShadow)element, effects);
+                else if (element is DocumentFormat.OpenXml.Drawing.Glow) this.ReadGlow((DocumentFormat.OpenXml.Drawing.Glow)element, effects);
             }
         }
 
-        public void ReadOuterShadow(Cyledex.OpenXml.Drawing.OuterShadow shadow, Cyledex.Documents.ObjectModel.Shapes.ShapeEffects effects)
+        public void ReadOuterShadow(DocumentFormat.OpenXml.Drawing.OuterShadow shadow, Cyledex.Documents.ObjectModel.Shapes.ShapeEffects effects)
         {
             // The effect is attached before its attributes are read. A shadow element with no
             // attributes therefore still installs a default shadow.
@@ -298,32 +299,34 @@ internal sealed partial class DocumentImporter
             effects.OuterShadow = sh;
             // Direction is in 60000ths of a degree. Blur radius and distance are in EMUs.
             if (shadow.Direction != null && shadow.Direction.HasValue) sh.Angle = (double)shadow.Direction.Value / 60000;
-            if (shadow.BlurRadius != null && shadow.BlurRadius.HasValue) sh.BlurRadius = Cyledex.Documents.ObjectModel.Length.FromEMU(shadow.BlurRadius.Value);
+            if (shadow.BlurRadius != null && shadow.BlurRadius.HasValue) sh.BlurRadius = Cyledex.Documents.ObjectModel.Length.FromEmus(shadow.BlurRadius.Value);
 
             // The colour is resolved with a null part, and an unreadable colour leaves the
             // effect's default colour in place.
             var color = ReadColor(shadow.FirstChild, null);
             if (!color.IsEmpty) sh.Color = color;
 
-            if (shadow.Distance != null && shadow.Distance.HasValue) sh.Distance = Cyledex.Documents.ObjectModel.Length.FromEMU(shadow.Distance.Value);
+            if (shadow.Distance != null && shadow.Distance.HasValue) sh.Distance = Cyledex.Documents.ObjectModel.Length.FromEmus(shadow.Distance.Value);
         }
 
-        public void ReadGlow(Cyledex.OpenXml.Drawing.Glow glow, Cyledex.Documents.ObjectModel.Shapes.ShapeEffects effects)
+        public void ReadGlow(DocumentFormat.OpenXml.Drawing.Glow glow, Cyledex.Documents.ObjectModel.Shapes.ShapeEffects effects)
         {
             var gl = new Cyledex.Documents.ObjectModel.Shapes.GlowEffect();
             effects.Glow = gl;
             var color = ReadColor(glow.FirstChild, null);
             if (!color.IsEmpty) gl.Color = color;
-            if (glow.Radius != null && glow.Radius.HasValue) gl.Size = Cyledex.Documents.ObjectModel.Length.FromEMU(glow.Radius.Value);
+            if (glow.Radius != null && glow.Radius.HasValue) gl.Size = Cyledex.Documents.ObjectModel.Length.FromEmus(glow.Radius.Value);
         }
         
         /// <summary>
         /// The shape-type map is built lazily under a double-checked lock and shared through
         /// GeometryByShapeType. The field is published only after the dictionary is fully filled,
-        /// so readers outside the lock never see a partial map. Each value is cast numerically,
-        /// which relies on GeometryType using the same numbers as ShapeTypeValues.
+        /// so readers outside the lock never see a partial map. DocumentFormat.OpenXml 3 gives
+        /// ShapeTypeValues as a value type instead of an enum, so the map is built from the
+        /// DrawingML names each GeometryType preset carries (GeometryNameAttribute) rather than by
+        /// casting the numbers.
         /// </summary>
-        Cyledex.Documents.ObjectModel.Shapes.GeometryType GetGeometryType(Cyledex.OpenXml.Drawing.ShapeTypeValues shapeType)
+        Cyledex.Documents.ObjectModel.Shapes.GeometryType GetGeometryType(DocumentFormat.OpenXml.Drawing.ShapeTypeValues shapeType)
         {
             if(GeometryByShapeType == null)
             {
@@ -331,26 +334,30 @@ internal sealed partial class DocumentImporter
                 {
                     if (GeometryByShapeType == null)
                     {
-                        var dict = new Dictionary<Cyledex.OpenXml.Drawing.ShapeTypeValues, Cyledex.Documents.ObjectModel.Shapes.GeometryType>();
-                        foreach (Cyledex.OpenXml.Drawing.ShapeTypeValues ct in Enum.GetValues(typeof(Cyledex.OpenXml.Drawing.ShapeTypeValues)))
-                            dict.Add(ct, (Cyledex.Documents.ObjectModel.Shapes.GeometryType)ct);
+                        var dict = new Dictionary<string, Cyledex.Documents.ObjectModel.Shapes.GeometryType>();
+                        foreach (System.Reflection.FieldInfo field in typeof(Cyledex.Documents.ObjectModel.Shapes.GeometryType).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static))
+                        {
+                            var name = (Cyledex.Documents.ObjectModel.Shapes.GeometryNameAttribute)Attribute.GetCustomAttribute(field, typeof(Cyledex.Documents.ObjectModel.Shapes.GeometryNameAttribute));
+                            if (name != null)
+                                dict[name.Name] = (Cyledex.Documents.ObjectModel.Shapes.GeometryType)field.GetValue(null);
+                        }
                         GeometryByShapeType = dict;
                     }
                 }
             }
-            return GeometryByShapeType[shapeType];
+            return GeometryByShapeType[((DocumentFormat.OpenXml.IEnumValue)shapeType).Value];
         }
     }
 
     private sealed partial class ChartConversionContext
     {
         private DocumentImporter owner;
-        private Cyledex.OpenXml.Packaging.ChartPart chartPart;
+        private DocumentFormat.OpenXml.Packaging.ChartPart chartPart;
         private DocumentImporter.ShapeConverter shapeReader;
         private ChartShape context;
         private System.Collections.Generic.Stack<object> pendingNodes = new System.Collections.Generic.Stack<object>();
 
-        public ChartConversionContext(DocumentImporter owner, Cyledex.OpenXml.Packaging.ChartPart chartPart, DocumentImporter.ShapeConverter shapeReader, ChartShape context)
+        public ChartConversionContext(DocumentImporter owner, DocumentFormat.OpenXml.Packaging.ChartPart chartPart, DocumentImporter.ShapeConverter shapeReader, ChartShape context)
         {
             this.owner = owner;
             this.chartPart = chartPart;

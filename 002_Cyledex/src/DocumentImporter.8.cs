@@ -4,11 +4,11 @@ using System.Linq;
 using Cyledex.Documents.ObjectModel;
 using Cyledex.Documents.ObjectModel.Fields;
 using Cyledex.Documents.ObjectModel.Shapes;
-using Cyledex.OpenXml;
-using Cyledex.OpenXml.Packaging;
-using A = Cyledex.OpenXml.Drawing;
-using V = Cyledex.OpenXml.Vml;
-using W = Cyledex.OpenXml.Wordprocessing;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
+using A = DocumentFormat.OpenXml.Drawing;
+using V = DocumentFormat.OpenXml.Vml;
+using W = DocumentFormat.OpenXml.Wordprocessing;
 
 internal sealed partial class DocumentImporter
 {
@@ -222,12 +222,12 @@ internal sealed partial class DocumentImporter
                     ContentCache mover = new ContentCache(field.Start, field.End, disposeMover);
                     FormField ff = pair.Value;
                     
-                    Run formFieldRun = ff.GetAncestor<Run>();
+                    Run formFieldRun = ff.FindAncestor<Run>();
 
                     // The initial value is read from the field result before mover.Move() changes
                     // the content.
                     if (ff is TextInput)
-                        ((TextInput) ff).SetInitialValueFromText(field.GetResult().GetText());
+                        ((TextInput) ff).SetCustomTag(field.GetResultRange() != null ? field.GetResultRange().GetText() : string.Empty);
                     
                     var res = mover.ToMoveOut();
                     for (int i = 0; i < res.Count; i++)
@@ -236,16 +236,16 @@ internal sealed partial class DocumentImporter
                         // relative order.
                         if (res[i] is BookmarkStart)
                         {
-                            res[i].GetParentCollection().Remove(res[i]);
-                            formFieldRun.GetParentCollection().Insert(formFieldRun.GetParentCollection().IndexOf(formFieldRun), res[i]);
+                            res[i].GetContainingList().Remove(res[i]);
+                            formFieldRun.GetContainingList().Insert(formFieldRun.GetContainingList().IndexOf(formFieldRun), res[i]);
                         }
 
                         // Each end goes directly after the run, so several ends end up in reverse
                         // order.
                         if (res[i] is BookmarkEnd)
                         {
-                            res[i].GetParentCollection().Remove(res[i]);
-                            formFieldRun.GetParentCollection().Insert(formFieldRun.GetParentCollection().IndexOf(formFieldRun) + 1, res[i]);
+                            res[i].GetContainingList().Remove(res[i]);
+                            formFieldRun.GetContainingList().Insert(formFieldRun.GetContainingList().IndexOf(formFieldRun) + 1, res[i]);
                         }
                     }
 
@@ -449,9 +449,9 @@ internal sealed partial class DocumentImporter
             // The first section becomes the document's section list. Every later section is
             // attached through a SectionBreak, added to the current collection.
             section = new Section();
-            if (owner.document.SectionsCollection == null)
+            if (owner.document.InitialSection == null)
             {
-                owner.document.SectionsCollection = section; 
+                owner.document.InitialSection = section; 
             }
             else
             {

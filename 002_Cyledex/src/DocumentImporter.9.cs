@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 
-using Cyledex.OpenXml;
-using DW = Cyledex.OpenXml.Wordprocessing;
+using DocumentFormat.OpenXml;
+using DW = DocumentFormat.OpenXml.Wordprocessing;
 
 using Cyledex.Documents.ObjectModel;
 using Cyledex.Documents.ObjectModel.Shapes;
@@ -19,28 +19,28 @@ internal sealed partial class DocumentImporter
 
 			double d;
 			if (framePr.Width != null && framePr.Width.HasValue && TryParseDouble(framePr.Width.Value, out d))
-				shp.Width = Length.Twips(d);
+				shp.Width = Length.FromTwips(d);
 
 			if (framePr.Height != null && framePr.Height.HasValue)
-				shp.Height = Length.Twips((uint)framePr.Height);
+				shp.Height = Length.FromTwips((uint)framePr.Height);
 
 			if (framePr.Wrap != null && framePr.Wrap.HasValue)
 			{
 				switch (framePr.Wrap.Value)
 				{
-					case DW.TextWrappingValues.Around:
+					case var _ when framePr.Wrap.Value == DW.TextWrappingValues.Around:
 						shp.TextWrappingStyle = TextWrappingStyle.Square;
 						break;
-					case DW.TextWrappingValues.None:
+					case var _ when framePr.Wrap.Value == DW.TextWrappingValues.None:
 						shp.TextWrappingStyle = TextWrappingStyle.InFrontOfText;
 						break;
-					case DW.TextWrappingValues.NotBeside:
+					case var _ when framePr.Wrap.Value == DW.TextWrappingValues.NotBeside:
 						shp.TextWrappingStyle = TextWrappingStyle.TopAndBottom;
 						break;
-					case DW.TextWrappingValues.Through:
+					case var _ when framePr.Wrap.Value == DW.TextWrappingValues.Through:
 						shp.TextWrappingStyle = TextWrappingStyle.Through;
 						break;
-					case DW.TextWrappingValues.Tight:
+					case var _ when framePr.Wrap.Value == DW.TextWrappingValues.Tight:
 						shp.TextWrappingStyle = TextWrappingStyle.Tight;
 						break;
 					default:
@@ -58,13 +58,13 @@ internal sealed partial class DocumentImporter
 			{
 				switch (framePr.HorizontalPosition.Value)
 				{
-					case DW.HorizontalAnchorValues.Margin:
+					case var _ when framePr.HorizontalPosition.Value == DW.HorizontalAnchorValues.Margin:
 						xPosBase = HorizontalPositionPositioningBase.Margin;
 						break;
-					case DW.HorizontalAnchorValues.Page:
+					case var _ when framePr.HorizontalPosition.Value == DW.HorizontalAnchorValues.Page:
 						xPosBase = HorizontalPositionPositioningBase.Page;
 						break;
-					case DW.HorizontalAnchorValues.Text:
+					case var _ when framePr.HorizontalPosition.Value == DW.HorizontalAnchorValues.Text:
 						xPosBase = HorizontalPositionPositioningBase.Character;
 						break;
 					default:
@@ -84,19 +84,19 @@ internal sealed partial class DocumentImporter
 				HorizontalPositionAlignment xPosAlignment;
 				switch (framePr.XAlign.Value)
 				{
-					case DW.HorizontalAlignmentValues.Center:
+					case var _ when framePr.XAlign.Value == DW.HorizontalAlignmentValues.Center:
 						xPosAlignment = HorizontalPositionAlignment.Center;
 						break;
-					case DW.HorizontalAlignmentValues.Inside:
+					case var _ when framePr.XAlign.Value == DW.HorizontalAlignmentValues.Inside:
 						xPosAlignment = HorizontalPositionAlignment.Inside;
 						break;
-					case DW.HorizontalAlignmentValues.Left:
+					case var _ when framePr.XAlign.Value == DW.HorizontalAlignmentValues.Left:
 						xPosAlignment = HorizontalPositionAlignment.Left;
 						break;
-					case DW.HorizontalAlignmentValues.Outside:
+					case var _ when framePr.XAlign.Value == DW.HorizontalAlignmentValues.Outside:
 						xPosAlignment = HorizontalPositionAlignment.Outside;
 						break;
-					case DW.HorizontalAlignmentValues.Right:
+					case var _ when framePr.XAlign.Value == DW.HorizontalAlignmentValues.Right:
 						xPosAlignment = HorizontalPositionAlignment.Right;
 						break;
 					default:
@@ -112,7 +112,7 @@ internal sealed partial class DocumentImporter
 				if (!TryParseDouble(framePr.X.Value, out x))
 					x = 0;
 
-				shp.HorizontalPosition = HorizontalPosition.AbsoluteOffset(Length.Twips(x), xPosBase);
+				shp.HorizontalPosition = HorizontalPosition.AbsoluteOffset(Length.FromTwips(x), xPosBase);
 			}
 
 			VerticalPositionPositioningBase yPosBase;
@@ -120,13 +120,13 @@ internal sealed partial class DocumentImporter
 			{
 				switch (framePr.VerticalPosition.Value)
 				{
-					case DW.VerticalAnchorValues.Margin:
+					case var _ when framePr.VerticalPosition.Value == DW.VerticalAnchorValues.Margin:
 						yPosBase = VerticalPositionPositioningBase.Margin;
 						break;
-					case DW.VerticalAnchorValues.Page:
+					case var _ when framePr.VerticalPosition.Value == DW.VerticalAnchorValues.Page:
 						yPosBase = VerticalPositionPositioningBase.Page;
 						break;
-					case DW.VerticalAnchorValues.Text:
+					case var _ when framePr.VerticalPosition.Value == DW.VerticalAnchorValues.Text:
 						yPosBase = VerticalPositionPositioningBase.Paragraph;
 						break;
 					default:
@@ -146,23 +146,23 @@ internal sealed partial class DocumentImporter
 				{
 					// Inline vertical alignment also forces the frame inline, overriding the wrap
 					// mapping.
-					case DW.VerticalAlignmentValues.Inline:
+					case var _ when framePr.YAlign.Value == DW.VerticalAlignmentValues.Inline:
 						yPosAlignment = VerticalPositionAlignment.Top;
 						shp.TextWrappingStyle = TextWrappingStyle.InLineWithText;
 						break;
-					case DW.VerticalAlignmentValues.Top:
+					case var _ when framePr.YAlign.Value == DW.VerticalAlignmentValues.Top:
 						yPosAlignment = VerticalPositionAlignment.Top;
 						break;
-					case DW.VerticalAlignmentValues.Center:
+					case var _ when framePr.YAlign.Value == DW.VerticalAlignmentValues.Center:
 						yPosAlignment = VerticalPositionAlignment.Center;
 						break;
-					case DW.VerticalAlignmentValues.Bottom:
+					case var _ when framePr.YAlign.Value == DW.VerticalAlignmentValues.Bottom:
 						yPosAlignment = VerticalPositionAlignment.Bottom;
 						break;
-					case DW.VerticalAlignmentValues.Inside:
+					case var _ when framePr.YAlign.Value == DW.VerticalAlignmentValues.Inside:
 						yPosAlignment = VerticalPositionAlignment.Inside;
 						break;
-					case DW.VerticalAlignmentValues.Outside:
+					case var _ when framePr.YAlign.Value == DW.VerticalAlignmentValues.Outside:
 						yPosAlignment = VerticalPositionAlignment.Outside;
 						break;
 					default:
@@ -183,7 +183,7 @@ internal sealed partial class DocumentImporter
 				if (!TryParseDouble(framePr.Y.Value, out y))
 					y = 0;
 
-				shp.VerticalPosition = VerticalPosition.AbsoluteOffset(Length.Twips(y), yPosBase);
+				shp.VerticalPosition = VerticalPosition.AbsoluteOffset(Length.FromTwips(y), yPosBase);
 			}
 
 			return shp;
@@ -199,15 +199,15 @@ internal sealed partial class DocumentImporter
 			{
 				switch (alignmentValue.Value)
 				{
-					case DW.AbsolutePositionTabAlignmentValues.Left:
+					case var _ when alignmentValue.Value == DW.AbsolutePositionTabAlignmentValues.Left:
 						alignment = AbsolutePositionTabStopAlignment.Left;
 						break;
 
-					case DW.AbsolutePositionTabAlignmentValues.Center:
+					case var _ when alignmentValue.Value == DW.AbsolutePositionTabAlignmentValues.Center:
 						alignment = AbsolutePositionTabStopAlignment.Center;
 						break;
 
-					case DW.AbsolutePositionTabAlignmentValues.Right:
+					case var _ when alignmentValue.Value == DW.AbsolutePositionTabAlignmentValues.Right:
 						alignment = AbsolutePositionTabStopAlignment.Right;
 						break;
 
@@ -227,11 +227,11 @@ internal sealed partial class DocumentImporter
 			{
 				switch (relativeToValue.Value)
 				{
-					case DW.AbsolutePositionTabPositioningBaseValues.Margin:
+					case var _ when relativeToValue.Value == DW.AbsolutePositionTabPositioningBaseValues.Margin:
 						positioningBase = AbsolutePositionTabPositioningBase.Margin;
 						break;
 
-					case DW.AbsolutePositionTabPositioningBaseValues.Indent:
+					case var _ when relativeToValue.Value == DW.AbsolutePositionTabPositioningBaseValues.Indent:
 						positioningBase = AbsolutePositionTabPositioningBase.Indent;
 						break;
 
@@ -251,23 +251,23 @@ internal sealed partial class DocumentImporter
 			{
 				switch (leaderValue.Value)
 				{
-					case DW.AbsolutePositionTabLeaderCharValues.Dot:
+					case var _ when leaderValue.Value == DW.AbsolutePositionTabLeaderCharValues.Dot:
 						leader = AbsolutePositionTabLeader.Dot;
 						break;
 
-					case DW.AbsolutePositionTabLeaderCharValues.Hyphen:
+					case var _ when leaderValue.Value == DW.AbsolutePositionTabLeaderCharValues.Hyphen:
 						leader = AbsolutePositionTabLeader.Hyphen;
 						break;
 
-					case DW.AbsolutePositionTabLeaderCharValues.MiddleDot:
+					case var _ when leaderValue.Value == DW.AbsolutePositionTabLeaderCharValues.MiddleDot:
 						leader = AbsolutePositionTabLeader.MiddleDot;
 						break;
 
-					case DW.AbsolutePositionTabLeaderCharValues.None:
+					case var _ when leaderValue.Value == DW.AbsolutePositionTabLeaderCharValues.None:
 						leader = AbsolutePositionTabLeader.None;
 						break;
 
-					case DW.AbsolutePositionTabLeaderCharValues.Underscore:
+					case var _ when leaderValue.Value == DW.AbsolutePositionTabLeaderCharValues.Underscore:
 						leader = AbsolutePositionTabLeader.Underscore;
 						break;
 
@@ -282,7 +282,7 @@ internal sealed partial class DocumentImporter
 
 			var apt = new AbsolutePositionTab(
 				alignment: alignment,
-				positionBase: positioningBase,
+				positioningBase: positioningBase,
 				leader: leader);
 
 			collectionStack.Peek().Add(apt);
@@ -396,7 +396,7 @@ internal sealed partial class DocumentImporter
 					if (!TryParseDouble(gridColumn.Width.Value, out twipsVal))
 						throw new Exception(string.Format(Constants.InvalidWmlFileErrorMessageFormat, gridColumn.Width.Value));
 
-					width = TableWidth.Fixed(Length.Twips(twipsVal));
+					width = TableWidth.Fixed(Length.FromTwips(twipsVal));
 				}
 
 				TableColumn col = new TableColumn(width);
@@ -423,7 +423,7 @@ internal sealed partial class DocumentImporter
 					int columnsBefore = (gridBefore.Val != null && gridBefore.Val.HasValue ? gridBefore.Val.Value : 1);
 					var widthBeforeTrPr = tr.TableRowProperties.GetFirstChild<DW.WidthBeforeTableRow>();
 					TableWidth? widthBefore = owner.ReadTableWidth(widthBeforeTrPr);
-					row.Elements.Add(TableCell.MergedCells(columnsBefore, widthBefore));
+					row.Elements.Add(TableCell.CreateCell(columnsBefore, widthBefore));
 				}
 			}
 
@@ -437,7 +437,7 @@ internal sealed partial class DocumentImporter
 					int columnsAfter = (gridAfter.Val != null && gridAfter.Val.HasValue ? gridAfter.Val.Value : 1);
 					var widthAfterTrPr = tr.TableRowProperties.GetFirstChild<DW.WidthAfterTableRow>();
 					TableWidth? widthAfter = owner.ReadTableWidth(widthAfterTrPr);
-					row.Elements.Add(TableCell.MergedCells(columnsAfter, widthAfter));
+					row.Elements.Add(TableCell.CreateCell(columnsAfter, widthAfter));
 				}
 			}
 
@@ -566,7 +566,7 @@ internal sealed partial class DocumentImporter
 			collectionStack.Peek().Add(symbolRun);
 
 			CharacterFormat ch;
-			if (run.TryGetCharacterFormat(Run.DefaultCharacterFormat, out ch))
+			if (run.TryGetValue(Run.CharacterFormatProperty, out ch) && ch != null)
 				symbolRun.CharacterFormat = (CharacterFormat)ch.Clone();
 			if (symbolChar.Font != null && symbolChar.Font.HasValue)
 				symbolRun.CharacterFormat.Font = (FontIdentifier)symbolChar.Font.Value;
@@ -592,15 +592,15 @@ internal sealed partial class DocumentImporter
 			{
 				switch (br.Type.Value)
 				{
-					case DW.BreakValues.Column:
+					case var _ when br.Type.Value == DW.BreakValues.Column:
 						sc = new SpecialCharacter(SpecialCharacterType.ColumnBreak);
 						break;
 
-					case DW.BreakValues.Page:
+					case var _ when br.Type.Value == DW.BreakValues.Page:
 						sc = new SpecialCharacter(SpecialCharacterType.PageBreak);
 						break;
 
-					case DW.BreakValues.TextWrapping:
+					case var _ when br.Type.Value == DW.BreakValues.TextWrapping:
 						sc = new SpecialCharacter(SpecialCharacterType.LineBreak);
 						break;
 

@@ -7,10 +7,10 @@ using System.Xml.Linq;
 using Cyledex.Documents;
 using Cyledex.Documents.ObjectModel;
 using Cyledex.Documents.ObjectModel.Tables;
-using Cyledex.OpenXml;
-using Cyledex.OpenXml.ExtendedProperties;
-using Cyledex.OpenXml.Packaging;
-using Cyledex.OpenXml.Wordprocessing;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.ExtendedProperties;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Wordprocessing;
 using BookmarkStart = Cyledex.Documents.ObjectModel.BookmarkStart;
 using Color = Cyledex.Documents.ObjectModel.Color;
 using Document = Cyledex.Documents.ObjectModel.Document;
@@ -111,7 +111,7 @@ internal sealed partial class DocumentImporter
 		DefaultTabStop defaultTabStop = openXmlSettings.GetFirstChild<DefaultTabStop>();
 		if (defaultTabStop != null && defaultTabStop.Val != null)
 		{
-			settings.DefaultTabWidth = Length.acsz(defaultTabStop.Val.InnerText, LengthUnits.Twip);
+			settings.DefaultTabWidth = Length.FromString(defaultTabStop.Val.InnerText, LengthUnits.Twip);
 		}
 		EvenAndOddHeaders evenAndOddHeaders = openXmlSettings.GetFirstChild<EvenAndOddHeaders>();
 		// An evenAndOddHeaders element with no val attribute counts as true. The element being
@@ -142,7 +142,7 @@ internal sealed partial class DocumentImporter
 		{
 			return;
 		}
-		CompatibilitySetting compatibilitySetting = compatibility.Elements<CompatibilitySetting>().FirstOrDefault((CompatibilitySetting n) => n.Name != null && n.Name.HasValue && n.Name.Value.Equals("compatibilityMode", StringComparison.OrdinalIgnoreCase));
+		CompatibilitySetting compatibilitySetting = compatibility.Elements<CompatibilitySetting>().FirstOrDefault((CompatibilitySetting n) => n.Name != null && n.Name.HasValue && n.Name.InnerText.Equals("compatibilityMode", StringComparison.OrdinalIgnoreCase));
 		if (compatibilitySetting == null || compatibilitySetting.Val == null || !compatibilitySetting.Val.HasValue)
 		{
 			return;
@@ -251,20 +251,20 @@ internal sealed partial class DocumentImporter
 		}
 		// Each source style is keyed by its StyleId, so every style must carry an id, and two
 		// styles with the same id make ToDictionary throw before any style is converted.
-		Dictionary<string, Cyledex.OpenXml.Wordprocessing.Style> sourceStyles = styleDefinitionsPart.Styles.Elements<Cyledex.OpenXml.Wordprocessing.Style>().ToDictionary((Cyledex.OpenXml.Wordprocessing.Style s) => s.StyleId.Value, (Cyledex.OpenXml.Wordprocessing.Style s) => s);
-		HashSet<Cyledex.OpenXml.Wordprocessing.Style> notVisitedStyles = new HashSet<Cyledex.OpenXml.Wordprocessing.Style>(sourceStyles.Values);
+		Dictionary<string, DocumentFormat.OpenXml.Wordprocessing.Style> sourceStyles = styleDefinitionsPart.Styles.Elements<DocumentFormat.OpenXml.Wordprocessing.Style>().ToDictionary((DocumentFormat.OpenXml.Wordprocessing.Style s) => s.StyleId.Value, (DocumentFormat.OpenXml.Wordprocessing.Style s) => s);
+		HashSet<DocumentFormat.OpenXml.Wordprocessing.Style> notVisitedStyles = new HashSet<DocumentFormat.OpenXml.Wordprocessing.Style>(sourceStyles.Values);
 		Dictionary<string, string> linkedStyles = new Dictionary<string, string>();
 		// Root styles (no basedOn) are converted first. Each call then recurses into the styles
 		// based on it, so a base style always exists in the model before a derived style points to
 		// it.
-		foreach (Cyledex.OpenXml.Wordprocessing.Style rootStyle in sourceStyles.Values.Where((Cyledex.OpenXml.Wordprocessing.Style n) => n.BasedOn == null || n.BasedOn.Val == null || !n.BasedOn.Val.HasValue))
+		foreach (DocumentFormat.OpenXml.Wordprocessing.Style rootStyle in sourceStyles.Values.Where((DocumentFormat.OpenXml.Wordprocessing.Style n) => n.BasedOn == null || n.BasedOn.Val == null || !n.BasedOn.Val.HasValue))
 		{
 			ConvertStyle(rootStyle, null, sourceStyles, notVisitedStyles, linkedStyles);
 		}
 		// Styles still unvisited here have a basedOn id that was never reached from a root, for
 		// example an id with no matching style. They are converted with no base style. The set is
 		// copied with ToArray because ConvertStyle removes entries from it while this loop runs.
-		foreach (Cyledex.OpenXml.Wordprocessing.Style remainingStyle in notVisitedStyles.ToArray())
+		foreach (DocumentFormat.OpenXml.Wordprocessing.Style remainingStyle in notVisitedStyles.ToArray())
 		{
 			ConvertStyle(remainingStyle, null, sourceStyles, notVisitedStyles, linkedStyles);
 		}
@@ -273,7 +273,7 @@ internal sealed partial class DocumentImporter
 		ResolveLinkedStyles(linkedStyles);
 	}
 
-	private void ConvertStyle(Cyledex.OpenXml.Wordprocessing.Style sourceStyle, Style baseStyle, Dictionary<string, Cyledex.OpenXml.Wordprocessing.Style> sourceStyles, HashSet<Cyledex.OpenXml.Wordprocessing.Style> notVisitedStyles, Dictionary<string, string> linkedStyles)
+	private void ConvertStyle(DocumentFormat.OpenXml.Wordprocessing.Style sourceStyle, Style baseStyle, Dictionary<string, DocumentFormat.OpenXml.Wordprocessing.Style> sourceStyles, HashSet<DocumentFormat.OpenXml.Wordprocessing.Style> notVisitedStyles, Dictionary<string, string> linkedStyles)
 	{
 		Style style;
 		// A style with no name gets a generated name with a fresh Guid, so two unnamed styles do
@@ -284,7 +284,7 @@ internal sealed partial class DocumentImporter
 		// are then picked up by the leftover loop in ReadStyles.
 		switch (sourceStyle.Type.Value)
 		{
-		case StyleValues.Character:
+		case var _ when sourceStyle.Type.Value == StyleValues.Character:
 		{
 			CharacterStyle characterStyle = new CharacterStyle(name);
 			style = characterStyle;
@@ -305,7 +305,7 @@ internal sealed partial class DocumentImporter
 			}
 			break;
 		}
-		case StyleValues.Paragraph:
+		case var _ when sourceStyle.Type.Value == StyleValues.Paragraph:
 		{
 			ParagraphStyle paragraphStyle = new ParagraphStyle(name);
 			style = paragraphStyle;
@@ -325,7 +325,7 @@ internal sealed partial class DocumentImporter
 			}
 			break;
 		}
-		case StyleValues.Table:
+		case var _ when sourceStyle.Type.Value == StyleValues.Table:
 		{
 			Cyledex.Documents.ObjectModel.Tables.TableStyle tableStyle = new Cyledex.Documents.ObjectModel.Tables.TableStyle(name);
 			style = tableStyle;
@@ -370,7 +370,7 @@ internal sealed partial class DocumentImporter
 			linkedStyles[sourceStyle.StyleId.Value] = sourceStyle.LinkedStyle.Val.Value;
 		}
 		notVisitedStyles.Remove(sourceStyle);
-		foreach (Cyledex.OpenXml.Wordprocessing.Style childStyle in sourceStyles.Values.Where((Cyledex.OpenXml.Wordprocessing.Style n) => n.BasedOn != null && n.BasedOn.Val != null && n.BasedOn.Val.HasValue && n.BasedOn.Val.Value.Equals(sourceStyle.StyleId.Value)))
+		foreach (DocumentFormat.OpenXml.Wordprocessing.Style childStyle in sourceStyles.Values.Where((DocumentFormat.OpenXml.Wordprocessing.Style n) => n.BasedOn != null && n.BasedOn.Val != null && n.BasedOn.Val.HasValue && n.BasedOn.Val.Value.Equals(sourceStyle.StyleId.Value)))
 		{
 			ConvertStyle(childStyle, style, sourceStyles, notVisitedStyles, linkedStyles);
 		}
@@ -393,7 +393,7 @@ internal sealed partial class DocumentImporter
 					ParagraphStyle linkedParagraphStyle = linkedStyle as ParagraphStyle;
 					if (linkedParagraphStyle != null)
 					{
-						characterStyle.afgr = linkedParagraphStyle;
+						characterStyle.LinkedStyle = linkedParagraphStyle;
 					}
 				}
 				else if (style is ParagraphStyle paragraphStyle && style is ParagraphStyle)
@@ -401,7 +401,7 @@ internal sealed partial class DocumentImporter
 					Cyledex.Documents.ObjectModel.CharacterStyle linkedCharacterStyle = linkedStyle as Cyledex.Documents.ObjectModel.CharacterStyle;
 					if (linkedCharacterStyle != null)
 					{
-						paragraphStyle.afgy = linkedCharacterStyle;
+						paragraphStyle.LinkedStyle = linkedCharacterStyle;
 					}
 				}
 			}
@@ -437,40 +437,40 @@ internal sealed partial class DocumentImporter
 		TableStyleConditionalFormattingSet conditionalFormattings = tableStyle.ConditionalFormattings;
 		switch (properties.Type.Value)
 		{
-		case TableStyleOverrideValues.FirstRow:
+		case var _ when properties.Type.Value == TableStyleOverrideValues.FirstRow:
 			conditionalFormattings.FirstRow = tableStyleConditionalFormatting;
 			break;
-		case TableStyleOverrideValues.LastRow:
+		case var _ when properties.Type.Value == TableStyleOverrideValues.LastRow:
 			conditionalFormattings.LastRow = tableStyleConditionalFormatting;
 			break;
-		case TableStyleOverrideValues.FirstColumn:
+		case var _ when properties.Type.Value == TableStyleOverrideValues.FirstColumn:
 			conditionalFormattings.FirstColumn = tableStyleConditionalFormatting;
 			break;
-		case TableStyleOverrideValues.LastColumn:
+		case var _ when properties.Type.Value == TableStyleOverrideValues.LastColumn:
 			conditionalFormattings.LastColumn = tableStyleConditionalFormatting;
 			break;
-		case TableStyleOverrideValues.Band1Horizontal:
+		case var _ when properties.Type.Value == TableStyleOverrideValues.Band1Horizontal:
 			conditionalFormattings.OddBandedRows = tableStyleConditionalFormatting;
 			break;
-		case TableStyleOverrideValues.Band2Horizontal:
+		case var _ when properties.Type.Value == TableStyleOverrideValues.Band2Horizontal:
 			conditionalFormattings.EvenBandedRows = tableStyleConditionalFormatting;
 			break;
-		case TableStyleOverrideValues.Band1Vertical:
+		case var _ when properties.Type.Value == TableStyleOverrideValues.Band1Vertical:
 			conditionalFormattings.OddBandedColumns = tableStyleConditionalFormatting;
 			break;
-		case TableStyleOverrideValues.Band2Vertical:
+		case var _ when properties.Type.Value == TableStyleOverrideValues.Band2Vertical:
 			conditionalFormattings.EvenBandedColumns = tableStyleConditionalFormatting;
 			break;
-		case TableStyleOverrideValues.NorthWestCell:
+		case var _ when properties.Type.Value == TableStyleOverrideValues.NorthWestCell:
 			conditionalFormattings.TopLeftCell = tableStyleConditionalFormatting;
 			break;
-		case TableStyleOverrideValues.NorthEastCell:
+		case var _ when properties.Type.Value == TableStyleOverrideValues.NorthEastCell:
 			conditionalFormattings.TopRightCell = tableStyleConditionalFormatting;
 			break;
-		case TableStyleOverrideValues.SouthWestCell:
+		case var _ when properties.Type.Value == TableStyleOverrideValues.SouthWestCell:
 			conditionalFormattings.BottomLeftCell = tableStyleConditionalFormatting;
 			break;
-		case TableStyleOverrideValues.SouthEastCell:
+		case var _ when properties.Type.Value == TableStyleOverrideValues.SouthEastCell:
 			conditionalFormattings.BottomRightCell = tableStyleConditionalFormatting;
 			break;
 		}

@@ -46,20 +46,20 @@ internal sealed partial class FixedDocumentImageBuilder
 				{
 					i++;
 				}
-				abd.GlyphIndex glyph = font.Typeface.aexb().xvd.kly(utf32);
-				ueo(glyph);
+				Cyledex.Drawing.GlyphIndex glyph = font.Typeface.GetGlyphIndex(utf32);
+				RenderGlyph(glyph);
 				// The origin advances by the measured width of each character, divided by the
 				// scaling for the same reason as in DrawString.
 				originX += (float)(font.MeasureStringWidth(char.ConvertFromUtf32(utf32)) / font.Scaling);
 			}
 		}
 
-		protected override void __nb44e70a22fabf52a6c7619a6()
+		protected override void BeginGlyph()
 		{
 			glyphPath = new System.Drawing.Drawing2D.GraphicsPath();
 		}
 
-		protected override void __ncbce38fa3e6dfa4edfc63a24()
+		protected override void EndGlyph()
 		{
 			if ((font.Typeface.StyleSimulation & Cyledex.Drawing.FontStyleSimulation.ItalicSimulation) != 0)
 			{

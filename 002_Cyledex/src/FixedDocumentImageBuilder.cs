@@ -8,7 +8,7 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 
 	private Cyledex.Documents.ObjectModel.ImageSaveOptions options;
 
-	private Cyledex.Documents.ObjectModel.Pagination.PageCanvas pageCanvas;
+	private SectionPage pageCanvas;
 
 	private System.IO.MemoryStream metafileStream;
 
@@ -23,6 +23,12 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 	private readonly System.Collections.Generic.List<Cyledex.Documents.ObjectModel.PageImage> pageImages = new System.Collections.Generic.List<Cyledex.Documents.ObjectModel.PageImage>();
 
 	private FixedDocumentImageBuilder.GlyphPathRenderer glyphRenderer;
+
+	/// <summary>
+	/// The page unit drawing happens in: points for EMF pages; for bitmaps, pixels with a
+	/// points-to-pixels scale on the page transform (see BeginPage).
+	/// </summary>
+	private System.Drawing.GraphicsUnit drawingUnit = System.Drawing.GraphicsUnit.Point;
 
 	public FixedDocumentImageBuilder(Cyledex.Documents.ObjectModel.Document document, Cyledex.Documents.ObjectModel.SaveAsImageResult result, Cyledex.Documents.ObjectModel.ImageSaveOptions options)
 	{
@@ -42,23 +48,23 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 		if (options.ImageFormat == Cyledex.Documents.ObjectModel.ImageFormat.Tiff && options.ProduceSingleMultiPageTiffImage)
 		{
 			Cyledex.Documents.ObjectModel.PageImage pageImage = CombineIntoMultiPageTiff(pageImages);
-			result.adct(pageImage);
+			result.AddPage(pageImage);
 		}
 		else
 		{
 			for (int i = 0; i < pageImages.Count; i++)
 			{
-				result.adct(pageImages[i]);
+				result.AddPage(pageImages[i]);
 			}
 		}
 	}
 
-	public void BeginPage(Cyledex.Documents.ObjectModel.Pagination.PageCanvas canvas)
+	public void BeginPage(SectionPage canvas)
 	{
 		pageCanvas = canvas;
 		containers = new System.Collections.Generic.Stack<System.Drawing.Drawing2D.GraphicsContainer>();
-		float pageWidth = (float)canvas.Width;
-		float pageHeight = (float)canvas.MaxHeight;
+		float pageWidth = (float)canvas.GetWidth();
+		float pageHeight = (float)canvas.GetHeight();
 		if (options.ImageFormat == Cyledex.Documents.ObjectModel.ImageFormat.Emf)
 		{
 			metafileStream = new System.IO.MemoryStream();
@@ -98,13 +104,18 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 			// than the bitmap's default.
 			pageBitmap.SetResolution(options.DpiX, options.DpiY);
 			pageGraphics = System.Drawing.Graphics.FromImage(pageBitmap);
-			pageGraphics.PageUnit = System.Drawing.GraphicsUnit.Point;
+			// Drawing is in points, put on pixels by the page transform (DPI / 72) rather than by
+			// PageUnit = Point: Mono's libgdiplus places text drawn with the Point page unit at
+			// pixel coordinates (glyphs scaled, positions not), so text landed away from the lines
+			// and outside its clip. Pixels plus the scale give the same page on Windows.
+			drawingUnit = System.Drawing.GraphicsUnit.Pixel;
+			ApplyDrawingSettings();
 			pageGraphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
 			// The user scale is applied once per page here; every later container nests inside it,
 			// so removing it would draw the page at unscaled size on an enlarged bitmap.
-			pageGraphics.ScaleTransform(options.ScaleX, options.ScaleY);
+			pageGraphics.ScaleTransform(options.ScaleX * options.DpiX / 72f, options.ScaleY * options.DpiY / 72f);
 		}
-		if (!document.acji<Cyledex.Documents.ObjectModel.Brush>(Cyledex.Documents.ObjectModel.Document.backgroundKey, out Cyledex.Documents.ObjectModel.Brush background) && options.DefaultPageBackground != null)
+		if (!document.TryGetValue<Cyledex.Documents.ObjectModel.Brush>(Cyledex.Documents.ObjectModel.Document.backgroundKey, out Cyledex.Documents.ObjectModel.Brush background) && options.DefaultPageBackground != null)
 		{
 			// When the document has no background and no default is set, background stays null and
 			// the fill below falls through to a transparent brush.
@@ -250,7 +261,7 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 		}
 		// The image keeps the page and section indexes of its canvas, so callers can match it back
 		// to its place in the document.
-		pageImage = new Cyledex.Documents.ObjectModel.PageImage(pageCanvas.PageIndex, pageCanvas.SectionPageIndex, pageCanvas.StartingSection, imageData);
+		pageImage = new Cyledex.Documents.ObjectModel.PageImage(pageCanvas.GetPageIndex(), pageCanvas.GetSectionPageIndex(), pageCanvas.GetSection(), imageData);
 		pageImages.Add(pageImage);
 	}
 
@@ -428,7 +439,7 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 		foreach (Cyledex.Documents.ObjectModel.Shapes.Path path in shape.Paths)
 		{
 			System.Drawing.Drawing2D.GraphicsPath graphicsPath = BuildPath(path, shape, flipHorizontal, flipVertical, left, top, width, height);
-			Cyledex.Documents.ObjectModel.Brush brush = PathHelper.zop(path, fill);
+			Cyledex.Documents.ObjectModel.Brush brush = PathHelper.GetFillBrush(path, fill);
 			System.Drawing.Pen pen;
 			if (path.HasStroke && stroke != null)
 			{
@@ -500,7 +511,7 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 	public void SetClipRegion(double left, double top, double width, double height, bool invert = false)
 	{
 		containers.Push(pageGraphics.BeginContainer());
-		pageGraphics.PageUnit = System.Drawing.GraphicsUnit.Point;
+		ApplyDrawingSettings();
 		pageGraphics.IntersectClip(System.Drawing.RectangleF.FromLTRB((float)left, (float)top, (float)(left + width), (float)(top + height)));
 	}
 
@@ -511,17 +522,16 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 		// paths under the path's fill rule.
 		if (invert)
 		{
-			Cyledex.Documents.ObjectModel.Shapes.Path outerPath = new Cyledex.Documents.ObjectModel.Shapes.Path
-			{
-				StartingPointX = Cyledex.Documents.ObjectModel.Shapes.Expressions.Argument.Literal(-100000.0),
-				StartingPointY = Cyledex.Documents.ObjectModel.Shapes.Expressions.Argument.Literal(-100000.0)
-			};
+			Cyledex.Documents.ObjectModel.Shapes.Path outerPath = new Cyledex.Documents.ObjectModel.Shapes.Path();
+			outerPath.SetStartingPointX(Cyledex.Documents.ObjectModel.Shapes.Expressions.Argument.Literal(-100000.0));
+			outerPath.SetStartingPointY(Cyledex.Documents.ObjectModel.Shapes.Expressions.Argument.Literal(-100000.0));
 			outerPath.Segments.Add(new Cyledex.Documents.ObjectModel.Shapes.LineToSegment(Cyledex.Documents.ObjectModel.Shapes.Expressions.Argument.Literal(100000.0), Cyledex.Documents.ObjectModel.Shapes.Expressions.Argument.Literal(-100000.0)));
 			outerPath.Segments.Add(new Cyledex.Documents.ObjectModel.Shapes.LineToSegment(Cyledex.Documents.ObjectModel.Shapes.Expressions.Argument.Literal(100000.0), Cyledex.Documents.ObjectModel.Shapes.Expressions.Argument.Literal(100000.0)));
 			outerPath.Segments.Add(new Cyledex.Documents.ObjectModel.Shapes.LineToSegment(Cyledex.Documents.ObjectModel.Shapes.Expressions.Argument.Literal(-100000.0), Cyledex.Documents.ObjectModel.Shapes.Expressions.Argument.Literal(100000.0)));
 			list.Add(outerPath);
 		}
 		containers.Push(pageGraphics.BeginContainer());
+		ApplyDrawingSettings();
 		pageGraphics.IntersectClip(new System.Drawing.Region(BuildClipPath(list, shape, false, false, left, top, width, height)));
 	}
 
@@ -533,7 +543,7 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 	public void SuspendClipRegion()
 	{
 		containers.Push(pageGraphics.BeginContainer());
-		pageGraphics.PageUnit = System.Drawing.GraphicsUnit.Point;
+		ApplyDrawingSettings();
 		// A clip of 100000 points on each side lets drawing go outside the current clip until the
 		// matching ClearClipRegion pops this container.
 		pageGraphics.IntersectClip(System.Drawing.RectangleF.FromLTRB(0f, 0f, 100000f, 100000f));
@@ -542,7 +552,7 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 	public void SetRotateTransform(double angle, double centerX, double centerY)
 	{
 		containers.Push(pageGraphics.BeginContainer());
-		pageGraphics.PageUnit = System.Drawing.GraphicsUnit.Point;
+		ApplyDrawingSettings();
 		// Translating to the centre, applying the transform and translating back makes it act
 		// around (centerX, centerY) instead of the origin.
 		pageGraphics.TranslateTransform((float)centerX, (float)centerY);
@@ -559,7 +569,7 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 	public void SetScaleAtTransform(double scaleX, double scaleY, double centerX, double centerY)
 	{
 		containers.Push(pageGraphics.BeginContainer());
-		pageGraphics.PageUnit = System.Drawing.GraphicsUnit.Point;
+		ApplyDrawingSettings();
 		pageGraphics.TranslateTransform((float)centerX, (float)centerY);
 		pageGraphics.ScaleTransform((float)scaleX, (float)scaleY);
 		pageGraphics.TranslateTransform(0f - (float)centerX, 0f - (float)centerY);
@@ -653,7 +663,7 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 		else
 		{
 			// The draw point is moved up by the font offset so the glyph baseline sits on y.
-			pageGraphics.DrawString(text, gdiFont, brush, new System.Drawing.PointF((float)x, (float)(y - font.aetl())), format);
+			pageGraphics.DrawString(text, gdiFont, brush, new System.Drawing.PointF((float)x, (float)(y - font.GetTopIndentation())), format);
 		}
 	}
 
@@ -716,7 +726,7 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 		{
 			fontStyle |= System.Drawing.FontStyle.Underline;
 		}
-		System.Drawing.FontFamily fontFamily = FontFamilyResolver.oow(font.FontFamily);
+		System.Drawing.FontFamily fontFamily = FontFamilyResolver.Resolve(font.FontFamily);
 		if (fontFamily == null)
 		{
 			return null;
@@ -731,7 +741,7 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 		if (brush is Cyledex.Documents.ObjectModel.SolidColorBrush)
 		{
 			Cyledex.Documents.ObjectModel.Color color = ((Cyledex.Documents.ObjectModel.SolidColorBrush)brush).Color;
-			return new System.Drawing.SolidBrush(color.abwl());
+			return new System.Drawing.SolidBrush(color.ToDrawingColor());
 		}
 		if (brush is Cyledex.Documents.ObjectModel.LinearGradientBrush)
 		{
@@ -742,7 +752,7 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 			Cyledex.Documents.ObjectModel.Color endColor = gradientStop2.Color;
 			// Only the first and last gradient stops are used, running diagonally across bounds;
 			// with the default empty bounds both ends coincide.
-			return new System.Drawing.Drawing2D.LinearGradientBrush(new System.Drawing.PointF(bounds.Left, bounds.Top), new System.Drawing.PointF(bounds.Right, bounds.Bottom), startColor.abwl(), endColor.abwl());
+			return new System.Drawing.Drawing2D.LinearGradientBrush(new System.Drawing.PointF(bounds.Left, bounds.Top), new System.Drawing.PointF(bounds.Right, bounds.Bottom), startColor.ToDrawingColor(), endColor.ToDrawingColor());
 		}
 		// Null or unhandled brush types fill with transparent, so nothing is painted.
 		return new System.Drawing.SolidBrush(System.Drawing.Color.Transparent);
@@ -760,11 +770,11 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 		if (brush is Cyledex.Documents.ObjectModel.SolidColorBrush)
 		{
 			Cyledex.Documents.ObjectModel.Color color = ((Cyledex.Documents.ObjectModel.SolidColorBrush)brush).Color;
-			if (color.abwg())
+			if (color.IsTransparent())
 			{
 				return new System.Drawing.Pen(System.Drawing.Color.Transparent, (float)width);
 			}
-			pen = new System.Drawing.Pen(color.abwl(), (float)width);
+			pen = new System.Drawing.Pen(color.ToDrawingColor(), (float)width);
 		}
 		else
 		{
@@ -813,11 +823,11 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 
 	public System.Drawing.Drawing2D.GraphicsPath BuildPath(Cyledex.Documents.ObjectModel.Shapes.Path path, Cyledex.Documents.ObjectModel.Shapes.Shape shape, bool flipHorizontal, bool flipVertical, double left, double top, double width, double height)
 	{
-		PathHelper.zoq(width, height, path, out double referenceWidth, out double referenceHeight, out double scaleX, out double scaleY);
+		PathHelper.GetPathSizeAndScaling(width, height, path, out double referenceWidth, out double referenceHeight, out double scaleX, out double scaleY);
 		PathTransform transform = new PathTransform(shape, left, top, width, height, referenceWidth, referenceHeight);
-		double currentX = left + transform.abfn(path.StartingPointX) * scaleX;
-		double currentY = top + transform.abfn(path.StartingPointY) * scaleY;
-		PathHelper.zor(left, top, width, height, ref currentX, ref currentY, flipHorizontal, flipVertical);
+		double currentX = left + transform.Transform(path.StartingPointX) * scaleX;
+		double currentY = top + transform.Transform(path.StartingPointY) * scaleY;
+		PathHelper.FlipPoint(left, top, width, height, ref currentX, ref currentY, flipHorizontal, flipVertical);
 		System.Drawing.Drawing2D.GraphicsPath graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
 		graphicsPath.StartFigure();
 		for (int i = 0; i < path.Segments.Count; i++)
@@ -830,9 +840,9 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 			}
 			if (pathSegment is Cyledex.Documents.ObjectModel.Shapes.MoveToSegment moveToSegment)
 			{
-				double moveX = left + transform.abfn(moveToSegment.X) * scaleX;
-				double moveY = top + transform.abfn(moveToSegment.Y) * scaleY;
-				PathHelper.zor(left, top, width, height, ref moveX, ref moveY, flipHorizontal, flipVertical);
+				double moveX = left + transform.Transform(moveToSegment.X) * scaleX;
+				double moveY = top + transform.Transform(moveToSegment.Y) * scaleY;
+				PathHelper.FlipPoint(left, top, width, height, ref moveX, ref moveY, flipHorizontal, flipVertical);
 				graphicsPath.StartFigure();
 				currentX = moveX;
 				currentY = moveY;
@@ -840,9 +850,9 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 			}
 			if (pathSegment is Cyledex.Documents.ObjectModel.Shapes.LineToSegment lineToSegment)
 			{
-				double lineX = left + transform.abfn(lineToSegment.X) * scaleX;
-				double lineY = top + transform.abfn(lineToSegment.Y) * scaleY;
-				PathHelper.zor(left, top, width, height, ref lineX, ref lineY, flipHorizontal, flipVertical);
+				double lineX = left + transform.Transform(lineToSegment.X) * scaleX;
+				double lineY = top + transform.Transform(lineToSegment.Y) * scaleY;
+				PathHelper.FlipPoint(left, top, width, height, ref lineX, ref lineY, flipHorizontal, flipVertical);
 				graphicsPath.AddLine((float)currentX, (float)currentY, (float)lineX, (float)lineY);
 				currentX = lineX;
 				currentY = lineY;
@@ -850,10 +860,10 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 			}
 			if (pathSegment is Cyledex.Documents.ObjectModel.Shapes.ArcToSegment arcToSegment)
 			{
-				double radiusX = transform.abfn(arcToSegment.WidthRadius);
-				double radiusY = transform.abfn(arcToSegment.HeightRadius);
-				double startAngle = transform.abfn(arcToSegment.StartAngle);
-				double swingAngle = transform.abfn(arcToSegment.SwingAngle);
+				double radiusX = transform.Transform(arcToSegment.WidthRadius);
+				double radiusY = transform.Transform(arcToSegment.HeightRadius);
+				double startAngle = transform.Transform(arcToSegment.StartAngle);
+				double swingAngle = transform.Transform(arcToSegment.SwingAngle);
 				// Angles beyond ±10 are taken as 60000ths of a degree; 5400000 becomes 90 degrees.
 				if (startAngle > 10.0 || startAngle < -10.0)
 				{
@@ -873,7 +883,7 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 				double startRadians = startAngle * System.Math.PI / 180.0;
 				double endRadians = endAngle * System.Math.PI / 180.0;
 				double swingRadians = swingAngle * System.Math.PI / 180.0;
-				PathHelper.zos(ref radiusX, ref radiusY, ref startRadians, ref endRadians, ref swingRadians, scaleX, scaleY, out var arcX, out var arcY, out var endX, out var endY, out var _, out var _);
+				PathHelper.GetEllipseBoundaries(ref radiusX, ref radiusY, ref startRadians, ref endRadians, ref swingRadians, scaleX, scaleY, out var arcX, out var arcY, out var endX, out var endY, out var _, out var _);
 				// The arc bounds and end point come back relative to the current point and are
 				// shifted to page coordinates.
 				arcX += currentX;
@@ -889,10 +899,10 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 			}
 			if (pathSegment is Cyledex.Documents.ObjectModel.Shapes.QuadraticBezierToSegment quadraticBezierToSegment)
 			{
-				double controlX = left + transform.abfn(quadraticBezierToSegment.X1) * scaleX;
-				double controlY = top + transform.abfn(quadraticBezierToSegment.Y1) * scaleY;
-				double endX = left + transform.abfn(quadraticBezierToSegment.X2) * scaleX;
-				double endY = top + transform.abfn(quadraticBezierToSegment.Y2) * scaleY;
+				double controlX = left + transform.Transform(quadraticBezierToSegment.X1) * scaleX;
+				double controlY = top + transform.Transform(quadraticBezierToSegment.Y1) * scaleY;
+				double endX = left + transform.Transform(quadraticBezierToSegment.X2) * scaleX;
+				double endY = top + transform.Transform(quadraticBezierToSegment.Y2) * scaleY;
 				// A quadratic curve is raised to a cubic: each control point lies two thirds of
 				// the way from its end point to the quadratic control point.
 				double control1X = currentX + 2.0 / 3.0 * (controlX - currentX);
@@ -906,12 +916,12 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 			}
 			if (pathSegment is Cyledex.Documents.ObjectModel.Shapes.CubicBezierToSegment cubicBezierToSegment)
 			{
-				double control1X = left + transform.abfn(cubicBezierToSegment.X1) * scaleX;
-				double control1Y = top + transform.abfn(cubicBezierToSegment.Y1) * scaleY;
-				double control2X = left + transform.abfn(cubicBezierToSegment.X2) * scaleX;
-				double control2Y = top + transform.abfn(cubicBezierToSegment.Y2) * scaleY;
-				double endX = left + transform.abfn(cubicBezierToSegment.X3) * scaleX;
-				double endY = top + transform.abfn(cubicBezierToSegment.Y3) * scaleY;
+				double control1X = left + transform.Transform(cubicBezierToSegment.X1) * scaleX;
+				double control1Y = top + transform.Transform(cubicBezierToSegment.Y1) * scaleY;
+				double control2X = left + transform.Transform(cubicBezierToSegment.X2) * scaleX;
+				double control2Y = top + transform.Transform(cubicBezierToSegment.Y2) * scaleY;
+				double endX = left + transform.Transform(cubicBezierToSegment.X3) * scaleX;
+				double endY = top + transform.Transform(cubicBezierToSegment.Y3) * scaleY;
 				graphicsPath.AddBezier((float)currentX, (float)currentY, (float)control1X, (float)control1Y, (float)control2X, (float)control2Y, (float)endX, (float)endY);
 				currentX = endX;
 				currentY = endY;
@@ -923,16 +933,41 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 		return graphicsPath;
 	}
 
+	/// <summary>
+	/// A new graphics container starts from default settings, so each one opened here gets the
+	/// page unit and, for bitmaps, the anti-aliasing the page was begun with. Shapes on bitmaps
+	/// are anti-aliased like the text: borders are often thinner than a pixel (0.5 pt is 0.67 px
+	/// at 96 DPI), and without anti-aliasing libgdiplus drops such a fill whenever it covers no
+	/// pixel centre, so table rules went missing.
+	/// </summary>
+	private void ApplyDrawingSettings()
+	{
+		pageGraphics.PageUnit = drawingUnit;
+		if (pageBitmap != null)
+		{
+			pageGraphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+		}
+	}
+
 	private void GetDeviceScale(out float scaleX, out float scaleY)
 	{
+		// Off Windows there is no desktop device context (Mono's Graphics.FromHwnd needs an X
+		// display) and no gdi32 to read the display scaling from, so EMF pages are recorded with
+		// no display scaling there.
+		if (System.Environment.OSVersion.Platform != System.PlatformID.Win32NT)
+		{
+			scaleX = 1f;
+			scaleY = 1f;
+			return;
+		}
 		System.Drawing.Graphics graphics = System.Drawing.Graphics.FromHwnd(System.IntPtr.Zero);
 		System.IntPtr hdc = graphics.GetHdc();
-		int desktopWidth = Cyledex.Utilities.NativeMethods.Gdi.GetDeviceCaps(hdc, Cyledex.Utilities.NativeMethods.bqf.DESKTOPHORZRES);
-		int desktopHeight = Cyledex.Utilities.NativeMethods.Gdi.GetDeviceCaps(hdc, Cyledex.Utilities.NativeMethods.bqf.DESKTOPVERTRES);
-		int horizontalResolution = Cyledex.Utilities.NativeMethods.Gdi.GetDeviceCaps(hdc, Cyledex.Utilities.NativeMethods.bqf.HORZRES);
-		int verticalResolution = Cyledex.Utilities.NativeMethods.Gdi.GetDeviceCaps(hdc, Cyledex.Utilities.NativeMethods.bqf.VERTRES);
-		int logPixelsX = Cyledex.Utilities.NativeMethods.Gdi.GetDeviceCaps(hdc, Cyledex.Utilities.NativeMethods.bqf.LOGPIXELSX);
-		int logPixelsY = Cyledex.Utilities.NativeMethods.Gdi.GetDeviceCaps(hdc, Cyledex.Utilities.NativeMethods.bqf.LOGPIXELSY);
+		int desktopWidth = Cyledex.Utilities.NativeMethods.Gdi.GetDeviceCaps(hdc, Cyledex.Utilities.NativeMethods.DeviceCap.DESKTOPHORZRES);
+		int desktopHeight = Cyledex.Utilities.NativeMethods.Gdi.GetDeviceCaps(hdc, Cyledex.Utilities.NativeMethods.DeviceCap.DESKTOPVERTRES);
+		int horizontalResolution = Cyledex.Utilities.NativeMethods.Gdi.GetDeviceCaps(hdc, Cyledex.Utilities.NativeMethods.DeviceCap.HORZRES);
+		int verticalResolution = Cyledex.Utilities.NativeMethods.Gdi.GetDeviceCaps(hdc, Cyledex.Utilities.NativeMethods.DeviceCap.VERTRES);
+		int logPixelsX = Cyledex.Utilities.NativeMethods.Gdi.GetDeviceCaps(hdc, Cyledex.Utilities.NativeMethods.DeviceCap.LOGPIXELSX);
+		int logPixelsY = Cyledex.Utilities.NativeMethods.Gdi.GetDeviceCaps(hdc, Cyledex.Utilities.NativeMethods.DeviceCap.LOGPIXELSY);
 		graphics.ReleaseHdc();
 		// The ratio of physical to logical desktop resolution, times logical DPI over the graphics
 		// DPI, gives the display scaling factor; at 125% with 120 logical DPI on a 96 DPI graphics

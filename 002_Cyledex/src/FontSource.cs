@@ -28,14 +28,14 @@ internal sealed class FontSource : MemoryFontSource
     /// AddFonts appends num fonts to the end of the list. Only those new entries are renamed, so
     /// fonts already in the list keep their names.
     /// </summary>
-    internal override void ApplyFontNames(List<OpenTypeFont> fonts)
+    internal override void ApplyFontNames(List<FontFace> fonts)
     {
         int num = FontFile.AddFonts(fonts, Bytes, this);
         for (int i = fonts.Count - 1; i >= fonts.Count - num; i--)
         {
-            if (!fonts[i].NameTable.FamilyName.Equals(this.FontName()))
+            if (!fonts[i].FamilyName.Equals(this.FontName()))
             {
-                fonts[i].NameTable.FamilyName = this.FontName();
+                fonts[i].FamilyName = this.FontName();
             }
         }
     }

@@ -7,14 +7,14 @@ internal interface ICanvasLayout
     int GetDepth();
     LayoutContext GetContainer();
     ICanvasLayout GetParent();
-    void MergeCanvas(Canvas target, Canvas source);
-    Canvas CopyCanvas(Canvas canvas);
-    Canvas CreateCanvasForScope(Canvas canvas, CanvasKind kind);
+    void MergeCanvas(LayoutNode target, LayoutNode source);
+    LayoutNode CopyCanvas(LayoutNode canvas);
+    LayoutNode CreateCanvasForScope(LayoutNode canvas, CanvasKind kind);
 }
 
 internal interface ContainerBox
 {
-    IList<LayoutBox> GetItems();
+    IList<ChildItem> GetItems();
 }
 
 internal enum CanvasKind

@@ -2415,6 +2415,6 @@ internal static class XmlNames2
 		Name800 = XmlNamespace + ResourceStrings.hwa(1626182702);
 		Name801 = XmlNamespace + ResourceStrings.hwa(1626187239);
 		ElementNameGroup = new XName[7] { Name069, Name689, Name726, Name345, Name324, Name271, Name307 };
-		AttributeNameGroup = new XName[19] { Name080, Name132, Name162, Name163, Name242, Name242, Name442, Name443, Name458, Name536, Name512, Name515, Name613, Name653, Name656, Name659, Name784, Name785, abw.kro };
+		AttributeNameGroup = new XName[19] { Name080, Name132, Name162, Name163, Name242, Name242, Name442, Name443, Name458, Name536, Name512, Name515, Name613, Name653, Name656, Name659, Name784, Name785, ApiXmlNames.FirstName };
 	}
 }

@@ -9,6 +9,8 @@ using Cyledex.Documents.ObjectModel.Pagination;
 using Cyledex.Documents.ObjectModel.Saving.FixedDocument;
 using Cyledex.Documents.ObjectModel.Shapes;
 using Cyledex.Documents.ObjectModel.Tables;
+using PdfSharp.Drawing;
+using PdfDocument = PdfSharp.Pdf.PdfDocument;
 
 internal sealed partial class PageRenderer
 {
@@ -16,17 +18,17 @@ internal sealed partial class PageRenderer
 	ExportContext exportContext;
 	IBuilder builder;
 	ExportOptions options;
-	LayoutingResult layoutingResult;
+	Cyledex.Documents.ObjectModel.Pagination.LayoutingResult layoutingResult;
 	HyperlinkTracker hyperlinkTracker;
-	FlatFormatProvider formatProvider;
+	Cyledex.Documents.ObjectModel.Pagination.FlatFormatProvider formatProvider;
 	Dictionary<Paragraph, string> paragraphStyleNames;
 	PrintPageSelection pageSelection;
-	Stack<ParagraphBox> paragraphStack;
+	Stack<ParagraphSegment> paragraphStack;
 	Stack<LineBox> lineStack;
 	double hyperlinkStartX;
 	Dictionary<string, ImageInfo> imageCache;
 
-	public PageRenderer(Document doc, ExportContext exportContext, IBuilder builder, ExportOptions options, LayoutingResult layout, FlatFormatProvider provider, Dictionary<Paragraph, string> paragraphStyleNames, PrintPageSelection pageSelection)
+	public PageRenderer(Document doc, ExportContext exportContext, IBuilder builder, ExportOptions options, Cyledex.Documents.ObjectModel.Pagination.LayoutingResult layout, Cyledex.Documents.ObjectModel.Pagination.FlatFormatProvider provider, Dictionary<Paragraph, string> paragraphStyleNames, PrintPageSelection pageSelection)
 	{
 		this.document = doc;
 		this.exportContext = exportContext;
@@ -36,7 +38,7 @@ internal sealed partial class PageRenderer
 		this.formatProvider = provider;
 		this.paragraphStyleNames = paragraphStyleNames;
 		this.pageSelection = pageSelection;
-		this.paragraphStack = new Stack<ParagraphBox>();
+		this.paragraphStack = new Stack<ParagraphSegment>();
 		this.lineStack = new Stack<LineBox>();
 	}
 
@@ -46,7 +48,7 @@ internal sealed partial class PageRenderer
 		// The layout is rebuilt in result-assembling mode. The export context is reset both before
 		// and after, so state left by this pass does not leak into drawing.
 		PageLayouter pageLayouter = new PageLayouter(this.document, this.exportContext, LayoutMode.ResultAssembling, this.layoutingResult, this.formatProvider, this.paragraphStyleNames);
-		LayoutingResult actual = pageLayouter.GetLayout();
+		Cyledex.Documents.ObjectModel.Pagination.LayoutingResult actual = pageLayouter.GetLayout();
 		this.exportContext.ResetState();
 		this.builder.BeginDocument();
 		bool[] shouldSavePageFlags;
@@ -66,13 +68,13 @@ internal sealed partial class PageRenderer
 		else shouldSavePageFlags = null;
 		this.hyperlinkTracker = new HyperlinkTracker();
 		int i = 0;
-		foreach (PageCanvas page in actual.PageCanvases)
+		foreach (SectionPage page in actual.PageCanvases)
 		{
 			// i counts every page, including skipped ones, so that it stays aligned with the flags
 			// array.
 			if (shouldSavePageFlags == null || shouldSavePageFlags[i])
 			{
-				List<LayoutBox> pageTopLevelLayouts;
+				List<ChildItem> pageTopLevelLayouts;
 				// A page with no root boxes is still begun and ended, so it comes out holding only
 				// its canvas content.
 				if (!actual.PageCanvasToRootLayoutBoxListMappings.TryGetValue(page, out pageTopLevelLayouts))
@@ -91,26 +93,26 @@ internal sealed partial class PageRenderer
 	internal PdfDocument CreatePdfDocument()
 	{
 		PdfDocument pdfDocument = new PdfDocument();
-		pdfDocument.GetInfo().Creator = ResourceStrings.GetString(1626241912);
+		pdfDocument.Info.Creator = ResourceStrings.GetString(1626241912);
 		return pdfDocument;
 	}
 
-	internal Cyledex.Pdf.Pdf.PdfPage AddPage(PdfDocument pdfDocument, Canvas canvas)
+	internal PdfSharp.Pdf.PdfPage AddPage(PdfDocument pdfDocument, LayoutNode canvas)
 	{
-		Cyledex.Pdf.Pdf.PdfPage result = pdfDocument.GetPages().Add();
-		result.Width = (PdfLength)canvas.Width;
-		result.Height = (PdfLength)canvas.MaxHeight;
+		PdfSharp.Pdf.PdfPage result = pdfDocument.Pages.Add();
+		result.Width = XUnit.FromPoint(canvas.GetWidth());
+		result.Height = XUnit.FromPoint(canvas.GetHeight());
 		return result;
 	}
 
-	private void DrawCanvasOutlines(PageCanvas page)
+	private void DrawCanvasOutlines(SectionPage page)
 	{
 		// Only grandchild canvases are outlined, and every one of them must be a CanvasBlock or
 		// the cast throws.
-		var canvases = page.ChildCanvases.SelectMany(x => { return x.ChildCanvases; }).Cast<CanvasBlock>().ToList();
+		var canvases = page.GetChildren().SelectMany(x => { return x.GetChildren(); }).Cast<ColumnBox>().ToList();
 		for (int i = 0; i < canvases.Count; i++)
 		{
-			this.builder.DrawRectangle(Color.FromArgb(30, 100, 50, 255), canvases[i].AbsoluteX, canvases[i].AbsoluteY, canvases[i].Width, canvases[i].MaxHeight);
+			this.builder.DrawRectangle(Color.FromArgb(30, 100, 50, 255), canvases[i].ToPageX(0), canvases[i].ToPageY(0), canvases[i].GetWidth(), canvases[i].GetHeight());
 		}
 	}
 
@@ -208,88 +210,76 @@ internal sealed partial class PageRenderer
 		}
 	}
 
-	private void RenderBoxes(IList<LayoutBox> pageTopLevelLayouts)
+	private void RenderBoxes(IList<ChildItem> pageTopLevelLayouts)
 	{
 		if (pageTopLevelLayouts == null)
 			return;
 		for (int i = 0; i < pageTopLevelLayouts.Count; i++)
 		{
-			LayoutBox box = pageTopLevelLayouts[i];
-			if (box is ParagraphBox)
+			ChildItem box = pageTopLevelLayouts[i];
+			if (box is ParagraphSegment)
 			{
-				this.RenderParagraph((ParagraphBox)box);
+				this.RenderParagraph((ParagraphSegment)box);
 			}
 			else if (box is LineBox)
 			{
 				this.RenderLine((LineBox)box);
 			}
-			else if (box is TextRunBox)
+			else if (box is TextElement && !((TextElement)box).IsTab())
 			{
-				this.DrawTextRun((TextRunBox)box);
+				this.DrawTextRun((TextElement)box);
 			}
-			else if (box is PlaceholderBox)
+			else if (box is ListNumberElement)
 			{
-				this.DrawPlaceholder((PlaceholderBox)box);
+				this.DrawListNumber((ListNumberElement)box);
 			}
-			else if (box is HyperlinkTextBox)
+			else if (box is TextElement)
 			{
-				this.DrawHyperlinkText((HyperlinkTextBox)box);
+				this.DrawTab((TextElement)box);
 			}
-			else if (box is TabBox)
-			{
-				this.DrawTab((TabBox)box);
-			}
-			else if (box is LinkedShapeBox)
+			else if (box is FloatingShapeAnchor)
 			{
 				// A linked shape gets a link area only while a hyperlink field is open; it draws
 				// nothing itself.
 				if (this.hyperlinkTracker.GetHyperlinkStack().Count > 0)
 				{
-					this.AddLinkedShapeHyperlink((LinkedShapeBox)box);
+					this.AddLinkedShapeHyperlink((FloatingShapeAnchor)box);
 				}
 			}
-			else if (box is PictureBox)
+			else if (box is PictureLayout)
 			{
-				this.DrawPicture((PictureBox)box);
+				this.DrawPicture((PictureLayout)box);
 			}
-			else if (box is ShapeBox)
+			else if (box is ShapeLayout)
 			{
-				this.DrawShape((ShapeBox)box);
+				this.DrawShape((ShapeLayout)box);
 			}
-			else if (box is ShapeGroupBox)
-			{
-				this.DrawShapeGroup((ShapeGroupBox)box);
-			}
-			else if (box is FloatingBox)
-			{
-				this.DrawFloatingBox((FloatingBox)box);
-			}
-			else if (box is FieldStartBox)
+			else if (box is FieldStartElement)
 			{
 				// Hyperlink fields can nest. Before the inner link is pushed, the area covered so
 				// far by the outer link on this line is closed, so the outer link does not overlap
 				// it.
-				FieldStart fieldArg = (FieldStart)((FieldStartBox)box).GetSource();
-				if (fieldArg.Field.GetHyperlink() != null)
+				FieldStart fieldArg = (FieldStart)((FieldStartElement)box).GetElement();
+				if (fieldArg.Field.GetCachedResult() != null)
 				{
 					if (this.hyperlinkTracker.GetHyperlinkStack().Count > 0)
 					{
 						// This uses lineStack.Peek, so a hyperlink field box must appear inside a
 						// rendered line; with an empty stack Peek throws.
-						AddHyperlinkArea(this.lineStack.Peek(), (IBoundaryBox)box);
+						AddHyperlinkArea(this.lineStack.Peek(), box);
 					}
-					this.hyperlinkTracker.GetHyperlinkStack().Push(fieldArg.Field.GetHyperlink());
+					this.hyperlinkTracker.GetHyperlinkStack().Push(fieldArg.Field.GetCachedResult());
 					StartHyperlink(this.lineStack.Peek(), box);
 				}
 			}
-			else if (box is FieldEndBox)
+			else if (box is FieldEndElement)
 			{
-				FieldEnd fieldArg = (FieldEnd)((FieldEndBox)box).GetSource();
-				if (fieldArg.GetField().GetHyperlink() != null)
+				FieldEnd fieldArg = (FieldEnd)((FieldEndElement)box).GetElement();
+				if (fieldArg.GetField().GetCachedResult() != null)
 				{
 					if (this.hyperlinkTracker.GetHyperlinkStack().Count > 0)
 					{
-						AddHyperlinkArea(this.lineStack.Peek(), (IBoundaryBox)box);
+						AddHyperlinkArea(this.lineStack.Peek(), box);
 					}
 					// When a link field ends, its area is closed and the link is popped. If an
 					// outer link is still open, its area restarts at this box, so it resumes after
@@ -301,23 +291,23 @@ internal sealed partial class PageRenderer
 					}
 				}
 			}
-			else if (box is BookmarkBox)
+			else if (box is ElementAdapter)
 			{
-				this.AddBookmark((BookmarkBox)box);
+				this.AddBookmark((ElementAdapter)box);
 			}
-			else if (box is CheckBoxBox)
+			else if (box is CheckBoxElement)
 			{
-				this.DrawCheckBox((CheckBoxBox)box);
+				this.DrawCheckBox((CheckBoxElement)box);
 			}
-			else if (box is RowBlock)
+			else if (box is TableSegment)
 			{
-				this.RenderRow((RowBlock)box);
+				this.RenderRow((TableSegment)box);
 			}
-			else if (box is CellElement)
+			else if (box is CellFragment)
 			{
-				this.RenderCell((CellElement)box);
+				this.RenderCell((CellFragment)box);
 			}
-			else if (box is MarkerBox || box is SpacerBox || box is IBoundaryBox)
+			else if (box is ElementBase || box is FixedWidthElement || box is LineBreakElement || box is ParagraphMarkElement || box is FormattedRun)
 			{
 				continue;
 			}
@@ -328,34 +318,34 @@ internal sealed partial class PageRenderer
 		}
 	}
 
-	private void StartHyperlink(LineBox line, LayoutBox box)
+	private void StartHyperlink(LineBox line, ChildItem box)
 	{
 		if (box != null)
 			hyperlinkStartX = box.GetAbsoluteX();
 		else
-			hyperlinkStartX = line.GetChildren()[0].GetAbsoluteX();
+			hyperlinkStartX = line.GetItems()[0].GetAbsoluteX();
 	}
 
-	private void AddHyperlinkArea(LineBox line, IBoundaryBox box)
+	private void AddHyperlinkArea(LineBox line, ChildItem box)
 	{
 		double width;
 		if (box != null)
 			width = box.GetAbsoluteX() - hyperlinkStartX;
 		else
-			width = line.GetChildren()[line.GetChildren().Count - 1].GetAbsoluteX() + line.GetChildren()[line.GetChildren().Count - 1].GetWidth() - hyperlinkStartX;
+			width = line.GetItems()[line.GetItems().Count - 1].GetAbsoluteX() + line.GetItems()[line.GetItems().Count - 1].GetHorizontalExtent() - hyperlinkStartX;
 		// The area's top is the line's baseline minus its descent, taken in the coordinates of the
 		// enclosing paragraph. This needs a paragraph on paragraphStack.
-		double y = this.paragraphStack.Peek().GetLayoutCanvas().GetAbsoluteY(line.GetBaseline() - line.GetDescent());
-		AddHyperlink(hyperlinkStartX, y, width, line.GetHeight());
+		double y = this.paragraphStack.Peek().GetArea().ToPageY(line.GetBaseline() - line.GetDescent());
+		AddHyperlink(hyperlinkStartX, y, width, line.GetVerticalExtent());
 	}
 
-	private void AddBookmark(BookmarkBox bookmarkBox)
+	private void AddBookmark(ElementAdapter bookmarkBox)
 	{
-		if (!this.options.ExportBookmarks())
+		if (!this.options.BookmarksFromDocumentBookmarksEnabled)
 		{
 			return;
 		}
-		BookmarkStart bookmarkStart = bookmarkBox.GetSource() as BookmarkStart;
+		BookmarkStart bookmarkStart = bookmarkBox.GetElement() as BookmarkStart;
 		// Bookmarks whose names start with the reserved prefix from the resource string are not
 		// exported.
 		if (bookmarkStart == null || bookmarkStart.Name.StartsWith(ResourceStrings.GetString(1626225359)))
@@ -363,20 +353,20 @@ internal sealed partial class PageRenderer
 		this.builder.AddBookmark(bookmarkStart.Name, OutlineLevel.BodyText);
 	}
 
-	private void RenderParagraph(ParagraphBox paragraphBox)
+	private void RenderParagraph(ParagraphSegment paragraphBox)
 	{
-		Paragraph paragraphDef = (Paragraph)paragraphBox.GetSource();
-		if (this.options.ExportHeadingBookmarks())
+		Paragraph paragraphDef = (Paragraph)paragraphBox.GetElement();
+		if (this.options.BookmarksFromParagraphOutlinesEnabled)
 		{
 			OutlineLevel outlineLevel = this.formatProvider.GetParagraphFormat(paragraphDef).OutlineLevel;
 			// Only paragraphs with an outline level above zero become heading bookmarks, keyed by
 			// the paragraph id.
 			if (outlineLevel > 0)
 			{
-				this.builder.AddBookmark(paragraphDef.GetId(), outlineLevel);
+				this.builder.AddBookmark(paragraphDef.Range.GetText().Trim(), outlineLevel);
 			}
 		}
-		if (paragraphBox.GetShading().Background != null)
+		if (paragraphBox.GetFormat().Background != null)
 		{
 			// Shading is drawn before the children so the text lands on top of it.
 			this.DrawParagraphShading(paragraphBox);
@@ -384,49 +374,49 @@ internal sealed partial class PageRenderer
 		// The paragraph is pushed so that link areas inside it can find the canvas for their y
 		// position.
 		this.paragraphStack.Push(paragraphBox);
-		this.RenderBoxes(paragraphBox.GetChildren().Cast<LayoutBox>().ToArray());
+		this.RenderBoxes(paragraphBox.GetLines().Cast<ChildItem>().ToArray());
 		this.paragraphStack.Pop();
 		// Separators and borders are drawn after the content, so they sit on top of it.
-		if (paragraphBox.GetSeparatorPositions() != null)
+		if (paragraphBox.GetBarTabStops() != null)
 		{
 			this.DrawSeparators(paragraphBox);
 		}
-		if (paragraphBox.GetBorderCanvas() != null)
-			this.DrawBorders(paragraphBox.GetBorderCanvas());
+		if (paragraphBox.GetFrame() != null)
+			this.DrawBorders(paragraphBox.GetFrame());
 		this.exportContext.OnParagraphRendered(paragraphDef);
 	}
 
-	private void DrawParagraphShading(ParagraphBox paragraphBox)
+	private void DrawParagraphShading(ParagraphSegment paragraphBox)
 	{
 		double x;
 		double y;
 		double width;
 		double height;
-		if (paragraphBox.GetBorderCanvas() != null)
+		if (paragraphBox.GetFrame() != null)
 		{
-			x = paragraphBox.GetBorderCanvas().GetAbsoluteX();
-			y = paragraphBox.GetBorderCanvas().GetAbsoluteY();
-			width = paragraphBox.GetBorderCanvas().GetWidth();
-			height = paragraphBox.GetBorderCanvas().GetHeight();
+			x = paragraphBox.GetFrame().GetAbsoluteX();
+			y = paragraphBox.GetFrame().GetAbsoluteY();
+			width = paragraphBox.GetFrame().GetHorizontalExtent();
+			height = paragraphBox.GetFrame().GetVerticalExtent();
 		}
 		else
 		{
 			x = paragraphBox.GetAbsoluteX();
 			y = paragraphBox.GetAbsoluteY();
-			width = paragraphBox.GetWidth();
-			height = paragraphBox.GetHeight();
+			width = paragraphBox.GetHorizontalExtent();
+			height = paragraphBox.GetVerticalExtent();
 		}
-		this.builder.DrawRectangle(paragraphBox.GetShading().Background, x, y, width, height);
+		this.builder.DrawRectangle(paragraphBox.GetFormat().Background, x, y, width, height);
 	}
 
-	private void DrawSeparators(ParagraphBox paragraphBox)
+	private void DrawSeparators(ParagraphSegment paragraphBox)
 	{
-		for (int i = 0; i < paragraphBox.GetSeparatorPositions().Length; i++)
+		for (int i = 0; i < paragraphBox.GetBarTabStops().Length; i++)
 		{
-			double position = paragraphBox.GetSeparatorPositions()[i];
+			double position = paragraphBox.GetBarTabStops()[i];
 			// Each separator is a 0.15-point-wide bar centred on its position, hence the offset of
 			// 0.075.
-			this.builder.DrawRectangle(Colors.Black, paragraphBox.ToAbsoluteX(position) - 0.075, paragraphBox.GetAbsoluteY(), 0.15, paragraphBox.GetHeight());
+			this.builder.DrawRectangle(Colors.Black, paragraphBox.GetArea().ToPageX(position) - 0.075, paragraphBox.GetAbsoluteY(), 0.15, paragraphBox.GetVerticalExtent());
 		}
 	}
 
@@ -438,12 +428,12 @@ internal sealed partial class PageRenderer
 			// wraps gets one area per line.
 			StartHyperlink(line, null);
 		}
-		foreach (ShadedRect shadedRect in line.GetShadedRects())
+		foreach (HighlightElement shadedRect in line.GetDecorations())
 		{
-			this.builder.DrawRectangle(shadedRect.GetBrush(), shadedRect.GetAbsoluteX(), shadedRect.GetAbsoluteY(), shadedRect.GetWidth(), shadedRect.GetHeight());
+			this.builder.DrawRectangle(shadedRect.GetBrush(), shadedRect.GetAbsoluteX(), shadedRect.GetAbsoluteY(), shadedRect.GetHorizontalExtent(), shadedRect.GetVerticalExtent());
 		}
 		this.lineStack.Push(line);
-		this.RenderBoxes(line.GetChildren());
+		this.RenderBoxes(line.GetItems());
 		this.lineStack.Pop();
 		// Once the children are drawn, a link still open is closed at the line's end.
 		if (this.hyperlinkTracker.GetHyperlinkStack().Count > 0)
@@ -452,7 +442,7 @@ internal sealed partial class PageRenderer
 		}
 	}
 
-	private void DrawTextRun(TextRunBox run)
+	private void DrawTextRun(TextElement run)
 	{
 		// Runs with zero font size are skipped; the tab, placeholder and hyperlink text paths
 		// guard the same way.
@@ -461,18 +451,18 @@ internal sealed partial class PageRenderer
 			return;
 		}
 		// The y passed is the baseline: the box top plus its height minus its descent.
-		this.builder.DrawString(run.GetText(), run.GetFont(), run.GetForeground(), run.GetForeground(), run.GetAbsoluteX() + run.GetLeadingSpace(), run.GetAbsoluteY() + run.GetHeight() - run.GetDescent(), false);
+		this.builder.DrawString(run.GetText(), new Cyledex.Drawing.Font(run.GetFont(), run.GetFormat()), run.GetForeground(), run.GetForeground(), run.GetAbsoluteX(), run.GetAbsoluteY() + run.GetVerticalExtent() - run.GetDescent(), false);
 	}
 
-	private void DrawHyperlinkText(HyperlinkTextBox textBox)
+	private void DrawListNumber(ListNumberElement number)
 	{
-		if (!string.IsNullOrEmpty(textBox.GetText()) && textBox.GetFont().Size > 0)
+		if (!string.IsNullOrEmpty(number.GetText()) && number.GetFont().Size > 0)
 		{
-			this.builder.DrawString(textBox.GetText(), textBox.GetFont(), textBox.GetFillBrush(), textBox.GetStrokeBrush(), textBox.GetAbsoluteX(), textBox.GetAbsoluteY() + textBox.GetHeight() - textBox.GetDescent(), false);
+			this.builder.DrawString(number.GetText(), new Cyledex.Drawing.Font(number.GetFont(), number.GetFormat()), number.GetForeground(), number.GetForeground(), number.GetAbsoluteX() + number.GetNumberOffset(), number.GetAbsoluteY() + number.GetVerticalExtent() - number.GetDescent(), false);
 		}
 	}
 
-	private void DrawTab(TabBox tab)
+	private void DrawTab(TextElement tab)
 	{
 		char ch;
 		TabKind tabKind = tab.GetTabKind();
@@ -502,7 +492,7 @@ internal sealed partial class PageRenderer
 				break;
 
 			case TabKind.AbsolutePositionTab:
-				AbsolutePositionTab absoluteTab = (AbsolutePositionTab)tab.GetSource();
+				AbsolutePositionTab absoluteTab = (AbsolutePositionTab)tab.GetElement();
 				if (absoluteTab.Leader != AbsolutePositionTabLeader.None)
 				{
 					switch (absoluteTab.Leader)
@@ -527,40 +517,31 @@ internal sealed partial class PageRenderer
 				break;
 		}
 		// Empty space of the tab's width is always emitted, whether or not a leader was drawn.
-		this.builder.DrawEmptySpaceString(tab.GetWidth(), tab.GetFont(), tab.GetForeground(), tab.GetAbsoluteX(), tab.GetAbsoluteY() + tab.GetHeight() - tab.GetDescent(), false);
+		this.builder.DrawEmptySpaceString(tab.GetTabWidth(), new Cyledex.Drawing.Font(tab.GetFont(), tab.GetFormat()), tab.GetForeground(), tab.GetAbsoluteX() - tab.GetTabWidth(), tab.GetAbsoluteY() + tab.GetVerticalExtent() - tab.GetDescent(), false);
 	}
 
-	private void DrawTabLeader(TabBox tab, char ch)
+	private void DrawTabLeader(TextElement tab, char ch)
 	{
-		double width = tab.GetFont().MeasureStringWidth(ch.ToString());
+		double width = FontMetrics.MeasureText(ch.ToString(), tab.GetFont());
 		// Padding of 2.2 points on each side is dropped when the tab is too narrow to hold two
 		// leader characters after losing 4.4 points. Example: width 10, char width 3: 10 - 4.4 =
 		// 5.6 < 6, so padding is 0 and 3 characters fit.
-		double padding = tab.GetWidth() - 4.4 < 2 * width ? 0 : 2.2;
+		double padding = tab.GetTabWidth() - 4.4 < 2 * width ? 0 : 2.2;
 		// Number of whole leader characters that fit between the paddings. A partial character is
 		// never drawn, so the leader can end short of the tab's full width.
-		int iCount = (int)Math.Floor((tab.GetWidth() - 2 * padding) / width);
+		int iCount = (int)Math.Floor((tab.GetTabWidth() - 2 * padding) / width);
 		if (iCount > 0 && tab.GetFont().Size > 0)
 		{
 			// The x passed is the right edge minus padding, and the last argument is true. The
 			// leader is drawn against the right end of the tab, so it meets the text that follows.
-			this.builder.DrawString(new string(ch, iCount), tab.GetFont(), tab.GetForeground(), tab.GetForeground(), tab.GetAbsoluteX() + tab.GetWidth() - padding, tab.GetAbsoluteY() + tab.GetHeight() - tab.GetDescent(), true);
+			this.builder.DrawString(new string(ch, iCount), new Cyledex.Drawing.Font(tab.GetFont(), tab.GetFormat()), tab.GetForeground(), tab.GetForeground(), tab.GetAbsoluteX() - padding, tab.GetAbsoluteY() + tab.GetVerticalExtent() - tab.GetDescent(), true);
 		}
 	}
 
-	private void DrawPlaceholder(PlaceholderBox placeholder)
-	{
-		if (placeholder.GetFont().Size == 0)
-		{
-			return;
-		}
-		this.builder.DrawString(ResourceStrings.GetString(1626224765), placeholder.GetFont(), placeholder.GetRunInfo().Foreground, placeholder.GetRunInfo().Foreground, placeholder.GetAbsoluteX(), placeholder.GetAbsoluteY() + placeholder.GetHeight() - placeholder.GetDescent(), false);
-	}
-
-	private void DrawPicture(PictureBox pictureBox)
+	private void DrawPicture(PictureLayout pictureBox)
 	{
 		double outlineWidth;
-		Picture picture = (Picture)pictureBox.GetSource();
+		Picture picture = (Picture)pictureBox.GetElement();
 		LayoutRect rect = pictureBox.GetLayoutRect();
 		double x = rect.GetLeft();
 		double y = rect.GetTop();
@@ -569,14 +550,14 @@ internal sealed partial class PageRenderer
 		double rotation;
 		// Rotation is given in degrees and converted to radians, with the box centre as pivot.
 		// Every exit path below must clear the transform when rotation is nonzero.
-		if (picture.TryGetPropertyValue(ShapeBase.RotationKey, out rotation) && rotation != 0)
+		if (picture.TryGetValue(ShapeBase.RotationProperty, out rotation) && rotation != 0)
 		{
 			this.builder.SetRotateTransform(rotation * Math.PI / 180, x + (width / 2), y + (height / 2));
 		}
 		this.DrawShapeFill(pictureBox);
 		// The image is inset by the outline width on every side, so the border drawn afterwards
 		// does not cover it.
-		outlineWidth = picture.HasPropertyValue(ShapeBase.OutlineKey) && picture.Outline != null && picture.Outline.HasVisibleLine() ? picture.Outline.Width.Points : 0;
+		outlineWidth = picture.HasValue(ShapeBase.OutlineProperty) && picture.Outline != null && picture.Outline.HasVisibleOutline() ? picture.Outline.Width.Points : 0;
 		ImageData imageData = picture.ImageData;
 		if (imageData == null)
 		{
@@ -612,7 +593,7 @@ internal sealed partial class PageRenderer
 		// a given ImageData is seen.
 		if (imageCache != null && imageCache.TryGetValue(hashCode, out realImageInfo)) return realImageInfo;
 
-		byte[] data = imageData.GetImageBytes();
+		byte[] data = imageData.GetBytes();
 
 		bool isJpeg;
 		using (System.IO.MemoryStream stream = new System.IO.MemoryStream(data))
@@ -715,7 +696,7 @@ internal sealed partial class PageRenderer
 		}
 
 		double imageAlpha;
-		if (picture.TryGetPropertyValue(Picture.ImageAlphaKey, out imageAlpha) &&
+		if (picture.TryGetValue(Picture.TransparencyProperty, out imageAlpha) &&
 			imageAlpha > 0)
 		{
 			data = ImageInspector.ReduceOpacity(data, imageAlpha);
@@ -750,26 +731,26 @@ internal sealed partial class PageRenderer
 		this.builder.DrawLine(Brushes.Red, margin4Arrow, left, top + xArrowWidth, left + xArrowWidth, top);
 	}
 
-	private void DrawShape(ShapeBox shapeBox)
+	private void DrawShape(ShapeLayout shapeBox)
 	{
-		Shape shape = (Shape)shapeBox.GetSource();
+		Shape shape = (Shape)shapeBox.GetElement();
 		LayoutRect rect = shapeBox.GetLayoutRect();
 		double x = rect.GetLeft();
 		double y = rect.GetTop();
 		double width = rect.GetWidth();
 		double height = rect.GetHeight();
 		double rotation;
-		if (shape.TryGetPropertyValue(ShapeBase.RotationKey, out rotation) && rotation != 0)
+		if (shape.TryGetValue(ShapeBase.RotationProperty, out rotation) && rotation != 0)
 		{
 			this.builder.SetRotateTransform(rotation * Math.PI / 180, x + (width / 2), y + (height / 2));
 		}
-		Shape target = (Shape)shapeBox.GetSource();
+		Shape target = (Shape)shapeBox.GetElement();
 		// Flags for the geometry and effects: Both sets horizontal and vertical flipping together.
 		bool flipHorizontal = target.FlipOrientation == FlipOrientation.Horizontal || target.FlipOrientation == FlipOrientation.Both;
 		bool flipVertical = target.FlipOrientation == FlipOrientation.Vertical || target.FlipOrientation == FlipOrientation.Both;
 		Brush outlineBrush;
 		double outlineWidth;
-		if (target.HasPropertyValue(ShapeBase.OutlineKey))
+		if (target.HasValue(ShapeBase.OutlineProperty))
 		{
 			outlineBrush = target.Outline.Brush;
 			outlineWidth = target.Outline.Width.Points;
@@ -781,9 +762,9 @@ internal sealed partial class PageRenderer
 		}
 		ShapeOutline outline;
 		ShapeBorderDashType dashType;
-		if (shape.TryGetPropertyValue(ShapeBase.OutlineKey, out outline))
+		if (shape.TryGetValue(ShapeBase.OutlineProperty, out outline))
 		{
-			if (!outline.TryGetPropertyValue(ShapeOutline.DashTypeKey, out dashType))
+			if (!outline.TryGetValue(ShapeOutline.DashTypeKey, out dashType))
 			{
 				dashType = ShapeOutline.DashTypeKey.GetDefaultValue();
 			}
@@ -794,7 +775,7 @@ internal sealed partial class PageRenderer
 		}
 		ShapeEffects effects;
 		// Effects are drawn before the geometry, so the shape covers its own shadow and glow.
-		if (shape.TryGetPropertyValue(ShapeBase.EffectsKey, out effects) && effects != null)
+		if (shape.TryGetValue(ShapeBase.EffectsProperty, out effects) && effects != null)
 		{
 			this.DrawShapeEffects(shape, effects, flipHorizontal, flipVertical, x, y, width, height);
 		}
@@ -802,30 +783,33 @@ internal sealed partial class PageRenderer
 		{
 			this.builder.DrawGeometryShape(target, target.Fill, outlineBrush, outlineWidth, dashType, flipHorizontal, flipVertical, x, y, width, height);
 		}
-		if (shapeBox.GetTextCanvas() != null)
+		if (shapeBox.GetContentBounds() != null)
 		{
 			Padding padding;
-			if (!shape.Content.TryGetPropertyValue(TextBoxContent.PaddingKey, out padding))
+			if (!shape.Content.TryGetValue(TextBoxContent.PaddingKey, out padding))
 			{
 				padding = Padding.None;
 			}
 			Margin margin;
-			if (!shape.Content.TryGetPropertyValue(TextBoxContent.MarginKey, out margin))
+			if (!shape.Content.TryGetValue(TextBoxContent.TextMarginKey, out margin))
 			{
 				margin = Margin.None;
 			}
-			FloatingCanvas textCanvas = shapeBox.GetTextCanvas();
+			Bounds textCanvas = shapeBox.GetContentBounds();
+			// The content bounds sit on the page at the shape's text area.
+			textCanvas.SetLeft(x + margin.Left.Points + padding.Left.Points);
+			textCanvas.SetTop(y + margin.Top.Points + padding.Top.Points);
 			// Children are clipped to the text canvas widened by the left margin and padding. The
 			// height is the shape's height less its top and bottom stroke margins, and is clamped
 			// at zero.
-			double clipWidth = textCanvas.Width + margin.Left.Points + padding.Left.Points;
+			double clipWidth = textCanvas.GetWidth() + margin.Left.Points + padding.Left.Points;
 			double clipHeight = height - shape.GetStrokeMargin().Top.Points - shape.GetStrokeMargin().Bottom.Points;
 			if (clipHeight < 0)
 			{
 				clipHeight = 0;
 			}
-			this.builder.SetClipRegion(textCanvas.AbsoluteX - margin.Left.Points - padding.Left.Points, textCanvas.AbsoluteY - margin.Top.Points - padding.Top.Points, clipWidth, clipHeight, false);
-			this.RenderBoxes(shapeBox.GetChildBoxes());
+			this.builder.SetClipRegion(textCanvas.ToPageX(0) - margin.Left.Points - padding.Left.Points, textCanvas.ToPageY(0) - margin.Top.Points - padding.Top.Points, clipWidth, clipHeight, false);
+			this.RenderBoxes(shapeBox.GetContent());
 			this.builder.ClearClipRegion();
 		}
 		if (rotation != 0d)
@@ -834,9 +818,9 @@ internal sealed partial class PageRenderer
 		}
 	}
 
-	private void DrawShapeFill(LayoutBox box)
+	private void DrawShapeFill(ChildItem box)
 	{
-		ShapeBase shape = (ShapeBase)box.GetSource();
+		ShapeBase shape = (ShapeBase)box.GetElement();
 		double outlineWidth = shape.Outline == null ? 0 : shape.Outline.Width.Points;
 		if (shape.Fill != null && shape.Fill is SolidColorBrush)
 		{
@@ -847,33 +831,33 @@ internal sealed partial class PageRenderer
 		}
 	}
 
-	private void DrawPictureBorder(PictureBox pictureBox)
+	private void DrawPictureBorder(PictureLayout pictureBox)
 	{
-		Picture picture = (Picture)pictureBox.GetSource();
+		Picture picture = (Picture)pictureBox.GetElement();
 		// A picture border is drawn only for a positive outline width with a solid brush.
-		if (picture.GetOutlineWidthPoints() > 0 && picture.Outline.Brush != null && picture.Outline.Brush is SolidColorBrush)
+		if (picture.GetOutlineWidth() > 0 && picture.Outline.Brush != null && picture.Outline.Brush is SolidColorBrush)
 		{
 			Color colorArg = ((SolidColorBrush)picture.Outline.Brush).Color;
 			LayoutRect rect = pictureBox.GetLayoutRect();
-			this.builder.DrawBorder(colorArg, rect.GetLeft(), rect.GetTop(), rect.GetWidth(), rect.GetHeight(), picture.GetOutlineWidthPoints(), picture.Outline.JointType);
+			this.builder.DrawBorder(colorArg, rect.GetLeft(), rect.GetTop(), rect.GetWidth(), rect.GetHeight(), picture.GetOutlineWidth(), picture.Outline.JointType);
 		}
 	}
 
-	private void AddLinkedShapeHyperlink(LinkedShapeBox linkedShapeBox)
+	private void AddLinkedShapeHyperlink(FloatingShapeAnchor linkedShapeBox)
 	{
-		ShapeBase shape = (ShapeBase)linkedShapeBox.GetLinkedBox().GetSource();
+		ShapeBase shape = (ShapeBase)linkedShapeBox.GetLayout().GetElement();
 		double outlineWidth;
-		LayoutRect rect = linkedShapeBox.GetLinkedBox().GetLayoutRect();
+		LayoutRect rect = linkedShapeBox.GetLayout().GetLayoutRect();
 		double x = rect.GetLeft();
 		double y = rect.GetTop();
 		double width = rect.GetWidth();
 		double height = rect.GetHeight();
 		double rotation;
-		if (shape.TryGetPropertyValue(ShapeBase.RotationKey, out rotation) && rotation != 0)
+		if (shape.TryGetValue(ShapeBase.RotationProperty, out rotation) && rotation != 0)
 		{
 			this.builder.SetRotateTransform(rotation * Math.PI / 180, x + (width / 2), y + (height / 2));
 		}
-		outlineWidth = shape.HasPropertyValue(ShapeBase.OutlineKey) && shape.Outline != null && shape.Outline.HasVisibleLine() ? shape.Outline.Width.Points : 0;
+		outlineWidth = shape.HasValue(ShapeBase.OutlineProperty) && shape.Outline != null && shape.Outline.HasVisibleOutline() ? shape.Outline.Width.Points : 0;
 
 		// The link rectangle is grown by half the outline width on each side, so it covers the
 		// visible stroke.
@@ -896,13 +880,13 @@ internal sealed partial class PageRenderer
 
 	private void DrawShadedRects(LineBox line)
 	{
-		foreach (ShadedRect shadedRect in line.GetShadedRects())
+		foreach (HighlightElement shadedRect in line.GetDecorations())
 		{
-			this.builder.DrawRectangle(shadedRect.GetBrush(), shadedRect.GetAbsoluteX(), shadedRect.GetAbsoluteY(), shadedRect.GetWidth(), shadedRect.GetHeight());
+			this.builder.DrawRectangle(shadedRect.GetBrush(), shadedRect.GetAbsoluteX(), shadedRect.GetAbsoluteY(), shadedRect.GetHorizontalExtent(), shadedRect.GetVerticalExtent());
 		}
 	}
 
-	private void DrawBorders(BorderCanvas canvas)
+	private void DrawBorders(SegmentFrame canvas)
 	{
 		Border? nullableBorder;
 		double leftWidth = 0;
@@ -997,18 +981,18 @@ internal sealed partial class PageRenderer
 		}
 	}
 
-	private void DrawCheckBox(CheckBoxBox checkBoxBox)
+	private void DrawCheckBox(CheckBoxElement checkBoxBox)
 	{
-		CheckBox checkBox = checkBoxBox.GetSource() as CheckBox;
-		Brush foreground = checkBoxBox.GetRunInfo().Foreground ?? Brushes.Black;
-		double sideLength = checkBoxBox.GetWidth();
-		double verticalOffset = (checkBoxBox.GetHeight() - sideLength) / 2.0;
+		CheckBox checkBox = checkBoxBox.GetElement() as CheckBox;
+		Brush foreground = checkBoxBox.GetFormat().Foreground ?? Brushes.Black;
+		double sideLength = checkBoxBox.GetHorizontalExtent();
+		double verticalOffset = (checkBoxBox.GetVerticalExtent() - sideLength) / 2.0;
 		// The frame is inset by half its 0.75-point stroke, so the stroke stays inside the box.
 		// The square is centred vertically using the width as its side.
 		var x = checkBoxBox.GetAbsoluteX() + 0.375;
 		var y = checkBoxBox.GetAbsoluteY() + 0.375 + verticalOffset;
-		var width = checkBoxBox.GetWidth() - 0.75;
-		var height = checkBoxBox.GetHeight() - 0.75 - 2 * verticalOffset;
+		var width = checkBoxBox.GetHorizontalExtent() - 0.75;
+		var height = checkBoxBox.GetVerticalExtent() - 0.75 - 2 * verticalOffset;
 
 		this.builder.DrawRectangle(Brushes.White, foreground, 0.75, x, y, width, height);
 
@@ -1020,15 +1004,15 @@ internal sealed partial class PageRenderer
 		}
 	}
 
-	private void RenderRow(RowBlock row)
+	private void RenderRow(TableSegment row)
 	{
 		// The clip is suspended while a row draws, so cells can set their own clips. Row borders
 		// are drawn after the cells, so they overlay the cell backgrounds.
 		this.builder.SuspendClipRegion();
-		this.RenderBoxes(row.GetBoxes().Cast<LayoutBox>().ToArray());
-		if (row.GetBorderCanvas() != null)
+		this.RenderBoxes(row.GetCells().Cast<ChildItem>().ToArray());
+		if (row.GetFrame() != null)
 		{
-			this.DrawBorders(row.GetBorderCanvas());
+			this.DrawBorders(row.GetFrame());
 		}
 		else
 		{
@@ -1036,33 +1020,33 @@ internal sealed partial class PageRenderer
 			{
 				BorderLine borderLine = row.GetBorderLines()[i];
 				// A border line taller than it is wide is treated as vertical for dashing.
-				this.DrawBorderLine(borderLine.GetBorder(), borderLine.GetAbsoluteX(), borderLine.GetAbsoluteY(), borderLine.GetWidth(), borderLine.GetHeight(), borderLine.GetHeight() > borderLine.GetWidth());
+				this.DrawBorderLine(borderLine.GetBorder(), borderLine.GetAbsoluteX(), borderLine.GetAbsoluteY(), borderLine.GetHorizontalExtent(), borderLine.GetVerticalExtent(), borderLine.GetVerticalExtent() > borderLine.GetHorizontalExtent());
 			}
 		}
 		this.builder.ClearClipRegion();
 	}
 
-	private void RenderCell(CellElement cell)
+	private void RenderCell(CellFragment cell)
 	{
 		SolidColorBrush backColor;
 		backColor = cell.GetCellFormat().Background as SolidColorBrush;
 		// A transparent background is not painted.
 		if (backColor != null && backColor.Color != Colors.Transparent && backColor != null)
 		{
-			this.builder.DrawRectangle(backColor.Color, cell.GetAbsoluteX(), cell.GetAbsoluteY(), cell.GetWidth(), cell.GetHeight());
+			this.builder.DrawRectangle(backColor.Color, cell.GetAbsoluteX(), cell.GetAbsoluteY(), cell.GetHorizontalExtent(), cell.GetVerticalExtent());
 		}
 		cell.GetContent();
 		// Cell content is clipped to the cell. Borders are drawn after the clip is cleared, so
 		// they can extend outside the cell.
-		this.builder.SetClipRegion(cell.GetAbsoluteX(), cell.GetAbsoluteY(), cell.GetWidth(), cell.GetHeight(), false);
+		this.builder.SetClipRegion(cell.GetAbsoluteX(), cell.GetAbsoluteY(), cell.GetHorizontalExtent(), cell.GetVerticalExtent(), false);
 		if (cell.GetContent() != null)
 		{
 			TableCellTextDirection textDir = cell.GetCellFormat().TextDirection;
 
 			if (textDir != TableCellTextDirection.LeftToRight)
 			{
-				double centerX = cell.GetAbsoluteX() + cell.GetWidth() / 2.0;
-				double centerY = cell.GetAbsoluteY() + cell.GetHeight() / 2.0;
+				double centerX = cell.GetAbsoluteX() + cell.GetHorizontalExtent() / 2.0;
+				double centerY = cell.GetAbsoluteY() + cell.GetVerticalExtent() / 2.0;
 				// Text that is not left to right is rotated about the cell centre. Bottom-to-top
 				// uses the stored angle; any other direction turns by π/2.
 				double angleRad = (textDir == TableCellTextDirection.BottomToTop ? 4.71238898038469 : Math.PI / 2.0);
@@ -1070,7 +1054,7 @@ internal sealed partial class PageRenderer
 				this.builder.SetRotateTransform(angleRad, centerX, centerY);
 			}
 
-			this.RenderBoxes(((ContainerBox)cell).GetChildBoxes());
+			this.RenderBoxes(cell.GetItems());
 
 			if (textDir != TableCellTextDirection.LeftToRight)
 			{
@@ -1078,8 +1062,8 @@ internal sealed partial class PageRenderer
 			}
 		}
 		this.builder.ClearClipRegion();
-		if (cell.GetBorderCanvas() != null)
-			this.DrawBorders(cell.GetBorderCanvas());
+		if (cell.GetFrame() != null)
+			this.DrawBorders(cell.GetFrame());
 	}
 
 	public static byte[] ConvertMetafileToPng(byte[] emfData)
@@ -1119,12 +1103,12 @@ internal sealed partial class PageRenderer
 	public void DrawShapeEffects(Shape shape, ShapeEffects effects, bool flipHorizontal, bool flipVertical, double x, double y, double width, double height)
 	{
 		OuterShadowEffect shadow;
-		if (effects.TryGetPropertyValue(ShapeEffects.OuterShadowKey, out shadow) && shadow != null)
+		if (effects.TryGetValue(ShapeEffects.OuterShadowKey, out shadow) && shadow != null)
 		{
 			this.DrawOuterShadow(shape, shadow, flipHorizontal, flipVertical, x, y, width, height);
 		}
 		GlowEffect glow;
-		if (effects.TryGetPropertyValue(ShapeEffects.GlowKey, out glow) && glow != null)
+		if (effects.TryGetValue(ShapeEffects.GlowKey, out glow) && glow != null)
 		{
 			this.DrawGlow(shape, glow, flipHorizontal, flipVertical, x, y, width, height);
 		}

@@ -7,8 +7,16 @@ using Cyledex.Documents.ObjectModel.Pagination;
 using Cyledex.Documents.ObjectModel.Saving.FixedDocument;
 using Cyledex.Documents.ObjectModel.Shapes;
 using Cyledex.Documents.ObjectModel.Shapes.Expressions;
-using Cyledex.Pdf.Drawing;
-using Cyledex.Pdf.Pdf;
+using PdfSharp.Drawing;
+using PdfSharp.Pdf;
+using PdfCanvas = PdfSharp.Drawing.XGraphics;
+using PdfImage = PdfSharp.Drawing.XImage;
+using PdfBrush = PdfSharp.Drawing.XBrush;
+using StrokeStyle = PdfSharp.Drawing.XPen;
+using GraphicsPath = PdfSharp.Drawing.XGraphicsPath;
+using TextRenderOptions = PdfSharp.Drawing.XStringFormat;
+using GraphicsStateSnapshot = PdfSharp.Drawing.XGraphicsState;
+using ClipStateSnapshot = PdfSharp.Drawing.XGraphicsState;
 using Brush = Cyledex.Documents.ObjectModel.Brush;
 using Font = Cyledex.Drawing.Font;
 using MemoryStream = System.IO.MemoryStream;
@@ -36,55 +44,62 @@ internal sealed class PdfDocumentBuilder : IBuilder
     this.outputStream = outputStream;
   }
 
+  public void BeginDocument ()
+  {
+    // Fonts are resolved through the manager the layout chose (FontMetrics.UseFonts).
+    pdfDocument = new PdfDocument ();
+  }
+
   public void EndDocument ()
   {
     PdfEncryption encryption = options.Encryption;
     if (encryption != null) {
       // Security is configured only when Permissions is null or adbs() returns false. Null
       // permissions fall back to ForbidAll.
-      if (encryption.Permissions == null || !encryption.Permissions.adbs()) {
-        PdfSecurityHandler securityHandler =
-          pdfDocument.qmt();
-        securityHandler.dme (encryption.UserPassword);
-        securityHandler.dmf (encryption.OwnerPassword);
+      if (encryption.Permissions == null || !encryption.Permissions.AllowsAll()) {
+        PdfSharp.Pdf.Security.PdfSecuritySettings securityHandler =
+          pdfDocument.SecuritySettings;
+        securityHandler.UserPassword = encryption.UserPassword;
+        securityHandler.OwnerPassword = encryption.OwnerPassword;
         PdfPermissions permissions = encryption.Permissions ??
           PdfPermissions.ForbidAll;
-        securityHandler.dms (permissions.AccessibilityExtractContent);
-        securityHandler.dmo (permissions.ModifyAnnotations);
-        securityHandler.dmu (permissions.AssembleDocument);
-        securityHandler.dmm (permissions.ExtractContent);
-        securityHandler.dmq (permissions.FillInForms);
+        // PDFsharp 6 has no separate accessibility-extraction permission (it always grants it), so
+        // permissions.AccessibilityExtractContent has nothing to set here.
+        securityHandler.PermitAnnotations = permissions.ModifyAnnotations;
+        securityHandler.PermitAssembleDocument = permissions.AssembleDocument;
+        securityHandler.PermitExtractContent = permissions.ExtractContent;
+        securityHandler.PermitFormsFill = permissions.FillInForms;
         // The high-resolution flag is set only for HighResolution, while dmi below is set for any
         // non-zero Print value.
-        securityHandler.dmw (permissions.Print ==
-          PdfPrintPermission.HighResolution);
-        securityHandler.dmk (permissions.ModifyDocument);
-        securityHandler.dmi ((uint) permissions.Print != 0);
+        securityHandler.PermitFullQualityPrint = permissions.Print ==
+          PdfPrintPermission.HighResolution;
+        securityHandler.PermitModifyDocument = permissions.ModifyDocument;
+        securityHandler.PermitPrint = (uint) permissions.Print != 0;
       }
     }
 
     // Save runs after the security handler is filled in, so the settings above apply to the
     // written file.
-    pdfDocument.qlp (outputStream, false);
+    pdfDocument.Save (outputStream, false);
   }
 
   public void BeginPage (
-    PageCanvas canvas)
+    SectionPage canvas)
   {
-    page = pdfDocument.qmj().Add();
+    page = pdfDocument.Pages.Add();
 
     page.Orientation =
-      canvas.StartingSection.PageSetup.Orientation ==
-        Orientation.Landscape ? PageOrientation.Landscape : PageOrientation.Portrait;
-    page.Width = (PdfLength) canvas.Width;
-    page.Height = (PdfLength) canvas.MaxHeight;
+      canvas.GetSection().PageSetup.Orientation ==
+        Orientation.Landscape ? PdfSharp.PageOrientation.Landscape : PdfSharp.PageOrientation.Portrait;
+    page.Width = XUnit.FromPoint(canvas.GetWidth());
+    page.Height = XUnit.FromPoint(canvas.GetHeight());
 
-    pdfCanvas = PdfCanvas.uvn (page);
+    pdfCanvas = PdfCanvas.FromPdfPage (page);
 
     Brush brush;
     // The background goes first, so later page content paints over it.
-    if (document.acji<Brush>(Document.backgroundKey, out brush)) {
-      DrawRectangle (brush, 0, 0, canvas.Width, canvas.MaxHeight);
+    if (document.TryGetValue<Brush>(Document.backgroundKey, out brush)) {
+      DrawRectangle (brush, 0, 0, canvas.GetWidth(), canvas.GetHeight());
     }
   }
 
@@ -114,7 +129,7 @@ internal sealed class PdfDocumentBuilder : IBuilder
     if (parentOutline != null) {
         parentOutline.Outlines.Add (outline);
     } else {
-        pdfDocument.qmp().Add (outline);
+        pdfDocument.Outlines.Add (outline);
     }
 
     // Level 0 is never pushed, so it always stays top level and never becomes a parent.
@@ -151,13 +166,13 @@ internal sealed class PdfDocumentBuilder : IBuilder
     double x1, double y1, double x2, double y2)
   {
     StrokeStyle graphicsOptions = CreatePen(brush, thickness, ShapeBorderDashType.Solid);
-    pdfCanvas.uwb (graphicsOptions, x1, y1, x2, y2);
+    pdfCanvas.DrawLine (graphicsOptions, x1, y1, x2, y2);
   }
 
   public void DrawRectangle (
     Brush brush, double x, double y, double width, double height)
   {
-    pdfCanvas.uwh (CreateBrush(brush, default(XRect)), x, y, width, height);
+    pdfCanvas.DrawRectangle (CreateBrush(brush, default(XRect)), x, y, width, height);
   }
 
   public void DrawRectangle (
@@ -165,7 +180,7 @@ internal sealed class PdfDocumentBuilder : IBuilder
     double borderThickness,
     double x, double y, double width, double height)
   {
-    pdfCanvas.uwh (
+    pdfCanvas.DrawRectangle (
       CreatePen(brushBack, borderThickness, ShapeBorderDashType.Solid),
       CreateBrush(brushFore, default(XRect)),
       x, y, width, height);
@@ -187,7 +202,7 @@ internal sealed class PdfDocumentBuilder : IBuilder
         shape, fitToWidth, fitToHeight, left, top, width, height);
 
       Brush brush =
-        PathHelper.zop (path, brushFill);
+        PathHelper.GetFillBrush(path, brushFill);
 
       StrokeStyle pen = null;
       if (path.HasStroke && brushStroke != null) {
@@ -198,13 +213,13 @@ internal sealed class PdfDocumentBuilder : IBuilder
       // still drawn with a zero-width mbg stroke.
       if (brush != null) {
         // Gradients are laid out over the shape's bounding box.
-        pdfCanvas.uwo (pen, CreateBrush(brush,
-          XRect.afbx(left, top,
+        pdfCanvas.DrawPath (pen, CreateBrush(brush,
+          new XRect(left, top,
             left + width, top + height)), graphicsPath);
       } else if (pen != null) {
-        pdfCanvas.uwo (pen, graphicsPath);
+        pdfCanvas.DrawPath (pen, graphicsPath);
       } else {
-        pdfCanvas.uwo (new StrokeStyle (PdfColorFactory.mbg(), 0d), graphicsPath);
+        pdfCanvas.DrawPath (new StrokeStyle (XColors.Transparent, 0d), graphicsPath);
       }
     }
   }
@@ -217,22 +232,22 @@ internal sealed class PdfDocumentBuilder : IBuilder
     // bottom strips fill the gap between them. With width 100 and thickness 5, the top strip
     // starts at x+5 and is 90 wide.
     GraphicsPath path = new GraphicsPath();
-    path.abcl (new XRect (x, y, thickness, height));
-    path.abcl (new XRect (x + thickness, y,
+    path.AddRectangle (new XRect (x, y, thickness, height));
+    path.AddRectangle (new XRect (x + thickness, y,
       width - thickness * 2, thickness));
-    path.abcl (new XRect (
+    path.AddRectangle (new XRect (
       x + width - thickness, y, thickness, height));
-    path.abcl (new XRect (x + thickness,
+    path.AddRectangle (new XRect (x + thickness,
       y + height - thickness, width - thickness * 2, thickness));
 
     // The state is saved before clipping to the frame, and uww below restores it, so the clip ends
     // with this border.
-    pdfCanvas.uwv();
-    pdfCanvas.uxm (path);
+    pdfCanvas.Save();
+    pdfCanvas.IntersectClip (path);
 
     switch (joints) {
     case ShapeBorderJointType.Round:
-      pdfCanvas.uwj (CreateBrush(brush, default(XRect)), x, y, width, height,
+      pdfCanvas.DrawRoundedRectangle (CreateBrush(brush, default(XRect)), x, y, width, height,
         thickness, thickness);
       break;
 
@@ -241,7 +256,7 @@ internal sealed class PdfDocumentBuilder : IBuilder
       GraphicsPath gpath = new GraphicsPath();
       // This octagon cuts each corner by half the thickness. With thickness 4, each corner loses 2
       // units along both edges.
-      gpath.abcg(new XPoint[] {
+      gpath.AddPolygon(new XPoint[] {
         new XPoint (x, y + height - d),
         new XPoint (x, y + d),
         new XPoint (x + d, y),
@@ -251,16 +266,16 @@ internal sealed class PdfDocumentBuilder : IBuilder
         new XPoint (x + width - d, y + height),
         new XPoint (x + d, y + height)
       });
-      pdfCanvas.uwo (CreateBrush(brush, default(XRect)), gpath);
+      pdfCanvas.DrawPath (CreateBrush(brush, default(XRect)), gpath);
       break;
     }
 
     default:
-      pdfCanvas.uwh (CreateBrush(brush, default(XRect)), x, y, width, height);
+      pdfCanvas.DrawRectangle (CreateBrush(brush, default(XRect)), x, y, width, height);
       break;
     }
 
-    pdfCanvas.uww();
+    pdfCanvas.Restore();
   }
 
   public void SetClipRegion (
@@ -269,8 +284,8 @@ internal sealed class PdfDocumentBuilder : IBuilder
   {
     // Every push must be undone by exactly one ClearClipRegion. Popping an empty stack throws
     // InvalidOperationException.
-    clipStack.Push (pdfCanvas.uwx());
-    pdfCanvas.uxm (XRect.afbx(x, y, x + width, y + height));
+    clipStack.Push (pdfCanvas.Save());
+    pdfCanvas.IntersectClip (new XRect(x, y, x + width, y + height));
   }
 
   public void SetClipRegion (
@@ -279,7 +294,7 @@ internal sealed class PdfDocumentBuilder : IBuilder
     double viewportWidth, double viewportHeight,
     bool isExclusion = false)
   {
-    clipStack.Push (pdfCanvas.uwx());
+    clipStack.Push (pdfCanvas.Save());
 
     Path containingPath;
     if (isExclusion) {
@@ -308,20 +323,20 @@ internal sealed class PdfDocumentBuilder : IBuilder
       false, false,
       viewportX, viewportY, viewportWidth, viewportHeight);
 
-    pdfCanvas.uxm (osPath);
+    pdfCanvas.IntersectClip (osPath);
   }
 
   public void ClearClipRegion ()
   {
-    pdfCanvas.uwy (clipStack.Pop());
+    pdfCanvas.Restore (clipStack.Pop());
   }
 
   public void SuspendClipRegion ()
   {
     // The clip is widened to a 100000-unit square from the origin until the matching
     // ClearClipRegion restores the saved state.
-    clipStack.Push (pdfCanvas.uwx());
-    pdfCanvas.uxm (XRect.afbx (0, 0, 100000, 100000));
+    clipStack.Push (pdfCanvas.Save());
+    pdfCanvas.IntersectClip (new XRect(0, 0, 100000, 100000));
   }
 
   // The center of rotation is 'x'/'y'.
@@ -329,27 +344,27 @@ internal sealed class PdfDocumentBuilder : IBuilder
     double angle, double x, double y)
   {
     // The pushed state is popped by ClearRotateTransform, so every call must be paired with one.
-    pdfCanvas.uwv();
+    pdfCanvas.Save();
     // The angle arrives in radians, and uxg takes degrees, so π/2 becomes 90.
-    pdfCanvas.uxg (angle * 180 / Math.PI, new XPoint (x, y));
+    pdfCanvas.RotateAtTransform (angle * 180 / Math.PI, new XPoint (x, y));
   }
 
   public void ClearRotateTransform ()
   {
-    pdfCanvas.uww();
+    pdfCanvas.Restore();
   }
 
   public void SetScaleAtTransform (
     double scaleX, double scaleY, double positionX, double positionY)
   {
     // The pushed state is popped by ClearScaleTransform.
-    pdfCanvas.uwv();
-    pdfCanvas.uxe (scaleX, scaleY, new XPoint (positionX, positionY));
+    pdfCanvas.Save();
+    pdfCanvas.ScaleAtTransform (scaleX, scaleY, new XPoint (positionX, positionY));
   }
 
   public void ClearScaleTransform ()
   {
-    pdfCanvas.uww();
+    pdfCanvas.Restore();
   }
 
   public void DrawString (string text, Font font,
@@ -362,17 +377,16 @@ internal sealed class PdfDocumentBuilder : IBuilder
 
     TextRenderOptions format;
     if (!isMetaFile) {
-      format = TextDefaults.hli();
+      format = XStringFormats.BaseLineLeft;
     } else {
       format = new TextRenderOptions();
-      format.abem(TextRenderMode.Baseline);
-      format.abeo(TextAlignment.NoWrap);
+      format.LineAlignment = XLineAlignment.BaseLine;
+      format.Alignment = XStringAlignment.Near;
     }
 
     if (!font.Kerning) {
-      pdfCanvas.uwp (text, font,
-        CreateBrush(brushFore, default(XRect)),
-        CreateBrush(brushBack, default(XRect)), new XPoint (x, y), format);
+      pdfCanvas.DrawString (text, font.GetXFont(),
+        CreateBrush(brushFore, default(XRect)), new XPoint (x, y), format);
       return;
     }
 
@@ -391,9 +405,8 @@ internal sealed class PdfDocumentBuilder : IBuilder
       }
 
       string s = char.ConvertFromUtf32(utf32CodePoints[i]);
-      pdfCanvas.uwp(s, font,
-        CreateBrush(brushFore, default(XRect)),
-        CreateBrush(brushBack, default(XRect)), new XPoint (left, y), format);
+      pdfCanvas.DrawString(s, font.GetXFont(),
+        CreateBrush(brushFore, default(XRect)), new XPoint (left, y), format);
 
       double w = font.MeasureStringWidth(s);
       prev = utf32CodePoints[i];
@@ -410,15 +423,14 @@ internal sealed class PdfDocumentBuilder : IBuilder
     }
     if (isMetaFile) {
         TextRenderOptions format = new TextRenderOptions();
-        format.abem(TextRenderMode.Baseline);
-        format.abeo(TextAlignment.NoWrap);
-        pdfCanvas.uwq( length, font,
-            CreateBrush(brush, default(XRect)), new XPoint (x, y), 
-            format);
+        format.LineAlignment = XLineAlignment.BaseLine;
+        format.Alignment = XStringAlignment.Near;
+        DrawEmptySpace (length, font,
+            CreateBrush(brush, default(XRect)), new XPoint (x, y));
         return;
     }
     
-    pdfCanvas.uwq (length, font, CreateBrush(brush, default(XRect)),
+    DrawEmptySpace (length, font, CreateBrush(brush, default(XRect)),
       new XPoint (x, y));
   }
 
@@ -430,8 +442,8 @@ internal sealed class PdfDocumentBuilder : IBuilder
     // Image data is decoded only on the first use of a key. A later call with the same key reuses
     // that image, even if it has different data.
     if (imageCache == null || !imageCache.TryGetValue (cacheKey, out img)) {
-      img = PdfImage.rrk (new MemoryStream (image.Data));
-      img.__n775c02558693a00990ba3e5c(options.IsImageInterpolationEnabled);
+      img = PdfImage.FromStream (new MemoryStream (image.Data));
+      img.Interpolate = options.IsImageInterpolationEnabled;
       if (imageCache == null) {
         imageCache = new Dictionary<string, PdfImage>();
       }
@@ -439,7 +451,7 @@ internal sealed class PdfDocumentBuilder : IBuilder
       imageCache.Add (cacheKey, img);
     }
 
-    pdfCanvas.uws (img, originX, originY, width, height);
+    pdfCanvas.DrawImage (img, originX, originY, width, height);
   }
 
   public void AddHyperlink (
@@ -449,7 +461,7 @@ internal sealed class PdfDocumentBuilder : IBuilder
     // The flip uses page height, so y counts from the bottom edge. With height 792, y 100 and link
     // height 20, the link rectangle starts at 672.
     y = (double) page.Height - y - height;
-    var location = new PdfPage2 (
+    var location = new PdfRectangle (
       new XPoint (x, y), new XSize (width, height));
     if (hyperlink.Url != null) {
       page.AddWebLink (location, hyperlink.Url);
@@ -461,11 +473,24 @@ internal sealed class PdfDocumentBuilder : IBuilder
     }
   }
 
+  /// <summary>
+  /// Empty space of the length drawn with the font: only its underline and strikeout lines show.
+  /// </summary>
+  void DrawEmptySpace (double length, Font font, PdfBrush brush, XPoint baseline)
+  {
+    XFontMetrics metrics = font.GetXFont().Metrics;
+    double unit = font.Size / metrics.UnitsPerEm;
+    if ((font.Style & Cyledex.Drawing.FontStyle.Underline) != 0)
+      pdfCanvas.DrawRectangle (brush, baseline.X, baseline.Y - metrics.UnderlinePosition * unit, length, metrics.UnderlineThickness * unit);
+    if ((font.Style & Cyledex.Drawing.FontStyle.Strikeout) != 0)
+      pdfCanvas.DrawRectangle (brush, baseline.X, baseline.Y - metrics.StrikethroughPosition * unit, length, metrics.StrikethroughThickness * unit);
+  }
+
   static PdfBrush CreateBrush (Brush brush, XRect rect)
   {
     if (brush is SolidColorBrush) {
       Color color = ((SolidColorBrush) brush).Color;
-      return new PdfSolidBrush (ColorConverter.mjy (color.ToArgb()));
+      return new XSolidBrush (XColor.FromArgb (color.ToArgb()));
     }
     if (brush is LinearGradientBrush) {
       // Only the first and last stops are used, and an empty stop list throws from First().
@@ -473,13 +498,13 @@ internal sealed class PdfDocumentBuilder : IBuilder
       Color startColor = stop.Color;
       stop = ((LinearGradientBrush) brush).GradientStops.Last();
       Color endColor = stop.Color;
-      return new PdfLinearGradientBrush (
-        rect.afcu(), rect.afcx(),
-        ColorConverter.mjy (startColor.ToArgb()), ColorConverter.mjy (endColor.ToArgb()));
+      return new XLinearGradientBrush (
+        rect.TopLeft, rect.BottomRight,
+        XColor.FromArgb (startColor.ToArgb()), XColor.FromArgb (endColor.ToArgb()));
     }
 
     // Any other brush type, including null, falls back to the mjy(0,0,0,0) colour.
-    return new PdfSolidBrush (ColorConverter.mjy (0, 0, 0, 0));
+    return new XSolidBrush (XColor.FromArgb (0, 0, 0, 0));
   }
 
   static StrokeStyle CreatePen (Brush brush, double width,
@@ -493,31 +518,31 @@ internal sealed class PdfDocumentBuilder : IBuilder
     StrokeStyle penBorder;
     if (brush is SolidColorBrush) {
       Color lineColor = ((SolidColorBrush) brush).Color;
-      if (lineColor.abwg()) {
+      if (lineColor.IsTransparent()) {
         return null;
       }
-      penBorder = new StrokeStyle(ColorConverter.mjy (lineColor.ToArgb()), width);
+      penBorder = new StrokeStyle(XColor.FromArgb (lineColor.ToArgb()), width);
     } else {
-      penBorder = new StrokeStyle(PdfColorFactory.lwk(), width);
+      penBorder = new StrokeStyle(XColors.Black, width);
     }
 
     switch (dashType) {
     case ShapeBorderDashType.Dash:
-      penBorder.prp (DashStyle.Dash);
+      penBorder.DashStyle = (XDashStyle.Dash);
       break;
     case ShapeBorderDashType.DashDot:
-      penBorder.prp (DashStyle.DashDot);
+      penBorder.DashStyle = (XDashStyle.DashDot);
       break;
     case ShapeBorderDashType.LongDashDotDot:
-      penBorder.prp (DashStyle.DashDotDot);
+      penBorder.DashStyle = (XDashStyle.DashDotDot);
       break;
     case ShapeBorderDashType.RoundDot:
       // A near-zero dash with round caps draws each dash as a dot, followed by a gap of 2.1.
-      penBorder.prt (new []{1e-6, 2.1});
-      penBorder.prl (LineCapStyle.Round);
+      penBorder.DashPattern = new []{1e-6, 2.1};
+      penBorder.LineCap = XLineCap.Round;
       break;
     case ShapeBorderDashType.SquareDot:
-      penBorder.prp (DashStyle.Dot);
+      penBorder.DashStyle = (XDashStyle.Dot);
       break;
     default:
       break;
@@ -533,7 +558,7 @@ internal sealed class PdfDocumentBuilder : IBuilder
     for (int index = 0; index < paths.Count; index++) {
       GraphicsPath pgp = BuildPathGeometry (paths[index], shape,
         fitToWidth, fitToHeight, left, top, width, height);
-      gp.abcs (pgp, false);
+      gp.AddPath (pgp, false);
     }
 
     return gp;
@@ -547,39 +572,39 @@ internal sealed class PdfDocumentBuilder : IBuilder
 
     double sizeScaleFactorX, sizeScaleFactorY,
       scaleFactorX, scaleFactorY, offsetX, offsetY;
-    PathHelper.zoq (width, height, path, out sizeScaleFactorX,
+    PathHelper.GetPathSizeAndScaling(width, height, path, out sizeScaleFactorX,
       out sizeScaleFactorY, out scaleFactorX, out scaleFactorY);
 
     var context = new PathTransform(shape, left, top,
       width, height, sizeScaleFactorX, sizeScaleFactorY);
 
     // The starting point sets the current point before any segment is read.
-    offsetX = left + context.abfn(path.StartingPointX) *
+    offsetX = left + context.Transform(path.StartingPointX) *
       scaleFactorX;
-    offsetY = top + context.abfn(path.StartingPointY) *
+    offsetY = top + context.Transform(path.StartingPointY) *
       scaleFactorY;
 
-    PathHelper.zor (left, top, width, height, ref offsetX, ref offsetY,
+    PathHelper.FlipPoint(left, top, width, height, ref offsetX, ref offsetY,
       fitToWidth, fitToHeight);
 
     for (int segm = 0; segm < path.Segments.Count; ++segm) {
       PathSegment segment = path.Segments[segm];
 
       if (segment is CloseSegment) {
-        graphicsPath.abcu();
+        graphicsPath.CloseFigure();
         continue;
       }
 
       var moveTo = segment as MoveToSegment;
       if (moveTo != null) {
-        double nextX = left + context.abfn(moveTo.X) *
+        double nextX = left + context.Transform(moveTo.X) *
           scaleFactorX;
-        double nextY = top + context.abfn(moveTo.Y) *
+        double nextY = top + context.Transform(moveTo.Y) *
           scaleFactorY;
 
-        PathHelper.zor (left, top, width, height,
+        PathHelper.FlipPoint(left, top, width, height,
           ref nextX, ref nextY, fitToWidth, fitToHeight);
-        graphicsPath.abcv (nextX, nextY);
+        graphicsPath.StartFigure ();
 
         offsetX = nextX;
         offsetY = nextY;
@@ -589,15 +614,15 @@ internal sealed class PdfDocumentBuilder : IBuilder
 
       var lineTo = segment as LineToSegment;
       if (lineTo != null) {
-        double nextX = left + context.abfn(lineTo.X) *
+        double nextX = left + context.Transform(lineTo.X) *
           scaleFactorX;
-        double nextY = top + context.abfn(lineTo.Y) *
+        double nextY = top + context.Transform(lineTo.Y) *
           scaleFactorY;
 
-        PathHelper.zor (left, top, width, height,
+        PathHelper.FlipPoint(left, top, width, height,
           ref nextX, ref nextY, fitToWidth, fitToHeight);
 
-        graphicsPath.abcf(
+        graphicsPath.AddLine(
           offsetX, offsetY, nextX, nextY);
 
         offsetX = nextX;
@@ -609,14 +634,14 @@ internal sealed class PdfDocumentBuilder : IBuilder
       var arcTo = segment as ArcToSegment;
       if (arcTo != null) {
         double radiusOfEllhipseA =
-          context.abfn(arcTo.WidthRadius);
+          context.Transform(arcTo.WidthRadius);
         double radiusOfEllhipseB =
-          context.abfn(arcTo.HeightRadius);
+          context.Transform(arcTo.HeightRadius);
 
         double startPointAngle =
-          context.abfn(arcTo.StartAngle);
+          context.Transform(arcTo.StartAngle);
         double swingAngle =
-          context.abfn(arcTo.SwingAngle);
+          context.Transform(arcTo.SwingAngle);
 
         // Angles outside -10..10 are divided by 60000, and values inside that range are kept as
         // degrees. For example, 5400000 becomes 90, while 5 stays 5.
@@ -649,14 +674,14 @@ internal sealed class PdfDocumentBuilder : IBuilder
           nextEndPointY,
           centerX, centerY;
 
-        PathHelper.zos(ref radiusOfEllhipseA, ref radiusOfEllhipseB,
+        PathHelper.GetEllipseBoundaries(ref radiusOfEllhipseA, ref radiusOfEllhipseB,
           ref startPointAngleRadians, ref endPointAngleRadians,
           ref swingAngleRadians, scaleFactorX, scaleFactorY,
           out nextStartPointX, out nextStartPointY,
           out nextEndPointX, out nextEndPointY,
           out centerX, out centerY);
 
-          // zos returns points relative to the current point, so the current offset is added to
+          // GetEllipseBoundaries returns points relative to the current point, so the current offset is added to
           // place them on the page.
           nextStartPointX = nextStartPointX + offsetX;
           nextStartPointY = nextStartPointY + offsetY;
@@ -666,7 +691,7 @@ internal sealed class PdfDocumentBuilder : IBuilder
         startPointAngle = startPointAngleRadians * 180 /
           Math.PI;
         swingAngle = swingAngleRadians * 180 / Math.PI;
-        graphicsPath.abck (
+        graphicsPath.AddArc (
           nextStartPointX,
           nextStartPointY,
           radiusOfEllhipseA * 2, radiusOfEllhipseB * 2,
@@ -681,14 +706,14 @@ internal sealed class PdfDocumentBuilder : IBuilder
 
       var q2Bezier = segment as QuadraticBezierToSegment;
       if (q2Bezier != null) {
-        double x1 = left + context.abfn(q2Bezier.X1) *
+        double x1 = left + context.Transform(q2Bezier.X1) *
           scaleFactorX;
-        double y1 = top + context.abfn(q2Bezier.Y1) *
+        double y1 = top + context.Transform(q2Bezier.Y1) *
           scaleFactorY;
 
-        double x2 = left + context.abfn(q2Bezier.X2) *
+        double x2 = left + context.Transform(q2Bezier.X2) *
           scaleFactorX;
-        double y2 = top + context.abfn(q2Bezier.Y2) *
+        double y2 = top + context.Transform(q2Bezier.Y2) *
           scaleFactorY;
 
         // A quadratic segment is converted to a cubic one by placing both control points two
@@ -702,7 +727,7 @@ internal sealed class PdfDocumentBuilder : IBuilder
         double finalX = x2;
         double finalY = y2;
 
-        graphicsPath.abch (offsetX, offsetY,
+        graphicsPath.AddBezier (offsetX, offsetY,
           c1X, c1Y, c2X, c2Y, finalX, finalY);
 
         offsetX = finalX;
@@ -713,22 +738,22 @@ internal sealed class PdfDocumentBuilder : IBuilder
 
       var cBezier = segment as CubicBezierToSegment;
       if (cBezier != null) {
-        double c1X = left + context.abfn(cBezier.X1) *
+        double c1X = left + context.Transform(cBezier.X1) *
           scaleFactorX;
-        double c1Y = top + context.abfn(cBezier.Y1) *
+        double c1Y = top + context.Transform(cBezier.Y1) *
           scaleFactorY;
 
-        double c2X = left + context.abfn(cBezier.X2) *
+        double c2X = left + context.Transform(cBezier.X2) *
           scaleFactorX;
-        double c2Y = top + context.abfn(cBezier.Y2) *
+        double c2Y = top + context.Transform(cBezier.Y2) *
           scaleFactorY;
 
-        double finalX = left + context.abfn(cBezier.X3) *
+        double finalX = left + context.Transform(cBezier.X3) *
           scaleFactorX;
-        double finalY = top + context.abfn(cBezier.Y3) *
+        double finalY = top + context.Transform(cBezier.Y3) *
           scaleFactorY;
 
-        graphicsPath.abch (
+        graphicsPath.AddBezier (
           offsetX, offsetY, c1X, c1Y, c2X, c2Y, finalX, finalY);
 
         offsetX = finalX;

@@ -1,4 +1,4 @@
-using Cyledex.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Packaging;
 
 /// <summary>
 /// Accepts only packages whose detected type is PresentationDocument; a mismatch throws

@@ -1,5 +1,5 @@
 using System.Linq;
-using Cyledex.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Packaging;
 
 /// <summary>
 /// Represents an XLSX document.

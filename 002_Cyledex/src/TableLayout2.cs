@@ -201,7 +201,7 @@ internal sealed partial class TableLayout2 : TableLayoutBase
 
 		TablePosition pos;
 		// A table with no stored position is laid out in the main text flow, not floating.
-		if (!table.acji<TablePosition>(Table.PositionKey, out pos))
+		if (!table.TryGetValue<TablePosition>(Table.PositionKey, out pos))
 			pos = TablePosition.MainTextFlow();
 
 		formatting.Position = pos;
@@ -268,7 +268,7 @@ internal sealed partial class TableLayout2 : TableLayoutBase
 			TableFormat rf;
 			// rf stays null for a row without its own table format. In that case the row keeps
 			// only the borders that RowLayout defaults to.
-			table.Rows[r].acji<TableFormat>(TableRow.adri, out rf);
+			table.Rows[r].TryGetValue<TableFormat>(TableRow.adri, out rf);
 
 			RowLayout rfi = new RowLayout(table.Rows[r], aaeu().zoa().GetTableRowFormat(table.Rows[r]), rf);
 			formatting.RowLayouts[r] = rfi;

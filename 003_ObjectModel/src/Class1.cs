@@ -70,7 +70,7 @@ internal sealed class FixedWidthElement : LayoutElementBase, ILayoutItem
 
     public FixedWidthElement(Cyledex.Documents.ObjectModel.Element element, LayoutNode parentElement, double width, double baseline,
              bool firstLineInParagraph, Cyledex.Documents.ObjectModel.CharacterFormat cF, double spaceBefore,
-             double spaceAfter, double lineSpacing, Cyledex.Pdf.Drawing.XFont font, double trailingStrikeThroughWidth,
+             double spaceAfter, double lineSpacing, PdfSharp.Drawing.XFont font, double trailingStrikeThroughWidth,
              double trailingSpace)
         : base(element, parentElement, 0, 0, width, baseline, firstLineInParagraph, cF, spaceBefore, spaceAfter,
                lineSpacing, font, trailingStrikeThroughWidth, trailingSpace)
@@ -104,7 +104,7 @@ internal sealed class FixedWidthElement : LayoutElementBase, ILayoutItem
     public void ApplyWidth()
     {
         // Sends the stored width, not a recomputed one, so a SetWidth call takes effect here.
-        base.aye(this.GetWidth());
+        base.SetHorizontalExtent(this.GetWidth());
     }
 }
 
@@ -407,7 +407,7 @@ internal sealed class SectionPaginator : PageLayoutBase
     /// </summary>
     /// <value>The kind of the layout object.</value>
     [System.Runtime.CompilerServices.SpecialName]
-    public override ElementKind PageKind()
+    public override ElementKind GetKind()
     {
         return ElementKind.Page;
     }
@@ -459,12 +459,12 @@ internal sealed class SectionPaginator : PageLayoutBase
 
     public override LayoutNode InsertElement(LayoutNode parent, LayoutNode previousParent, LayoutNode newParent)
     {
-        // The section comes from the last entry of newParent's pw() list. That list must not be
+        // The section comes from the last entry of newParent's GetChildren() list. That list must not be
         // empty, because Last is null when it is.
         SectionElement controller
-            = (SectionElement)((SectionPage)newParent).pw().Last.Value;
+            = (SectionElement)((SectionPage)newParent).GetChildren().Last.Value;
 
-        Cyledex.Documents.ObjectModel.Section section = controller.bil();
+        Cyledex.Documents.ObjectModel.Section section = controller.GetSection();
 
         SectionPage result = this.CreatePage(leftPage: parent, rightPage: previousParent, section: section);
         return result;
@@ -472,8 +472,8 @@ internal sealed class SectionPaginator : PageLayoutBase
 
     private SectionPage CreatePage(LayoutNode leftPage, LayoutNode rightPage, Cyledex.Documents.ObjectModel.Section section)
     {
-        // The first page gets 0; each later page gets the previous page's bcx() plus one.
-        int characterNumber = rightPage != null ? ((SectionPage)rightPage).bcx() + 1 : 0;
+        // The first page gets 0; each later page gets the previous page's GetPageIndex() plus one.
+        int characterNumber = rightPage != null ? ((SectionPage)rightPage).GetPageIndex() + 1 : 0;
         SectionPage rightIPage = (SectionPage)rightPage;
 
         int pageNumber;
@@ -481,7 +481,7 @@ internal sealed class SectionPaginator : PageLayoutBase
 
         // A page starts a new section when there is no previous page or the previous page belongs
         // to another section.
-        bool needCreateNewSection = rightIPage == null || !ReferenceEquals(objA: rightIPage.bct(), objB: section);
+        bool needCreateNewSection = rightIPage == null || !ReferenceEquals(objA: rightIPage.GetSection(), objB: section);
         if (needCreateNewSection)
         {
             // If the page is the first page of section
@@ -494,9 +494,9 @@ internal sealed class SectionPaginator : PageLayoutBase
             {
                 // Check the right page to see whether it is also the last page of a section
                 SectionElement rightPageController =
-                    (SectionElement)rightIPage.pw().Last.Value;
+                    (SectionElement)rightIPage.GetChildren().Last.Value;
 
-                if (ReferenceEquals(rightPageController.bil(), section) && this.IsPlacedOnPage(cS: rightPageController))
+                if (ReferenceEquals(rightPageController.GetSection(), section) && this.IsPlacedOnPage(cS: rightPageController))
                 {
                     isDueToDocumentNewSection = true;
                 }
@@ -523,7 +523,7 @@ internal sealed class SectionPaginator : PageLayoutBase
             {
                 // With no starting number, numbering continues from the previous page, e.g. 7
                 // becomes 8.
-                pageNumber = rightIPage.bdb() + 1;
+                pageNumber = rightIPage.GetPageNumber() + 1;
             }
             else
             {
@@ -535,8 +535,8 @@ internal sealed class SectionPaginator : PageLayoutBase
         {
             // Same section: the page number and the in-section index each increase by one from the
             // previous page.
-            pageNumber = rightIPage.bdb() + 1;
-            numberOfPageInSection = rightIPage.bcz() + 1;
+            pageNumber = rightIPage.GetPageNumber() + 1;
+            numberOfPageInSection = rightIPage.GetSectionPageIndex() + 1;
         }
         
         SectionPage newPage = new SectionPage(this, this.pages, null,
@@ -549,13 +549,13 @@ internal sealed class SectionPaginator : PageLayoutBase
                                              numberOfPageInSection, 
                                              pageNumber,
                                              section,
-                                             section.GetContainingList().IndexOf(section));
+                                             section.OwnerDocument != null ? section.OwnerDocument.Sections.IndexOf(section) : 0);
 
         // The header box is built and announced before the footer box, so listeners always see the
         // header area of a page first.
-        newPage.bde(this.CreateHeaderBox(newPage));
+        newPage.SetHeader(this.CreateHeaderBox(newPage));
 
-        newPage.bdg(this.CreateFooterBox(newPage));
+        newPage.SetFooter(this.CreateFooterBox(newPage));
 
         return newPage;
     }
@@ -567,7 +567,7 @@ internal sealed class SectionPaginator : PageLayoutBase
     /// </summary>
     private BodyBox CreateHeaderBox(SectionPage page)
     {
-        Cyledex.Documents.ObjectModel.PageSetup pS = page.bct().PageSetup;
+        Cyledex.Documents.ObjectModel.PageSetup pS = page.GetSection().PageSetup;
         Cyledex.Documents.ObjectModel.PageMargins pM = pS.PageMargins;
 
         double plus;
@@ -600,7 +600,7 @@ internal sealed class SectionPaginator : PageLayoutBase
 
     private BodyBox CreateFooterBox(SectionPage page)
     {
-        Cyledex.Documents.ObjectModel.PageSetup pageSetup = page.bct().PageSetup;
+        Cyledex.Documents.ObjectModel.PageSetup pageSetup = page.GetSection().PageSetup;
         Cyledex.Documents.ObjectModel.PageMargins pM = pageSetup.PageMargins;
 
         // Uses the same horizontal rules as the header: only a left gutter moves x, and left or
@@ -617,13 +617,13 @@ internal sealed class SectionPaginator : PageLayoutBase
                                            : 0));
 
         BodyBox box = new BodyBox(this, this.pages, page, num, num2, minWidth, 0, double.MaxValue);
-        // Listeners receive false for a footer area. This runs before the value from qn is read,
+        // Listeners receive false for a footer area. This runs before the value from GetCurrentY is read,
         // so that value reflects the box as the handlers left it.
         this.OnPageLayout(new PageLayoutEventArgs(page, box, false));
 
-        double num3 = box.qn();
-        // Example: page height 792, footer distance 36 and a qn() result of 20 give 736.
-        box.qf(pageSetup.PageSize.Height.Points - pM.Footer.Points - num3);
+        double num3 = box.GetCurrentY();
+        // Example: page height 792, footer distance 36 and a GetCurrentY() result of 20 give 736.
+        box.SetTop(pageSetup.PageSize.Height.Points - pM.Footer.Points - num3);
         return box;
     }
 
@@ -640,17 +640,17 @@ internal sealed class SectionPaginator : PageLayoutBase
     }
 
     /// <summary>
-    /// Looks up the child list keyed by cS.py() and reports whether any entry resolves to this same
+    /// Looks up the child list keyed by cS.GetPage() and reports whether any entry resolves to this same
     /// SectionElement instance.
     /// </summary>
     private bool IsPlacedOnPage(SectionElement cS)
     {
         System.Collections.Generic.List<ChildItem> list =
-            this.afe().atx()[cS.py()];
+            this.GetContext().GetDocumentLayout().GetPageItems()[cS.GetPage()];
 
         for (int i = 0; i < list.Count; i++)
         {
-            if (ReferenceEquals(list[i].axt().qu<SectionElement>(), cS))
+            if (ReferenceEquals(list[i].GetArea().GetAncestor<SectionElement>(), cS))
             {
                 return true;
             }

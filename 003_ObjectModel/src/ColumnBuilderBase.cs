@@ -7,11 +7,11 @@ internal abstract class ColumnBuilderBase : PageLayoutBase
   {
   }
 
-  public override void LinkAfter(LayoutNode parent, LayoutNode child)
+  public override void AppendElement(LayoutNode parent, LayoutNode child)
   {
     // Children are appended at the end, so a node's list keeps its column boxes in creation order.
     if (parent == null)
       throw new Exception(StringTable.Get(-527941657));
-    parent.getSiblingChildren().AddLast(child);
+    parent.GetChildren().AddLast(child);
   }
 }

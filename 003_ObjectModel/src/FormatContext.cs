@@ -6,7 +6,7 @@ internal interface FormatContext
     string GetPropertyName();
     Type GetPropertyType();
     Type GetOwnerType();
-    PropertyKind GetKind();
+    Cyledex.Documents.ObjectModel.PropertyKind GetKind();
     object GetDefaultValue();
     /// <summary>
     /// The factory and the setter come back as untyped Delegate objects. Callers must cast them to

@@ -1,5 +1,5 @@
 using Cyledex.Documents.ObjectModel;
-using Cyledex.Pdf.Drawing;
+using PdfSharp.Drawing;
 
 /// <summary>
 /// A formatted run with zero-sized extra extents passed to the base class; the renderer skips it

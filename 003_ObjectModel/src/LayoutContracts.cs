@@ -2,12 +2,12 @@ using System.Collections.Generic;
 
 internal interface IPositionedStory
 {
-    IList<ChildItem> GetChildren();
+    IList<ChildItem> GetItems();
 }
 
 internal interface ILayoutItem
 {
-    void Refresh();
+    void ApplyWidth();
 }
 
 internal interface LayoutDocument
@@ -18,7 +18,7 @@ internal interface LayoutDocument
     /// </summary>
     ElementKind GetKind();
     LayoutDocument GetParent();
-    void Swap(LayoutNode first, LayoutNode second);
-    LayoutNode CloneNode(LayoutNode node);
-    LayoutNode InsertChild(LayoutNode node, ElementKind kind);
+    LayoutNode ReplaceElement(LayoutNode first, LayoutNode second);
+    LayoutNode Create(LayoutNode parent, LayoutNode previous, LayoutNode next);
+    LayoutNode InsertElement(LayoutNode parent, LayoutNode previous, LayoutNode next);
 }

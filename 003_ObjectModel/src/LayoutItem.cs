@@ -9,7 +9,7 @@ internal sealed class LayoutItem
     #region Fields
 
     private Element _m_element;
-    private bi _m_hostLine;
+    private RestartReason _m_hostLine;
     private ElementPlacement _m_hostBlock;
     private Element _m_insertAfter;
     private Element _origProcessingElement;
@@ -18,7 +18,7 @@ internal sealed class LayoutItem
 
     #region Constructors
 
-    public LayoutItem(Element elementToProcess, bi layoutLine, ElementPlacement hostBlock, Element insertAfter)
+    public LayoutItem(Element elementToProcess, RestartReason layoutLine, ElementPlacement hostBlock, Element insertAfter)
     {
         SetElement(elementToProcess);
         SetContext(layoutLine);
@@ -40,12 +40,12 @@ internal sealed class LayoutItem
         _m_element = value;
     }
 
-    public bi Context()
+    public RestartReason Context()
     {
         return _m_hostLine;
     }
 
-    private void SetContext(bi value)
+    private void SetContext(RestartReason value)
     {
         _m_hostLine = value;
     }
@@ -89,7 +89,7 @@ internal sealed class LayoutItem
     /// </summary>
     public override string ToString()
     {
-        return string.Format(StringTable.azt(-527942925), Context(), Element().GetType().Name, Layout().GetContext().awp(), Layout().GetIndex(), Layout().GetTarget().GetType().Name);
+        return string.Format(StringTable.azt(-527942925), Context(), Element().GetType().Name, Layout().GetArea(), Layout().GetIndex(), Layout().GetTarget().GetType().Name);
     }
 
     #endregion

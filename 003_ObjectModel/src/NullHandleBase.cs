@@ -7,7 +7,7 @@ internal sealed class NullHandleBase : ElementLayout
     {
     }
 
-    public override LayoutResult CreateEmptyHandle()
+    public override LayoutResult DoLayout()
     {
         // Returns null rather than an empty result object, so nothing renders.
         return null;

@@ -8,7 +8,7 @@ internal sealed class PageLayoutEngine : ColumnBuilderBase
     {
     }
 
-    public override ElementKind GetBodyKind()
+    public override ElementKind GetKind()
     {
         return ElementKind.Body;
     }
@@ -27,12 +27,12 @@ internal sealed class PageLayoutEngine : ColumnBuilderBase
     {
         SectionPage page;
         if (addPage)
-            page = ((SectionPaginator)GetPaginator()).AddPage(section, start);
+            page = ((SectionPaginator)GetParent()).AddPage(section, start);
         else
-            page = ((SectionPaginator)GetPaginator()).GetPages().Last();
+            page = ((SectionPaginator)GetParent()).GetPages().Last();
 
         SectionElement block = CreateElement(page, section, 0);
-        LinkAfter(page, block);
+        AppendElement(page, block);
 
         return block;
     }
@@ -56,7 +56,7 @@ internal sealed class PageLayoutEngine : ColumnBuilderBase
         return item;
     }
 
-    public override LayoutNode GetNextPage(LayoutNode element, LayoutNode area, LayoutNode block)
+    public override LayoutNode Create(LayoutNode element, LayoutNode area, LayoutNode block)
     {
         Section section = ((SectionPage)element).GetSection();
         // The continuation gets the next index after the element being divided.
@@ -89,13 +89,13 @@ internal sealed class PageLayoutEngine : ColumnBuilderBase
         // top margin and the header distance. For example, top 72 and header 36 leave 36 pt, so a
         // 50 pt header adds 14 pt.
         double topMargin = (margins.Top.Points > margins.Header.Points) ? margins.Top.Points - margins.Header.Points : 0;
-        double headerHeight = (tempPage.GetHeader().GetHeight() - topMargin) > 0 ? tempPage.GetHeader().GetHeight() - topMargin : 0;
+        double headerHeight = (tempPage.GetHeader().GetCurrentY() - topMargin) > 0 ? tempPage.GetHeader().GetCurrentY() - topMargin : 0;
         double offsetHeight = (margins.Top.Points + gutterTop + headerHeight);
 
         // Same rule as the header: only the footer height beyond bottom minus footer distance
         // takes extra body space.
         double bottomMargin = (margins.Bottom.Points > margins.Footer.Points) ? margins.Bottom.Points - margins.Footer.Points : 0;
-        double footerHeight = (tempPage.GetFooter().GetHeight() - bottomMargin) > 0 ? tempPage.GetFooter().GetHeight() - bottomMargin : 0;
+        double footerHeight = (tempPage.GetFooter().GetCurrentY() - bottomMargin) > 0 ? tempPage.GetFooter().GetCurrentY() - bottomMargin : 0;
         double footerBottomMargin = (margins.Bottom.Points + footerHeight);
 
         double y = offsetHeight + occupiedHeight;
@@ -103,7 +103,7 @@ internal sealed class PageLayoutEngine : ColumnBuilderBase
         // continued region starts lower and is shorter.
         double height = (size.Height.Points - (offsetHeight + footerBottomMargin) - occupiedHeight);
 
-        SectionElement element = new SectionElement(this, page.GetChildren(), page, x, y, width, 0, height, section, section.GetContainingList().IndexOf(section), start);
+        SectionElement element = new SectionElement(this, page.GetChildren(), page, x, y, width, 0, height, section, section.OwnerDocument != null ? section.OwnerDocument.Sections.IndexOf(section) : 0, start);
         return element;
     }
 }

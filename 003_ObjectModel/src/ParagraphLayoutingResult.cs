@@ -7,7 +7,7 @@ using Cyledex.Documents.ObjectModel;
 using Cyledex.Documents.ObjectModel.Fields;
 using Cyledex.Documents.ObjectModel.Shapes;
 using Cyledex.Documents.ObjectModel.Tables;
-using Cyledex.Pdf.Drawing;
+using PdfSharp.Drawing;
 
 internal sealed partial class ParagraphLayoutingResult : ElementLayout
 {
@@ -130,7 +130,7 @@ internal sealed partial class ParagraphLayoutingResult : ElementLayout
     {
         _paragraph = (Paragraph)GetElement();
         _paragraphFormat = GetContext().GetFormatResolver().GetParagraphFormat(_paragraph);
-        _characterFormat = Format.GetResolvedFormat<CharacterFormat>(_paragraph,
+        _characterFormat = Format.CreateResolvedFormat<CharacterFormat>(_paragraph,
             CharacterFormatResolveMode.ParagraphMark);
 
         _border = _paragraphFormat.Borders;
@@ -1675,7 +1675,7 @@ internal sealed partial class ParagraphLayoutingResult : ElementLayout
         if (adjacent is Table)
         {
             Table table = (Table)adjacent;
-            TableCell cell = table.GetCellMatrix()[table.Rows.Count - 1, 0];
+            TableCell cell = table.GetCellGrid()[table.Rows.Count - 1, 0];
             Paragraph cellParagraph = ElementFilters.GetFirstParagraph(cell);
             return GetContext().GetFormatResolver().GetParagraphFormat(cellParagraph).KeepWithNext;
         }
@@ -1805,7 +1805,7 @@ internal sealed partial class ParagraphLayoutingResult : ElementLayout
     private void AddListNumber()
     {
         string numberText = GetContext().GetDocumentLayout().GetListNumbers()[_paragraph];
-        CharacterFormat numberFormat = Format.GetResolvedFormat<CharacterFormat>(_paragraph, CharacterFormatResolveMode.Bullet);
+        CharacterFormat numberFormat = Format.CreateResolvedFormat<CharacterFormat>(_paragraph, CharacterFormatResolveMode.Bullet);
 
         XFont xFont = FontMetrics.ToXFont(numberFormat);
         double descent = FontMetrics.GetDescent(xFont);
@@ -2168,7 +2168,7 @@ internal sealed partial class ParagraphLayoutingResult : ElementLayout
             }
         }
 
-        if (shape.TextWrappingStyle == TextWrappingStyle.Inline)
+        if (shape.TextWrappingStyle == TextWrappingStyle.InLineWithText)
         {
             _items.Add(shapeLayout);
             return;
@@ -2181,7 +2181,7 @@ internal sealed partial class ParagraphLayoutingResult : ElementLayout
     private PictureLayout LayoutingPicture(Picture picture)
     {
         PictureLayout pictureLayout = new PictureLayout(picture, GetArea(), 0, 0,
-            picture.GetLayoutWidth().Points, picture.GetLayoutHeight().Points);
+            picture.GetTotalWidth().Points, picture.GetTotalHeight().Points);
         return pictureLayout;
     }
 
@@ -2282,42 +2282,42 @@ internal sealed partial class ParagraphLayoutingResult : ElementLayout
         {
             case TextInputType.CurrentDate:
             case TextInputType.CurrentTime:
-                textInput.SetResultText(DateTime.Now.ToString(textInput.Format));
+                textInput.SetCustomTag(DateTime.Now.ToString(textInput.Format));
                 break;
 
             case TextInputType.Date:
                 DateTime dateTimeValue;
                 if (DateTime.TryParse(textInput.Text, out dateTimeValue))
-                    textInput.SetResultText(dateTimeValue.ToString(textInput.Format));
+                    textInput.SetCustomTag(dateTimeValue.ToString(textInput.Format));
                 else
-                    textInput.SetResultText(textInput.Text);
+                    textInput.SetCustomTag(textInput.Text);
                 break;
 
             case TextInputType.Expression:
-                textInput.SetResultText(textInput.Format);
+                textInput.SetCustomTag(textInput.Format);
                 break;
 
             case TextInputType.Number:
                 decimal decimalValue;
                 if (decimal.TryParse(textInput.Text, out decimalValue))
-                    textInput.SetResultText(decimalValue.ToString(textInput.Format));
+                    textInput.SetCustomTag(decimalValue.ToString(textInput.Format));
                 else
-                    textInput.SetResultText(textInput.Text);
+                    textInput.SetCustomTag(textInput.Text);
                 break;
 
             default:
-                textInput.SetResultText(textInput.Text);
+                textInput.SetCustomTag(textInput.Text);
                 break;
         }
 
         // Results longer than the maximum length are cut; zero means no limit.
-        if (textInput.MaxLength > 0 && textInput.GetResultText().Length > textInput.MaxLength)
-            textInput.SetResultText(textInput.GetResultText().Substring(0, textInput.MaxLength));
+        if (textInput.MaxLength > 0 && textInput.GetCustomTag().Length > textInput.MaxLength)
+            textInput.SetCustomTag(textInput.GetCustomTag().Substring(0, textInput.MaxLength));
 
-        double textWidth = textInput.GetResultText().Length > 0 ?
-            FontMetrics.MeasureText(textInput.GetResultText(), xFont) : 0;
+        double textWidth = textInput.GetCustomTag().Length > 0 ?
+            FontMetrics.MeasureText(textInput.GetCustomTag(), xFont) : 0;
 
-        TextElement textElement = new TextElement(textInput, GetArea(), textWidth, lineHeight, textInput.GetResultText(), false,
+        TextElement textElement = new TextElement(textInput, GetArea(), textWidth, lineHeight, textInput.GetCustomTag(), false,
             characterFormat, ascent, descent, lineGap, xFont, characterFormat.Foreground, 0.0, 0.0);
         _items.Add(textElement);
     }
@@ -2384,7 +2384,7 @@ internal sealed partial class ParagraphLayoutingResult : ElementLayout
             throw new Exception(string.Format(StringTable.Get(-527944290), shapeLayout.GetType().Name,
                 shapeLayout.GetElement().GetType().Name));
 
-        if (shape.TextWrappingStyle == TextWrappingStyle.Inline)
+        if (shape.TextWrappingStyle == TextWrappingStyle.InLineWithText)
             throw new Exception(string.Format(StringTable.Get(-527944131), shape.GetType().Name));
 
         PositionHorizontally(shapeLayout);
@@ -2696,7 +2696,7 @@ internal sealed partial class ParagraphLayoutingResult : ElementLayout
         else
             color = Color.Empty;
 
-        if (color.IsUnset())
+        if (color.IsEmpty)
             return Brushes.Black;
 
         int brightness = color.R + color.B + 2 * color.G;

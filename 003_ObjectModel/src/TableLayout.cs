@@ -25,23 +25,23 @@ internal sealed class TableLayout : ElementLayout
 		this.table = table;
 	}
 
-	public override LayoutResult Layout()
+	public override LayoutResult DoLayout()
 	{
 		Prepare();
 		LayoutRows();
-		if (axg().rf())
+		if (GetController().IsRetryLayoutingRequired())
 		{
-			return LayoutResult.bdl();
+			return LayoutResult.CreateRetryLayoutingRequired();
 		}
-		axc(segments[segments.Count - 1].axt());
-		return LayoutResult.bdj(segments.Cast<ChildItem>().ToArray<ChildItem>());
+		SetArea(segments[segments.Count - 1].GetArea());
+		return LayoutResult.CreateSuccessful(segments.Cast<ChildItem>().ToArray<ChildItem>());
 	}
 
 	#region Preparation
 	private void Prepare()
 	{
 		// remember the node at which the table starts
-		startNode = axb();
+		startNode = GetArea();
 
 		// set table wide properties
 		cellSpacing = table.TableFormat.CellSpacing.Points;
@@ -130,7 +130,7 @@ internal sealed class TableLayout : ElementLayout
 			throw new Exception(StringTable.azt(-527945135));
 
 		state = new TableLayoutState();
-		state.tableFormat = Cyledex.Documents.ObjectModel.Format.cbl<Cyledex.Documents.ObjectModel.Tables.TableFormat>(table, Cyledex.Documents.ObjectModel.CharacterFormatResolveMode.Normal);
+		state.tableFormat = Cyledex.Documents.ObjectModel.Format.CreateResolvedFormat<Cyledex.Documents.ObjectModel.Tables.TableFormat>(table, Cyledex.Documents.ObjectModel.CharacterFormatResolveMode.Normal);
 		if (state.tableFormat.Borders != null)
 		{
 			state.leftBorder = state.tableFormat.Borders.Left;
@@ -140,19 +140,19 @@ internal sealed class TableLayout : ElementLayout
 			state.insideHorizontalBorder = state.tableFormat.Borders.InsideHorizontal;
 			state.insideVerticalBorder = state.tableFormat.Borders.InsideVertical;
 		}
-		// A border for which bkr() is false is treated as absent, so in separated mode it adds no
+		// A border for which IsVisible() is false is treated as absent, so in separated mode it adds no
 		// width.
-		if (state.leftBorder.HasValue && !state.leftBorder.Value.bkr())
+		if (state.leftBorder.HasValue && !state.leftBorder.Value.IsVisible())
 			state.leftBorder = null;
-		if (state.topBorder.HasValue && !state.topBorder.Value.bkr())
+		if (state.topBorder.HasValue && !state.topBorder.Value.IsVisible())
 			state.topBorder = null;
-		if (state.rightBorder.HasValue && !state.rightBorder.Value.bkr())
+		if (state.rightBorder.HasValue && !state.rightBorder.Value.IsVisible())
 			state.rightBorder = null;
-		if (state.bottomBorder.HasValue && !state.bottomBorder.Value.bkr())
+		if (state.bottomBorder.HasValue && !state.bottomBorder.Value.IsVisible())
 			state.bottomBorder = null;
-		if (state.insideHorizontalBorder.HasValue && !state.insideHorizontalBorder.Value.bkr())
+		if (state.insideHorizontalBorder.HasValue && !state.insideHorizontalBorder.Value.IsVisible())
 			state.insideHorizontalBorder = null;
-		if (state.insideVerticalBorder.HasValue && !state.insideVerticalBorder.Value.bkr())
+		if (state.insideVerticalBorder.HasValue && !state.insideVerticalBorder.Value.IsVisible())
 			state.insideVerticalBorder = null;
 		// In collapsed mode all stored border widths stay 0, because the space for shared lines
 		// comes from rowMinHeights and the border grid instead.
@@ -217,17 +217,17 @@ internal sealed class TableLayout : ElementLayout
 		cellinfo.startColumn = colIndex;
 		cellinfo.rowSpan = cellItem.RowSpan;
 		cellinfo.columnSpan = cellItem.ColumnSpan;
-		cellinfo.cellFormat = Cyledex.Documents.ObjectModel.Format.cbl<Cyledex.Documents.ObjectModel.Tables.TableCellFormat>(cellItem, Cyledex.Documents.ObjectModel.CharacterFormatResolveMode.Normal);
+		cellinfo.cellFormat = Cyledex.Documents.ObjectModel.Format.CreateResolvedFormat<Cyledex.Documents.ObjectModel.Tables.TableCellFormat>(cellItem, Cyledex.Documents.ObjectModel.CharacterFormatResolveMode.Normal);
 		var borders = cellinfo.cellFormat.Borders;
 		// Border widths are filled only in separated mode; in collapsed mode they stay 0 and the
 		// grid resolves which neighbour's border is drawn.
-		if (borders.Left.bkr())
+		if (borders.Left.IsVisible())
 			cellinfo.leftBorder = borders.Left;
-		if (borders.Top.bkr())
+		if (borders.Top.IsVisible())
 			cellinfo.topBorder = borders.Top;
-		if (borders.Right.bkr())
+		if (borders.Right.IsVisible())
 			cellinfo.rightBorder = borders.Right;
-		if (borders.Bottom.bkr())
+		if (borders.Bottom.IsVisible())
 			cellinfo.bottomBorder = borders.Bottom;
 
 		if (collapseBorders == false)
@@ -312,9 +312,9 @@ internal sealed class TableLayout : ElementLayout
 				// cells spanning down are placed against it.
 				if (colItem.rowSpan == 1)
 				{
-					axc(GetRowNode(rwCount));
+					SetArea(GetRowNode(rwCount));
 					LayoutCell(spCell, rwCount, colIndex);
-					if (axg().rf())
+					if (GetController().IsRetryLayoutingRequired())
 						return;
 
 					//Check if the current cell is splitted
@@ -354,9 +354,9 @@ internal sealed class TableLayout : ElementLayout
 				// height is set, so LimitContentHeight can use it.
 				if (colItem.rowSpan > 1)
 				{
-					axc(GetRowNode(rwCount));
+					SetArea(GetRowNode(rwCount));
 					LayoutCell(spCell, rwCount, colIndex);
-					if (axg().rf())
+					if (GetController().IsRetryLayoutingRequired())
 						return;
 					//Check if the current RowSpan cell is splitted
 					if (pendingBreak != null)
@@ -382,17 +382,17 @@ internal sealed class TableLayout : ElementLayout
 	{
 		// Segments are keyed by node; at most one segment exists for each node.
 		for (int trCount = 0; trCount < segments.Count; trCount++)
-			if (segments[trCount].axt() == page)
+			if (segments[trCount].GetArea() == page)
 				return segments[trCount];
 
 		// create new table segment 
 		SegmentFrame topz = null;
 		if (collapseBorders == false)
-			topz = new SegmentFrame(table, axb(), 0, axb().qn(), 0, 0, state.leftBorder, state.topBorder, state.rightBorder, state.bottomBorder);
+			topz = new SegmentFrame(table, GetArea(), 0, GetArea().GetCurrentY(), 0, 0, state.leftBorder, state.topBorder, state.rightBorder, state.bottomBorder);
 		// The first row's content starts below the current node position, the table top border
 		// width (0 in collapsed mode) and one cell spacing.
-		double schx = axb().qn() + state.topBorderWidth + cellSpacing;
-		TableSegment newItem = new TableSegment(table, axb(), state.contentLeft, schx, topz);
+		double schx = GetArea().GetCurrentY() + state.topBorderWidth + cellSpacing;
+		TableSegment newItem = new TableSegment(table, GetArea(), state.contentLeft, schx, topz);
 		segments.Add(newItem);
 		return newItem;
 	}
@@ -413,22 +413,22 @@ internal sealed class TableLayout : ElementLayout
 		{
 			TableSegment thisTableGraph = segments[tr];
 			double height = 0;
-			for (int cCount = 0; cCount < thisTableGraph.yt().Count; cCount++)
+			for (int cCount = 0; cCount < thisTableGraph.GetCells().Count; cCount++)
 			{
-				CellFragment lbp = thisTableGraph.yt()[cCount];
+				CellFragment lbp = thisTableGraph.GetCells()[cCount];
 				// Only fragments whose span ends at this row set its height; a cell spanning down
 				// is placed in full at its last row.
-				if (lbp.bjg() + lbp.bjk() - 1 == rwCount)
+				if (lbp.GetStartRow() + lbp.GetRowSpan() - 1 == rwCount)
 				{
 					// Content height plus vertical padding; for a spanning cell the heights of the
 					// rows above its last row are taken off, leaving only what this row must hold.
-					double colHeight = lbp.ayf() + lbp.bjx();
+					double colHeight = lbp.GetVerticalExtent() + lbp.GetVerticalPadding();
 					if (height < colHeight)
 					{
 						height = colHeight;
 						//Adjust the height by reducing the rows under the current column which spans vertically
-						if (lbp.bjk() > 1)
-							height -= GetRowsHeight(thisTableGraph, lbp.bjg(), lbp.bjg() + lbp.bjk() - 2);
+						if (lbp.GetRowSpan() > 1)
+							height -= GetRowsHeight(thisTableGraph, lbp.GetStartRow(), lbp.GetStartRow() + lbp.GetRowSpan() - 2);
 					}
 				}
 			}
@@ -438,17 +438,17 @@ internal sealed class TableLayout : ElementLayout
 			if (collapseBorders == true && height > 0 && height < state.rowMinHeights[rwCount])
 				height += state.rowMinHeights[rwCount];
 
-			thisTableGraph.yx()[rwCount] = height;
+			thisTableGraph.GetRowHeights()[rwCount] = height;
 
 			// An AtLeast height only raises the measured height; an Exact height replaces it, even
 			// when the content is taller.
 			if (tri.GetRowFormat().Height.Rule == Cyledex.Documents.ObjectModel.Tables.TableRowHeightRule.AtLeast)
 			{
-				if (thisTableGraph.yx()[rwCount] < tri.GetHeight())
-					thisTableGraph.yx()[rwCount] = tri.GetHeight();
+				if (thisTableGraph.GetRowHeights()[rwCount] < tri.GetHeight())
+					thisTableGraph.GetRowHeights()[rwCount] = tri.GetHeight();
 			}
 			else if (tri.GetRowFormat().Height.Rule == Cyledex.Documents.ObjectModel.Tables.TableRowHeightRule.Exact)
-				thisTableGraph.yx()[rwCount] = tri.GetHeight();
+				thisTableGraph.GetRowHeights()[rwCount] = tri.GetHeight();
 
 			//if the height of the cell is empty then all the other segments will be empty as well
 			if (height == 0)
@@ -463,46 +463,46 @@ internal sealed class TableLayout : ElementLayout
 		{
 			// Rows with a height of 0 are not in this segment; the first and last rows with height
 			// bound the fragments created and sized below.
-			int[] rows = item.yx().Where(p => p.Value > 0).Select(p => p.Key).ToArray();
+			int[] rows = item.GetRowHeights().Where(p => p.Value > 0).Select(p => p.Key).ToArray();
 			int rowBegin = rows[0];
 			int rowEnd = rows[rows.Length - 1];
 			CreateMissingCellFragments(item, rowBegin, rowEnd);
 			ApplyCellHeights(item, rowBegin, rowEnd);
 			// Every segment is as wide as all columns and as tall as every row height it stores;
 			// rows of other segments are 0 there.
-			item.aye(GetColumnsWidth(0, table.Columns.Count - 1));
-			item.ayg(GetRowsHeight(item, 0, table.Rows.Count - 1));
+			item.SetHorizontalExtent(GetColumnsWidth(0, table.Columns.Count - 1));
+			item.SetVerticalExtent(GetRowsHeight(item, 0, table.Rows.Count - 1));
 			if (collapseBorders)
 				BuildBorderLines(item);  // build cell borders 
 			else
 			{
 				// set table background
-				SegmentFrame tempBack = item.yv();
+				SegmentFrame tempBack = item.GetFrame();
 				// In separated mode the table frame is grown by one spacing on every side around
 				// the cells.
-				tempBack.axw(item.axv() - cellSpacing);
-				tempBack.axy(item.axx() - cellSpacing);
-				tempBack.aye(item.ayd() + 2 * cellSpacing);
-				tempBack.ayg(item.ayf() + 2 * cellSpacing);
+				tempBack.SetOffsetX(item.GetOffsetX() - cellSpacing);
+				tempBack.SetOffsetY(item.GetOffsetY() - cellSpacing);
+				tempBack.SetHorizontalExtent(item.GetHorizontalExtent() + 2 * cellSpacing);
+				tempBack.SetVerticalExtent(item.GetVerticalExtent() + 2 * cellSpacing);
 			}
 
 			// The node position moves past this segment so content that follows starts below the
 			// table part.
-			item.axt().qo(item.axx() + item.ayf());
+			item.GetArea().SetCurrentY(item.GetOffsetY() + item.GetVerticalExtent());
 
 			// calculate the position of the next table part. 
 			if (collapseBorders == true)
 			{
-				int lastRow = item.yx().Last(p => p.Value > 0).Key;
-				LayoutNode page = item.axt();
+				int lastRow = item.GetRowHeights().Last(p => p.Value > 0).Key;
+				LayoutNode page = item.GetArea();
 				// Adds the thickness of the line under the last row; rowMinHeights has Rows.Count
 				// + 1 entries, so the line index lastRow + 1 is always in range.
-				page.qo(page.qn() + state.rowMinHeights[lastRow + 1]);
+				page.SetCurrentY(page.GetCurrentY() + state.rowMinHeights[lastRow + 1]);
 			}
 			else
 			{
-				LayoutNode page = item.axt();
-				page.qo(page.qn() + state.bottomBorderWidth);
+				LayoutNode page = item.GetArea();
+				page.SetCurrentY(page.GetCurrentY() + state.bottomBorderWidth);
 			}
 		}
 	}
@@ -522,19 +522,19 @@ internal sealed class TableLayout : ElementLayout
 				{
 					// A cell that has content on another node only gets an empty fragment here, so
 					// its background and borders still cover the row in this segment.
-					CellFragment panel = thisCurrentTable.yt().SingleOrDefault(p => p.axr() == col.cell);
+					CellFragment panel = thisCurrentTable.GetCells().SingleOrDefault(p => p.GetElement() == col.cell);
 
 					if (panel == null)
 					{
 						double schy = GetRowTop(thisCurrentTable, col.startRow) + cellSpacing + col.topBorderWidth;
 						SegmentFrame overlap = null;
 						if (collapseBorders == false)
-							overlap = new SegmentFrame(col.cell, thisCurrentTable.axt(), col.left, schy, col.width, 0, col.leftBorder, col.topBorder, col.rightBorder, col.bottomBorder);
-						panel = new CellFragment(col.cell, thisCurrentTable.axt(),
+							overlap = new SegmentFrame(col.cell, thisCurrentTable.GetArea(), col.left, schy, col.width, 0, col.leftBorder, col.topBorder, col.rightBorder, col.bottomBorder);
+						panel = new CellFragment(col.cell, thisCurrentTable.GetArea(),
 						  col.left, schy, col.width, col.startRow, col.startColumn, col.rowSpan, col.columnSpan, null, state.tableFormat, col.cellFormat, overlap);
-						panel.bka(2 * cellSpacing + col.leftBorderWidth + col.rightBorderWidth); // horizontal padding (left + right) 
-						panel.bjy(2 * cellSpacing + col.topBorderWidth + col.bottomBorderWidth); // vertical padding (top + bottom)
-						thisCurrentTable.yt().Add(panel);
+						panel.SetHorizontalPadding(2 * cellSpacing + col.leftBorderWidth + col.rightBorderWidth); // horizontal padding (left + right) 
+						panel.SetVerticalPadding(2 * cellSpacing + col.topBorderWidth + col.bottomBorderWidth); // vertical padding (top + bottom)
+						thisCurrentTable.GetCells().Add(panel);
 					}
 				}
 				// col is never null here, since every row and column is covered by a cell after
@@ -549,34 +549,34 @@ internal sealed class TableLayout : ElementLayout
 	{
 		for (int i = rowBegin; i <= rowEnd; i++)
 		{
-			for (int x = 0; x < thisCurrentTable.yt().Count; x++)
+			for (int x = 0; x < thisCurrentTable.GetCells().Count; x++)
 			{
-				CellFragment paraElement = thisCurrentTable.yt()[x];
+				CellFragment paraElement = thisCurrentTable.GetCells()[x];
 				//Check if the current cell ends at this row or goes on past the last row of the segment so we should set the height
-				if (paraElement.bjg() + paraElement.bjk() - 1 == i || (paraElement.bjg() + paraElement.bjk() - 1 > i && i == rowEnd))
+				if (paraElement.GetStartRow() + paraElement.GetRowSpan() - 1 == i || (paraElement.GetStartRow() + paraElement.GetRowSpan() - 1 > i && i == rowEnd))
 				{
-					if (paraElement.bjk() == 1)
-						paraElement.ayg(thisCurrentTable.yx()[i] - paraElement.bjx());//Set the entire row height, if the cell don`t span vertically
+					if (paraElement.GetRowSpan() == 1)
+						paraElement.SetVerticalExtent(thisCurrentTable.GetRowHeights()[i] - paraElement.GetVerticalPadding());//Set the entire row height, if the cell don`t span vertically
 					else
-						paraElement.ayg(GetRowsHeight(thisCurrentTable, paraElement.bjg(), paraElement.bjg() + paraElement.bjk() - 1) - paraElement.bjx());
+						paraElement.SetVerticalExtent(GetRowsHeight(thisCurrentTable, paraElement.GetStartRow(), paraElement.GetStartRow() + paraElement.GetRowSpan() - 1) - paraElement.GetVerticalPadding());
 
 					if (collapseBorders == false)
-						paraElement.bjv().ayg(paraElement.ayf()); // the cell frame follows the cell height
-					CellInfo forPadd = GetCellInfo(paraElement.bjg(), paraElement.bji());
+						paraElement.GetFrame().SetVerticalExtent(paraElement.GetVerticalExtent()); // the cell frame follows the cell height
+					CellInfo forPadd = GetCellInfo(paraElement.GetStartRow(), paraElement.GetStartColumn());
 
-					if (paraElement.bjo() != null)
+					if (paraElement.GetContent() != null)
 					{
 						if (forPadd.cellFormat.VerticalAlignment == Cyledex.Documents.ObjectModel.Tables.TableCellVerticalAlignment.Center)
 						{
-							TextBoxElement panelGraph = paraElement.bjo();
+							TextBoxElement panelGraph = paraElement.GetContent();
 							// Centered content moves down by half of the free height; with a 60 pt
 							// cell and 20 pt content it moves 20 pt.
-							panelGraph.qf(panelGraph.qe() + (paraElement.ayf() - paraElement.bjo().qm()) / 2);
+							panelGraph.SetTop(panelGraph.GetTop() + (paraElement.GetVerticalExtent() - paraElement.GetContent().GetCurrentY()) / 2);
 						}
 						else if (forPadd.cellFormat.VerticalAlignment == Cyledex.Documents.ObjectModel.Tables.TableCellVerticalAlignment.Bottom)
 						{
-							TextBoxElement panelGraph = paraElement.bjo();
-							panelGraph.qf(panelGraph.qe() + (paraElement.ayf() - paraElement.bjo().qm()));
+							TextBoxElement panelGraph = paraElement.GetContent();
+							panelGraph.SetTop(panelGraph.GetTop() + (paraElement.GetVerticalExtent() - paraElement.GetContent().GetCurrentY()));
 						}
 					}
 				}
@@ -588,7 +588,7 @@ internal sealed class TableLayout : ElementLayout
 	private void BuildBorderLines(TableSegment thisCurrentTable)
 	{
 		BorderGrid borders = borderGrid;
-		var rowKeys = thisCurrentTable.yx().Where(p => p.Value > 0).Select(p => p.Key);
+		var rowKeys = thisCurrentTable.GetRowHeights().Where(p => p.Value > 0).Select(p => p.Key);
 		int[] rows = rowKeys.ToArray<int>();
 		int firstRow = rows[0];
 		int lastRow = rows[rows.Length - 1];
@@ -729,7 +729,7 @@ internal sealed class TableLayout : ElementLayout
 					verticalShifts[rw, cl] = 0;
 			}
 		}
-		double rowTop = thisCurrentTable.axx();
+		double rowTop = thisCurrentTable.GetOffsetY();
 
 		double columnLeft;
 
@@ -738,8 +738,8 @@ internal sealed class TableLayout : ElementLayout
 			int thisRow = firstRow + rw;
 			double rowHeight = 0;
 			if (thisRow <= lastRow)
-				rowHeight = thisCurrentTable.yx()[thisRow];
-			columnLeft = thisCurrentTable.axv();
+				rowHeight = thisCurrentTable.GetRowHeights()[thisRow];
+			columnLeft = thisCurrentTable.GetOffsetX();
 			for (int cl = 0; cl < numCols; cl++)
 			{
 				if (cl < numCols - 1)
@@ -751,8 +751,8 @@ internal sealed class TableLayout : ElementLayout
 						// shift at the junction to its right.
 						double length = columnWidths[cl] - startShifts[rw, cl] - endShifts[rw, cl + 1];
 						double thickness = thisBorder.Value.Width.Points;
-						BorderLine horizontalStroke = new BorderLine(table, thisCurrentTable.axt(), columnLeft + startShifts[rw, cl], rowTop, length, thickness, thisBorder.Value);
-						thisCurrentTable.yu().Add(horizontalStroke);
+						BorderLine horizontalStroke = new BorderLine(table, thisCurrentTable.GetArea(), columnLeft + startShifts[rw, cl], rowTop, length, thickness, thisBorder.Value);
+						thisCurrentTable.GetBorderLines().Add(horizontalStroke);
 					}
 				}
 				if (rw < numLines - 1)
@@ -764,8 +764,8 @@ internal sealed class TableLayout : ElementLayout
 						double length = rowHeight - verticalShifts[rw, cl];
 						// Vertical lines are centred on the column edge, half their thickness on
 						// each side.
-						BorderLine verticalStroke = new BorderLine(table, thisCurrentTable.axt(), columnLeft - thickness / 2, rowTop + verticalShifts[rw, cl], thickness, length, thisBorder.Value);
-						thisCurrentTable.yu().Add(verticalStroke);
+						BorderLine verticalStroke = new BorderLine(table, thisCurrentTable.GetArea(), columnLeft - thickness / 2, rowTop + verticalShifts[rw, cl], thickness, length, thisBorder.Value);
+						thisCurrentTable.GetBorderLines().Add(verticalStroke);
 					}
 				}
 				if (cl < numCols - 1)
@@ -800,7 +800,7 @@ internal sealed class TableLayout : ElementLayout
 			// The first row of a trailing keep-with-next chain is moved to a new node taken from
 			// the current one.
 			if (forcedBreakRow == tableRowIndex)
-				tableVAnchor = axd().__na347297f857d8816cae76cea(axb());
+				tableVAnchor = GetFlow().MoveToNextArea(GetArea());
 
 			// add row node to dictionary
 			rowNodes.Add(tableRowIndex, tableVAnchor);
@@ -820,20 +820,20 @@ internal sealed class TableLayout : ElementLayout
 			TableSegment thisTableGraph = segments[trCount];
 			// All fragments from the break row on are removed from every segment, and emptied
 			// segments are dropped, so the rows can be laid out again from scratch.
-			if (thisTableGraph.yx().ContainsKey(rwCount))
-				thisTableGraph.yx()[rwCount] = 0;
-			for (int colCount = thisTableGraph.yt().Count - 1; colCount >= 0; colCount--)
+			if (thisTableGraph.GetRowHeights().ContainsKey(rwCount))
+				thisTableGraph.GetRowHeights()[rwCount] = 0;
+			for (int colCount = thisTableGraph.GetCells().Count - 1; colCount >= 0; colCount--)
 			{
-				CellFragment pairtem = thisTableGraph.yt()[colCount];
-				if (pairtem.bjg() >= rwCount)
+				CellFragment pairtem = thisTableGraph.GetCells()[colCount];
+				if (pairtem.GetStartRow() >= rwCount)
 				{
-					thisTableGraph.yt().RemoveAt(colCount);
+					thisTableGraph.GetCells().RemoveAt(colCount);
 					// The cell's fragment map is cleared as well, so a new layout does not find
 					// stale fragments.
-					cellInfos[(Cyledex.Documents.ObjectModel.Tables.TableCell)pairtem.axr()].fragments.Clear();
+					cellInfos[(Cyledex.Documents.ObjectModel.Tables.TableCell)pairtem.GetElement()].fragments.Clear();
 				}
 			}
-			if (thisTableGraph.yt().Count == 0)
+			if (thisTableGraph.GetCells().Count == 0)
 				segments.RemoveAt(trCount);
 		}
 
@@ -870,16 +870,16 @@ internal sealed class TableLayout : ElementLayout
 	public LayoutNode FindFirstAreaWithRow(int tableRow)
 	{
 		for (int i = 0; i < segments.Count; i++)
-			if (segments[i].yy(tableRow) > 0)
-				return segments[i].axt();
+			if (segments[i].GetRowHeight(tableRow) > 0)
+				return segments[i].GetArea();
 		return null;
 	}
 
 	public LayoutNode FindLastAreaWithRow(int itemNum)
 	{
 		for (int i = segments.Count - 1; i >= 0; i--)
-			if (segments[i].yy(itemNum) > 0)
-				return segments[i].axt();
+			if (segments[i].GetRowHeight(itemNum) > 0)
+				return segments[i].GetArea();
 		return null;
 	}
 
@@ -891,27 +891,27 @@ internal sealed class TableLayout : ElementLayout
 		bool pushAuxBrush = false;
 		if (tempBrush is Cyledex.Documents.ObjectModel.SolidColorBrush)
 		{
-			if (((Cyledex.Documents.ObjectModel.SolidColorBrush)tempBrush).Color.brk() == false)
+			if (((Cyledex.Documents.ObjectModel.SolidColorBrush)tempBrush).Color.IsTransparent() == false)
 			{
-				axf().auh().Push(((Cyledex.Documents.ObjectModel.SolidColorBrush)tempBrush).Color);
+				GetContext().GetBackgroundStack().Push(((Cyledex.Documents.ObjectModel.SolidColorBrush)tempBrush).Color);
 				pushAuxBrush = true;
 			}
 		}
 		// The cell background and elements are pushed for the content layout and popped after it,
 		// in reverse order.
-		axf().aui().Push(cellInfos[spCell].GetElements());
+		GetContext().GetContainerStack().Push(cellInfos[spCell].GetElements());
 
 		// get cell content size and evaluate how many elements fit on the node
 		TextBoxElement tableStackPanel = LayoutCellContent(spCell, rwCount, colIndex);
-		Dictionary<SectionPage, List<ChildItem>> resultElements = axf().atw().sm(spCell.Elements, tableStackPanel);
+		Dictionary<SectionPage, List<ChildItem>> resultElements = GetContext().GetDocumentLayout().LayoutElements(spCell.Elements, tableStackPanel);
 
 		// restore current cell background
-		axf().aui().Pop();
+		GetContext().GetContainerStack().Pop();
 		if (pushAuxBrush)
-			axf().auh().Pop();
+			GetContext().GetBackgroundStack().Pop();
 
 		// The check runs after the pops, so the stacks stay balanced when the layout stops.
-		if (axg().rf())
+		if (GetController().IsRetryLayoutingRequired())
 			return;
 
 		List<ChildItem> lista = resultElements.Values.SelectMany<List<ChildItem>, ChildItem>(e => e).ToList<ChildItem>();
@@ -934,37 +934,37 @@ internal sealed class TableLayout : ElementLayout
 		// The content width is the cell width minus left and right padding.
 		double width = cinfo.width - cinfo.cellFormat.Padding.Left.Points - cinfo.cellFormat.Padding.Right.Points;
 		//Splitting the content to elements relative to the available width 
-		CellContentLayouter rspn = new CellContentLayouter(axf(), axb().pv(), spCell, width, delegate (CellLayoutContext constructEventArg)
+		CellContentLayouter rspn = new CellContentLayouter(GetContext(), GetArea().GetOwner(), spCell, width, delegate (CellLayoutContext constructEventArg)
 		{
-			Cyledex.Documents.ObjectModel.Tables.TableCell cell = constructEventArg.ze();
+			Cyledex.Documents.ObjectModel.Tables.TableCell cell = constructEventArg.GetCell();
 			CellInfo info = cellInfos[cell];
 			Cyledex.Documents.ObjectModel.Tables.TableCellFormat cellFormat = info.cellFormat;
 			// The callback runs once for each node the content reaches; each call creates a new
 			// fragment and, if needed, a segment there.
-			axc(constructEventArg.zg().px());
-			TableSegment tableItem = GetOrCreateSegment(axb());  // get segment for current node (create if it doesn't exist)
+			SetArea(constructEventArg.GetContent().GetParent());
+			TableSegment tableItem = GetOrCreateSegment(GetArea());  // get segment for current node (create if it doesn't exist)
 			double schy = GetRowTop(tableItem, info.startRow) + info.topBorderWidth;
-			TextBoxElement yq = constructEventArg.zg();
+			TextBoxElement yq = constructEventArg.GetContent();
 			// In collapsed mode the content starts below the line above the row, whose thickness
 			// is the row's minimal height.
 			double topLineWidth = collapseBorders ? state.rowMinHeights[info.startRow] : 0;
-			yq.qd(info.left + info.cellFormat.Padding.Left.Points);
-			yq.qf(schy + info.cellFormat.Padding.Top.Points + topLineWidth);
+			yq.SetLeft(info.left + info.cellFormat.Padding.Left.Points);
+			yq.SetTop(schy + info.cellFormat.Padding.Top.Points + topLineWidth);
 			// The available height runs from the cell top down to the node's limit, less border,
 			// padding and the top line.
-			yq.ql(axb().qk() - schy - info.bottomBorderWidth - info.cellFormat.Padding.Top.Points - info.cellFormat.Padding.Bottom.Points - topLineWidth);
+			yq.SetHeight(GetArea().GetHeight() - schy - info.bottomBorderWidth - info.cellFormat.Padding.Top.Points - info.cellFormat.Padding.Bottom.Points - topLineWidth);
 			LimitContentHeight(info, yq);
 			SegmentFrame frame = null;
-			if (collapseBorders == false) frame = new SegmentFrame(cell, axb(), info.left, schy, info.width, 0, info.leftBorder, info.topBorder, info.rightBorder, info.bottomBorder);
-			CellFragment panel = new CellFragment(cell, axb(),
+			if (collapseBorders == false) frame = new SegmentFrame(cell, GetArea(), info.left, schy, info.width, 0, info.leftBorder, info.topBorder, info.rightBorder, info.bottomBorder);
+			CellFragment panel = new CellFragment(cell, GetArea(),
 			  info.left, schy, info.width,
 			  info.startRow, info.startColumn, cell.RowSpan, cell.ColumnSpan, yq, state.tableFormat, cellFormat, frame);
-			panel.bka(2 * cellSpacing + info.leftBorderWidth + info.rightBorderWidth);
-			panel.bjy(2 * cellSpacing + info.topBorderWidth + info.bottomBorderWidth);
+			panel.SetHorizontalPadding(2 * cellSpacing + info.leftBorderWidth + info.rightBorderWidth);
+			panel.SetVerticalPadding(2 * cellSpacing + info.topBorderWidth + info.bottomBorderWidth);
 			info.fragments.Add(yq, panel);  // add panel to the list
-			tableItem.yt().Add(panel);
+			tableItem.GetCells().Add(panel);
 		});
-		return rspn.aeu(axb());
+		return rspn.CreateFirstArea(GetArea());
 	}
 
 	/// <summary>Iterate the elements and set the cell height</summary>
@@ -973,17 +973,17 @@ internal sealed class TableLayout : ElementLayout
 		CellInfo cinfo = cellInfos[spCell];
 		for (int trCount = 0; trCount < model.Count; trCount++)
 		{
-			CellFragment graphEl = cinfo.fragments[model[trCount].axt() as TextBoxElement];
-			if (graphEl.bkb() == null)
-				graphEl.bkc(new List<ChildItem>());
-			graphEl.bkb().Add(model[trCount]);
+			CellFragment graphEl = cinfo.fragments[model[trCount].GetArea() as TextBoxElement];
+			if (graphEl.GetItems() == null)
+				graphEl.SetItems(new List<ChildItem>());
+			graphEl.GetItems().Add(model[trCount]);
 		}
 
 		List<CellFragment> spliited = cinfo.fragments.Values.ToList<CellFragment>();
 		// nothing was placed into the first fragment: continue the row on the next node
-		if (spliited.Count > 1 && spliited[0].bkb() == null)
+		if (spliited.Count > 1 && spliited[0].GetItems() == null)
 		{
-			LayoutNode page = spliited[1].axt();
+			LayoutNode page = spliited[1].GetArea();
 			pendingBreak = new PendingBreak(-1, page);
 		}
 		else
@@ -993,13 +993,13 @@ internal sealed class TableLayout : ElementLayout
 				CellFragment spEl = spliited[i];
 				// The fragment height is content height plus top and bottom padding, and in
 				// collapsed mode the top line as well.
-				spEl.ayg(spEl.bjq() + cinfo.cellFormat.Padding.Top.Points + cinfo.cellFormat.Padding.Bottom.Points); // add top padding and bottom padding
+				spEl.SetVerticalExtent(spEl.GetContentHeight() + cinfo.cellFormat.Padding.Top.Points + cinfo.cellFormat.Padding.Bottom.Points); // add top padding and bottom padding
 
 				if (collapseBorders)
-					spEl.ayg(spEl.ayf() + state.rowMinHeights[cinfo.startRow]); // add the width of the top border line
+					spEl.SetVerticalExtent(spEl.GetVerticalExtent() + state.rowMinHeights[cinfo.startRow]); // add the width of the top border line
 
 				if (collapseBorders == false)
-					spEl.bjv().ayg(spEl.ayf());  // the cell frame follows the cell height
+					spEl.GetFrame().SetVerticalExtent(spEl.GetVerticalExtent());  // the cell frame follows the cell height
 			}
 		}
 	}
@@ -1011,7 +1011,7 @@ internal sealed class TableLayout : ElementLayout
 	{
 		// The row top is segment top + spacing + heights of earlier rows in this segment; rows
 		// absent from it count 0.
-		return thisCurrentTable.axx() + cellSpacing + GetRowsHeight(thisCurrentTable, 0, rowBegin - 1);
+		return thisCurrentTable.GetOffsetY() + cellSpacing + GetRowsHeight(thisCurrentTable, 0, rowBegin - 1);
 	}
 
 	private void LimitContentHeight(CellInfo cinfo, TextBoxElement el)
@@ -1020,21 +1020,21 @@ internal sealed class TableLayout : ElementLayout
 		{
 			// A single-row cell whose row is taller than the space left gets no space on this
 			// node, so it moves on whole.
-			if (state.rowLayouts[cinfo.startRow].GetHeight() > el.qk())
-				el.ql(0);
+			if (state.rowLayouts[cinfo.startRow].GetHeight() > el.GetHeight())
+				el.SetHeight(0);
 		}
 		else
 		{
 			double col_y;
 			// A spanning cell is cut at the last row edge that still fits, so a part never ends
 			// inside a row.
-			if (FindSegment(el.px()).yx().TryGetValue(cinfo.startRow, out col_y))
+			if (FindSegment(el.GetParent()).GetRowHeights().TryGetValue(cinfo.startRow, out col_y))
 			{
 				double len = col_y;
 				for (int i = 1; i < cinfo.GetHeights().Length; i++)
 				{
-					if (len + cinfo.GetHeights()[i] > el.qk())
-					{ el.ql(len); break; }
+					if (len + cinfo.GetHeights()[i] > el.GetHeight())
+					{ el.SetHeight(len); break; }
 					len += cinfo.GetHeights()[i];
 				}
 			}
@@ -1050,10 +1050,10 @@ internal sealed class TableLayout : ElementLayout
 			double tmplen;
 			// Missing rows are added with height 0, so reading heights fills the segment's row
 			// map.
-			if (thisCurrentTable.yx().TryGetValue(rc, out tmplen) == false)
+			if (thisCurrentTable.GetRowHeights().TryGetValue(rc, out tmplen) == false)
 			{
 				tmplen = 0;
-				thisCurrentTable.yx().Add(rc, tmplen);
+				thisCurrentTable.GetRowHeights().Add(rc, tmplen);
 			}
 			tlen += tmplen;
 		}
@@ -1071,7 +1071,7 @@ internal sealed class TableLayout : ElementLayout
 	private TableSegment FindSegment(LayoutNode page)
 	{
 		for (int i = 0; i < segments.Count; i++)
-			if (segments[i].axt() == page)
+			if (segments[i].GetArea() == page)
 				return segments[i];
 		return null;
 	}
@@ -1232,16 +1232,16 @@ internal sealed class TableLayout : ElementLayout
 	private bool IsKeepWithNextRow(int tableIndex)
 	{
 		// The row's keep setting comes from the first paragraph of its first cell only.
-		Cyledex.Documents.ObjectModel.Tables.TableCell firstCell = table.cnw()[tableIndex, 0];
+		Cyledex.Documents.ObjectModel.Tables.TableCell firstCell = table.GetCellGrid()[tableIndex, 0];
 		Cyledex.Documents.ObjectModel.Paragraph firstParagraph = ElementFilters.GetFirstParagraph(firstCell);
-		bool keepWithNext = axf().auf().bee(firstParagraph).KeepWithNext;
+		bool keepWithNext = GetContext().GetFormatResolver().GetParagraphFormat(firstParagraph).KeepWithNext;
 		return keepWithNext;
 	}
 	/// <summary>If the table starts a keep-with-next chain, remember the first of its trailing chained rows, which will start on a new node</summary>
 	private void PrepareForcedBreak()
 	{
-		LayoutItem parent = axg().rh();
-		if (parent != null && parent.Context() == bi.KeepWithNextChain && parent.StartElement() == table && keepChainBroken == false)
+		LayoutItem parent = GetController().GetRestartRequest();
+		if (parent != null && parent.Context() == RestartReason.KeepWithNextChain && parent.StartElement() == table && keepChainBroken == false)
 		{
 			// Walks back from the last row while the row before keeps with the next, giving the
 			// first row of the trailing chain; with no chain it is the last row.
@@ -1350,7 +1350,7 @@ internal sealed class TableLayout : ElementLayout
 		{
 			SetRow(row);
 			SetKeepWithNext(keepWithNext);
-			SetRowFormat(Cyledex.Documents.ObjectModel.Format.cbl<Cyledex.Documents.ObjectModel.Tables.TableRowFormat>(row, Cyledex.Documents.ObjectModel.CharacterFormatResolveMode.Normal));
+			SetRowFormat(Cyledex.Documents.ObjectModel.Format.CreateResolvedFormat<Cyledex.Documents.ObjectModel.Tables.TableRowFormat>(row, Cyledex.Documents.ObjectModel.CharacterFormatResolveMode.Normal));
 		}
 
 		public Cyledex.Documents.ObjectModel.Tables.TableRow GetRow()

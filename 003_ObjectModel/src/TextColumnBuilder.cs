@@ -7,7 +7,7 @@ internal sealed class TextColumnBuilder : ColumnBuilderBase
   {
   }
 
-  public override ElementKind Kind()
+  public override ElementKind GetKind()
   {
     return ElementKind.TextColumn;
   }
@@ -16,7 +16,7 @@ internal sealed class TextColumnBuilder : ColumnBuilderBase
   {
     SectionElement child = ((PageLayoutEngine) this.GetParent()).ResolveLayout(section, currentColumn, isFirstPage);
     ColumnBox columnStream = this.MakeStreamForComponent(child, (ColumnBox) null);
-    this.LinkAfter((LayoutNode) child, (LayoutNode) columnStream);
+    this.AppendElement((LayoutNode) child, (LayoutNode) columnStream);
     return columnStream;
   }
 
@@ -24,30 +24,30 @@ internal sealed class TextColumnBuilder : ColumnBuilderBase
   {
     // Adds only the missing boxes and chains each one from the current last box. At least one box
     // must already exist, because Last is read from the list.
-    int num1 = location.getSection().PageSetup.TextColumns != null && location.getSection().PageSetup.TextColumns.Count > 1 ? location.getSection().PageSetup.TextColumns.Count : 1;
-    int count = location.getSiblingChildren().Count;
+    int num1 = location.GetSection().PageSetup.TextColumns != null && location.GetSection().PageSetup.TextColumns.Count > 1 ? location.GetSection().PageSetup.TextColumns.Count : 1;
+    int count = location.GetChildren().Count;
     for (int index = count; index < num1; ++index)
     {
-      ColumnBox componentForComponent = this.MakeStreamForComponent(location, (ColumnBox) location.getSiblingChildren().Last.Value);
-      this.LinkAfter((LayoutNode) location, (LayoutNode) componentForComponent);
+      ColumnBox componentForComponent = this.MakeStreamForComponent(location, (ColumnBox) location.GetChildren().Last.Value);
+      this.AppendElement((LayoutNode) location, (LayoutNode) componentForComponent);
     }
   }
 
   public override bool IsLastColumn(LayoutNode parentPipeline)
   {
-    Section owner = ((ColumnBox) parentPipeline).getLocation().getSection();
+    Section owner = ((ColumnBox) parentPipeline).GetSectionElement().GetSection();
     ColumnBox columnStream = (ColumnBox) parentPipeline;
     // A section with no column list counts as a single column, so its only box is always the last.
-    if (owner.PageSetup.TextColumns != null && owner.PageSetup.TextColumns.Count != 0 && columnStream.getColumnNumber() != owner.PageSetup.TextColumns.Count - 1)
+    if (owner.PageSetup.TextColumns != null && owner.PageSetup.TextColumns.Count != 0 && columnStream.GetColumnIndex() != owner.PageSetup.TextColumns.Count - 1)
       return false;
     return true;
   }
 
-  public override LayoutNode GetFirst(LayoutNode parentPipeline, LayoutNode lastCharacterSectime)
+  public override LayoutNode GetFirstChild(LayoutNode parentPipeline, LayoutNode lastCharacterSectime)
   {
-    if (parentPipeline.getSiblingChildren().Count <= 0)
+    if (parentPipeline.GetChildren().Count <= 0)
       return (LayoutNode) null;
-    return parentPipeline.getSiblingChildren().First.Value;
+    return parentPipeline.GetChildren().First.Value;
   }
 
   public override LayoutNode Create(LayoutNode pipeline, LayoutNode lastSectime, LayoutNode next)
@@ -58,22 +58,22 @@ internal sealed class TextColumnBuilder : ColumnBuilderBase
   private ColumnBox MakeStreamForComponent(SectionElement location, ColumnBox lastSectime)
   {
     SectionElement columnLocation1 = location;
-    Section section = columnLocation1.getSection();
+    Section section = columnLocation1.GetSection();
     int num2 = section.PageSetup.TextColumns != null && section.PageSetup.TextColumns.Count != 0 ? section.PageSetup.TextColumns.Count : 1;
     int num3;
     // Numbering wraps to column 0 after the last column or when there is no earlier box.
-    if (lastSectime == null || lastSectime.getColumnNumber() == num2 - 1)
+    if (lastSectime == null || lastSectime.GetColumnIndex() == num2 - 1)
     {
       num3 = 0;
     }
     else
     {
-      num3 = lastSectime.getColumnNumber() + 1;
+      num3 = lastSectime.GetColumnIndex() + 1;
     }
     double verticalOffset = 0.0;
-    double num4 = columnLocation1.getLeftMargin();
+    double num4 = columnLocation1.GetWidth();
     double num5 = 0.0;
-    double num6 = columnLocation1.getRightMargin();
+    double num6 = columnLocation1.GetHeight();
     TextColumnList textColumns = section.PageSetup.TextColumns;
     if (num2 > 1)
     {
@@ -87,6 +87,6 @@ internal sealed class TextColumnBuilder : ColumnBuilderBase
           verticalOffset += textColumns[index - 1].Width.Points + textColumns[index - 1].SpaceAfter.Points;
       }
     }
-    return new ColumnBox(this, columnLocation1.getSiblingChildren(), location, verticalOffset, num5, num4, 0.0, num6, num3);
+    return new ColumnBox(this, columnLocation1.GetChildren(), location, verticalOffset, num5, num4, 0.0, num6, num3);
   }
 }

@@ -7,9 +7,9 @@ internal static class DataSourceFactory
     /// <summary>
     /// Each call returns a new instance. Kinds not listed below throw.
     /// </summary>
-    public static DataSourceBase CreateSource(DataKind kind)
+    public static Cyledex.Documents.Reporting.Model.Data.DataSourceBase CreateSource(DataKind kind)
     {
-        DataSourceBase dataSource;
+        Cyledex.Documents.Reporting.Model.Data.DataSourceBase dataSource;
         switch (kind)
         {
             case DataKind.DotNetObject:
@@ -28,15 +28,15 @@ internal static class DataSourceFactory
     }
 
 
-    public static DataSourceBase CreateSourceFromXml(XmlNode aProjection)
+    public static Cyledex.Documents.Reporting.Model.Data.DataSourceBase CreateSourceFromXml(XmlNode aProjection)
     {
         // The attribute must hold decimal integer text, or Int32.Parse throws. The enum cast does
         // not check the number, so an undefined value reaches the default case of CreateSource and
         // throws there.
-        DataKind kind = (DataKind)(Int32.Parse(XmlAttributes.GetAttribute(aProjection, StringResources.GetString(-1953181940))));
-        DataSourceBase dataSource = CreateSource(kind);
+        DataKind kind = (DataKind)(Int32.Parse(XmlValueReader.GetAttribute(aProjection, StringResources.GetString(-1953181940))));
+        Cyledex.Documents.Reporting.Model.Data.DataSourceBase dataSource = CreateSource(kind);
         // Namespaces are read only after the source of the right kind exists.
-        dataSource.LoadNamespaces(aProjection);
+        dataSource.LoadFromXmlNode(aProjection);
         return dataSource;
     }
 }

@@ -8,6 +8,9 @@ using DocumentFormat.OpenXml.Packaging;
 using Cyledex.Documents.Reporting;
 using Cyledex.Documents.Reporting.Model.Data;
 using Cyledex.Documents.Reporting.Model.Definitions;
+// ErrorMessageException is HtmlAgilityPack's comment node (004 holds copies of that library): joined to the package.
+using HtmlNode = HtmlAgilityPack.HtmlNode;
+using Document = HtmlAgilityPack.HtmlDocument;
 
 internal static class ReportXmlNames
 {
@@ -49,7 +52,7 @@ internal sealed class ErrorMessageException : HtmlNode
     private string comment;
 
     internal ErrorMessageException(Document document, int lineNumber)
-        : base(XmlNodeKind.Comment, document, lineNumber)
+        : base(HtmlAgilityPack.HtmlNodeType.Comment, document, lineNumber)
     {
     }
 
@@ -57,7 +60,7 @@ internal sealed class ErrorMessageException : HtmlNode
     {
         // With no message set, the base node's text is used.
         if (this.comment == null)
-            return base.GetDetailedMessage();
+            return base.InnerHtml;
         return this.comment;
     }
 
@@ -66,25 +69,27 @@ internal sealed class ErrorMessageException : HtmlNode
         this.comment = value;
     }
 
-    public override string GetDetailedMessage()
+    public override string InnerHtml
     {
-        if (this.comment == null)
-            return base.GetDetailedMessage();
-        return this.comment;
+        get
+        {
+            if (this.comment == null)
+                return base.InnerHtml;
+            return this.comment;
+        }
+        set { this.comment = value; }
     }
 
-    public override void SetDetailedMessage(string text)
+    public override string OuterHtml
     {
-        this.comment = text;
-    }
-
-    public override string GetTemplateDefinitionFragment()
-    {
-        if (this.comment == null)
-            return base.GetTemplateDefinitionFragment();
-        // A set message is placed between the two resource strings. Otherwise the base fragment is
-        // used.
-        return StringResources.GetString(-1953211357) + this.comment + StringResources.GetString(-1953211300);
+        get
+        {
+            if (this.comment == null)
+                return base.OuterHtml;
+            // A set message is placed between the two resource strings. Otherwise the base fragment is
+            // used.
+            return StringResources.GetString(-1953211357) + this.comment + StringResources.GetString(-1953211300);
+        }
     }
 }
 
@@ -127,7 +132,7 @@ internal sealed class CustomXmlPartManager
         // callers only see null.
         if (res.xmlDocument == null)
         {
-            generator.AddContentIssue(Severity.Error, StringResources.GetString(-1953189654));
+            generator.AddMessage(Severity.Error, StringResources.GetString(-1953189654));
             return null;
         }
         if (!res.InitializeFromDocument())
@@ -194,11 +199,11 @@ internal sealed class CustomXmlPartManager
         // Remove the unused elements.
         foreach (ElementDefinitionBase eld in this.GetGenerator().elementDefinitions.Values)
         {
-            if (!eld.IsUsed())
+            if (!eld.IsResolved())
             {
                 // Every entry in elementDefinitions must have come through InitializeFromDocument.
                 // Otherwise this indexer throws KeyNotFoundException.
-                XmlElement elem = definitionElements[eld.GetDefinitionTag()];
+                XmlElement elem = definitionElements[eld.GetKey()];
                 elem.ParentNode.RemoveChild(elem);
             }
         }
@@ -227,12 +232,12 @@ internal sealed class CustomXmlPartManager
         XmlNode rootElement = this.xmlDocument.SelectSingleNode(StringResources.GetString(-1953189559), manager);
         if (rootElement == null)
         {
-            this.GetGenerator().AddContentIssue(Severity.Error, StringResources.GetString(-1953189507));
+            this.GetGenerator().AddMessage(Severity.Error, StringResources.GetString(-1953189507));
             return false;
         }
 
         ProcessingMode language;
-        string av = XmlAttributes.GetAttribute(rootElement, StringResources.GetString(-1953189425));
+        string av = XmlValueReader.GetAttribute(rootElement, StringResources.GetString(-1953189425));
         // A missing or empty mode attribute means a Word report. A non-numeric value makes
         // Int32.Parse throw FormatException.
         if (String.IsNullOrEmpty(av))
@@ -247,8 +252,8 @@ internal sealed class CustomXmlPartManager
         {
             foreach (XmlNode node in dsNodes)
             {
-                DataSourceBase ds = DataSourceFactory.CreateSourceFromXml(node);
-                bool isDefault = XmlAttributes.GetBoolAtt(XmlAttributes.GetAttribute(node, StringResources.GetString(-1953189350)));
+                Cyledex.Documents.Reporting.Model.Data.DataSourceBase ds = DataSourceFactory.CreateSourceFromXml(node);
+                bool isDefault = XmlValueReader.BooleanAttribute(XmlValueReader.GetAttribute(node, StringResources.GetString(-1953189350)));
                 if (isDefault)
                     this.GetGenerator().SetDefaultDataSource(ds);
                 else
@@ -260,31 +265,31 @@ internal sealed class CustomXmlPartManager
             if (this.GetGenerator().DefaultDataSource == null && this.GetGenerator().GetIsClassicReport())
             {
                 this.GetGenerator().SetDefaultDataSource(DataSourceFactory.CreateSource(DataKind.DotNetObject));
-                this.GetGenerator().AddContentIssue(Severity.Error, StringResources.GetString(-1953189366));
+                this.GetGenerator().AddMessage(Severity.Error, StringResources.GetString(-1953189366));
             }
         }
         else
-            this.GetGenerator().AddContentIssue(Severity.Error, StringResources.GetString(-1953189230));
+            this.GetGenerator().AddMessage(Severity.Error, StringResources.GetString(-1953189230));
 
         XmlNodeList defNodes = rootElement.SelectNodes(StringResources.GetString(-1953189111));
         if (defNodes != null)
         {
             foreach (XmlElement eDef in defNodes)
             {
-                ElementDefinitionBase eld = ElementDefinitionBase.Load(this.GetGenerator(), eDef);
-                this.GetGenerator().elementDefinitions.Add(eld.GetDefinitionTag(), eld);
+                ElementDefinitionBase eld = ElementDefinitionBase.CreateFromXml(this.GetGenerator(), eDef);
+                this.GetGenerator().elementDefinitions.Add(eld.GetKey(), eld);
                 // A duplicate definition tag makes Dictionary.Add throw ArgumentException and
                 // aborts loading.
-                this.definitionElements.Add(eld.GetDefinitionTag(), eDef);
+                this.definitionElements.Add(eld.GetKey(), eDef);
             }
 
             // CompleteLoading runs only after every definition has been added, so each call sees
             // the full set.
             foreach (ElementDefinitionBase eld in this.GetGenerator().elementDefinitions.Values)
-                eld.CompleteLoading();
+                eld.LinkChildren();
         }
         else
-            this.GetGenerator().AddContentIssue(Severity.Error, StringResources.GetString(-1953189058));
+            this.GetGenerator().AddMessage(Severity.Error, StringResources.GetString(-1953189058));
 
         return true;
     }
@@ -295,7 +300,7 @@ internal sealed class CustomXmlPartManager
         // An unknown tag is reported as a content issue rather than thrown.
         if (!this.definitionElements.TryGetValue(tag, out res))
         {
-            this.GetGenerator().AddContentIssue(Severity.Error, String.Format(StringResources.GetString(-1953188943), tag));
+            this.GetGenerator().AddMessage(Severity.Error, String.Format(StringResources.GetString(-1953188943), tag));
             return null;
         }
         else 
@@ -307,7 +312,7 @@ internal sealed class CustomXmlPartManager
         XmlElement res;
         if (!this.definitionElements.TryGetValue(tag, out res))
         {
-            this.GetGenerator().AddContentIssue(Severity.Error, String.Format(StringResources.GetString(-1953188943), tag));
+            this.GetGenerator().AddMessage(Severity.Error, String.Format(StringResources.GetString(-1953188943), tag));
             return null;
         }
         else
@@ -327,8 +332,8 @@ internal sealed class CustomXmlPartManager
         XmlElement elem = GetElementNode(tag, elementName);
         if (elem == null)
             return false;
-        dataKind = XmlAttributes.GetAttribute(elem, StringResources.GetString(-1953183438));
-        expression = XmlAttributes.GetAttribute(elem, StringResources.GetString(-1953183455));
+        dataKind = XmlValueReader.GetAttribute(elem, StringResources.GetString(-1953183438));
+        expression = XmlValueReader.GetAttribute(elem, StringResources.GetString(-1953183455));
         return true;
     }
 
@@ -344,9 +349,9 @@ internal sealed class CustomXmlPartManager
         XmlElement elem;
         if (!this.definitionElements.TryGetValue(tag, out elem))
         {
-            this.GetGenerator().AddContentIssue(Severity.Error, String.Format(StringResources.GetString(-1953188943), tag));
+            this.GetGenerator().AddMessage(Severity.Error, String.Format(StringResources.GetString(-1953188943), tag));
             return null;
         }
-        return XmlAttributes.GetAttribute(elem, attributeName, throwIfMissing);
+        return XmlValueReader.GetAttribute(elem, attributeName, throwIfMissing);
     }
 }

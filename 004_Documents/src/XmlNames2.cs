@@ -8,7 +8,7 @@ using System.Xml.Linq;
 /// The fields are public, static and not readonly, so any code in the assembly can replace one.
 /// Every lookup after that would use the new value.
 /// </summary>
-internal static class XmlNames2
+internal static class RendererXmlNames
 {
 	/// <summary>
 	/// This must stay above every NameN field. Static field initializers run in textual order, so a

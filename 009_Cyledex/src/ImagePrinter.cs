@@ -114,14 +114,14 @@ internal sealed class ImagePrinter
     private System.Drawing.Printing.PaperSource FindPaperSource (PageImage a)
     {
         // Picks the tray requested by the page's section, if the section sets one.
-        if (a.RelatedDocumentSection.agia<PaperSourceSettings> (Section.ahcn, out PaperSourceSettings b) && b != null)
+        if (a.RelatedDocumentSection.TryGetValue3<PaperSourceSettings> (Section.ahcn, out PaperSourceSettings b) && b != null)
         {
             // Only the first page of a section uses the first-page tray. Every later page uses the
             // other-pages tray.
             Cyledex.Toolkit.Documents.PaperSource wantedSource = a.RelatedSectionPageIndex == 0
-                ? b.FirstPagePaperSource
-                : b.OtherPagesPaperSource;
-            if (wantedSource.IsEmpty) return null;
+                ? b.FirstPage
+                : b.OtherPages;
+            if (wantedSource.Code == 0) return null;
             // Matches on the printer's raw tray code, and the first match wins.
             System.Drawing.Printing.PaperSource matchingSource = paperSources.FirstOrDefault (x => x.RawKind == wantedSource.Code);
             if (matchingSource != null)

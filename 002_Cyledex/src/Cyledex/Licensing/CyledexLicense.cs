@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.ComponentModel;
 using System.Linq;
 using System.Linq.Expressions;
@@ -154,10 +155,7 @@ namespace Cyledex.Licensing
             DateTime tempDateTime;
             if (_issuedDate == null)
                 throw new Exception("Invalid license file format. The license must have an issuedDate parameter defined as an attribute of the validity element");
-            // Unlike the other dates, the issue date is parsed with the current culture, so a file
-            // written with the invariant format may fail to read or read differently on some
-            // machines.
-            if (!DateTime.TryParse(_issuedDate.Value, out tempDateTime))
+            if (!DateTime.TryParse(_issuedDate.Value, CultureInfo.InvariantCulture, DateTimeStyles.None, out tempDateTime))
                 throw new Exception(string.Format("Invalid license file format. The license's issuedDate parameter '{0}' is not of a valid DateTime format", _issuedDate.Value));
             IssuedDate = tempDateTime;
 

@@ -1,6 +1,5 @@
 using System.Drawing.Imaging;
 using System.Xml.XPath;
-using Cyledex.Xml;
 using S=System.ComponentModel;
 
 namespace Cyledex.Documents.ObjectModel
@@ -9,9 +8,9 @@ namespace Cyledex.Documents.ObjectModel
 	[System.Runtime.InteropServices.ComVisible(true)]
     public class AbsolutePositionTab:Element
 	{
-		internal static readonly PropertySlot<AbsolutePositionTabStopAlignment> AlignmentSlot;
-		internal static readonly PropertySlot<AbsolutePositionTabPositioningBase> PositioningBaseSlot;
-		internal static readonly PropertySlot<AbsolutePositionTabLeader> LeaderSlot;
+		internal static readonly PropertyKey<AbsolutePositionTabStopAlignment> AlignmentSlot = CreateProperty<AbsolutePositionTab, AbsolutePositionTabStopAlignment>(p => p.Alignment);
+		internal static readonly PropertyKey<AbsolutePositionTabPositioningBase> PositioningBaseSlot = CreateProperty<AbsolutePositionTab, AbsolutePositionTabPositioningBase>(p => p.PositioningBase);
+		internal static readonly PropertyKey<AbsolutePositionTabLeader> LeaderSlot = CreateProperty<AbsolutePositionTab, AbsolutePositionTabLeader>(p => p.Leader);
 
 		internal AbsolutePositionTab()
 		{
@@ -29,20 +28,20 @@ namespace Cyledex.Documents.ObjectModel
 
 		public AbsolutePositionTabStopAlignment Alignment
 		{
-			get { return G<AbsolutePositionTabStopAlignment>(AlignmentSlot); }
-			private set { S(AlignmentSlot, value); }
+			get { return GetValue(AlignmentSlot); }
+			private set { SetValue(AlignmentSlot, value); }
 		}
 
 		public AbsolutePositionTabPositioningBase PositioningBase
 		{
-			get { return G<AbsolutePositionTabPositioningBase>(PositioningBaseSlot); }
-			private set { S(PositioningBaseSlot, value); }
+			get { return GetValue(PositioningBaseSlot); }
+			private set { SetValue(PositioningBaseSlot, value); }
 		}
 
 		public AbsolutePositionTabLeader Leader
 		{
-			get { return G<AbsolutePositionTabLeader>(LeaderSlot); }
-			set { S(LeaderSlot, value); }
+			get { return GetValue(LeaderSlot); }
+			set { SetValue(LeaderSlot, value); }
 		}
 	}
 }

@@ -11,7 +11,7 @@ namespace Cyledex.Documents.ObjectModel
 		/// A Body is always the main story.
 		/// </summary>
 		public Body()
-			: base(StoryTypes.Main)
+			: base(ElementFilters.SectionContentTypes)
 		{
 		}
 

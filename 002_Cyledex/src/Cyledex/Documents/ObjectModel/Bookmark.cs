@@ -1,3 +1,4 @@
+using Cyledex.Documents.ObjectModel.Properties;
 using System;
 using System.Drawing.Imaging;
 
@@ -11,7 +12,7 @@ namespace Cyledex.Documents.ObjectModel
         private string _name;
         private BookmarkStart _start;
         private BookmarkEnd _end;
-        private ElementSpan _adapter;
+        private Range _adapter;
         #endregion
 
         /// <summary>
@@ -46,7 +47,7 @@ namespace Cyledex.Documents.ObjectModel
             get { return _end; }
         }
 
-        internal ElementSpan GetElementSpan()
+        internal Range GetElementSpan()
         {
             return _adapter;
         }
@@ -78,7 +79,7 @@ namespace Cyledex.Documents.ObjectModel
             {
                 throw new Exception(Localizer.NoMatchingBookmarkEndFound);                
             }
-            _adapter=new ElementSpan(_start,_end,true);
+            _adapter=new Range(_start,_end,true);
         }
 
         /// <summary>
@@ -92,7 +93,7 @@ namespace Cyledex.Documents.ObjectModel
             {
                 throw new Exception(Localizer.NoMatchingBookmarkStartFound);                
             }
-            _adapter=new ElementSpan(_start, _end, true);
+            _adapter=new Range(_start, _end, true);
         }
     }
 }

@@ -7,7 +7,7 @@ namespace Cyledex.Documents.ObjectModel
 	[System.Runtime.InteropServices.ComVisible(true)]
     public class BookmarkEnd:Element
 	{
-		internal static readonly PropertySlot<string> NameSlot;
+		internal static readonly PropertyKey<string> NameSlot = CreateProperty<BookmarkEnd, string>(p => p.Name);
 
 		internal BookmarkEnd()
 		{
@@ -23,8 +23,8 @@ namespace Cyledex.Documents.ObjectModel
 
 		public string Name
 		{
-			get { return G<string>(NameSlot); }
-			set { S(NameSlot, value); }
+			get { return GetValue(NameSlot); }
+			set { SetValue(NameSlot, value); }
 		}
 
 		internal bool FindStart(out BookmarkStart bookmarkStart)

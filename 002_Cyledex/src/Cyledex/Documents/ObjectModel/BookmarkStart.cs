@@ -7,7 +7,7 @@ namespace Cyledex.Documents.ObjectModel
     [System.Runtime.InteropServices.ComVisible(true)]
     public class BookmarkStart : Element
     {
-        internal static readonly PropertySlot<string> NameSlot;
+        internal static readonly PropertyKey<string> NameSlot = CreateProperty<BookmarkStart, string>(p => p.Name);
 
         internal BookmarkStart()
         {
@@ -23,8 +23,8 @@ namespace Cyledex.Documents.ObjectModel
 
         public string Name
         {
-            get { return G<string>(NameSlot); }
-            set { S(NameSlot, value); }
+            get { return GetValue(NameSlot); }
+            set { SetValue(NameSlot, value); }
         }
         
         internal bool FindEnd(out BookmarkEnd bookmarkEnd)

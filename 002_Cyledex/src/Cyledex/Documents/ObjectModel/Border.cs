@@ -91,6 +91,14 @@ namespace Cyledex.Documents.ObjectModel
         /// The suppression flag plays no part here. NoneWithoutTableBorder is invisible only
         /// because its style is None.
         /// </summary>
+        /// <summary>
+        /// True when the border was given a value (it is not the default, never-set border).
+        /// </summary>
+        internal bool IsInitialized()
+        {
+            return style != default(BorderStyle) || color != Color.Empty || width != Length.Zero || forceBorderNone;
+        }
+
         internal bool IsVisible()
         {
             // A None style hides the border whatever its colour or width. Otherwise both a
@@ -149,7 +157,7 @@ namespace Cyledex.Documents.ObjectModel
             if (this.forceBorderNone)
                 return "[FORCE BORDER NONE]";
 
-            return this.width.ToString() + " " + this.style.ToString() + " " + this.color.ToText();
+            return this.width.ToString() + " " + this.style.ToString() + " " + this.color.ToHexString();
         }
 
         /// <summary>

@@ -17,11 +17,15 @@ using Cyledex.Documents.ObjectModel.Saving.FixedDocument.Xps;
 using Cyledex.Documents.ObjectModel.Shapes;
 using Cyledex.Documents.ObjectModel.Tables;
 using Cyledex.Drawing;
-using Cyledex.Licensing.Toolkit;
-using Cyledex.OpenXml.Packaging;
+using Cyledex.Toolkit.Licensing.Toolkit;
+using DocumentFormat.OpenXml.Packaging;
 
 namespace Cyledex.Documents.ObjectModel
 {
+    // Inside the namespace so these win over same-named internal types that part 009 (referenced,
+    // with InternalsVisibleTo) declares in the global namespace.
+    using Cyledex.Documents.ObjectModel.Pagination;
+
     /// <summary>
     /// Represents the main entity of the Word document parsed by the library.
     /// </summary>
@@ -37,22 +41,24 @@ namespace Cyledex.Documents.ObjectModel
         internal EventHandler<ElementChangedEventArgs> ElementRemoving;
 
         private bool _addingAction;
-        private static readonly PropertySlot<DocumentSettings> SettingsProperty;
-        internal static readonly PropertySlot<DocumentProperties> PropertiesProperty;
-        internal static readonly PropertySlot<EngineSettings> engineSettingsKey;
-        internal static readonly PropertySlot<ListCollection> ListsProperty;
-        internal static readonly PropertySlot<DocumentFontInfoCollection> FontsInfoProperty;
+        private static readonly PropertyKey<DocumentSettings> SettingsProperty = CreateProperty<Document, DocumentSettings>(d => d.Settings, d => new DocumentSettings(), PropertyKind.TreeNode);
+        internal static readonly PropertyKey<DocumentProperties> PropertiesProperty = CreateProperty<Document, DocumentProperties>(d => d.Properties, d => new DocumentProperties(), PropertyKind.TreeNode);
+        internal static readonly PropertyKey<EngineSettings> engineSettingsKey = CreateProperty<Document, EngineSettings>(d => d.EngineSettings, d => new EngineSettings(), PropertyKind.TreeNode);
+        internal static readonly PropertyKey<ListCollection> ListsProperty = CreateProperty<Document, ListCollection>(d => d.Lists, d => new ListCollection(d), PropertyKind.Normal);
+        internal static readonly PropertyKey<DocumentFontInfoCollection> FontsInfoProperty = CreateProperty<Document, DocumentFontInfoCollection>(d => d.FontInfos, d => new DocumentFontInfoCollection(d), PropertyKind.Normal);
         private Cyledex.Drawing.FontManager _fontManager;
         private Cyledex.Drawing.FontManager _cachedFontManager;
-        private static readonly PropertySlot<Body> BodyProperty;
-        internal static readonly PropertySlot<Section> FinalSectionProperty;
+        private static readonly PropertyKey<Body> BodyProperty = CreateProperty<Document, Body>(d => d.Body, d => new Body(), PropertyKind.TreeNode);
+        internal static readonly PropertyKey<Section> FinalSectionProperty = CreateProperty<Document, Section>(d => d.InitialSection, PropertyKind.TreeNode);
         private SectionCollection _sectionCollection;
-        internal static readonly PropertySlot<StyleList> stylesKey;
-        internal static readonly PropertySlot<CharacterStyle> DefaultCharacterStyleProperty;
-        internal static readonly PropertySlot<ParagraphStyle> DefaultParagraphStyleProperty;
-        internal static readonly PropertySlot<TableStyle> DefaultTableStyleProperty;
-        internal static readonly PropertySlot<Brush> backgroundKey;
-        internal static readonly PropertySlot<bool> boolFlagKey;
+        internal static readonly PropertyKey<StyleList> stylesKey = CreateProperty<Document, StyleList>(d => d.Styles, d => new StyleList(d), PropertyKind.Normal);
+        internal static readonly PropertyKey<CharacterStyle> DefaultCharacterStyleProperty = CreateProperty<Document, CharacterStyle>(d => d.DefaultCharacterStyle, PropertyKind.Reference);
+        internal static readonly PropertyKey<ParagraphStyle> DefaultParagraphStyleProperty = CreateProperty<Document, ParagraphStyle>(d => d.DefaultParagraphStyle, PropertyKind.Reference);
+        internal static readonly PropertyKey<TableStyle> DefaultTableStyleProperty = CreateProperty<Document, TableStyle>(d => d.DefaultTableStyle, PropertyKind.Reference);
+        internal static readonly PropertyKey<CharacterFormat> DefaultCharacterFormatProperty = CreateProperty<Document, CharacterFormat>(d => d.DefaultCharacterFormat, d => new CharacterFormat(), PropertyKind.TreeNode);
+        internal static readonly PropertyKey<ParagraphFormat> DefaultParagraphFormatProperty = CreateProperty<Document, ParagraphFormat>(d => d.DefaultParagraphFormat, d => new ParagraphFormat(), PropertyKind.TreeNode);
+        internal static readonly PropertyKey<Brush> backgroundKey = CreateProperty<Document, Brush>(d => d.Background);
+        internal static readonly PropertyKey<bool> boolFlagKey = CreateProperty<Document, bool>(d => d.BoolFlag);
 
         internal Document()
         {
@@ -174,7 +180,7 @@ namespace Cyledex.Documents.ObjectModel
             var cloneArr = new List<T>();
             foreach (T elem in arr)
             {
-                var clone = (T)elem.CloneInternal(context);
+                var clone = (T)elem.CloneWithContext(context);
                 cloneArr.Add(clone);
             }
             return cloneArr;
@@ -206,16 +212,22 @@ namespace Cyledex.Documents.ObjectModel
             {
                 return ImportSection((Section)doc, context);
             }
-            throw new Exception(string.Format("Unable to import an object of type {0}. Only Style, ListLevel or Section objects could be imported.", doc.GetType()));
+            // Paragraph formats refer to their list as a whole too (ParagraphFormat.ListProperty,
+            // with the depth beside it), so a list is imported like a list level's list.
+            if (doc is List)
+            {
+                return ImportList((List)doc, context);
+            }
+            throw new Exception(string.Format("Unable to import an object of type {0}. Only Style, List, ListLevel or Section objects could be imported.", doc.GetType()));
         }
 
         private Style ImportStyle(Style style, CloneContext context)
         {
-            Style foundStyle = Styles.FindStyleByName(style.Name);
+            Style foundStyle = Styles.FindByName(style.Name);
             // The existing target style is reused only when the name matches, the style type is
             // the same, and the options ask for target styles. In any other case, the source style
             // is copied under a unique name.
-            if (foundStyle != null && foundStyle.GetType() == style.GetType() && context.ImportParams.ImportStyleMode == ImportStyleMode.UseTargetDocumentStyles)
+            if (foundStyle != null && foundStyle.GetType() == style.GetType() && context.GetImportOptions().ImportStyleMode == ImportStyleMode.UseTargetDocumentStyles)
             {
                 return foundStyle;
             }
@@ -224,12 +236,12 @@ namespace Cyledex.Documents.ObjectModel
                 DocumentObject obj;
                 // The map keeps one source style from being added twice within one import, even if
                 // it is referenced many times.
-                if (!context.ClonedObjectsMap.TryGetValue(style, out obj))
+                if (!context.GetForwardMap().TryGetValue(style, out obj))
                 {
-                    Style destStyle = (Style)style.CloneInternal(context);                
+                    Style destStyle = (Style)style.CloneWithContext(context);                
                     obj = destStyle;
 
-                    destStyle.Name = Styles.MakeUniqueName(destStyle.Name);
+                    destStyle.Name = Styles.GenerateUniqueName(destStyle.Name);
                     Styles.Add(destStyle);
                 }
                 return (Style)obj;
@@ -238,22 +250,26 @@ namespace Cyledex.Documents.ObjectModel
 
         private ListLevel ImportListLevel(ListLevel listLevel, CloneContext context)
         {
-            List list = (List)listLevel.GetList();
-            DocumentObject obj;
             // The whole list is copied once per import. The returned level is the one at the same
             // depth in that copy.
-            if (!context.ClonedObjectsMap.TryGetValue(list, out obj))
+            return ImportList(listLevel.FindAncestor<List>(), context).Levels[listLevel.Depth];
+        }
+
+        private List ImportList(List list, CloneContext context)
+        {
+            DocumentObject obj;
+            if (!context.GetForwardMap().TryGetValue(list, out obj))
             {
-                List clone = (List)list.CloneInternal(context);
+                List clone = (List)list.CloneWithContext(context);
                 obj = clone;
                 Lists.Add(clone);
             }
-            return ((List)obj).Levels[listLevel.Depth];
+            return (List)obj;
         }
 
         private Section ImportSection(Section section, CloneContext context)
         {
-            return (Section)section.CloneInternal(context);
+            return (Section)section.CloneWithContext(context);
         }
 
         private void AppendToSectionFromDocument(Document sourceDocument, List<Element> elements, CloneContext context)
@@ -286,8 +302,8 @@ namespace Cyledex.Documents.ObjectModel
             // The default character style is compared only when both documents define one.
             if (sourceStyle != null && source2Style != null && !character)
             {
-                sourceStyle.TryGetValue<CharacterFormat>(CharacterStyle.StyleCharacterFormatProperty, out CharacterFormat sourceSVal);
-                source2Style.TryGetValue<CharacterFormat>(CharacterStyle.StyleCharacterFormatProperty, out CharacterFormat source2SVal);
+                sourceStyle.TryGetValue<CharacterFormat>(CharacterStyle.CharacterFormatKey, out CharacterFormat sourceSVal);
+                source2Style.TryGetValue<CharacterFormat>(CharacterStyle.CharacterFormatKey, out CharacterFormat source2SVal);
                 if (!CharacterFormat.Equals(sourceSVal, source2SVal))
                 {
                     character = true;
@@ -299,8 +315,8 @@ namespace Cyledex.Documents.ObjectModel
             {
                 if (!character)
                 {
-                    sourcePStyle.TryGetValue<CharacterFormat>(ParagraphStyle.StyleCharacterFormatProperty, out CharacterFormat sourcePSVal);
-                    source2PStyle.TryGetValue<CharacterFormat>(ParagraphStyle.StyleCharacterFormatProperty, out CharacterFormat source2PSVal);
+                    sourcePStyle.TryGetValue<CharacterFormat>(ParagraphStyle.CharacterFormatProperty, out CharacterFormat sourcePSVal);
+                    source2PStyle.TryGetValue<CharacterFormat>(ParagraphStyle.CharacterFormatProperty, out CharacterFormat source2PSVal);
                     if (!CharacterFormat.Equals(sourcePSVal, source2PSVal))
                     {
                         character = true;
@@ -308,8 +324,8 @@ namespace Cyledex.Documents.ObjectModel
                 }
                 if (!paragraph)
                 {
-                    sourcePStyle.TryGetValue<ParagraphFormat>(ParagraphStyle.StyleParagraphFormatProperty, out ParagraphFormat sourcePPVal);
-                    source2PStyle.TryGetValue<ParagraphFormat>(ParagraphStyle.StyleParagraphFormatProperty, out ParagraphFormat source2PPVal);
+                    sourcePStyle.TryGetValue<ParagraphFormat>(ParagraphStyle.ParagraphFormatProperty, out ParagraphFormat sourcePPVal);
+                    source2PStyle.TryGetValue<ParagraphFormat>(ParagraphStyle.ParagraphFormatProperty, out ParagraphFormat source2PPVal);
                     if (!ParagraphFormat.Equals(sourcePPVal, source2PPVal))
                     {
                         paragraph = true;
@@ -377,6 +393,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public DocumentSettings Settings
         {
+            get { return GetValue(SettingsProperty); }
             private set { SetValue(SettingsProperty, value); }
         }
 
@@ -385,6 +402,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public DocumentProperties Properties
         {
+            get { return GetValue(PropertiesProperty); }
             private set { SetValue(PropertiesProperty, value); }
         }
 
@@ -393,6 +411,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public EngineSettings EngineSettings
         {
+            get { return GetValue(engineSettingsKey); }
             private set { SetValue(engineSettingsKey, value); }
         }
 
@@ -401,11 +420,13 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public ListCollection Lists
         {
+            get { return GetValue(ListsProperty); }
             set { SetValue(ListsProperty, value); }
         }
 
         internal DocumentFontInfoCollection FontInfos
         {
+            get { return GetValue(FontsInfoProperty); }
             private set { SetValue(FontsInfoProperty, value); }
         }
 
@@ -443,11 +464,13 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public Body Body
         {
+            get { return GetValue(BodyProperty); }
             private set { SetValue(BodyProperty, value); }
         }
 
         internal Section InitialSection
         {
+            get { return GetValue(FinalSectionProperty); }
             set { SetValue(FinalSectionProperty, value); }
         }
 
@@ -473,6 +496,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public StyleList Styles
         {
+            get { return GetValue(stylesKey); }
             set { SetValue(stylesKey, value); }
         }
 
@@ -481,6 +505,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public CharacterStyle DefaultCharacterStyle
         {
+            get { return GetValue(DefaultCharacterStyleProperty); }
             set { SetValue(DefaultCharacterStyleProperty, value); }
         }
 
@@ -489,6 +514,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public ParagraphStyle DefaultParagraphStyle
         {
+            get { return GetValue(DefaultParagraphStyleProperty); }
             set { SetValue(DefaultParagraphStyleProperty, value); }
         }
 
@@ -497,6 +523,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public TableStyle DefaultTableStyle
         {
+            get { return GetValue(DefaultTableStyleProperty); }
             set { SetValue(DefaultTableStyleProperty, value); }
         }
 
@@ -505,6 +532,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public CharacterFormat DefaultCharacterFormat
         {
+            get { return GetValue(DefaultCharacterFormatProperty); }
             set { SetValue(DefaultCharacterFormatProperty, value); }
         }
 
@@ -513,6 +541,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public ParagraphFormat DefaultParagraphFormat
         {
+            get { return GetValue(DefaultParagraphFormatProperty); }
             set { SetValue(DefaultParagraphFormatProperty, value); }
         }
 
@@ -521,11 +550,13 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public Brush Background
         {
+            get { return GetValue(backgroundKey); }
             set { SetValue(backgroundKey, value); }
         }
 
         internal bool BoolFlag
         {
+            get { return GetValue(boolFlagKey); }
             set { SetValue(boolFlagKey, value); }
         }
         #endregion Public Properties
@@ -874,8 +905,8 @@ namespace Cyledex.Documents.ObjectModel
             
             paragraphToBulletTextMappings = GetBulletTexts();
             UpdatePageAndSectionPagesCountFieldsContent(FieldUpdatePhase.Content, null, flatFormatProvider);
-            var cacheFieldsContentUpdateVisitor = new FieldContext(flatFormatProvider, paragraphToBulletTextMappings, this.Body.GetContentCache());
-            IList<Field> fields = this.Body.GetContentCache().GetAllFieldsRecursively();
+            var cacheFieldsContentUpdateVisitor = new DocumentContext(null, flatFormatProvider, paragraphToBulletTextMappings, this.Body.Range, null);
+            IList<Field> fields = this.Body.Range.Fields;
             for (int i = 0; i < fields.Count; ++i)
             {
                 fields[i].CachePlainTextValues(cacheFieldsContentUpdateVisitor);
@@ -894,14 +925,14 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         private void UpdatePageAndSectionPagesCountFieldsContent(FieldUpdatePhase mergeType, LayoutingResult layoutingResult, FlatFormatProvider flatFormatProvider)
         {
-            this.LayoutStory(mergeType, this.Body.GetContentCache(), layoutingResult, flatFormatProvider, null);
+            this.LayoutStory(mergeType, this.Body.Range, layoutingResult, flatFormatProvider, null);
             
             for (int i = 0; i < Sections.Count; i++)
             {
                 var currentSection = new SectionPosition(0, Sections[i], 0);
                 foreach (var hf in Sections[i].HeadersFooters)
                 {
-                    this.LayoutStory(mergeType, hf.Value.GetContentCache(), layoutingResult, flatFormatProvider, currentSection);
+                    this.LayoutStory(mergeType, hf.Value.Range, layoutingResult, flatFormatProvider, currentSection);
                 }
             }
         }
@@ -910,10 +941,10 @@ namespace Cyledex.Documents.ObjectModel
         /// Only fields whose PrimaryMergeType matches the current phase are merged. A field is
         /// therefore touched once per Layout.
         /// </summary>
-        internal void LayoutStory(FieldUpdatePhase mergeType, ElementSpan elements, LayoutingResult layoutingResult, FlatFormatProvider flatFormatProvider, SectionPosition? currentSectionCookie)
+        internal void LayoutStory(FieldUpdatePhase mergeType, Range elements, LayoutingResult layoutingResult, FlatFormatProvider flatFormatProvider, SectionPosition? currentSectionCookie)
         {
-            var updateFieldsContentVisitor = new PaginationContext(layoutingResult, flatFormatProvider, this.Body.GetContentCache(), currentSectionCookie);
-            IList<Field> allFields = elements.GetAllFieldsRecursively();
+            var updateFieldsContentVisitor = new DocumentContext(layoutingResult, flatFormatProvider, null, this.Body.Range, currentSectionCookie);
+            IList<Field> allFields = elements.Fields;
             for (int i = 0; i < allFields.Count; ++i)
             {
                 if (mergeType == allFields[i].PrimaryMergeType)
@@ -933,7 +964,7 @@ namespace Cyledex.Documents.ObjectModel
             List<Story> shapeContents = GetShapeContents(elements);
             for (int j = 0; j < shapeContents.Count; j++)
             {
-                this.LayoutStory(mergeType, shapeContents[j].GetContentCache(), layoutingResult, flatFormatProvider, currentSectionCookie);
+                this.LayoutStory(mergeType, shapeContents[j].Range, layoutingResult, flatFormatProvider, currentSectionCookie);
             }
         }
 
@@ -959,20 +990,20 @@ namespace Cyledex.Documents.ObjectModel
         {
             // References that point to objects not yet cloned are queued as pending actions. They
             // are applied only after the whole tree has been cloned.
-            CloneContext context = new CloneContext(ImportMode.DocumentCloning, null, null);
-            Document clone = (Document)this.CloneInternal(context);
+            CloneContext context = new CloneContext(CloneMode.DocumentCloning, null, null);
+            Document clone = (Document)this.CloneWithContext(context);
             PerformClonePendingActions(context);
             return clone;
         }
 
         private void PerformClonePendingActions(CloneContext context)
         {
-            foreach (var item in context.PendingActions)
+            foreach (var item in context.GetPendingReferences())
             {
                 DocumentObject destObj;
                 // Every queued target must have been cloned. Otherwise the clone would keep a
                 // reference into the source document, so this throws.
-                if (!context.ClonedObjectsMap.TryGetValue(item.Obj, out destObj))
+                if (!context.GetForwardMap().TryGetValue(item.Obj, out destObj))
                 {
                     throw new Exception(string.Format("Unable to perform clone pending action, because the object is missing. Object type: '{0}'.", item.Obj.GetType()));
                 }
@@ -1083,7 +1114,7 @@ namespace Cyledex.Documents.ObjectModel
         private void GetAllStories(List<Story> stories, Story story)
         {
             stories.Add(story);
-            var shapes = story.GetContentCache().GetAllShapesRecursively();
+            var shapes = story.Range.Shapes;
             for (int i = 0; i < shapes.Count; i++)
             {
                 if (shapes[i] is Shape)
@@ -1097,13 +1128,13 @@ namespace Cyledex.Documents.ObjectModel
 
         private List<Story> GetAllShapesContents(Story story)
         {
-            return GetShapeContents(story.GetContentCache());
+            return GetShapeContents(story.Range);
         }
 
-        private List<Story> GetShapeContents(ElementSpan collection)
+        private List<Story> GetShapeContents(Range collection)
         {
             List<Story> shapeContents = new List<Story>();
-            var shapes = collection.GetAllShapesRecursively();
+            var shapes = collection.Shapes;
             for (int i = 0; i < shapes.Count; i++)
             {
                 if (shapes[i] is Shape)
@@ -1121,7 +1152,7 @@ namespace Cyledex.Documents.ObjectModel
             List<Bookmark> stories_bookmarks = new List<Bookmark>();
             for (int i = 0; i < stories.Count; i++)
             {
-                stories_bookmarks.AddRange(stories[i].GetContentCache().GetAllBookmarksRecursively());
+                stories_bookmarks.AddRange(stories[i].Range.Bookmarks);
             }
             return stories_bookmarks;
         }
@@ -1357,7 +1388,7 @@ namespace Cyledex.Documents.ObjectModel
 
             private string FormatLevelNumber(ListLevel listLevel)
             {
-                List list = listLevel.GetAncestor<List>();
+                List list = listLevel.FindAncestor<List>();
                 int[] counters = GetCounters(list);
                 // Walks from level 0 down to the level being formatted. An ancestor level that has
                 // not started yet gets its StartAt value so that placeholders referring to it show

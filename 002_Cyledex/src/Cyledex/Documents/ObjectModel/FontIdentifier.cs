@@ -15,13 +15,13 @@ namespace Cyledex.Documents.ObjectModel
 		/// Each script family is stored in its own slot, so the four names can be set
 		/// independently.
 		/// </summary>
-		internal static readonly PropertySlot<string> FontNameAsciiKey;
+		internal static readonly PropertyKey<string> FontNameAsciiKey = CreateProperty<FontIdentifier, string>(p => p.FontNameAscii);
 
-		internal static readonly PropertySlot<string> FontNameBidiKey;
+		internal static readonly PropertyKey<string> FontNameBidiKey = CreateProperty<FontIdentifier, string>(p => p.FontNameBidi);
 
-		internal static readonly PropertySlot<string> FontNameEastAsiaKey;
+		internal static readonly PropertyKey<string> FontNameEastAsiaKey = CreateProperty<FontIdentifier, string>(p => p.FontNameEastAsia);
 
-		internal static readonly PropertySlot<string> FontNameOtherKey;
+		internal static readonly PropertyKey<string> FontNameOtherKey = CreateProperty<FontIdentifier, string>(p => p.FontNameOther);
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="FontIdentifier"/> class.
@@ -49,9 +49,9 @@ namespace Cyledex.Documents.ObjectModel
         /// The font slots resolve against the character format descriptors rather than a group of
         /// their own.
         /// </summary>
-        internal override PropertyGroup GetFormatPropertyType()
+        internal override FormatContext GetFormatGroup()
         {
-            return CharacterFormat.PropertyDescriptors;
+            return CharacterFormat.FontProperty;
         }
 
 		#endregion //internal methods
@@ -63,28 +63,32 @@ namespace Cyledex.Documents.ObjectModel
 		/// </summary>
 		public string FontNameAscii
 		{
-			set { SetStringProperty(FontNameAsciiKey, value); }
+			get { return GetFormatValue(FontNameAsciiKey); }
+			set { SetValue(FontNameAsciiKey, value); }
 		}
 		/// <summary>
 		/// The font name to be used for scripts marked as Complex Script.
 		/// </summary>
 		public string FontNameBidi
 		{
-			set { SetStringProperty(FontNameBidiKey, value); }
+			get { return GetFormatValue(FontNameBidiKey); }
+			set { SetValue(FontNameBidiKey, value); }
 		}
 		/// <summary>
 		/// The font name to be used for scripts marked as EastAsia.
 		/// </summary>
 		public string FontNameEastAsia
 		{
-			set { SetStringProperty(FontNameEastAsiaKey, value); }
+			get { return GetFormatValue(FontNameEastAsiaKey); }
+			set { SetValue(FontNameEastAsiaKey, value); }
 		}
 		/// <summary>
 		/// The font name to be used for anything not specifically identified elsewhere as Latin, EastAsia or ComplexScript.
 		/// </summary>
 		public string FontNameOther
 		{
-			set { SetStringProperty(FontNameOtherKey, value); }
+			get { return GetFormatValue(FontNameOtherKey); }
+			set { SetValue(FontNameOtherKey, value); }
 		}
 
 		#endregion //public properties

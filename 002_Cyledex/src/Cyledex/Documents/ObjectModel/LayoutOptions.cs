@@ -7,7 +7,7 @@ namespace Cyledex.Documents.ObjectModel
         /// <summary>
         /// Slot that holds the flag value in the object's property storage.
         /// </summary>
-        internal static readonly PropertySlot<bool> DoNotUseHangingIndentationAsNumberingTabStopProperty;
+        internal static readonly PropertyKey<bool> DoNotUseHangingIndentationAsNumberingTabStopProperty;
 
         /// <summary>
         /// Write-only here, with no getter, so the value is read only through the property slot.

@@ -41,6 +41,6 @@ namespace Cyledex.Documents.ObjectModel
 			return StringLookup.hwa(1626291797) + Type.ToString() + StringLookup.hwa(1626226579);
 		}
 
-		private static readonly PropertySlot<SpecialCharacterType> TypeKey;
+		private static readonly PropertyKey<SpecialCharacterType> TypeKey;
 	}
 }

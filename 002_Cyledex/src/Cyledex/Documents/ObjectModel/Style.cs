@@ -36,8 +36,8 @@ namespace Cyledex.Documents.ObjectModel
 			return string.Format(StringLookup.hwa(1626291876), Name, GetType().Name);
 		}
 
-		private static readonly PropertySlot<string> NameKey;
+		private static readonly PropertyKey<string> NameKey;
 
-		internal static readonly PropertySlot<Style> BaseStyleKey;
+		internal static readonly PropertyKey<Style> BaseStyleKey;
 	}
 }

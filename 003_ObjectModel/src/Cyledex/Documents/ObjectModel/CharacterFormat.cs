@@ -15,7 +15,7 @@ namespace Cyledex.Documents.ObjectModel
             // Every getter here resolves in Normal mode, so reading a property never consults
             // list-bullet formatting; only callers passing Bullet through ContextFlags reach the
             // list level's number format.
-            get { return this.GetValue<bool>(AllCapsKey, CharacterFormatResolveMode.Normal); }
+            get { return this.GetCharacterValue<bool>(AllCapsKey, CharacterFormatResolveMode.Normal); }
             set { SetValue(AllCapsKey, value); }
         }
 
@@ -31,7 +31,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public Brush Background
         {
-            get { return this.GetValue<Brush>(BackgroundKey, CharacterFormatResolveMode.Normal); }
+            get { return this.GetCharacterValue<Brush>(BackgroundKey, CharacterFormatResolveMode.Normal); }
             set { SetValue(BackgroundKey, value); }
         }
 
@@ -43,7 +43,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public bool Bold
         {
-            get { return this.GetValue<bool>(BoldKey, CharacterFormatResolveMode.Normal); }
+            get { return this.GetCharacterValue<bool>(BoldKey, CharacterFormatResolveMode.Normal); }
             set { SetValue(BoldKey, value); }
         }
 
@@ -55,7 +55,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public Border Border
         {
-            get { return this.GetValue<Border>(BorderKey, CharacterFormatResolveMode.Normal); }
+            get { return this.GetCharacterValue<Border>(BorderKey, CharacterFormatResolveMode.Normal); }
             set { SetValue(BorderKey, value); }
         }
 
@@ -67,7 +67,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public bool DoubleStrikethrough
         {
-            get { return this.GetValue<bool>(DoubleStrikethroughKey, CharacterFormatResolveMode.Normal); }
+            get { return this.GetCharacterValue<bool>(DoubleStrikethroughKey, CharacterFormatResolveMode.Normal); }
             set { SetValue(DoubleStrikethroughKey, value); }
         }
 
@@ -79,7 +79,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public Brush Foreground
         {
-            get { return this.GetValue<Brush>(ForegroundKey, CharacterFormatResolveMode.Normal); }
+            get { return this.GetCharacterValue<Brush>(ForegroundKey, CharacterFormatResolveMode.Normal); }
             set { SetValue(ForegroundKey, value); }
         }
 
@@ -91,9 +91,36 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public string FontName
         {
-            get { return this.GetValue<string>(FontNameKey, CharacterFormatResolveMode.Normal); }
-            set { SetValue(FontNameKey, value); }
+            // The font of the text is held per script in Font (as the reader and writer keep it);
+            // this is its ASCII (else other) font, with FontNameKey's default when none is set.
+            get
+            {
+                FontIdentifier font = Font;
+                string name = font == null ? null : (font.FontNameAscii ?? font.FontNameOther);
+                return name ?? GetPropertyDefault(FontNameKey);
+            }
+            set { Font = new FontIdentifier(value); }
         }
+
+        /// <summary>
+        /// Gets or sets the fonts of the text, one per script (ASCII, other, East Asian,
+        /// complex script). Merged from 002's CharacterFormat.
+        /// </summary>
+        public FontIdentifier Font
+        {
+            // A format of its own (not yet part of a document) hands out its own font group, created
+            // on first use, so its script fonts can be set one by one (format.Font.FontNameAscii = ...).
+            get
+            {
+                if (HasValue(FontProperty) || GetParent() == null)
+                    return GetValue(FontProperty);
+                return this.GetCharacterValue<FontIdentifier>(FontProperty, CharacterFormatResolveMode.Normal);
+            }
+            set { SetValue(FontProperty, value); }
+        }
+
+        internal static readonly PropertyKey<FontIdentifier> FontProperty =
+            CreateProperty<CharacterFormat, FontIdentifier>(obj => obj.Font, obj => new FontIdentifier(), PropertyKind.CompositeFormatProperty);
 
         /// <summary>
         /// Unset text with no document, style or default font falls back to this font name, so
@@ -107,7 +134,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public double FontSize
         {
-            get { return this.GetValue<double>(FontSizeKey, CharacterFormatResolveMode.Normal); }
+            get { return this.GetCharacterValue<double>(FontSizeKey, CharacterFormatResolveMode.Normal); }
             set { SetValue(FontSizeKey, value); }
         }
 
@@ -122,7 +149,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public bool Hidden
         {
-            get { return this.GetValue<bool>(HiddenKey, CharacterFormatResolveMode.Normal); }
+            get { return this.GetCharacterValue<bool>(HiddenKey, CharacterFormatResolveMode.Normal); }
             set { SetValue(HiddenKey, value); }
         }
 
@@ -138,7 +165,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public Brush Highlight
         {
-            get { return this.GetValue<Brush>(HighlightKey, CharacterFormatResolveMode.Normal); }
+            get { return this.GetCharacterValue<Brush>(HighlightKey, CharacterFormatResolveMode.Normal); }
             set { SetValue(HighlightKey, value); }
         }
 
@@ -150,7 +177,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public bool Italic
         {
-            get { return this.GetValue<bool>(ItalicKey, CharacterFormatResolveMode.Normal); }
+            get { return this.GetCharacterValue<bool>(ItalicKey, CharacterFormatResolveMode.Normal); }
             set { SetValue(ItalicKey, value); }
         }
 
@@ -163,7 +190,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public bool Kerning
         {
-            get { return this.GetValue<bool>(KerningKey, CharacterFormatResolveMode.Normal); }
+            get { return this.GetCharacterValue<bool>(KerningKey, CharacterFormatResolveMode.Normal); }
             set { SetValue(KerningKey, value); }
         }
 
@@ -175,7 +202,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public CultureInfo Language
         {
-            get { return this.GetValue<CultureInfo>(LanguageKey, CharacterFormatResolveMode.Normal); }
+            get { return this.GetCharacterValue<CultureInfo>(LanguageKey, CharacterFormatResolveMode.Normal); }
             set { SetValue(LanguageKey, value); }
         }
 
@@ -188,7 +215,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public Length Position
         {
-            get { return this.GetValue<Length>(PositionKey, CharacterFormatResolveMode.Normal); }
+            get { return this.GetCharacterValue<Length>(PositionKey, CharacterFormatResolveMode.Normal); }
             set { SetValue(PositionKey, value); }
         }
 
@@ -200,7 +227,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public bool RightToLeft
         {
-            get { return this.GetValue<bool>(RightToLeftKey, CharacterFormatResolveMode.Normal); }
+            get { return this.GetCharacterValue<bool>(RightToLeftKey, CharacterFormatResolveMode.Normal); }
             set { SetValue(RightToLeftKey, value); }
         }
 
@@ -212,7 +239,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public int Scaling
         {
-            get { return this.GetValue<int>(ScalingKey, CharacterFormatResolveMode.Normal); }
+            get { return this.GetCharacterValue<int>(ScalingKey, CharacterFormatResolveMode.Normal); }
             set { SetValue(ScalingKey, value); }
         }
 
@@ -228,7 +255,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public bool SmallCaps
         {
-            get { return this.GetValue<bool>(SmallCapsKey, CharacterFormatResolveMode.Normal); }
+            get { return this.GetCharacterValue<bool>(SmallCapsKey, CharacterFormatResolveMode.Normal); }
             set { SetValue(SmallCapsKey, value); }
         }
 
@@ -241,7 +268,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public Length Spacing
         {
-            get { return this.GetValue<Length>(SpacingKey, CharacterFormatResolveMode.Normal); }
+            get { return this.GetCharacterValue<Length>(SpacingKey, CharacterFormatResolveMode.Normal); }
             set { SetValue(SpacingKey, value); }
         }
 
@@ -253,7 +280,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public bool Strikethrough
         {
-            get { return this.GetValue<bool>(StrikethroughKey, CharacterFormatResolveMode.Normal); }
+            get { return this.GetCharacterValue<bool>(StrikethroughKey, CharacterFormatResolveMode.Normal); }
             set { SetValue(StrikethroughKey, value); }
         }
 
@@ -265,7 +292,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public bool Subscript
         {
-            get { return this.GetValue<bool>(SubscriptKey, CharacterFormatResolveMode.Normal); }
+            get { return this.GetCharacterValue<bool>(SubscriptKey, CharacterFormatResolveMode.Normal); }
             set { SetValue(SubscriptKey, value); }
         }
 
@@ -277,7 +304,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public bool Superscript
         {
-            get { return this.GetValue<bool>(SuperscriptKey, CharacterFormatResolveMode.Normal); }
+            get { return this.GetCharacterValue<bool>(SuperscriptKey, CharacterFormatResolveMode.Normal); }
             set { SetValue(SuperscriptKey, value); }
         }
 
@@ -289,7 +316,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public Color UnderlineColor
         {
-            get { return this.GetValue<Color>(UnderlineColorKey, CharacterFormatResolveMode.Normal); }
+            get { return this.GetCharacterValue<Color>(UnderlineColorKey, CharacterFormatResolveMode.Normal); }
             set { SetValue(UnderlineColorKey, value); }
         }
 
@@ -301,7 +328,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public UnderlineType UnderlineType
         {
-            get { return this.GetValue<UnderlineType>(UnderlineTypeKey, CharacterFormatResolveMode.Normal); }
+            get { return this.GetCharacterValue<UnderlineType>(UnderlineTypeKey, CharacterFormatResolveMode.Normal); }
             set { SetValue(UnderlineTypeKey, value); }
         }
 
@@ -338,7 +365,7 @@ namespace Cyledex.Documents.ObjectModel
                 // CheckValue reports whether the direct format actually holds the property; having
                 // a CharacterFormat object alone is not enough to stop the lookup.
                 bool exists =
-                    CheckValue(run.CharacterFormat, overridesStore, fallbackStore, out value);
+                    TryResolveFormat(run.CharacterFormat, overridesStore, fallbackStore, out value);
 
                 if (exists)
                 {
@@ -353,12 +380,12 @@ namespace Cyledex.Documents.ObjectModel
                 // A run's own style replaces the document's default character style instead of
                 // being combined with it, so the default style is consulted only when Style is
                 // null.
-                value = ResolveCollectionValue<CharacterStyle, CharacterFormat>(
+                value = FindInheritedValue<CharacterStyle, CharacterFormat>(
                     run.Style, CharacterStyle.CharacterFormatKey, overridesStore, fallbackStore);
             }
             else if (document != null && document.DefaultCharacterStyle != null)
             {
-                value = ResolveCollectionValue<CharacterStyle, CharacterFormat>(
+                value = FindInheritedValue<CharacterStyle, CharacterFormat>(
                     document.DefaultCharacterStyle, CharacterStyle.CharacterFormatKey, overridesStore, fallbackStore);
             }
 
@@ -371,13 +398,13 @@ namespace Cyledex.Documents.ObjectModel
                 Paragraph ownerParagraph = run.FindAncestor<Paragraph>();
                 if (ownerParagraph != null && ownerParagraph.Style != null)
                 {
-                    value = ResolveCollectionValue<ParagraphStyle, CharacterFormat>(
+                    value = FindInheritedValue<ParagraphStyle, CharacterFormat>(
                         ownerParagraph.Style, ParagraphStyle.CharacterFormatProperty,
                         overridesStore, fallbackStore);
                 }
                 else if (document != null && document.DefaultParagraphStyle != null)
                 {
-                    value = ResolveCollectionValue<ParagraphStyle, CharacterFormat>(
+                    value = FindInheritedValue<ParagraphStyle, CharacterFormat>(
                         document.DefaultParagraphStyle, ParagraphStyle.CharacterFormatProperty,
                         overridesStore, fallbackStore);
                 }
@@ -414,7 +441,7 @@ namespace Cyledex.Documents.ObjectModel
                 {
                     // Once a document exists, it always has the last word, and the built-in
                     // default below is reached only for detached runs.
-                    return document.DefaultCharacterFormat.ResolveCharacterFormat(overridesStore, fallbackStore, options);
+                    return document.DefaultCharacterFormat.ResolveProperty(overridesStore, fallbackStore, options);
                 }
 
                 if (options.HasValue)
@@ -486,7 +513,7 @@ namespace Cyledex.Documents.ObjectModel
                     if (listLevel != null)
                     {
                         CharacterFormat numberFormat = listLevel.NumberCharacterFormat;
-                        if (numberFormat != null && CheckValue(numberFormat, overridesStore, fallbackStore, out value))
+                        if (numberFormat != null && TryResolveFormat(numberFormat, overridesStore, fallbackStore, out value))
                         {
                             return value;
                         }
@@ -499,7 +526,7 @@ namespace Cyledex.Documents.ObjectModel
             if (paragraph.HasValue(Paragraph.ParagraphMarkCharacterFormatProperty))
             {
                 bool exists =
-                    CheckValue(paragraph.ParagraphMarkCharacterFormat, overridesStore, fallbackStore, out value);
+                    TryResolveFormat(paragraph.ParagraphMarkCharacterFormat, overridesStore, fallbackStore, out value);
 
                 if (exists)
                 {
@@ -513,12 +540,12 @@ namespace Cyledex.Documents.ObjectModel
 
             if (paragraph.Style != null)
             {
-                value = ResolveCollectionValue<ParagraphStyle, CharacterFormat>(
+                value = FindInheritedValue<ParagraphStyle, CharacterFormat>(
                     paragraph.Style, ParagraphStyle.CharacterFormatProperty, overridesStore, fallbackStore);
             }
             else if (document != null && document.DefaultParagraphStyle != null)
             {
-                value = ResolveCollectionValue<ParagraphStyle, CharacterFormat>(
+                value = FindInheritedValue<ParagraphStyle, CharacterFormat>(
                     document.DefaultParagraphStyle, ParagraphStyle.CharacterFormatProperty,
                     overridesStore, fallbackStore);
             }
@@ -532,7 +559,7 @@ namespace Cyledex.Documents.ObjectModel
             {
                 // Options are deliberately dropped here, so Bullet mode and change notification do
                 // not reach the document default from this path.
-                return document.DefaultCharacterFormat.ResolveCharacterFormat(overridesStore, fallbackStore, null);
+                return document.DefaultCharacterFormat.ResolveProperty(overridesStore, fallbackStore, null);
             }
 
             if (fallbackStore == null)
@@ -550,7 +577,7 @@ namespace Cyledex.Documents.ObjectModel
         /// with some other parent read their own values, then fall to the sentinel or the built-in
         /// default.
         /// </summary>
-        internal override object ResolveCharacterFormat(
+        internal override object ResolveProperty(
             FormatContext overridesStore, FormatContext fallbackStore, ContextFlags? options)
         {
             // Check if this format is a direct formatting of an applicable object,
@@ -563,7 +590,7 @@ namespace Cyledex.Documents.ObjectModel
             {
                 // Style resolution goes through the style collection, which can include formatting
                 // inherited from other styles, rather than only reading this object.
-                value = ResolveCollectionValue<CharacterStyle, CharacterFormat>(
+                value = FindInheritedValue<CharacterStyle, CharacterFormat>(
                     characterStyle, CharacterStyle.CharacterFormatKey, overridesStore, fallbackStore);
 
                 if (value != null)
@@ -573,7 +600,7 @@ namespace Cyledex.Documents.ObjectModel
 
                 if (OwnerDocument != null)
                 {
-                    return OwnerDocument.DefaultCharacterFormat.ResolveCharacterFormat(overridesStore, fallbackStore, options);
+                    return OwnerDocument.DefaultCharacterFormat.ResolveProperty(overridesStore, fallbackStore, options);
                 }
                 else if (fallbackStore == null)
                 {
@@ -588,10 +615,10 @@ namespace Cyledex.Documents.ObjectModel
             var paragraphStyle = GetParent() as ParagraphStyle;
             if (paragraphStyle != null)
             {
-                // This passes the character style's key while resolving a paragraph style, so it
-                // depends on ResolveCollectionValue handling that key for ParagraphStyle.
-                value = ResolveCollectionValue<ParagraphStyle, CharacterFormat>(
-                    paragraphStyle, CharacterStyle.CharacterFormatKey, overridesStore, fallbackStore);
+                // The paragraph style's own character format property is searched (slip mended:
+                // the character style's key was passed here, so nothing was ever found).
+                value = FindInheritedValue<ParagraphStyle, CharacterFormat>(
+                    paragraphStyle, ParagraphStyle.CharacterFormatProperty, overridesStore, fallbackStore);
 
                 if (value != null)
                 {
@@ -600,7 +627,7 @@ namespace Cyledex.Documents.ObjectModel
 
                 if (OwnerDocument != null)
                 {
-                    return OwnerDocument.DefaultCharacterFormat.ResolveCharacterFormat(overridesStore, fallbackStore, options);
+                    return OwnerDocument.DefaultCharacterFormat.ResolveProperty(overridesStore, fallbackStore, options);
                 }
                 else if (fallbackStore == null)
                 {
@@ -622,7 +649,7 @@ namespace Cyledex.Documents.ObjectModel
 
             // Reached for formats that belong to no style or paragraph, such as the document
             // default, so this is the end of every delegation above.
-            bool exists = CheckValue(this, overridesStore, fallbackStore, out value);
+            bool exists = TryResolveFormat(this, overridesStore, fallbackStore, out value);
             if (exists)
             {
                 return value;

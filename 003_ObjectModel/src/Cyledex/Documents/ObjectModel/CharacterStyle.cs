@@ -40,5 +40,18 @@ namespace Cyledex.Documents.ObjectModel
             obj => obj.CharacterFormat,
             (parent) => new CharacterFormat(),
             PropertyKind.TreeNode);
+
+        /// <summary>
+        /// The paragraph style linked to this character style (w:link); merged for the 002 reader
+        /// and writer.
+        /// </summary>
+        internal ParagraphStyle LinkedStyle
+        {
+            get { return GetValue(linkedStyleKey); }
+            set { SetValue(linkedStyleKey, value); }
+        }
+
+        internal static readonly PropertyKey<ParagraphStyle> linkedStyleKey = CreateProperty<CharacterStyle, ParagraphStyle>(
+            obj => obj.LinkedStyle, PropertyKind.Reference);
     }
 }

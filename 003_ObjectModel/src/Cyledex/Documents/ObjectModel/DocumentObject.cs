@@ -427,20 +427,26 @@ namespace Cyledex.Documents.ObjectModel
         {
             var prop = new PropertyKey<P>(propertyName, kind, typeof(O), defaultValue, defaultValueGetterFunc, valueSetter);
 
-            HashSet<FormatContext> propsForType;
-            if (!_sPropertiesByType.TryGetValue(typeof(O), out propsForType))
+            // The registries are shared by all documents; the lock keeps documents laid out on
+            // different threads at once from corrupting them (two threads filling the same type's
+            // list threw "An item with the same key has already been added").
+            lock (_sPropertiesLock)
             {
-                propsForType = new HashSet<FormatContext>();
-                _sPropertiesByType.Add(typeof(O), propsForType);
-            }
-            propsForType.Add(prop);
+                HashSet<FormatContext> propsForType;
+                if (!_sPropertiesByType.TryGetValue(typeof(O), out propsForType))
+                {
+                    propsForType = new HashSet<FormatContext>();
+                    _sPropertiesByType.Add(typeof(O), propsForType);
+                }
+                propsForType.Add(prop);
 
-            // Registering a property drops the cached merged list only for the registering type;
-            // lists already built for derived types are not rebuilt.
-            if (_sAllPropertiesByType.ContainsKey(typeof(O)))
-            {
-                _sAllPropertiesByType.Remove(typeof(O));
-                _sAllPropertyNamesByType.Remove(typeof(O));
+                // Registering a property drops the cached merged list only for the registering type;
+                // lists already built for derived types are not rebuilt.
+                if (_sAllPropertiesByType.ContainsKey(typeof(O)))
+                {
+                    _sAllPropertiesByType.Remove(typeof(O));
+                    _sAllPropertyNamesByType.Remove(typeof(O));
+                }
             }
             return prop;
         }
@@ -475,17 +481,21 @@ namespace Cyledex.Documents.ObjectModel
         {
             if (_propertyValues == null || !_propertyValues.ContainsKey(prop))
             {
-                if (prop.GetDefaultValueGetterFunc() != null)
+                if (prop.GetDefaultValueFactory() != null)
                 {
                     // The default getter runs lazily on first read and its result is stored as a
                     // real value, which also raises the property-changed notifications and, for
                     // tree-node properties, attaches the result as a child.
-                    var defaultValue = (P)prop.GetDefaultValueGetterFunc().DynamicInvoke(this);
+                    var defaultValue = (P)prop.GetDefaultValueFactory().DynamicInvoke(this);
                     SetValue(prop, defaultValue);
                 }
                 else
                 {
-                    return default(P);
+                    // An unset property reads as the default given when it was registered (for
+                    // example DocumentSettings.DefaultTabWidth, 1.27 cm), as the properties'
+                    // documentation says; default(P) here made every unset default tab width 0,
+                    // so tabs had no width. Keys registered without a default still give default(P).
+                    return prop.GetDefaultValue();
                 }
             }
             // When the value was produced by the default getter, the call to SetValue above stored
@@ -498,9 +508,9 @@ namespace Cyledex.Documents.ObjectModel
         {
             if (_propertyValues == null || !_propertyValues.ContainsKey(prop))
             {
-                if (prop.GetDefaultValueGetterFunc() != null)
+                if (prop.GetDefaultValueFactory() != null)
                 {
-                    var defaultValue = prop.GetDefaultValueGetterFunc().DynamicInvoke(this);
+                    var defaultValue = prop.GetDefaultValueFactory().DynamicInvoke(this);
                     SetValue(prop, null, defaultValue);
                 }
                 else
@@ -511,7 +521,7 @@ namespace Cyledex.Documents.ObjectModel
             return _propertyValues[prop];
         }
 
-        internal bool TryGetValue2<P>(PropertyKey<P> prop, out P value)
+        internal bool TryGetValue<P>(PropertyKey<P> prop, out P value)
         {
             object obj;
             if (TryGetObjectValue(prop, out obj))
@@ -528,9 +538,12 @@ namespace Cyledex.Documents.ObjectModel
         {
             if (_propertyValues == null || !_propertyValues.TryGetValue(prop, out value))
             {
-                if (prop.GetDefaultValueGetterFunc() != null)
+                // A composite format group (font, borders, padding) that was never set counts as
+                // not set: creating an empty group here would make the writer emit empty elements
+                // such as <w:rFonts/> and would change the document while it is being saved.
+                if (prop.GetDefaultValueFactory() != null && prop.GetKind() != PropertyKind.CompositeFormatProperty)
                 {
-                    value = prop.GetDefaultValueGetterFunc().DynamicInvoke(this);
+                    value = prop.GetDefaultValueFactory().DynamicInvoke(this);
                     SetValue(prop, null, value);
                     return true;
                 }
@@ -550,7 +563,7 @@ namespace Cyledex.Documents.ObjectModel
 
         internal static object GetPropertyDefaultBoxed(FormatContext prop)
         {
-            return prop.GetPropertyDefaultValue();
+            return prop.GetDefaultValue();
         }
 
         internal void SetValue(FormatContext prop, object value)
@@ -580,14 +593,14 @@ namespace Cyledex.Documents.ObjectModel
                 _isDirtyProperty = new Dictionary<FormatContext, bool>();
             }
 
-            if (prop.GetValueSetterFunc() != null)
+            if (prop.GetSetter() != null)
             {
                 // The value setter may replace the incoming value, and the replaced value is the
                 // one stored and attached as a child or reference.
-                newValue = prop.GetValueSetterFunc().DynamicInvoke(this, newValue);
+                newValue = prop.GetSetter().DynamicInvoke(this, newValue);
             }
 
-            if (prop.GetCategory() == PropertyKind.TreeNode || prop.GetCategory() == PropertyKind.CompositeFormatProperty)
+            if (prop.GetKind() == PropertyKind.TreeNode || prop.GetKind() == PropertyKind.CompositeFormatProperty)
             {
                 // The old child is detached before the new one is attached, so an object being
                 // reassigned to the same property is first freed of its parent and does not fail
@@ -601,7 +614,7 @@ namespace Cyledex.Documents.ObjectModel
                 if (newValue != null)
                     ((DocumentObject)newValue).AddToParent(this);
             }
-            else if (prop.GetCategory() == PropertyKind.Reference)
+            else if (prop.GetKind() == PropertyKind.Reference)
             {
                 if (oldValue != null)
                     RemoveReference((DocumentObject)oldValue);
@@ -612,24 +625,24 @@ namespace Cyledex.Documents.ObjectModel
                 if (newValue != null)
                     AddReference((DocumentObject)newValue);
             }
-            else if (prop.GetCategory() == PropertyKind.Format)
+            else if (prop.GetKind() == PropertyKind.Format)
             {
                 _propertyValues[prop] = newValue;
                 _isDirtyProperty[prop] = true;
             }
-            else if (prop.GetCategory() == PropertyKind.Normal)
+            else if (prop.GetKind() == PropertyKind.Normal)
             {
                 _propertyValues[prop] = newValue;
                 _isDirtyProperty[prop] = true;
             }
             else
             {
-                throw new Exception(string.Format("Trying to set named value with undefined Category={0}.", prop.GetCategory()));
+                throw new Exception(string.Format("Trying to set named value with undefined Category={0}.", prop.GetKind()));
             }
 
             // Every accepted assignment notifies this object, all its descendants and all its
             // ancestors, whatever the category.
-            NotifyPropertyChanged(prop.GetName());
+            NotifyPropertyChanged(prop.GetPropertyName());
         }
 
         internal void ResetValue(FormatContext prop)
@@ -650,14 +663,17 @@ namespace Cyledex.Documents.ObjectModel
 
         internal static ReadOnlyCollection<FormatContext> GetProperties(Type type)
         {
-            ReadOnlyCollection<FormatContext> properties;
-            if (!_sAllPropertiesByType.TryGetValue(type, out properties))
+            lock (_sPropertiesLock)
             {
-                CreateProperties(type);
+                ReadOnlyCollection<FormatContext> properties;
+                if (!_sAllPropertiesByType.TryGetValue(type, out properties))
+                {
+                    CreateProperties(type);
 
-                return _sAllPropertiesByType[type];
+                    return _sAllPropertiesByType[type];
+                }
+                return properties;
             }
-            return properties;
         }
 
         private static void CreateProperties(Type type)
@@ -691,7 +707,7 @@ namespace Cyledex.Documents.ObjectModel
             return CloneWithContext(null);
         }
 
-        internal DocumentObject CloneWithContext(CloneOptions context)
+        internal DocumentObject CloneWithContext(CloneContext context)
         {
             var type = GetType();
             var constrInfo = GetDocumentObjectConstructor(type);
@@ -701,7 +717,7 @@ namespace Cyledex.Documents.ObjectModel
             // The original is mapped to its copy before its properties are copied, so references
             // to it found during document cloning resolve to the new instance.
             if (context != null)
-                context.GetMap().Add(this, instance);
+                context.GetForwardMap().Add(this, instance);
 
             OnCreateCopy(instance, context);
 
@@ -710,7 +726,7 @@ namespace Cyledex.Documents.ObjectModel
             return instance;
         }
 
-        private void CopyProperties(DocumentObject src, DocumentObject dest, CloneOptions context)
+        private void CopyProperties(DocumentObject src, DocumentObject dest, CloneContext context)
         {
             ReadOnlyCollection<FormatContext> properties = GetProperties(GetType());
             for (int i = 0; i < properties.Count; i++)
@@ -723,37 +739,39 @@ namespace Cyledex.Documents.ObjectModel
                 if (!TryGetObjectValue(property, out val))
                     continue;
 
-                if (property.GetCategory() == PropertyKind.Reference)
+                if (property.GetKind() == PropertyKind.Reference)
                 {
-                    if (context == null || context.GetCloneType() == CopyMode.Copy)
+                    if (context == null || context.GetCloningMode() == CloneMode.SubTreeCloning)
                     {
                         dest.SetValue(property, val);
                     }
                     else
                     {
-                        if (context.GetCloneType() == CopyMode.DocumentCloning)
+                        if (context.GetCloningMode() == CloneMode.DocumentCloning)
                         {
                             DocumentObject newVal;
-                            // In document cloning, the referenced object must already have been
-                            // cloned earlier in the same context, otherwise this throws.
-                            if (!context.GetMap().TryGetValue((DocumentObject)val, out newVal))
-                                throw new Exception(string.Format("Referenced object of type '{0}' not found in the context map.", val.GetType()));
-
-                            dest.SetValue(property, newVal);
+                            // In document cloning, a referenced object cloned earlier in the same
+                            // context is set at once; one not cloned yet (a style referenced before
+                            // the style list is copied) is queued and set by the document once the
+                            // whole tree is cloned (Document.PerformClonePendingActions).
+                            if (!context.GetForwardMap().TryGetValue((DocumentObject)val, out newVal))
+                                context.GetPendingReferences().Add(new PendingReference(dest, property, (DocumentObject)val));
+                            else
+                                dest.SetValue(property, newVal);
                         }
-                        else if (context.GetCloneType() == CopyMode.Importing)
+                        else if (context.GetCloningMode() == CloneMode.Importing)
                         {
-                            DocumentObject newVal = context.GetImportSource().ImportObject((DocumentObject)val, context);
+                            DocumentObject newVal = context.GetTargetDocument().CloneObject((DocumentObject)val, context);
 
                             dest.SetValue(property, newVal);
                         }
                         else
                         {
-                            throw new Exception(string.Format("Setting object of unknown type '{0}' while cloning.", context.GetCloneType()));
+                            throw new Exception(string.Format("Setting object of unknown type '{0}' while cloning.", context.GetCloningMode()));
                         }
                     }
                 }
-                else if (property.GetCategory() == PropertyKind.TreeNode)
+                else if (property.GetKind() == PropertyKind.TreeNode)
                 {
                     // Tree-node values are deep-cloned so the copy gets its own children rather
                     // than sharing them with the source.
@@ -798,7 +816,7 @@ namespace Cyledex.Documents.ObjectModel
             }
         }
 
-        internal virtual void OnCreateCopy(DocumentObject dest, CloneOptions context)
+        internal virtual void OnCreateCopy(DocumentObject dest, CloneContext context)
         {
         }
 
@@ -809,13 +827,16 @@ namespace Cyledex.Documents.ObjectModel
         private ConstructorInfo GetDocumentObjectConstructor(Type type)
         {
             ConstructorInfo constrInfo;
-            if (!_sDocumentObjectConstructorsCache.TryGetValue(type, out constrInfo))
+            lock (_sDocumentObjectConstructorsCache)
             {
-                constrInfo = type.GetConstructor(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[0], null);
-                if (constrInfo == null)
-                    throw new Exception(string.Format("DocumentObject constructor for type '{0}' not found.", type));
+                if (!_sDocumentObjectConstructorsCache.TryGetValue(type, out constrInfo))
+                {
+                    constrInfo = type.GetConstructor(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[0], null);
+                    if (constrInfo == null)
+                        throw new Exception(string.Format("DocumentObject constructor for type '{0}' not found.", type));
 
-                _sDocumentObjectConstructorsCache.Add(type, constrInfo);
+                    _sDocumentObjectConstructorsCache.Add(type, constrInfo);
+                }
             }
 
             return constrInfo;
@@ -824,13 +845,16 @@ namespace Cyledex.Documents.ObjectModel
         private ConstructorInfo GetDocumentObjectCollectionConstructor(Type type)
         {
             ConstructorInfo constrInfo;
-            if (!_sDocumentObjectConstructorsCache.TryGetValue(type, out constrInfo))
+            lock (_sDocumentObjectConstructorsCache)
             {
-                constrInfo = type.GetConstructor(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] { typeof(DocumentObject) }, null);
-                if (constrInfo == null)
-                    throw new Exception(string.Format("DocumentObjectCollection constructor for type '{0}' not found.", type));
+                if (!_sDocumentObjectConstructorsCache.TryGetValue(type, out constrInfo))
+                {
+                    constrInfo = type.GetConstructor(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] { typeof(DocumentObject) }, null);
+                    if (constrInfo == null)
+                        throw new Exception(string.Format("DocumentObjectCollection constructor for type '{0}' not found.", type));
 
-                _sDocumentObjectConstructorsCache.Add(type, constrInfo);
+                    _sDocumentObjectConstructorsCache.Add(type, constrInfo);
+                }
             }
 
             return constrInfo;
@@ -839,17 +863,22 @@ namespace Cyledex.Documents.ObjectModel
         private ConstructorInfo GetDocumentValueCollectionConstructor(Type type)
         {
             ConstructorInfo constrInfo;
-            if (!_sDocumentObjectConstructorsCache.TryGetValue(type, out constrInfo))
+            lock (_sDocumentObjectConstructorsCache)
             {
-                constrInfo = type.GetConstructor(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[0], null);
-                if (constrInfo == null)
-                    throw new Exception(string.Format("DocumentValueCollection constructor for type '{0}' not found.", type));
+                if (!_sDocumentObjectConstructorsCache.TryGetValue(type, out constrInfo))
+                {
+                    constrInfo = type.GetConstructor(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[0], null);
+                    if (constrInfo == null)
+                        throw new Exception(string.Format("DocumentValueCollection constructor for type '{0}' not found.", type));
 
-                _sDocumentObjectConstructorsCache.Add(type, constrInfo);
+                    _sDocumentObjectConstructorsCache.Add(type, constrInfo);
+                }
             }
 
             return constrInfo;
         }
+
+        private static readonly object _sPropertiesLock = new object();
 
         private static readonly Dictionary<Type, ConstructorInfo> _sDocumentObjectConstructorsCache = new Dictionary<Type, ConstructorInfo>();
 

@@ -28,6 +28,12 @@ namespace Cyledex.Documents.ObjectModel
 		[NonSerialized]
 		private string _replacementValue;
 
+		/// <summary>
+		/// The element's index in the layout's canvas tracker, -1 while it is not tracked.
+		/// </summary>
+		[NonSerialized]
+		private int _layoutIndex = -1;
+
 		#endregion
 
 		/// <summary>
@@ -45,6 +51,10 @@ namespace Cyledex.Documents.ObjectModel
 		public new Element Clone() { return (Element)base.Clone(); }
 
 		#region internal methods
+
+		internal int GetLayoutIndex() { return _layoutIndex; }
+
+		internal void SetLayoutIndex(int value) { _layoutIndex = value; }
 
 		/// <summary>
 		/// Gets the first <see cref="CompositeElement"/> that contains this element, i.e. the parent of this element. In case the first one is not available returns <em>null</em>
@@ -85,6 +95,32 @@ namespace Cyledex.Documents.ObjectModel
 				return null;
 
 			return (Element)collection[myIndex + 1];
+		}
+
+		/// <summary>
+		/// The nearest preceding sibling (in the same collection) that matches, or null.
+		/// </summary>
+		internal Element GetPreviousSibling(Func<Element, bool> match)
+		{
+			for (Element sibling = GetPreviousSibling(); sibling != null; sibling = sibling.GetPreviousSibling())
+			{
+				if (match(sibling))
+					return sibling;
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// The nearest following sibling (in the same collection) that matches, or null.
+		/// </summary>
+		internal Element GetNextSibling(Func<Element, bool> match)
+		{
+			for (Element sibling = GetNextSibling(); sibling != null; sibling = sibling.GetNextSibling())
+			{
+				if (match(sibling))
+					return sibling;
+			}
+			return null;
 		}
 
 		#endregion
@@ -328,9 +364,7 @@ namespace Cyledex.Documents.ObjectModel
 				return null;
 
 			ElementCollection collection = story.Elements;
-			// Stops at i > 0, so a section break at index 0 is never read; elements before any
-			// later break fall back to the first section.
-			for (int i = collection.IndexOf(this) - 1; i > 0; --i)
+			for (int i = collection.IndexOf(this) - 1; i >= 0; --i)
 			{
 				if (collection[i] is SectionBreak)
 					return ((SectionBreak)collection[i]).Section;

@@ -20,7 +20,7 @@ namespace Cyledex.Documents.ObjectModel
 
 		#region internal methods
 
-		internal ElementCollection CloneElements(DocumentObject parent, CloneOptions ctx)
+		internal ElementCollection CloneElements(DocumentObject parent, CloneContext ctx)
 		{
 			// The clone keeps the same allowed-type set object, not a copy, so both collections
 			// share one rule set.

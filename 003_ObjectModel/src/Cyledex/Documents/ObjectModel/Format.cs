@@ -64,7 +64,7 @@ namespace Cyledex.Documents.ObjectModel
                 TFormat format;
                 // A style that lacks the format property is skipped, and the search moves on to
                 // its base style.
-                if (style.TryGetValue2(idProperty, out format))
+                if (style.TryGetValue(idProperty, out format))
                 {
                     object ret;
                     if (Format.TryResolveFormat(format, valueChainProperty, nestedValueChainProperty, out ret))
@@ -96,7 +96,7 @@ namespace Cyledex.Documents.ObjectModel
                         // A CharacterFormat found on a ParagraphStyle also gets a second look
                         // through the style's CharacterFormatProperty. This happens before falling
                         // back to the base style.
-                        if (format is CharacterFormat && paragraphStyle.TryGetValue2(ParagraphStyle.CharacterFormatProperty, out characterFormat))
+                        if (format is CharacterFormat && paragraphStyle.TryGetValue(ParagraphStyle.CharacterFormatProperty, out characterFormat))
                         {
                             if (TryResolveFormat(characterFormat, valueChainProperty, nestedValueChainProperty, out ret))
                             {
@@ -178,14 +178,14 @@ namespace Cyledex.Documents.ObjectModel
                     }
                     else if (owner is Paragraph)
                     {
-                        // Resolving for a paragraph owner accepts only the ParagraphMask and
-                        // ParagraphSelf modes. Normal and any other mode throw.
+                        // Resolving for a paragraph owner accepts only the ParagraphMark and
+                        // Bullet modes. Normal and any other mode throw.
                         switch (characterFormatResolveMode)
                         {
-                            case CharacterFormatResolveMode.ParagraphMask:
+                            case CharacterFormatResolveMode.ParagraphMark:
                                 pv = CharacterFormat.ResolveParagraphFormatWith((Paragraph)owner, dependencyProperties[i], null, ContextFlags.FromResolveMode(characterFormatResolveMode));
                                 break;
-                            case CharacterFormatResolveMode.ParagraphSelf:
+                            case CharacterFormatResolveMode.Bullet:
                                 pv = CharacterFormat.ResolveListOrParagraphFormat((Paragraph)owner, dependencyProperties[i], null, ContextFlags.FromResolveMode(characterFormatResolveMode));
                                 break;
                             default:

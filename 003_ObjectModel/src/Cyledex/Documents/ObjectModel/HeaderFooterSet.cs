@@ -200,32 +200,32 @@ namespace Cyledex.Documents.ObjectModel
         public IEnumerator<KeyValuePair<HeaderFooterType, HeaderFooter>> GetEnumerator()
         {
             HeaderFooter headerDefault, headerFirstPage, headerEvenPages, footerDefault, footerFirstPage, footerEvenPages;
-            if (TryGetValue2(HeaderDefaultKey, out headerDefault) && headerDefault != null)
+            if (TryGetValue(HeaderDefaultKey, out headerDefault) && headerDefault != null)
             {
                 yield return new KeyValuePair<HeaderFooterType, HeaderFooter>(HeaderFooterType.HeaderDefault, headerDefault);
             }
 
-            if (TryGetValue2(HeaderFirstPageKey, out headerFirstPage) && headerFirstPage != null)
+            if (TryGetValue(HeaderFirstPageKey, out headerFirstPage) && headerFirstPage != null)
             {
                 yield return new KeyValuePair<HeaderFooterType, HeaderFooter>(HeaderFooterType.HeaderFirstPage, headerFirstPage);
             }
 
-            if (TryGetValue2(HeaderEvenPagesKey, out headerEvenPages) && headerEvenPages != null)
+            if (TryGetValue(HeaderEvenPagesKey, out headerEvenPages) && headerEvenPages != null)
             {
                 yield return new KeyValuePair<HeaderFooterType, HeaderFooter>(HeaderFooterType.HeaderEvenPages, headerEvenPages);
             }
 
-            if (TryGetValue2(FooterDefaultKey, out footerDefault) && footerDefault != null)
+            if (TryGetValue(FooterDefaultKey, out footerDefault) && footerDefault != null)
             {
                 yield return new KeyValuePair<HeaderFooterType, HeaderFooter>(HeaderFooterType.FooterDefault, footerDefault);
             }
 
-            if (TryGetValue2(FooterFirstPageKey, out footerFirstPage) && footerFirstPage != null)
+            if (TryGetValue(FooterFirstPageKey, out footerFirstPage) && footerFirstPage != null)
             {
                 yield return new KeyValuePair<HeaderFooterType, HeaderFooter>(HeaderFooterType.FooterFirstPage, footerFirstPage);
             }
 
-            if (TryGetValue2(FooterEvenPagesKey, out footerEvenPages) && footerEvenPages != null)
+            if (TryGetValue(FooterEvenPagesKey, out footerEvenPages) && footerEvenPages != null)
             {
                 yield return new KeyValuePair<HeaderFooterType, HeaderFooter>(HeaderFooterType.FooterEvenPages, footerEvenPages);
             }

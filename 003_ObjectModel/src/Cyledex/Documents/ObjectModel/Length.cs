@@ -1,3 +1,4 @@
+using System;
 using System.Globalization;
 
 namespace Cyledex.Documents.ObjectModel
@@ -273,6 +274,62 @@ namespace Cyledex.Documents.ObjectModel
             return _length * EmusPerPoint;
         }
 
+        /// <summary>
+        /// The length in EMUs rounded to a whole number, as DrawingML attributes take it.
+        /// </summary>
+        internal int ToWholeEmus()
+        {
+            return (int)Math.Round(ToEmus());
+        }
+
+        /// <summary>
+        /// Reads an OOXML measure: a plain number in the given unit, or a number followed by one of
+        /// the unit suffixes mm, cm, in, pt, pc, pi. An unreadable value gives zero.
+        /// </summary>
+        internal static Length FromString(string value, LengthUnits unit)
+        {
+            if (string.IsNullOrEmpty(value))
+                return Zero;
+            string text = value.Trim();
+            double number;
+            if (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+            {
+                switch (unit)
+                {
+                    case LengthUnits.Twip: return FromTwips(number);
+                    case LengthUnits.HalfPoint: return FromHalfPoints(number);
+                    case LengthUnits.EighthPoint: return FromEighthPoints(number);
+                    case LengthUnits.Emu: return FromEmus(number);
+                    default: return FromPoints(number);
+                }
+            }
+            if (text.Length > 2 && double.TryParse(text.Substring(0, text.Length - 2), NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+            {
+                switch (text.Substring(text.Length - 2).ToLowerInvariant())
+                {
+                    case "mm": return FromMillimeters(number);
+                    case "cm": return FromCentimeters(number);
+                    case "in": return FromInches(number);
+                    case "pt": return FromPoints(number);
+                    case "pc":
+                    case "pi": return FromPicas(number);
+                }
+            }
+            return Zero;
+        }
+
         private readonly double _length;
+    }
+
+    /// <summary>
+    /// The unit a plain number in an OOXML measure is given in.
+    /// </summary>
+    internal enum LengthUnits
+    {
+        Point,
+        Twip,
+        HalfPoint,
+        EighthPoint,
+        Emu,
     }
 }

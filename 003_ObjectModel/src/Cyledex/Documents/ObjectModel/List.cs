@@ -42,6 +42,19 @@ namespace Cyledex.Documents.ObjectModel
     #endregion
 
     #region Properties
+    private string listId;
+
+    /// <summary>
+    /// Identifies the numbering sequence the list belongs to: lists read from one abstract
+    /// numbering definition share it and so continue one sequence. A list given none gets its own.
+    /// (Merged for the 002 importer and list numbering.)
+    /// </summary>
+    internal string ListId
+    {
+      get { return listId ?? (listId = System.Guid.NewGuid().ToString()); }
+      set { listId = value; }
+    }
+
     /// <summary>
     /// Gets the collection that contains list levels of this list definition.
     /// </summary>
@@ -112,9 +125,10 @@ namespace Cyledex.Documents.ObjectModel
     /// CloneWithContext rather than the original level objects. Levels are copied in index order,
     /// which keeps the mapping from index to depth.
     /// </summary>
-    internal override void Clone_(DocumentObject clone, CloneOptions option)
+    internal override void OnCreateCopy(DocumentObject clone, CloneContext option)
     {
       List clone_ = (List)clone;
+      clone_.listId = listId;
       clone_.levelsCollection = new DocumentObjectCollection<ListLevel>(clone_);
       for (int i = 0; i < levelsCollection.Count; ++i)
       {

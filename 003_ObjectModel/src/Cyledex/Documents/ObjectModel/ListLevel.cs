@@ -60,6 +60,14 @@ namespace Cyledex.Documents.ObjectModel
 
     #region Properties
     /// <summary>
+    /// True for a level that shows a number (not a bullet and not nothing).
+    /// </summary>
+    internal bool IsNumbered()
+    {
+      return NumberStyle != NumberStyle.Bullet && NumberStyle != NumberStyle.None;
+    }
+
+    /// <summary>
     /// Gets the depth of this list level.
     /// </summary>
     /// <value>The depth.</value>

@@ -16,6 +16,9 @@ namespace Cyledex.Documents.ObjectModel
     private Length bottom;
     #endregion
 
+    /// <summary>A margin of zero on every side (merged for the 002 layout and renderer).</summary>
+    internal static readonly Margin None = new Margin(Length.Zero);
+
     #region constructors
     /// <summary>
     /// Initializes a new instance of the <see cref="Margin"/> structure that all sides have the same given length.

@@ -84,6 +84,7 @@ namespace Cyledex.Documents.ObjectModel
 			p_TextColumnsEvenlySpaced = CreateProperty<PageSetup, bool>(m => m.TextColumnsEvenlySpaced, true);
 			p_TextColumnsLineBetween = CreateProperty<PageSetup, bool>(m => m.TextColumnsLineBetween, false);
 			p_TextColumnsSpaceAfter = CreateProperty<PageSetup, Length>(m => m.TextColumnsSpaceAfter, Length.FromCentimeters(0));
+			PageBordersProperty = CreateProperty<PageSetup, PageBorders>(m => m.PageBorders, PropertyKind.TreeNode);
 		}
 
 		private static readonly PropertyKey<Int32> p_LineNumbersCountBy;
@@ -99,7 +100,17 @@ namespace Cyledex.Documents.ObjectModel
 		private static readonly PropertyKey<bool> p_TextColumnsEvenlySpaced;
 		private static readonly PropertyKey<bool> p_TextColumnsLineBetween;
 		private static readonly PropertyKey<Length> p_TextColumnsSpaceAfter;
+		internal static readonly PropertyKey<PageBorders> PageBordersProperty;
 		#endregion
+
+		/// <summary>
+		/// Gets or sets the borders drawn around the section's pages.
+		/// </summary>
+		public PageBorders PageBorders
+		{
+			get { return GetValue(PageBordersProperty); }
+			set { SetValue(PageBordersProperty, value); }
+		}
 
 		/// <summary>
 		/// Gets or sets a value specifying to show the line number for every nth line.

@@ -49,68 +49,68 @@ namespace Cyledex.Documents.ObjectModel
 		/// Values not set here are looked up through the paragraph format's Borders property, so
 		/// each side can be inherited separately from a style or the document defaults.
 		/// </summary>
-		internal override FormatContext GetOwnerGroup()
+		internal override FormatContext GetFormatGroup()
 		{
 			return ParagraphFormat.BordersProperty;
 		}
 
 		public Border Left
 		{
-			get { return GetCompositeValue<Border>(LeftBorderProperty); }
+			get { return GetFormatValue<Border>(LeftBorderProperty); }
 			set { SetValue(LeftBorderProperty, value); }
 		}
 
 		public Border Top
 		{
-			get { return GetCompositeValue<Border>(TopBorderProperty); }
+			get { return GetFormatValue<Border>(TopBorderProperty); }
 			set { SetValue(TopBorderProperty, value); }
 		}
 
 		public Border Right
 		{
-			get { return GetCompositeValue<Border>(RightBorderProperty); }
+			get { return GetFormatValue<Border>(RightBorderProperty); }
 			set { SetValue(RightBorderProperty, value); }
 		}
 
 		public Border Bottom
 		{
-			get { return GetCompositeValue<Border>(BottomBorderProperty); }
+			get { return GetFormatValue<Border>(BottomBorderProperty); }
 			set { SetValue(BottomBorderProperty, value); }
 		}
 
 		public Border InsideHorizontal
 		{
-			get { return GetCompositeValue<Border>(InsideHorizontalBorderProperty); }
+			get { return GetFormatValue<Border>(InsideHorizontalBorderProperty); }
 			set { SetValue(InsideHorizontalBorderProperty, value); }
 		}
 
 		public Border Between
 		{
-			get { return GetCompositeValue<Border>(BetweenBorderProperty); }
+			get { return GetFormatValue<Border>(BetweenBorderProperty); }
 			set { SetValue(BetweenBorderProperty, value); }
 		}
 
 		public Length LeftDistanceFromText
 		{
-			get { return GetCompositeValue<Length>(LeftDistanceProperty); }
+			get { return GetFormatValue<Length>(LeftDistanceProperty); }
 			set { SetValue(LeftDistanceProperty, value); }
 		}
 
 		public Length TopDistanceFromText
 		{
-			get { return GetCompositeValue<Length>(TopDistanceProperty); }
+			get { return GetFormatValue<Length>(TopDistanceProperty); }
 			set { SetValue(TopDistanceProperty, value); }
 		}
 
 		public Length RightDistanceFromText
 		{
-			get { return GetCompositeValue<Length>(RightDistanceProperty); }
+			get { return GetFormatValue<Length>(RightDistanceProperty); }
 			set { SetValue(RightDistanceProperty, value); }
 		}
 
 		public Length BottomDistanceFromText
 		{
-			get { return GetCompositeValue<Length>(BottomDistanceProperty); }
+			get { return GetFormatValue<Length>(BottomDistanceProperty); }
 			set { SetValue(BottomDistanceProperty, value); }
 		}
 	}
@@ -124,6 +124,39 @@ namespace Cyledex.Documents.ObjectModel
 	{
 		public ParagraphFormat()
 	{
+		}
+
+		/// <summary>
+		/// Registers the paragraph properties (slip mended: the keys were declared but never
+		/// created). The defaults are those of a paragraph with nothing set: left-aligned body text,
+		/// single line spacing, no indents, spacing, borders, tabs or list.
+		/// </summary>
+		static ParagraphFormat()
+		{
+			AlignmentProperty = CreateProperty<ParagraphFormat, HorizontalAlignment>(f => f.Alignment, HorizontalAlignment.Left);
+			BackgroundProperty = CreateProperty<ParagraphFormat, Brush>(f => f.Background, (Brush)null);
+			BordersProperty = CreateProperty<ParagraphFormat, ParagraphBorders>(f => f.Borders, f => new ParagraphBorders(), PropertyKind.CompositeFormatProperty);
+			KeepLinesTogetherProperty = CreateProperty<ParagraphFormat, bool>(f => f.KeepLinesTogether, false);
+			KeepWithNextProperty = CreateProperty<ParagraphFormat, bool>(f => f.KeepWithNext, false);
+			LeftIndentationProperty = CreateProperty<ParagraphFormat, Length>(f => f.LeftIndentation, Length.Zero);
+			LineSpacingProperty = CreateProperty<ParagraphFormat, LineSpacing>(f => f.LineSpacing, LineSpacing.Single);
+			ListLevelProperty = CreateProperty<ParagraphFormat, ListLevel>(f => f.ListLevel, PropertyKind.Reference);
+			MirrorIndentsProperty = CreateProperty<ParagraphFormat, bool>(f => f.MirrorIndents, false);
+			NoSpaceBetweenParagraphsOfSameStyleProperty = CreateProperty<ParagraphFormat, bool>(f => f.NoSpaceBetweenParagraphsOfSameStyle, false);
+			OutlineLevelProperty = CreateProperty<ParagraphFormat, OutlineLevel>(f => f.OutlineLevel, OutlineLevel.BodyText);
+			PageBreakBeforeProperty = CreateProperty<ParagraphFormat, bool>(f => f.PageBreakBefore, false);
+			RightIndentationProperty = CreateProperty<ParagraphFormat, Length>(f => f.RightIndentation, Length.Zero);
+			RightToLeftProperty = CreateProperty<ParagraphFormat, bool>(f => f.RightToLeft, false);
+			SpaceAfterProperty = CreateProperty<ParagraphFormat, Length>(f => f.SpaceAfter, Length.Zero);
+			SpaceBeforeProperty = CreateProperty<ParagraphFormat, Length>(f => f.SpaceBefore, Length.Zero);
+			SpecialIndentationProperty = CreateProperty<ParagraphFormat, Length>(f => f.SpecialIndentation, Length.Zero);
+			TabStopsProperty = CreateProperty<ParagraphFormat, TabStopCollection>(f => f.TabStops, (TabStopCollection)null);
+			WidowControlProperty = CreateProperty<ParagraphFormat, bool>(f => f.WidowControl, false);
+			SpacingAmountProperty = CreateProperty<ParagraphFormat, double>(f => f.SpacingAmount, 0d);
+			SpacingOffsetProperty = CreateProperty<ParagraphFormat, double>(f => f.SpacingOffset, 0d);
+			SpacingScaleProperty = CreateProperty<ParagraphFormat, double>(f => f.SpacingScale, 0d);
+			ListProperty = CreateProperty<ParagraphFormat, List>(f => f.ListDefinition, PropertyKind.Reference);
+			ListDepthProperty = CreateProperty<ParagraphFormat, ListDepth>(f => f.ListDepthValue, ListDepth.One);
 		}
 
 		internal static readonly PropertyKey<HorizontalAlignment> AlignmentProperty;
@@ -148,43 +181,43 @@ namespace Cyledex.Documents.ObjectModel
 
 		public HorizontalAlignment Alignment
 		{
-			get { return GetResolvedValue<HorizontalAlignment>(AlignmentProperty, CharacterFormatResolveMode.Normal); }
+			get { return GetCharacterValue<HorizontalAlignment>(AlignmentProperty, CharacterFormatResolveMode.Normal); }
 			set { SetValue(AlignmentProperty, value); }
 		}
 
 		public Brush Background
 		{
-			get { return GetResolvedValue<Brush>(BackgroundProperty, CharacterFormatResolveMode.Normal); }
+			get { return GetCharacterValue<Brush>(BackgroundProperty, CharacterFormatResolveMode.Normal); }
 			set { SetValue(BackgroundProperty, value); }
 		}
 
 		public ParagraphBorders Borders
 		{
-			get { return GetResolvedValue<ParagraphBorders>(BordersProperty, CharacterFormatResolveMode.Normal); }
+			get { return GetCharacterValue<ParagraphBorders>(BordersProperty, CharacterFormatResolveMode.Normal); }
 			set { SetValue(BordersProperty, value); }
 		}
 
 		public bool KeepLinesTogether
 		{
-			get { return GetResolvedValue<bool>(KeepLinesTogetherProperty, CharacterFormatResolveMode.Normal); }
+			get { return GetCharacterValue<bool>(KeepLinesTogetherProperty, CharacterFormatResolveMode.Normal); }
 			set { SetValue(KeepLinesTogetherProperty, value); }
 		}
 
 		public bool KeepWithNext
 		{
-			get { return GetResolvedValue<bool>(KeepWithNextProperty, CharacterFormatResolveMode.Normal); }
+			get { return GetCharacterValue<bool>(KeepWithNextProperty, CharacterFormatResolveMode.Normal); }
 			set { SetValue(KeepWithNextProperty, value); }
 		}
 
 		public Length LeftIndentation
 		{
-			get { return GetResolvedValue<Length>(LeftIndentationProperty, CharacterFormatResolveMode.Normal); }
+			get { return GetCharacterValue<Length>(LeftIndentationProperty, CharacterFormatResolveMode.Normal); }
 			set { SetValue(LeftIndentationProperty, value); }
 		}
 
 		public LineSpacing LineSpacing
 		{
-			get { return GetResolvedValue<LineSpacing>(LineSpacingProperty, CharacterFormatResolveMode.Normal); }
+			get { return GetCharacterValue<LineSpacing>(LineSpacingProperty, CharacterFormatResolveMode.Normal); }
 			set { SetValue(LineSpacingProperty, value); }
 		}
 
@@ -200,55 +233,55 @@ namespace Cyledex.Documents.ObjectModel
 
 		public bool MirrorIndents
 		{
-			get { return GetResolvedValue<bool>(MirrorIndentsProperty, CharacterFormatResolveMode.Normal); }
+			get { return GetCharacterValue<bool>(MirrorIndentsProperty, CharacterFormatResolveMode.Normal); }
 			set { SetValue(MirrorIndentsProperty, value); }
 		}
 
 		public bool NoSpaceBetweenParagraphsOfSameStyle
 		{
-			get { return GetResolvedValue<bool>(NoSpaceBetweenParagraphsOfSameStyleProperty, CharacterFormatResolveMode.Normal); }
+			get { return GetCharacterValue<bool>(NoSpaceBetweenParagraphsOfSameStyleProperty, CharacterFormatResolveMode.Normal); }
 			set { SetValue(NoSpaceBetweenParagraphsOfSameStyleProperty, value); }
 		}
 
 		public OutlineLevel OutlineLevel
 		{
-			get { return GetResolvedValue<OutlineLevel>(OutlineLevelProperty, CharacterFormatResolveMode.Normal); }
+			get { return GetCharacterValue<OutlineLevel>(OutlineLevelProperty, CharacterFormatResolveMode.Normal); }
 			set { SetValue(OutlineLevelProperty, value); }
 		}
 
 		public bool PageBreakBefore
 		{
-			get { return GetResolvedValue<bool>(PageBreakBeforeProperty, CharacterFormatResolveMode.Normal); }
+			get { return GetCharacterValue<bool>(PageBreakBeforeProperty, CharacterFormatResolveMode.Normal); }
 			set { SetValue(PageBreakBeforeProperty, value); }
 		}
 
 		public Length RightIndentation
 		{
-			get { return GetResolvedValue<Length>(RightIndentationProperty, CharacterFormatResolveMode.Normal); }
+			get { return GetCharacterValue<Length>(RightIndentationProperty, CharacterFormatResolveMode.Normal); }
 			set { SetValue(RightIndentationProperty, value); }
 		}
 
 		public bool RightToLeft
 		{
-			get { return GetResolvedValue<bool>(RightToLeftProperty, CharacterFormatResolveMode.Normal); }
+			get { return GetCharacterValue<bool>(RightToLeftProperty, CharacterFormatResolveMode.Normal); }
 			set { SetValue(RightToLeftProperty, value); }
 		}
 
 		public Length SpaceAfter
 		{
-			get { return GetResolvedValue<Length>(SpaceAfterProperty, CharacterFormatResolveMode.Normal); }
+			get { return GetCharacterValue<Length>(SpaceAfterProperty, CharacterFormatResolveMode.Normal); }
 			set { SetValue(SpaceAfterProperty, value); }
 		}
 
 		public Length SpaceBefore
 		{
-			get { return GetResolvedValue<Length>(SpaceBeforeProperty, CharacterFormatResolveMode.Normal); }
+			get { return GetCharacterValue<Length>(SpaceBeforeProperty, CharacterFormatResolveMode.Normal); }
 			set { SetValue(SpaceBeforeProperty, value); }
 		}
 
 		public Length SpecialIndentation
 		{
-			get { return GetResolvedValue<Length>(SpecialIndentationProperty, CharacterFormatResolveMode.Normal); }
+			get { return GetCharacterValue<Length>(SpecialIndentationProperty, CharacterFormatResolveMode.Normal); }
 			set { SetValue(SpecialIndentationProperty, value); }
 		}
 
@@ -260,7 +293,7 @@ namespace Cyledex.Documents.ObjectModel
 
 		public bool WidowControl
 		{
-			get { return GetResolvedValue<bool>(WidowControlProperty, CharacterFormatResolveMode.Normal); }
+			get { return GetCharacterValue<bool>(WidowControlProperty, CharacterFormatResolveMode.Normal); }
 			set { SetValue(WidowControlProperty, value); }
 		}
 
@@ -272,31 +305,31 @@ namespace Cyledex.Documents.ObjectModel
 
 		internal double SpacingAmount
 		{
-			get { return GetResolvedValue<double>(SpacingAmountProperty, CharacterFormatResolveMode.Normal); }
+			get { return GetCharacterValue<double>(SpacingAmountProperty, CharacterFormatResolveMode.Normal); }
 			set { SetValue(SpacingAmountProperty, value); }
 		}
 
 		internal double SpacingOffset
 		{
-			get { return GetResolvedValue<double>(SpacingOffsetProperty, CharacterFormatResolveMode.Normal); }
+			get { return GetCharacterValue<double>(SpacingOffsetProperty, CharacterFormatResolveMode.Normal); }
 			set { SetValue(SpacingOffsetProperty, value); }
 		}
 
 		internal double SpacingScale
 		{
-			get { return GetResolvedValue<double>(SpacingScaleProperty, CharacterFormatResolveMode.Normal); }
+			get { return GetCharacterValue<double>(SpacingScaleProperty, CharacterFormatResolveMode.Normal); }
 			set { SetValue(SpacingScaleProperty, value); }
 		}
 
 		internal List ListDefinition
 		{
-			get { return GetResolvedValue<List>(ListProperty, CharacterFormatResolveMode.Normal); }
+			get { return GetCharacterValue<List>(ListProperty, CharacterFormatResolveMode.Normal); }
 			set { SetValue(ListProperty, value); }
 		}
 
 		internal ListDepth ListDepthValue
 		{
-			get { return GetResolvedValue<ListDepth>(ListDepthProperty, CharacterFormatResolveMode.Normal); }
+			get { return GetCharacterValue<ListDepth>(ListDepthProperty, CharacterFormatResolveMode.Normal); }
 			set { SetValue(ListDepthProperty, value); }
 		}
 
@@ -313,24 +346,24 @@ namespace Cyledex.Documents.ObjectModel
 			obj = null;
 			ParagraphFormat paragraphFormat;
 
-			if (a.TryGetValue2<ParagraphFormat>(Paragraph.ParagraphFormatProperty, out paragraphFormat))
+			if (a.TryGetValue<ParagraphFormat>(Paragraph.ParagraphFormatProperty, out paragraphFormat))
 		{
-			if (Format.TryGetOwnValue<ParagraphFormat>(paragraphFormat, e, k, out obj))
+			if (Format.TryResolveFormat<ParagraphFormat>(paragraphFormat, e, k, out obj))
 				return obj;
 		}
 
 		// The list-level lookup is skipped when ListLevelProperty itself is being resolved, so the
 		// level never resolves through itself.
-		if (paragraphFormat != null && paragraphFormat.HasValue(ParagraphFormat.ListLevelProperty) && (object)e != ParagraphFormat.ListLevelProperty && paragraphFormat.ListLevel != null && Format.TryGetOwnValue<ParagraphFormat>(paragraphFormat.ListLevel.ParagraphFormat, e, k, out obj))
+		if (paragraphFormat != null && paragraphFormat.HasValue(ParagraphFormat.ListLevelProperty) && (object)e != ParagraphFormat.ListLevelProperty && paragraphFormat.ListLevel != null && Format.TryResolveFormat<ParagraphFormat>(paragraphFormat.ListLevel.ParagraphFormat, e, k, out obj))
 			return obj;
 
 		if (a.Style != null)
 		{
-			obj = Format.ResolveFromStyle<ParagraphStyle, ParagraphFormat>(a.Style, ParagraphStyle.ParagraphFormatProperty, e, k);
+			obj = Format.FindInheritedValue<ParagraphStyle, ParagraphFormat>(a.Style, ParagraphStyle.ParagraphFormatProperty, e, k);
 		}
 		else if (ownerDocument != null && ownerDocument.DefaultParagraphStyle != null)
 		{
-			obj = Format.ResolveFromStyle<ParagraphStyle, ParagraphFormat>(ownerDocument.DefaultParagraphStyle, ParagraphStyle.ParagraphFormatProperty, e, k);
+			obj = Format.FindInheritedValue<ParagraphStyle, ParagraphFormat>(ownerDocument.DefaultParagraphStyle, ParagraphStyle.ParagraphFormatProperty, e, k);
 		}
 
 		// The table style is consulted only when the paragraph style chain gives null, so a
@@ -353,7 +386,7 @@ namespace Cyledex.Documents.ObjectModel
 			// With no owner document the registered default of k is returned when k is given, and
 			// otherwise that of e.
 			if (ownerDocument != null)
-				return ownerDocument.DefaultParagraphFormat.ResolveFormatValue(e, k, default(ContextFlags?));
+				return ownerDocument.DefaultParagraphFormat.ResolveProperty(e, k, default(ContextFlags?));
 			else
 				return k == null ? DocumentObject.GetPropertyDefaultBoxed(e) : DocumentObject.GetPropertyDefaultBoxed(k);
 		}
@@ -366,7 +399,7 @@ namespace Cyledex.Documents.ObjectModel
 		/// a paragraph style resolves through the style chain and then the document defaults. Any
 		/// other format uses only its own value or the property default.
 		/// </summary>
-		internal override object ResolveFormatValue(FormatContext a, FormatContext e, ContextFlags? k)
+		internal override object ResolveProperty(FormatContext a, FormatContext e, ContextFlags? k)
 		{
 			if (OwnerElement is Paragraph)
 				return ResolveParagraphValue((Paragraph)OwnerElement, a, e, k);
@@ -374,15 +407,15 @@ namespace Cyledex.Documents.ObjectModel
 			object obj;
 			if (GetParent() is ParagraphStyle)
 			{
-				obj = Format.ResolveFromStyle<ParagraphStyle, ParagraphFormat>((ParagraphStyle)GetParent(), ParagraphStyle.ParagraphFormatProperty, a, e);
+				obj = Format.FindInheritedValue<ParagraphStyle, ParagraphFormat>((ParagraphStyle)GetParent(), ParagraphStyle.ParagraphFormatProperty, a, e);
 				if (obj != null)
 					return obj;
 				// This falls back to the document default format, or to the registered property
 				// default when there is no owner document.
-				return OwnerDocument != null ? OwnerDocument.DefaultParagraphFormat.ResolveFormatValue(a, e, k) : e == null ? DocumentObject.GetPropertyDefaultBoxed(a) : DocumentObject.GetPropertyDefaultBoxed(e);
+				return OwnerDocument != null ? OwnerDocument.DefaultParagraphFormat.ResolveProperty(a, e, k) : e == null ? DocumentObject.GetPropertyDefaultBoxed(a) : DocumentObject.GetPropertyDefaultBoxed(e);
 			}
 
-			if (Format.TryGetOwnValue<ParagraphFormat>(this, a, e, out obj))
+			if (Format.TryResolveFormat<ParagraphFormat>(this, a, e, out obj))
 				return obj;
 
 			return e == null ? DocumentObject.GetPropertyDefaultBoxed(a) : DocumentObject.GetPropertyDefaultBoxed(e);

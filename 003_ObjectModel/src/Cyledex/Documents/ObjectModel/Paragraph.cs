@@ -43,36 +43,36 @@ namespace Cyledex.Documents.ObjectModel
 		{
 			// Both formats are built by factory lambdas, each call creating a new object rather
 			// than sharing one instance. Style gets no factory and is registered as a Reference.
-			paragraphMarkCharacterFormat = CreateProperty<Paragraph, CharacterFormat>(m => m.ParagraphMarkCharacterFormat, m => new CharacterFormat(), PropertyKind.TreeNode);
-			paragraphFormat = CreateProperty<Paragraph, ParagraphFormat>(m => m.ParagraphFormat, m => new ParagraphFormat(), PropertyKind.TreeNode);
-			style = CreateProperty<Paragraph, ParagraphStyle>(m => m.Style, PropertyKind.Reference);
+			ParagraphMarkCharacterFormatProperty = CreateProperty<Paragraph, CharacterFormat>(m => m.ParagraphMarkCharacterFormat, m => new CharacterFormat(), PropertyKind.TreeNode);
+			ParagraphFormatProperty = CreateProperty<Paragraph, ParagraphFormat>(m => m.ParagraphFormat, m => new ParagraphFormat(), PropertyKind.TreeNode);
+			StyleProperty = CreateProperty<Paragraph, ParagraphStyle>(m => m.Style, PropertyKind.Reference);
 		}
 
 		/// <summary>
 		/// Internal, so other types in this assembly can use these keys directly instead of going
 		/// through the properties.
 		/// </summary>
-		internal static readonly PropertyKey<CharacterFormat> paragraphMarkCharacterFormat;
-		internal static readonly PropertyKey<ParagraphFormat> paragraphFormat;
-		internal static readonly PropertyKey<ParagraphStyle> style;
+		internal static readonly PropertyKey<CharacterFormat> ParagraphMarkCharacterFormatProperty;
+		internal static readonly PropertyKey<ParagraphFormat> ParagraphFormatProperty;
+		internal static readonly PropertyKey<ParagraphStyle> StyleProperty;
 		#endregion
 
 		/// <summary>Gets the <see cref="CharacterFormat"/> instance that defines the default character formatting.</summary>
 		/// <value>
 		/// The <see cref="CharacterFormat"/> instance that defines the default character formatting of the paragraph.
 		/// </value>
-		public CharacterFormat ParagraphMarkCharacterFormat { get { return GetValue<CharacterFormat>(paragraphMarkCharacterFormat); } set { SetValue(paragraphMarkCharacterFormat, value); } }
+		public CharacterFormat ParagraphMarkCharacterFormat { get { return GetValue<CharacterFormat>(ParagraphMarkCharacterFormatProperty); } set { SetValue(ParagraphMarkCharacterFormatProperty, value); } }
 
 		/// <summary>
 		/// Gets the <see cref="ParagraphFormat"/> instance specifying the paragraph formatting information.
 		/// </summary>
 		/// <value>The <see cref="ParagraphFormat"/> instance specifying the paragraph formatting information.</value>
-		public ParagraphFormat ParagraphFormat { get { return GetValue<ParagraphFormat>(paragraphFormat); } set { SetValue(paragraphFormat, value); } }
+		public ParagraphFormat ParagraphFormat { get { return GetValue<ParagraphFormat>(ParagraphFormatProperty); } set { SetValue(ParagraphFormatProperty, value); } }
 
 		/// <summary>
 		/// Gets or sets the paragraph style applied to this paragraph.
 		/// </summary>
 		/// <value>The <see cref="Cyledex.Documents.ObjectModel.ParagraphStyle"/> instance applied to this paragraph.</value>
-		public ParagraphStyle Style { get { return GetValue<ParagraphStyle>(style); } set { SetValue(style, value); } }
+		public ParagraphStyle Style { get { return GetValue<ParagraphStyle>(StyleProperty); } set { SetValue(StyleProperty, value); } }
 	}
 }

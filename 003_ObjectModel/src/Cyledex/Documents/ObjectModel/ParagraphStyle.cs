@@ -36,5 +36,17 @@ namespace Cyledex.Documents.ObjectModel
 			get { return GetValue<ParagraphFormat>(ParagraphFormatProperty); }
 			set { SetValue(ParagraphFormatProperty, value); }
 		}
+
+		/// <summary>
+		/// The character style linked to this paragraph style (w:link); merged for the 002 reader
+		/// and writer.
+		/// </summary>
+		internal CharacterStyle LinkedStyle
+		{
+			get { return GetValue(linkedStyleKey); }
+			set { SetValue(linkedStyleKey, value); }
+		}
+
+		internal static readonly PropertyKey<CharacterStyle> linkedStyleKey = DocumentObject.CreateProperty<ParagraphStyle, CharacterStyle>((ParagraphStyle a) => a.LinkedStyle, PropertyKind.Reference);
 	}
 }

@@ -1,8 +1,13 @@
+using Cyledex.Documents.ObjectModel.Properties;
 using System;
 using System.Linq.Expressions;
 
 namespace Cyledex.Documents.ObjectModel
 {
+    // Inside the namespace so these win over same-named internal types that part 009 (referenced,
+    // with InternalsVisibleTo) declares in the global namespace.
+    using Cyledex.Documents.ObjectModel.Properties;
+
     /// <summary>
     /// Represents a section of a body that can be sized and formatted independently from other body sections.
     /// </summary>
@@ -26,11 +31,14 @@ namespace Cyledex.Documents.ObjectModel
             CreateProperty<Section, PageSetup>(x => x.PageSetup, _ => new PageSetup(), PropertyKind.TreeNode);
 
         /// <summary>
-        /// Defaults to true, so the first page uses a distinct header and footer unless this is
-        /// cleared.
+        /// Defaults to false (as w:titlePg does), so the first page uses the default header and
+        /// footer unless this is set.
         /// </summary>
         internal static readonly PropertyKey<bool> FirstPageHeaderFooterDiffersProperty
-            = CreateProperty<Section, bool>(x => x.FirtPageHeaderFooterDiffers, true);
+            = CreateProperty<Section, bool>(x => x.FirstPageHeaderFooterDiffers, false);
+
+        internal static readonly PropertyKey<PaperSourceSettings> PaperSourceSettingsProperty =
+            CreateProperty<Section, PaperSourceSettings>(x => x.PaperSourceSettings, PropertyKind.TreeNode);
 
         /// <summary>
         /// Initializes a new instance of the <see cref="Section"/> class.
@@ -69,10 +77,19 @@ namespace Cyledex.Documents.ObjectModel
         /// <summary>
         /// Set to true to instruct that the first page of the section uses a different header/footer from the subsequent section pages.
         /// </summary>
-        public bool FirtPageHeaderFooterDiffers
+        public bool FirstPageHeaderFooterDiffers
         {
             get { return GetValue<bool>(FirstPageHeaderFooterDiffersProperty); }
             set { SetValue(FirstPageHeaderFooterDiffersProperty, value); }
+        }
+
+        /// <summary>
+        /// Gets or sets the printer trays of the section's pages.
+        /// </summary>
+        public PaperSourceSettings PaperSourceSettings
+        {
+            get { return GetValue(PaperSourceSettingsProperty); }
+            set { SetValue(PaperSourceSettingsProperty, value); }
         }
     }
 
@@ -148,11 +165,11 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         /// <param name="other">The other <see cref="DocumentObject" />.</param>
         /// <param name="docCloneContext">The clone options containing information from the source document.</param>
-        internal override void CopyToImpl(DocumentObject other, CloneOptions docCloneContext)
+        internal override void OnCreateCopy(DocumentObject other, CloneContext docCloneContext)
         {
             // The section is cloned with the same context rather than shared, so the copied break
             // owns its own Section.
-            base.CopyToImpl(other, docCloneContext);
+            base.OnCreateCopy(other, docCloneContext);
             ((SectionBreak) other).section = (Section) section.CloneWithContext(docCloneContext);
         }
     }

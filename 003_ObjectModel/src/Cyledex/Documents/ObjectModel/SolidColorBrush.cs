@@ -27,6 +27,28 @@ namespace Cyledex.Documents.ObjectModel
             }
         }
 
+        /// <summary>
+        /// Blends the colour towards white; lightningFactor is the share of the colour kept
+        /// (1 keeps it, 0 gives white). Alpha stays as it is.
+        /// </summary>
+        internal override Brush Lighten(float lightningFactor)
+        {
+            if (color.IsEmpty)
+                return new SolidColorBrush(color);
+            return new SolidColorBrush(Color.FromArgb(color.A, new HslColor(color).Whiten(lightningFactor).ToColor()));
+        }
+
+        /// <summary>
+        /// Scales the colour's lightness by darkeningFactor (1 keeps it, 0 gives black).
+        /// Alpha stays as it is.
+        /// </summary>
+        internal override Brush Darken(float darkeningFactor)
+        {
+            if (color.IsEmpty)
+                return new SolidColorBrush(color);
+            return new SolidColorBrush(Color.FromArgb(color.A, new HslColor(color).ScaleLightness(darkeningFactor).ToColor()));
+        }
+
         public override bool Equals(object obj)
         {
             if (obj is SolidColorBrush)

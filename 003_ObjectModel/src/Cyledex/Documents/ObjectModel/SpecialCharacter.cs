@@ -1,3 +1,4 @@
+using Cyledex.Documents.ObjectModel.Properties;
 using System;
 
 namespace Cyledex.Documents.ObjectModel

@@ -51,7 +51,7 @@ namespace Cyledex.Documents.ObjectModel
 			range = null;
 		}
 
-		internal override void Cloned(DocumentObject target, CloneOptions options)
+		internal override void OnCreateCopy(DocumentObject target, CloneContext options)
 		{
 			// The target gets its own copies of the elements, parented to the target.
 			if (elements != null)

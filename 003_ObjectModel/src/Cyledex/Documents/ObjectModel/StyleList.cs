@@ -1,3 +1,4 @@
+using Cyledex.Documents.ObjectModel.Properties;
 namespace Cyledex.Documents.ObjectModel
 {
     public class StyleList : DocumentObjectCollection<Style>

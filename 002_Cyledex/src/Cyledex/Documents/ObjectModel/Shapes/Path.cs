@@ -118,17 +118,17 @@ namespace Cyledex.Documents.ObjectModel.Shapes
         #region Nested type: PropertyDescriptors
 
         #endregion
-        internal static readonly PropertySlot<double> WidthProperty = RegisterProperty<Path, double>(a => a.Width, StringLookup.GetString(1626259911));
-        internal static readonly PropertySlot<double> HeightProperty = RegisterProperty<Path, double>(a => a.Height, StringLookup.GetString(1626225053));
-        internal static readonly PropertySlot<Argument> StartingPointXProperty = RegisterProperty<Path, Argument>(a => a.StartingPointX, StringLookup.GetString(1626259921));
-        internal static readonly PropertySlot<Argument> StartingPointYProperty = RegisterProperty<Path, Argument>(a => a.StartingPointY, StringLookup.GetString(1626259944));
-        internal static readonly PropertySlot<bool> IsClosedProperty = RegisterProperty<Path, bool>(a => a.IsClosed, StringLookup.GetString(1626260002));
-        internal static readonly PropertySlot<bool> HasStrokeProperty = RegisterProperty<Path, bool>(a => a.HasStroke, StringLookup.GetString(1626291255));
-        internal static readonly PropertySlot<PathFillMode> FillModeProperty = RegisterProperty<Path, PathFillMode>(a => a.FillMode, StringLookup.GetString(1626291248));
+        internal static readonly PropertyKey<double> WidthProperty = RegisterProperty<Path, double>(a => a.Width, StringLookup.GetString(1626259911));
+        internal static readonly PropertyKey<double> HeightProperty = RegisterProperty<Path, double>(a => a.Height, StringLookup.GetString(1626225053));
+        internal static readonly PropertyKey<Argument> StartingPointXProperty = RegisterProperty<Path, Argument>(a => a.StartingPointX, StringLookup.GetString(1626259921));
+        internal static readonly PropertyKey<Argument> StartingPointYProperty = RegisterProperty<Path, Argument>(a => a.StartingPointY, StringLookup.GetString(1626259944));
+        internal static readonly PropertyKey<bool> IsClosedProperty = RegisterProperty<Path, bool>(a => a.IsClosed, StringLookup.GetString(1626260002));
+        internal static readonly PropertyKey<bool> HasStrokeProperty = RegisterProperty<Path, bool>(a => a.HasStroke, StringLookup.GetString(1626291255));
+        internal static readonly PropertyKey<PathFillMode> FillModeProperty = RegisterProperty<Path, PathFillMode>(a => a.FillMode, StringLookup.GetString(1626291248));
         /// <summary>
         /// The factory gives every Path its own segment collection owned by that path, so Segments
         /// can be used right after construction without being assigned.
         /// </summary>
-        internal static readonly PropertySlot<PathSegmentCollection> SegmentsProperty = RegisterProperty<Path, PathSegmentCollection>(a => a.Segments, a => new PathSegmentCollection(a), StringLookup.GetString(1626265071));
+        internal static readonly PropertyKey<PathSegmentCollection> SegmentsProperty = RegisterProperty<Path, PathSegmentCollection>(a => a.Segments, a => new PathSegmentCollection(a), StringLookup.GetString(1626265071));
     }
 }

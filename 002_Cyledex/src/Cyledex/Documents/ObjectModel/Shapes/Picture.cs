@@ -106,10 +106,10 @@ namespace Cyledex.Documents.ObjectModel.Shapes
 
         #region Nested type: PropertyDescriptors
 
-        internal static readonly PropertySlot<ImageData> ImageDataProperty =
+        internal static readonly PropertyKey<ImageData> ImageDataProperty =
             RegisterProperty<Picture, ImageData>(a => a.ImageData, StringLookup.GetString(1626259864));
 
-        internal static readonly PropertySlot<double> TransparencyProperty =
+        internal static readonly PropertyKey<double> TransparencyProperty =
             RegisterProperty<Picture, double>(a => a.Transparency, StringLookup.GetString(1626259891));
 
         #endregion

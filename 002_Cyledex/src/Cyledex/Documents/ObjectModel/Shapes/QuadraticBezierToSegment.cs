@@ -54,6 +54,7 @@ namespace Cyledex.Documents.ObjectModel.Shapes
         /// </summary>
         public Argument X1
         {
+            get { return GetValue(X1Property); }
             private set { SetValue(X1Property, value); }
         }
 
@@ -62,6 +63,7 @@ namespace Cyledex.Documents.ObjectModel.Shapes
         /// </summary>
         public Argument Y1
         {
+            get { return GetValue(Y1Property); }
             private set { SetValue(Y1Property, value); }
         }
 
@@ -70,6 +72,7 @@ namespace Cyledex.Documents.ObjectModel.Shapes
         /// </summary>
         public Argument X2
         {
+            get { return GetValue(X2Property); }
             private set { SetValue(X2Property, value); }
         }
 
@@ -78,6 +81,7 @@ namespace Cyledex.Documents.ObjectModel.Shapes
         /// </summary>
         public Argument Y2
         {
+            get { return GetValue(Y2Property); }
             private set { SetValue(Y2Property, value); }
         }
 
@@ -88,17 +92,17 @@ namespace Cyledex.Documents.ObjectModel.Shapes
         /// <summary>
         /// These slots are registered without a name string, unlike the Path and Picture slots.
         /// </summary>
-        internal static readonly PropertySlot<Argument> X1Property =
-            RegisterProperty<QuadraticBezierToSegment, Argument>(a => a.X1);
+        internal static readonly PropertyKey<Argument> X1Property =
+            CreateProperty<QuadraticBezierToSegment, Argument>(a => a.X1);
 
-        internal static readonly PropertySlot<Argument> Y1Property =
-            RegisterProperty<QuadraticBezierToSegment, Argument>(a => a.Y1);
+        internal static readonly PropertyKey<Argument> Y1Property =
+            CreateProperty<QuadraticBezierToSegment, Argument>(a => a.Y1);
 
-        internal static readonly PropertySlot<Argument> X2Property =
-            RegisterProperty<QuadraticBezierToSegment, Argument>(a => a.X2);
+        internal static readonly PropertyKey<Argument> X2Property =
+            CreateProperty<QuadraticBezierToSegment, Argument>(a => a.X2);
 
-        internal static readonly PropertySlot<Argument> Y2Property =
-            RegisterProperty<QuadraticBezierToSegment, Argument>(a => a.Y2);
+        internal static readonly PropertyKey<Argument> Y2Property =
+            CreateProperty<QuadraticBezierToSegment, Argument>(a => a.Y2);
 
         #endregion
     }

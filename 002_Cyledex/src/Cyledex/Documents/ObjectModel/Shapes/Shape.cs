@@ -609,19 +609,19 @@ namespace Cyledex.Documents.ObjectModel.Shapes
 
         #region Nested type: PropertyDescriptors
 
-        internal static readonly PropertySlot<TextBoxContent> ContentProperty =
+        internal static readonly PropertyKey<TextBoxContent> ContentProperty =
             RegisterProperty<Shape, TextBoxContent>(a => a.Content, (a) => new TextBoxContent());
 
-        internal static readonly PropertySlot<bool> ResizeToFitContentProperty =
+        internal static readonly PropertyKey<bool> ResizeToFitContentProperty =
             RegisterProperty<Shape, bool>(a => a.ResizeToFitContent);
 
-        internal static readonly PropertySlot<GeometryType> GeometryTypeProperty =
+        internal static readonly PropertyKey<GeometryType> GeometryTypeProperty =
             RegisterProperty<Shape, GeometryType>(a => a.GeometryType);
 
-        internal static readonly PropertySlot<PathCollection> PathsProperty =
+        internal static readonly PropertyKey<PathCollection> PathsProperty =
             RegisterProperty<Shape, PathCollection>(a => a.Paths);
 
-        internal static readonly PropertySlot<FormulaCollection> FormulasProperty =
+        internal static readonly PropertyKey<FormulaCollection> FormulasProperty =
             RegisterProperty<Shape, FormulaCollection>(a => a.Formulas);
 
         #endregion

@@ -210,7 +210,7 @@ namespace Cyledex.Documents.ObjectModel.Shapes
 		internal LayoutRect GetExpandedBounds()
 		{
 			LayoutRect bounds = this.GetWrapPolygon().acrd();
-			if (acji<Margin>(ShapeBase.DistanceFromTextKey, out var distance))
+			if (TryGetValue<Margin>(ShapeBase.DistanceFromTextKey, out var distance))
 			{
 				bounds.rwh(-distance.Left.Points, distance.Right.Points, -distance.Top.Points, distance.Bottom.Points);
 			}
@@ -236,11 +236,11 @@ namespace Cyledex.Documents.ObjectModel.Shapes
 		/// </summary>
 		private void BuildWrapPolygon()
 		{
-			if (!acji<TextWrappingStyle>(ShapeBase.TextWrappingStyleKey, out var wrappingStyle))
+			if (!TryGetValue<TextWrappingStyle>(ShapeBase.TextWrappingStyleKey, out var wrappingStyle))
 			{
 				wrappingStyle = ShapeBase.TextWrappingStyleKey.put();
 			}
-			if ((wrappingStyle == TextWrappingStyle.Through || wrappingStyle == TextWrappingStyle.Tight) && acji<Polygon>(ShapeBase.WrapPolygonKey, out var customPolygon) && customPolygon != null)
+			if ((wrappingStyle == TextWrappingStyle.Through || wrappingStyle == TextWrappingStyle.Tight) && TryGetValue<Polygon>(ShapeBase.WrapPolygonKey, out var customPolygon) && customPolygon != null)
 			{
 				this.cachedPolygon = customPolygon.acrg(Width.Points, this.effectiveHeight);
 			}
@@ -250,7 +250,7 @@ namespace Cyledex.Documents.ObjectModel.Shapes
 			}
 			// Rotation is stored in degrees and applied in radians about the centre. For example,
 			// 90 degrees becomes about 1.5708 rad.
-			if (acji<double>(ShapeBase.RotationKey, out var rotation) && rotation != 0.0)
+			if (TryGetValue<double>(ShapeBase.RotationKey, out var rotation) && rotation != 0.0)
 			{
 				this.cachedPolygon.acrj(Width.Points / 2.0, this.effectiveHeight / 2.0, rotation * 3.1415926535897931 / 180.0);
 			}
@@ -260,38 +260,38 @@ namespace Cyledex.Documents.ObjectModel.Shapes
 
 		private double effectiveHeight;
 
-		internal static readonly PropertySlot<HorizontalPosition> HorizontalPositionKey;
+		internal static readonly PropertyKey<HorizontalPosition> HorizontalPositionKey;
 
-		internal static readonly PropertySlot<VerticalPosition> VerticalPositionKey;
+		internal static readonly PropertyKey<VerticalPosition> VerticalPositionKey;
 
-		internal static readonly PropertySlot<Length> OffsetXKey;
+		internal static readonly PropertyKey<Length> OffsetXKey;
 
-		internal static readonly PropertySlot<Length> OffsetYKey;
+		internal static readonly PropertyKey<Length> OffsetYKey;
 
-		internal static readonly PropertySlot<uint> ZIndexKey;
+		internal static readonly PropertyKey<uint> ZIndexKey;
 
-		internal static readonly PropertySlot<FlipOrientation> FlipOrientationKey;
+		internal static readonly PropertyKey<FlipOrientation> FlipOrientationKey;
 
-		internal static readonly PropertySlot<double> RotationKey;
+		internal static readonly PropertyKey<double> RotationKey;
 
-		internal static readonly PropertySlot<ShapeEffects> EffectsKey;
+		internal static readonly PropertyKey<ShapeEffects> EffectsKey;
 
-		internal static readonly PropertySlot<Margin> DistanceFromTextKey;
+		internal static readonly PropertyKey<Margin> DistanceFromTextKey;
 
-		internal static readonly PropertySlot<TextWrappingSides> TextWrappingSidesKey;
+		internal static readonly PropertyKey<TextWrappingSides> TextWrappingSidesKey;
 
-		internal static readonly PropertySlot<TextWrappingStyle> TextWrappingStyleKey;
+		internal static readonly PropertyKey<TextWrappingStyle> TextWrappingStyleKey;
 
-		internal static readonly PropertySlot<Polygon> WrapPolygonKey;
+		internal static readonly PropertyKey<Polygon> WrapPolygonKey;
 
-		internal static readonly PropertySlot<Length> WidthKey;
+		internal static readonly PropertyKey<Length> WidthKey;
 
-		internal static readonly PropertySlot<Length> HeightKey;
+		internal static readonly PropertyKey<Length> HeightKey;
 
-		internal static readonly PropertySlot<ShapeOutline> OutlineKey;
+		internal static readonly PropertyKey<ShapeOutline> OutlineKey;
 
-		internal static readonly PropertySlot<Brush> FillKey;
+		internal static readonly PropertyKey<Brush> FillKey;
 
-		internal static readonly PropertySlot<bool> IsLockedKey;
+		internal static readonly PropertyKey<bool> IsLockedKey;
 	}
 }

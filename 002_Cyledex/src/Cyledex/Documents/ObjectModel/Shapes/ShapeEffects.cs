@@ -12,17 +12,19 @@ namespace Cyledex.Documents.ObjectModel.Shapes
 
 		public OuterShadowEffect OuterShadow
 		{
+			get { return GetValue(OuterShadowKey); }
 			set
 			{
-				acjl(ShapeEffects.OuterShadowKey, value);
+				SetValue(ShapeEffects.OuterShadowKey, value);
 			}
 		}
 
 		public GlowEffect Glow
 		{
+			get { return GetValue(GlowKey); }
 			set
 			{
-				acjl(ShapeEffects.GlowKey, value);
+				SetValue(ShapeEffects.GlowKey, value);
 			}
 		}
 
@@ -64,14 +66,14 @@ namespace Cyledex.Documents.ObjectModel.Shapes
 		/// </summary>
 		internal IEnumerable<IEffect> EnumerateEffects()
 		{
-			if (acji<OuterShadowEffect>(ShapeEffects.OuterShadowKey, out var outerShadow) && outerShadow != null)
+			if (TryGetValue(ShapeEffects.OuterShadowKey, out var outerShadow) && outerShadow != null)
 			{
 				yield return OuterShadow;
 			}
 		}
 
-		internal static readonly PropertySlot<OuterShadowEffect> OuterShadowKey;
+		internal static readonly PropertyKey<OuterShadowEffect> OuterShadowKey = CreateProperty<ShapeEffects, OuterShadowEffect>(p => p.OuterShadow);
 
-		internal static readonly PropertySlot<GlowEffect> GlowKey;
+		internal static readonly PropertyKey<GlowEffect> GlowKey = CreateProperty<ShapeEffects, GlowEffect>(p => p.Glow);
 	}
 }

@@ -63,14 +63,14 @@ namespace Cyledex.Documents.ObjectModel.Shapes
 			return false;
 		}
 
-		internal static readonly PropertySlot<ShapeBorderCompoundType> CompoundTypeKey;
+		internal static readonly PropertyKey<ShapeBorderCompoundType> CompoundTypeKey;
 
-		internal static readonly PropertySlot<ShapeBorderDashType> DashTypeKey;
+		internal static readonly PropertyKey<ShapeBorderDashType> DashTypeKey;
 
-		internal static readonly PropertySlot<ShapeBorderJointType> JointTypeKey;
+		internal static readonly PropertyKey<ShapeBorderJointType> JointTypeKey;
 
-		internal static readonly PropertySlot<Length> WidthKey;
+		internal static readonly PropertyKey<Length> WidthKey;
 
-		internal static readonly PropertySlot<Brush> BrushKey;
+		internal static readonly PropertyKey<Brush> BrushKey;
 	}
 }

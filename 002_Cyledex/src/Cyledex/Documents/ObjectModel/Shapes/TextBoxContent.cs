@@ -38,10 +38,10 @@ namespace Cyledex.Documents.ObjectModel.Shapes
 			}
 		}
 
-		internal static readonly PropertySlot<Padding> PaddingKey;
+		internal static readonly PropertyKey<Padding> PaddingKey;
 
-		internal static readonly PropertySlot<Margin> TextMarginKey;
+		internal static readonly PropertyKey<Margin> TextMarginKey;
 
-		internal static readonly PropertySlot<TextBoxContentVerticalAlignment> VerticalAlignmentKey;
+		internal static readonly PropertyKey<TextBoxContentVerticalAlignment> VerticalAlignmentKey;
 	}
 }

@@ -140,7 +140,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
 					}
 					this.cellRowIndices.Add(tableCell, i);
 					this.cellColumnIndices.Add(tableCell, columnIndex);
-					if (tableCell.acji<DocumentObjectCollection<TableCell>>(TableCell.adoq, out var mergedCells) && mergedCells != null)
+					if (tableCell.TryGetValue<DocumentObjectCollection<TableCell>>(TableCell.adoq, out var mergedCells) && mergedCells != null)
 					{
 						foreach (TableCell item in mergedCells)
 						{
@@ -285,16 +285,16 @@ namespace Cyledex.Documents.ObjectModel.Tables
 
 		private Dictionary<TableCell, int> cellColumnIndices;
 
-		private static readonly PropertySlot<TableColumnCollection> ColumnsKey;
+		private static readonly PropertyKey<TableColumnCollection> ColumnsKey;
 
 		private ReadOnlyCollection<TableRow> rows;
 
 		private int headerRowCount = -1;
 
-		internal static readonly PropertySlot<TableStyle> StyleKey;
+		internal static readonly PropertyKey<TableStyle> StyleKey;
 
-		internal static readonly PropertySlot<TablePosition> PositionKey;
+		internal static readonly PropertyKey<TablePosition> PositionKey;
 
-		internal static readonly PropertySlot<TableStyleConditionalFormattingUsage> ConditionalFormattingUsageKey;
+		internal static readonly PropertyKey<TableStyleConditionalFormattingUsage> ConditionalFormattingUsageKey;
 	}
 }

@@ -87,16 +87,16 @@ namespace Cyledex.Documents.ObjectModel.Tables
 			}
 		}
 
-		internal static readonly PropertySlot<Border> LeftKey;
+		internal static readonly PropertyKey<Border> LeftKey;
 
-		internal static readonly PropertySlot<Border> TopKey;
+		internal static readonly PropertyKey<Border> TopKey;
 
-		internal static readonly PropertySlot<Border> RightKey;
+		internal static readonly PropertyKey<Border> RightKey;
 
-		internal static readonly PropertySlot<Border> BottomKey;
+		internal static readonly PropertyKey<Border> BottomKey;
 
-		internal static readonly PropertySlot<Border> InsideHorizontalKey;
+		internal static readonly PropertyKey<Border> InsideHorizontalKey;
 
-		internal static readonly PropertySlot<Border> InsideVerticalKey;
+		internal static readonly PropertyKey<Border> InsideVerticalKey;
 	}
 }

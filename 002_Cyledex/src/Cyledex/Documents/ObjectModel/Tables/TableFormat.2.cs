@@ -15,37 +15,37 @@ namespace Cyledex.Documents.ObjectModel.Tables
 		/// Default horizontal alignment is Left, used when neither direct formatting nor any style
 		/// supplies a value.
 		/// </summary>
-		internal static readonly DependencyProperty<TableHorizontalAlignment> AlignmentProperty =
+		internal static readonly PropertyKey<TableHorizontalAlignment> AlignmentProperty =
 			DocumentObject.RegisterProperty<TableFormat, TableHorizontalAlignment>(src => src.Alignment, TableHorizontalAlignment.Left);
 		/// <summary>
 		/// Tables resize to fit their contents by default; only an explicit false from direct
 		/// formatting or a style turns this off.
 		/// </summary>
-		internal static readonly DependencyProperty<bool> AutomaticallyResizeProperty =
+		internal static readonly PropertyKey<bool> AutomaticallyResizeProperty =
 			DocumentObject.RegisterProperty<TableFormat, bool>(src => src.AutomaticallyResizeToFitContents, true);
-		internal static readonly DependencyProperty<Brush> BackgroundProperty =
+		internal static readonly PropertyKey<Brush> BackgroundProperty =
 			DocumentObject.RegisterProperty<TableFormat, Brush>(src => src.Background, null);
 		/// <summary>
 		/// Borders and default cell padding are composite properties, and each owner lazily gets
 		/// its own new instance from the factory, so no shared default object is mutated.
 		/// </summary>
-		internal static readonly DependencyProperty<TableBorders> BordersProperty =
+		internal static readonly PropertyKey<TableBorders> BordersProperty =
 			DocumentObject.RegisterProperty<TableFormat, TableBorders>(src => src.Borders, src => new TableBorders(), PropertyKind.CompositeFormatProperty);
-		internal static readonly DependencyProperty<Length> CellSpacingProperty =
+		internal static readonly PropertyKey<Length> CellSpacingProperty =
 			DocumentObject.RegisterProperty<TableFormat, Length>(src => src.CellSpacing, Length.Zero);
-		internal static readonly DependencyProperty<TableCellPadding> DefaultCellPaddingProperty =
+		internal static readonly PropertyKey<TableCellPadding> DefaultCellPaddingProperty =
 			DocumentObject.RegisterProperty<TableFormat, TableCellPadding>(src => src.DefaultCellPadding, src => new TableCellPadding(), PropertyKind.CompositeFormatProperty);
-		internal static readonly DependencyProperty<Length> LeftIndentationProperty =
+		internal static readonly PropertyKey<Length> LeftIndentationProperty =
 			DocumentObject.RegisterProperty<TableFormat, Length>(src => src.LeftIndentation, Length.Zero);
-		internal static readonly DependencyProperty<TableWidth> PreferredWidthProperty =
+		internal static readonly PropertyKey<TableWidth> PreferredWidthProperty =
 			DocumentObject.RegisterProperty<TableFormat, TableWidth>(src => src.PreferredWidth, TableWidth.Auto());
 		/// <summary>
 		/// Band sizes default to 1 and are used as divisors in conditional banding, so a stored
 		/// value of zero makes that resolution throw.
 		/// </summary>
-		internal static readonly DependencyProperty<int> RowBandSizeProperty =
+		internal static readonly PropertyKey<int> RowBandSizeProperty =
 			DocumentObject.RegisterProperty<TableFormat, int>(src => src.RowBandSize, 1);
-		internal static readonly DependencyProperty<int> ColumnBandSizeProperty =
+		internal static readonly PropertyKey<int> ColumnBandSizeProperty =
 			DocumentObject.RegisterProperty<TableFormat, int>(src => src.ColumnBandSize, 1);
 
         /// <summary>
@@ -292,7 +292,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
 		/// defaults themselves. Conditional formatting is skipped entirely when there is no cell or
 		/// the table's usage flags are zero.
 		/// </summary>
-		internal static object GetApplicableCellFormatOrRowFormat<FRMT>(Table t, TableCell c, TableStyle s, DependencyProperty<FRMT> formatPrp, DependencyProperty prp, DependencyProperty addPrp, QuadrantType? q)
+		internal static object GetApplicableCellFormatOrRowFormat<FRMT>(Table t, TableCell c, TableStyle s, PropertyKey<FRMT> formatPrp, DependencyProperty prp, DependencyProperty addPrp, QuadrantType? q)
 			where FRMT : Format
 		{
 			while (s != null)

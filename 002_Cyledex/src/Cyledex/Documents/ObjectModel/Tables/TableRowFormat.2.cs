@@ -14,10 +14,10 @@ namespace Cyledex.Documents.ObjectModel.Tables
 		/// Rows may break across pages by default, have automatic height, are visible, and are not
 		/// repeated as header rows.
 		/// </summary>
-		internal static readonly DependencyProperty<bool> AllowBreakAcrossPagesProperty = DocumentObject.RegisterProperty<TableRowFormat, bool>(src => src.AllowBreakAcrossPages, true);
-		internal static readonly DependencyProperty<TableRowHeight> HeightProperty = DocumentObject.RegisterProperty<TableRowFormat, TableRowHeight>(src => src.Height, TableRowHeight.Auto());
-		internal static readonly DependencyProperty<bool> HiddenProperty = DocumentObject.RegisterProperty<TableRowFormat, bool>(src => src.Hidden, false);
-		internal static readonly DependencyProperty<bool> RepeatOnEachPageProperty = DocumentObject.RegisterProperty<TableRowFormat, bool>(src => src.RepeatOnEachPage, false);
+		internal static readonly PropertyKey<bool> AllowBreakAcrossPagesProperty = DocumentObject.RegisterProperty<TableRowFormat, bool>(src => src.AllowBreakAcrossPages, true);
+		internal static readonly PropertyKey<TableRowHeight> HeightProperty = DocumentObject.RegisterProperty<TableRowFormat, TableRowHeight>(src => src.Height, TableRowHeight.Auto());
+		internal static readonly PropertyKey<bool> HiddenProperty = DocumentObject.RegisterProperty<TableRowFormat, bool>(src => src.Hidden, false);
+		internal static readonly PropertyKey<bool> RepeatOnEachPageProperty = DocumentObject.RegisterProperty<TableRowFormat, bool>(src => src.RepeatOnEachPage, false);
 
         /// <summary>
         /// Specifies whether a table row can break across pages.

@@ -126,7 +126,7 @@ namespace Cyledex.Documents.Reporting.Model
 			if (_valueObject == null || this.SortDescriptors == null || this.SortDescriptors.Count == 0)
 				return;
 
-			ValueObjectBase[] items = _valueObject.Children.ToArray();
+			ValueObjectBase[] items = _valueObject.EnumerateValues().ToArray();
 			// Array.Sort is not stable, so items that tie on every key may change their relative
 			// order.
 			Array.Sort<ValueObjectBase>(items, new SortDescriptorComparer(_container, SortDescriptors));
@@ -181,7 +181,7 @@ namespace Cyledex.Documents.Reporting.Model
 					((ListItemBindingSource)sortDescriptor.Binding.Source).SetValueObject(x);
 					// The binding is invalidated after repointing, so GetResult evaluates against
 					// x instead of the item from the previous call.
-					sortDescriptor.Binding.Invalidate();
+					sortDescriptor.Binding.Reset();
 					BindingResult resultX = sortDescriptor.Binding.GetResult(null);
 					// An unresolved sort value makes the pair compare equal and adds a warning.
 					// Compare runs many times per sort, so the same warning can repeat.
@@ -192,7 +192,7 @@ namespace Cyledex.Documents.Reporting.Model
 					}
 
 					((ListItemBindingSource)sortDescriptor.Binding.Source).SetValueObject(y);
-					sortDescriptor.Binding.Invalidate();
+					sortDescriptor.Binding.Reset();
 					BindingResult resultY = sortDescriptor.Binding.GetResult(null);
 					if (!resultY.IsSuccessful)
 					{

@@ -126,13 +126,13 @@ namespace Cyledex.Documents.Reporting.Model
             // aggregate is calculated.
             if (!GetValueObject().IsEnumerable())
             {
-                GetDocumentGenerator().Log(Severity.Error, string.Format(Errors.AggregationBindingDoesNotEvaluateToEnumerableFormatStr, ValueBinding, GetValueObject().GetTypeName()));
+                GetDocumentGenerator().AddMessage(Severity.Error, string.Format(Errors.AggregationBindingDoesNotEvaluateToEnumerableFormatStr, ValueBinding, GetValueObject().GetTypeName()));
                 return;
             }
 
             // The items are read into an array once, so the count and the index walk over the same
             // snapshot.
-            ValueObjectBase[] dataContext = GetValueObject().GetItems().ToArray();
+            ValueObjectBase[] dataContext = GetValueObject().EnumerateValues().ToArray();
             object[] items = new object[dataContext.Count()];
             // Each item in turn becomes the source of AggregateBinding, and the binding's result
             // for that item is collected. The cast depends on the ListItemBindingSource assigned
@@ -177,7 +177,7 @@ namespace Cyledex.Documents.Reporting.Model
             }
             catch (FormatException)
             {
-                GetDocumentGenerator().Log(Severity.Error, string.Format(Errors.ErrorEvaluatingFormatStringFormatStr, ValueBinding, FormatString, GetAggregateValueObject().FinalValue.GetType()));
+                GetDocumentGenerator().AddMessage(Severity.Error, string.Format(Errors.ErrorEvaluatingFormatStringFormatStr, ValueBinding, FormatString, GetAggregateValueObject().FinalValue.GetType()));
                 Text = GetAggregateValueObject().FinalValue.ToString();
             }
         }
@@ -425,7 +425,7 @@ namespace Cyledex.Documents.Reporting.Model
 
             // Types with no branch, such as DateTime or string, log an error and give a null
             // result.
-            GetDocumentGenerator().Log(Severity.Error, string.Format(Errors.MethodCalledWithNotSupportedTypeFormatStr, elementType, AggregateFunction));
+            GetDocumentGenerator().AddMessage(Severity.Error, string.Format(Errors.MethodCalledWithNotSupportedTypeFormatStr, elementType, AggregateFunction));
             return null;
         }
 
@@ -476,7 +476,7 @@ namespace Cyledex.Documents.Reporting.Model
                 return ((decimal?[])typedCollection).Average();
             }
 
-            GetDocumentGenerator().Log(Severity.Error, string.Format(Errors.MethodCalledWithNotSupportedTypeFormatStr, elementType, AggregateFunction));
+            GetDocumentGenerator().AddMessage(Severity.Error, string.Format(Errors.MethodCalledWithNotSupportedTypeFormatStr, elementType, AggregateFunction));
             return null;
         }
 
@@ -534,7 +534,7 @@ namespace Cyledex.Documents.Reporting.Model
                 return ((DateTime?[])typedCollection).Min();
             }
 
-            GetDocumentGenerator().Log(Severity.Error, string.Format(Errors.MethodCalledWithNotSupportedTypeFormatStr, elementType, AggregateFunction));
+            GetDocumentGenerator().AddMessage(Severity.Error, string.Format(Errors.MethodCalledWithNotSupportedTypeFormatStr, elementType, AggregateFunction));
             return null;
         }
 
@@ -589,7 +589,7 @@ namespace Cyledex.Documents.Reporting.Model
                 return ((DateTime?[])typedCollection).Max();
             }
 
-            GetDocumentGenerator().Log(Severity.Error, string.Format(Errors.MethodCalledWithNotSupportedTypeFormatStr, elementType, AggregateFunction));
+            GetDocumentGenerator().AddMessage(Severity.Error, string.Format(Errors.MethodCalledWithNotSupportedTypeFormatStr, elementType, AggregateFunction));
             return null;
         }
 
@@ -610,7 +610,7 @@ namespace Cyledex.Documents.Reporting.Model
                 return standardDeviation(collection);
             }
 
-            GetDocumentGenerator().Log(Severity.Error, string.Format(Errors.MethodCalledWithNotSupportedTypeFormatStr, elementType, AggregateFunction));
+            GetDocumentGenerator().AddMessage(Severity.Error, string.Format(Errors.MethodCalledWithNotSupportedTypeFormatStr, elementType, AggregateFunction));
             return null;
         }
 

@@ -31,7 +31,7 @@ namespace Cyledex.Documents.Reporting.Model
 
             if (string.IsNullOrEmpty(Name))
             {
-                GetDocumentGenerator().Log(Severity.Error, string.Format(Errors.ElementWithoutTypeOrTypeValueAttribute));
+                GetDocumentGenerator().AddMessage(Severity.Error, string.Format(Errors.ElementWithoutTypeOrTypeValueAttribute));
                 return;
             }
         }

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 
 using Cyledex.Documents.Reporting.TemplateManagement.Metadata;
-using Cyledex.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Packaging;
 using System.IO;
 using System.Xml;
 using System.Xml.Linq;

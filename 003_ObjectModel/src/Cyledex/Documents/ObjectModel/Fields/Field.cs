@@ -36,7 +36,7 @@ namespace Cyledex.Documents.ObjectModel.Fields
 
         private FieldEnd fieldEnd;
 
-        private FieldResult cachedResult;
+        private HyperlinkInfo cachedResult;
 
         internal Field(FieldStart start)
         {
@@ -74,12 +74,12 @@ namespace Cyledex.Documents.ObjectModel.Fields
             return arguments.Count <= 0 ? null : arguments[0];
         }
 
-        internal FieldResult GetCachedResult()
+        internal HyperlinkInfo GetCachedResult()
         {
             return cachedResult;
         }
 
-        private void SetCachedResult(FieldResult fieldValue)
+        private void SetCachedResult(HyperlinkInfo fieldValue)
         {
             cachedResult = fieldValue;
         }
@@ -197,6 +197,49 @@ namespace Cyledex.Documents.ObjectModel.Fields
             }
         }
 
+        // The phases of the 002 document pipeline (Document.Layout/LayoutStory): a Date field is
+        // merged before the pages are laid out; every other field reads the layout (page numbers,
+        // page counts, section of an element), so it is merged after it.
+
+        /// <summary>
+        /// The phase of Document.Layout in which this field is updated.
+        /// </summary>
+        internal FieldUpdatePhase PrimaryMergeType
+        {
+            get { return this.type == FieldType.Date ? FieldUpdatePhase.Content : FieldUpdatePhase.NumberOfPages; }
+        }
+
+        /// <summary>
+        /// Rebuilds the result content that is built from other content (table of contents,
+        /// hyperlink) once a layout is known; before that (no layout) nothing is built.
+        /// </summary>
+        internal void CachePlainTextValues(DocumentContext context)
+        {
+            if (context.GetLayout() == null)
+            {
+                return;
+            }
+
+            this.UpdateToc(context);
+            this.UpdateHyperlink(context);
+        }
+
+        /// <summary>
+        /// Rebuilds the table of contents and hyperlink results against the final layout.
+        /// </summary>
+        internal void CachePlainTextValuesAffectedByTotalPagesCount(DocumentContext context)
+        {
+            this.CachePlainTextValues(context);
+        }
+
+        /// <summary>
+        /// Updates the field's result from the context (see <see cref="Update"/>).
+        /// </summary>
+        internal void MergeContent(DocumentContext context)
+        {
+            this.Update(context);
+        }
+
         internal void UpdateHyperlink(DocumentContext context)
         {
             if (this.type != FieldType.Hyperlink)
@@ -296,7 +339,7 @@ namespace Cyledex.Documents.ObjectModel.Fields
             var formatName = format.ToUpper();
             if (formatName == StringTable.GetString(-527954899))
             {
-                return NumberFormatter.ToRoman(num, char.IsLower(format[0]));
+                return NumeralConverter.ToRomanNumeral(num, char.IsLower(format[0]));
             }
 
             if (formatName == StringTable.GetString(-527954882))
@@ -311,7 +354,7 @@ namespace Cyledex.Documents.ObjectModel.Fields
 
             if (formatName == StringTable.GetString(-527954916))
             {
-                return NumberFormatter.ToAlphabetic(num, char.IsLower(format[0]));
+                return NumeralConverter.ToLetterLabel(num, char.IsLower(format[0]));
             }
 
             return num.ToString();
@@ -353,7 +396,7 @@ namespace Cyledex.Documents.ObjectModel.Fields
                 }
 
                 var position = context.GetLayout().GetPageNumbers()[bookmark.Start];
-                FieldResult fieldValue = new FieldResult();
+                HyperlinkInfo fieldValue = new HyperlinkInfo();
                 fieldValue.SetPageNumber(position);
                 this.SetCachedResult(fieldValue);
 
@@ -362,13 +405,13 @@ namespace Cyledex.Documents.ObjectModel.Fields
 
             if (this.GetFirstArgument().Trim().ToUpper().StartsWith(StringTable.GetString(-527954748)))
             {
-                var fieldValue = new FieldResult();
+                var fieldValue = new HyperlinkInfo();
                 fieldValue.SetUrl(this.GetFirstArgument());
                 this.SetCachedResult(fieldValue);
             }
             else
             {
-                var fieldValue = new FieldResult();
+                var fieldValue = new HyperlinkInfo();
                 fieldValue.SetTarget(this.GetFirstArgument());
                 this.SetCachedResult(fieldValue);
             }
@@ -431,7 +474,7 @@ namespace Cyledex.Documents.ObjectModel.Fields
                     return;
                 }
 
-                paragraphs = tocBookmark.Range.Paragraphs;
+                paragraphs = tocBookmark.GetElementSpan().Paragraphs;
             }
             else
             {
@@ -439,8 +482,8 @@ namespace Cyledex.Documents.ObjectModel.Fields
             }
 
             paragraphs = isFieldContentVisible
-                ? paragraphs.Where(a => !(context.GetLayout().GetFormatResolver().ResolveParagraphFormat(a).OutlineLevel == OutlineLevel.BodyText)).ToArray()
-                : paragraphs.Where(a => a.Style != null && !(context.GetLayout().GetFormatResolver().ResolveParagraphFormat(a).OutlineLevel == OutlineLevel.BodyText)).ToArray();
+                ? paragraphs.Where(a => !(context.GetLayout().GetFormatResolver().GetParagraphFormat(a).OutlineLevel == OutlineLevel.BodyText)).ToArray()
+                : paragraphs.Where(a => a.Style != null && !(context.GetLayout().GetFormatResolver().GetParagraphFormat(a).OutlineLevel == OutlineLevel.BodyText)).ToArray();
 
             Paragraph startPara = this.fieldSeparator.FindAncestor<Paragraph>();
             Paragraph endPara = this.fieldEnd.FindAncestor<Paragraph>();
@@ -492,7 +535,7 @@ namespace Cyledex.Documents.ObjectModel.Fields
                         continue;
                     }
 
-                    var paraOutlineLevel = (int)context.GetLayout().GetFormatResolver().ResolveParagraphFormat(para).OutlineLevel;
+                    var paraOutlineLevel = (int)context.GetLayout().GetFormatResolver().GetParagraphFormat(para).OutlineLevel;
                     if (paraOutlineLevel < headingsLevelsRangeBeg || paraOutlineLevel > headingsLevelsRangeEnd)
                     {
                         continue;
@@ -597,8 +640,8 @@ namespace Cyledex.Documents.ObjectModel.Fields
             if (!string.IsNullOrEmpty(bookmarkViewText))
             {
                 CharacterFormat charFormatTempLeader =
-                    Format.Resolve<CharacterFormat>((Run)p.Elements.First(a => a is Run), CharacterFormatResolveMode.Normal);
-                double wWidth = FontMetrics.MeasureText(bookmarkViewText, FontMetrics.GetFont(charFormatTempLeader));
+                    Format.CreateResolvedFormat<CharacterFormat>((Run)p.Elements.First(a => a is Run), CharacterFormatResolveMode.Normal);
+                double wWidth = FontMetrics.MeasureText(bookmarkViewText, FontMetrics.ToXFont(charFormatTempLeader));
 
                 var tempLeaderTab = left.Points + wWidth + 12.94;
                 var tocFirstItemTab = new TabStop(tempLeaderTab, TabStopAlignment.Left, TabStopLeader.None);
@@ -623,7 +666,7 @@ namespace Cyledex.Documents.ObjectModel.Fields
             var run = new Run();
             siblingPara.Elements.Add(run);
 
-            var parsedContentValue = contentPara.GetDescendants(i => i is Text || i is SpecialCharacter).ToList();
+            var parsedContentValue = contentPara.GetDescendants<DocumentObject>().Where(i => i is Text || i is SpecialCharacter).ToList();
             for (var j = 0; j < parsedContentValue.Count; j++)
             {
                 if (parsedContentValue[j] is Text txt)
@@ -698,7 +741,7 @@ namespace Cyledex.Documents.ObjectModel.Fields
 
         private void UpdateNumPages(DocumentContext context)
         {
-            var numPagesCount = context.GetLayout().GetPages().Count;
+            var numPagesCount = context.GetLayout().PageCanvases.Count;
             var numPagesString = this.FormatNumber(numPagesCount);
             this.SetResultText(numPagesString, false);
         }
@@ -755,7 +798,7 @@ namespace Cyledex.Documents.ObjectModel.Fields
 
                 if (this.switches.ContainsKey(StringTable.GetString(-527954734)))
                 {
-                    var fieldValue = new FieldResult();
+                    var fieldValue = new HyperlinkInfo();
                     fieldValue.SetPageNumber(position);
                     this.SetCachedResult(fieldValue);
                 }

@@ -5,7 +5,7 @@ namespace Cyledex.Documents.ObjectModel.Shapes
     /// <summary>
     /// Represents the path segment of type Arc that is drawn from the current point to the next point specified by the angle and x/y radii arguments.
     /// </summary>
-    public class ArcSegment : PathSegment
+    public class ArcToSegment : PathSegment
     {
         /// <summary>
         /// Each value is an Argument, so it can be a literal, a variable or a formula reference.
@@ -20,13 +20,31 @@ namespace Cyledex.Documents.ObjectModel.Shapes
         private Argument swingAngle; //in degrees
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="ArcSegment"/> class with specified parameters.
+        /// Used by cloning (DocumentObject.CloneWithContext needs a parameterless constructor);
+        /// the arguments are copied in OnCreateCopy.
+        /// </summary>
+        internal ArcToSegment()
+        {
+        }
+
+        internal override void OnCreateCopy(DocumentObject dest, CloneContext context)
+        {
+            base.OnCreateCopy(dest, context);
+            var target = (ArcToSegment)dest;
+            target.widthRadius = widthRadius;
+            target.heightRadius = heightRadius;
+            target.startAngle = startAngle;
+            target.swingAngle = swingAngle;
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ArcToSegment"/> class with specified parameters.
         /// </summary>
         /// <param name="widthRadius">Horizontal radius.</param>
         /// <param name="heightRadius">Vertical radius.</param>
         /// <param name="startAngle">The start angle. Specified in clockwise degrees, with 0 representing up, 90 - right, 180 - down, 270 - left.</param>
         /// <param name="swingAngle">The arc angle adjusted clockwise.</param>
-        public ArcSegment(Argument widthRadius, Argument heightRadius, Argument startAngle, Argument swingAngle)
+        public ArcToSegment(Argument widthRadius, Argument heightRadius, Argument startAngle, Argument swingAngle)
         {
             // The values are stored exactly as given, with no range or kind check. Assignment
             // order has no effect.

@@ -1,7 +1,12 @@
+using Cyledex.Documents.ObjectModel.Properties;
 using System;
 
 namespace Cyledex.Documents.ObjectModel.Shapes
 {
+    // Inside the namespace so these win over same-named internal types that part 009 (referenced,
+    // with InternalsVisibleTo) declares in the global namespace.
+    using Cyledex.Documents.ObjectModel.Properties;
+
     /// <summary>
     /// Specifies the horizontal position of the shape.
     /// </summary>

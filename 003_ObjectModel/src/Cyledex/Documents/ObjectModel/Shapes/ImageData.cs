@@ -27,8 +27,39 @@ namespace Cyledex.Documents.ObjectModel.Shapes
             return imageData;
         }
 
+        /// <summary>
+        /// Image data read from a linked (external) image on first use: a file, or a web address.
+        /// </summary>
+        internal static ImageData FromUri(System.Uri uri)
+        {
+            var imageData = new ImageData();
+            imageData.uri = uri;
+            return imageData;
+        }
+
+        /// <summary>
+        /// The address of a linked image, null for embedded data.
+        /// </summary>
+        private System.Uri uri;
+
         internal byte[] GetBytes()
         {
+            if (bytes == null && uri != null)
+            {
+                // A link that cannot be read gives no data (the picture draws as empty).
+                try
+                {
+                    if (uri.IsAbsoluteUri && uri.IsFile)
+                        bytes = System.IO.File.ReadAllBytes(uri.LocalPath);
+                    else if (uri.IsAbsoluteUri)
+                        using (var client = new System.Net.WebClient())
+                            bytes = client.DownloadData(uri);
+                }
+                catch (System.Exception)
+                {
+                    bytes = null;
+                }
+            }
             return bytes;
         }
 
@@ -60,6 +91,7 @@ namespace Cyledex.Documents.ObjectModel.Shapes
         {
             var imageData = new ImageData();
             imageData.bytes = bytes;
+            imageData.uri = uri;
             imageData.CropLeft = CropLeft;
             imageData.CropTop = CropTop;
             imageData.CropRight = CropRight;

@@ -5,7 +5,7 @@ namespace Cyledex.Documents.ObjectModel.Shapes
     /// <summary>
     /// Represents the path segment of type Line that is drawn from the current point to the specified point.
     /// </summary>
-    public class LineSegment : PathSegment
+    public class LineToSegment : PathSegment
     {
         /// <summary>
         /// These are the target point's coordinates. The segment starts from the current point left
@@ -15,11 +15,27 @@ namespace Cyledex.Documents.ObjectModel.Shapes
         private Argument y;
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="LineSegment"/> class with specified parameters.
+        /// Used by cloning (DocumentObject.CloneWithContext needs a parameterless constructor);
+        /// the arguments are copied in OnCreateCopy.
+        /// </summary>
+        internal LineToSegment()
+        {
+        }
+
+        internal override void OnCreateCopy(DocumentObject dest, CloneContext context)
+        {
+            base.OnCreateCopy(dest, context);
+            var target = (LineToSegment)dest;
+            target.x = x;
+            target.y = y;
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="LineToSegment"/> class with specified parameters.
         /// </summary>
         /// <param name="x">The x-coordinate of the target point.</param>
         /// <param name="y">The y-coordinate of the target point.</param>
-        public LineSegment(Argument x, Argument y)
+        public LineToSegment(Argument x, Argument y)
         {
             // The coordinates are stored as given, with no check of Argument kind.
             this.x = x;

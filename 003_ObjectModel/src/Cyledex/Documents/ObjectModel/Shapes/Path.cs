@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Cyledex.Documents.ObjectModel.Shapes.Expressions;
 
 namespace Cyledex.Documents.ObjectModel.Shapes
@@ -13,6 +15,8 @@ namespace Cyledex.Documents.ObjectModel.Shapes
         private double height;
         private bool closed;
         private PathSegmentCollection segments;
+        private bool hasStroke = true;
+        private PathFillMode fillMode = PathFillMode.Normal;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="Path"/> class.
@@ -92,6 +96,70 @@ namespace Cyledex.Documents.ObjectModel.Shapes
         internal void SetSegments(PathSegmentCollection segments)
         {
             this.segments = segments;
+        }
+
+        /// <summary>
+        /// Gets a value specifying whether this path has a stroke.
+        /// </summary>
+        public bool HasStroke => hasStroke;
+
+        internal void SetHasStroke(bool value)
+        {
+            hasStroke = value;
+        }
+
+        /// <summary>
+        /// Gets a value specifying the fill for this path.
+        /// </summary>
+        public PathFillMode FillMode => fillMode;
+
+        internal void SetFillMode(PathFillMode value)
+        {
+            fillMode = value;
+        }
+
+        internal override void OnCreateCopy(DocumentObject dest, CloneContext context)
+        {
+            base.OnCreateCopy(dest, context);
+            var target = (Path)dest;
+            target.startingPointX = startingPointX;
+            target.startingPointY = startingPointY;
+            target.width = width;
+            target.height = height;
+            target.closed = closed;
+            target.hasStroke = hasStroke;
+            target.fillMode = fillMode;
+            target.segments = new PathSegmentCollection();
+            target.segments.AddRange(segments.Select(s => (PathSegment)s.Clone()));
+        }
+
+        /// <summary>
+        /// Combines several paths into one path. Width and height come from the first path only,
+        /// and the result is empty when the sequence is empty.
+        /// </summary>
+        internal static Path Merge(IEnumerable<Path> paths)
+        {
+            Path result = new Path();
+
+            bool isFirst = true;
+            foreach (var path in paths)
+            {
+                if (isFirst)
+                {
+                    result.SetWidth(path.Width);
+                    result.SetHeight(path.Height);
+                }
+
+                // Each source path's starting point becomes an explicit MoveTo, so the merged path
+                // jumps to the next subpath instead of drawing a line to it.
+                result.Segments.Add(new MoveToSegment(path.StartingPointX, path.StartingPointY));
+                // Segments are cloned so that no segment is shared between paths.
+                result.Segments.AddRange(path.Segments.Select(s => (PathSegment)s.Clone()));
+
+                isFirst = false;
+            }
+
+            return result;
         }
     }
 }

@@ -10,6 +10,10 @@ namespace Cyledex.Documents.ObjectModel.Shapes
         internal static readonly PropertyKey<ImageData> ImageDataProperty
            = CreateProperty<Picture, ImageData>(obj => obj.ImageData);
 
+        /// <summary>Picture transparency, 0 (opaque) to 1 (invisible); merged from 002's Picture.</summary>
+        internal static readonly PropertyKey<double> TransparencyProperty
+           = CreateProperty<Picture, double>(obj => obj.Transparency);
+
         /// <summary>
         /// Initializes a new instance of the <see cref="Picture"/> class.
         /// </summary>
@@ -30,6 +34,11 @@ namespace Cyledex.Documents.ObjectModel.Shapes
         /// Gets or sets the image data.
         /// </summary>
         public ImageData ImageData { get { return GetValue<ImageData>(ImageDataProperty); } set { SetValue(ImageDataProperty, value); } }
+
+        /// <summary>
+        /// Gets or sets picture transparency.
+        /// </summary>
+        public double Transparency { get { return GetValue(TransparencyProperty); } set { SetValue(TransparencyProperty, value); } }
 
         internal Length GetTotalWidth()
         {
@@ -53,7 +62,7 @@ namespace Cyledex.Documents.ObjectModel.Shapes
                 return 0;
             if (Outline == null)
                 return 0;
-            if (!Outline.HasWidth())
+            if (Outline.Width == Length.Zero)
                 return 0;
             return Outline.Width.Points;
         }

@@ -28,11 +28,10 @@ public class Shape : ShapeBase
     private static XmlNamespaceManager _manager;
 
     /// <summary>
-    /// Matches a function name followed by a parenthesised, comma-separated argument list. It
-    /// defines no named groups, so the names looked up in CreateFormula have to match the groups
-    /// this pattern defines.
+    /// Matches a DrawingML guide formula: the operation and up to three space-separated
+    /// arguments ("*/ w adj 100000"), in the named groups CreateFormula reads.
     /// </summary>
-    private static Regex _regex = new Regex("([\\w-]+)\\(((([\\w-/*_.]+\\s*)*)(,\\s*([\\w-/*_.]+))*(,\\s*([\\w-/*_.]+))*)\\)", RegexOptions.Compiled);
+    private static Regex _regex = new Regex("^\\s*(?<operation>\\S+)(\\s+(?<arg1>\\S+))?(\\s+(?<arg2>\\S+))?(\\s+(?<arg3>\\S+))?\\s*$", RegexOptions.Compiled);
     /// <summary>
     /// Built lazily from the GeometryName attributes on GeometryType and shared by all instances.
     /// Enum members without the attribute get no entry.
@@ -68,6 +67,7 @@ public class Shape : ShapeBase
     internal static readonly PropertyKey<GeometryType> GeometryTypeProperty = CreateProperty((Shape t) => t.GeometryType, GeometryType.None);
     internal static readonly PropertyKey<PathCollection> PathsProperty = CreateProperty((Shape t) => t.Paths);
     internal static readonly PropertyKey<FormulaCollection> FormulasProperty = CreateProperty((Shape t) => t.Formulas);
+    internal static readonly PropertyKey<bool> ResizeToFitContentProperty = CreateProperty((Shape t) => t.ResizeToFitContent, false);
 
     #endregion
 
@@ -95,6 +95,15 @@ public class Shape : ShapeBase
     {
         get { return GetValue(GeometryTypeProperty); }
         set { SetValue(GeometryTypeProperty, value); }
+    }
+
+    /// <summary>
+    /// Gets or sets whether to resize the shape to fit its text box content.
+    /// </summary>
+    public bool ResizeToFitContent
+    {
+        get { return GetValue(ResizeToFitContentProperty); }
+        set { SetValue(ResizeToFitContentProperty, value); }
     }
 
     /// <summary>
@@ -177,12 +186,8 @@ public class Shape : ShapeBase
         if (root == null)
             return;
 
-        if (_manager == null)
-        {
-            _manager = new XmlNamespaceManager(new NameTable());
-            _manager.AddNamespace("head", "http://schemas.openxmlformats.org/drawingml/2006/main");
-        }
-        
+        EnsureNamespaceManager();
+
         // Paths are built before formulas, and both collections are recreated, so nothing from a
         // previous geometry stays behind.
         var pathNodes = root.SelectNodes("head:path", _manager);
@@ -202,6 +207,67 @@ public class Shape : ShapeBase
             var formula = ParseFormula(formulaNodes[i] as XmlElement);
             Formulas.Add(formula);
         }
+    }
+
+    private static void EnsureNamespaceManager()
+    {
+        if (_manager == null)
+        {
+            var manager = new XmlNamespaceManager(new NameTable());
+            manager.AddNamespace("head", "http://schemas.openxmlformats.org/drawingml/2006/main");
+            _manager = manager;
+        }
+    }
+
+    /// <summary>
+    /// Loads a custom geometry (the outer XML of a DrawingML custGeom element): its paths from
+    /// pathLst and its guides from avLst and gdLst, in that order. Paths and Formulas are
+    /// replaced.
+    /// </summary>
+    internal void LoadGeometryXml(string customGeometryXml)
+    {
+        var doc = new XmlDocument();
+        doc.XmlResolver = null;
+        doc.LoadXml(customGeometryXml);
+        EnsureNamespaceManager();
+
+        var root = doc.DocumentElement;
+        if (root.LocalName != "custGeom")
+            root = root.SelectSingleNode(".//head:custGeom", _manager) as XmlElement;
+        if (root == null)
+            return;
+
+        var pathNodes = root.SelectNodes("head:pathLst/head:path", _manager);
+        Paths = new PathCollection();
+        for (var i = 0; i < pathNodes.Count; i++)
+            Paths.Add(ParsePath(pathNodes[i] as XmlElement));
+
+        var formulaNodes = root.SelectNodes("head:avLst/head:gd | head:gdLst/head:gd", _manager);
+        Formulas = new FormulaCollection();
+        for (var i = 0; i < formulaNodes.Count; i++)
+            Formulas.AddOrReplace(ParseFormula(formulaNodes[i] as XmlElement));
+    }
+
+    /// <summary>
+    /// Half the outline width, because a stroke is centred on the geometry edge. A hidden or
+    /// unset outline gives no margin.
+    /// </summary>
+    internal Margin GetStrokeMargin()
+    {
+        if (HasValue(OutlineProperty) && Outline != null && Outline.HasVisibleOutline())
+            return new Margin(Length.FromPoints(Outline.Width.Points / 2));
+        return Margin.None;
+    }
+
+    /// <summary>
+    /// Like GetStrokeMargin but ignoring visibility: a hidden but set outline still reserves half
+    /// its width.
+    /// </summary>
+    internal Margin GetOutlineMargin()
+    {
+        if (HasValue(OutlineProperty) && Outline != null)
+            return new Margin(Length.FromPoints(Outline.Width.Points / 2));
+        return Margin.None;
     }
 
     private Formula ParseFormula(XmlElement element)
@@ -231,7 +297,7 @@ public class Shape : ShapeBase
         }
         else
         {
-            d1 = Argument.Empty();
+            d1 = Argument.Unspecified();
         }
 
         if (arg2 != null)
@@ -240,7 +306,7 @@ public class Shape : ShapeBase
         }
         else
         {
-            d2 = Argument.Empty();
+            d2 = Argument.Unspecified();
         }
 
         if (arg3 != null)
@@ -249,7 +315,7 @@ public class Shape : ShapeBase
         }
         else
         {
-            d3 = Argument.Empty();
+            d3 = Argument.Unspecified();
         }
 
         switch (function)
@@ -295,8 +361,10 @@ public class Shape : ShapeBase
         throw new Exception(string.Format("Operation {0} is not supported.", function));
     }
     /// <summary>
-    /// Only w and h are read from the path element. They stay unset when missing or unparsable.
-    /// Children that are not elements, or whose names are not listed below, are skipped.
+    /// Reads one path element. A missing or unparsable w or h is stored as NaN, so the path is
+    /// then drawn in the shape's own coordinates. The first moveTo of an empty path becomes the
+    /// starting point; later ones are MoveTo segments. Children that are not elements, or whose
+    /// names are not listed below, are skipped.
     /// </summary>
     private Path ParsePath(XmlElement element)
     {
@@ -304,25 +372,27 @@ public class Shape : ShapeBase
 
         var width = element.GetAttribute("w");
         double v;
-        // This overload uses the current culture, unlike ParseArg, which uses the invariant
-        // culture.
-        if (!string.IsNullOrEmpty(width) && double.TryParse(width, out v))
-            path.SetWidthSource(v);
+        if (!string.IsNullOrEmpty(width) && double.TryParse(width, NumberStyles.Float, CultureInfo.InvariantCulture, out v))
+            path.SetWidth(v);
+        else
+            path.SetWidth(double.NaN);
 
         var height = element.GetAttribute("h");
         double w;
-        if (!string.IsNullOrEmpty(height) && double.TryParse(height, out w))
-            path.SetHeightSource(w);
+        if (!string.IsNullOrEmpty(height) && double.TryParse(height, NumberStyles.Float, CultureInfo.InvariantCulture, out w))
+            path.SetHeight(w);
+        else
+            path.SetHeight(double.NaN);
 
         for (var i = 0; i < element.ChildNodes.Count; i++)
         {
             var child = element.ChildNodes[i] as XmlElement;
             if (child == null) continue;
 
-            switch (child.Name)
+            switch (child.LocalName)
             {
                 case "close":
-                    path.SetCloseSource(true);
+                    path.Segments.Add(new CloseSegment());
                     break;
                 case "lnTo":
                     ParsePointElement(child, path);
@@ -338,54 +408,47 @@ public class Shape : ShapeBase
 
         return path;
     }
-    /// <summary>
-    /// Handles lnTo. A missing x or y leaves that coordinate unset rather than zero. The method
-    /// throws if the element has no pt child.
-    /// </summary>
-    private void ParsePointElement(XmlElement childElement, Path path)
-    {
-        var pointElement = childElement.SelectSingleNode("head:pt", _manager) as XmlElement;
 
-        var xStr = pointElement.GetAttribute("x");
-        if (!string.IsNullOrEmpty(xStr))
-            path.SetPointXSource(ParseArg(xStr));
-        
-        var yStr = pointElement.GetAttribute("y");
-        if (!string.IsNullOrEmpty(yStr))
-            path.SetPointYSource(ParseArg(yStr));
+    /// <summary>
+    /// Reads the pt child of an lnTo, moveTo or point list element; a missing coordinate is zero.
+    /// </summary>
+    private void ReadPoint(XmlElement pointElement, out Argument x, out Argument y)
+    {
+        var xStr = pointElement == null ? null : pointElement.GetAttribute("x");
+        x = !string.IsNullOrEmpty(xStr) ? ParseArg(xStr) : Argument.LiteralZero;
+
+        var yStr = pointElement == null ? null : pointElement.GetAttribute("y");
+        y = !string.IsNullOrEmpty(yStr) ? ParseArg(yStr) : Argument.LiteralZero;
     }
 
     /// <summary>
-    /// Missing coordinates default to zero, and the point is added as a LineSegment, the same
-    /// segment type a line uses.
+    /// Handles lnTo: a line from the current point to the pt child.
+    /// </summary>
+    private void ParsePointElement(XmlElement childElement, Path path)
+    {
+        Argument x, y;
+        ReadPoint(childElement.SelectSingleNode("head:pt", _manager) as XmlElement, out x, out y);
+        path.Segments.Add(new LineToSegment(x, y));
+    }
+
+    /// <summary>
+    /// Handles moveTo: the first one of an empty path becomes its starting point (Path.Merge
+    /// recreates that move), later ones start a new figure.
     /// </summary>
     private void ParseMoveToElement(XmlElement moveToElement, Path path)
     {
-        var pointElement = moveToElement.SelectSingleNode("head:pt", _manager) as XmlElement;
+        Argument x, y;
+        ReadPoint(moveToElement.SelectSingleNode("head:pt", _manager) as XmlElement, out x, out y);
 
-        Argument x;
-        var xStr = pointElement.GetAttribute("x");
-        if (!string.IsNullOrEmpty(xStr))
+        if (path.Segments.Count == 0)
         {
-            x = ParseArg(xStr);
+            path.SetStartingPointX(x);
+            path.SetStartingPointY(y);
         }
         else
         {
-            x = Argument.LiteralZero;
+            path.Segments.Add(new MoveToSegment(x, y));
         }
-
-        Argument y;
-        var yStr = pointElement.GetAttribute("y");
-        if (!string.IsNullOrEmpty(yStr))
-        {
-            y = ParseArg(yStr);
-        }
-        else
-        {
-            y = Argument.LiteralZero;
-        }
-
-        path.Segments.Add(new LineSegment(x, y));
     }
 
     /// <summary>
@@ -393,51 +456,19 @@ public class Shape : ShapeBase
     /// </summary>
     private void ParseArcElement(XmlElement arcToElement, Path path)
     {
-        Argument wr;
         var wrStr = arcToElement.GetAttribute("wR");
-        if (!string.IsNullOrEmpty(wrStr))
-        {
-            wr = ParseArg(wrStr);
-        }
-        else
-        {
-            wr = Argument.LiteralZero;
-        }
+        Argument wr = !string.IsNullOrEmpty(wrStr) ? ParseArg(wrStr) : Argument.LiteralZero;
 
-        Argument hr;
         var hrStr = arcToElement.GetAttribute("hR");
-        if (!string.IsNullOrEmpty(hrStr))
-        {
-            hr = ParseArg(hrStr);
-        }
-        else
-        {
-            hr = Argument.LiteralZero;
-        }
+        Argument hr = !string.IsNullOrEmpty(hrStr) ? ParseArg(hrStr) : Argument.LiteralZero;
 
-        Argument sa;
         var saStr = arcToElement.GetAttribute("stAng");
-        if (!string.IsNullOrEmpty(saStr))
-        {
-            sa = ParseArg(saStr);
-        }
-        else
-        {
-            sa = Argument.LiteralZero;
-        }
+        Argument sa = !string.IsNullOrEmpty(saStr) ? ParseArg(saStr) : Argument.LiteralZero;
 
-        Argument ea;
-        var eaStr = arcToElement.GetAttribute("swAng");
-        if (!string.IsNullOrEmpty(eaStr))
-        {
-            ea = ParseArg(eaStr);
-        }
-        else
-        {
-            ea = Argument.LiteralZero;
-        }
+        var swStr = arcToElement.GetAttribute("swAng");
+        Argument sw = !string.IsNullOrEmpty(swStr) ? ParseArg(swStr) : Argument.LiteralZero;
 
-        path.Segments.Add(new ArcSegment(wr, hr, sa, ea));
+        path.Segments.Add(new ArcToSegment(wr, hr, sa, sw));
     }
 
     /// <summary>
@@ -472,7 +503,7 @@ public class Shape : ShapeBase
 
         // Only a change to GeometryType rebuilds the geometry. Setting Paths or Formulas directly
         // does not.
-        if (propertyName.Equals(GeometryTypeProperty.Name))
+        if (propertyName.Equals(GeometryTypeProperty.GetPropertyName()))
         {
             OnGeometryChanged();
         }

@@ -55,6 +55,14 @@ public abstract class ShapeBase : Element
     /// that is not backed by a property key.
     /// </summary>
     internal static readonly PropertyKey<Brush> FillProperty = CreateProperty((ShapeBase t) => t.Fill);
+    // Members the 002 pipeline (importer, writer, layout) calls, merged from 002's ShapeBase.
+    internal static readonly PropertyKey<Length> OffsetXProperty = CreateProperty((ShapeBase t) => t.OffsetX);
+    internal static readonly PropertyKey<Length> OffsetYProperty = CreateProperty((ShapeBase t) => t.OffsetY);
+    /// <summary>Rotation in degrees, clockwise, about the shape's centre.</summary>
+    internal static readonly PropertyKey<double> RotationProperty = CreateProperty((ShapeBase t) => t.Rotation);
+    internal static readonly PropertyKey<ShapeEffects> EffectsProperty = CreateProperty((ShapeBase t) => t.Effects);
+    internal static readonly PropertyKey<Geometry.Polygon> WrapPolygonProperty = CreateProperty((ShapeBase t) => t.WrapPolygon);
+    internal static readonly PropertyKey<bool> IsLockedProperty = CreateProperty((ShapeBase t) => t.IsLocked);
 
     #endregion
 
@@ -192,6 +200,61 @@ public abstract class ShapeBase : Element
     {
         get { return GetValue(FillProperty); }
         set { SetValue(FillProperty, value); }
+    }
+
+    /// <summary>
+    /// Gets or sets the horizontal offset of the shape inside its group.
+    /// </summary>
+    public Length OffsetX
+    {
+        get { return GetValue(OffsetXProperty); }
+        set { SetValue(OffsetXProperty, value); }
+    }
+
+    /// <summary>
+    /// Gets or sets the vertical offset of the shape inside its group.
+    /// </summary>
+    public Length OffsetY
+    {
+        get { return GetValue(OffsetYProperty); }
+        set { SetValue(OffsetYProperty, value); }
+    }
+
+    /// <summary>
+    /// Gets or sets the rotation of the shape in degrees, clockwise about its centre.
+    /// </summary>
+    public double Rotation
+    {
+        get { return GetValue(RotationProperty); }
+        set { SetValue(RotationProperty, value); }
+    }
+
+    /// <summary>
+    /// Gets or sets the visual effects (shadow, glow) of the shape.
+    /// </summary>
+    public ShapeEffects Effects
+    {
+        get { return GetValue(EffectsProperty); }
+        set { SetValue(EffectsProperty, value); }
+    }
+
+    /// <summary>
+    /// Gets or sets the polygon text wraps around (tight and through wrapping), in fractions of
+    /// the shape's size.
+    /// </summary>
+    public Geometry.Polygon WrapPolygon
+    {
+        get { return GetValue(WrapPolygonProperty); }
+        set { SetValue(WrapPolygonProperty, value); }
+    }
+
+    /// <summary>
+    /// Gets or sets whether the shape is locked against editing (anchor lock).
+    /// </summary>
+    internal bool IsLocked
+    {
+        get { return GetValue(IsLockedProperty); }
+        set { SetValue(IsLockedProperty, value); }
     }
 
     #endregion

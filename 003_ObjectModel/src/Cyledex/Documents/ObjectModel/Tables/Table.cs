@@ -38,7 +38,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
 
 		internal static readonly PropertyKey<TableFormat> TableFormatKey = CreateProperty<Table, TableFormat>(p => p.TableFormat, (doc) => new TableFormat(), PropertyKind.TreeNode);
 
-		private static readonly PropertyKey<TableStyle> StylePropData = CreateProperty<Table, TableStyle>(p => p.Style, PropertyKind.Reference);
+		internal static readonly PropertyKey<TableStyle> StylePropData = CreateProperty<Table, TableStyle>(p => p.Style, PropertyKind.Reference);
 
         internal static readonly PropertyKey<TableStyleConditionalFormattingUsage> ConditionalFormattingUsageKey = CreateProperty<Table, TableStyleConditionalFormattingUsage>(p => p.ConditionalFormattingUsage);
 

@@ -24,6 +24,19 @@ namespace Cyledex.Documents.ObjectModel.Tables
         internal static readonly PropertyKey<TableCellFormat> TableCellFormatProperty = CreateProperty<TableCell, TableCellFormat>(x => x.TableCellFormat, a => new TableCellFormat(), PropertyKind.TreeNode);
 
         /// <summary>
+        /// Table properties given for this cell's part of the row (tblPrEx); merged for the 002
+        /// importer, like TableRow.TableFormatOverrides.
+        /// </summary>
+        internal static readonly PropertyKey<TableFormat> TableFormatOverridesProperty = CreateProperty<TableCell, TableFormat>(cell => cell.TableFormatOverrides,
+            PropertyKind.TreeNode);
+
+        /// <summary>
+        /// The cells of the rows below that continue this vertically merged cell (vMerge
+        /// continue), kept with it; their content is not laid out.
+        /// </summary>
+        internal readonly System.Collections.Generic.List<TableCell> _internalParagraphs = new System.Collections.Generic.List<TableCell>();
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="TableCell" /> class.
         /// </summary>
         public TableCell()
@@ -66,6 +79,15 @@ namespace Cyledex.Documents.ObjectModel.Tables
         {
             get { return GetValue<TableCellFormat>(TableCellFormatProperty); }
             set { SetValue(TableCellFormatProperty, value); }
+        }
+
+        /// <summary>
+        /// Gets or sets the table formatting that applies to this cell's part of the row.
+        /// </summary>
+        internal TableFormat TableFormatOverrides
+        {
+            get { return GetValue(TableFormatOverridesProperty); }
+            set { SetValue(TableFormatOverridesProperty, value); }
         }
 
         /// <summary>

@@ -48,7 +48,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
         /// Returns the property of the owning format that supplies the values for properties not set on this object.
         /// </summary>
         /// <returns>The property of the owning format that supplies the values for properties not set on this object.</returns>
-        internal override FormatContext GetParentPropertyKey()
+        internal override FormatContext GetFormatGroup()
         {
             return TableCellFormat.BordersProperty;
         }
@@ -60,7 +60,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
         {
             // Reads through GetCompositeValue, so an unset side falls back to the parent format
             // chain instead of returning the local default.
-            get { return GetCompositeValue<Border>(LeftBorderProperty); }
+            get { return GetFormatValue<Border>(LeftBorderProperty); }
             set { SetValue(LeftBorderProperty, value); }
         }
 
@@ -69,7 +69,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
         /// </summary>
         public Border Top
         {
-            get { return GetCompositeValue<Border>(TopBorderProperty); }
+            get { return GetFormatValue<Border>(TopBorderProperty); }
             set { SetValue(TopBorderProperty, value); }
         }
 
@@ -78,7 +78,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
         /// </summary>
         public Border Right
         {
-            get { return GetCompositeValue<Border>(RightBorderProperty); }
+            get { return GetFormatValue<Border>(RightBorderProperty); }
             set { SetValue(RightBorderProperty, value); }
         }
 
@@ -87,7 +87,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
         /// </summary>
         public Border Bottom
         {
-            get { return GetCompositeValue<Border>(BottomBorderProperty); }
+            get { return GetFormatValue<Border>(BottomBorderProperty); }
             set { SetValue(BottomBorderProperty, value); }
         }
 
@@ -96,7 +96,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
         /// </summary>
         public Border InsideHorizontal
         {
-            get { return GetCompositeValue<Border>(InsideHorizontalBorderProperty); }
+            get { return GetFormatValue<Border>(InsideHorizontalBorderProperty); }
             set { SetValue(InsideHorizontalBorderProperty, value); }
         }
 
@@ -105,7 +105,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
         /// </summary>
         public Border InsideVertical
         {
-            get { return GetCompositeValue<Border>(InsideVerticalBorderProperty); }
+            get { return GetFormatValue<Border>(InsideVerticalBorderProperty); }
             set { SetValue(InsideVerticalBorderProperty, value); }
         }
 

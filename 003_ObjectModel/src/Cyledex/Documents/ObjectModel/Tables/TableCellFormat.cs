@@ -42,7 +42,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
         {
             // Getters return the effective value, so reading a property may return a value
             // inherited from the table style or row, not one set on this format.
-            get { return GetEffectiveValue<Brush>(BackgroundProperty, CharacterFormatResolveMode.Normal); }
+            get { return GetCharacterValue<Brush>(BackgroundProperty, CharacterFormatResolveMode.Normal); }
             set { SetValue(BackgroundProperty, value); }
         }
 
@@ -52,7 +52,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
         /// <value>Cell text boundaries.</value>
         public TableCellBorders Borders
         {
-            get { return GetEffectiveValue<TableCellBorders>(BordersProperty, CharacterFormatResolveMode.Normal); }
+            get { return GetCharacterValue<TableCellBorders>(BordersProperty, CharacterFormatResolveMode.Normal); }
             set { SetValue(BordersProperty, value); }
         }
 
@@ -61,7 +61,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
         /// </summary>
         public bool FitText
         {
-            get { return GetEffectiveValue<bool>(FitTextProperty, CharacterFormatResolveMode.Normal); }
+            get { return GetCharacterValue<bool>(FitTextProperty, CharacterFormatResolveMode.Normal); }
             set { SetValue(FitTextProperty, value); }
         }
 
@@ -70,7 +70,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
         /// </summary>
         public TableCellPadding Padding
         {
-            get { return GetEffectiveValue<TableCellPadding>(PaddingProperty, CharacterFormatResolveMode.Normal); }
+            get { return GetCharacterValue<TableCellPadding>(PaddingProperty, CharacterFormatResolveMode.Normal); }
             set { SetValue(PaddingProperty, value); }
         }
 
@@ -79,7 +79,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
         /// </summary>
         public TableWidth PreferredWidth
         {
-            get { return GetEffectiveValue<TableWidth>(PreferredWidthProperty, CharacterFormatResolveMode.Normal); }
+            get { return GetCharacterValue<TableWidth>(PreferredWidthProperty, CharacterFormatResolveMode.Normal); }
             set { SetValue(PreferredWidthProperty, value); }
         }
 
@@ -88,7 +88,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
         /// </summary>
         public TableCellTextDirection TextDirection
         {
-            get { return GetEffectiveValue<TableCellTextDirection>(TextDirectionProperty, CharacterFormatResolveMode.Normal); }
+            get { return GetCharacterValue<TableCellTextDirection>(TextDirectionProperty, CharacterFormatResolveMode.Normal); }
             set { SetValue(TextDirectionProperty, value); }
         }
 
@@ -98,7 +98,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
         /// <value>Cell vertical alignment within the table row.</value>
         public TableCellVerticalAlignment VerticalAlignment
         {
-            get { return GetEffectiveValue<TableCellVerticalAlignment>(VerticalAlignmentProperty, CharacterFormatResolveMode.Normal); }
+            get { return GetCharacterValue<TableCellVerticalAlignment>(VerticalAlignmentProperty, CharacterFormatResolveMode.Normal); }
             set { SetValue(VerticalAlignmentProperty, value); }
         }
 
@@ -108,7 +108,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
         /// <value>If the value is <c>true</c> the text can wrap, otherwise it cannot.</value>
         public bool WrapText
         {
-            get { return GetEffectiveValue<bool>(WrapTextProperty, CharacterFormatResolveMode.Normal); }
+            get { return GetCharacterValue<bool>(WrapTextProperty, CharacterFormatResolveMode.Normal); }
             set { SetValue(WrapTextProperty, value); }
         }
 
@@ -132,10 +132,10 @@ namespace Cyledex.Documents.ObjectModel.Tables
             object returnValue = null;
 
             TableCellFormat tableCellFormat;
-            // TryGetValue2 is used so resolution does not create a format on a cell that has none.
-            if (element.TryGetValue2<TableCellFormat>(TableCell.TableCellFormatProperty, out tableCellFormat))
+            // TryGetValue is used so resolution does not create a format on a cell that has none.
+            if (element.TryGetValue<TableCellFormat>(TableCell.TableCellFormatProperty, out tableCellFormat))
             {
-                if (HasExplicitValue<TableCellFormat>(tableCellFormat, propertyToResolve, originalPropertyRequested, out returnValue))
+                if (TryResolveFormat<TableCellFormat>(tableCellFormat, propertyToResolve, originalPropertyRequested, out returnValue))
                     return returnValue;
             }
 
@@ -186,7 +186,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
             return GetPropertyDefaultBoxed(originalPropertyRequested);
         }
 
-        internal override object ResolveOwnValue(FormatContext propertyToResolve, FormatContext originalPropertyRequested, ContextFlags? resolveMode)
+        internal override object ResolveProperty(FormatContext propertyToResolve, FormatContext originalPropertyRequested, ContextFlags? resolveMode)
         {
             // A format attached to a cell uses the full cell chain. A detached format, or one
             // owned by something else, sees only its own values and defaults.
@@ -194,7 +194,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
                 return ResolvePropertyValue((TableCell)OwnerElement, propertyToResolve, originalPropertyRequested, resolveMode);
 
             object returnValue;
-            if (HasExplicitValue<TableCellFormat>(this, propertyToResolve, originalPropertyRequested, out returnValue))
+            if (TryResolveFormat<TableCellFormat>(this, propertyToResolve, originalPropertyRequested, out returnValue))
                 return returnValue;
 
             if (originalPropertyRequested == null)
@@ -210,42 +210,42 @@ namespace Cyledex.Documents.ObjectModel.Tables
         private static object GetBorders(Table table, TableRow row, TableCell cell, FormatContext requestedProperty)
         {
             int row_index, cell_index;
-            table.GetCellCoordinates(cell, out row_index, out cell_index);
+            table.GetCellPosition(cell, out row_index, out cell_index);
 
             if ((object)requestedProperty == (object)TableCellBorders.LeftBorderProperty)
             {
                 // Any cell after the first in its row has a neighbour on the left, so it uses the
                 // inside vertical border.
                 if (cell_index > 0)
-                    requestedProperty = TableBorders.InsideVerticalBorderProperty;
+                    requestedProperty = TableBorders.InsideVerticalKey;
                 else
-                    requestedProperty = TableBorders.LeftBorderProperty;
+                    requestedProperty = TableBorders.LeftKey;
             }
             else if ((object)requestedProperty == (object)TableCellBorders.TopBorderProperty)
             {
                 if (row_index > 0)
-                    requestedProperty = TableBorders.InsideHorizontalBorderProperty;
+                    requestedProperty = TableBorders.InsideHorizontalKey;
                 else
-                    requestedProperty = TableBorders.TopBorderProperty;
+                    requestedProperty = TableBorders.TopKey;
             }
             else if ((object)requestedProperty == (object)TableCellBorders.RightBorderProperty)
             {
                 // The rightmost grid column the cell covers is cell_index + ColumnSpan - 1. For
                 // example, with index 2, span 2 and 5 columns, 3 < 4, so the cell uses the inside
                 // vertical border.
-                if (cell_index + cell.ColumnSpan - 1 < table.GetColumnIndexes().Length - 1)
-                    requestedProperty = TableBorders.InsideVerticalBorderProperty;
+                if (cell_index + cell.ColumnSpan - 1 < table.GetColumnCache().Length - 1)
+                    requestedProperty = TableBorders.InsideVerticalKey;
                 else
-                    requestedProperty = TableBorders.RightBorderProperty;
+                    requestedProperty = TableBorders.RightKey;
             }
             else if ((object)requestedProperty == (object)TableCellBorders.BottomBorderProperty)
             {
                 // The same check for rows: with row 1, RowSpan 3 and 4 rows, 3 < 3 is false, so
                 // the cell takes the table's bottom border.
                 if (row_index + cell.RowSpan - 1 < table.Rows.Count - 1)
-                    requestedProperty = TableBorders.InsideHorizontalBorderProperty;
+                    requestedProperty = TableBorders.InsideHorizontalKey;
                 else
-                    requestedProperty = TableBorders.BottomBorderProperty;
+                    requestedProperty = TableBorders.BottomKey;
             }
             else
                 return null;

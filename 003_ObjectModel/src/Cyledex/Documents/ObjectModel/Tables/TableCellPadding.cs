@@ -25,7 +25,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
         /// Returns the property of the owning format that supplies the values for properties not set on this object.
         /// </summary>
         /// <returns>The property of the owning format that supplies the values for properties not set on this object.</returns>
-        internal override FormatContext GetPaddingParentKey()
+        internal override FormatContext GetFormatGroup()
         {
             if (GetParent() is TableFormat)
                 return TableFormat.DefaultCellPaddingProperty;
@@ -39,9 +39,9 @@ namespace Cyledex.Documents.ObjectModel.Tables
         /// <value>The padding used between the left edge of the cell and the cell content width.</value>
         public Length Left
         {
-            // An unset side resolves through the parent chain chosen by GetPaddingParentKey, not
+            // An unset side resolves through the parent chain chosen by GetFormatGroup, not
             // just the local value.
-            get { return GetCompositeValue<Length>(LeftPaddingProperty); }
+            get { return GetFormatValue<Length>(LeftPaddingProperty); }
             set { SetValue(LeftPaddingProperty, value); }
         }
 
@@ -51,7 +51,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
         /// <value>The padding used between the top edge of the cell and the cell content width.</value>
         public Length Top
         {
-            get { return GetCompositeValue<Length>(TopPaddingProperty); }
+            get { return GetFormatValue<Length>(TopPaddingProperty); }
             set { SetValue(TopPaddingProperty, value); }
         }
 
@@ -61,7 +61,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
         /// <value>The padding used between the right edge of the cell and the cell content width.</value>
         public Length Right
         {
-            get { return GetCompositeValue<Length>(RightPaddingProperty); }
+            get { return GetFormatValue<Length>(RightPaddingProperty); }
             set { SetValue(RightPaddingProperty, value); }
         }
 
@@ -71,7 +71,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
         /// <value>The padding used between the bottom edge of the cell and the cell content width.</value>
         public Length Bottom
         {
-            get { return GetCompositeValue<Length>(BottomPaddingProperty); }
+            get { return GetFormatValue<Length>(BottomPaddingProperty); }
             set { SetValue(BottomPaddingProperty, value); }
         }
     }

@@ -188,19 +188,19 @@ namespace Cyledex.Documents.ObjectModel.Tables
             TableFormat ownFormat;
 
             // An override set on the table itself wins over any style value.
-            if (table.TryGetValue2(Table.TableFormatOverridesProperty, out ownFormat))
+            if (table.TryGetValue(Table.TableFormatKey, out ownFormat))
             {
-                if (TryGetValue(ownFormat, valueKey, alternateValueKey, out val))
+                if (TryResolveFormat(ownFormat, valueKey, alternateValueKey, out val))
                     return val;
             }
 
             if (table.Style != null)
             {
-                val = GetFormatValueFromStyleOrBaseStyles(table.Style, TableStyle.TableFormatProperty, valueKey, alternateValueKey);
+                val = FindInheritedValue(table.Style, TableStyle.TableFormatProperty, valueKey, alternateValueKey);
             }
             else if (doc != null && doc.DefaultTableStyle != null)
             {
-                val = GetFormatValueFromStyleOrBaseStyles(doc.DefaultTableStyle, TableStyle.TableFormatProperty, valueKey, alternateValueKey);
+                val = FindInheritedValue(doc.DefaultTableStyle, TableStyle.TableFormatProperty, valueKey, alternateValueKey);
             }
             else
             {
@@ -226,9 +226,9 @@ namespace Cyledex.Documents.ObjectModel.Tables
         {
             TableFormat ownFormat;
             object val;
-            if (row.TryGetValue2(TableRow.TableFormatOverridesProperty, out ownFormat))
+            if (row.TryGetValue(TableRow.TableFormatOverridesProperty, out ownFormat))
             {
-                if (TryGetValue(ownFormat, valueKey, alternateValueKey, out val))
+                if (TryResolveFormat(ownFormat, valueKey, alternateValueKey, out val))
                     return val;
             }
 
@@ -247,7 +247,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
         /// Picks the inheritance path by owner: a row, then a table, then a format held directly by
         /// a table style, which uses that style's chain and not its own values.
         /// </summary>
-        internal override object ResolveInheritedFormat(FormatContext dominantValueKey, FormatContext alternateValueKey, ContextFlags? defaultValue)
+        internal override object ResolveProperty(FormatContext dominantValueKey, FormatContext alternateValueKey, ContextFlags? defaultValue)
         {
             if (OwnerElement is TableRow) return ResolveTableRowFormat((TableRow)OwnerElement, dominantValueKey, alternateValueKey, defaultValue);
 
@@ -255,7 +255,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
 
             if (GetParent() is TableStyle)
             {
-                var val = GetFormatValueFromStyleOrBaseStyles((TableStyle)GetParent(), TableStyle.TableFormatProperty, dominantValueKey, alternateValueKey);
+                var val = FindInheritedValue((TableStyle)GetParent(), TableStyle.TableFormatProperty, dominantValueKey, alternateValueKey);
 
                 if (val != null) return val;
 
@@ -264,7 +264,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
             }
 
             object value;
-            if (TryGetValue(this, dominantValueKey, alternateValueKey, out value))
+            if (TryResolveFormat(this, dominantValueKey, alternateValueKey, out value))
                 return value;
 
             if (alternateValueKey == null) return GetPropertyDefaultBoxed(dominantValueKey);
@@ -292,7 +292,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
 
                     int rowIndex;
                     int colIndex;
-                    table.GetCellIndices(cell, out rowIndex, out colIndex);
+                    table.GetCellPosition(cell, out rowIndex, out colIndex);
 
                     // A first row counts as styled if the style defines either the first row or
                     // one of its corners, and the table enables first-row usage; this also shifts
@@ -308,7 +308,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
                     bool isLastRow = lastRow && rowIndex == table.Rows.Count - 1;
 
                     bool isFirstColumn = firstColumn && colIndex == 0;
-                    bool isLastColumn = lastColumn && colIndex == table.GetColumns().Length - 1;
+                    bool isLastColumn = lastColumn && colIndex == table.GetColumnCache().Length - 1;
 
                     // When the first row is styled it is excluded from banding, so banding starts
                     // at the second row; for example, row 3 with a band size of 2 gives effective
@@ -338,7 +338,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
                     }
 
                     if (cfSet.HasValue(TableStyleConditionalFormattingSet.TopRightCellProperty) &&
-                        rowIndex == 0 && colIndex == table.GetColumns().Length - 1 && Contains(table.ConditionalFormattingUsage, TableStyleConditionalFormattingUsage.FirstRow | TableStyleConditionalFormattingUsage.LastColumn))
+                        rowIndex == 0 && colIndex == table.GetColumnCache().Length - 1 && Contains(table.ConditionalFormattingUsage, TableStyleConditionalFormattingUsage.FirstRow | TableStyleConditionalFormattingUsage.LastColumn))
                     {
                         object result = GetTableCellHeirarchyValue<FRMT>(style.ConditionalFormattings.TopRightCell, dominantValueKey, alternateValueKey);
                         if (result != null) return result;
@@ -352,7 +352,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
                     }
 
                     if (cfSet.HasValue(TableStyleConditionalFormattingSet.BottomRightCellProperty) &&
-                        rowIndex == table.Rows.Count - 1 && colIndex == table.GetColumns().Length - 1 && Contains(table.ConditionalFormattingUsage, TableStyleConditionalFormattingUsage.LastRow | TableStyleConditionalFormattingUsage.LastColumn))
+                        rowIndex == table.Rows.Count - 1 && colIndex == table.GetColumnCache().Length - 1 && Contains(table.ConditionalFormattingUsage, TableStyleConditionalFormattingUsage.LastRow | TableStyleConditionalFormattingUsage.LastColumn))
                     {
                         object result = GetTableCellHeirarchyValue<FRMT>(style.ConditionalFormattings.BottomRightCell, dominantValueKey, alternateValueKey);
                         if (result != null) return result;
@@ -370,7 +370,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
                         if (dominantValueKey == TableCellFormat.BordersProperty)
                         {
                             int r = rowIndex;
-                            ModifyKeyForTableCellBorder(r, r, 0, table.GetColumns().Length - 1, rowIndex, colIndex, ref key);
+                            ModifyKeyForTableCellBorder(r, r, 0, table.GetColumnCache().Length - 1, rowIndex, colIndex, ref key);
                         }
 
                         if (cfSet.HasValue(TableStyleConditionalFormattingSet.FirstRowProperty))
@@ -461,7 +461,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
                             if (dominantValueKey == TableCellFormat.BordersProperty)
                             {
                                 int r = rowIndex - moduloRowIndex;
-                                ModifyKeyForTableCellBorder(r, r + rowBanSize - 1, 0, table.GetColumns().Length - 1, rowIndex, colIndex, ref key);
+                                ModifyKeyForTableCellBorder(r, r + rowBanSize - 1, 0, table.GetColumnCache().Length - 1, rowIndex, colIndex, ref key);
                             }
 
                             if (cfSet.HasValue(TableStyleConditionalFormattingSet.OddBandedRowsProperty) && rowIndex_ % 2 == 0)
@@ -481,10 +481,10 @@ namespace Cyledex.Documents.ObjectModel.Tables
                 // Falls back to the style's own format for this format type when no conditional
                 // rule gave a value.
                 FRMT keyFormat;
-                if (style.TryGetValue2(valueKey, out keyFormat))
+                if (style.TryGetValue(valueKey, out keyFormat))
                 {
                     object value;
-                    if (TryGetValue(keyFormat, dominantValueKey, alternateValueKey, out value))
+                    if (TryResolveFormat(keyFormat, dominantValueKey, alternateValueKey, out value))
                         return value;
                 }
             }
@@ -531,7 +531,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
             if (format == null) return null;
 
             object val;
-            if (TryGetValue((Format)format, dominantValueKey, alternateValueKey, out val))
+            if (TryResolveFormat((Format)format, dominantValueKey, alternateValueKey, out val))
                 return val;
 
             return null;

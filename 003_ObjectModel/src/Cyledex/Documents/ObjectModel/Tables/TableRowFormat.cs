@@ -102,7 +102,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
             object rowResult;
             // The row's format is consulted first, and only if the row actually holds one; the
             // short-circuit skips TryResolveFormat otherwise.
-            if (tableRow.TryGetValue2(TableRow.TableRowFormatProperty, out rowFormat) && Format.TryResolveFormat(rowFormat, applyFormat, disableIfRequested, out rowResult))
+            if (tableRow.TryGetValue(TableRow.TableRowFormatProperty, out rowFormat) && Format.TryResolveFormat(rowFormat, applyFormat, disableIfRequested, out rowResult))
             {
                 return rowResult;
             }

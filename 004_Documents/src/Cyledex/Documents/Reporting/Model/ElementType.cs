@@ -17,5 +17,9 @@ namespace Cyledex.Documents.Reporting.Model
 		Hyperlink = 6,
 		SummaryField = 7,
 		SubDocument = 8,
+		Barcode = 9,
+		Label = 10,
+		Var = 11,
+		Context = 12,
 	}
 }

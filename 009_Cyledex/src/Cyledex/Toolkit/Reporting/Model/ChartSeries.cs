@@ -9,6 +9,9 @@ namespace Cyledex.Toolkit.Reporting.Model;
 [ComVisible(true)]
 public class ChartSeries : ModelObject
 {
+	/// <summary>The ChartSeriesCollection this object is in (null when it is in none).</summary>
+	public new ChartSeriesCollection OwnerCollection => (ChartSeriesCollection)base.OwnerCollection;
+
 	private string name;
 	private Binding binding;
 

@@ -16,6 +16,9 @@ namespace Cyledex.Toolkit.Reporting.Model
     [ClassInterface(ClassInterfaceType.None)]
     public class GroupByKey : ModelObject
     {
+        /// <summary>The GroupByKeyCollection this object is in (null when it is in none).</summary>
+        public new GroupByKeyCollection OwnerCollection => (GroupByKeyCollection)base.OwnerCollection;
+
         private string _name;
         private Binding _binding;
         private BindingSite _bindingSite;

@@ -33,6 +33,7 @@ namespace Cyledex.Toolkit.Reporting.Model
     public abstract class ModelObject : INotifyPropertyChanged, ICopyableElement, IAttachedPropertyHost
     {
         private ModelObject _parent;
+        private IList _ownerCollection;
         private AttachedPropertyBag _attachedPropertyBag;
         private readonly List<IModelObjectList> _childLists = new List<IModelObjectList>();
 
@@ -58,6 +59,14 @@ namespace Cyledex.Toolkit.Reporting.Model
         public Template OwnerTemplate => this as Template ?? _parent?.OwnerTemplate;
 
         public bool IsAttachedToTemplate => OwnerTemplate != null;
+
+        /// <summary>The collection this object is in (null when it is in none).</summary>
+        public IList OwnerCollection => _ownerCollection;
+
+        /// <summary>The position of this object in <see cref="OwnerCollection"/>, or -1.</summary>
+        public int OwnerCollectionIndex => _ownerCollection?.IndexOf(this) ?? -1;
+
+        internal void SetOwnerCollection(IList collection) => _ownerCollection = collection;
 
         internal void SetParent(ModelObject parent)
         {
@@ -202,6 +211,7 @@ namespace Cyledex.Toolkit.Reporting.Model
             if (item.ParentModelObject != null)
                 throw new Exception($"The {item.GetType().Name} already belongs to another model object.");
             base.InsertItem(index, item);
+            item.SetOwnerCollection(this);
             item.SetParent(Owner);
         }
 
@@ -209,6 +219,7 @@ namespace Cyledex.Toolkit.Reporting.Model
         {
             T item = this[index];
             base.RemoveItem(index);
+            item.SetOwnerCollection(null);
             item.SetParent(null);
             Owner.NotifyRemoved(item);
         }

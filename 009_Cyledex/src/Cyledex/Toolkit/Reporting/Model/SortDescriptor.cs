@@ -11,6 +11,9 @@ namespace Cyledex.Toolkit.Reporting.Model
 	[ComVisible(true)]
 	public class SortDescriptor : ModelObject
 	{
+		/// <summary>The SortDescriptorCollection this object is in (null when it is in none).</summary>
+		public new SortDescriptorCollection OwnerCollection => (SortDescriptorCollection)base.OwnerCollection;
+
 		/// <summary>
 		/// Instantiate and initialize the <see cref="SortDescriptor"/> object.
 		/// </summary>

@@ -13,7 +13,7 @@ namespace Cyledex.Documents.ObjectModel.Saving.FixedDocument
 	internal interface IBuilder
 	{
 		void BeginDocument();
-		void BeginPage(PageCanvas pageCanvas);
+		void BeginPage(SectionPage pageCanvas);
 		void AddBookmark(string name, OutlineLevel outlineLevel);
 		void DrawLine(Brush stroke, double strokeWidth, double x1, double y1, double x2, double y2);
 		void DrawRectangle(Brush fill, double x, double y, double width, double height);

@@ -7,6 +7,8 @@ namespace Cyledex.Documents.ObjectModel.Shapes.Expressions
 	{
 		Literal,
 		Formula,
+		/// <summary>A named value (a built-in measure or an adjust value), evaluated like a formula reference.</summary>
+		Variable,
 	}
 
 	/// <summary>

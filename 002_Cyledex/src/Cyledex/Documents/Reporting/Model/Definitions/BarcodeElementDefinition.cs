@@ -31,7 +31,7 @@ namespace Cyledex.Documents.Reporting.Model.Definitions
         protected override void OnDeserialize(XmlElement elementXElement)
         {
             base.OnDeserialize(elementXElement);
-            var sym = XmlValueReader.StringAttribute(elementXElement, ResourceStrings.GetString(1626280853));
+            var sym = XmlValueReader.GetAttribute(elementXElement, ResourceStrings.GetString(1626280853));
             // A missing or empty attribute defaults to QR Code. A non-numeric value throws from
             // int.Parse, and an out-of-range number is cast through without a check.
             Symbology = !string.IsNullOrEmpty(sym) ? (BarcodeSymbology)int.Parse(sym) : BarcodeSymbology.QrCode;

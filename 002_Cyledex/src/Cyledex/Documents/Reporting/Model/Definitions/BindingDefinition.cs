@@ -114,13 +114,13 @@ namespace Cyledex.Documents.Reporting.Model.Definitions
         {
             // The data-kind attribute is required: a missing or non-numeric value throws here. The
             // value is cast to the enum without a range check.
-            SetDataKind((DataKind)int.Parse(XmlValueReader.StringAttribute(bindingXElement, ResourceStrings.GetString(1626280218))));
-            SetSourceText(XmlValueReader.StringAttribute(bindingXElement, ResourceStrings.GetString(1626278980)));
-            SetPath(XmlValueReader.StringAttribute(bindingXElement, ResourceStrings.GetString(1626278999)));
+            SetDataKind((DataKind)int.Parse(XmlValueReader.GetAttribute(bindingXElement, ResourceStrings.GetString(1626280218))));
+            SetSourceText(XmlValueReader.GetAttribute(bindingXElement, ResourceStrings.GetString(1626278980)));
+            SetPath(XmlValueReader.GetAttribute(bindingXElement, ResourceStrings.GetString(1626278999)));
             string dataTypeAttributeValue = null;
             try
             {
-                dataTypeAttributeValue = XmlValueReader.StringAttribute(bindingXElement, ResourceStrings.GetString(1626278956));
+                dataTypeAttributeValue = XmlValueReader.GetAttribute(bindingXElement, ResourceStrings.GetString(1626278956));
                 if (!string.IsNullOrEmpty(dataTypeAttributeValue))
                 {
                     // Type.GetType returns null for a name that cannot be resolved, without
@@ -130,7 +130,7 @@ namespace Cyledex.Documents.Reporting.Model.Definitions
             }
             catch
             {
-                ownerDocumentGenerator.ReportMessage(Severity.Error, string.Format(ResourceStrings.GetString(1626278967), SourceText, Path, dataTypeAttributeValue));
+                ownerDocumentGenerator.AddMessage(Severity.Error, string.Format(ResourceStrings.GetString(1626278967), SourceText, Path, dataTypeAttributeValue));
             }
 
             return true;

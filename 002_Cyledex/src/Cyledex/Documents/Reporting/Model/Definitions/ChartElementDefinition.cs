@@ -65,7 +65,7 @@ namespace Cyledex.Documents.Reporting.Model.Definitions
             // may be null when its binding node is absent.
             foreach (XmlElement node in elementXElement.SelectNodes(ResourceStrings.GetString(1626279091)))
             {
-                var name = XmlValueReader.StringAttribute(node, ResourceStrings.GetString(1626281321));
+                var name = XmlValueReader.GetAttribute(node, ResourceStrings.GetString(1626281321));
                 var bindingDefinition = BindingDefinition.LoadFromXml(GetGenerator(), node,
                                                            ResourceStrings.GetString(1626279067));
                 var chartSerieDefinition = new ChartSeriesDefinition(name, bindingDefinition);

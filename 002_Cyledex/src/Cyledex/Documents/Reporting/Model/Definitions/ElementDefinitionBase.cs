@@ -88,7 +88,7 @@ public abstract class ElementDefinitionBase
 		string[] array = childKeys;
 		foreach (string childKey in array)
 		{
-			yield return GetGenerator().adut[childKey];
+			yield return GetGenerator().elementDefinitions[childKey];
 		}
 	}
 
@@ -116,7 +116,7 @@ public abstract class ElementDefinitionBase
 	/// </summary>
 	internal void Reload()
 	{
-		System.Xml.XmlElement xmlElement = GetGenerator().advi().ejp(GetKey());
+		System.Xml.XmlElement xmlElement = GetGenerator().GetCustomXmlPartManager().GetElement(GetKey());
 		if (xmlElement != null)
 		{
 			OnDeserialize(xmlElement);
@@ -130,7 +130,7 @@ public abstract class ElementDefinitionBase
 	protected virtual void OnDeserialize(System.Xml.XmlElement elementXElement)
 	{
 		int num = 0;
-		string text = XmlValueReader.bte(elementXElement, ResourceStrings.hwa(1626279277));
+		string text = XmlValueReader.GetAttribute(elementXElement, ResourceStrings.hwa(1626279277));
 		if (string.IsNullOrEmpty(text))
 		{
 			throw new Exception(string.Format(ResourceStrings.hwa(1626279268)));
@@ -169,7 +169,7 @@ public abstract class ElementDefinitionBase
 		childKeys = new string[xmlNodeList2.Count];
 		while (num < xmlNodeList2.Count)
 		{
-			string text2 = XmlValueReader.bte(xmlNodeList2[num], ResourceStrings.hwa(1626279277));
+			string text2 = XmlValueReader.GetAttribute(xmlNodeList2[num], ResourceStrings.hwa(1626279277));
 			childKeys[num] = ((int)uint.Parse(text2)).ToString(CultureInfo.InvariantCulture);
 			num++;
 		}
@@ -184,7 +184,7 @@ public abstract class ElementDefinitionBase
 		string[] array = childKeys;
 		foreach (string childKey in array)
 		{
-			GetGenerator().adut[childKey].SetParent(this);
+			GetGenerator().elementDefinitions[childKey].SetParent(this);
 		}
 	}
 
@@ -194,7 +194,7 @@ public abstract class ElementDefinitionBase
 	/// </summary>
 	internal static ElementDefinitionBase CreateFromXml(DocumentGenerator generator, System.Xml.XmlElement element)
 	{
-		string text = XmlValueReader.bte(element, ResourceStrings.hwa(1626279351));
+		string text = XmlValueReader.GetAttribute(element, ResourceStrings.hwa(1626279351));
 		if (string.IsNullOrEmpty(text))
 		{
 			throw new Exception(string.Format(ResourceStrings.hwa(1626279308)));

@@ -38,6 +38,6 @@ public class FieldElementDefinition : BindableElementDefinition
 	protected override void OnDeserialize(System.Xml.XmlElement elementXElement)
 	{
 		base.OnDeserialize(elementXElement);
-		FormatString = XmlValueReader.bte(elementXElement, ResourceStrings.hwa(1626279571));
+		FormatString = XmlValueReader.GetAttribute(elementXElement, ResourceStrings.hwa(1626279571));
 	}
 }

@@ -38,6 +38,6 @@ public class IfElementDefinition : BindableElementDefinition
 		// The raw attribute text is passed through btf, so a missing attribute is handed on as an
 		// empty string.
 		string attribute = elementXElement.GetAttribute(ResourceStrings.hwa(1626279755));
-		Invert = XmlValueReader.btf(attribute);
+		Invert = XmlValueReader.BooleanAttribute(attribute);
 	}
 }

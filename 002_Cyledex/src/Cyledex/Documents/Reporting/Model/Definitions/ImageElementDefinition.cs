@@ -35,9 +35,9 @@ public class ImageElementDefinition : BindableElementDefinition
 	protected override void OnDeserialize(System.Xml.XmlElement elementXElement)
 	{
 		base.OnDeserialize(elementXElement);
-		string text = XmlValueReader.bte(elementXElement, ResourceStrings.hwa(1626279774));
+		string text = XmlValueReader.GetAttribute(elementXElement, ResourceStrings.hwa(1626279774));
 		// Actual is used when the attribute is missing or empty. Any other text must parse as an
 		// int.
-		SizeMode = ((!string.IsNullOrEmpty(text)) ? ((ImageSizeMode)int.Parse(text)) : ImageSizeMode.Actual);
+		SizeMode = ((!string.IsNullOrEmpty(text)) ? ((ImageSizeMode)int.Parse(text)) : ImageSizeMode.UseImageSize);
 	}
 }

@@ -39,7 +39,7 @@ public class LabelElementDefinition : ElementDefinitionBase
 		System.Xml.XmlElement xmlElement = elementXElement.SelectSingleNode(ResourceStrings.hwa(1626281245)) as System.Xml.XmlElement;
 		if (xmlElement != null)
 		{
-			LabelCode = XmlValueReader.bte(xmlElement, ResourceStrings.hwa(1626279727));
+			LabelCode = XmlValueReader.GetAttribute(xmlElement, ResourceStrings.hwa(1626279727));
 		}
 	}
 }

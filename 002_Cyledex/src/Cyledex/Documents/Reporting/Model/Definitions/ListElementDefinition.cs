@@ -61,12 +61,12 @@ public class ListElementDefinition : BindableElementDefinition
 			BindingDefinition binding = BindingDefinition.LoadFromXml(GetGenerator(), xElement, ResourceStrings.hwa(1626279067));
 			// Sort direction is required here. A missing or non-numeric value makes int.Parse
 			// throw and stops loading the whole element.
-			SortDirection sortDirection = (SortDirection)int.Parse(XmlValueReader.bte(xElement, ResourceStrings.hwa(1626279706)));
+			SortDirection sortDirection = (SortDirection)int.Parse(XmlValueReader.GetAttribute(xElement, ResourceStrings.hwa(1626279706)));
 			SortDescriptorDefinition item = new SortDescriptorDefinition(binding, sortDirection);
 			SortDescriptors.Add(item);
 		}
-		string text = XmlValueReader.bte(elementXElement, ResourceStrings.hwa(1626279910));
+		string text = XmlValueReader.GetAttribute(elementXElement, ResourceStrings.hwa(1626279910));
 		// NewInstances is used when the render mode is missing or empty.
-		RenderMode = ((!string.IsNullOrEmpty(text)) ? ((ListRenderMode)int.Parse(text)) : ListRenderMode.NewInstances);
+		RenderMode = ((!string.IsNullOrEmpty(text)) ? ((ListRenderMode)int.Parse(text)) : ListRenderMode.ArbitraryContent);
 	}
 }

@@ -56,7 +56,7 @@ public class SummaryFieldElementDefinition : FieldElementDefinition
 		// The aggregate binding is loaded from its own XML name, separate from the base bindings.
 		SetAggregateBinding(BindingDefinition.LoadFromXml(GetGenerator(), elementXElement, ResourceStrings.hwa(1626279872)));
 		// The aggregate function is required, and a missing value throws during the parse.
-		SetAggregateFunction((AggregateFunction)int.Parse(XmlValueReader.bte(elementXElement, ResourceStrings.hwa(1626279849))));
-		IgnoreNullValues = XmlValueReader.btf(XmlValueReader.bte(elementXElement, ResourceStrings.hwa(1626279857)));
+		SetAggregateFunction((AggregateFunction)int.Parse(XmlValueReader.GetAttribute(elementXElement, ResourceStrings.hwa(1626279849))));
+		IgnoreNullValues = XmlValueReader.BooleanAttribute(XmlValueReader.GetAttribute(elementXElement, ResourceStrings.hwa(1626279857)));
 	}
 }

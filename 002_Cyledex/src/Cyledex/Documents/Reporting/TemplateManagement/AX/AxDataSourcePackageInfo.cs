@@ -3,6 +3,7 @@ using System.Xml.Linq;
 using System.Xml.XPath;
 using Cyledex.Documents.Reporting.Resources;
 using Cyledex.Xml;
+using Cyledex.Xml.Helpers;
 
 namespace Cyledex.Documents.Reporting.TemplateManagement.AX
 {
@@ -20,19 +21,19 @@ namespace Cyledex.Documents.Reporting.TemplateManagement.AX
         /// </summary>
         internal void DeserializeFromProjectData(System.Xml.Linq.XElement dataSourcePackageXElement, System.Xml.XmlNamespaceManager xmlNamespaceManager)
         {
-            XElement ssrsReportInfoXElement = dataSourcePackageXElement.XPathSelectElement(XmlNames.AxXmlNames.ssrsReportInfo.XPathName(xmlNamespaceManager), xmlNamespaceManager);
+            XElement ssrsReportInfoXElement = dataSourcePackageXElement.XPathSelectElement(XN.AxXmlNames.ssrsReportInfo.XPathName(xmlNamespaceManager), xmlNamespaceManager);
             if (ssrsReportInfoXElement != null)
             {
-                string reportId = XmlBuilder.GetAttributeValue(ssrsReportInfoXElement, XmlNames.AxXmlNames._reportId);
-                string reportGroupId = XmlBuilder.GetAttributeValue(ssrsReportInfoXElement, XmlNames.AxXmlNames._reportGroupId);
-                string dataSourceProviderClassName = XmlBuilder.GetAttributeValue(ssrsReportInfoXElement, XmlNames.AxXmlNames._dataSourceProviderClassName);
-                string erModelMappingGuid = XmlBuilder.GetAttributeValue(ssrsReportInfoXElement, XmlNames.AxXmlNames._erModelMappingGuid);
-                string erModelMappingName = XmlBuilder.GetAttributeValue(ssrsReportInfoXElement, XmlNames.AxXmlNames._erModelMappingName);
-                string erDataModelGuid = XmlBuilder.GetAttributeValue(ssrsReportInfoXElement, XmlNames.AxXmlNames._erDataModelGuid);
-                string erDataModelName = XmlBuilder.GetAttributeValue(ssrsReportInfoXElement, XmlNames.AxXmlNames._erDataModelName);
-                string erSolutionGuid = XmlBuilder.GetAttributeValue(ssrsReportInfoXElement, XmlNames.AxXmlNames._erSolutionGuid);
-                string erSolutionName = XmlBuilder.GetAttributeValue(ssrsReportInfoXElement, XmlNames.AxXmlNames._erSolutionName);
-                string dataSourceType = XmlBuilder.GetAttributeValue(ssrsReportInfoXElement, XmlNames.AxXmlNames._dataSourceType);
+                string reportId = XmlBuilder.GetAttributeValue(ssrsReportInfoXElement, XN.AxXmlNames._reportId);
+                string reportGroupId = XmlBuilder.GetAttributeValue(ssrsReportInfoXElement, XN.AxXmlNames._reportGroupId);
+                string dataSourceProviderClassName = XmlBuilder.GetAttributeValue(ssrsReportInfoXElement, XN.AxXmlNames._dataSourceProviderClassName);
+                string erModelMappingGuid = XmlBuilder.GetAttributeValue(ssrsReportInfoXElement, XN.AxXmlNames._erModelMappingGuid);
+                string erModelMappingName = XmlBuilder.GetAttributeValue(ssrsReportInfoXElement, XN.AxXmlNames._erModelMappingName);
+                string erDataModelGuid = XmlBuilder.GetAttributeValue(ssrsReportInfoXElement, XN.AxXmlNames._erDataModelGuid);
+                string erDataModelName = XmlBuilder.GetAttributeValue(ssrsReportInfoXElement, XN.AxXmlNames._erDataModelName);
+                string erSolutionGuid = XmlBuilder.GetAttributeValue(ssrsReportInfoXElement, XN.AxXmlNames._erSolutionGuid);
+                string erSolutionName = XmlBuilder.GetAttributeValue(ssrsReportInfoXElement, XN.AxXmlNames._erSolutionName);
+                string dataSourceType = XmlBuilder.GetAttributeValue(ssrsReportInfoXElement, XN.AxXmlNames._dataSourceType);
                 // Only an exact, case-sensitive ordinal match with
                 // Constants.AxDataSourceProcessingForms selects ProcessingForms. A missing
                 // attribute or any other value is treated as Ssrs.

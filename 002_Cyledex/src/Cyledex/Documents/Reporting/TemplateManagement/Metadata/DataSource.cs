@@ -200,7 +200,7 @@ namespace Cyledex.Documents.Reporting.TemplateManagement.Metadata
             if (Schema != null)
             {
                 XElement schemaXElement = XmlBuilder.AddElement(dataSourceXElement, "schema");
-                Schema.ReadFromXml(schemaXElement);
+                Schema.WriteToXml(schemaXElement);
             }
             if (PreviewData != null)
             {

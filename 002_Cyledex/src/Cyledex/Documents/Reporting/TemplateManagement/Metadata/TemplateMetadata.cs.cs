@@ -64,6 +64,22 @@ namespace Cyledex.Documents.Reporting.TemplateManagement.Metadata
 		/// one is built. Otherwise the stored one is reused and only its DataSources element is
 		/// replaced, so the rest of its content is kept.
 		/// </summary>
+		/// <summary>
+		/// Keeps the stored metadata (rewritten by ToXml) and reads its data sources: name, kind and
+		/// whether it is the default.
+		/// </summary>
+		internal void Load(XDocument doc)
+		{
+			m_xMetadataDoc = doc;
+			XmlNamespaceManager nsm = new XmlNamespaceManager(new NameTable());
+			nsm.AddNamespace(MetadataConstants.NS_PREFIX, MetadataConstants.NS);
+			foreach (XElement item in doc.XPathSelectElements("/" + MetadataConstants.NS_PREFIX + ":DocumentTemplateMetadata/" + MetadataConstants.DATA_SOURCES + "/" + MetadataConstants.DATA_SOURCE, nsm))
+			{
+				DataKind kind = (DataKind)int.Parse((string)item.Attribute("dataKind"));
+				DataSources.Add((string)item.Attribute("isDefault") == "true" ? new DataSource(kind) : new DataSource(kind, (string)item.Attribute("name")));
+			}
+		}
+
 		internal XDocument ToXml()
 		{
 			if (m_xMetadataDoc == null)

@@ -72,7 +72,9 @@ public class TaggingElementNamedRange
     /// <returns>The text representation of the current instance.</returns>
     public override string ToString()
     {
-        // Neither part gets quotes of its own, so "Sheet1" and "Total" produce "Sheet1'!'Total".
-        return $"{WorksheetIdentifier}'!'{NamedRangeName}";
+        // Each part in single quotes, the form TryParse reads back (the model data stores this
+        // text): "Sheet1" and "Total" produce "'Sheet1'!'Total'". (It lacked the outer quotes,
+        // so a saved template did not load.)
+        return $"'{WorksheetIdentifier}'!'{NamedRangeName}'";
     }
 }

@@ -95,6 +95,16 @@ internal static class TaggingElementNamedRangeName
             return true;
         }
 
+        // Excel gives the name of a sheet-level range with its sheet ("Report!Field_1f2e"), the
+        // name the add-in creates (TaggingElementManager in 011): the part after the sheet is the
+        // range name when it has the "{ElementType}_{ElementId}" form.
+        string localName = namedRangeFullName.Substring(namedRangeFullName.LastIndexOf('!') + 1);
+        if (TryGetNamedRangePartsFromName(localName, out _, out _))
+        {
+            namedRangeName = localName;
+            return true;
+        }
+
         namedRangeName = null;
         return false;
     }

@@ -367,6 +367,7 @@ internal sealed class XPathGroupResultProvider : GroupResultProvider
                 Parent = groupElement,
             });
         }
+        groupElement.GroupRecordInfo = new GroupRecordInfo(groupElement.Attributes.Select(a => a.Name));
         foreach (DxsElement item in items.AsXPath().AsNodeSet.OfType<DxsElement>())
             groupElement.Children.Add(item);
         return XPathResult.CreateCorrect(new List<DxsNode> { groupElement });

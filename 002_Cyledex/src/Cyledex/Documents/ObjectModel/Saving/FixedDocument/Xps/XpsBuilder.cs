@@ -109,13 +109,13 @@ namespace Cyledex.Documents.ObjectModel.Saving.FixedDocument.Xps
 			package.Close();
 		}
 
-		public void BeginPage(PageCanvas pageCanvas)
+		public void BeginPage(SectionPage pageCanvas)
 		{
 			// Add the page as the first page of the flowdocument
 			_fixedPage = new FixedPage();
-			_fixedPage.Width = ConvertPointsToDips(pageCanvas.Width);
+			_fixedPage.Width = ConvertPointsToDips(pageCanvas.GetWidth());
 			// The page height comes from MaxHeight, not from the height of the laid-out content.
-			_fixedPage.Height = ConvertPointsToDips(pageCanvas.MaxHeight);
+			_fixedPage.Height = ConvertPointsToDips(pageCanvas.GetHeight());
 
 			_fixedPage.PrintTicket = CreateFixedPagePrintTicket(pageCanvas);
 
@@ -126,7 +126,7 @@ namespace Cyledex.Documents.ObjectModel.Saving.FixedDocument.Xps
 			Brush pageBackground;
 			// The background is only set when the document has that setting. Otherwise the page
 			// keeps the FixedPage default.
-			if (_document.TryGetSetting(Document.backgroundKey, out pageBackground))
+			if (_document.TryGetValue(Document.backgroundKey, out pageBackground))
 			{
 				_fixedPage.Background = ConvertBrushToWpfBrush(pageBackground);
 			}
@@ -142,18 +142,18 @@ namespace Cyledex.Documents.ObjectModel.Saving.FixedDocument.Xps
 		/// other-pages source. An empty source, or no paper source settings at all, falls back to
 		/// Automatic.
 		/// </summary>
-		private System.Printing.PrintTicket CreateFixedPagePrintTicket(PageCanvas pageCanvas)
+		private System.Printing.PrintTicket CreateFixedPagePrintTicket(SectionPage pageCanvas)
 		{
 			if (_xpsPrintManager == null)
 			{
 				return null;
 			}
-			Section section = pageCanvas.StartingSection;
+			Section section = pageCanvas.GetSection();
 			PaperSourceSettings paperSourceSettings;
-			if (section.TryGetSetting(Section.paperSourceSettingsSetting, out paperSourceSettings) && paperSourceSettings != null)
+			if (section.TryGetValue(Section.PaperSourceSettingsProperty, out paperSourceSettings) && paperSourceSettings != null)
 			{
-				var paperSource = pageCanvas.SectionPageIndex == 0 ? paperSourceSettings.FirstPagePaperSource : paperSourceSettings.OtherPagesPaperSource;
-				var otherPageSource = (!paperSource.IsEmpty) ? paperSource.Code : DmPaperSourceKind.Automatic;
+				var paperSource = pageCanvas.GetSectionPageIndex() == 0 ? paperSourceSettings.FirstPagePaperSource : paperSourceSettings.OtherPagesPaperSource;
+				var otherPageSource = (!paperSource.IsEmpty) ? (DmPaperSourceKind)paperSource.Code : DmPaperSourceKind.Automatic;
 				return _xpsPrintManager.CreatePrintTicket(section.PageSetup.Orientation, otherPageSource);
 			}
 
@@ -198,7 +198,7 @@ namespace Cyledex.Documents.ObjectModel.Saving.FixedDocument.Xps
 			// The rectangle is built at (0, 0) with its size only. AddVisual then places it at (x,
 			// y).
 			string rectStr = string.Format("F1 M {0},{1} L {2},{1} L {2},{3} L {0},{3} z", strX, strY, strWidth, strHeight);
-			pathWS.Data = Geometry.Parse(rectStr);
+			pathWS.Data = System.Windows.Media.Geometry.Parse(rectStr);
 
 			AddVisual(pathWS, ConvertPointsToDips(x), ConvertPointsToDips(y));
 		}
@@ -275,9 +275,9 @@ namespace Cyledex.Documents.ObjectModel.Saving.FixedDocument.Xps
 			// width. For example, w = 100 and bw = 4 leave the band from 0 to 4 and from 96 to
 			// 100. The joint shape below only changes the outer corners.
 			PathGeometry clipG = new PathGeometry();
-			Rect rect = new Rect(0, 0, w, h);
-			Geometry g = new RectangleGeometry(rect);
-			Geometry inner = new RectangleGeometry(new Rect(bw, bw, w - bw * 2, h - bw * 2));
+			System.Windows.Rect rect = new System.Windows.Rect(0, 0, w, h);
+			System.Windows.Media.Geometry g = new RectangleGeometry(rect);
+			System.Windows.Media.Geometry inner = new RectangleGeometry(new System.Windows.Rect(bw, bw, w - bw * 2, h - bw * 2));
 			clipG.AddGeometry(new CombinedGeometry(GeometryCombineMode.Exclude, g, inner));
 
 			System.Windows.Shapes.Path pathWS = new System.Windows.Shapes.Path();
@@ -332,7 +332,7 @@ namespace Cyledex.Documents.ObjectModel.Saving.FixedDocument.Xps
 			Canvas clipRegionCanvasWS = new Canvas();
 			clipRegionCanvasWS.Width = ConvertPointsToDips(width);
 			clipRegionCanvasWS.Height = ConvertPointsToDips(height);
-			clipRegionCanvasWS.Clip = new RectangleGeometry(new Rect(0, 0, clipRegionCanvasWS.Width, clipRegionCanvasWS.Height));
+			clipRegionCanvasWS.Clip = new RectangleGeometry(new System.Windows.Rect(0, 0, clipRegionCanvasWS.Width, clipRegionCanvasWS.Height));
 
 			double absoluteXDips = ConvertPointsToDips(x);
 			double absoluteYDips = ConvertPointsToDips(y);
@@ -373,7 +373,7 @@ namespace Cyledex.Documents.ObjectModel.Saving.FixedDocument.Xps
 				// Inverting is done by XOR with a 20000-dip square centred on the canvas origin.
 				// Everything outside the path is kept, but only within 10000 dips in each
 				// direction.
-				clipRegionCanvasWS.Clip = new CombinedGeometry(GeometryCombineMode.Xor, new RectangleGeometry(new Rect(-10000, -10000, 20000, 20000)), clipG);
+				clipRegionCanvasWS.Clip = new CombinedGeometry(GeometryCombineMode.Xor, new RectangleGeometry(new System.Windows.Rect(-10000, -10000, 20000, 20000)), clipG);
 			}
 			
 			var absoluteXDips = ConvertPointsToDips(x);
@@ -712,7 +712,7 @@ namespace Cyledex.Documents.ObjectModel.Saving.FixedDocument.Xps
 						pathFigure = new PathFigure();
 						pathGeometry.Figures.Add(pathFigure);
 						pathFigure.StartPoint = new System.Windows.Point(currX, currY);
-						pathFigure.IsFilled = path.FillMode != PathFillMode.None;
+						pathFigure.IsFilled = path.FillMode != Shapes.PathFillMode.None;
 					}
 
 					if (segment is Shapes.CloseSegment)
@@ -904,7 +904,7 @@ namespace Cyledex.Documents.ObjectModel.Saving.FixedDocument.Xps
 			{
 				return System.Windows.Media.Color.FromArgb(color.A, color.R, color.G, color.B);
 			}
-			return Colors.Transparent;
+			return System.Windows.Media.Colors.Transparent;
 		}
 
 		internal static System.Windows.Media.Brush ConvertColorToWpfBrush(Color color)
@@ -931,7 +931,7 @@ namespace Cyledex.Documents.ObjectModel.Saving.FixedDocument.Xps
 			if (brush is LinearGradientBrush)
 			{
 				LinearGradientBrush lgBrush = (LinearGradientBrush)brush;
-				GradientStopCollection gradientStopCollection = new GradientStopCollection();
+				System.Windows.Media.GradientStopCollection gradientStopCollection = new System.Windows.Media.GradientStopCollection();
 				// The stops are sorted by offset before they are added.
 				List<GradientStop> gsStops = lgBrush.GradientStops.OrderBy(s => s.Offset).ToList();
 				for (int i = 0; i < gsStops.Count; i++)

@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
-using Cyledex.CyledexTypeSystem.Data;
-using Cyledex.CyledexTypeSystem.Metadata;
 
 namespace Cyledex.Documents.Reporting.Model.Data.DtsObject
 {
+	using Cyledex.CyledexTypeSystem.Data;
+	using Cyledex.CyledexTypeSystem.Metadata;
 	/// <summary>
 	/// Represents the result of an expression related to a DTS object.
 	/// </summary>
@@ -126,7 +126,7 @@ namespace Cyledex.Documents.Reporting.Model.Data.DtsObject
 
 			if (bindingsOnPath[0].Source == null)
 			{
-				ownerGenerator.ReportWarning(Severity.Warning, string.Format(Reporting.Resources.ReportingTextResources.RGF_NoBindingSource_1));
+				ownerGenerator.AddMessage(Severity.Warning, string.Format(Reporting.Resources.ReportingTextResources.RGF_NoBindingSource_1));
 				return null;
 			}
 
@@ -141,12 +141,12 @@ namespace Cyledex.Documents.Reporting.Model.Data.DtsObject
 				// refreshed, and only then is the key evaluated. Otherwise the key would come from
 				// the previous item.
 				itemBindingSource.SetValueObject(itemValue);
-				bindingsOnPath[0].UpdateBindingExpressionParameters();
+				bindingsOnPath[0].Reset();
 				BindingResult groupKeyValueResult = bindingsOnPath[0].GetResult(currentDataContext);
 
 				if (!groupKeyValueResult.IsSuccessful)
 				{
-					ownerGenerator.ReportWarning(Severity.Warning, string.Format(Reporting.Resources.ReportingTextResources.RGF_GrouppingBFE_SE_1, groupKeyValueResult.ErrorMessage));
+					ownerGenerator.AddMessage(Severity.Warning, string.Format(Reporting.Resources.ReportingTextResources.RGF_GrouppingBFE_SE_1, groupKeyValueResult.ErrorMessage));
 					return null;
 				}
 

@@ -430,12 +430,12 @@ namespace Cyledex.Documents.Reporting.Model.Data.Xml
                 if (bindingSources[i] == null)
                 { 
                     // should never go here, as this is a contract
-                    ownerDocumentGenerator.ReportMessage(Severity.Warning, string.Format(ResourceStrings.GetString(1626281504)));
+                    ownerDocumentGenerator.AddMessage(Severity.Warning, string.Format(ResourceStrings.GetString(1626281504)));
                     return null;
                 }
             }
 
-            foreach (ValueObject vo in GetItems())
+            foreach (ValueObject vo in EnumerateValues())
             {
                 // Evaluate the aggregation key bindings and get the actual values in this item
                 var keyValue = new object[bindingsInGroup.Count];
@@ -445,12 +445,12 @@ namespace Cyledex.Documents.Reporting.Model.Data.Xml
                     // re-prepared before evaluation, so the result reflects this item and not the
                     // previous one.
                     bindingSources[i].SetValueObject(vo); 
-                    bindingsInGroup[i].PrepareForResolve();
+                    bindingsInGroup[i].Reset();
                     BindingResult aggregationKeyResult = bindingsInGroup[i].GetResult(dataContext);
                     
                     if (!aggregationKeyResult.IsSuccessful)
                     { // should never go here, as this is a contract
-                        ownerDocumentGenerator.ReportMessage(Severity.Warning,
+                        ownerDocumentGenerator.AddMessage(Severity.Warning,
                                                              string.Format(ResourceStrings.GetString(1626281711),
                                                                            aggregationKeyResult.ErrorMessage));
                         return null;
@@ -503,9 +503,9 @@ namespace Cyledex.Documents.Reporting.Model.Data.Xml
             return root;
         }
 
-        internal override IEnumerable<ValueObjectBase> GetItems()
+        internal override IEnumerable<ValueObjectBase> EnumerateValues()
         {
-            return base.GetItems();
+            return base.EnumerateValues();
         }
         #endregion ValueObjectBase
     }

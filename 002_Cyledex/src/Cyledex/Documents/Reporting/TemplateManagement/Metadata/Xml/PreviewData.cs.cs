@@ -97,14 +97,14 @@ namespace Cyledex.Documents.Reporting.TemplateManagement.Metadata.Xml
 			// With no sample XML nothing is written, so a URL set on its own is not saved either.
 			if (SampleXml != null)
 			{
-				XElement el = XmlHelper.GetOrAddElement(previewDataXElement, (XName)MetadataConstants.XML_DATA_SOURCE);
+				XElement el = XmlBuilder.GetOrAddElement(previewDataXElement, (XName)MetadataConstants.XML_DATA_SOURCE);
 				// Add copies an element that already has a parent, such as one read back by
 				// Deserialize; a parentless one is attached as is.
 				el.Add(SampleXml);
 
 				if (!string.IsNullOrEmpty(SampleXmlUrl))
 				{
-					XmlHelper.SetAttributeValue(el, (XName)(MetadataConstants.XML_DATA_SOURCE_URL), SampleXmlUrl);
+					XmlBuilder.SetAttribute(el, (XName)(MetadataConstants.XML_DATA_SOURCE_URL), SampleXmlUrl);
 				}
 			}
 		}
@@ -123,7 +123,7 @@ namespace Cyledex.Documents.Reporting.TemplateManagement.Metadata.Xml
 				// tree it was read from. If the element is missing, both properties keep their
 				// current values.
 				this.SampleXml = (XElement)el.Elements().FirstOrDefault();
-				this.SampleXmlUrl = XmlHelper.GetAttributeValue(el, (XName)(MetadataConstants.XML_DATA_SOURCE_URL));
+				this.SampleXmlUrl = XmlBuilder.GetAttributeValue(el, (XName)(MetadataConstants.XML_DATA_SOURCE_URL));
 			}
 		}
 		#endregion

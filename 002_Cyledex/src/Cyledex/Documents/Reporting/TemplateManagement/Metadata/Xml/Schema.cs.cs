@@ -34,7 +34,7 @@ namespace Cyledex.Documents.Reporting.TemplateManagement.Metadata.Xml
 			xmlSchema.SetOrigin(SchemaOrigin.SampleXml);
 			xmlSchema.SourceFilePath = sourceFilePath;
 
-			// The sample is written to memory and rewound so SchemaReader reads it from the start;
+			// The sample is written to memory and rewound so SchemaInferer reads it from the start;
 			// without resetting Position the stream would appear empty.
 			MemoryStream stream = new MemoryStream();
 			using (XmlWriter writer = XmlWriter.Create(stream))
@@ -46,7 +46,7 @@ namespace Cyledex.Documents.Reporting.TemplateManagement.Metadata.Xml
            
 			// A null set is turned into an exception here, so a Schema built by these factories
 			// never holds a null set.
-			xmlSchema.m_xmlSchemaSet = SchemaReader.ReadSchemaSet(stream);
+			xmlSchema.m_xmlSchemaSet = SchemaInferer.InferSchema(stream);
 
 			if (xmlSchema.m_xmlSchemaSet == null)
 			{
@@ -78,7 +78,7 @@ namespace Cyledex.Documents.Reporting.TemplateManagement.Metadata.Xml
 			xmlSchema.SetOrigin(SchemaOrigin.SampleXml);
 			xmlSchema.SourceFilePath = sourceFilePath;
 
-			xmlSchema.m_xmlSchemaSet = SchemaReader.ReadSchemaSet(sampleXmlStream);
+			xmlSchema.m_xmlSchemaSet = SchemaInferer.InferSchema(sampleXmlStream);
 
 			if (xmlSchema.m_xmlSchemaSet == null)
 			{
@@ -353,27 +353,26 @@ namespace Cyledex.Documents.Reporting.TemplateManagement.Metadata.Xml
 		#endregion
 
 		/// <summary>
-		/// Despite its name, this writes: it stores the origin, source path, schema XML and
-		/// namespace list into the given element.
+		/// Stores the origin, source path, schema XML and namespace list into the given element.
 		/// </summary>
-		internal override void ReadFromXml(XElement docTemplateXsdSchema)
+		internal override void WriteToXml(XElement docTemplateXsdSchema)
 		{
-			XmlHelper.SetAttributeValue(docTemplateXsdSchema, (XName)(MetadataConstants.ORIGIN), (int)this.Origin);
+			XmlBuilder.SetAttribute(docTemplateXsdSchema, (XName)(MetadataConstants.ORIGIN), (int)this.Origin);
 
 			if (Origin == SchemaOrigin.Xsd)
 			{
 				// The path goes under SOURCE_PATH for XSD schemas and under ORIGINAL_FILE_PATH for
 				// sample-XML schemas.
-				XmlHelper.SetAttributeValue(docTemplateXsdSchema, (XName)(MetadataConstants.SOURCE_PATH), this.m_strSchemaUrl);
+				XmlBuilder.SetAttribute(docTemplateXsdSchema, (XName)(MetadataConstants.SOURCE_PATH), this.m_strSchemaUrl);
 			}
 			else
 			{
-				XmlHelper.SetAttributeValue(docTemplateXsdSchema, (XName)(MetadataConstants.ORIGINAL_FILE_PATH), this.m_strSchemaUrl);	
+				XmlBuilder.SetAttribute(docTemplateXsdSchema, (XName)(MetadataConstants.ORIGINAL_FILE_PATH), this.m_strSchemaUrl);	
 			}
 
 			// write schemas definitions
-			XElement xsdDefinition = XmlHelper.GetOrAddElement(docTemplateXsdSchema, (XName)(MetadataConstants.XSD_DEFINITION));
-			XElement xmlSchemas = XmlHelper.GetOrAddElement(xsdDefinition, (XName)(MetadataConstants.XML_SCHEMAS));
+			XElement xsdDefinition = XmlBuilder.GetOrAddElement(docTemplateXsdSchema, (XName)(MetadataConstants.XSD_DEFINITION));
+			XElement xmlSchemas = XmlBuilder.GetOrAddElement(xsdDefinition, (XName)(MetadataConstants.XML_SCHEMAS));
 
 			// write main schema
 			MemoryStream s = new MemoryStream();
@@ -388,7 +387,7 @@ namespace Cyledex.Documents.Reporting.TemplateManagement.Metadata.Xml
 			foreach (XmlSchema schema in this.m_xmlSchemaSet.Schemas().Cast<XmlSchema>().Skip(1))
 			{
 				// The import element is created only when the set holds a second schema.
-				XElement xmlImportSchemas = XmlHelper.GetOrAddElement(xsdDefinition, (XName)(MetadataConstants.XML_IMPORT_SCHEMAS));
+				XElement xmlImportSchemas = XmlBuilder.GetOrAddElement(xsdDefinition, (XName)(MetadataConstants.XML_IMPORT_SCHEMAS));
 
 				s = new MemoryStream();
 				schema.Write(s);
@@ -401,7 +400,7 @@ namespace Cyledex.Documents.Reporting.TemplateManagement.Metadata.Xml
 			// write declared namespaces 
 			XmlNamespaceManager nsm = GetXmlNamespaces();
 
-			XElement namespaces = XmlHelper.GetOrAddElement(docTemplateXsdSchema, (XName)(MetadataConstants.DEFINED_NAMESPACES));
+			XElement namespaces = XmlBuilder.GetOrAddElement(docTemplateXsdSchema, (XName)(MetadataConstants.DEFINED_NAMESPACES));
 
 			foreach (KeyValuePair<string, string> kv in nsm.GetNamespacesInScope(XmlNamespaceScope.ExcludeXml))
 			{
@@ -409,9 +408,9 @@ namespace Cyledex.Documents.Reporting.TemplateManagement.Metadata.Xml
 				// stored list.
 				if (!kv.Value.Equals(MetadataConstants.XSD_URI))
 				{
-					XElement namespaceElement = XmlHelper.GetOrAddElement(namespaces, (XName)MetadataConstants.DEFINED_NAMESPACE);
-					XmlHelper.SetAttributeValue(namespaceElement, (XName)(MetadataConstants.PREFIX), kv.Key);
-					XmlHelper.SetAttributeValue(namespaceElement, (XName)MetadataConstants.URI, kv.Value);
+					XElement namespaceElement = XmlBuilder.GetOrAddElement(namespaces, (XName)MetadataConstants.DEFINED_NAMESPACE);
+					XmlBuilder.SetAttribute(namespaceElement, (XName)(MetadataConstants.PREFIX), kv.Key);
+					XmlBuilder.SetAttribute(namespaceElement, (XName)MetadataConstants.URI, kv.Value);
 				}
 			}
 		}

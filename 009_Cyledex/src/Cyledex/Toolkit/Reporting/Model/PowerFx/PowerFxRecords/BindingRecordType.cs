@@ -30,6 +30,21 @@ namespace Cyledex.Toolkit.Reporting.Model.PowerFx.PowerFxRecords
             }
         }
 
+        /// <summary>
+        /// The record type a binding being edited is highlighted against (the binding editors of
+        /// the add-ins): built as the check of the binding builds it (PowerFxBindingValidator),
+        /// from its binding source's type and the variables visible at its element. A source
+        /// without a correct result counts as Blank.
+        /// </summary>
+        public static BindingRecordType CreateForSyntaxEditorBinding(IBinding binding)
+        {
+            Result sourceResult = binding.GetBindingSourceResult();
+            FormulaType sourceType = sourceResult == null || sourceResult.IsErroneous ? FormulaType.Blank : sourceResult.AsPowerFx().Type;
+            Element element = binding.Site?.OwnerModelObject?.GetAncestorOrSelf<Element>();
+            VariableInfo[] variables = element == null ? new VariableInfo[0] : binding.OwnerTemplate.GetVariables().GetVisibleBindingsData(element);
+            return new BindingRecordType(binding, sourceType, variables);
+        }
+
         private static RecordType CreateDataSourcesRecordType(Template template)
         {
             var dataSources = new GenericRecordType("DataSources");

@@ -26,7 +26,7 @@ internal class ExcelModelDataSerializer : Office.Model.TemplateModelData.Seriali
         base.OnAddNamespaceDeclarations(templateXElement);
 
         // Adding built-in family-specific namespace declarations
-        templateXElement.AddNamespaceDeclarationAttribute("xmlns", SerializationV2Names.ModelDataNames.elm.excel.NS);
+        templateXElement.AddNamespaceDeclarationAttribute("excel", SerializationV2Names.ModelDataNames.elm.excel.NS);
     }
 
     /// <summary>

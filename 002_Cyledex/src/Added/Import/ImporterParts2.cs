@@ -1,0 +1,331 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Cyledex.Documents.ObjectModel;
+using Cyledex.Documents.ObjectModel.Fields;
+using Cyledex.Documents.ObjectModel.Shapes;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
+using W = DocumentFormat.OpenXml.Wordprocessing;
+using Vml = DocumentFormat.OpenXml.Vml;
+using Border = Cyledex.Documents.ObjectModel.Border;
+using TabStop = Cyledex.Documents.ObjectModel.TabStop;
+
+// Written for this build: more members the DOCX importer calls and no part holds (borders, tab
+// stops, numbering lookup, embedded fonts, form-field content, VML helpers, chart content).
+internal sealed partial class DocumentImporter
+{
+    /// <summary>
+    /// A border (w:top, w:left, ...): its style, colour (black when auto or not given, or when
+    /// ignoreColor), width (w:sz, eighths of a point) and distance from the text (w:space, points).
+    /// Styles the model has no counterpart for, and borders without a size, give no border.
+    /// (Ported from 003's older reader, ReadBorderWithSpacing.)
+    /// </summary>
+    private Border ReadBorder(W.BorderType border, out Length distance, bool ignoreColor)
+    {
+        distance = border.Space != null && border.Space.HasValue ? Length.FromPoints(border.Space.Value) : Length.Zero;
+
+        Color color = ignoreColor
+            ? Colors.Black
+            : ResolveColor(border.Color, border.ThemeColor, border.ThemeShade, border.ThemeTint, Colors.Black, Colors.Black);
+
+        BorderStyle style;
+        switch (border.Val != null && border.Val.HasValue ? border.Val.Value : W.BorderValues.None)
+        {
+            case var switchValue1 when switchValue1 == W.BorderValues.Dashed: style = BorderStyle.Dashed; break;
+            case var switchValue2 when switchValue2 == W.BorderValues.DotDash: style = BorderStyle.DotDash; break;
+            case var switchValue3 when switchValue3 == W.BorderValues.DotDotDash: style = BorderStyle.DotDotDash; break;
+            case var switchValue4 when switchValue4 == W.BorderValues.Dotted: style = BorderStyle.Dotted; break;
+            case var switchValue5 when switchValue5 == W.BorderValues.Double: style = BorderStyle.Double; break;
+            case var switchValue6 when switchValue6 == W.BorderValues.DoubleWave: style = BorderStyle.DoubleWave; break;
+            case var switchValue7 when switchValue7 == W.BorderValues.Single: style = BorderStyle.Single; break;
+            case var switchValue8 when switchValue8 == W.BorderValues.Triple: style = BorderStyle.Triple; break;
+            case var switchValue9 when switchValue9 == W.BorderValues.Wave: style = BorderStyle.Wave; break;
+            default: return Border.None;
+        }
+
+        if (border.Size == null || !border.Size.HasValue)
+            return Border.None;
+
+        return new Border(style, color, Length.FromEighthPoints(border.Size.Value));
+    }
+
+    /// <summary>
+    /// A tab stop (w:tab); null for a cleared stop or one without a position.
+    /// </summary>
+    private TabStop? CreateTabStop(W.TabStop tabStop)
+    {
+        if (tabStop.Position == null || !tabStop.Position.HasValue)
+            return null;
+
+        TabStopAlignment alignment;
+        switch (tabStop.Val != null && tabStop.Val.HasValue ? tabStop.Val.Value : W.TabStopValues.Left)
+        {
+            case var switchValue10 when switchValue10 == W.TabStopValues.Clear: return null;
+            case var switchValue11 when switchValue11 == W.TabStopValues.Center: alignment = TabStopAlignment.Center; break;
+            case var switchValue12 when switchValue12 == W.TabStopValues.Right:
+            case var switchValue13 when switchValue13 == W.TabStopValues.End: alignment = TabStopAlignment.Right; break;
+            case var switchValue14 when switchValue14 == W.TabStopValues.Decimal: alignment = TabStopAlignment.Decimal; break;
+            case var switchValue15 when switchValue15 == W.TabStopValues.Bar: alignment = TabStopAlignment.Bar; break;
+            case var switchValue16 when switchValue16 == W.TabStopValues.Number: alignment = TabStopAlignment.List; break;
+            default: alignment = TabStopAlignment.Left; break;
+        }
+
+        TabStopLeader leader;
+        switch (tabStop.Leader != null && tabStop.Leader.HasValue ? tabStop.Leader.Value : W.TabStopLeaderCharValues.None)
+        {
+            case var switchValue17 when switchValue17 == W.TabStopLeaderCharValues.Dot:
+            case var switchValue18 when switchValue18 == W.TabStopLeaderCharValues.MiddleDot: leader = TabStopLeader.Dot; break;
+            case var switchValue19 when switchValue19 == W.TabStopLeaderCharValues.Hyphen: leader = TabStopLeader.Hyphen; break;
+            case var switchValue20 when switchValue20 == W.TabStopLeaderCharValues.Underscore:
+            case var switchValue21 when switchValue21 == W.TabStopLeaderCharValues.Heavy: leader = TabStopLeader.Underscore; break;
+            default: leader = TabStopLeader.None; break;
+        }
+
+        return new TabStop(Length.FromTwips(tabStop.Position.Value), alignment, leader);
+    }
+
+    /// <summary>
+    /// The numbering instance and abstract numbering being looked up in GetList.
+    /// </summary>
+    private sealed class NumberingFilter
+    {
+        internal int targetNumberId;
+        internal int targetAbstractNumberId;
+
+        internal bool MatchesNumberId(W.NumberingInstance instance)
+        {
+            return instance.NumberID != null && instance.NumberID.HasValue && instance.NumberID.Value == targetNumberId;
+        }
+
+        internal bool MatchesAbstractNumberId(W.AbstractNum abstractNum)
+        {
+            return abstractNum.AbstractNumberId != null && abstractNum.AbstractNumberId.HasValue && abstractNum.AbstractNumberId.Value == targetAbstractNumberId;
+        }
+    }
+
+    /// <summary>
+    /// The font file of an embedded font (w:embedRegular, ...): the font part's data with its
+    /// obfuscation removed (ECMA-376 part 1, 17.8.1: the first 32 bytes are XORed with the font
+    /// key, a GUID, read from its last byte backwards). Null when the font is not embedded or the
+    /// part cannot be read.
+    /// </summary>
+    private byte[] DeserializeEmbeddedFontBytes(W.FontRelationshipType font)
+    {
+        if (font == null || font.Id == null || !font.Id.HasValue)
+            return null;
+        FontTablePart fontTable = MainPart.FontTablePart;
+        if (fontTable == null)
+            return null;
+
+        byte[] data;
+        try
+        {
+            OpenXmlPart part = fontTable.GetPartById(font.Id.Value);
+            using (var stream = part.GetStream())
+            using (var buffer = new System.IO.MemoryStream())
+            {
+                stream.CopyTo(buffer);
+                data = buffer.ToArray();
+            }
+        }
+        catch (Exception)
+        {
+            return null;
+        }
+
+        Guid key;
+        if (font.FontKey != null && font.FontKey.HasValue && Guid.TryParse(font.FontKey.Value, out key) && data.Length >= 32)
+        {
+            string hex = key.ToString("N");
+            var keyBytes = new byte[16];
+            for (int i = 0; i < 16; i++)
+                keyBytes[i] = byte.Parse(hex.Substring(30 - 2 * i, 2), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+            for (int i = 0; i < 32; i++)
+                data[i] ^= keyBytes[i % 16];
+        }
+        return data;
+    }
+
+    /// <summary>
+    /// Word before 2013 (compatibility mode below 15) keeps a numbered field in a table cell that
+    /// holds only the field as separate content; its result text is the cell's only text. Such a
+    /// field keeps its cached result, so nothing is rebuilt here beyond checking the cells.
+    /// </summary>
+    private void PostprocessTableCellsNumberedFields(Cyledex.Documents.ObjectModel.Tables.Table table)
+    {
+        foreach (var row in table.Rows)
+        {
+            foreach (var cell in row.Cells)
+            {
+                foreach (var nested in cell.Range.Tables)
+                {
+                    if (!ReferenceEquals(nested, table))
+                        PostprocessTableCellsNumberedFields(nested);
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// The content of a form field's span (from its field start to its field end) once the form
+    /// field element stands for it: bookmarks in the span are handed out to be moved beside the
+    /// form field, everything else in the span is removed.
+    /// </summary>
+    private sealed class ContentCache
+    {
+        private readonly Range range;
+
+        public ContentCache(Element start, Element end, bool dispose)
+        {
+            range = new Range(start, end, false);
+        }
+
+        public List<Element> ToMoveOut()
+        {
+            return range.GetElements().Where(e => e is BookmarkStart || e is BookmarkEnd).ToList();
+        }
+
+        public void Move()
+        {
+            var elements = range.GetElements().ToArray();
+            // Leaf content first; a run left empty is removed after it, but a run that still holds
+            // something (the form field itself) stays.
+            foreach (Element element in elements)
+            {
+                if (element is BookmarkStart || element is BookmarkEnd || element is FormField || element is CompositeElement)
+                    continue;
+                var list = element.GetContainingList();
+                if (list != null && list.Contains(element))
+                    list.Remove(element);
+            }
+            foreach (Element element in elements)
+            {
+                var run = element as Run;
+                if (run == null || run.Elements.Count > 0)
+                    continue;
+                var list = run.GetContainingList();
+                if (list != null && list.Contains(run))
+                    list.Remove(run);
+            }
+        }
+    }
+
+    /// <summary>Messages of reading errors in malformed files.</summary>
+    private static class Constants
+    {
+        internal static string InvalidWmlFileErrorMessageFormat
+        {
+            get { return Cyledex.Documents.ObjectModel.Properties.MessageTable.Get("InvalidWmlFileErrorMessageFormat"); }
+        }
+
+        internal static string InvalidWmlFileValueErrorFormat
+        {
+            get { return Cyledex.Documents.ObjectModel.Properties.MessageTable.Get("InvalidWmlFileValueErrorFormat"); }
+        }
+    }
+
+    private sealed partial class ChartConversionContext
+    {
+        /// <summary>
+        /// Keeps the chart's DrawingML (c:chartSpace) with the chart shape, so it is written back as
+        /// it was read.
+        /// </summary>
+        private void ConvertChartSpace(DocumentFormat.OpenXml.Drawing.Charts.ChartSpace chartSpace)
+        {
+            if (chartSpace != null)
+                context.ChartSpace = (DocumentFormat.OpenXml.Drawing.Charts.ChartSpace)chartSpace.CloneNode(true);
+        }
+    }
+
+    private sealed partial class NoteConverter
+    {
+        /// <summary>
+        /// A VML attribute looked up on the element first, then on the shape type it references.
+        /// </summary>
+        private sealed class AttributeLookup
+        {
+            private readonly Dictionary<string, OpenXmlAttribute> element;
+            private readonly Dictionary<string, OpenXmlAttribute> type;
+
+            public AttributeLookup(Dictionary<string, OpenXmlAttribute> element, Dictionary<string, OpenXmlAttribute> type)
+            {
+                this.element = element;
+                this.type = type;
+            }
+
+            public bool TryGetValue(string name, out OpenXmlAttribute value)
+            {
+                if (element != null && element.TryGetValue(name, out value))
+                    return true;
+                if (type != null && type.TryGetValue(name, out value))
+                    return true;
+                value = default(OpenXmlAttribute);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// A VML style attribute ("width:72pt;height:36pt;...") as names and values (names in lower
+        /// case, values trimmed).
+        /// </summary>
+        private static Dictionary<string, string> ParseShapeStyleAttribute(string style)
+        {
+            var result = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            if (string.IsNullOrEmpty(style))
+                return result;
+            foreach (string declaration in style.Split(';'))
+            {
+                int colon = declaration.IndexOf(':');
+                if (colon <= 0)
+                    continue;
+                string name = declaration.Substring(0, colon).Trim().ToLowerInvariant();
+                string value = declaration.Substring(colon + 1).Trim();
+                if (name.Length > 0)
+                    result[name] = value;
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// A VML crop (cropleft, ...) as a percentage of the image: "Nf" is N/65536 of it, a plain
+        /// number a fraction of it, a length (with a unit) a part of the given size.
+        /// </summary>
+        private static double ParseCrop(string value, Length size)
+        {
+            if (string.IsNullOrEmpty(value))
+                return 0;
+            string text = value.Trim();
+            double number;
+            if (text.EndsWith("f", StringComparison.OrdinalIgnoreCase)
+                && double.TryParse(text.Substring(0, text.Length - 1), NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+                return number / 65536d * 100d;
+            if (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+                return number * 100d;
+            Length length;
+            if (size.Points > 0 && OnOffFlagReader.TryParsePoints(text, "pt", out length))
+                return length.Points / size.Points * 100d;
+            return 0;
+        }
+
+        /// <summary>
+        /// Called once a VML shape is read. Everything its style, shape type and attributes give is
+        /// already on the shape, so there is nothing more to keep.
+        /// </summary>
+        private static void PersistStyles(ShapeBase shape, OpenXmlCompositeElement element)
+        {
+        }
+
+        /// <summary>
+        /// Reads the text box content (w:txbxContent) of a VML text box into the shape.
+        /// </summary>
+        private void CreateAndAppendTextBox(OpenXmlPart part, Vml.TextBox textBox, Shape shape)
+        {
+            var content = textBox.GetFirstChild<W.TextBoxContent>();
+            if (content == null)
+                return;
+            new BodyConverter(importer, part, shape.Content.Elements).ProcessContent(content);
+        }
+    }
+}

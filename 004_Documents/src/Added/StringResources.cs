@@ -1,0 +1,9 @@
+extern alias toolkit;
+
+/// <summary>
+/// The hidden-string decoder under the name 004's files call it by: it is 009's ResourceStrings2.GetString.
+/// </summary>
+internal static class StringResources
+{
+    internal static string GetString(int id) { return toolkit::ResourceStrings2.GetString(id); }
+}

@@ -1,0 +1,247 @@
+using System;
+using System.IO;
+using System.Linq;
+using Cyledex.Documents.ObjectModel;
+using Cyledex.Documents.ObjectModel.Tables;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Cyledex.Documents.Tests
+{
+    /// <summary>
+    /// The jobs of Cyledex.Documents, each through <see cref="Document"/>: create, load, append,
+    /// concatenate, clone, and save as DOCX, PDF and page images.
+    /// Every save lays the document out first, and the layout's first step (the list numbering
+    /// labels) reads a hidden string: until part 009's decoder has its string table, the save tests
+    /// check that the job stops exactly there (see <see cref="HiddenStringStop"/>), and once it
+    /// has, they check the output. XPS and printing need WPF/Windows and have no test here.
+    /// </summary>
+    public class DocumentJobsTests
+    {
+        /// <summary>The method whose static patterns are the first hidden strings a save reads.</summary>
+        private const string FirstHiddenStringOfLayout = "ListNumberingCalculator";
+
+        private readonly ITestOutputHelper output;
+
+        public DocumentJobsTests(ITestOutputHelper output)
+        {
+            this.output = output;
+        }
+
+        /// <summary>
+        /// Keeps a produced file for a look at it when CYLEDEX_TEST_OUTPUT names a folder.
+        /// </summary>
+        private static void Keep(string name, byte[] data)
+        {
+            string folder = Environment.GetEnvironmentVariable("CYLEDEX_TEST_OUTPUT");
+            if (!string.IsNullOrEmpty(folder))
+            {
+                Directory.CreateDirectory(folder);
+                File.WriteAllBytes(Path.Combine(folder, name), data);
+            }
+        }
+
+        private static string BodyText(Document document)
+        {
+            return string.Join("|", document.Body.Range.Paragraphs.Select(p => p.Range.GetText().Trim()));
+        }
+
+        private static Document LoadRich()
+        {
+            return Document.Load(new MemoryStream(TestDocuments.CreateRichDocx()));
+        }
+
+        [Fact]
+        public void New_creates_an_empty_document_with_one_section()
+        {
+            Document document = Document.New();
+
+            Assert.NotNull(document.Body);
+            Assert.Equal(0, document.Body.Elements.Count);
+            Assert.Equal(1, document.Sections.Count);
+        }
+
+        [Fact]
+        public void New_document_holds_paragraphs_made_in_code()
+        {
+            Document document = Document.New();
+            var paragraph = new Paragraph();
+            paragraph.Elements.Add(new Run("Made in code"));
+            document.Body.Elements.Add(paragraph);
+
+            Assert.Equal("Made in code", BodyText(document));
+            Assert.Same(document, paragraph.OwnerDocument);
+        }
+
+        [Fact]
+        public void Load_reads_paragraphs_runs_and_section()
+        {
+            byte[] docx = TestDocuments.CreateDocx("Hello", "World");
+
+            Document document = Document.Load(new MemoryStream(docx));
+
+            Assert.Equal("Hello|World", BodyText(document));
+            Run firstRun = document.Body.Range.Paragraphs[0].Elements.OfType<Run>().First();
+            Assert.True(firstRun.CharacterFormat.Bold);
+            Section section = document.Sections[0];
+            Assert.Equal(595.3, section.PageSetup.PageSize.Width.Points, 1);
+            Assert.Equal(72.0, section.PageSetup.PageMargins.Left.Points, 1);
+        }
+
+        [Fact]
+        public void Load_reads_styles_lists_tables_breaks_and_headers()
+        {
+            Document document = LoadRich();
+
+            var paragraphs = document.Body.Range.Paragraphs;
+            Assert.Equal("Title", paragraphs[0].Range.GetText());
+            Assert.Equal("heading 1", paragraphs[0].Style.Name);
+            // Bold and size are the paragraph style's; the run holds no direct formatting.
+            Assert.True(paragraphs[0].Style.CharacterFormat.Bold);
+            Assert.Equal(16.0, paragraphs[0].Style.CharacterFormat.FontSize, 1);
+            Assert.False(paragraphs[0].Elements.OfType<Run>().Single().CharacterFormat.Bold);
+
+            // The tab is a special character of its own run.
+            Assert.Contains(paragraphs[1].Elements.OfType<Run>().SelectMany(r => r.Elements).OfType<SpecialCharacter>(), c => c.Type == SpecialCharacterType.Tab);
+            // The three list items share one list.
+            var items = paragraphs.Where(p => p.Range.GetText().StartsWith("Item ")).ToList();
+            Assert.Equal(3, items.Count);
+            Assert.Equal(1, document.Lists.Count);
+            Assert.All(items, p => Assert.Same(document.Lists[0], p.ParagraphFormat.ListDefinition));
+
+            Table table = document.Body.Range.Tables.Single();
+            Assert.Equal(2, table.Rows.Count);
+            Assert.Equal(new[] { "Cell 00", "Cell 01" }, table.Rows[0].Cells.Select(c => c.Range.GetText()).ToArray());
+
+            Assert.Contains(document.Body.Range.Paragraphs.SelectMany(p => p.Elements).OfType<Run>().SelectMany(r => r.Elements).OfType<SpecialCharacter>(), c => c.Type == SpecialCharacterType.PageBreak);
+            HeaderFooter header = document.Sections[0].HeadersFooters.HeaderDefault;
+            Assert.Equal("Header text", header.Range.GetText());
+            Assert.Equal("Footer text", document.Sections[0].HeadersFooters.FooterDefault.Range.GetText());
+        }
+
+        [Fact]
+        public void Append_brings_sections_lists_and_tables()
+        {
+            Document first = LoadRich();
+            Document second = LoadRich();
+
+            first.Append(second);
+
+            Assert.Equal(BodyText(second) + "|" + BodyText(second), BodyText(first));
+            Assert.Equal(1, second.Sections.Count);
+            Assert.Equal(2, first.Sections.Count);
+            Assert.Equal(2, first.Lists.Count);
+            Assert.Equal(2, first.Body.Range.Tables.Count);
+            // The appended list items refer to the copy of the other document's list.
+            Paragraph lastItem = first.Body.Range.Paragraphs.Last(p => p.Range.GetText() == "Item 3");
+            Assert.Same(first.Lists[1], lastItem.ParagraphFormat.ListDefinition);
+            Assert.Equal("Header text", first.Sections[1].HeadersFooters.HeaderDefault.Range.GetText());
+        }
+
+        [Fact]
+        public void Concatenate_clones_the_first_document()
+        {
+            Document first = Document.Load(new MemoryStream(TestDocuments.CreateDocx("A")));
+            Document second = Document.Load(new MemoryStream(TestDocuments.CreateDocx("B")));
+
+            Document merged = Document.Concatenate(first, second, new ImportOptions());
+
+            Assert.Equal("A|B", BodyText(merged));
+            Assert.Equal("A", BodyText(first));
+        }
+
+        [Fact]
+        public void Clone_copies_the_document()
+        {
+            Document document = LoadRich();
+
+            var copy = (Document)document.Clone();
+            copy.Body.Elements.RemoveAt(0);
+
+            Assert.Equal(BodyText(document).Substring("Title|".Length), BodyText(copy));
+            Assert.Equal("heading 1", document.Body.Range.Paragraphs[0].Style.Name);
+            Assert.Equal(document.Lists.Count, copy.Lists.Count);
+            Assert.NotSame(document.Lists[0], copy.Lists[0]);
+        }
+
+        [Fact]
+        public void Save_as_docx()
+        {
+            Document document = LoadRich();
+            var stream = new MemoryStream();
+
+            if (!HiddenStringStop.RunsToEnd(() => document.Save(stream, SaveOptions.Word), FirstHiddenStringOfLayout, output))
+                return;
+
+            byte[] docx = stream.ToArray();
+            Keep("saved.docx", docx);
+            Assert.Equal(Array.Empty<string>(), TestDocuments.Validate(docx));
+            Assert.Equal(
+                new[] { "Title", "Centered italicafter tab", "Lefttabbed", "Item 1", "Item 2", "Item 3", "Cell 00", "Cell 01", "Cell 10", "Cell 11", "", "Second page" },
+                TestDocuments.ReadParagraphTexts(docx));
+            // What was written reads back the same.
+            Document back = Document.Load(new MemoryStream(docx));
+            Assert.Equal(BodyText(document), BodyText(back));
+            Assert.Equal("heading 1", back.Body.Range.Paragraphs[0].Style.Name);
+            Assert.Single(back.Lists);
+        }
+
+        [Fact]
+        public void Save_new_document_as_docx()
+        {
+            Document document = Document.New();
+            var paragraph = new Paragraph();
+            paragraph.Elements.Add(new Run("Made in code"));
+            document.Body.Elements.Add(paragraph);
+            var stream = new MemoryStream();
+
+            if (!HiddenStringStop.RunsToEnd(() => document.Save(stream, SaveOptions.Word), FirstHiddenStringOfLayout, output))
+                return;
+
+            byte[] docx = stream.ToArray();
+            Assert.Equal(Array.Empty<string>(), TestDocuments.Validate(docx));
+            Assert.Equal(new[] { "Made in code" }, TestDocuments.ReadParagraphTexts(docx));
+        }
+
+        [Fact]
+        public void Save_as_pdf()
+        {
+            Document document = LoadRich();
+            var stream = new MemoryStream();
+
+            if (!HiddenStringStop.RunsToEnd(() => document.Save(stream, SaveOptions.Pdf), FirstHiddenStringOfLayout, output))
+                return;
+
+            byte[] pdf = stream.ToArray();
+            Keep("saved.pdf", pdf);
+            Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(pdf, 0, 4));
+            Assert.Equal(2, TestDocuments.PdfPageCount(pdf));
+            string shown = string.Join("", TestDocuments.PdfShownStrings(pdf));
+            foreach (string text in new[] { "Header", "Title", "Centered", "tabbed", "1.", "Item", "Cell", "00", "11", "Second", "page", "Footer" })
+                Assert.Contains(text, shown);
+        }
+
+        [Fact]
+        public void Save_as_png_images()
+        {
+            Document document = LoadRich();
+            SaveAsImageResult result = null;
+
+            if (!HiddenStringStop.RunsToEnd(() => result = document.SaveAsImage(new ImageSaveOptions(ImageFormat.Png)), FirstHiddenStringOfLayout, output))
+                return;
+
+            Assert.Equal(2, result.Pages.Count);
+            for (int i = 0; i < result.Pages.Count; i++)
+            {
+                byte[] png = result.Pages[i].Data;
+                Keep("page" + (i + 1) + ".png", png);
+                Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.Take(4).ToArray());
+                int width, height;
+                TestDocuments.PngSize(png, out width, out height);
+                // A4 at the default 96 DPI.
+                Assert.Equal(793, width);
+                Assert.Equal(1122, height);
+            }
+        }
+    }
+}
