@@ -18,7 +18,7 @@ internal static class AnonymousTypeService
         
         return new AzureStorageConnectionDto()
         {
-            Kind = kind,
+            Kind = isEntraIdBased ? AzureStorageConnectionKind.Entra : AzureStorageConnectionKind.ConnectionString,
 
             ConnectionString = isEntraIdBased
                 ? null

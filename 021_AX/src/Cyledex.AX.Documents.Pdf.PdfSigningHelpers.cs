@@ -5,17 +5,17 @@ using System.Security.Cryptography.X509Certificates;
 using Cyledex.AX.Documents.Pdf.DigitalSignature.Exceptions;
 using Cyledex.AX.Framework.Extensions;
 using Cyledex.AX.ResourceFiles.Localization;
-using Cyledex.Azure.Security.KeyVault.Keys;
-using Cyledex.Org.BouncyCastle.Asn1;
-using Cyledex.Org.BouncyCastle.Asn1.Ocsp;
-using Cyledex.Org.BouncyCastle.Asn1.X509;
-using Cyledex.Org.BouncyCastle.Crypto;
-using Cyledex.Org.BouncyCastle.Crypto.Parameters;
-using Cyledex.Org.BouncyCastle.Math;
-using Cyledex.Org.BouncyCastle.Ocsp;
-using Cyledex.Org.BouncyCastle.Security;
-using X509Certificate = Cyledex.Org.BouncyCastle.X509.X509Certificate;
-using X509Extension = Cyledex.Org.BouncyCastle.Asn1.X509.X509Extension;
+using Azure.Security.KeyVault.Keys;
+using Org.BouncyCastle.Asn1;
+using Org.BouncyCastle.Asn1.Ocsp;
+using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Parameters;
+using Org.BouncyCastle.Math;
+using Org.BouncyCastle.Ocsp;
+using Org.BouncyCastle.Security;
+using X509Certificate = Org.BouncyCastle.X509.X509Certificate;
+using X509Extension = Org.BouncyCastle.Asn1.X509.X509Extension;
 
 internal sealed class PdfSigningHelpers
 {

@@ -1,13 +1,14 @@
-using Cyledex.Org.BouncyCastle.Asn1;
-using Cyledex.Org.BouncyCastle.Ocsp;
-using Cyledex.Org.BouncyCastle.X509;
+using Org.BouncyCastle.Asn1;
+using Org.BouncyCastle.Ocsp;
+using Org.BouncyCastle.X509;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using OCMs = Cyledex.Org.BouncyCastle.Asn1.Ocsp.OcspObjectIdentifiers;
+using OCMs = Org.BouncyCastle.Asn1.Ocsp.OcspObjectIdentifiers;
 using DCFDC = Cyledex.AX.Documents.Pdf.DigitalSignature.Common;
 using DCFDE = Cyledex.AX.Documents.Pdf.DigitalSignature.Exceptions;
 using RES = Cyledex.AX.ResourceFiles.Localization;
+using X509Certificate2 = System.Security.Cryptography.X509Certificates.X509Certificate2;
 
 internal sealed class DelegatedOcspValidator : OcspVerifier
 {
@@ -137,18 +138,18 @@ internal sealed class DelegatedOcspValidator : OcspVerifier
 							break;
 						}
 					}
-					catch (Cyledex.Org.BouncyCastle.Security.Certificates.CertificateParsingException)
+					catch (Org.BouncyCastle.Security.Certificates.CertificateParsingException)
 					{
 						//  Certificate is Invalid
 					}
 				}
 				if (signingCert == null)
 				{
-					throw new DCFDE.DocCertificateVerificationException(issuerCertificate, DCFDC.DocCertificateStatus.OcspCheckFailed, RES.Messages.CertificateOCSPStatusInvalid);
+					throw new DCFDE.DocCertificateVerificationException(new X509Certificate2(issuerCertificate.GetEncoded()), DCFDC.DocCertificateStatus.OcspCheckFailed, RES.Messages.CertificateOCSPStatusInvalid);
 				}
 				signingCert.Verify(issuerCertificate.GetPublicKey());
 				signingCert.CheckValidity(fileSignDate);
-				if (signingCert.GetExtensionValue(new Cyledex.Org.BouncyCastle.Asn1.DerObjectIdentifier(OCMs.PkixOcspNocheck.Id)) == null)
+				if (signingCert.GetExtensionValue(new Org.BouncyCastle.Asn1.DerObjectIdentifier(OCMs.PkixOcspNocheck.Id)) == null)
 				{
 					X509Crl crl;
 					try
@@ -166,7 +167,7 @@ internal sealed class DelegatedOcspValidator : OcspVerifier
 						revocation.SetOnlineCheckingAllowed(enabled);
 						if (!revocation.Verify(crl, signingCert, issuerCertificate, fileSignDate))
 						{
-							throw new DCFDE.DocCertificateVerificationException(issuerCertificate, DCFDC.DocCertificateStatus.CertificateWasRevoked, RES.Messages.CertificateOCSPIssuerCertificateRevoked);
+							throw new DCFDE.DocCertificateVerificationException(new X509Certificate2(issuerCertificate.GetEncoded()), DCFDC.DocCertificateStatus.CertificateWasRevoked, RES.Messages.CertificateOCSPIssuerCertificateRevoked);
 						}
 					}
 				}
@@ -177,7 +178,7 @@ internal sealed class DelegatedOcspValidator : OcspVerifier
 				{
 					try
 					{
-						foreach (X509Certificate iss in PdfSigningHelpers.GetCertificates(rootStore))
+						foreach (X509Certificate iss in PdfSigningHelpers.GetOcspCerts(rootStore))
 						{
 							if (IsSignatureValid(ocspResp, iss))
 							{
@@ -193,7 +194,7 @@ internal sealed class DelegatedOcspValidator : OcspVerifier
 				}
 				if (signingCert == null)
 				{
-					throw new DCFDE.DocCertificateVerificationException(issuerCertificate, DCFDC.DocCertificateStatus.OcspCheckFailed, RES.Messages.CertificateOCSPResponseInvalid);
+					throw new DCFDE.DocCertificateVerificationException(new X509Certificate2(issuerCertificate.GetEncoded()), DCFDC.DocCertificateStatus.OcspCheckFailed, RES.Messages.CertificateOCSPResponseInvalid);
 				}
 			}
 		}
@@ -203,7 +204,7 @@ internal sealed class DelegatedOcspValidator : OcspVerifier
 	{
 		try
 		{
-			bool b = PdfSigningHelpers.IsSignatureValid(resp, signCert);
+			bool b = PdfSigningHelpers.VerifyBasicOCSPResponseSignature(resp, signCert);
 			return b;
 		}
 		catch (Exception)

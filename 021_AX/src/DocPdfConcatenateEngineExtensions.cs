@@ -1,5 +1,7 @@
 using System;
 using Cyledex.AX.Documents.Pdf;
+using Cyledex.AX.Documents.Pdf.Concatenate;
+using Cyledex.AX.Services.Concatenate.Pdf;
 
 internal static class DocPdfConcatenateEngineExtensions
 {
@@ -12,9 +14,9 @@ internal static class DocPdfConcatenateEngineExtensions
         switch (engineType)
         {
             case DocPdfConcatenateEngine.Cyledex:
-                return new FMODIPdfConcatenateEngine();
+                return new DocPdfConcatenateFactory();
             case DocPdfConcatenateEngine.ThirdParty:
-                return new ITextIPdfConcatenateEngine();
+                return new PdfConcatenateTask();
             default:
                 throw new ArgumentOutOfRangeException(nameof(engineType), engineType, "Unsupported PDF engine type.");
         }

@@ -1,4 +1,4 @@
-using Cyledex.Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto;
 
 /// <summary>
 /// Contract for signing a byte array; the digest in use is exposed separately through GetDigest.

@@ -1,4 +1,4 @@
-using Cyledex.Org.BouncyCastle.X509;
+using Org.BouncyCastle.X509;
 
 internal interface IRecipientEncryptor
 {

@@ -2,8 +2,8 @@ using System;
 using System.IO;
 using Cyledex.AX;
 using Cyledex.AX.Framework;
-using Cyledex.AX.Pdf;
-using Cyledex.AX.Pdf.Actions;
+using PdfSharp.Pdf;
+using PdfSharp.Pdf.Actions;
 
 internal static class IccProfilesHelper
 {
@@ -25,7 +25,7 @@ internal static class IccProfilesHelper
         if (!string.IsNullOrEmpty(profileName))
         {
             profileName = AssemblyHelper.GetResourcePath(profileName,
-                ResourceFiles.ResourceNamespaceMarker.IccProfiles);
+                Cyledex.AX.ResourceFiles.ResourceNamespaceMarker.IccProfiles);
 
             return AssemblyHelper.GetResourceAsStream(profileName);
         }

@@ -7,6 +7,7 @@ using Cyledex.AX.Framework.Extensions;
 using Cyledex.AX.ResourceFiles.Localization;
 using Cyledex.AX.Services.Contracts.Certificates;
 using Cyledex.AX.Services.Contracts.Security.Azure.KeyVault;
+using Cyledex.AX.Runtime.Security.Azure.KeyVault;
 
 /// <summary>
 /// ECDSA whose private key stays in the key vault: signing goes to the vault, and verifying uses
@@ -15,10 +16,10 @@ using Cyledex.AX.Services.Contracts.Security.Azure.KeyVault;
 internal sealed class KeyVaultECDsa : ECDsa
 {
     private readonly X509Certificate2 _certificate;
-    private readonly SignedKeyDto _key;
+    private readonly AzureKeyVaultSigningKey _key;
     private readonly ECDsa _publicKeyVerifier;
 
-    public KeyVaultECDsa(X509Certificate2 certificate, SignedKeyDto signingKey)
+    public KeyVaultECDsa(X509Certificate2 certificate, AzureKeyVaultSigningKey signingKey)
     {
         certificate.ThrowIfNull(nameof(certificate));
         signingKey.ThrowIfNull(nameof(signingKey));
@@ -143,7 +144,7 @@ internal sealed class KeyVaultECDsa : ECDsa
         var kvdAlgo = this.GetKeyVaultSignatureAlgorithm();
         try
         {
-            return KeyVaultService.SignHash(this._key.KeyVaultName, this._key.KeyName, kvdAlgo, hash);
+            return KeyVaultService.SignHash(this._key.GetKeyVaultUrl(), this._key.GetKeyIdentifier(), kvdAlgo, hash);
         }
         catch (Exception ex)
         {

@@ -1,3 +1,8 @@
+// The signing code names this pair by what it is used for; one class holds it.
+global using AzureKeyVaultSigningKey = KeyVaultSecretReference;
+global using KeyVaultCertificateInfo = KeyVaultSecretReference;
+global using KeyVaultClientHandler = KeyVaultSecretReference;
+global using KeyVaultHelper = Cyledex.AX.Dynamics.AX.Application.Security.DocAzureSetupManagement;
 using Cyledex.AX.Services.Contracts.Security.Azure.KeyVault;
 
 /// <summary>
@@ -15,12 +20,12 @@ internal sealed class KeyVaultSecretReference
         _identifier = identifier;
     }
 
-    internal KeyVaultConnectionDto GetConnection()
+    internal KeyVaultConnectionDto GetKeyVaultUrl()
     {
         return _connection;
     }
 
-    internal KeyVaultIdentifierDto GetIdentifier()
+    internal KeyVaultIdentifierDto GetKeyIdentifier()
     {
         return _identifier;
     }

@@ -1,11 +1,11 @@
 using System;
 using System.IO;
 using Cyledex.AX.ResourceFiles.Localization;
-using Cyledex.Org.BouncyCastle.Math;
-using Cyledex.Org.BouncyCastle.Ocsp;
-using Cyledex.Org.BouncyCastle.X509;
+using Org.BouncyCastle.Math;
+using Org.BouncyCastle.Ocsp;
+using Org.BouncyCastle.X509;
 
-internal sealed class OcspResponseFetcher : IRecipientEncryptor
+internal sealed class OcspResponseFetcher
 {
 	private readonly DelegatedOcspValidator ocspValidator;
 
@@ -32,7 +32,7 @@ internal sealed class OcspResponseFetcher : IRecipientEncryptor
 			BasicOcspResp basicResponse = (BasicOcspResp)response.GetResponseObject();
 			if (ocspValidator != null)
 			{
-				ocspValidator.Validate(basicResponse, issuerCert, DateTime.UtcNow);
+				ocspValidator.VerifyOcspCertificate(basicResponse, issuerCert, DateTime.UtcNow);
 			}
 
 			return basicResponse;

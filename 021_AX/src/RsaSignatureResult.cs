@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Security.Cryptography;
-using Cyledex.Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto;
 
 internal sealed class RsaSignatureResult : IBlockResult
 {

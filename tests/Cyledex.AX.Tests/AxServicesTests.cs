@@ -45,7 +45,7 @@ public class AxServicesTests : IDisposable
     [Fact]
     public void A_declared_contract_without_implementation_fails_validation_and_is_not_kept()
     {
-        Bootstrapper.Reset(cb => IsolatedDomainBuilder.BuildIsolatedDomain(cb, new ZipDomain(implemented: false)));
+        Bootstrapper.Reset(cb => IsolatedDomainBuilder.BuildIsolatedDomain(cb, new ZipDomain()));
 
         var ex = Assert.Throws<IsolatedServicesValidationException>(() => Bootstrapper.EnsureInitialized());
         Assert.Contains(typeof(IZipArchiveService).FullName + " has no implementation", ex.Message);
@@ -60,13 +60,12 @@ public class AxServicesTests : IDisposable
         DocDomainAssemblies services = report.Single(d => d.DomainName == "Cyledex.AX.Services");
         Assert.Equal("", services.Error);
         Assert.Contains(services.Assemblies, a => a.Name == "Cyledex.AX.Services.Contracts" && a.IsLoaded);
-        Assert.NotEqual("", report.Single(d => d.DomainName == "Legacy").Error);
+        Assert.Equal("", report.Single(d => d.DomainName == "Cyledex.AX.Documents.Legacy").Error);
     }
 
     [Fact]
     public void Payloads_cross_into_the_isolated_domain_and_back()
     {
-        Bootstrapper.Reset(cb => IsolatedDomainBuilder.BuildIsolatedDomain(cb, new ZipDomain(implemented: true)));
         var zip = Bootstrapper.GetService<IZipArchiveService>();
         var content = new BufferingConsumer();
 
@@ -81,15 +80,15 @@ public class AxServicesTests : IDisposable
     [Fact]
     public void Contract_exceptions_pass_through_and_others_come_back_wrapped()
     {
-        Bootstrapper.Reset(cb => IsolatedDomainBuilder.BuildIsolatedDomain(cb, new ZipDomain(implemented: true)));
         var zip = Bootstrapper.GetService<IZipArchiveService>();
 
-        var missing = Assert.Throws<ZipArchiveException>(() => zip.ExtractEntry(BinaryPayload.FromBytes(MakeZip("a.txt", "x")), "b.txt", new BufferingConsumer()));
+        var missing = Assert.Throws<ZipArchiveException>(() => zip.CreateArchive(new[] { new ZipEntryMetadataDto { RelativeName = "", CreatedDate = DateTime.Now } },
+            new[] { BinaryPayload.FromBytes(new byte[1]) }, ZipCompressionLevel.Default, null, ZipEncryptionMethod.AES256, null, new BufferingConsumer()));
         Assert.Equal(ZipArchiveErrorCode.InvalidEntryName, missing.ErrorCode);
 
         var wrapped = Assert.Throws<IsolatedServiceInvocationException>(() => zip.ExtractEntry(BinaryPayload.FromBytes(new byte[] { 1, 2, 3 }), "a.txt", new BufferingConsumer()));
         Assert.StartsWith("IZipArchiveService.ExtractEntry failed", wrapped.Message);
-        Assert.Equal(typeof(InvalidDataException).FullName, wrapped.OriginalExceptionTypeFullName);
+        Assert.Equal("ICSharpCode.SharpZipLib.Zip.ZipException", wrapped.OriginalExceptionTypeFullName);
     }
 
     [Fact]
@@ -216,44 +215,17 @@ public class AxServicesTests : IDisposable
     }
 
     /// <summary>
-    /// An isolated domain serving the zip contract with a small reader, to send payloads and
-    /// exceptions across; without <c>implemented</c> it declares the contract and registers nothing.
+    /// An isolated domain that declares the zip contract and registers nothing.
     /// </summary>
     [Serializable]
     private sealed class ZipDomain : IIsolatedDomainConfiguration
     {
-        private readonly bool _implemented;
-
-        public ZipDomain(bool implemented) => _implemented = implemented;
-
         public string DomainName => "Test.Zip";
 
         public Type[] Contracts => new[] { typeof(IZipArchiveService) };
 
         public void ConfigureServices(ContainerBuilder builder)
         {
-            if (_implemented)
-                builder.RegisterType<ZipReader>().As<IZipArchiveService>();
         }
-    }
-
-    private sealed class ZipReader : IZipArchiveService
-    {
-        public ZipEntryMetadataDto ExtractEntry(BinaryPayload archive, string fileName, BinaryPayloadConsumer content)
-        {
-            using (var zip = new ZipArchive(archive.OpenRead(), ZipArchiveMode.Read))
-            {
-                ZipArchiveEntry entry = zip.GetEntry(fileName)
-                    ?? throw new ZipArchiveException(ZipArchiveErrorCode.InvalidEntryName, null, fileName, "No such entry.");
-                using (Stream stream = entry.Open())
-                    content.LendFromStream(stream);
-                return new ZipEntryMetadataDto { RelativeName = entry.FullName, CreatedDate = entry.LastWriteTime.DateTime };
-            }
-        }
-
-        public void CreateArchive(ZipEntryMetadataDto[] entries, BinaryPayload[] contents, ZipCompressionLevel compressionLevel, string password, ZipEncryptionMethod encryptionMethod, string archiveComment, BinaryPayloadConsumer result) =>
-            throw new NotSupportedException();
-
-        public ZipEntryMetadataDto[] ReadEntryMetadata(BinaryPayload archive) => throw new NotSupportedException();
     }
 }

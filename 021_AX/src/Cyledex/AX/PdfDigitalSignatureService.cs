@@ -38,9 +38,9 @@ namespace Cyledex.AX
             {
                 CertificateChainDer = BuildCertificateChainDer(certificate),
                 DigestAlgorithmName = digestAlgorithmName.Name,
-                SignatureType = options.SignatureType,
+                SignatureType = (Pkcs7SignatureType)options.SignatureType,
                 EnsureLtvSignature = options.EnsureLTVSignature,
-                LtvRevocationSource = options.LtvRevocationSource,
+                LtvRevocationSource = (PdfLtvRevocationSource)options.LtvRevocationSource,
                 PublicKeyOid = certificate.PublicKey.Oid.Value,
                 HasOcspClient = hasOcspClient,
                 HasTsaClient = hasTsaClient
@@ -141,11 +141,11 @@ namespace Cyledex.AX
                 this.digestAlgorithmName = digestAlgorithmName;
             }
 
-            public override byte[] SignAuthenticatedAttributes(byte[] digest)
+            public override byte[] SignAuthenticatedAttributes(byte[] authenticatedAttributes)
             {
-                // The service passes an already computed digest, so the key must sign it as a hash
-                // and must not hash it again.
-                return CertificateUtils.SignHash(digest, this.keyContainer, this.digestAlgorithmName, hashHasAlreadyBeenComputed: true);
+                // The service passes the DER-encoded attributes, so the key hashes them with the
+                // digest algorithm and signs; ECDSA signatures come DER-encoded, as CMS needs.
+                return CertificateUtils.SignData(authenticatedAttributes, this.keyContainer, this.digestAlgorithmName, encodeSignatureData: true);
             }
 
             public void Dispose()
@@ -164,31 +164,31 @@ namespace Cyledex.AX
             var innerException = string.IsNullOrEmpty(p7sEx.CauseMessage) ? null : new Exception(p7sEx.CauseMessage);
             switch (p7sEx.ErrorCode)
             {
-                case Pkcs7SignatureErrorCode.FailedToCreateAuthenticatedAttributes:
+                case Pkcs7SignatureErrorCode.AuthenticatedAttributesFailed:
                     return new DocPdfDigitalSignatureException(Messages.ElectronicSignatureFailedToCreateAuthenticatedAttributes, innerException);
-                case Pkcs7SignatureErrorCode.FailedToEncodePkcs7Content:
+                case Pkcs7SignatureErrorCode.Pkcs7EncodingFailed:
                     return new DocPdfDigitalSignatureException(Messages.ElectronicSignatureFailedToEncodePKCS7Signature, innerException);
-                case Pkcs7SignatureErrorCode.FailedToEncodePkcs1Content:
+                case Pkcs7SignatureErrorCode.Pkcs1EncodingFailed:
                     return new DocPdfDigitalSignatureException(Messages.ElectronicSignatureFailedToEncodePKCS1Signature, innerException);
-                case Pkcs7SignatureErrorCode.UnsupportedHashAlgorithmUsed:
+                case Pkcs7SignatureErrorCode.UnsupportedHashAlgorithm:
                     return new DocPdfDigitalSignatureException(string.Format(Messages.ElectronicSignatureFailedUnsupportedHashAlgorithmUsed, p7sEx.Argument));
-                case Pkcs7SignatureErrorCode.UnsupportedPrivateKeyAlgorithmUsed:
+                case Pkcs7SignatureErrorCode.UnsupportedPrivateKeyAlgorithm:
                     return new DocPdfDigitalSignatureException(string.Format(Messages.ElectronicSignatureFailedUnsupportedPrivateKeyAlgorithmUsed, p7sEx.Argument));
-                case Pkcs7SignatureErrorCode.LtvCrlDownloadFailed:
+                case Pkcs7SignatureErrorCode.CrlDownloadFailed:
                     // A CRL download failure becomes an IOException so callers can treat it as a
                     // network or I/O fault rather than a signature fault.
                     return new System.IO.IOException(string.Format(Messages.CertificateCrlListDownloadFailed, p7sEx.Argument), innerException);
-                case Pkcs7SignatureErrorCode.SigningCertificateRevoked:
+                case Pkcs7SignatureErrorCode.CertificateRevoked:
                     return new DocPdfDigitalSignatureException(string.Format(Messages.ElectronicSignatureCertificateRevoked, p7sEx.Argument));
                 // This case and the chain case use the cause message as a second format argument,
                 // not as an inner exception.
-                case Pkcs7SignatureErrorCode.LTV_CRL_Missing:
+                case Pkcs7SignatureErrorCode.NoRevocationDataForSigningCertificate:
                     return new DocPdfDigitalSignatureException(string.Format(Messages.ElectronicSignatureNoRevocationDataForSigningCertificate, p7sEx.Argument, p7sEx.CauseMessage));
-                case Pkcs7SignatureErrorCode.ChainCrlMissing:
+                case Pkcs7SignatureErrorCode.NoRevocationDataForChainCertificates:
                     return new DocPdfDigitalSignatureException(string.Format(Messages.ElectronicSignatureNoRevocationDataForChainCertificates, p7sEx.Argument, p7sEx.CauseMessage));
-                case Pkcs7SignatureErrorCode.CertificateIssuerReadFailed:
+                case Pkcs7SignatureErrorCode.CertificateIssuerUnreadable:
                     return new System.Exception(Messages.CertificateErrorReadingIssuer, innerException);
-                case Pkcs7SignatureErrorCode.CertificateSubjectReadFailed:
+                case Pkcs7SignatureErrorCode.CertificateSubjectUnreadable:
                 // Any unrecognised error code falls through to the subject read message.
                 default:
                     return new System.Exception(Messages.CertificateErrorReadingSubject, innerException);
@@ -202,7 +202,7 @@ namespace Cyledex.AX
         private static Exception PrepareException(CertificateVerificationException exception)
         {
             var status = exception.CertificateStatus;
-            return new DocCertificateVerificationException(status, exception.Message);
+            return new DocCertificateVerificationException((Cyledex.AX.Documents.Pdf.DigitalSignature.Common.DocCertificateStatus)status, exception.Message);
         }
     }
 }

@@ -10,6 +10,7 @@ using Cyledex.AX.ResourceFiles.Localization;
 using Cyledex.AX.Services.Contracts.Certificates;
 using Cyledex.AX.Framework.Extensions;
 using Cyledex.AX.Security.Azure.KeyVault;
+using Cyledex.AX.Runtime.Security.Azure.KeyVault;
 
 namespace Cyledex.AX.Certificates
 {
@@ -78,12 +79,12 @@ namespace Cyledex.AX.Certificates
                 switch (certificate.PublicKey.Oid.Value)
                 {
                     case "1.2.840.113549.1.1.1":
-                        return new RemoteCertificateRSAPrivateKey(certificate, keyInfo);
+                        return new AzureKeyVaultRSAProvider(certificate, keyInfo);
                     case "1.2.840.10040.4.1":
                         throw new NotImplementedException(
                             string.Format(Messages.AzureKeyVaultCertificateUsingDSANotSupported, certificateName, oid));
                     case "1.2.840.10045.2.1":
-                        return new RemoteCertificateECDsaPrivateKey(certificate, keyInfo);
+                        return new KeyVaultECDsa(certificate, keyInfo);
                     default:
                         throw new NotImplementedException(string.Format(Messages.ElectronicSignatureUnsupportedOid, oid,
                             certificateName));
@@ -338,7 +339,7 @@ namespace Cyledex.AX.Certificates
             }
             catch (Services.Contracts.Certificates.CertificateVerificationException e)
             {
-                throw new DocCertificateVerificationException(e.CertificateStatus, e.Message);
+                throw new DocCertificateVerificationException((DocCertificateStatus)e.CertificateStatus, e.Message);
             }
         }
 
@@ -422,9 +423,9 @@ namespace Cyledex.AX.Certificates
             {
                 // The identifier is decomposed as a key object, because the signature is requested
                 // from the vault key and not from the stored certificate secret.
-                var secretIdentity = secretIdentifier.Decompose(KeyVaultObjectType.Key);
+                var secretIdentity = KeyVaultProtocolUtils.GetKeyVaultIdentifier(secretIdentifier, KeyVaultObjectType.Key, null);
                 bool hasValidKeyResponse = false;
-                var tok = AzureTokenService.GetToken(applicationId, applicationSecret, secretIdentity);
+                var tok = KeyVaultHelper.CreateConnection(applicationId, applicationSecret, secretIdentity);
                 var keyInfo = new KeyVaultCertificateInfo(tok, secretIdentity);
 
                 try

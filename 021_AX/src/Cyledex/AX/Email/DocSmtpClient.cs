@@ -53,7 +53,7 @@ namespace Cyledex.AX.Email
 
          // keepClient is passed on to the remote service. The factory always passes true, so a
          // client with the same connection settings may be reused rather than created again.
-         mSmtpClientId = GetCyledexSmtp().Create(Settings.GetSmtpConnectionSettings(), keepClient);
+         mSmtpClientId = GetCyledexSmtp().Create(Settings.ToDsiSmtpClientSettings(), keepClient);
       }
 
       /// <summary>
@@ -245,7 +245,7 @@ namespace Cyledex.AX.Email
             GetCyledexSmtp().SendMessage(SmtpClientId,
                mailStream,
                mailMessage.DeliveryNotificationOptions,
-               (formatOptions ?? DefaultMessageFormatOptions).GetConnectionFormatOptions());
+               (formatOptions ?? DefaultMessageFormatOptions).ToDsiMessageFormatOptions());
          }
       }
 

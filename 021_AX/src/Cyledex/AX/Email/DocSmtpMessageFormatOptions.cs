@@ -116,9 +116,9 @@ namespace Cyledex.AX.Email
             AllowMixedHeaderCharsets = AllowMixedHeaderCharsets,
             AlwaysQuoteParameterValues = AlwaysQuoteParameterValues,
             MaxLineLength = MaxLineLength,
-            EncodingConstraint = EncodingConstraint,
-            NewLineFormat = NewLineFormat,
-            ParameterEncodingMethod = ParameterEncodingMethod
+            EncodingConstraint = (Services.Contracts.Email.SmtpMessageEncodingConstraint)EncodingConstraint,
+            NewLineFormat = (Services.Contracts.Email.SmtpMessageNewLineFormat)NewLineFormat,
+            ParameterEncodingMethod = (Services.Contracts.Email.SmtpMessageParameterEncodingMethod)ParameterEncodingMethod
         };
     }
 }

@@ -74,6 +74,8 @@ namespace Cyledex.AX
         /// </summary>
         public static string GetResourcePath(string fileName, ResourceNamespaceMarker folder) => $"Cyledex.AX.ResourceFiles.{folder}.{fileName}";
 
+        public static Stream GetResourceAsStream(string resourcePath) => GetExecutingAssembly().GetManifestResourceStream(resourcePath);
+
         public static byte[] GetResourceAsByteArray(string resourcePath)
         {
             using (Stream resource = GetExecutingAssembly().GetManifestResourceStream(resourcePath)

@@ -11,7 +11,7 @@ namespace Cyledex.AX.Documents.Pdf
         /// </summary>
         public static byte[] Concatenate(ArrayList documents, DocPdfConcatenateOptions concatenateOptions = null)
         {
-            var options = concatenateOptions ?? new DocPdfConcatenateOptions(DocPdfConcatenateEngine.Default);
+            var options = concatenateOptions ?? new DocPdfConcatenateOptions(DocPdfConcatenateEngine.Cyledex);
 
             try
             {
@@ -21,7 +21,7 @@ namespace Cyledex.AX.Documents.Pdf
             {
                 // Only a failure from the default engine moves on to the third-party engine; a
                 // failure from any other engine is rethrown unchanged.
-                if (ex.Engine == DocPdfConcatenateEngine.Default)
+                if (options.Engine == DocPdfConcatenateEngine.Cyledex)
                 {
                     var updatedOptions = options.Copy();
                     updatedOptions.SetConcatenateOptions(DocPdfConcatenateEngine.ThirdParty);

@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using Cyledex.AX.Dynamics.Metadata.Model;
 using Cyledex.AX.Framework.Collections;
 using Cyledex.AX.ResourceFiles.Localization;
+using Cyledex.AX.Runtime.Infrastructure.Dynamics.Metadata;
 
 namespace Cyledex.AX.Dynamics.Metadata
 {
@@ -50,7 +51,7 @@ namespace Cyledex.AX.Dynamics.Metadata
 
         private DocLabelSearchResult FindLabelsInternal(DocLabelSearchOptions searchOptions)
         {
-            DocLabelSearchResult executionResult = new DocLabelSearchResult { DataAvailable = true };
+            DocLabelSearchResult executionResult = new DocLabelSearchResult { SearchSucceeded = true };
 
             Stopwatch sw = Stopwatch.StartNew();
 
@@ -62,28 +63,28 @@ namespace Cyledex.AX.Dynamics.Metadata
             try
             {
                 // Any failure to get the packages folder, or a folder that is empty or absent,
-                // ends the search with DataAvailable false and a logged message instead of an
+                // ends the search with SearchSucceeded false and a logged message instead of an
                 // exception.
                 metadataDirectory = _metadataService.GetEnvironmentPackagesLocalFolder();
             }
             catch (Exception ex)
             {
-                executionResult.LogMessage(string.Format(Messages.LabelServiceMetadataDirectoryRetrievalFailed, ex.Message));
-                executionResult.DataAvailable = false;
+                executionResult.ErrorMessage = string.Format(Messages.LabelServiceMetadataDirectoryRetrievalFailed, ex.Message);
+                executionResult.SearchSucceeded = false;
                 return executionResult;
             }
 
             if (string.IsNullOrEmpty(metadataDirectory))
             {
-                executionResult.LogMessage(Messages.LabelServiceMetadataDirectoryIsNullOrEmpty);
-                executionResult.DataAvailable = false;
+                executionResult.ErrorMessage = Messages.LabelServiceMetadataDirectoryIsNullOrEmpty;
+                executionResult.SearchSucceeded = false;
                 return executionResult;
             }
 
             if (!Directory.Exists(metadataDirectory))
             {
-                executionResult.LogMessage(string.Format(Messages.LabelServiceMetadataDirectoryDoesNotExist, metadataDirectory));
-                executionResult.DataAvailable = false;
+                executionResult.ErrorMessage = string.Format(Messages.LabelServiceMetadataDirectoryDoesNotExist, metadataDirectory);
+                executionResult.SearchSucceeded = false;
                 return executionResult;
             }
 
@@ -91,13 +92,13 @@ namespace Cyledex.AX.Dynamics.Metadata
 
             try
             {
-                // Failing to list the models also ends the search with DataAvailable false, and a
+                // Failing to list the models also ends the search with SearchSucceeded false, and a
                 // null result is reported the same way.
                 models = _metadataService.GetModels();
                 if (models == null)
                 {
-                    executionResult.LogMessage(string.Format(Messages.LabelServiceModelRetrievalFailed, "Models are null"));
-                    executionResult.DataAvailable = false;
+                    executionResult.ErrorMessage = string.Format(Messages.LabelServiceModelRetrievalFailed, "Models are null");
+                    executionResult.SearchSucceeded = false;
                     return executionResult;
                 }
 
@@ -109,8 +110,8 @@ namespace Cyledex.AX.Dynamics.Metadata
             }
             catch (Exception ex)
             {
-                executionResult.LogMessage(string.Format(Messages.LabelServiceModelRetrievalFailed, ex.Message));
-                executionResult.DataAvailable = false;
+                executionResult.ErrorMessage = string.Format(Messages.LabelServiceModelRetrievalFailed, ex.Message);
+                executionResult.SearchSucceeded = false;
                 return executionResult;
             }
 
@@ -122,8 +123,8 @@ namespace Cyledex.AX.Dynamics.Metadata
                 TimeSpan searchOperationTime = sw.Elapsed;
                 if (searchOperationTime.TotalSeconds > searchOptions.MaxSearchTimeoutInSeconds)
                 {
-                    executionResult.LogMessage(string.Format(Messages.LabelServiceSearchOperationExceededMaxAllowedTime, searchOptions.MaxSearchTimeoutInSeconds));
-                    executionResult.DataAvailable = false;
+                    executionResult.ErrorMessage = string.Format(Messages.LabelServiceSearchOperationExceededMaxAllowedTime, searchOptions.MaxSearchTimeoutInSeconds);
+                    executionResult.SearchSucceeded = false;
                     executionResult.HasMoreResults = true;
                     break;
                 }
@@ -149,11 +150,11 @@ namespace Cyledex.AX.Dynamics.Metadata
                     catch
                     {
                         // A file that cannot be loaded counts as processed and as a failure, and
-                        // clears DataAvailable. The search goes on with the next file, so partial
+                        // clears SearchSucceeded. The search goes on with the next file, so partial
                         // results are still returned.
                         executionResult.LabelFileLoadFailureCount++;
                         executionResult.TotalLabelFilesProcessed++;
-                        executionResult.DataAvailable = false;
+                        executionResult.SearchSucceeded = false;
                         continue;
                     }
 
@@ -179,13 +180,13 @@ namespace Cyledex.AX.Dynamics.Metadata
                         // Step 1: Retrieve matching labels from label file
                         List<DocLabel> theLabelsFound;
                         bool canProcess;
-                        if (searchOptions.PreferredLabelFormatSource == DocPreferredLabelFormatSource.Metadata)
+                        if (searchOptions.PreferredLabelFormatSource == DocLabelFileType.Text)
                         {
-                            canProcess = DocLabelFileReader.TryGetMatchingLabelsFromXlf(metadataDirectory, model, labelFile, out theLabelsFound) || DocLabelFileReader.TryGetMatchingLabelsFromMultilingualMetadataSource(metadataDirectory, model, labelFile, out theLabelsFound);
+                            canProcess = LabelReader.TryReadFromLabelFile(metadataDirectory, model, labelFile, out theLabelsFound) || LabelReader.TryReadFromResources(metadataDirectory, model, labelFile, out theLabelsFound);
                         }
                         else
                         {
-                            canProcess = DocLabelFileReader.TryGetMatchingLabelsFromMultilingualMetadataSource(metadataDirectory, model, labelFile, out theLabelsFound) || DocLabelFileReader.TryGetMatchingLabelsFromXlf(metadataDirectory, model, labelFile, out theLabelsFound);
+                            canProcess = LabelReader.TryReadFromResources(metadataDirectory, model, labelFile, out theLabelsFound) || LabelReader.TryReadFromLabelFile(metadataDirectory, model, labelFile, out theLabelsFound);
                         }
 
                         if (!canProcess)
@@ -194,7 +195,7 @@ namespace Cyledex.AX.Dynamics.Metadata
                             {
                                 executionResult.LabelFileLoadFailureCount++;
                                 executionResult.TotalLabelFilesProcessed++;
-                                executionResult.DataAvailable = false;
+                                executionResult.SearchSucceeded = false;
                             }
                             return; 
                         }
@@ -274,9 +275,9 @@ namespace Cyledex.AX.Dynamics.Metadata
                             searchOperationTime = sw.Elapsed;
                             if (searchOperationTime.TotalSeconds > searchOptions.MaxSearchTimeoutInSeconds)
                             {
-                                executionResult.LogMessage(string.Format(Messages.LabelServiceSearchOperationExceededMaxAllowedTime, searchOptions.MaxSearchTimeoutInSeconds));
+                                executionResult.ErrorMessage = string.Format(Messages.LabelServiceSearchOperationExceededMaxAllowedTime, searchOptions.MaxSearchTimeoutInSeconds);
                                 executionResult.HasMoreResults = true;
-                                executionResult.DataAvailable = false;
+                                executionResult.SearchSucceeded = false;
 
                                 // Stop the parallel loop entirely, since search operation exceeded time limit
                                 state.Stop();
@@ -317,7 +318,7 @@ namespace Cyledex.AX.Dynamics.Metadata
 
             sw.Stop();
 
-            executionResult.ElapsedTime = sw.Elapsed;
+            executionResult.SearchElapsedTime = sw.Elapsed;
 
             return executionResult;
         }

@@ -1,7 +1,7 @@
 using Cyledex.AX.Framework.Extensions;
 using Cyledex.AX.Framework.Utilities;
 using Cyledex.AX.Logging;
-using Cyledex.AX.Vendor.LazyCache;
+using LazyCache;
 using System;
 using System.Collections.Concurrent;
 using System.Runtime.Caching;
@@ -26,7 +26,7 @@ namespace Cyledex.AX.Framework.Cache
 
         private DocCacheManager()
         {
-            _cache = CachingService.GetDefaultMemoryCache();
+            _cache = new CachingService();
 
             // Each region starts with a random Guid so the keys are usable before any value is
             // read from Dynamics AX; GetOrAdd keeps an existing value.
@@ -325,7 +325,7 @@ namespace Cyledex.AX.Framework.Cache
             // match keys used by the typed methods above.
             var cacheKey = DocCacheHelper.GetUniqueCacheKey("ExternalKeys", key);
 
-            return _cache.ObjectCache.Contains(cacheKey);
+            return _cache.TryGetValue<object>(cacheKey, out _);
         }
 
         /// <summary>
@@ -342,7 +342,7 @@ namespace Cyledex.AX.Framework.Cache
             {
                 // Any existing entry is removed first so the new value and expiry replace it.
                 // Errors during this removal are ignored and the add still runs.
-                if (_cache.ObjectCache.Contains(cacheKey))
+                if (_cache.TryGetValue<object>(cacheKey, out _))
                 {
                     _cache.Remove(cacheKey);
                 }
@@ -368,7 +368,7 @@ namespace Cyledex.AX.Framework.Cache
             {
                 // Contains and Get are separate calls, so an entry can expire between them; any
                 // error is swallowed and null is returned.
-                if (_cache.ObjectCache.Contains(cacheKey))
+                if (_cache.TryGetValue<object>(cacheKey, out _))
                 {
                     var res = _cache.Get<object>(cacheKey);
 
@@ -394,7 +394,7 @@ namespace Cyledex.AX.Framework.Cache
 
             // Returns false when the key is absent or the removal throws; exceptions must not
             // reach callers such as Dynamics AX.
-            if (_cache.ObjectCache.Contains(cacheKey))
+            if (_cache.TryGetValue<object>(cacheKey, out _))
             {
                 try
                 {

@@ -9,6 +9,11 @@ namespace Cyledex.AX.Framework.Exceptions
     /// </summary>
     public class HttpResponseException : Exception
     {
+        public HttpResponseException(HttpStatusCode statusCode)
+            : base(GetReasonText(statusCode))
+        {
+        }
+
         /// <summary>
         /// Maps a status code to a readable reason and wraps it as "Received an unexpected HTTP
         /// response (HttpStatusCode: 404; Message: ...)." Codes with no case still get a message,

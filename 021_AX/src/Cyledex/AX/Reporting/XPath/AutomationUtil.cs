@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Xml.Linq;
 using System.Xml.XPath;
 using Cyledex.AX.Framework;
+using LabelProviderXPathCallback = global::XPathLabelCallbackProxy;
 
 namespace Cyledex.AX.Reporting.XPath
 {

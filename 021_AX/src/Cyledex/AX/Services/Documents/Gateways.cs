@@ -217,6 +217,32 @@ namespace Cyledex.AX.Services.Documents.XPath
         {
             _engines = engines;
         }
+
+        public XPathSessionHandle CreateSession(DocumentsEngineType engine, string ddspXml, string cultureCode, XPathLabelCallback labelCallback) =>
+            _engines.Dispatch(engine, s => s.CreateSession(ddspXml, cultureCode, labelCallback), s => s.CreateSession(ddspXml, cultureCode, labelCallback));
+
+        public string Evaluate(DocumentsEngineType engine, XPathSessionHandle session, string dataSectionName, string xPathExpression) =>
+            _engines.Dispatch(engine, s => s.Evaluate(session, dataSectionName, xPathExpression), s => s.Evaluate(session, dataSectionName, xPathExpression));
+
+        public bool TryEvaluate(DocumentsEngineType engine, XPathSessionHandle session, string dataSectionName, string xPathExpression, out string result, out string errMsg)
+        {
+            string value = null, error = null;
+            bool ok = _engines.Dispatch(engine,
+                s => s.TryEvaluate(session, dataSectionName, xPathExpression, out value, out error),
+                s => s.TryEvaluate(session, dataSectionName, xPathExpression, out value, out error));
+            result = value;
+            errMsg = error;
+            return ok;
+        }
+
+        public bool Validate(DocumentsEngineType engine, XPathSessionHandle session) =>
+            _engines.Dispatch(engine, s => s.Validate(session), s => s.Validate(session));
+
+        public string GetDataSectionSchema(DocumentsEngineType engine, XPathSessionHandle session, string dataSectionName) =>
+            _engines.Dispatch(engine, s => s.GetDataSectionSchema(session, dataSectionName), s => s.GetDataSectionSchema(session, dataSectionName));
+
+        public void DisposeSession(DocumentsEngineType engine, XPathSessionHandle session) =>
+            _engines.Dispatch(engine, s => s.DisposeSession(session), s => s.DisposeSession(session));
     }
 }
 
@@ -234,6 +260,68 @@ namespace Cyledex.AX.Services.Documents.Pdf
         public PdfServiceGateway(IPdfService pdfService)
         {
             _pdfService = pdfService;
+        }
+
+        public byte[] ConcatenatePdf(BinaryPayload[] pdfDocuments) => Buffer(result => _pdfService.ConcatenatePdf(pdfDocuments, result));
+
+        public byte[] ConcatenatePdfSharp(BinaryPayload[] pdfDocuments) => Buffer(result => _pdfService.ConcatenatePdfSharp(pdfDocuments, result));
+
+        public IReadOnlyList<byte[]> ConvertPdfToImages(BinaryPayload pdf, PdfImageConversionOptionsDto options)
+        {
+            var result = new BufferingConsumer();
+            _pdfService.ConvertPdfToImages(pdf, options, result);
+            return result.Results;
+        }
+
+        public void ConvertPdfToPdfA(BinaryPayload sourcePdf, PdfAConversionOptionsDto options, Stream destination) =>
+            _pdfService.ConvertPdfToPdfA(sourcePdf, options, new StreamSinkConsumer(destination));
+
+        public bool VerifyPdfA(BinaryPayload sourcePdf, PdfAConversionOptionsDto options) => _pdfService.VerifyPdfA(sourcePdf, options);
+
+        public bool IsDigitallySigned(BinaryPayload sourcePdf, string openPassword) => _pdfService.IsDigitallySigned(sourcePdf, openPassword);
+
+        public string GetPdfAConformanceLevel(BinaryPayload sourcePdf) => _pdfService.GetPdfAConformanceLevel(sourcePdf);
+
+        public void EncryptPdf(BinaryPayload sourcePdf, PdfEncryptionPropertiesDto properties, Stream destination) =>
+            _pdfService.EncryptPdf(sourcePdf, properties, new StreamSinkConsumer(destination));
+
+        public void DecryptPdf(BinaryPayload sourcePdf, string userPassword, string ownerPassword, Stream destination) =>
+            _pdfService.DecryptPdf(sourcePdf, userPassword, ownerPassword, new StreamSinkConsumer(destination));
+
+        public bool IsEncrypted(BinaryPayload sourcePdf) => _pdfService.IsEncrypted(sourcePdf);
+
+        public PdfEncryptionPropertiesDto ReadPdfSecuritySettings(BinaryPayload sourcePdf, string openPassword) =>
+            _pdfService.ReadPdfSecuritySettings(sourcePdf, openPassword);
+
+        public PdfInformationDto GetPdfProperties(BinaryPayload sourcePdf, string openPassword) => _pdfService.GetPdfProperties(sourcePdf, openPassword);
+
+        public void SetPdfProperties(BinaryPayload sourcePdf, PdfPropertiesDto properties, Stream destination, XmpMetadataUpdateCallback xmpCallback) =>
+            _pdfService.SetPdfProperties(sourcePdf, properties, xmpCallback, new StreamSinkConsumer(destination));
+
+        public void AddPdfAttachments(BinaryPayload sourcePdf, PdfAttachmentDto[] attachments, Stream destination) =>
+            _pdfService.AddPdfAttachments(sourcePdf, attachments, new StreamSinkConsumer(destination));
+
+        /// <summary>
+        /// Each description paired with its content; the service sends the contents in the order of the descriptions.
+        /// </summary>
+        public IReadOnlyList<(PdfAttachmentInfoDto info, byte[] content)> GetPdfAttachments(BinaryPayload sourcePdf, string openPassword)
+        {
+            var contents = new BufferingConsumer();
+            PdfAttachmentInfoDto[] infos = _pdfService.GetPdfAttachments(sourcePdf, openPassword, contents);
+            return infos.Select((info, i) => (info, contents.Results[i])).ToList();
+        }
+
+        public void SignPdf(BinaryPayload sourcePdf, PdfSignatureOptionsDto options, SignatureProvider signatureProvider, Stream destination) =>
+            _pdfService.SignPdf(sourcePdf, options, signatureProvider, new StreamSinkConsumer(destination));
+
+        public void GenerateSignatureAppearancePreview(PdfSignatureOptionsDto options, string signerName, Stream destination) =>
+            _pdfService.GenerateSignatureAppearancePreview(options, signerName, new StreamSinkConsumer(destination));
+
+        private byte[] Buffer(Action<BinaryPayloadConsumer> call)
+        {
+            var result = new BufferingConsumer();
+            call(result);
+            return result.Result;
         }
     }
 }

@@ -13,7 +13,7 @@ namespace Cyledex.AX.Storage.Azure
     /// Specifies possible values for the type of Azure storage account.
     /// </summary>
     [SuppressMessage("Microsoft.Naming", "CA1709:IdentifiersShouldBeCasedCorrectly", Justification = "The values are different from UX standard.")]
-    internal enum DocStorageAccountConnectionStringType
+    public enum DocStorageAccountConnectionStringType
     {
         /// <summary>
         /// Invalid storage account type.

@@ -72,8 +72,8 @@ namespace Cyledex.AX.Storage.File
                     {
                         var archiveService = Bootstrapper.GetService<IZipArchiveService>();
                         archiveService.CreateArchive(zipEntriesMetadata, binaryPayloads,
-                            compressionLevel, password,
-                            encryptionAlgorithm, zipFileComment,
+                            (ZipCompressionLevel)compressionLevel, password,
+                            (ZipEncryptionMethod)encryptionAlgorithm, zipFileComment,
                             new StreamSinkConsumer(outputZipStream));
                     });
             }

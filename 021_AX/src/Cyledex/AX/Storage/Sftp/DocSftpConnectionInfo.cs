@@ -78,7 +78,7 @@ namespace Cyledex.AX.Storage.Sftp
 				{
 					Host = this.Proxy.Host,
 					Port = this.Proxy.Port,
-					Kind = this.Proxy.ProxyType,
+					Kind = (SftpProxyKind)this.Proxy.ProxyType,
 					Username = this.Proxy.Username,
 					Password = this.Proxy.Password
 				}

@@ -383,7 +383,7 @@ namespace Cyledex.AX.Storage.Sftp
                     cr,
                     keyData,
                     remoteDirPath.Path,
-                    fetchType,
+                    (SftpEntryKind)fetchType,
                     searchPattern,
                     recursive),
                 (error, dt) =>
@@ -464,7 +464,7 @@ namespace Cyledex.AX.Storage.Sftp
             
             try
             {
-                var privateKeyFileStream = credentials.GetPrivateKeyStream();
+                var privateKeyFileStream = credentials.GetPrivateKey();
 
                 // When no private key stream is available, the operation receives null key data.
                 // Operations must therefore accept a null third argument.
@@ -488,7 +488,7 @@ namespace Cyledex.AX.Storage.Sftp
             {
                 // unhandled infrastructure exceptions
                 // this should not really happen; this is more of a fallback
-                var defaultErrorDescription = DocSftpOperationError.ConnectionFailed.GetDefaultDescription();
+                var defaultErrorDescription = DocSftpOperationError.ConnectionFailed.ErrorAsString();
                 // When a connect factory is supplied, it receives ConnectionFailed together with
                 // the default description. Otherwise the generic connection message is built from
                 // the host and port.
@@ -511,7 +511,7 @@ namespace Cyledex.AX.Storage.Sftp
         )
         {
             var errorCode = sftpOpException.ErrorCode;
-            var defaultErrorDescription = errorCode.GetDefaultDescription();
+            var defaultErrorDescription = errorCode.ErrorAsString();
             
             // The dedicated invalid-key message is used only when there is no connect factory. The
             // cause is attached only if a cause message exists, because an empty message yields no

@@ -44,17 +44,17 @@ namespace Cyledex.AX.Storage.SharePoint
                 // A separate context built for the file's own site loads the list. Everything read
                 // after the using block (list.Id, list.Fields, RootFolder) was fetched before
                 // disposal.
-                using (clientContext = GetClientContext(uri))
+                using (clientContext = CreateClientContext(uri))
                 {
-                    clientContext.ExecutingWebRequest += RequestExecutingRequestHandler;
-                    dje_zH3LK2UQD_ejd.SetCredentials(clientContext);
+                    clientContext.ExecutingWebRequest += OnClientContextExecutingWebRequest;
+                    Credentials.SetCredentials(clientContext);
                     var listUrl = DocSharePointUrlHelper.GetServerRelativePath(uri.OriginalString, sharePointFile.ServerRelativeUrl);
                     list = clientContext.Web.GetList(listUrl);
 
                     clientContext.Load(list);
                     clientContext.Load(list.RootFolder);
                     clientContext.Load(list.Fields);
-                    clientContext.ExecuteQueryRetry(3, 1);
+                    clientContext.ExecuteQueryWithRetry(3, 1);
                 }
                 
                 var file = new DocSharePointFile(sharePointFile, list, _clientContext); 
@@ -98,14 +98,14 @@ namespace Cyledex.AX.Storage.SharePoint
         }
 
         [ExcludeFromCodeCoverage]
-        internal File GetFileInternal(string fileUrl, bool loadProperties, bool loadVersions)
+        internal Microsoft.SharePoint.Client.File GetFileInternal(string fileUrl, bool loadProperties, bool loadVersions)
         {
             if (_clientContext.HasPendingRequest)
             {
                 throw new DocSharePointException(Messages.SharePointPendingRequestError);
             }
 
-            File file;
+            Microsoft.SharePoint.Client.File file;
             // An absolute URL is used as given. Any other input is treated as relative to SiteUrl.
             if (Uri.TryCreate(fileUrl, UriKind.Absolute, out var uri))
             {
@@ -133,7 +133,7 @@ namespace Cyledex.AX.Storage.SharePoint
                 _clientContext.Load(file, f => f.CheckInComment, f => f.Versions);
             }
 
-            _clientContext.ExecuteQueryRetry(3, 1);
+            _clientContext.ExecuteQueryWithRetry(3, 1);
             return file;
         }
 
@@ -206,12 +206,12 @@ namespace Cyledex.AX.Storage.SharePoint
             // "Translate: f" asks the server for the stored file bytes instead of a rendered or
             // processed form.
             wer.RequestHeaders[HttpRequestHeader.Translate] = "f";
-            ConfigureWebRequest(wer);
+            ApplyWebRequestModifications(wer);
             wer.RequestMethod = "GET";
             wer.WebRequest.Method = "GET";
             // Forms digest credentials set their own headers on the request. Any other credential
             // type uses the context's standard request credentials.
-            var dfc = dje_zH3LK2UQD_ejd as IDocSharePointFormsDigestCredentials;
+            var dfc = Credentials as IDocSharePointFormsDigestCredentials;
             if (dfc != null)
             {
                 wer.WebRequest.Headers[HttpRequestHeader.AcceptLanguage] = CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
@@ -275,7 +275,7 @@ namespace Cyledex.AX.Storage.SharePoint
                 var response = fileVersionItem.OpenBinaryStream();
                 // OpenBinaryStream only queues the request; response.Value stays empty until this
                 // query runs, so this call must come before the null check below.
-                _clientContext.ExecuteQueryRetry(3, 1);
+                _clientContext.ExecuteQueryWithRetry(3, 1);
 
                 // A missing stream is reported as missing content rather than as an empty file.
                 if (response?.Value != null)

@@ -29,7 +29,7 @@ namespace Cyledex.AX.Storage.SharePoint
             _clientContext.Load(folder);
             // Retries the round trip up to three times with a one-unit wait, the same policy used
             // by every call in this class.
-            DocSharePointClientContextExtensions.ExecuteQueryWithRetry(_clientContext, 3, 1);
+            _clientContext.ExecuteQueryWithRetry(3, 1);
             return folder;
         }
 
@@ -66,7 +66,7 @@ namespace Cyledex.AX.Storage.SharePoint
                     .OrderBy(l => l.Title)
                     .Take(maximumRecords));
 
-                DocSharePointClientContextExtensions.ExecuteQueryWithRetry(_clientContext, 3, 1);
+                _clientContext.ExecuteQueryWithRetry(3, 1);
 
                 if (lists.Any())
                 {
@@ -77,7 +77,7 @@ namespace Cyledex.AX.Storage.SharePoint
                     // A second round trip is made only when at least one library was returned; the
                     // library objects built above may queue loads on the shared context that this
                     // call sends to the server.
-                    DocSharePointClientContextExtensions.ExecuteQueryWithRetry(_clientContext, 3, 1);
+                    _clientContext.ExecuteQueryWithRetry(3, 1);
                 }
             }
             catch (ServerUnauthorizedAccessException e)
@@ -118,7 +118,7 @@ namespace Cyledex.AX.Storage.SharePoint
                 // trip gives the library object everything it reads.
                 _clientContext.Load(list.RootFolder);
                 _clientContext.Load(list.Fields);
-                DocSharePointClientContextExtensions.ExecuteQueryWithRetry(_clientContext, 3, 1);
+                _clientContext.ExecuteQueryWithRetry(3, 1);
 
                 return new DocSharePointDocumentLibrary(list, _clientContext);
             }
@@ -161,7 +161,7 @@ namespace Cyledex.AX.Storage.SharePoint
                 _clientContext.Load(list);
                 _clientContext.Load(list.RootFolder);
                 _clientContext.Load(list.Fields);
-                DocSharePointClientContextExtensions.ExecuteQueryWithRetry(_clientContext, 3, 1);
+                _clientContext.ExecuteQueryWithRetry(3, 1);
 
                 return new DocSharePointDocumentLibrary(list, _clientContext);
             }
@@ -200,7 +200,7 @@ namespace Cyledex.AX.Storage.SharePoint
                 _clientContext.Load(list);
                 _clientContext.Load(list.RootFolder);
                 _clientContext.Load(list.Fields);
-                DocSharePointClientContextExtensions.ExecuteQueryWithRetry(_clientContext, 3, 1);
+                _clientContext.ExecuteQueryWithRetry(3, 1);
 
                 return new DocSharePointDocumentLibrary(list, _clientContext);
             }
@@ -242,7 +242,7 @@ namespace Cyledex.AX.Storage.SharePoint
                 // Only the Exists property is requested, which keeps this check to a single small
                 // round trip.
                 _clientContext.Load(spFolder, f => f.Exists);
-                DocSharePointClientContextExtensions.ExecuteQueryWithRetry(_clientContext, 3, 1);
+                _clientContext.ExecuteQueryWithRetry(3, 1);
 
                 return spFolder.Exists;
             }

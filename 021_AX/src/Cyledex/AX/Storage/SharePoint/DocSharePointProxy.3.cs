@@ -63,7 +63,7 @@ namespace Cyledex.AX.Storage.SharePoint
                     // silently returns a truncated list. Ordering before Take keeps that cut
                     // deterministic.
                     clientContext.Load(folder.Folders, folders => folders.OrderBy(ord => ord.Name).Take(maxItemsToReturn));
-                    clientContext.ExecuteQueryWithRetry();
+                    clientContext.ExecuteQueryWithRetry(3, 1);
 
                     // The collection is read only if the load actually populated it; touching an
                     // uninstantiated CSOM property throws.
@@ -239,7 +239,7 @@ namespace Cyledex.AX.Storage.SharePoint
             keywordQuery.SelectProperties.Add("IsContainer");
             // StartRow counts rows, not pages. For example, page index 2 with a page size of 50
             // starts at row 100.
-            keywordQuery.StartRow = searchOptions.GetStartRowIndex() * searchOptions.PageSize;
+            keywordQuery.StartRow = searchOptions.CurrentPage() * searchOptions.PageSize;
             keywordQuery.RowLimit = searchOptions.PageSize;
             // Duplicate trimming is turned off so items with identical content are still each
             // listed.
@@ -251,7 +251,7 @@ namespace Cyledex.AX.Storage.SharePoint
             // executes below.
             var results = new SearchExecutor(_clientContext).ExecuteQuery(keywordQuery);
 
-            _clientContext.ExecuteQueryWithRetry();
+            _clientContext.ExecuteQueryWithRetry(3, 1);
 
             // Only the RelevantResults table holds the matched items; other tables in the response
             // are ignored.
@@ -296,8 +296,8 @@ namespace Cyledex.AX.Storage.SharePoint
 
                     // Folders are always created with size 0, whatever the Size column holds.
                     docSharePointSubFolders.Add(isContainer
-                        ? DocSharePointListItem.Folder(guid, fileName, 0, itemRelativePath, parentRelativePath, created, modified)
-                        : DocSharePointListItem.File(guid, fileName, title, size, itemRelativePath, parentRelativePath, path, created, modified, null));
+                        ? DocSharePointListItem.CreateFolder(guid, fileName, 0, itemRelativePath, parentRelativePath, created, modified)
+                        : DocSharePointListItem.CreateFile(guid, fileName, title, size, itemRelativePath, parentRelativePath, path, created, modified, null, -1, -1, -1, null));
                 }
             }
 

@@ -59,7 +59,7 @@ namespace Cyledex.AX.Storage.SharePoint
                var path = string.Join("/", folders, 0, i);
                try
                {
-                  existingFolder = GetFolderByServerRelativeUrl(path);
+                  existingFolder = GetFolderInternal(path);
                   break;
                }
                catch (Exception ex)
@@ -132,11 +132,11 @@ namespace Cyledex.AX.Storage.SharePoint
          // name.
          var folders = remainingPath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
          var folder = folders[0];
-         var newFolder = result.CreatedFolder.AsFolder().Folders.Add(folder);
+         var newFolder = result.CreatedFolder.ClientSideFolder().Folders.Add(folder);
          // The new folder is loaded in the same round trip so that its TimeCreated is available
          // for the age check on the next level or at the end.
          _clientContext.Load(newFolder);
-         _clientContext.ExecuteQueryWithIncrementalRetry();
+         _clientContext.ExecuteQueryWithRetry(3, 1);
 
          // mitigate_eventual_consistency
          if ((DateTime.UtcNow - result.CreatedFolder.TimeCreated.Value).TotalSeconds <= 10)
@@ -213,9 +213,9 @@ namespace Cyledex.AX.Storage.SharePoint
 
             // The file is only resolved here. The delete is queued and sent to the server in a
             // single ExecuteQuery.
-            var file = GetSharePointFile(relativeOrFullFilePath, false, false);
+            var file = GetFileInternal(relativeOrFullFilePath, false, false);
             file.DeleteObject();
-            this._clientContext.ExecuteQueryWithIncrementalRetry();
+            this._clientContext.ExecuteQueryWithRetry(3, 1);
          }
          catch (Exception ex)
          {
@@ -267,7 +267,7 @@ namespace Cyledex.AX.Storage.SharePoint
                throw new DocSharePointException(Messages.SharePointPendingRequestError);
             }
 
-            var file = GetSharePointFile(relativeOrFullFilePath, false, true);
+            var file = GetFileInternal(relativeOrFullFilePath, false, true);
             
             // A version counts as present if it is either the current UI version or an entry in
             // the version history. The file's Versions collection must therefore be available on
@@ -282,7 +282,7 @@ namespace Cyledex.AX.Storage.SharePoint
             // DeleteByID is only queued here. Any server-side failure surfaces at ExecuteQuery and
             // goes through the same exception mapping.
             file.Versions.DeleteByID(versionId);
-            _clientContext.ExecuteQueryWithIncrementalRetry();
+            _clientContext.ExecuteQueryWithRetry(3, 1);
             // The returned wrapper is built from the same client object, so it reflects whatever
             // state that object holds after the delete.
             return new DocSharePointFile(file, _clientContext);
@@ -334,7 +334,7 @@ namespace Cyledex.AX.Storage.SharePoint
                throw new DocSharePointException(Messages.SharePointPendingRequestError);
             }
 
-            var file = GetSharePointFile(relativeOrFullFilePath, false, true);
+            var file = GetFileInternal(relativeOrFullFilePath, false, true);
 
             // The label comparison is an exact string match, so a label must be given exactly as
             // the server reports it.
@@ -346,7 +346,7 @@ namespace Cyledex.AX.Storage.SharePoint
             }
 
             file.Versions.DeleteByLabel(versionLabel);
-            _clientContext.ExecuteQueryWithIncrementalRetry();
+            _clientContext.ExecuteQueryWithRetry(3, 1);
             return new DocSharePointFile(file, _clientContext);
          }
          catch (Exception ex)
@@ -394,14 +394,14 @@ namespace Cyledex.AX.Storage.SharePoint
                throw new DocSharePointException(Messages.SharePointPendingRequestError);
             }
 
-            var file = GetSharePointFile(relativeOrFullFilePath, false, true);
+            var file = GetFileInternal(relativeOrFullFilePath, false, true);
 
             // When there is no history, no server round trip is made, and the file is returned
             // unchanged.
             if (file.Versions.Count > 0)
             {
                file.Versions.DeleteAll();
-               _clientContext.ExecuteQueryWithIncrementalRetry();
+               _clientContext.ExecuteQueryWithRetry(3, 1);
             }
 
             return new DocSharePointFile(file, _clientContext);
@@ -470,9 +470,9 @@ namespace Cyledex.AX.Storage.SharePoint
 
             // A folder that cannot be resolved fails here or at ExecuteQuery. A server
             // file-not-found error is reported as a folder not-found error.
-            var folder = GetFolderByServerRelativeUrl(relativeFolderPath);
+            var folder = GetFolderInternal(relativeFolderPath);
             folder.DeleteObject();
-            this._clientContext.ExecuteQueryWithIncrementalRetry();
+            this._clientContext.ExecuteQueryWithRetry(3, 1);
          }
          catch (Exception ex)
          {
@@ -530,7 +530,7 @@ namespace Cyledex.AX.Storage.SharePoint
 
             // Only the Exists property is requested, which keeps the response small.
             _clientContext.Load(file, f => f.Exists);
-            this._clientContext.ExecuteQueryWithIncrementalRetry();
+            this._clientContext.ExecuteQueryWithRetry(3, 1);
             return file.Exists;
          }
          catch (Exception ex)

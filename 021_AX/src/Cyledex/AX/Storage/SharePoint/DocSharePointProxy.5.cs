@@ -58,12 +58,12 @@ namespace Cyledex.AX.Storage.SharePoint
 				throw new DocSharePointException(Messages.SharePointPendingRequestError);
 			}
 			
-			File uploadedFile;
+			Microsoft.SharePoint.Client.File uploadedFile;
 			Folder destinationFolder = null;
 
 			try
 			{
-				var folder = TryGetFolderByRelativePath(relativeFolderPath);
+				var folder = GetFolderInternal(relativeFolderPath);
 				destinationFolder = folder;
 			}
 			catch (Exception ex)
@@ -104,7 +104,7 @@ namespace Cyledex.AX.Storage.SharePoint
 			{
 				if (destinationFolder == null)
 				{
-					destinationFolder = CreateFolder(relativeFolderPath)?.CreatedFolder.GetExecutingWebFolder();
+					destinationFolder = CreateFolder(relativeFolderPath)?.CreatedFolder.ClientSideFolder();
 				}
 			}
 			catch (Exception ex)
@@ -138,7 +138,7 @@ namespace Cyledex.AX.Storage.SharePoint
 				// above) are fetched again so later code can read Versions and CheckOutType.
 				if (uploadFileLength > 10 * 1024 * 1024)
 				{
-					uploadedFile = GetFile(destinationFolder.ServerRelativeUrl + "/" + filename, false, true);
+					uploadedFile = GetFileInternal(destinationFolder.ServerRelativeUrl + "/" + filename, false, true);
 				}
 			}
 			catch (Exception ex)
@@ -154,7 +154,7 @@ namespace Cyledex.AX.Storage.SharePoint
 
 					try
 					{
-						uploadedFile = GetFile(destinationFolder.ServerRelativeUrl + "/" + filename, false, true);
+						uploadedFile = GetFileInternal(destinationFolder.ServerRelativeUrl + "/" + filename, false, true);
 					}
 					catch
 					{
@@ -182,7 +182,7 @@ namespace Cyledex.AX.Storage.SharePoint
 							{
 								// This failure is ignored so that the original partial upload
 								// error is the one reported.
-								_clientContext.ExecuteQueryWith429Retry(3, 1);
+								_clientContext.ExecuteQueryWithRetry(3, 1);
 							}
 							catch
 							{
@@ -234,7 +234,7 @@ namespace Cyledex.AX.Storage.SharePoint
 					else
 						uploadedFile.CheckIn(string.Empty, CheckinType.MajorCheckIn);
 
-					_clientContext.ExecuteQueryWith429Retry(3, 1);
+					_clientContext.ExecuteQueryWithRetry(3, 1);
 				}
 				else
 				{
@@ -243,7 +243,7 @@ namespace Cyledex.AX.Storage.SharePoint
 					{
 						// check in the file as a major version.
 						uploadedFile.CheckIn(string.Empty, CheckinType.MajorCheckIn);
-						_clientContext.ExecuteQueryWith429Retry(3, 1);
+						_clientContext.ExecuteQueryWithRetry(3, 1);
 					}
 				}
 			}
@@ -275,7 +275,7 @@ namespace Cyledex.AX.Storage.SharePoint
 									Messages.SharePointRestoreToPreviousVersionCheckInComment,
 									previousVersionLabel), CheckinType.OverwriteCheckIn);
 							_clientContext.Load(uploadedFile, uf => uf, uf => uf.Versions);
-							_clientContext.ExecuteQueryWith429Retry(3, 1);
+							_clientContext.ExecuteQueryWithRetry(3, 1);
 						}
 						else
 						{
@@ -295,7 +295,7 @@ namespace Cyledex.AX.Storage.SharePoint
 					try
 					{
 						uploadedFile.UndoCheckOut();
-						_clientContext.ExecuteQueryWith429Retry(3, 1);
+						_clientContext.ExecuteQueryWithRetry(3, 1);
 					}
 					catch
 					{
@@ -347,18 +347,18 @@ namespace Cyledex.AX.Storage.SharePoint
 			{
 				// Every exception from UploadFile is caught and recorded in the result, so this
 				// method does not throw for upload failures.
-				fileResult.MarkAsSuccessfulUsing(UploadFile(relativeFolderPath, filename, fileContent, uploadOptions));
+				fileResult.SetFile(UploadFile(relativeFolderPath, filename, fileContent, uploadOptions));
 			}
 			catch (Exception ex)
 			{
 				exception = ex;
-				fileResult.MarkAsFailedWith(exception);
+				fileResult.SetException(exception);
 			}
 
 			return fileResult;
 		}
 
-		internal File SaveFileUsingChunkedUpload(ClientContext ctx, Folder folder, string filename, Stream file,
+		internal Microsoft.SharePoint.Client.File SaveFileUsingChunkedUpload(ClientContext ctx, Folder folder, string filename, Stream file,
 			bool overWrite, int chunkSizeInMb)
 		{
 			// chunk upload in bytes (configurable, but under the default server setting for upload size. Originally set to 10mb (10 * 1024 * 1024))
@@ -368,7 +368,7 @@ namespace Cyledex.AX.Storage.SharePoint
 			// The URL is only the file name, resolved against the folder's Files collection.
 			string destinationUrl = filename;
 
-			File uploadFile = null;
+			Microsoft.SharePoint.Client.File uploadFile = null;
 			int blockSize = chunkSizeInMb * 1024 * 1024;
 
 			long fileSize = file.Length;
@@ -385,7 +385,7 @@ namespace Cyledex.AX.Storage.SharePoint
 				// Versions is loaded here so the caller can restore the previous version if a
 				// later step fails.
 				ctx.Load(uploadFile, f => f, f => f.Versions);
-				ctx.ExecuteQueryWith429Retry(3, 1);
+				ctx.ExecuteQueryWithRetry(3, 1);
 				return uploadFile;
 			}
 
@@ -436,7 +436,7 @@ namespace Cyledex.AX.Storage.SharePoint
 							{
 								// Start upload by uploading the first part and getting a file pointer returned to us to be used on subsequent requests
 								var continueResult = uploadFile.StartUpload(uploadId, s);
-								ctx.ExecuteQueryWith429Retry(3, 1);
+								ctx.ExecuteQueryWithRetry(3, 1);
 								// The server returns the byte offset to continue from, and every
 								// later ContinueUpload or FinishUpload must pass it.
 								fileoffset = continueResult.Value;
@@ -460,7 +460,7 @@ namespace Cyledex.AX.Storage.SharePoint
 								{
 									// this is our last chunk of stream. End the upload and close the file.
 									uploadFile = uploadFile.FinishUpload(uploadId, fileoffset, s);
-									ctx.ExecuteQueryWith429Retry(3, 1);
+									ctx.ExecuteQueryWithRetry(3, 1);
 									return uploadFile;
 								}
 							}
@@ -470,7 +470,7 @@ namespace Cyledex.AX.Storage.SharePoint
 							{
 								// Continue upload
 								var continueResult = uploadFile.ContinueUpload(uploadId, fileoffset, s);
-								ctx.ExecuteQueryWith429Retry(3, 1);
+								ctx.ExecuteQueryWithRetry(3, 1);
 								fileoffset = continueResult.Value;
 							}
 						}

@@ -32,7 +32,7 @@ namespace Cyledex.AX.Storage.SharePoint
 
             try
             {
-                File file;
+                Microsoft.SharePoint.Client.File file;
                 // Absolute URLs are resolved by full URL. Anything else is treated as a path
                 // relative to SiteUrl.
                 if (Uri.TryCreate(relativeFilePathOrUrl, UriKind.Absolute, out Uri uri))
@@ -49,7 +49,7 @@ namespace Cyledex.AX.Storage.SharePoint
                 // path cannot be built until it is known.
                 _clientContext.Load(
                     file, p => p.ServerRelativeUrl, p => p.ListItemAllFields, p => p.ListItemAllFields["FileDirRef"]);
-                _clientContext.ExecuteQueryWithIncrementalRetry();
+                _clientContext.ExecuteQueryWithRetry(3, 1);
 
                 // FileDirRef holds the server-relative path of the parent folder, so the new name
                 // is joined onto it and the file stays in the same folder. For example, a parent
@@ -77,7 +77,7 @@ namespace Cyledex.AX.Storage.SharePoint
                     l => l.FileSystemObjectType,
                     l => l.Folder,
                     l => l.File);
-                _clientContext.ExecuteQueryWithIncrementalRetry();
+                _clientContext.ExecuteQueryWithRetry(3, 1);
 
                 return new DocSharePointListItem(file.ListItemAllFields, _clientContext);
             }
@@ -123,7 +123,7 @@ namespace Cyledex.AX.Storage.SharePoint
                 var folder = _clientContext.Web.GetFolderByServerRelativeUrl(relativeFolderPath);
 
                 _clientContext.Load(folder, p => p.ServerRelativeUrl, p => p.ListItemAllFields, p => p.ListItemAllFields["FileDirRef"]);
-                _clientContext.ExecuteQueryWithIncrementalRetry();
+                _clientContext.ExecuteQueryWithRetry(3, 1);
 
                 string folderPath = (string)folder.ListItemAllFields["FileDirRef"];
                 string destinationPath = DocSharePointUrlHelper.GetServerRelativePath(SiteUrl, DocSharePointUrlHelper.CombineUrlPath(folderPath, newFolderName));
@@ -140,7 +140,7 @@ namespace Cyledex.AX.Storage.SharePoint
                     l => l.File
                     );
 
-                _clientContext.ExecuteQueryWithIncrementalRetry();
+                _clientContext.ExecuteQueryWithRetry(3, 1);
 
                 return new DocSharePointListItem(folder.ListItemAllFields, _clientContext);
             }
@@ -204,12 +204,12 @@ namespace Cyledex.AX.Storage.SharePoint
 
                 file.Versions.RestoreByLabel(versionLabel.Trim());
                 file.CheckIn(checkInComment, CheckinType.OverwriteCheckIn);
-                _clientContext.ExecuteQueryWithIncrementalRetry();
+                _clientContext.ExecuteQueryWithRetry(3, 1);
 
                 // The file is fetched again because the object read before the restore still holds
                 // the old version label and properties.
                 file = GetFileInternal(relativeOrFullFilePath, false, true);
-                _clientContext.ExecuteQueryWithIncrementalRetry();
+                _clientContext.ExecuteQueryWithRetry(3, 1);
 
                 return new DocSharePointFile(file, _clientContext);
             }

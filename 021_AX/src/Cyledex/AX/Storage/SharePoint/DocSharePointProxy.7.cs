@@ -7,10 +7,8 @@ namespace Cyledex.AX.Storage.SharePoint
     using Exceptions;
     using Framework.Extensions;
     using Licensing;
-    using Microsoft.SharePoint.Client.Taxonomy;
     using Model;
     using ResourceFiles.Localization;
-    using IDX;
     using File = Microsoft.SharePoint.Client.File;
     using System.Net.Security;
     using System.Net.Http;
@@ -51,9 +49,9 @@ namespace Cyledex.AX.Storage.SharePoint
 
             try
             {
-                // LoadFile is assumed to fetch the file with its version history, because the
-                // version count and labels are read right after without another query.
-                file = LoadFile(relativeOrFullFilePath, false, true);
+                // The file is fetched with its version history, because the version count and
+                // labels are read right after without another query.
+                file = GetFileInternal(relativeOrFullFilePath, false, true);
 
                 // Versions holds only earlier versions, never the current one, so zero means there
                 // is nothing to roll back to.
@@ -64,7 +62,7 @@ namespace Cyledex.AX.Storage.SharePoint
                         // Deleting is sent on its own round trip, and null is returned so callers
                         // can tell the file is gone rather than restored.
                         file.DeleteObject();
-                        _clientContext.ExecuteQueryWithAmendment();
+                        _clientContext.ExecuteQueryWithRetry(3, 1);
 
                         return null;
                     }
@@ -93,12 +91,12 @@ namespace Cyledex.AX.Storage.SharePoint
 
                 // Checkout, restore and check-in go out together in one batch, so either they all
                 // reach the server or the catch block handles the failure.
-                _clientContext.ExecuteQueryWithAmendment();
+                _clientContext.ExecuteQueryWithRetry(3, 1);
                 // The file is loaded again after the restore, so the returned object shows the
                 // restored content and properties rather than the state held before.
-                file = LoadFile(relativeOrFullFilePath, false, true);
+                file = GetFileInternal(relativeOrFullFilePath, false, true);
 
-                _clientContext.ExecuteQueryWithAmendment();
+                _clientContext.ExecuteQueryWithRetry(3, 1);
                 result = new DocSharePointFile(file, _clientContext);
             }
             catch (Exception exception)
@@ -181,7 +179,7 @@ namespace Cyledex.AX.Storage.SharePoint
                     sharingOptions.Role == DocSharePointSharingRole.Edit,
                     sharingOptions.ExpiresOn.ToString("yyyy-MM-ddTHH:mm:sszzz"));
 
-                _clientContext.ExecuteQueryWithAmendment();
+                _clientContext.ExecuteQueryWithRetry(3, 1);
 
                 // res is a client result that gets its value only after ExecuteQuery, so it is
                 // read after the query.
@@ -268,7 +266,7 @@ namespace Cyledex.AX.Storage.SharePoint
 
                 // This first round trip is needed to read CheckOutType and to get a loaded list
                 // item before any field is set.
-                _clientContext.ExecuteQueryWithAmendment();
+                _clientContext.ExecuteQueryWithRetry(3, 1);
 
                 if (file.CheckOutType == CheckOutType.None)
                 {
@@ -290,7 +288,7 @@ namespace Cyledex.AX.Storage.SharePoint
 
                 // The field updates and the check-in are sent in one batch, after the earlier
                 // load.
-                _clientContext.ExecuteQueryWithAmendment();
+                _clientContext.ExecuteQueryWithRetry(3, 1);
 
                 result = new DocSharePointFile(file, _clientContext);
             }
@@ -342,7 +340,7 @@ namespace Cyledex.AX.Storage.SharePoint
             }
             catch (Exception exception)
             {
-                result.SetError(exception);
+                result.SetException(exception);
             }
 
             return result;
@@ -356,7 +354,7 @@ namespace Cyledex.AX.Storage.SharePoint
         {
             // The flag makes Dispose safe to call more than once; the context is released only on
             // the first call.
-            if (!dje_zUWB84ES5_ejd)
+            if (!_disposed)
             {
                 // The managed client context is touched only when called from Dispose(), not from
                 // a finalizer.
@@ -365,7 +363,7 @@ namespace Cyledex.AX.Storage.SharePoint
                     _clientContext.Dispose();
                 }
 
-                dje_zUWB84ES5_ejd = true;
+                _disposed = true;
             }
         }
 
@@ -380,12 +378,12 @@ namespace Cyledex.AX.Storage.SharePoint
 
         private void ClientContextExecutingWebRequest(object sender, WebRequestEventArgs e)
         {
-            OnExecutingWebRequest(sender, e);
+            OnClientContextExecutingWebRequest(sender, e);
         }
 
         private void AppClientContextExecutingWebRequest(object sender, WebRequestEventArgs e)
         {
-            OnExecutingWebRequest(sender, e);
+            OnClientContextExecutingWebRequest(sender, e);
         }
     }
 }

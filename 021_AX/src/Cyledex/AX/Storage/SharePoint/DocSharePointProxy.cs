@@ -204,7 +204,7 @@ namespace Cyledex.AX.Storage.SharePoint
 
                 web = _clientContext.Web;
                 _clientContext.Load(web);
-                DocSharePointRequestExecutor.ExecuteQuery(_clientContext, 3, 1);
+                _clientContext.ExecuteQueryWithRetry(3, 1);
 
                 if (!string.IsNullOrWhiteSpace(relativeOrFullPath))
                 {
@@ -260,7 +260,7 @@ namespace Cyledex.AX.Storage.SharePoint
 
                 web = _clientContext.Web;
                 _clientContext.Load(web);
-                DocSharePointRequestExecutor.ExecuteQuery(_clientContext, 3, 1);
+                _clientContext.ExecuteQueryWithRetry(3, 1);
 
                 siteTitle = web.Title;
                 success = true;
@@ -349,7 +349,7 @@ namespace Cyledex.AX.Storage.SharePoint
         /// <returns>A result containing the found sites, or the error containing details if the operation was unsuccessful.</returns>
         public DocSharePointSiteResult FindSites(DocSharePointSiteSearchOptions searchOptions)
         {
-            return FindSitesInternal(searchOptions);
+            return FindSitesInternalCSOM(searchOptions);
         }
 
         internal DocSharePointSiteResult FindSitesInternalCSOM(DocSharePointSiteSearchOptions searchOptions)
@@ -401,7 +401,7 @@ namespace Cyledex.AX.Storage.SharePoint
 
                 var request = new SearchExecutor(_clientContext).ExecuteQuery(searchQuery);
 
-                DocSharePointRequestExecutor.ExecuteQuery(_clientContext, 3, 1);
+                _clientContext.ExecuteQueryWithRetry(3, 1);
 
                 if (request?.Value != null)
                 {
@@ -414,7 +414,7 @@ namespace Cyledex.AX.Storage.SharePoint
                         {
                             foreach (var siteResult in items[0].ResultRows)
                             {
-                                resultCollection.Add(DocSharePointSite.FromSearchResult(siteResult));
+                                resultCollection.Add(DocSharePointSite.Deserialize(siteResult));
                             }
                             var startRecord = searchOptions.PageStart;
                             if (items[0].Properties != null && items[0].Properties.ContainsKey(@"StartRecord"))

@@ -174,7 +174,7 @@ namespace Cyledex.AX.Documents.Pdf.Attachments
                 Filename = t.info.Filename,
                 Description = t.info.Description,
                 MimeType = t.info.MimeType,
-                Relationship = DtoRelationshipToRelationship(t.info.Relationship),
+                Relationship = DtoRelationshipToRelationship(t.info.Relationship.GetValueOrDefault()),
                 Content = new MemoryStream(t.content, false)
             }).ToList());
         }

@@ -2,10 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO.Compression;
-using CommonResources;
-using Cyledex.AX.Documents.MailMergeBase;
-using Cyledex.AX.Documents.Pdf.Convert;
-using Cyledex.AX.Printing;
 using Cyledex.AX.Services.Contracts.Documents.Pdf;
 using Cyledex.AX.Services.Documents.Pdf;
 using Cyledex.AX.CompositionRoot;
@@ -41,7 +37,7 @@ namespace Cyledex.AX.Documents.Pdf.Concatenate
                 if (currObj == null)
                     throw new DocPdfConcatenateException(ConcatenateFilesPrecondition(), DocPdfConcatenateError.InvalidObjectType, documentIndex: i);
 
-                if (!StartWithPdf(currObj))
+                if (!IsPdf(currObj))
                     throw new DocPdfConcatenateException(ConcatenateFilesPrecondition(), DocPdfConcatenateError.InvalidPdfFormat, documentIndex: i);
 
                 pdfBytes.Add(currObj);
@@ -68,7 +64,7 @@ namespace Cyledex.AX.Documents.Pdf.Concatenate
             {
                 // Only encrypted and invalid-format errors keep their own meaning; any other
                 // service code becomes ConcatenateFailed.
-                var errorCode = ex.ErrorCode == PdfConcatenateErrorCode.EncryptedDoc
+                var errorCode = ex.ErrorCode == PdfConcatenateErrorCode.EncryptedDocument
                     ? DocPdfConcatenateError.EncryptedDocument
                     : ex.ErrorCode == PdfConcatenateErrorCode.InvalidFormat
                         ? DocPdfConcatenateError.InvalidPdfFormat

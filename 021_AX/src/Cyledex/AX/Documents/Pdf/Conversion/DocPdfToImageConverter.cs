@@ -52,7 +52,7 @@ namespace Cyledex.AX.Documents.Pdf.Conversion
                     StartPage = conversionOptions.StartPage,
                     EndPage = conversionOptions.EndPage,
                     TiffCompression = tiffOptions != null ? MapTiffCompression(tiffOptions.Compression) : PdfTiffCompression.Lzw,
-                    ColorDepth = tiffOptions != null ? MapColorDepth(tiffOptions.ColorDepth) : PdfImageColorDepth.Auto
+                    ColorDepth = tiffOptions != null ? MapColorDepth(tiffOptions.ColorDepth) : PdfImageColorDepth.Default
                 };
 
                 // The payload is disposed when the using block ends, after the service has
@@ -152,18 +152,18 @@ namespace Cyledex.AX.Documents.Pdf.Conversion
             switch (colorDepth)
             {
                 case DocImageColorDepth.BitsPerPixel1:
-                    return PdfImageColorDepth.BitsPerPixel1;
+                    return PdfImageColorDepth.Format1bpp;
 
                 case DocImageColorDepth.BitsPerPixel4:
-                    return PdfImageColorDepth.BitsPerPixel4;
+                    return PdfImageColorDepth.Format4bpp;
 
                 case DocImageColorDepth.BitsPerPixel8:
-                    return PdfImageColorDepth.BitsPerPixel8;
+                    return PdfImageColorDepth.Format8bpp;
 
                 // Any value not listed, including the default of the host enum, maps to Auto so
                 // the service picks the depth.
                 default:
-                    return PdfImageColorDepth.Auto;
+                    return PdfImageColorDepth.Default;
             }
         }
     }

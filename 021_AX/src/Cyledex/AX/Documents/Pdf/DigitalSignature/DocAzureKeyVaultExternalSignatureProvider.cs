@@ -42,7 +42,7 @@ namespace Cyledex.AX.Documents.Pdf.DigitalSignature
             // queried only when that entry is missing; the connection is created before the lookup
             // and captured by the factory.
             string base64CertificateContents =
-                DocCacheManager.GetInstance().GetOrSetItemConcurrent(secretIdentifier.SourceId, () =>
+                DocCacheManager.GetInstance().GetOrAddAzureKeyVaultCertificateFromCache(secretIdentifier.SourceId, () =>
                 {
                     string secretName = secretIdentifier.Name;
                     string version = secretIdentifier.Version;
@@ -109,8 +109,8 @@ namespace Cyledex.AX.Documents.Pdf.DigitalSignature
 
             // Both identifiers are parsed before any field is set, so a parse failure leaves the
             // credentials unassigned.
-            _secretIdentifier = KeyVaultProtocolUtils.ParseKeyVaultIdentifier(secretIdentifier, KeyVaultObjectType.Secret);
-            _keyIdentifier = KeyVaultProtocolUtils.ParseKeyVaultIdentifier(keyIdentifier, KeyVaultObjectType.Key);
+            _secretIdentifier = KeyVaultProtocolUtils.GetKeyVaultIdentifier(secretIdentifier, KeyVaultObjectType.Secret, null);
+            _keyIdentifier = KeyVaultProtocolUtils.GetKeyVaultIdentifier(keyIdentifier, KeyVaultObjectType.Key, null);
 
             _azureApplicationId = applicationId;
             _azureApplicationSecret = secret;
@@ -129,8 +129,8 @@ namespace Cyledex.AX.Documents.Pdf.DigitalSignature
             {
                 // Both global cache instances are flushed before reading so authentication and
                 // certificate data from an earlier identifier are not reused.
-                DocCacheManager.SyncFlushInstance(DocGlobalCacheKey.AzureKeyVaultAuthentication);
-                DocCacheManager.SyncFlushInstance(DocGlobalCacheKey.AzureKeyVaultCertificate);
+                DocCacheManager.SetGlobalCacheRegion(DocGlobalCacheKey.AzureKeyVaultAuthentication, Guid.NewGuid());
+                DocCacheManager.SetGlobalCacheRegion(DocGlobalCacheKey.AzureKeyVaultCertificate, Guid.NewGuid());
                 // Reading and installing the certificate happens in the constructor, so
                 // construction fails, wrapped with the vault error message, when the secret cannot
                 // be read or decoded.
@@ -147,7 +147,7 @@ namespace Cyledex.AX.Documents.Pdf.DigitalSignature
         /// </summary>
         public string KeyIdentifier
         {
-            get { return KeyVaultProtocolUtils.FormatKeyVaultObjectIdentifier(_keyIdentifier); }
+            get { return _keyIdentifier.SourceId; }
             // Changing the key replaces the client handler but leaves the current certificate in
             // place, so the new key must still match that certificate.
             set
@@ -162,7 +162,7 @@ namespace Cyledex.AX.Documents.Pdf.DigitalSignature
                 // The identifier is stored before the handler is built, so if building the handler
                 // fails, the getter already reports the new key while the old handler stays in
                 // use.
-                _keyIdentifier = KeyVaultProtocolUtils.ParseKeyVaultIdentifier(value, KeyVaultObjectType.Key);
+                _keyIdentifier = KeyVaultProtocolUtils.GetKeyVaultIdentifier(value, KeyVaultObjectType.Key, null);
                 try
                 {
                     _azureKeyVaultClientHandler = new KeyVaultClientHandler(KeyVaultHelper.CreateConnection(_azureApplicationId, _azureApplicationSecret, _keyIdentifier), _keyIdentifier);
@@ -180,7 +180,7 @@ namespace Cyledex.AX.Documents.Pdf.DigitalSignature
         /// </summary>
         public string SecretIdentifier
         {
-            get { return KeyVaultProtocolUtils.FormatKeyVaultObjectIdentifier(_secretIdentifier); }
+            get { return _secretIdentifier.SourceId; }
             // Setting the secret flushes the caches and reloads the certificate, mirroring the
             // four-argument constructor.
             set
@@ -194,11 +194,11 @@ namespace Cyledex.AX.Documents.Pdf.DigitalSignature
 
                 // The identifier is stored before the certificate is read, so a failed read leaves
                 // the new identifier paired with the previous certificate.
-                _secretIdentifier = KeyVaultProtocolUtils.ParseKeyVaultIdentifier(value, KeyVaultObjectType.Secret);
+                _secretIdentifier = KeyVaultProtocolUtils.GetKeyVaultIdentifier(value, KeyVaultObjectType.Secret, null);
                 try
                 {
-                    DocCacheManager.SyncFlushInstance(DocGlobalCacheKey.AzureKeyVaultAuthentication);
-                    DocCacheManager.SyncFlushInstance(DocGlobalCacheKey.AzureKeyVaultCertificate);
+                    DocCacheManager.SetGlobalCacheRegion(DocGlobalCacheKey.AzureKeyVaultAuthentication, Guid.NewGuid());
+                    DocCacheManager.SetGlobalCacheRegion(DocGlobalCacheKey.AzureKeyVaultCertificate, Guid.NewGuid());
                     SetCertificate(ReadCertificate(_secretIdentifier), true);
                 }
                 catch (Exception e)
@@ -219,12 +219,12 @@ namespace Cyledex.AX.Documents.Pdf.DigitalSignature
             if (Certificate.HasPrivateKey)
             {
                 //The certificate holds its own private key.
-                return Cyledex.AX.Certificates.CertificateUtils.GetUnsupportedPrivateKeyAlgorithm(Certificate);
+                return Cyledex.AX.Certificates.CertificateUtils.GetCertificateLocalPrivateKey(Certificate);
             }
 
             //Otherwise, the read certificate is a public certificate and we only have its corresponding private key in the external provider.
             //We need to proxy the private key such that it can be loaded using standard mechanisms.
-            return Cyledex.AX.Certificates.CertificateUtils.GetExternalPrivateKey(Certificate, _azureKeyVaultClientHandler);
+            return Cyledex.AX.Certificates.CertificateUtils.GetCertificateRemotePrivateKey(Certificate, _azureKeyVaultClientHandler);
         }
 
         /// <summary>
@@ -235,10 +235,10 @@ namespace Cyledex.AX.Documents.Pdf.DigitalSignature
         /// <returns>An instance of <see cref="HashAlgorithmName"/>.</returns>
         protected override HashAlgorithmName AdjustDigestAlgorithm(AsymmetricAlgorithm privateKey, HashAlgorithmName requested)
         {
-            // Only keys of the supported-algorithms type decide the digest themselves; any other
-            // key keeps the caller's requested algorithm.
-            DocSupportedPrivateKeyAlgorithms moduliAlgo = privateKey as DocSupportedPrivateKeyAlgorithms;
-            return moduliAlgo != null ? moduliAlgo.ResolveDigestAlgorithm() : requested;
+            // Only a vault ECDSA key decides the digest itself (from its curve); any other key
+            // keeps the caller's requested algorithm.
+            KeyVaultECDsa vaultKey = privateKey as KeyVaultECDsa;
+            return vaultKey != null ? vaultKey.HashAlgorithm : requested;
         }
     }
 }

@@ -102,7 +102,7 @@ namespace Cyledex.AX.Documents.Pdf.DigitalSignature
                 // call so the two always agree.
                 var digest = AdjustDigestAlgorithm(privateKey, effectiveOptions.DigestAlgorithm);
 
-                return PdfSignatureHelper.Sign(
+                return PdfDigitalSignatureService.BuildSignatureData(
                     CreateSignatureRequest(effectiveOptions, digest),
                     stream,
                     privateKey,
@@ -116,7 +116,7 @@ namespace Cyledex.AX.Documents.Pdf.DigitalSignature
         /// </summary>
         public int EstimateSignatureSize(System.IO.Stream stream, DocEffectiveSignatureOptions effectiveOptions)
         {
-            return PdfSignatureHelper.EstimateSize(
+            return PdfDigitalSignatureService.EstimateSignatureData(
                 CreateSignatureRequest(
                     effectiveOptions,
                     effectiveOptions.DigestAlgorithm)
@@ -129,7 +129,7 @@ namespace Cyledex.AX.Documents.Pdf.DigitalSignature
             if (effectiveOptions == null || !effectiveOptions.EnsureLTVSignature)
                 return LtvMaterialDto.Empty();
 
-            return PdfSignatureHelper.GetLtvMaterial(
+            return PdfDigitalSignatureService.CollectLtvMaterial(
                 CreateSignatureRequest(
                     effectiveOptions,
                     effectiveOptions.DigestAlgorithm)
@@ -138,7 +138,7 @@ namespace Cyledex.AX.Documents.Pdf.DigitalSignature
 
         private Pkcs7SignatureRequestDto CreateSignatureRequest(DocEffectiveSignatureOptions options, System.Security.Cryptography.HashAlgorithmName digestAlgorithm)
         {
-            return PdfSignatureHelper.CreateSignatureRequest(
+            return PdfDigitalSignatureService.BuildSignatureRequestDto(
                 Certificate,
                 options,
                 digestAlgorithm,

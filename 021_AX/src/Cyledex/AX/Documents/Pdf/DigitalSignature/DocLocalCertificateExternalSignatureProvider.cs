@@ -49,7 +49,7 @@ namespace Cyledex.AX.Documents.Pdf.DigitalSignature
 
         protected override AsymmetricAlgorithm AcquirePrivateKey()
         {
-            return CertificateUtils.GetPrivateKey(Certificate);
+            return CertificateUtils.GetCertificateLocalPrivateKey(Certificate);
         }
     }
 }

@@ -12,6 +12,7 @@ using Cyledex.AX.Licensing;
 using Cyledex.IsolatedServices.Buffers;
 using Cyledex.AX.Services.Contracts.Documents.Pdf;
 using Cyledex.AX.Services.Documents.Pdf;
+using Cyledex.AX.Dynamics.AX.Application.Infrastructure.Pdf;
 using ResourceFiles = Cyledex.AX.ResourceFiles;
 
 namespace Cyledex.AX.Documents.Pdf.DigitalSignature
@@ -77,7 +78,7 @@ namespace Cyledex.AX.Documents.Pdf.DigitalSignature
             // OwnerPassword as it is at that point.
             var pdfSignatureOptions = GetPdfSignatureOptions(externalSignatureInformation.SignatureOptions, externalSignatureInformation.OpenPdfPassword, externalSignatureInformation.OwnerPassword);
 
-            var signatureProvider = new DocRemoteSignatureProvider(externalSignatureInformation);
+            var signatureProvider = new DocSignatureProvider(externalSignatureInformation);
             // Only the user-defined-page failure is translated into the public exception type; any
             // other service exception propagates unchanged.
             try
@@ -239,8 +240,8 @@ namespace Cyledex.AX.Documents.Pdf.DigitalSignature
             // An image-based appearance without a SignatureImage falls back to NotApplicable, so
             // the service never gets an image layout with no image. This runs before the DTO is
             // built, so the text-field fallback below also applies to such requests.
-            if (signatureAppearanceType != PdfSignatureAppearanceType.NotApplicable && signatureAppearance.SignatureImage == null)
-                signatureAppearanceType = PdfSignatureAppearanceType.NotApplicable;
+            if (signatureAppearanceType != PdfSignatureAppearanceType.TextOnly && signatureAppearance.SignatureImage == null)
+                signatureAppearanceType = PdfSignatureAppearanceType.TextOnly;
 
             var pdfSignatureOptions = new PdfSignatureOptionsDto
             {
@@ -287,9 +288,9 @@ namespace Cyledex.AX.Documents.Pdf.DigitalSignature
                 PreviewPageOrientation = pdfPageOrientation,
             };
 
-            if (pdfSignatureOptions.AppearanceType == PdfSignatureAppearanceType.NotApplicable
-                || pdfSignatureOptions.AppearanceType == PdfSignatureAppearanceType.ImageAndText
-                || pdfSignatureOptions.AppearanceType == PdfSignatureAppearanceType.TextAndImage)
+            if (pdfSignatureOptions.AppearanceType == PdfSignatureAppearanceType.TextOnly
+                || pdfSignatureOptions.AppearanceType == PdfSignatureAppearanceType.ImageAsBackground
+                || pdfSignatureOptions.AppearanceType == PdfSignatureAppearanceType.ImageBelowText)
             {
                 if (!pdfSignatureOptions.ShowSigner
                     && !pdfSignatureOptions.ShowReason
@@ -331,7 +332,7 @@ namespace Cyledex.AX.Documents.Pdf.DigitalSignature
         /// </summary>
         private static PdfSignatureCryptoStandard ToPdfSignatureType(this DocCryptoStandard cryptoStandard)
         {
-            return cryptoStandard == DocCryptoStandard.CADES ? PdfSignatureCryptoStandard.Cades : PdfSignatureCryptoStandard.Cms;
+            return cryptoStandard == DocCryptoStandard.CADES ? PdfSignatureCryptoStandard.CADES : PdfSignatureCryptoStandard.CMS;
         }
 
         /// <summary>
@@ -344,7 +345,7 @@ namespace Cyledex.AX.Documents.Pdf.DigitalSignature
                 DocLtvRevocationSource.OcspAndCrl => PdfLtvRevocationSource.OcspAndCrl,
                 DocLtvRevocationSource.CrlOnly => PdfLtvRevocationSource.CrlOnly,
                 DocLtvRevocationSource.OcspOnly => PdfLtvRevocationSource.OcspOnly,
-                _ => PdfLtvRevocationSource.None,
+                _ => PdfLtvRevocationSource.OcspWithCrlFallback,
             };
         }
 
@@ -356,10 +357,10 @@ namespace Cyledex.AX.Documents.Pdf.DigitalSignature
         {
             return appearanceType switch
             {
-                DocSignatureAppearanceType.ImageOnly => PdfSignatureAppearanceType.Image,
-                DocSignatureAppearanceType.ImageAsBackground => PdfSignatureAppearanceType.ImageAndText,
-                DocSignatureAppearanceType.ImageBelowText => PdfSignatureAppearanceType.TextAndImage,
-                _ => PdfSignatureAppearanceType.NotApplicable,
+                DocSignatureAppearanceType.ImageOnly => PdfSignatureAppearanceType.ImageOnly,
+                DocSignatureAppearanceType.ImageAsBackground => PdfSignatureAppearanceType.ImageAsBackground,
+                DocSignatureAppearanceType.ImageBelowText => PdfSignatureAppearanceType.ImageBelowText,
+                _ => PdfSignatureAppearanceType.TextOnly,
             };
         }
 
@@ -372,7 +373,7 @@ namespace Cyledex.AX.Documents.Pdf.DigitalSignature
             return docSignatureAppearOnPage switch
             {
                 DocSignatureAppearOnPage.AllPages => PdfSignatureAppearOnPage.AllPages,
-                DocSignatureAppearOnPage.UserDefinedPage => PdfSignatureAppearOnPage.SignaturePage,
+                DocSignatureAppearOnPage.UserDefinedPage => PdfSignatureAppearOnPage.UserDefinedPage,
                 DocSignatureAppearOnPage.FirstPage => PdfSignatureAppearOnPage.FirstPage,
                 _ => PdfSignatureAppearOnPage.LastPage,
             };

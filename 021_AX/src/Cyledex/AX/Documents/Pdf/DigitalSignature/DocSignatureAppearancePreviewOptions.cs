@@ -1,4 +1,3 @@
-using Cyledex.AX.Documents.Pdf.Common;
 using Cyledex.AX.Framework;
 
 namespace Cyledex.AX.Documents.Pdf.DigitalSignature

@@ -40,7 +40,7 @@ namespace Cyledex.AX.Documents.Pdf.Properties
         /// <summary>
         /// Gets the custom properties of the object that this interface represents.
         /// </summary>
-        IList<DocPdfProperty> CustomProperties { get; }
+        IList<DocPdfCustomProperty> CustomProperties { get; }
 
         /// <summary>
         /// Adds a custom property with name <paramref name="name"/> and value <paramref name="value"/>.

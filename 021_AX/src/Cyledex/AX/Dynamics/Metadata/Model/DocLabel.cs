@@ -109,6 +109,14 @@ namespace Cyledex.AX.Dynamics.Metadata.Model
     /// </summary>
     public class DocLabelCollection : System.Collections.Generic.List<DocLabel>
     {
+        public DocLabelCollection()
+        {
+        }
+
+        public DocLabelCollection(System.Collections.Generic.IEnumerable<DocLabel> labels) : base(labels)
+        {
+        }
+
         /// <summary>
         /// Gets the <see cref="DocLabel"/> with the specified index.
         /// </summary>

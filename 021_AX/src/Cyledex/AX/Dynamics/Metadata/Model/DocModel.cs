@@ -1,5 +1,4 @@
 using System;
-using Cyledex.AX.Dynamics.Metadata.Core;
 
 namespace Cyledex.AX.Dynamics.Metadata.Model
 {

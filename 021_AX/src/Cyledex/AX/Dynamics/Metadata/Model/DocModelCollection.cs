@@ -9,6 +9,14 @@ namespace Cyledex.AX.Dynamics.Metadata.Model
    /// </summary>
    public class DocModelCollection : List<DocModel>
    {
+      public DocModelCollection()
+      {
+      }
+
+      public DocModelCollection(IEnumerable<DocModel> models) : base(models)
+      {
+      }
+
       /// <summary>
       /// Gets the model at a specified zero-based position.
       /// </summary>

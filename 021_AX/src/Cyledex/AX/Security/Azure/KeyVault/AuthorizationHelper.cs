@@ -40,7 +40,7 @@ namespace Cyledex.AX.Security.Azure.KeyVault
         {
             // Results are cached globally by base URL only, so the item name and version affect
             // only the first lookup for a vault.
-            return DocCacheManager.GetInstance().GetCachedValueFromGlobalCache(
+            return DocCacheManager.GetInstance().GetOrAddAzureKeyVaultTenantIdFromCache(
                 () => FetchKeyVaultTenantId(keyVaultBaseUrl, keyVaultItemName, keyVaultItemVersion),
                 keyVaultBaseUrl);
         }

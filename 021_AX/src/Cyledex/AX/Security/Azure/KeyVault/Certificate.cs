@@ -2,6 +2,7 @@ using System;
 using System.Security.Cryptography.X509Certificates;
 using Cyledex.AX.CompositionRoot;
 using Cyledex.AX.Framework.Cache;
+using Cyledex.AX.Dynamics.AX.Application.Security;
 using Cyledex.AX.Framework.Extensions;
 using Cyledex.AX.ResourceFiles.Localization;
 using Cyledex.AX.Services.Contracts.Security.Azure.KeyVault;
@@ -47,18 +48,18 @@ namespace Cyledex.AX.Security.Azure.KeyVault
 
             var keyVaultSecret = KeyVaultProtocolUtils.GetKeyVaultIdentifier(secretUrl, KeyVaultObjectType.Secret, null);
 
-            // Both cache prefixes are cleared on every call, so the global cache below never
-            // returns a value stored by an earlier call.
-            DocCacheManager.RemoveItemsFromCacheByPrefix(DocGlobalCacheKey.AzureKeyVaultAuthentication);
-            DocCacheManager.RemoveItemsFromCacheByPrefix(DocGlobalCacheKey.AzureKeyVaultCertificate);
+            // Both cache regions are re-read from Dynamics AX on every call, so the cache below never
+            // returns a value stored before the host flushed a region.
+            DocCacheManager.GetGlobalCacheRegion(DocGlobalCacheKey.AzureKeyVaultAuthentication);
+            DocCacheManager.GetGlobalCacheRegion(DocGlobalCacheKey.AzureKeyVaultCertificate);
 
             var cacheManager = DocCacheManager.GetInstance();
 
             try
             {
-                var connectionDto = KeyVaultServiceUtils.CreateConnectionDto(applicationId, applicationSecret, keyVaultSecret);
+                var connectionDto = DocAzureSetupManagement.CreateConnection(applicationId, applicationSecret, keyVaultSecret);
                 // The cache key is the URL exactly as passed in, not the expanded URL.
-                var base64CertValue = cacheManager.GetCachedValueFromGlobalCache(secretUrl, () =>
+                var base64CertValue = cacheManager.GetOrAddAzureKeyVaultCertificateFromCache(secretUrl, () =>
                 {
                     var secretValue = GetKeyVaultService().GetSecretValue(connectionDto, keyVaultSecret.Name, keyVaultSecret.Version);
                     return secretValue;

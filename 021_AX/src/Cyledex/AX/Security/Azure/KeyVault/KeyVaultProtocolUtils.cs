@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Cyledex.AX.CompositionRoot;
+using Cyledex.AX.Dynamics.AX.Application.Security;
 using Cyledex.AX.Framework.Extensions;
 using Cyledex.AX.ResourceFiles.Localization;
 using Cyledex.AX.Services.Contracts.Security.Azure.KeyVault;
@@ -157,7 +158,7 @@ namespace Cyledex.AX.Security.Azure.KeyVault
             }
             catch (KeyVaultOperationException ex)
             {
-                throw KeyVaultServiceUtils.GetKeyVaultException(ex);
+                throw DocAzureSetupManagement.BuildException(ex);
             }
         }
 

@@ -58,7 +58,7 @@ namespace Cyledex.AX.Services.Concatenate.Pdf
                     case PdfConcatenateErrorCode.EncryptedDocument:
                         error = DocPdfConcatenateError.EncryptedDocument;
                         break;
-                    case PdfConcatenateErrorCode.InvalidPdfFormat:
+                    case PdfConcatenateErrorCode.InvalidFormat:
                         error = DocPdfConcatenateError.InvalidPdfFormat;
                         break;
                     default:

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Cyledex.AX.CompositionRoot;
 using Cyledex.AX.Framework;
+using Cyledex.AX.Framework.Storage.Microsoft.Azure;
 using Cyledex.AX.Licensing;
 using Cyledex.AX.ResourceFiles.Localization;
 using Cyledex.AX.Services.Contracts.Payloads;
@@ -37,7 +38,7 @@ namespace Cyledex.AX.Storage.Azure.BlobStorage
         public static bool CreateContainer(string containerName, string storageConnectionString = null)
         {
             return WithAzureStorageConnectionHandling(storageConnectionString,
-                storageAccount => AzureBlobStorageService.CreateContainer(storageAccount, containerName));
+                storageAccount => AzureBlobStorageService.CreateContainer(storageAccount, containerName, AzureBlobPublicAccess.None));
         }
 
         /// <summary>
@@ -308,7 +309,7 @@ namespace Cyledex.AX.Storage.Azure.BlobStorage
                 {
                     AzureBlobStorageService.SetBlobTier(storageAccount, containerName,
                         blobName,
-                        standardBlobTier);
+                        (AzureBlobAccessTier)standardBlobTier);
                     return true;
                 });
         }
@@ -325,7 +326,7 @@ namespace Cyledex.AX.Storage.Azure.BlobStorage
             string storageConnectionString = null)
         {
             return WithAzureStorageConnectionHandling(storageConnectionString, storageAccount =>
-                AzureBlobStorageService.GetBlobTier(storageAccount, containerName, blobName));
+                (DocStandardBlobTier)AzureBlobStorageService.GetBlobTier(storageAccount, containerName, blobName));
         }
         
         /// <summary>
@@ -371,9 +372,9 @@ namespace Cyledex.AX.Storage.Azure.BlobStorage
             AzureStorageOperationException exception = null;
             try
             {
-                result = code(storageAccount.ToDtoObject());
+                result = code(storageAccount.ToDto());
             }
-            catch (Exception ex) when ((exception = ex.AsAzureStorageOperationException()) != null)
+            catch (Exception ex) when ((exception = AzureStorageExceptionExtensions.TryFindStorageException(ex)) != null)
             {
                 throw TransformAzureStorageException(exception);
             }

@@ -271,7 +271,7 @@ namespace Cyledex.AX.Storage.Azure.FileShare
 
 		private static string GetMimeType(string fileName, Stream fileStream)
 		{
-			string result = fileName.GetMimeType();
+			string result = DocMimeType.GetMimeType(fileName);
 
 			try
 			{
@@ -280,7 +280,7 @@ namespace Cyledex.AX.Storage.Azure.FileShare
 				if (result.Equals("application/octet-stream") && fileStream.CanSeek)
 				{
 					// try to detect type of the file from its header contents
-					DocFileType fileType = fileStream.GetKnownFileType();
+					DocFileType fileType = DocFileDetection.GetKnownFileType(fileStream);
 					result = fileType.ToMimeType();
 
 					// reset the stream position if not already at start
@@ -369,7 +369,7 @@ namespace Cyledex.AX.Storage.Azure.FileShare
 				// Converts the parsed connection into the service contract object for each call;
 				// only storage operation exceptions are translated, and all others propagate
 				// unchanged.
-				return operation(connectionString.AsServiceContract());
+				return operation(connectionString.ToDto());
 			}
 			catch (AzureStorageOperationException ex)
 			{

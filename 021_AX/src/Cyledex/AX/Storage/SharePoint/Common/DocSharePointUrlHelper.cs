@@ -38,6 +38,12 @@ public static class DocSharePointUrlHelper
     /// <param name="siteUrl">The site URL.</param>
     /// <param name="path">The path, which can be absolute, server-relative or relative to the site specified by <paramref name="siteUrl"/>.</param>
     /// <returns>The absolute URL of the resource.</returns>
+    /// <summary>
+    /// The URL of a site on a host; a bare host name is taken as https.
+    /// </summary>
+    public static string GetSiteUrl(string hostName, string siteName) =>
+        GetFullUrl(Uri.IsWellFormedUriString(hostName, UriKind.Absolute) ? hostName : "https://" + hostName, siteName);
+
     public static string GetFullUrl(string siteUrl, string path)
     {
         siteUrl = siteUrl.TrimEnd('\\', '/');

@@ -42,7 +42,7 @@ namespace Cyledex.AX.Storage.SharePoint.Credentials
             else
             {
                 throw new DocSharePointUnauthorizedAccessException(
-                    string.Format(ResourceFiles.Messages.SharePointInvalidUrlSpecified, siteHostNameOrUrl));
+                    string.Format(ResourceFiles.Localization.Messages.SharePointInvalidUrlSpecified, siteHostNameOrUrl));
             }
 
             _externalUserId = externalUserId;
@@ -82,7 +82,7 @@ namespace Cyledex.AX.Storage.SharePoint.Credentials
         {
             // The cache calls the factory only on a miss, so the ERP application is asked for a
             // token only when no cached one exists for this host, site and user.
-            SetAccessToken(DocCacheManager.GetInstance().GetUserToken(_hostName, _siteName, _externalUserId, () => GetAccessToken()));
+            SetAccessToken(DocCacheManager.GetInstance().GetOrAddSharePointAuthenticationFromCache(_hostName, _siteName, _externalUserId, () => GetAccessToken()));
         }
 
         private string GetAccessToken()
@@ -93,7 +93,7 @@ namespace Cyledex.AX.Storage.SharePoint.Credentials
                 const string methodName = "getAccessToken";
                 // A null result is read as the ERP type or method not being found and is turned
                 // into an error here.
-                var token = ReflectionHelper.InvokeStaticMethod(className, methodName, _hostName, _siteName, _externalUserId)
+                var token = ReflectionHelper.InvokeStaticMethod(className, methodName, new object[] { _hostName, _siteName, _externalUserId })
                             ?? throw new Exception($"Type '{className}' or method '{methodName}' is missing.");
 
                 // A result that is not a string becomes null after the cast and takes the same
@@ -131,7 +131,7 @@ namespace Cyledex.AX.Storage.SharePoint.Credentials
         {
             // The token is read from the cache again before each request, not taken from the field
             // set at construction, so an entry renewed by the cache is used.
-            SetAccessToken(DocCacheManager.GetInstance().GetUserToken(_hostName, _siteName, _externalUserId, () => GetAccessToken()));
+            SetAccessToken(DocCacheManager.GetInstance().GetOrAddSharePointAuthenticationFromCache(_hostName, _siteName, _externalUserId, () => GetAccessToken()));
             webRequestExecutor.RequestHeaders["Authorization"] = "Bearer " + AccessToken;
         }
 

@@ -97,6 +97,13 @@ namespace Cyledex.AX.Storage.SharePoint.Credentials
 
         #endregion
 
+        public DocSharePointOnlineAuthenticationManager(string username, string password, string applicationClientId)
+        {
+            this.username = username;
+            this.password = password;
+            EffectiveApplicationClientId = applicationClientId ?? CREDENTIALS_AUTH_APPLICATION_CLIENT_ID;
+        }
+
         #region Properties
 
         /// <summary>
@@ -276,7 +283,7 @@ namespace Cyledex.AX.Storage.SharePoint.Credentials
             // The application instance owns MSAL's in-memory token cache, so reusing it is what
             // lets GetAccountsAsync and AcquireTokenSilent find tokens from earlier calls. A new
             // instance would start with an empty cache and force the password flow every time.
-            return Cache.GetOrAdd(cacheKey, () =>
+            return Cache.GetOrAddSharePointPublicClientApplicationFromCache(cacheKey, () =>
                 PublicClientApplicationBuilder
                     .Create(clientId)
                     .WithDefaultRedirectUri()

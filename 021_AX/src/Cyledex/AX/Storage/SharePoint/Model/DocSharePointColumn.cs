@@ -129,13 +129,12 @@ namespace Cyledex.AX.Storage.SharePoint.Model
 		{
 			Reset();
 
-			// This is set after SetTextValue would make it true, so a cleared column reads as
-			// having no value. The order matters: SetTextValue runs last and itself sets HasValue
-			// to true.
+			SetTextValue(string.Empty);
+
+			// This is set after SetTextValue, which makes it true, so a cleared column reads as
+			// having no value.
 			HasValue = false;
 			IsValid = true;
-
-			SetTextValue(string.Empty);
 		}
 
 		/// <summary>
@@ -346,7 +345,7 @@ namespace Cyledex.AX.Storage.SharePoint.Model
 									// text resolves against the site only once. The lambda runs
 									// only on a cache miss, and a miss can cost several round
 									// trips.
-									var userValue = new FieldUserValue { LookupId = DocCacheManager.GetInstance().GetLookupValue(Id, sv, () => GetUserIdFromSiteCollection(sv)) };
+									var userValue = new FieldUserValue { LookupId = DocCacheManager.GetInstance().GetOrAddSharePointUserAndGroupsFromCache(Id, sv, () => GetUserIdFromSiteCollection(sv)) };
 									UserValues.Add(userValue);
 								}
 								catch (Exception e)
@@ -653,7 +652,7 @@ namespace Cyledex.AX.Storage.SharePoint.Model
             {
                 // The web is loaded and the query executed before resolving, so the resolve call
                 // gets a loaded web object.
-                var context = _field.GetContext();
+                var context = _field.GetClientContext();
                 var web = context.Web;
                 context.Load(web);
                 context.ExecuteQuery();

@@ -241,7 +241,7 @@ namespace Cyledex.AX.Storage.SharePoint.Model
                     // An empty user list sets nothing, so the column keeps whatever it held before
                     // and is not cleared.
                     if (users.Count > 0)
-                        column.SetUsers(users);
+                        column.SetUserValue(users);
                     break;
                 case DocSharePointFieldType.OutcomeChoice:
                     column.SetTextValue(ValueAsString);

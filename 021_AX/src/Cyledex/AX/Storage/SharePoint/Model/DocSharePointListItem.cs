@@ -58,7 +58,7 @@ namespace Cyledex.AX.Storage.SharePoint.Model
             SetFolder(new DocSharePointFolder(folder));
         }
 
-        internal DocSharePointListItem(File file, ClientContext context)
+        internal DocSharePointListItem(Microsoft.SharePoint.Client.File file, ClientContext context)
         {
             SetId(file.UniqueId);
             SetName(file.Name);

@@ -313,10 +313,10 @@ namespace Cyledex.AX.Storage.SharePoint.Model
 
 		public int PageNumber
 		{
-			// Example with PageSize 100: PageStart 0 gives (0 + 1) / 100 + 1 = page 1, and
-			// PageStart 100 gives 101 / 100 + 1 = page 2. The constructor sets PageSize and its
-			// setter keeps it at 1 or more, so the divisor is never zero.
-			get { return (PageStart + 1) / _pageSize + 1; }
+			// Example with PageSize 100: PageStart 0 to 99 give page 1, and PageStart 100 gives
+			// page 2. The constructor sets PageSize and its setter keeps it at 1 or more, so the
+			// divisor is never zero.
+			get { return PageStart / _pageSize + 1; }
 		}
 
 		public DocSharePointSiteSearchOptions()

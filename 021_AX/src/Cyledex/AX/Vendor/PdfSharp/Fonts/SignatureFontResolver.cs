@@ -3,6 +3,7 @@ using Cyledex.AX.Framework;
 using Cyledex.AX.ResourceFiles;
 using System.Collections.Concurrent;
 using System.Threading.Tasks;
+using PdfSharp.Fonts;
 
 namespace Cyledex.AX.Vendor.PdfSharp.Fonts
 {

@@ -6,6 +6,8 @@ namespace Cyledex.AX.Documents.Pdf.DigitalSignature.Common
     public enum DocCryptoStandard
     {
         CMS = 0,
-        CADES = 1
+        CADES = 1,
+        // Plain signing, which is CMS.
+        NONE = CMS
     }
 }

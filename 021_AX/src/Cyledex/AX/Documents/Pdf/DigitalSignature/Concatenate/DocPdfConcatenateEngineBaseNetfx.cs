@@ -24,7 +24,7 @@ namespace Cyledex.AX.Documents.Pdf.DigitalSignature.Concatenate
             if (documents.Count == 1)
             {
                 if (typeof(byte[]) != documents[0].GetType())
-                    throw new DocPdfConcatenateException(this.GetEngine(), DocPdfConcatenateError.InvalidObjectType, 0);
+                    throw new DocPdfConcatenateException(string.Format(Messages.PdfConcatenateConcatenateFailed, GetEngine()), DocPdfConcatenateError.InvalidObjectType, 0);
                 return (byte[])documents[0];
             }
             // An empty list is not caught here and is handed straight to DoInvoke.

@@ -18,7 +18,7 @@ namespace Cyledex.AX.Dynamics.AX.Application.Security
 		/// <param name="applicationSecret">The secret of the application (password).</param>
 		/// <param name="keyIdentifier">The identifier of the key with the vault.</param>
 		/// <returns>The prepared instance of <see cref="KeyVaultConnectionDto"/>.</returns>
-		internal static KeyVaultConnectionDto BuildAzureKeyVaultModel(string applicationId, string applicationSecret, KeyVaultIdentifierDto keyIdentifier)
+		internal static KeyVaultConnectionDto CreateConnection(string applicationId, string applicationSecret, KeyVaultIdentifierDto keyIdentifier)
 		{
 			// Whitespace-only values are rejected too, and they raise ArgumentNullException even
 			// when the argument is not null.
@@ -34,7 +34,7 @@ namespace Cyledex.AX.Dynamics.AX.Application.Security
 
 			// The cached session token is read before the connection is built and is attached to
 			// it as its session scope.
-			var azureAuthenticationSessionToken = DocCacheManager.GetToken(DocGlobalCacheKey.AzureKeyVaultAuthentication);
+			var azureAuthenticationSessionToken = DocCacheManager.GetGlobalCacheRegion(DocGlobalCacheKey.AzureKeyVaultAuthentication);
 			// The tenant is resolved from the vault URI and the key's name and version, so
 			// keyIdentifier must not be null.
 			string keyVaultTenantId = AuthorizationHelper.GetKeyVaultTenantId(keyIdentifier.VaultUri, keyIdentifier.Name, keyIdentifier.Version);

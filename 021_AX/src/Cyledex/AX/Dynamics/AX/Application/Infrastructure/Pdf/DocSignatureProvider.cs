@@ -94,9 +94,9 @@ namespace Cyledex.AX.Dynamics.AX.Application.Infrastructure.Pdf
 		/// </summary>
 		private static DocEffectiveSignatureOptions ToEffectiveSignatureOptionsInternal(PdfEffectiveSignatureOptionsDto options)
 		{
-			return new DocEffectiveSignatureOptions(options.SignatureType,
+			return new DocEffectiveSignatureOptions((DocCryptoStandard)options.SignatureType,
 				options.EnsureLtvSignature,
-				options.LtvRevocationSource,
+				(DocLtvRevocationSource)options.LtvRevocationSource,
 				new System.Security.Cryptography.HashAlgorithmName(options.DigestAlgorithm));
 		}
 	}

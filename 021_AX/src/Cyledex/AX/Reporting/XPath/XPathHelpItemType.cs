@@ -1,0 +1,8 @@
+namespace Cyledex.AX.Reporting.XPath
+{
+    public enum XPathHelpItemType
+    {
+        Operator,
+        Function
+    }
+}

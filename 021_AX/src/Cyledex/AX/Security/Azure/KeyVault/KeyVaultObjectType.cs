@@ -1,0 +1,9 @@
+namespace Cyledex.AX.Security.Azure.KeyVault
+{
+    public enum KeyVaultObjectType
+    {
+        Secret,
+        Key,
+        Certificate
+    }
+}

@@ -1,0 +1,109 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Cyledex.AX.Licensing;
+using Cyledex.AX.Storage.SharePoint;
+using Cyledex.AX.Storage.SharePoint.Credentials;
+using Cyledex.AX.Storage.SharePoint.Exceptions;
+using Cyledex.AX.Storage.SharePoint.Model;
+using Microsoft.SharePoint.Client;
+using Xunit;
+
+namespace Cyledex.AX.Tests.Storage;
+
+/// <summary>
+/// The SharePoint proxy on the CSOM replacement, whose site is a local folder and which takes only the
+/// access token it is set up with.
+/// </summary>
+public class SharePointTests : LoopbackTest
+{
+    private const string Host = "https://contoso.sharepoint.com";
+    private const string Token = "sp-access-token";
+    private readonly string _root = Path.Combine(Path.GetTempPath(), "sp-" + Guid.NewGuid().ToString("N"));
+    private readonly DocSharePointProxy _proxy;
+
+    public SharePointTests()
+    {
+        Environment.SetEnvironmentVariable("CYLEDEX_SHAREPOINT_ROOT", _root);
+        Environment.SetEnvironmentVariable("CYLEDEX_SHAREPOINT_TOKEN", Token);
+        Directory.CreateDirectory(Path.Combine(_root, "contoso.sharepoint.com", "sites", "ax", "Documents"));
+        LocalSharePoint.AddField(Host + "/sites/ax", "Documents", "Customer", FieldType.Text);
+        _proxy = new DocSharePointProxy(Host, "sites/ax", new DocSharePointAccessTokenCredentials(Token));
+    }
+
+    public override void Dispose()
+    {
+        _proxy.Dispose();
+        Directory.Delete(_root, true);
+        Environment.SetEnvironmentVariable("CYLEDEX_SHAREPOINT_ROOT", null);
+        Environment.SetEnvironmentVariable("CYLEDEX_SHAREPOINT_TOKEN", null);
+        base.Dispose();
+    }
+
+    private static MemoryStream Text(string text) => new MemoryStream(Encoding.UTF8.GetBytes(text));
+
+    [Fact]
+    public void A_file_is_uploaded_into_folders_it_creates()
+    {
+        DocSharePointFile file = _proxy.UploadFile("Documents/2024/Invoices", "invoice.txt", Text("invoice 42"),
+            new DocSharePointFileUploadOptions { CreateNonExistingFolders = true });
+
+        Assert.Equal("/sites/ax/Documents/2024/Invoices/invoice.txt", file.ServerRelativeUrl);
+        Assert.True(_proxy.FileExists("Documents/2024/Invoices/invoice.txt"));
+        Assert.True(_proxy.FolderExists("Documents/2024"));
+        Assert.Equal(new[] { "2024" }, _proxy.GetFolderFolders("Documents").Items.Select(i => i.Name));
+        Assert.Equal("invoice 42", System.IO.File.ReadAllText(Path.Combine(_root, "contoso.sharepoint.com", "sites", "ax", "Documents", "2024", "Invoices", "invoice.txt")));
+    }
+
+    [Fact]
+    public void Uploading_again_keeps_the_former_version_which_can_be_read_and_restored()
+    {
+        _proxy.UploadFile("Documents", "terms.txt", Text("first"));
+        _proxy.UploadFile("Documents", "terms.txt", Text("second"), new DocSharePointFileUploadOptions { OverwriteIfExists = true });
+
+        DocSharePointFile file = _proxy.GetFile("Documents/terms.txt", readVersionHistory: true);
+        Assert.Equal("2.0", file.Version);
+        Assert.Equal(new[] { "1.0" }, file.Versions.Select(v => v.VersionLabel));
+        var former = new MemoryStream();
+        _proxy.DownloadFileVersion("Documents/terms.txt", "1.0", former);
+        Assert.Equal("first", Encoding.UTF8.GetString(former.ToArray()));
+
+        DocSharePointFile restored = _proxy.RestoreVersion("Documents/terms.txt", "1.0");
+        Assert.Equal("first", System.IO.File.ReadAllText(Path.Combine(_root, "contoso.sharepoint.com", "sites", "ax", "Documents", "terms.txt")));
+        Assert.Equal("2.0", restored.Version);
+    }
+
+    [Fact]
+    public void Column_values_are_read_with_the_file_and_writing_them_needs_a_licence()
+    {
+        _proxy.UploadFile("Documents", "order.txt", Text("order"));
+        using (var context = new ClientContext(Host + "/sites/ax"))
+        {
+            context.ExecutingWebRequest += (s, e) => e.WebRequestExecutor.RequestHeaders["Authorization"] = "Bearer " + Token;
+            Microsoft.SharePoint.Client.File order = context.Web.GetFileByServerRelativeUrl("/sites/ax/Documents/order.txt");
+            ListItem item = order.ListItemAllFields;
+            order.CheckOut();
+            item["Customer"] = "Contoso";
+            item.Update();
+            order.CheckIn("", CheckinType.OverwriteCheckIn);
+            context.ExecuteQuery();
+        }
+
+        DocSharePointFile file = _proxy.GetFile("Documents/order.txt", readMetadata: true);
+        Assert.Equal("Contoso", file.Fields["Customer"].ValueAsString);
+
+        var columns = new DocSharePointColumnCollection { file.Fields["Customer"].ToUpdateColumn() };
+        Assert.Throws<DocFullEditionFeatureException>(() => _proxy.UpdateFileMetadata("Documents/order.txt", columns));
+    }
+
+    [Fact]
+    public void A_missing_file_and_a_wrong_token_are_reported()
+    {
+        Assert.False(_proxy.FileExists("Documents/none.txt"));
+        Assert.Throws<DocSharePointNotFoundException>(() => _proxy.DeleteFile("Documents/none.txt"));
+
+        using (var stranger = new DocSharePointProxy(Host, "sites/ax", new DocSharePointAccessTokenCredentials("other")))
+            Assert.Throws<DocSharePointUnauthorizedAccessException>(() => stranger.TestConnection());
+    }
+}
