@@ -27,13 +27,15 @@ internal sealed class FormulaReferenceRewriter
         if (r.HasErrors())
             return formula;
 
-        FormulaAnalyzer fa = new FormulaAnalyzer(r.Root);
-
         // from marks the end of the original text already copied; references that are not replaced
         // stay in the gaps and are copied as plain text.
         int from = 0;
-        foreach (ParserReference pr in fa.ParserReferences())
+        // XLParser 1.6.1's ParserReference does not keep its node (the code was written against a
+        // version whose ParserReference.ReferenceNode gave it): the reference nodes are walked as
+        // FormulaAnalyzer.ParserReferences walks them, and each is read into a ParserReference.
+        foreach (ParseTreeNode referenceNode in r.Root.GetReferenceNodes())
         {
+            ParserReference pr = new ParserReference(referenceNode);
             string newReference = null;
 
             switch (pr.ReferenceType)
@@ -43,24 +45,25 @@ internal sealed class FormulaReferenceRewriter
                         CellAddress2 address;
                         if (CellAddress2.TryParse(pr.LocationString, out address)
                             && this.TryGetCell(this.exports, address, out CellModel cell)
-                            && cell.Address() != cell.Anchor())
+                            && cell.Address != cell.Anchor)
                         {
-                            newReference = cell.Anchor().ToAddress();
+                            newReference = cell.Anchor.ToAddress();
                         }
                         break;
                     }
                 case ReferenceType.CellRange:
                     {
                         CellAddress range;
-                        CellAddress.abkk(pr.LocationString, out range);
-                        CellAddress2 start = range.abkc();
+                        if (!CellAddress.TryParse(pr.LocationString, out range))
+                            break;
+                        CellAddress2 start = range.GetAnchor();
                         if (this.TryGetCell(this.exports, start, out CellModel cell)
-                            && cell.Address() != cell.Anchor())
+                            && cell.Address != cell.Anchor)
                         {
                             // For a range, only the start cell is looked up; the anchored start is
-                            // paired with the range's own abkd part.
-                            var anchored = new CellAddress(cell.Anchor(), range.abkd());
-                            newReference = anchored.abkl();
+                            // paired with the range's own size.
+                            var anchored = new CellAddress(cell.Anchor, range.GetSize());
+                            newReference = anchored.ToReference();
                         }
                         break;
                     }
@@ -68,10 +71,10 @@ internal sealed class FormulaReferenceRewriter
 
             if (newReference != null)
             {
-                if (from < pr.ReferenceNode.Span.Location.Position)
-                    this.builder.Append(formula, from, pr.ReferenceNode.Span.Location.Position - from);
+                if (from < referenceNode.Span.Location.Position)
+                    this.builder.Append(formula, from, referenceNode.Span.Location.Position - from);
                 this.builder.Append(newReference);
-                from = pr.ReferenceNode.Span.EndPosition;
+                from = referenceNode.Span.EndPosition;
             }
         }
 
@@ -93,9 +96,9 @@ internal sealed class FormulaReferenceRewriter
     {
         foreach (ExportContext2 doc in docs)
         {
-            foreach (CellModel candidate in doc.tsl().dry())
+            foreach (CellModel candidate in doc.GetSheet().GetCells())
             {
-                if (candidate.Address() == address)
+                if (candidate.Address == address)
                 {
                     cell = candidate;
                     return true;

@@ -89,7 +89,7 @@ internal sealed class SpreadsheetCalculationChainWriter
     /// </summary>
     private void RewriteFormulas(ExportContext2 exportContext)
     {
-        FormulaRewriter rewriter = new FormulaRewriter(exportContext);
+        FormulaReferenceRewriter rewriter = new FormulaReferenceRewriter(new[] { exportContext });
         foreach (CellModel cell in exportContext.GetSheet().GetCells())
         {
             string formula = cell.GetFormula();

@@ -3,6 +3,7 @@
 using System;
 using Cyledex.AX;
 using Cyledex.AX.Framework;
+using Cyledex.AX.Framework.ToolkitEngine;
 using Cyledex.AX.Licensing;
 
 internal static class Program
@@ -14,7 +15,9 @@ internal static class Program
             Environment.SetEnvironmentVariable("CYLEDEX_AX_TELEMETRY_CONNECTION_STRING",
                 "InstrumentationKey=00000000-0000-0000-0000-000000000000;IngestionEndpoint=http://127.0.0.1:9/");
 
-        Console.WriteLine("Initialize: " + CyledexAX.Initialize());
+        // The host answers the engine rollout context while its X++ session runs.
+        using (new XppRolloutContextScope(new DocEngineRolloutContext(DocGenerationEngineRolloutPhase.NextGen, DocEngineType.NextGen)))
+            Console.WriteLine("Initialize: " + CyledexAX.Initialize());
 
         foreach (DocDomainAssemblies domain in DocDiagnosticManager.GetLoadedAssembliesReport())
             Console.WriteLine($"{domain.DomainName}: {domain.Assemblies.Count} assemblies {domain.Error}");

@@ -315,8 +315,12 @@ namespace Cyledex.Toolkit.Reporting.Model
         string CategoryDescription { get; }
     }
 
-    /// <summary>The document objects and properties a template's format overrides can use.</summary>
-    internal interface IDocumentObjectPropertyProvider
+    /// <summary>
+    /// The document objects and properties a template's format overrides can use. Public: the
+    /// add-ins' template controllers (011, 014) expose theirs publicly.
+    /// </summary>
+    [ComVisible(true)]
+    public interface IDocumentObjectPropertyProvider
     {
         IEnumerable<IDocumentObject> GetRegisteredDocumentObjects();
 

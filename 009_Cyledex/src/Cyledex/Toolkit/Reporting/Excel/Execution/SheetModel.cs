@@ -84,6 +84,9 @@ internal readonly struct CellAddress
                 yield return new CellAddress2(row, column);
     }
 
+    /// <summary>Reads "A1:B3" or "A1" (the form <see cref="ToReference"/> writes).</summary>
+    public static bool TryParse(string text, out CellAddress range) => RangeParser.TryParseRange(text, out range);
+
     /// <summary>"A1:B3", or "A1" for a single cell.</summary>
     public string ToReference()
     {
@@ -754,69 +757,6 @@ internal static class IntParser
         lastRow = range.GetLastRow();
         lastColumn = range.GetLastColumn();
         return true;
-    }
-}
-
-/// <summary>
-/// Moves the cell references of formulas to where the referenced cells were written. Only
-/// references to cells of the formula's own sheet are changed.
-/// </summary>
-internal sealed class FormulaRewriter
-{
-    private readonly ExportContext2 _context;
-
-    public FormulaRewriter(ExportContext2 context)
-    {
-        _context = context;
-    }
-
-    public string Rewrite(string formula)
-    {
-        if (string.IsNullOrEmpty(formula))
-            return formula;
-        Irony.Parsing.ParseTreeNode root;
-        try
-        {
-            root = XLParser.ExcelFormulaParser.Parse("=" + formula);
-        }
-        catch (Exception)
-        {
-            // Not a formula the parser understands: left as it is.
-            return formula;
-        }
-
-        var replacements = new List<(int Position, int Length, string Text)>();
-        foreach (var node in root.AllNodes())
-        {
-            if (!node.Is(XLParser.GrammarNames.Cell) || node.ChildNodes.Count == 0 || node.ChildNodes[0].Token == null)
-                continue;
-            // A reference with a sheet prefix points elsewhere.
-            var reference = node.Parent(root);
-            if (reference != null && reference.ChildNodes.Any(c => c.Is(XLParser.GrammarNames.Prefix)))
-                continue;
-            var token = node.ChildNodes[0].Token;
-            string text = token.Text;
-            if (!RangeParser.TryParseCell(text.Replace("$", string.Empty), out int row, out int column))
-                continue;
-            CellModel cell = _context.GetRootSelection().FindCell(new CellAddress2(row, column));
-            if (cell == null || cell.Anchor == cell.Address)
-                continue;
-            bool absoluteColumn = text.StartsWith("$", StringComparison.Ordinal);
-            bool absoluteRow = text.IndexOf('$', 1) > 0;
-            string moved = RangeParser.FormatAddress(cell.Anchor.GetRow(), cell.Anchor.GetColumn());
-            int digits = moved.IndexOfAny("0123456789".ToCharArray());
-            string newText = (absoluteColumn ? "$" : string.Empty) + moved.Substring(0, digits) + (absoluteRow ? "$" : string.Empty) + moved.Substring(digits);
-            // Positions are in the text given to the parser, which has the leading '='.
-            replacements.Add((token.Location.Position - 1, token.Length, newText));
-        }
-
-        var builder = new StringBuilder(formula);
-        foreach (var replacement in replacements.OrderByDescending(r => r.Position))
-        {
-            builder.Remove(replacement.Position, replacement.Length);
-            builder.Insert(replacement.Position, replacement.Text);
-        }
-        return builder.ToString();
     }
 }
 

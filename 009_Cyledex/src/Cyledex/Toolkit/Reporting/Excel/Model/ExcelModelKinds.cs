@@ -226,6 +226,24 @@ namespace Cyledex.Toolkit.Reporting.Excel.Model
             return true;
         }
 
+        /// <summary>
+        /// The element tagged by the range whose full name (as Excel gives it, "Sheet!Field_1f2e")
+        /// is <paramref name="namedRangeFullName"/>: the element with the name's id, when its type
+        /// is the name's type.
+        /// </summary>
+        public bool TryGetElementFromNamedRangeFullName(string namedRangeFullName, out Reporting.Model.Element element)
+        {
+            element = null;
+            if (namedRangeFullName == null
+                || !TaggingElementNamedRangeName.TryGetNamedRangePartsFromFullName(namedRangeFullName, out string elementType, out string elementId)
+                || !TryGetRegisteredElement(elementId, out Reporting.Model.Element found)
+                || !Enum.TryParse(elementType, out Reporting.Model.ElementType type)
+                || found.Type != type)
+                return false;
+            element = found;
+            return true;
+        }
+
         internal static ModelDataDeserializationResult LoadModelDataHeader(Stream templateStream)
         {
             long position = templateStream.Position;

@@ -63,6 +63,12 @@ internal static class TaggingElementNamedRangeName
         var nameMatch = _elementRangeFullNamePattern.Match(namedRangeFullName);
         if (!nameMatch.Success)
         {
+            // Excel gives the name of a sheet-level range with its sheet ("Report!Field_1f2e"),
+            // the name the add-in creates (TaggingElementManager in 011): the part after the
+            // sheet is read as a range name.
+            int sheetEnd = namedRangeFullName.LastIndexOf('!');
+            if (sheetEnd >= 0)
+                return TryGetNamedRangePartsFromName(namedRangeFullName.Substring(sheetEnd + 1), out elementType, out elementId);
             elementType = null;
             elementId = null;
             return false;
@@ -92,16 +98,6 @@ internal static class TaggingElementNamedRangeName
             // Drops the trailing segment and joins with a single underscore, so type "Table" and
             // id "T1" become "Table_T1".
             namedRangeName = $"{elementType}_{elementId}";
-            return true;
-        }
-
-        // Excel gives the name of a sheet-level range with its sheet ("Report!Field_1f2e"), the
-        // name the add-in creates (TaggingElementManager in 011): the part after the sheet is the
-        // range name when it has the "{ElementType}_{ElementId}" form.
-        string localName = namedRangeFullName.Substring(namedRangeFullName.LastIndexOf('!') + 1);
-        if (TryGetNamedRangePartsFromName(localName, out _, out _))
-        {
-            namedRangeName = localName;
             return true;
         }
 

@@ -1,0 +1,79 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Cyledex.Toolkit.Documents;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
+using Xunit;
+using W = DocumentFormat.OpenXml.Wordprocessing;
+
+namespace Cyledex.Toolkit.Tests.Documents
+{
+    /// <summary>
+    /// DOCX files read into the document model, searched and given a table of contents. The files
+    /// are made with the Open XML SDK and carry no run fonts: the font names are hidden strings.
+    /// </summary>
+    public class DocumentModelTests
+    {
+        private static Document Load(params OpenXmlElement[] paragraphs)
+        {
+            var stream = new MemoryStream();
+            using (var package = WordprocessingDocument.Create(stream, WordprocessingDocumentType.Document))
+            {
+                MainDocumentPart main = package.AddMainDocumentPart();
+                main.Document = new W.Document(new W.Body(paragraphs));
+                main.AddNewPart<StyleDefinitionsPart>().Styles = new W.Styles(
+                    new W.Style(new W.StyleName { Val = "Normal" }) { Type = W.StyleValues.Paragraph, StyleId = "Normal", Default = true });
+                main.AddNewPart<DocumentSettingsPart>().Settings = new W.Settings(new W.DefaultTabStop { Val = 720 });
+            }
+            return Document.Load(new MemoryStream(stream.ToArray()));
+        }
+
+        private static W.Paragraph Heading(int level, string text)
+        {
+            return new W.Paragraph(new W.ParagraphProperties(new W.OutlineLevel { Val = level }), new W.Run(new W.Text(text)));
+        }
+
+        private static string[] Texts(Document document)
+        {
+            return document.Body.Elements.OfType<Paragraph>().Select(p => p.GetPlainText()).ToArray();
+        }
+
+        [Fact]
+        public void Load_ReadsParagraphTextAndOutlineLevel()
+        {
+            Document document = Load(Heading(0, "Title"), new W.Paragraph(new W.Run(new W.Text("Body"))));
+
+            Assert.Equal(new[] { "Title", "Body" }, Texts(document));
+            Assert.Equal(OutlineLevel.Level1, ((Paragraph)document.Body.Elements[0]).ParagraphFormat.OutlineLevel);
+        }
+
+        [Fact]
+        public void Replace_FindsTextSplitAcrossRuns()
+        {
+            Document document = Load(new W.Paragraph(new W.Run(new W.Text("Hello wo")), new W.Run(new W.Text("rld"))));
+
+            document.Body.ContentRange.Replace("world", "there");
+
+            Assert.Equal(new[] { "Hello there" }, Texts(document));
+        }
+
+        [Fact]
+        public void TableOfContents_ListsOutlineParagraphsIndentedByLevel()
+        {
+            Document document = Load(
+                new W.Paragraph(new W.Run(new W.FieldChar { FieldCharType = W.FieldCharValues.Begin }), new W.Run(new W.FieldCode(" TOC ")),
+                    new W.Run(new W.FieldChar { FieldCharType = W.FieldCharValues.Separate }), new W.Run(new W.Text("old")),
+                    new W.Run(new W.FieldChar { FieldCharType = W.FieldCharValues.End })),
+                Heading(0, "Intro"), new W.Paragraph(new W.Run(new W.Text("Body"))), Heading(1, "Details"));
+            var field = document.Body.ContentRange.Fields().Single();
+
+            field.UpdateTableOfContents(new FormatContext(new FlatFormatProvider(), new Dictionary<Paragraph, string>(), new ElementRange(document.Body)));
+
+            List<Paragraph> entries = document.Body.Elements.OfType<Paragraph>().Skip(1).Take(2).ToList();
+            Assert.Equal(new[] { "Intro*** Error!", "Details*** Error!" }, entries.Select(p => p.GetPlainText()));
+            Assert.Equal(new[] { 0.0, 18.0 }, entries.Select(p => p.ParagraphFormat.LeftIndentation.Points));
+            Assert.Equal(TabStopLeader.Dot, entries[0].ParagraphFormat.TabStops.Single().Leader);
+        }
+    }
+}
