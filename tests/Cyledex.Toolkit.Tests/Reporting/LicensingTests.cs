@@ -48,7 +48,9 @@ namespace Cyledex.Toolkit.Tests.Reporting
             TextState.AssignSecondValue(null);
             var provider = new CyledexToolkitLicenseProvider();
             var error = Assert.Throws<LicenseException>(() => provider.GetLicense(LicenseManager.CurrentContext, typeof(LicensedComponent), null, true));
-            Assert.Equal(ErrorMessages.CannotStartWithoutALicenseMessage, error.Message);
+            // The default licence folder is missing here, or holds no file (MONO_IOMAP decides which).
+            Assert.True(error.Message.StartsWith(ErrorMessages.CannotStartWithoutALicenseMessage)
+                || error.Message.StartsWith(ErrorMessages.InvalidLicenseDirectoryMessage), error.Message);
         }
 
         [Fact]
