@@ -9,6 +9,7 @@ using System.Windows.Controls;
 
 namespace Cyledex.Toolkit.Reporting.Office.AddIn
 {
+    using Model = Cyledex.Toolkit.Reporting.Model;
     public class BindingControl : DropDownSelectionControl
     {
         public static readonly DependencyProperty BindingSiteInfoProperty;

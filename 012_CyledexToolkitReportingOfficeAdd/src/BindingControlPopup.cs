@@ -22,6 +22,7 @@ using Microsoft.PowerFx.Types;
 
 namespace Cyledex.Toolkit.Reporting.Office.AddIn
 {
+    using Model = Cyledex.Toolkit.Reporting.Model;
     /// <summary>
     /// The content of a popup, which allows the editing of a binding against the corresponding schema.
     /// </summary>
@@ -572,18 +573,18 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
             switch (ScriptingLanguage)
             {
                 case ScriptingLanguage.XPath:
-                    result = WindowHelpers.ShowDialog(new XPathBindingEditorFormViewModel(EditedBinding, uiServices), "XPath Editor", 900, 500, true, WindowStyle.ToolWindow) == true;
+                    result = WindowHelpers.ShowDialog(new XPathBindingEditorFormViewModel(EditedBinding, uiServices), "XPath Editor", 900, 500, true, WindowStyle.ToolWindow) != DialogResult.OK;
                     break;
 
                 case ScriptingLanguage.PowerFx:
-                    result = WindowHelpers.ShowDialog(new PowerFxBindingEditorFormViewModel(EditedBinding, uiServices), "Power Fx Editor", 900, 500, true, WindowStyle.ToolWindow) == true;
+                    result = WindowHelpers.ShowDialog(new PowerFxBindingEditorFormViewModel(EditedBinding, uiServices), "Power Fx Editor", 900, 500, true, WindowStyle.ToolWindow) != DialogResult.OK;
                     break;
 
                 default:
                     throw new Exception($"Invalid {nameof(ScriptingLanguage)} value '{ScriptingLanguage}'.");
             }
 
-            // Commits only when the dialog did not return true and OK is allowed. The popup was
+            // Commits only when the dialog returned OK and OK is allowed. The popup was
             // already closed before the dialog opened.
             if (!result && OnCanOk())
             {

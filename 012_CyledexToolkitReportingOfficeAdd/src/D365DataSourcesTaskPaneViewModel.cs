@@ -18,6 +18,7 @@ using Cyledex.Toolkit.Reporting.TemplateManagement;
 using Cyledex.Toolkit.Reporting.Data.DataSourcePackage;
 
 using Cyledex.Toolkit.Reporting.Office.AddIn.ViewModels;
+using DataSource = Cyledex.Toolkit.Reporting.Model.DataSource;
 
 namespace Cyledex.Toolkit.Reporting.Office.AddIn
 {

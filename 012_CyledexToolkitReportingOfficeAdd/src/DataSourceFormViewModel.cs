@@ -14,6 +14,9 @@ using Cyledex.Toolkit.Reporting.Data.DataSourcePackage;
 using Microsoft.Win32;
 
 using Cyledex.Toolkit.Reporting.Office.AddIn.ViewModels;
+using CommunityToolkit.Mvvm.ComponentModel;
+using DataSource = Cyledex.Toolkit.Reporting.Model.DataSource;
+using XmlDataSourceSchema = Cyledex.Toolkit.Reporting.Model.XmlDataSourceSchema;
 
 namespace Cyledex.Toolkit.Reporting.Office.AddIn
 {
@@ -384,10 +387,10 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
 			/// SelectedUserFormat. The form's format change itself is handled in
 			/// DataSourceFormViewModel.
 			/// </summary>
-			protected override void OnPropertyChanged(string? propertyName)
+			protected override void OnPropertyChanged(PropertyChangedEventArgs e)
 			{
-				base.OnPropertyChanged(propertyName);
-				if (propertyName == nameof(DataSourceFormViewModel.SelectedUserFormat))
+				base.OnPropertyChanged(e);
+				if (e.PropertyName == nameof(DataSourceFormViewModel.SelectedUserFormat))
 				{
 					// Schema view has changed, invalidate schema
 					DataSource.Schema = null;

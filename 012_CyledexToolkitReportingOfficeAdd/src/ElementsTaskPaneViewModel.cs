@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
-using Cyledex.Toolkit.Reporting.Controller;
 using Cyledex.Toolkit.Reporting.Model;
 using Cyledex.Toolkit.Reporting.Office.AddIn.ViewModels;
 
@@ -58,7 +57,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
             {
                 if (_storyViewModels == null)
                 {
-                    _storyViewModels = StoryViewModelHelper.GetStoryViewModels(TemplateController.Template, UIServices)
+                    _storyViewModels = (ObservableCollection<IStoryViewModel>)StoryViewModelHelper.GetStoryViewModels(TemplateController.Template, UIServices)
                         .WithLoadedDescendants()
                         .Expand();
                     MarkCurrentStoryActive();

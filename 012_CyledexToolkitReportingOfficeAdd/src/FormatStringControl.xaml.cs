@@ -75,21 +75,21 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
                 var vm2 = new NumberOrDateTimeFormattingInfoFormViewModel(uiServices, displayResultValueTypeCategory, Element.FormattingInfo);
                 // The dialog result is applied only on Ok; cancel leaves FormattingInfo untouched.
                 var ret2 = WindowHelpers.ShowDialog(vm2, $"{ valueTypeString } Format", 650, 300);
-                if (ret2 == WindowDialogResult.Ok)
+                if (ret2 == DialogResult.OK)
                     Element.FormattingInfo = vm2.SelectedFormattingInfo;
             }
             else if (displayResultValueTypeCategory == FormattedValueTypeCategory.String)
             {
                 var vm3 = new StringFormattingInfoFormViewModel(uiServices, Element.FormattingInfo);
                 var ret3 = WindowHelpers.ShowDialog(vm3, "String Format", 400, 200);
-                if (ret3 == WindowDialogResult.Ok)
+                if (ret3 == DialogResult.OK)
                     Element.FormattingInfo = vm3.SelectedFormat;
             }
             else
             {
                 var vm = new FormatStringFormViewModel(uiServices, Element.DisplayResult, Text);
                 var ret = WindowHelpers.ShowDialog(vm, "Format", 650, 300);
-                if (ret == WindowDialogResult.Ok)
+                if (ret == DialogResult.OK)
                 {
                     // A cleared pattern in the generic form removes formatting by setting
                     // FormattingInfo to null.

@@ -8,6 +8,7 @@ using Cyledex.Toolkit.Reporting.Model.PowerFx.PowerFxRecords;
 
 namespace Cyledex.Toolkit.Reporting.Office.AddIn
 {
+    using Model = Cyledex.Toolkit.Reporting.Model;
     /// <summary>
     /// Dialog view model for editing a group element's keys; every edit is applied to
     /// Element.GroupByKeys immediately, and OK only closes the window.

@@ -144,8 +144,8 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
 				DisplayLabelInfoPanel.Visibility = Visibility.Visible;
 				DisplayNoLabelInfoPanel.Visibility = Visibility.Hidden;
 				
-				DisplayLabelCodeTextBlock.Text = element.Value.LabelCode;
-				DisplayLabelNameTextBlock.Text = element.Value.LabelName;
+				DisplayLabelCodeTextBlock.Text = element.Value.Code;
+				DisplayLabelNameTextBlock.Text = element.Value.Name;
 
 				// Builds a new view model on each refresh that has a value. When there is no
 				// value, the previous view model is left as it is.
@@ -200,14 +200,14 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
 
 			// An empty code is treated like a missing one and produces a warning instead of an
 			// empty clipboard entry.
-			if (string.IsNullOrEmpty(value.LabelCode))
+			if (string.IsNullOrEmpty(value.Code))
 			{
 				NotificationBox.ShowWarning("Label code is unknown.");
 				return;
 			}
 			
 			// Stored as UnicodeText so the code pastes as plain text.
-			Clipboard.SetData(DataFormats.UnicodeText, value.LabelCode);
+			Clipboard.SetData(DataFormats.UnicodeText, value.Code);
 		}
 		
 		/// <summary>

@@ -240,12 +240,12 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
 
                 switch (origin)
                 {
-                    case LabelSourceType.None:
+                    case LabelSourceType.SpecifiedByCodeOnly:
                         // First throws if the collection lacks a UseLabelCode entry, so the
                         // collection must always provide one.
                         EditedSelectedLabelSourceViewModel = labelSourceItems.First(dsvm =>
                             dsvm.Type == LabelSourceViewModelType.UseLabelCode);
-                        LabelCodeTextBox.Text = OwnerLabelPicker.SelectedLabelValueViewModel?.LabelValue.LabelCode ?? "";
+                        LabelCodeTextBox.Text = OwnerLabelPicker.SelectedLabelValueViewModel?.LabelValue.Code ?? "";
                         break;
                     case LabelSourceType.CustomLabelSection:
                         var dsvm = labelSourceItems.FirstOrDefault(dsvm =>
@@ -263,7 +263,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
                         if (EditedSelectedLabelSourceViewModel != null) break;
                         EditedSelectedLabelSourceViewModel = labelSourceItems.First(dsvm =>
                             dsvm.Type == LabelSourceViewModelType.UseLabelCode);
-                        LabelCodeTextBox.Text = OwnerLabelPicker.SelectedLabelValueViewModel?.LabelValue.LabelCode ?? "";
+                        LabelCodeTextBox.Text = OwnerLabelPicker.SelectedLabelValueViewModel?.LabelValue.Code ?? "";
                         break;
                     case LabelSourceType.DataSource:
                         // A data source name that matches nothing gives null. No list item matches
@@ -364,7 +364,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
             if (this.EditedSelectedLabelSourceViewModel.Type != LabelSourceViewModelType.DataSource)
                 return;
 
-            if (string.IsNullOrEmpty(Element.Value.LabelCode))
+            if (string.IsNullOrEmpty(Element.Value.Code))
                 return;
 
             if (_labelViewModels == null)
@@ -391,7 +391,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
             // The match uses the label code alone. The first custom label with an equal code is
             // selected, and a code with no match leaves nothing selected.
             CustomLabelViewModel selectedLabelViewModel = _labelViewModels.Cast<CustomLabelViewModel>()
-                .FirstOrDefault(lvm => lvm.Label != null && lvm.Label.Code == Element.Value.LabelCode);
+                .FirstOrDefault(lvm => lvm.Label != null && lvm.Label.Code == Element.Value.Code);
 
             if (selectedLabelViewModel != null)
                 selectedLabelViewModel.IsSelected = true;

@@ -13,6 +13,7 @@ using Cyledex.Toolkit.Documents.Pagination;
 using Cyledex.Toolkit.Reporting.Execution;
 using Cyledex.Toolkit.Reporting.Model.DataObjects;
 using Cyledex.Utilities;
+using Element = Cyledex.Toolkit.Reporting.Model.DataObjects.Element;
 
 
 // ReSharper disable HeuristicUnresolvedReference
@@ -228,7 +229,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
                     var saveOptions = new WordSaveOptions();
                     // Linked files are embedded so that the in-memory document holds everything
                     // needed to load and paginate it without the original file locations.
-                    saveOptions.LinkedFilesHandling.AutoEmbedMode = LinkedFileEmbedMode.Always;
+                    saveOptions.LinkedFilesHandling.AutoEmbedMode = LinkedFileEmbedMode.Embed;
                     reportGenerationResult = TemplateController.ReportEngineService.GenerateDocument(
                         reportDocumentXml, memoryStream, saveOptions);
 

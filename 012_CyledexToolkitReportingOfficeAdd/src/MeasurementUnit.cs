@@ -7,5 +7,7 @@ public enum MeasurementUnit
     /// </summary>
     Inches,
 
-    Millimeters
+    Millimeters,
+
+    Points
 }

@@ -14,7 +14,8 @@ using Cyledex.Toolkit.Reporting.Office.AddIn.ViewModels;
 using Microsoft.PowerFx;
 using Microsoft.PowerFx.Types;
 using System.Windows.Threading;
-using ObservableObject = Cyledex.Toolkit.Reporting.Model.ObservableObject;
+using ObservableObject = Cyledex.Toolkit.Reporting.Model.ModelObject;
+using PowerFxRecords = Cyledex.Toolkit.Reporting.Model.PowerFx.PowerFxRecords;
 
 namespace Cyledex.Toolkit.Reporting.Office.AddIn
 {

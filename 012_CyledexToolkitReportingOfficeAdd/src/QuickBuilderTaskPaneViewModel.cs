@@ -15,6 +15,7 @@ using System.Collections.ObjectModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Windows.Input;
+using Diagnostic = Cyledex.Toolkit.Reporting.Model.Diagnostic;
 
 namespace Cyledex.Toolkit.Reporting.Office.AddIn;
 

@@ -1,4 +1,3 @@
-using Cyledex.Toolkit.Reporting.Office.AddIn.Xaml;
 using System;
 using System.Diagnostics;
 using System.Windows;

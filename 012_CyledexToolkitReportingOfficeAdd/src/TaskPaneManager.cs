@@ -126,31 +126,31 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
 				// restores both.
 				switch (_taskPaneSettings.DockPosition)
 				{
-					case TaskPaneDockPosition.DockRight:
+					case TaskPaneDockPosition.Right:
 						{
 							_customTaskPane.DockPosition = MsoCTPDockPosition.msoCTPDockPositionRight;
 							_customTaskPane.Width = _taskPaneSettings.Width;
 						}
 						break;
-					case TaskPaneDockPosition.DockLeft:
+					case TaskPaneDockPosition.Left:
 						{
 							_customTaskPane.DockPosition = MsoCTPDockPosition.msoCTPDockPositionLeft;
 							_customTaskPane.Width = _taskPaneSettings.Width;
 						}
 						break;
-					case TaskPaneDockPosition.DockTop:
+					case TaskPaneDockPosition.Top:
 						{
 							_customTaskPane.DockPosition = MsoCTPDockPosition.msoCTPDockPositionTop;
 							_customTaskPane.Height = _taskPaneSettings.Height;
 						}
 						break;
-					case TaskPaneDockPosition.DockBottom:
+					case TaskPaneDockPosition.Bottom:
 						{
 							_customTaskPane.DockPosition = MsoCTPDockPosition.msoCTPDockPositionBottom;
 							_customTaskPane.Height = _taskPaneSettings.Height;
 						}
 						break;
-					case TaskPaneDockPosition.Float:
+					case TaskPaneDockPosition.Floating:
 						{
 							_customTaskPane.DockPosition = MsoCTPDockPosition.msoCTPDockPositionFloating;
 							_customTaskPane.Width = _taskPaneSettings.Width;
@@ -173,11 +173,11 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
 			{
 				_taskPaneSettings.DockPosition = _customTaskPane.DockPosition switch
 				{
-					MsoCTPDockPosition.msoCTPDockPositionRight => TaskPaneDockPosition.DockRight,
-					MsoCTPDockPosition.msoCTPDockPositionLeft => TaskPaneDockPosition.DockLeft,
-					MsoCTPDockPosition.msoCTPDockPositionTop => TaskPaneDockPosition.DockTop,
-					MsoCTPDockPosition.msoCTPDockPositionBottom => TaskPaneDockPosition.DockBottom,
-					MsoCTPDockPosition.msoCTPDockPositionFloating => TaskPaneDockPosition.Float,
+					MsoCTPDockPosition.msoCTPDockPositionRight => TaskPaneDockPosition.Right,
+					MsoCTPDockPosition.msoCTPDockPositionLeft => TaskPaneDockPosition.Left,
+					MsoCTPDockPosition.msoCTPDockPositionTop => TaskPaneDockPosition.Top,
+					MsoCTPDockPosition.msoCTPDockPositionBottom => TaskPaneDockPosition.Bottom,
+					MsoCTPDockPosition.msoCTPDockPositionFloating => TaskPaneDockPosition.Floating,
 					_ => throw new Exception($"Invalid {nameof(MsoCTPDockPosition)} value '{_customTaskPane.DockPosition}'."),
 				};
 				_taskPaneSettings.Width = _customTaskPane.Width;

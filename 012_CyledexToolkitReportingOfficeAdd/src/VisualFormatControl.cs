@@ -238,7 +238,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
 
             // Refreshes after OK because edits inside an existing override don't raise
             // CollectionChanged. A cancelled dialog relies on that event alone.
-            if (dialogResult == UIFormDialogResult.OK )
+            if (dialogResult == DialogResult.OK )
             {
                 this.RefreshUI();
             }

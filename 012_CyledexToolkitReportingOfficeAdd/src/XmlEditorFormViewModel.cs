@@ -201,9 +201,9 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
                 var schemaXElement = schemaXDocument.AddElement(Names.XN.xs.Schema);
                 schemaXElement.AddNamespaceDeclarationAttribute("xs", Names.XN.xs.NS);
                 schemaXElement.AddNamespaceDeclarationAttribute("hdm",
-                    Data.Hdm.Serialization.XN.hdm.NS);
+                    XN.hdm.NS);
                 schemaXElement.AddElement(Names.XN.xs.Import).AddAttribute(Names.XN.xs._Namespace,
-                    Data.Hdm.Serialization.XN.hdm.NS.NamespaceName);
+                    XN.hdm.NS.NamespaceName);
                 // This runs before the cache is read at 166, because building the root element
                 // fills the cache with every reachable type.
                 var rootElementSchemaXElement = CreateRootSchemaElement(typeHDM);
@@ -222,11 +222,11 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
 
             private void CreateAndAddNullableXsdSimpleTypes(XElement schemaXElement)
             {
-                AddNullableXsdSimpleTypeForPrimitiveType(Data.Hdm.PrimitiveType.Decimal, schemaXElement);
-                AddNullableXsdSimpleTypeForPrimitiveType(Data.Hdm.PrimitiveType.Boolean, schemaXElement);
-                AddNullableXsdSimpleTypeForPrimitiveType(Data.Hdm.PrimitiveType.DateTime, schemaXElement);
-                AddNullableXsdSimpleTypeForPrimitiveType(Data.Hdm.PrimitiveType.Duration, schemaXElement);
-                AddNullableXsdSimpleTypeForPrimitiveType(Data.Hdm.PrimitiveType.Binary, schemaXElement);
+                AddNullableXsdSimpleTypeForPrimitiveType(Data.Hdm.DecimalType.Instance, schemaXElement);
+                AddNullableXsdSimpleTypeForPrimitiveType(Data.Hdm.BooleanType.Instance, schemaXElement);
+                AddNullableXsdSimpleTypeForPrimitiveType(Data.Hdm.DateTimeType.Instance, schemaXElement);
+                AddNullableXsdSimpleTypeForPrimitiveType(Data.Hdm.DurationType.Instance, schemaXElement);
+                AddNullableXsdSimpleTypeForPrimitiveType(Data.Hdm.BinaryType.Instance, schemaXElement);
             }
 
             /// <summary>
@@ -519,11 +519,11 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
                     switch (collectionTypeHDM.CollectionItemType)
                     {
                         case Data.Hdm.PrimitiveType _:
-                            itemXmlName = Data.Hdm.Serialization.XN.hdm.Value.LocalName;
+                            itemXmlName = XN.hdm.Value.LocalName;
                             break;
 
                         case Data.Hdm.EnumType _:
-                            itemXmlName = Data.Hdm.Serialization.XN.hdm.Value.LocalName;
+                            itemXmlName = XN.hdm.Value.LocalName;
                             break;
 
                         case Data.Hdm.RecordType recordTypeHDM:
@@ -531,7 +531,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
                             break;
 
                         case Data.Hdm.CollectionType _:
-                            itemXmlName = Data.Hdm.Serialization.XN.hdm.Collection.LocalName;
+                            itemXmlName = XN.hdm.Collection.LocalName;
                             break;
 
                         default:
@@ -590,22 +590,22 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
                 var schemaXElement = schemaXDocument.AddElement(Names.XN.xs.Schema);
                 schemaXElement.AddNamespaceDeclarationAttribute("xs", Names.XN.xs.NS);
                 schemaXElement.AddAttribute(Names.XN.xs._TargetNamespace,
-                    Data.Hdm.Serialization.XN.hdm.NS.NamespaceName);
+                    XN.hdm.NS.NamespaceName);
 
                 var idAttributeXElement = schemaXElement.AddElement(Names.XN.xs.Attribute);
                 // These local names must match the referenced names in
                 // AddHdmInfrastructureAttributes, or Compile fails to resolve them.
-                idAttributeXElement.AddAttribute(Names.XN.xs._Name, Data.Hdm.Serialization.XN.hdm._Id.LocalName);
+                idAttributeXElement.AddAttribute(Names.XN.xs._Name, XN.hdm._Id.LocalName);
                 idAttributeXElement.AddAttribute(Names.XN.xs._Type, "xs:int");
 
                 var refIdAttributeXElement = schemaXElement.AddElement(Names.XN.xs.Attribute);
                 refIdAttributeXElement.AddAttribute(Names.XN.xs._Name,
-                    Data.Hdm.Serialization.XN.hdm._RefValueId.LocalName);
+                    XN.hdm._RefValueId.LocalName);
                 refIdAttributeXElement.AddAttribute(Names.XN.xs._Type, "xs:int");
 
                 var isNullAttributeXElement = schemaXElement.AddElement(Names.XN.xs.Attribute);
                 isNullAttributeXElement.AddAttribute(Names.XN.xs._Name,
-                    Data.Hdm.Serialization.XN.hdm._IsNull.LocalName);
+                    XN.hdm._IsNull.LocalName);
                 isNullAttributeXElement.AddAttribute(Names.XN.xs._Type, "xs:boolean");
 
                 return LoadXmlSchema(schemaXDocument);

@@ -39,7 +39,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn.SyntaxEditor.PowerFx
         /// colors[2] is the slot for ordinary functions and colors[3] for known functions. A null
         /// or short array, or Color.Empty in the slot, falls back to the ParserConsts default.
         /// </summary>
-        public static string GetMethodName(string methodName, bool isKnownFunction, bool useFormatting,
+        public static string GetMethodName(this string methodName, bool isKnownFunction, bool useFormatting,
                                            Color[] colors)
         {
             if (!useFormatting || string.IsNullOrEmpty(methodName))
@@ -172,7 +172,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn.SyntaxEditor.PowerFx
             return dataType.Kind.ToString();
         }
 
-        public static string GetDataType(string dataType, bool useFormatting, Color[] colors)
+        public static string GetDataType(this string dataType, bool useFormatting, Color[] colors)
         {
             if (!useFormatting || string.IsNullOrEmpty(dataType))
             {

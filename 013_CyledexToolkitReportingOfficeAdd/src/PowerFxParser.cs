@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
-using System.Json;
+using System.Text.Json.Nodes;
 using System.Linq;
 using System.Globalization;
 using System.Reflection;

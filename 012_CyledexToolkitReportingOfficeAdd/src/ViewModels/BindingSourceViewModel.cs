@@ -6,6 +6,9 @@ using Cyledex.Toolkit.Documents;
 using Cyledex.Toolkit.Reporting.Model;
 using Cyledex.Toolkit.Reporting.TemplateManagement;
 using Color = Cyledex.Toolkit.Documents.Color;
+using Brush = System.Windows.Media.Brush;
+using Element = Cyledex.Toolkit.Reporting.Model.Element;
+using SolidColorBrush = System.Windows.Media.SolidColorBrush;
 
 // ReSharper disable StringLiteralTypo
 // ReSharper disable IdentifierTypo

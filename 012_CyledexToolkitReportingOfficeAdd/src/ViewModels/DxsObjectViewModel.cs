@@ -168,7 +168,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn.ViewModels
                 // The type-name checks run before the complex-content check, so in AX mode an
                 // element with one of these schema types is classified by type name even if it is
                 // complex.
-                if (TemplateController.ProductType == ProductType.AX)
+                if (TemplateController.ProductType == ProductType.CyledexAx)
                 {
                     if (DxsObject is DxsElement axElement)
                     {
@@ -338,7 +338,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn.ViewModels
         /// Case-insensitive substring match on the caption; the range gives the match start and the
         /// filter length for highlighting.
         /// </summary>
-        protected override (bool IsMatched, int Index, int Length) OnMatchFilter()
+        protected override (bool doesMatch, int filterMatchStart, int filterMatchLength) OnMatchFilter()
         {
             var index = Text.IndexOf(FilterText, StringComparison.InvariantCultureIgnoreCase);
             return (index > -1, index, FilterText.Length);

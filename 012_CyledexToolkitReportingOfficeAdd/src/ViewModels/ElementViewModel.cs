@@ -11,6 +11,7 @@ using System.Windows.Input;
 
 namespace Cyledex.Toolkit.Reporting.Office.AddIn.ViewModels
 {
+    using Model = Cyledex.Toolkit.Reporting.Model;
     /// <summary>
     /// Tree node for one template element, exposing binding, label, formatting, sorting and
     /// validation state for display, plus the remove, edit and copy-expression commands.
@@ -102,7 +103,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn.ViewModels
                 {
                     // The label name is preferred, with the code as fallback; for example, a label
                     // with a code but no name shows its code.
-                    return labelElement.Value?.LabelName ?? labelElement.Value?.LabelCode ?? string.Empty;
+                    return labelElement.Value?.Name ?? labelElement.Value?.Code ?? string.Empty;
                 }
 
                 return string.Empty;
@@ -168,7 +169,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn.ViewModels
                 if (!(Element is LabelElement labelElement))
                     return "";
 
-                return labelElement.Value?.LabelName ?? "";
+                return labelElement.Value?.Name ?? "";
             }
         }
 
@@ -179,7 +180,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn.ViewModels
                 if (!(Element is LabelElement labelElement))
                     return "";
 
-                return labelElement.Value?.LabelCode ?? "";
+                return labelElement.Value?.Code ?? "";
             }
         }
 
@@ -267,7 +268,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn.ViewModels
 
         #region Overrides
 
-        protected override (bool result, int matchedStart, int matchedLength) OnMatchFilter()
+        protected override (bool doesMatch, int filterMatchStart, int filterMatchLength) OnMatchFilter()
         {
             var index = Text.IndexOf(FilterText, System.StringComparison.InvariantCultureIgnoreCase);
             // An empty filter matches at index 0 with length 0.
@@ -403,17 +404,17 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn.ViewModels
             switch (UIServices.TemplateController.Template.ScriptingLanguage)
             {
                 case ScriptingLanguage.XPath:
-                    result = WindowHelpers.ShowDialog(new XPathBindingEditorFormViewModel(virtualBinding, UIServices), "XPath Editor", 900, 500, true, WindowStyle.ToolWindow) != MessageBoxResult.None;
+                    result = WindowHelpers.ShowDialog(new XPathBindingEditorFormViewModel(virtualBinding, UIServices), "XPath Editor", 900, 500, true, WindowStyle.ToolWindow) != DialogResult.OK;
                     break;
                 case ScriptingLanguage.PowerFx:
-                    result = WindowHelpers.ShowDialog(new PowerFxBindingEditorFormViewModel(virtualBinding, UIServices), "Power Fx Editor", 900, 500, true, System.Windows.WindowStyle.ToolWindow) != MessageBoxResult.None;
+                    result = WindowHelpers.ShowDialog(new PowerFxBindingEditorFormViewModel(virtualBinding, UIServices), "Power Fx Editor", 900, 500, true, System.Windows.WindowStyle.ToolWindow) != DialogResult.OK;
                     break;
                 default:
                     throw new System.Exception($"Invalid {nameof(ScriptingLanguage)} value '{UIServices.TemplateController.Template.ScriptingLanguage}'.");
             }
 
-            // The edited binding is applied only when the dialog result equals
-            // MessageBoxResult.None.
+            // The edited binding is applied only when the dialog result is
+            // DialogResult.OK.
             if (!result)
             {
                 bindableElement.ValueBinding = bindableElement.ValueBindingSite.ApplyBinding(virtualBinding);

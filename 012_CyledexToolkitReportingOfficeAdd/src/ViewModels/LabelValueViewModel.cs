@@ -4,6 +4,7 @@ using System.Linq;
 
 namespace Cyledex.Toolkit.Reporting.Office.AddIn.ViewModels
 {
+    using Model = Cyledex.Toolkit.Reporting.Model;
     /// <summary>
     /// Represents a value coming from a Data Source or a Label.
     /// </summary>
@@ -24,7 +25,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn.ViewModels
             // every member is assigned before use.
             switch (labelSourceType)
             {
-                case LabelSourceType.UseLabelCode:
+                case LabelSourceType.SpecifiedByCodeOnly:
                     LabelSourceViewModelType = LabelSourceViewModelType.UseLabelCode;
                     IsLabelDefined = false;
                     break;
@@ -33,7 +34,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn.ViewModels
                     LabelSourceViewModelType = LabelSourceViewModelType.CustomLabelSection;
                     // A label code from a custom label section counts as defined only if the data
                     // source package has a label with that code.
-                    IsLabelDefined = templateController.Template.DataSourcePackage.Labels.TryGetLabel(labelValue.LabelCode, out _);
+                    IsLabelDefined = templateController.Template.DataSourcePackage.Labels.TryGetLabel(labelValue.Code, out _);
                     break;
 
                 case LabelSourceType.DataSource:

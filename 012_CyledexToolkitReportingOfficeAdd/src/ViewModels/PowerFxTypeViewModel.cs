@@ -5,9 +5,11 @@ using Cyledex.Toolkit.Reporting.Model.PowerFx.ScriptingEngineData;
 using Microsoft.PowerFx.Types;
 using System.Collections.Generic;
 using System.Linq;
+using DataSource = Cyledex.Toolkit.Reporting.Model.DataSource;
 
 namespace Cyledex.Toolkit.Reporting.Office.AddIn.ViewModels
 {
+    using Model = Cyledex.Toolkit.Reporting.Model;
     /// <summary>
     /// Represents a data source or a <see cref="Model.PowerFx.PowerFxResult"/> as a tree view model.
     /// </summary>
@@ -95,7 +97,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn.ViewModels
                 BooleanType => PowerFxTypeKind.Boolean,
                 DateTimeType or DateType => PowerFxTypeKind.DateTime,
                 TimeType => PowerFxTypeKind.Duration,
-                BlobType => fieldMetadata is BlobFieldMetadata { ContentType: BlobContentType.Image }
+                BlobType => fieldMetadata is BlobFieldMetadata { ContentType: BlobContentType.BitmapImage }
                     ? PowerFxTypeKind.BinaryBitmapImage
                     : PowerFxTypeKind.Binary,
                 _ => PowerFxTypeKind.None

@@ -64,6 +64,16 @@ namespace Cyledex.Toolkit.Documents
             new DocumentElementConverter(this, new ExportContext()).Export(stream);
         }
 
+        /// <summary>
+        /// Lays the document out into pages (as for fixed-page output) without rendering them.
+        /// </summary>
+        internal void Paginate(SaveOptions saveOptions, out LayoutingResult layoutingResult, out FlatFormatProvider flatFormatProvider, out System.Collections.Generic.Dictionary<Paragraph, string> paragraphToBulletTextMappings)
+        {
+            flatFormatProvider = new FlatFormatProvider();
+            paragraphToBulletTextMappings = new System.Collections.Generic.Dictionary<Paragraph, string>();
+            layoutingResult = new DocumentLayouter(this, new ExportContext(), LayoutMode.Pdf, null, flatFormatProvider, paragraphToBulletTextMappings).DoLayoutAndGet();
+        }
+
         public Body Body
         {
             get { return GetValue(BodyProperty); }

@@ -21,6 +21,10 @@ namespace Cyledex.Toolkit.Documents
     [ComVisible(true)]
     public class WordSaveOptions : SaveOptions
     {
+        /// <summary>
+        /// How files the document links to are handled when it is saved.
+        /// </summary>
+        public LinkedFilesHandling LinkedFilesHandling { get; } = new LinkedFilesHandling();
     }
 
     /// <summary>
