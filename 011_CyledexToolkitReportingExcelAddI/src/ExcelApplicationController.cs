@@ -40,6 +40,11 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
         {
             Application = application;
             ApplicationFactory = applicationFactory;
+            Application.WorkbookOpen += Application_WorkbookOpen;
+            Application.WorkbookActivate += Application_WorkbookActivate;
+            Application.WorkbookDeactivate += Application_WorkbookDeactivate;
+            Application.WorkbookBeforeSave += Application_WorkbookBeforeSave;
+            Application.SheetBeforeDelete += Application_SheetBeforeDelete;
         }
 
         /// <summary>
@@ -54,9 +59,9 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
         /// Gets the add-in for an Excel template.
         /// </summary>
         /// <value>
-        /// The value <see cref="AddInType.ExcelTemplateAddIn"/>.
+        /// The value <see cref="AddInType.Excel"/>.
         /// </value>
-        public override AddInType AddInType => AddInType.ExcelTemplateAddIn;
+        public override AddInType AddInType => AddInType.Excel;
 
         /// <summary>
         /// Gets an <see cref="Excel.Application"/> instance for the Excel object model.
@@ -204,9 +209,7 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
             _workbookToTemplateControllerMappings.Add(workbook, templateWorkbook);
             templateWorkbook.Run();
             RefreshRibbon();
-            // A newly loaded template also returns false, so true means only that a controller
-            // already existed.
-            return false;
+            return true;
         }
 
         private bool TryLoadExcelTemplateForExistingWorkbook(Excel.Workbook workbook,

@@ -55,6 +55,14 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
             // The snapshot records sheet names so that HasWorksheetsConfigurationChanged can later
             // spot renamed, added or moved sheets.
             _worksheetsConfiguration.Update(ExcelWorkbook.Worksheets.Cast<Worksheet>().ToArray());
+
+            ExcelWorkbook.Shutdown += ExcelWorkbook_Shutdown;
+            ExcelWorkbook.SheetSelectionChange += ExcelWorkbook_SheetSelectionChange;
+            ExcelWorkbook.SheetActivate += ExcelWorkbook_SheetActivate;
+            ExcelWorkbook.SheetChange += ExcelWorkbook_SheetChange;
+            ExcelWorkbook.WindowActivate += ExcelWorkbook_WindowActivate;
+            WindowsMessageMonitor.KeyboardEventOccured += WindowsMessageMonitor_KeyboardEventOccurred;
+            WindowsMessageMonitor.MouseEventOccured += WindowsMessageMonitor_MouseEventOccurred;
         }
 
         /// <inheritdoc />
@@ -191,7 +199,7 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
             }
         }
 
-        public override IDocumentObjectPropertyProvider DocumentObjectPropertyProvider => ExcelDocumentObjectPropertyProvider.Instance;
+        internal override IDocumentObjectPropertyProvider DocumentObjectPropertyProvider => ExcelDocumentObjectPropertyProvider.Instance;
 
         #region User settings
 
@@ -447,6 +455,13 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
 
         protected override void OnDispose()
         {
+            ExcelWorkbook.Shutdown -= ExcelWorkbook_Shutdown;
+            ExcelWorkbook.SheetSelectionChange -= ExcelWorkbook_SheetSelectionChange;
+            ExcelWorkbook.SheetActivate -= ExcelWorkbook_SheetActivate;
+            ExcelWorkbook.SheetChange -= ExcelWorkbook_SheetChange;
+            ExcelWorkbook.WindowActivate -= ExcelWorkbook_WindowActivate;
+            WindowsMessageMonitor.KeyboardEventOccured -= WindowsMessageMonitor_KeyboardEventOccurred;
+            WindowsMessageMonitor.MouseEventOccured -= WindowsMessageMonitor_MouseEventOccurred;
             base.OnDispose();
         }
 
@@ -519,7 +534,7 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
 
             //For compatibility with EDM version 2 
             foreach (CustomXMLPart part in
-                ExcelWorkbook.CustomXMLParts.SelectByNamespace(XN.md.NS.NamespaceName))
+                ExcelWorkbook.CustomXMLParts.SelectByNamespace(SerializationV2Names.ModelDataNames.NS.NamespaceName))
                 part.Delete();
         }
 

@@ -2,6 +2,7 @@ using Cyledex.Toolkit.Reporting.Model;
 using Cyledex.Toolkit.Reporting.Office.AddIn;
 using Cyledex.Utilities;
 using Microsoft.Office.Interop.Excel;
+using Range = Microsoft.Office.Interop.Excel.Range;
 using System;
 using System.Runtime.InteropServices;
 using System.Text;

@@ -7,7 +7,7 @@ using System.Collections.ObjectModel;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Linq;
-using Cyledex.Toolkit.Documents;
+using Colors = Cyledex.Toolkit.Documents.Colors;
 using Cyledex.Toolkit.Reporting.Excel.Model;
 using Cyledex.Toolkit.Reporting.Model;
 using Cyledex.Toolkit.Reporting.Office.AddIn;
@@ -26,7 +26,7 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
         /// <param name="elementType">The type of element to be inserted.</param>
         /// <param name="targetRange">The location where the new element will be added.</param>
         /// <param name="element">The added element.</param>
-        public void AddTaggingElement(ElementType elementType, Microsoft.Office.Interop.Excel.Range targetRange, out Element element)
+        public bool AddTaggingElement(ElementType elementType, Microsoft.Office.Interop.Excel.Range targetRange, out Element element)
         {
             if (targetRange.Areas.Count != 1)
             {
@@ -48,6 +48,7 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
             }
             element = CreateAndAddTaggingElement(elementType, targetWorksheet, targetRange, (CompositeElement) parentElement, childElements);
             OnTaggingElementAdded(element);
+            return true;
         }
 
         private void OnTaggingElementAdded(Element element)

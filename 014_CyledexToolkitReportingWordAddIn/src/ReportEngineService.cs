@@ -10,6 +10,7 @@ using Cyledex.Toolkit.Reporting.Execution;
 using Cyledex.Toolkit.Reporting.Model;
 using Cyledex.Toolkit.Reporting.Office.AddIn;
 using Cyledex.Toolkit.Reporting.Word.Execution;
+using DataSource = Cyledex.Toolkit.Reporting.Model.DataSource;
 
 namespace Cyledex.Toolkit.Reporting.Word.AddIn
 {
@@ -72,7 +73,7 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn
 				{
 					// Linked files are always embedded in Word output so the preview stays whole
 					// on its own.
-					wordSaveOptions.LinkedFilesHandling.AutoEmbedMode = LinkedFileEmbedMode.Always;
+					wordSaveOptions.LinkedFilesHandling.AutoEmbedMode = LinkedFileEmbedMode.Embed;
 				}
 
 				return new ReportGenerationResult(documentGenerator.GeneratePreviewDocumentFromFlatOpcString(flatOpcStringTemplate, outputDocumentStream, saveOptions)

@@ -77,11 +77,9 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn
 							isUnderlineIconSet = true;
 							isAnyIconSet = true;
 							break;
-						// Font size sets only its own flag and leaves isAnyIconSet unchanged, so
-						// an element whose only override is font size reports no visual
-						// formatting.
 						case WordDocumentObjectPropertyCode.FontSize:
 							isFontSizeIconSet = true;
+							isAnyIconSet = true;
 							break;
 						case WordDocumentObjectPropertyCode.TableColumnVisible:
 							isTableColumnVisibleIconSet = true;

@@ -30,7 +30,7 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn
 		/// <summary>
 		/// Returns value that identifies the AddIn type.
 		/// </summary>
-		public override AddInType AddInType => AddInType.TOOLKIT;
+		public override AddInType AddInType => AddInType.Word;
 		
 		/// <summary>
 		/// Provides access to the MS Word document application object.
@@ -49,6 +49,13 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn
 			// Word reports its version as a dotted number string, parsed with the invariant
 			// culture so the dot is read as the decimal separator, e.g. "16.0" becomes 16.0m.
 			WordApplicationVersion = decimal.Parse(Application.Version, CultureInfo.InvariantCulture);
+
+			Application.NewDocument += Application_DocumentNew;
+			Application.DocumentOpen += Application_DocumentOpen;
+			Application.DocumentChange += Application_DocumentChange;
+			Application.DocumentBeforeSave += Application_DocumentBeforeSave;
+			Application.DocumentBeforeClose += Application_DocumentBeforeClose;
+			Application.WindowSelectionChange += Application_WindowSelectionChange;
 		}
 
 		/// <summary>
@@ -100,7 +107,7 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn
 		{
 			get
 			{
-				// Metric units, picas and points all map to Points; every other unit, inches
+				// Metric units, picas and points all map to Millimeters; every other unit, inches
 				// included, maps to Inches.
 				switch (Application.Options.MeasurementUnit)
 				{
@@ -108,7 +115,7 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn
 					case WdMeasurementUnits.wdMillimeters:
 					case WdMeasurementUnits.wdPicas:
 					case WdMeasurementUnits.wdPoints:
-						return MeasurementUnit.Points;
+						return MeasurementUnit.Millimeters;
 
 					default:
 						return MeasurementUnit.Inches;
@@ -236,7 +243,7 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn
 			if (numberOfElements > 0)
 			{
 				if(NotificationBox.ShowQuestion($"You are about to convert this template into the ordinary document. This template contains {numberOfElements}" +
-					" tagging elements which will all be deleted. Do you want to proceed?") != NotificationResult.OK)
+					" tagging elements which will all be deleted. Do you want to proceed?") != NotificationResult.Ok)
 				{
 					RefreshRibbon();
 					return;
@@ -346,7 +353,7 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn
 			}
 			// The ribbon refresh is queued on the dispatcher so it runs after Word finishes
 			// switching documents.
-			System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvoke(new System.Action(RefreshRibbon));
+			System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Action(RefreshRibbon));
 		}
 		
 		private void Application_DocumentBeforeClose(Microsoft.Office.Interop.Word.Document doc, ref bool cancel)
@@ -386,7 +393,7 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn
 
 			// The selection handling is deferred via the dispatcher so it runs after Word has
 			// finished changing the selection.
-			System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvoke(new System.Action(OnAfterWindowSelectionChanged));
+			System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Action(OnAfterWindowSelectionChanged));
 		}
 
 		private void OnAfterWindowSelectionChanged()

@@ -12,10 +12,17 @@ using ContentControl = Microsoft.Office.Interop.Word.ContentControl;
 using SaveOptions = Cyledex.Toolkit.Documents.SaveOptions;
 using Group = Cyledex.Toolkit.Reporting.Model.GroupElement;
 using Point = System.Windows.Point;
+using Element = Cyledex.Toolkit.Reporting.Model.Element;
+using Range = Microsoft.Office.Interop.Word.Range;
+using Story = Cyledex.Toolkit.Reporting.Model.Story;
+using Section = Microsoft.Office.Interop.Word.Section;
+using HeaderFooter = Microsoft.Office.Interop.Word.HeaderFooter;
+using CompositeElement = Cyledex.Toolkit.Reporting.Model.CompositeElement;
+using DataSource = Cyledex.Toolkit.Reporting.Model.DataSource;
+using AttachedProperties = Cyledex.Toolkit.Reporting.Word.Model.AttachedProperties;
 using System.IO;
 using Microsoft.Office.Core;
 using System.Xml.XPath;
-using Cyledex.Toolkit.Presentation.Internal;
 using System.Reflection;
 using System.Diagnostics.CodeAnalysis;
 using Cyledex.Toolkit.Documents;
@@ -27,7 +34,6 @@ using Cyledex.Toolkit.Reporting.Data.DataSourcePackage;
 using Cyledex.Toolkit.Reporting.Office.Execution;
 using Cyledex.Toolkit.Reporting.Word.AddIn.TaggingElementManagement;
 using Cyledex.Toolkit.Reporting.Word.Model;
-using Cyledex.Toolkit.Transformations;
 using CommunityToolkit.Mvvm.Messaging;
 using Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization.V2;
 using Cyledex.Toolkit.Reporting.Word.Model.TemplateModelData;
@@ -50,10 +56,9 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn {
         internal WordTemplateController(Document wordDocument, WordTemplate template)
             : base(wordDocument, template) {
             this._suppressDeferredElementTreeRebuild = false;
-            // The field holds the opposite of its name at start-up: it is true only when the
-            // stored appearance is Hidden. Saving writes ContentControlTags or PatternedBackground
-            // back, never Hidden.
-            this._areElementContentControlTagsShown = template.UISettings.ElementAppearanceType == ElementAppearanceType.Hidden;
+            // True when the stored appearance is Tag, the value saving writes while the tags are
+            // shown (Box otherwise).
+            this._areElementContentControlTagsShown = template.UISettings.ElementAppearanceType == ElementAppearanceType.Tag;
 
             // Initialize object model from definitions with references
             this.TaggingElementManager = new TaggingElementManager(this);
@@ -75,6 +80,18 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn {
                     this.Template.UpgradeLegacyTemplate();
                 }
             }
+
+            wordDocument.ContentControlAfterAdd += this.Document_ContentControlAfterAdd;
+            wordDocument.ContentControlBeforeDelete += this.Document_ContentControlBeforeDelete;
+            wordDocument.Shutdown += this.Document_Shutdown;
+        }
+
+        /// <exclude></exclude>
+        protected override void OnDispose() {
+            this.WordDocument.ContentControlAfterAdd -= this.Document_ContentControlAfterAdd;
+            this.WordDocument.ContentControlBeforeDelete -= this.Document_ContentControlBeforeDelete;
+            this.WordDocument.Shutdown -= this.Document_Shutdown;
+            base.OnDispose();
         }
 
         /// <exclude></exclude>
@@ -198,7 +215,7 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn {
         }
 
         /// <exclude></exclude>
-        public override IDocumentObjectPropertyProvider DocumentObjectPropertyProvider {
+        internal override IDocumentObjectPropertyProvider DocumentObjectPropertyProvider {
             get {
                 return WordDocumentObjectPropertyProvider.Instance;
             }
@@ -283,7 +300,7 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn {
             // The main text story is tested first, so a range in the body, or in a comment,
             // footnote or endnote of the body, maps to the body and never to a header or footer.
             if (this.GetIsRangeInsideParentRange(range, storyRanges[WdStoryType.wdMainTextStory])) {
-                return new BodyStoryIdentifier();
+                return BodyStoryIdentifier.Instance;
             }
             foreach (Section section in this.WordDocument.Sections) {
                 // Header and footer stories exist per section, so the first section that contains
@@ -373,22 +390,22 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn {
             if (story.Identifier is SideStoryIdentifier sideStoryIdentifier) {
                 string captionWithoutSection;
                 switch (sideStoryIdentifier.StoryType) {
-                    case Model.StoryType.DefaultHeader:
+                    case Model.StoryType.HeaderDefault:
                         captionWithoutSection = "Header (Default)";
                         break;
-                    case Model.StoryType.EvenPagesHeader:
+                    case Model.StoryType.HeaderEvenPages:
                         captionWithoutSection = "Header (Even Pages)";
                         break;
-                    case Model.StoryType.FirstPageHeader:
+                    case Model.StoryType.HeaderFirstPage:
                         captionWithoutSection = "Header (First Page)";
                         break;
-                    case Model.StoryType.DefaultFooter:
+                    case Model.StoryType.FooterDefault:
                         captionWithoutSection = "Footer (Default)";
                         break;
-                    case Model.StoryType.EvenPagesFooter:
+                    case Model.StoryType.FooterEvenPages:
                         captionWithoutSection = "Footer (Even Pages)";
                         break;
-                    case Model.StoryType.FirstPageFooter:
+                    case Model.StoryType.FooterFirstPage:
                         captionWithoutSection = "Footer (First Page)";
                         break;
                     default:
@@ -575,9 +592,8 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn {
         }
 
         private void OnWordDocumentBeforeSave_SaveTemplateModelData() {
-            // The current tag display state is saved as ContentControlTags or PatternedBackground,
-            // so the next load restores it.
-            this.Template.UISettings.ElementAppearanceType = this._areElementContentControlTagsShown ? ElementAppearanceType.ContentControlTags : ElementAppearanceType.PatternedBackground;
+            // The current tag display state is saved as Tag or Box, so the next load restores it.
+            this.Template.UISettings.ElementAppearanceType = this._areElementContentControlTagsShown ? ElementAppearanceType.Tag : ElementAppearanceType.Box;
 
             this.Template.UISettings.ElementsTaskPaneSettings = this.ElementsTaskPaneManager.GetCurrentTaskPaneSettings();
             this.Template.UISettings.DataSourcesTaskPaneSettings = this.DataSourcesTaskPaneManager.GetCurrentTaskPaneSettings();
@@ -721,7 +737,7 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn {
             // is kept, and the tree is rebuilt so the element disappears.
             if (!contentControl.Range.InlineShapes.Cast<InlineShape>().Any(s => s.Chart != null)) {
                 // chart insertion not possible; abort
-                contentControl.Range.Delete(false);
+                contentControl.Delete(false);
                 this.TaggingElementManager.RebuildElementTree();
                 return null;
             }
@@ -1441,7 +1457,7 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn {
             var productInfo = this.ProductType == ProductType.Cyledex_AX ? ("Cyledex AX", legacyVersion) : ("Report Engine", Template.ModifiedProductVersion);
             var productName = productInfo.Item1;
             var modifiedProductVersion = productInfo.Item2;
-            var nb = new NotificationBox(NotificationType.YesNo);
+            var nb = new NotificationBox(NotificationType.Question);
             nb.Title = "Legacy Elements Detected";
             var messageText = new StringBuilder();
             messageText.AppendLine($"This template was created with Cyledex designer of version older than {modernVersion}, and contains contents" +

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using Cyledex.Toolkit.Reporting.Model;
-using Cyledex.Toolkit.Reporting.Model.Conditionals;
-using Cyledex.Toolkit.Reporting.Model.Images;
 using Cyledex.Toolkit.Reporting.Office.AddIn;
 using Cyledex.Toolkit.Reporting.Office.AddIn.ViewModels;
 using Cyledex.Toolkit.Reporting.TemplateManagement;

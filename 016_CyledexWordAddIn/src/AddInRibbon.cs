@@ -24,7 +24,7 @@ namespace Cyledex.Word.AddIn
     /// Encapsulates actions that may be performed in the Cyledex add-in's Ribbon UI.
     /// </summary>
     [ComVisible(true)]
-    public class AddInRibbon : IRibbonExtensibility
+    public partial class AddInRibbon : IRibbonExtensibility
     {
         #region Control Ids
 

@@ -11,7 +11,7 @@ namespace Cyledex.Word.AddIn
     /// <summary>
     /// Interaction logic for CloudoxDataSourceForm.xaml
     /// </summary>
-    public partial class CloudoxDataSourceForm : UserControl
+    internal partial class CloudoxDataSourceForm : UserControl
     {
         private IEnumerable<DataSource> _dataSources;
         private DataSource _dataSource;

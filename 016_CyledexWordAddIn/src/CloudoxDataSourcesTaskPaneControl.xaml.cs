@@ -13,7 +13,7 @@ namespace Cyledex.Word.AddIn
     /// <summary>
     /// Interaction logic for CloudoxDataSourcesTaskPaneControl.xaml
     /// </summary>
-    public partial class CloudoxDataSourcesTaskPaneControl : UserControl, System.IDisposable
+    internal partial class CloudoxDataSourcesTaskPaneControl : UserControl, System.IDisposable
     {
         public static readonly DependencyProperty SelectedDataSourceProperty = DependencyProperty.Register(
             "SelectedDataSource", typeof(DataSource), typeof(CloudoxDataSourcesTaskPaneControl), new PropertyMetadata(SelectedDataSource_Changed));
@@ -213,7 +213,7 @@ namespace Cyledex.Word.AddIn
             // cancelling leaves the document unchanged.
             DataSource dataSource = new DataSource(_addInDocument, false) { DataKind = DataKind.Xml };
 
-            var form = new CloudoxDataSourceForm(_addInDocument.AdditionalDataSources, dataSource, isAdding:true);
+            var form = new CloudoxDataSourceForm(_addInDocument.AdditionalDataSources, dataSource, addingNew:true);
             UtilityMethods.ShowForm(form, "Data Source", 350, 125, showDialog:true);
             if (!form.Result)
                 return;
@@ -237,7 +237,7 @@ namespace Cyledex.Word.AddIn
             // refer to the same item.
             DataSource ds = (DataSource)lst_DataSources.SelectedItem;
 
-            var form = new CloudoxDataSourceForm(_addInDocument.AdditionalDataSources, ds, isAdding:false);
+            var form = new CloudoxDataSourceForm(_addInDocument.AdditionalDataSources, ds, addingNew:false);
             UtilityMethods.ShowForm(form, "Data Source", 350, 125, showDialog: true);
             if (!form.Result)
                 return;
@@ -286,16 +286,12 @@ namespace Cyledex.Word.AddIn
 
         public void Dispose()
         {
-            // Unsubscribing happens inside the loop over cached views, so with no cached views
-            // nothing is unsubscribed.
-            foreach (var dataSourceToSchemaPartMapping in _dataSourceToSchemaPartMappings)
-            {
-                foreach (var dataSource in _addInDocument.AdditionalDataSources)
-                    dataSource.PropertyChanged -= DataSource_PropertyChanged;
+            foreach (var dataSource in _addInDocument.AdditionalDataSources)
+                dataSource.PropertyChanged -= DataSource_PropertyChanged;
 
-                _addInDocument.AdditionalDataSources.CollectionChanged -= AdditionalDataSources_CollectionChanged;
+            _addInDocument.AdditionalDataSources.CollectionChanged -= AdditionalDataSources_CollectionChanged;
+            foreach (var dataSourceToSchemaPartMapping in _dataSourceToSchemaPartMappings)
                 ((IDataSourceSchemaPart)dataSourceToSchemaPartMapping.Value).Dispose();
-            }
         }
     }
 }

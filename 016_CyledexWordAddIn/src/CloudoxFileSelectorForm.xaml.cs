@@ -27,7 +27,7 @@ namespace Cyledex.Word.AddIn
 
             // Wrapped in a one-element array so the root folder itself shows as the single top
             // node of the tree.
-            trv_Files.ItemsSource = new object[] { new CloudoxStorageItemViewModel(_rootFolderInfo) };
+            trv_Files.ItemsSource = new object[] { new WelmebexStorageItemViewModel(_rootFolderInfo) };
         }
 
         public File File { get; private set; }
@@ -48,14 +48,14 @@ namespace Cyledex.Word.AddIn
 
         private void cb_Ok_CanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
-            CloudoxStorageItemViewModel item = trv_Files.SelectedItem as CloudoxStorageItemViewModel;
+            WelmebexStorageItemViewModel item = trv_Files.SelectedItem as WelmebexStorageItemViewModel;
             // Only a file can be picked; folders and an empty selection leave OK disabled.
             e.CanExecute = item != null && item.File != null;
         }
 
         private void cb_Ok_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-            CloudoxStorageItemViewModel item = trv_Files.SelectedItem as CloudoxStorageItemViewModel;
+            WelmebexStorageItemViewModel item = trv_Files.SelectedItem as WelmebexStorageItemViewModel;
             // Not checked for null because OK cannot run unless CanExecute found a file here.
             FileInfo fileInfo = item.File;
 

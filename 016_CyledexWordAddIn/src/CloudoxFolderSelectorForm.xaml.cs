@@ -20,7 +20,7 @@ namespace Cyledex.Word.AddIn
             _rootFolderInfo = getFolderResult.Entity;
             // The whole storage tree is fetched synchronously in the constructor and shown under a
             // single root node.
-            trv_Files.ItemsSource = new[] { new CloudoxStorageItemViewModel(_rootFolderInfo) };
+            trv_Files.ItemsSource = new[] { new WelmebexStorageItemViewModel(_rootFolderInfo) };
         }
 
         public FolderInfo Folder { get; private set; }
@@ -82,14 +82,14 @@ namespace Cyledex.Word.AddIn
 
         private void cb_Ok_CanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
-            var selectedStroageItem = trv_Files.SelectedItem as CloudoxStorageItemViewModel;
+            var selectedStroageItem = trv_Files.SelectedItem as WelmebexStorageItemViewModel;
             // Only nodes that carry a folder enable OK.
             e.CanExecute = selectedStroageItem != null && selectedStroageItem.Folder != null;
         }
 
         private void cb_Ok_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-            var selectedStroageItem = (CloudoxStorageItemViewModel)trv_Files.SelectedItem;
+            var selectedStroageItem = (WelmebexStorageItemViewModel)trv_Files.SelectedItem;
 
             Folder = selectedStroageItem.Folder;
             Result = true;

@@ -15,7 +15,7 @@ namespace Cyledex.Word.AddIn
 	/// <summary>
 	/// Interaction logic for CyledexQuerySelectorForm.xaml
 	/// </summary>
-	public partial class CyledexQuerySelectorForm : UserControl
+	internal partial class CyledexQuerySelectorForm : UserControl
 	{
 		DataSource _dataSource;
 		QueryFolderInfo _rootQueryFolderInfo;

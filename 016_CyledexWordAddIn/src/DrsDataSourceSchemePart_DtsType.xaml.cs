@@ -16,7 +16,7 @@ namespace Cyledex.Word.AddIn
     /// <summary>
     /// Interaction logic for DrsDataSourceSchemePart_DtsType.xaml
     /// </summary>
-    public partial class DrsDataSourceSchemePart_DtsType : UserControl, IDataSourceSchemaPart
+    internal partial class DrsDataSourceSchemePart_DtsType : UserControl, IDataSourceSchemaPart
     {
         #region Dependency Properties
 
@@ -65,7 +65,7 @@ namespace Cyledex.Word.AddIn
                 return;
             }
 
-            _dtsTypeMemberViewModel = new DtsTypeMemberViewModel(((Schema) DataSource.Schema).DtsType, null, null);
+            _dtsTypeMemberViewModel = new DtsTypeMemberViewModel(((Schema) DataSource.Schema).DtsType, null, 0, false);
 
             //if result of query is a list, expand it to some level
             if (((Schema) DataSource.Schema).DtsType is Cyledex.CyledexTypeSystem.Metadata.ListTypeBase)
@@ -89,7 +89,7 @@ namespace Cyledex.Word.AddIn
                 // ToArray builds the parameter view models once here, instead of the query running
                 // again on each enumeration by the tree.
                 _parametersDtsTypeMemberViewModels =
-                    ((Schema) DataSource.Schema).DrsQueryInfo.Parameters.Select(p => new DtsTypeMemberViewModel(null, null, p)).ToArray();
+                    ((Schema) DataSource.Schema).DrsQueryInfo.Parameters.Select(p => new DtsTypeMemberViewModel(null, p, 0, true)).ToArray();
 
                 trv_QueryParameters.ItemsSource = _parametersDtsTypeMemberViewModels;
                 grid_QueryParameters.Visibility = Visibility.Visible;

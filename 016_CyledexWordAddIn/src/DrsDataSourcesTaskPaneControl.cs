@@ -13,7 +13,7 @@ namespace Cyledex.Word.AddIn
     /// <summary>
     /// Interaction logic for DrsDataSourcesTaskPaneControl.xaml
     /// </summary>
-    public partial class DrsDataSourcesTaskPaneControl : UserControl, IDisposable
+    internal partial class DrsDataSourcesTaskPaneControl : UserControl, IDisposable
     {
         private AddInDocument _addInDocument;
         /// <summary>
@@ -157,7 +157,7 @@ namespace Cyledex.Word.AddIn
         {
             // The new source is not added to the document until the user confirms, so a cancelled
             // dialog leaves nothing behind.
-            var dataSource = new DataSource(_addInDocument, addDefaultSubItem: false) {DataKind=DataKind.DtsObject };
+            var dataSource = new DataSource(_addInDocument, isDefault: false) {DataKind=DataKind.DtsObject };
             var form = new CyledexQuerySelectorForm(_addInDocument.AdditionalDataSources, dataSource, addingNew: true);
 
             UtilityMethods.ShowForm(form, "Select the Query for this Data Source", 300, 400, true);

@@ -150,7 +150,7 @@ namespace Cyledex.Word.AddIn
                         break;
                     case DataKind.DtsObject:
                         var schemas = new DtsTypeMemberViewModel(SelectedBindingSource.SchemaObject.AsDtsType(),
-                                                                        null, -1, showReadonlyProperties: true);
+                                                                        null, -1, fieldTreeOnly: true);
                         trv_DtsSchema.ItemsSource = schemas.Children;
                         trv_DotNetObjectSchema.Visibility = Visibility.Collapsed;
                         trv_XmlSchema.Visibility = Visibility.Collapsed;

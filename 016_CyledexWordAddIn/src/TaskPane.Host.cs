@@ -24,7 +24,7 @@ namespace Cyledex.Word.AddIn
         internal void SetAddInDocument(AddInDocument addInDocument)
         {
             // Each call builds a fresh panel and replaces the hosted one.
-            if (addInDocument.ProductId == ProductId.Cyledex)
+            if (addInDocument.ProductId == ProductId.Toolkit)
             {
                 _taskPaneControl = new DataSourcesTaskPaneControl();
             }

@@ -5,18 +5,18 @@ using System.ComponentModel;
 using System.Windows.Threading;
 
 using Cyledex.Licensing;
-using Cyledex.Licensing.Accelerators.Outlook;
 
 using Cyledex.Word.AddIn.Properties;
 using System.Windows;
 using Cyledex.Word.AddIn.ProductModel;
 using Microsoft.Office.Interop.Word;
-using Word = Microsoft.Office.Interop.Word;
 using Task = System.Threading.Tasks.Task;
 
 
 namespace Cyledex.Word.AddIn
 {
+    using Word = Microsoft.Office.Interop.Word;
+
     /// <summary>
     /// The main add-in class.
     /// </summary>
@@ -79,7 +79,7 @@ namespace Cyledex.Word.AddIn
             // check if it is reasonable to notify user and let him set check box to not show messages again
 
             if (ProductInfo.This.LicenseRightsManager.License != null &&
-                ProductInfo.This.LicenseRightsManager.License.LicenseDurationType == CyledexLicenseConsts.LicenseDurationTypes.WithExpirationDate &&
+                ProductInfo.This.LicenseRightsManager.License.LicenseDurationType == CyledexLicenseConsts.LicenseDurationTypes.Trial &&
                 ProductInfo.This.LicenseRightsManager.License.SubscriptionEndDate != null)
             {
                 int diffInDays = (ProductInfo.This.LicenseRightsManager.License.SubscriptionEndDate.Value.Date - DateTime.Now.Date).Days;

@@ -1,5 +1,5 @@
 // Plain stand-in for the Telerik WPF controls (not served): RadWindow is a WPF Window whose header is its title, with a cancellable
-// PreviewClosed event, RadComboBox and RadDateTimePicker are the WPF combo box and a date picker holding a
+// PreviewClosed event, RadComboBox, RadButton and RadDateTimePicker are the WPF combo box, button and a date picker holding a
 // SelectedValue, and the theme types only carry the application theme.
 using System;
 using System.ComponentModel;
@@ -34,6 +34,10 @@ namespace Telerik.Windows.Controls
     }
 
     public class RadComboBox : System.Windows.Controls.ComboBox
+    {
+    }
+
+    public class RadButton : System.Windows.Controls.Button
     {
     }
 

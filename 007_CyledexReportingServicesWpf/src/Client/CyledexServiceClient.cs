@@ -115,5 +115,18 @@ namespace Cyledex.ReportingServices.Client.DrsServiceReference
         public string Name { get; set; }
     }
 
-    public class QueryMetadata { }
+    /// <summary>A query's result type (the type manager's XML and the type's full name) and its parameters.</summary>
+    public class QueryMetadata
+    {
+        public int QueryId { get; set; }
+        public string Types { get; set; }
+        public string ResultTypeFullName { get; set; }
+        public QueryParameterInfo[] Parameters { get; set; }
+    }
+
+    public class QueryParameterInfo
+    {
+        public string Name { get; set; }
+        public string TypeFullName { get; set; }
+    }
 }

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cyledex.Toolkit.Reporting.Model;
-using Cyledex.Toolkit.Reporting.Model.Conditionals;
-using Cyledex.Toolkit.Reporting.Model.Images;
 using Interop = Microsoft.Office.Interop.Word;
 using Cyledex.Toolkit.Reporting.Word.Model;
 

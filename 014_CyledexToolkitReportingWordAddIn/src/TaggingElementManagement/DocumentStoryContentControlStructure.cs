@@ -164,10 +164,6 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn.TaggingElementManagement
 						if (_contentControlIdToLogicalChildContentControlIdListMappings.TryGetValue(
 							contentControlId, out var currentChildIds))
 						{
-							// The children's own list under the grandparent is not extended here.
-							// Reparented children can therefore be missing from
-							// GetChildContentControls of the new parent while
-							// GetRootContentControls still finds them when the new parent is null.
 							foreach (string currentChildId in currentChildIds)
 							{
 								_contentControlIdToLogicalParentContentControlIdMappings[currentChildId] 
@@ -177,11 +173,13 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn.TaggingElementManagement
 
 						string parentId = _contentControlIdToLogicalParentContentControlIdMappings[contentControlId];
 						// A null parent means the removed control was a root, so there is no
-						// parent list to update.
+						// parent list to update; otherwise the children take its place there.
 						if (parentId != null)
 						{
-							_contentControlIdToLogicalChildContentControlIdListMappings[parentId]
-								.Remove(contentControlId);
+							var parentChildIds = _contentControlIdToLogicalChildContentControlIdListMappings[parentId];
+							int index = parentChildIds.IndexOf(contentControlId);
+							parentChildIds.RemoveAt(index);
+							parentChildIds.InsertRange(index, currentChildIds);
 						}
 
 						// Remove the current invalid content control 

@@ -121,13 +121,13 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn.TaggingElementManagement
 				switch (headerFooterIndex)
 				{
 					case Word.WdHeaderFooterIndex.wdHeaderFooterFirstPage:
-						result = StoryType.FirstPageHeader;
+						result = StoryType.HeaderFirstPage;
 						break;
 					case Word.WdHeaderFooterIndex.wdHeaderFooterEvenPages:
-						result = StoryType.EvenPageHeader;
+						result = StoryType.HeaderEvenPages;
 						break;
 					case Word.WdHeaderFooterIndex.wdHeaderFooterPrimary:
-						result = StoryType.PrimaryHeader;
+						result = StoryType.HeaderDefault;
 						break;
 					default:
 						throw new Exception($"Invalid {nameof(Word.WdHeaderFooterIndex)} value " +
@@ -139,13 +139,13 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn.TaggingElementManagement
 				switch (headerFooterIndex)
 				{
 					case Word.WdHeaderFooterIndex.wdHeaderFooterFirstPage:
-						result = StoryType.FirstPageFooter;
+						result = StoryType.FooterFirstPage;
 						break;
 					case Word.WdHeaderFooterIndex.wdHeaderFooterEvenPages:
-						result = StoryType.EvenPageFooter;
+						result = StoryType.FooterEvenPages;
 						break;
 					case Word.WdHeaderFooterIndex.wdHeaderFooterPrimary:
-						result = StoryType.PrimaryFooter;
+						result = StoryType.FooterDefault;
 						break;
 					default:
 						throw new Exception($"Invalid {nameof(Word.WdHeaderFooterIndex)} value " +

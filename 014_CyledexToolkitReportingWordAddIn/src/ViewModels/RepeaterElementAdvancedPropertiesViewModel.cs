@@ -46,12 +46,12 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn.ViewModels
             });
 
         /// <summary>
-        /// OK only marks the result as Yes and asks the window to close; the selection was already
+        /// OK only marks the result as OK and asks the window to close; the selection was already
         /// stored by the setter.
         /// </summary>
         private void OnOk()
         {
-            DialogResult = DialogResult.Yes;
+            DialogResult = DialogResult.OK;
             WindowAction = WindowAction.Close;
         }
 

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Cyledex.Toolkit.Reporting.Model;
-using Cyledex.Toolkit.Reporting.Model.Conditionals;
-using Cyledex.Toolkit.Reporting.Model.Images;
 using Cyledex.Toolkit.Reporting.Office.AddIn;
 using Cyledex.Toolkit.Reporting.Office.AddIn.ViewModels;
 using Cyledex.Toolkit.Reporting.TemplateManagement;
@@ -53,9 +51,9 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn.ViewModels
 
         public bool IsBody => StoryType == StoryType.Body;
 
-        public bool IsHeader => StoryType == StoryType.HeaderFirst || StoryType == StoryType.HeaderEven || StoryType == StoryType.HeaderPrimary;
+        public bool IsHeader => StoryType == StoryType.HeaderFirstPage || StoryType == StoryType.HeaderEvenPages || StoryType == StoryType.HeaderDefault;
 
-        public bool IsFooter => StoryType == StoryType.FooterFirst || StoryType == StoryType.FooterEven || StoryType == StoryType.FooterPrimary;
+        public bool IsFooter => StoryType == StoryType.FooterFirstPage || StoryType == StoryType.FooterEvenPages || StoryType == StoryType.FooterDefault;
 
         public string Caption => UIServices.TemplateController.GetCaptionForStory(Story);
 
@@ -110,12 +108,12 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn.ViewModels
         private static int GetStoryTypeSortingWeight(StoryType storyType) => storyType switch
         {
             StoryType.Body => 0,
-            StoryType.HeaderFirst => 1,
-            StoryType.HeaderPrimary => 2,
-            StoryType.HeaderEven => 3,
-            StoryType.FooterFirst => 4,
-            StoryType.FooterPrimary => 5,
-            StoryType.FooterEven => 6,
+            StoryType.HeaderFirstPage => 1,
+            StoryType.HeaderDefault => 2,
+            StoryType.HeaderEvenPages => 3,
+            StoryType.FooterFirstPage => 4,
+            StoryType.FooterDefault => 5,
+            StoryType.FooterEvenPages => 6,
             _ => 7,
         };
 

@@ -200,13 +200,13 @@ namespace Cyledex.Word.AddIn.Model
                 var result = "";
                 foreach(var series in _seriesList)
                 {
-                    if (!string.IsNullOrEmpty(result))
-                        result += ", ";
-
-                    // A series without a binding is omitted, but the separator has already been
-                    // added for the next entry.
+                    // A series without a binding is omitted, separator included.
                     if (series.Binding != null)
+                    {
+                        if (!string.IsNullOrEmpty(result))
+                            result += ", ";
                         result += series.Name + " (" + series.Binding.Path + ")";
+                    }
                 }
                 return result;
             }

@@ -56,7 +56,7 @@ namespace Cyledex.Word.AddIn.Model
 
                 // The data section and its XPath are written only for a non-default section, so a
                 // default section loads back with whatever DataXPath the absent attribute yields.
-                if (_value.DataSectionType != AxDataSectionType.Default)
+                if (_value.DataSectionType != AxDataSectionType.None)
                 {
                     labelElement.AddAttribute("DataSection", (int)_value.DataSectionType);
                     labelElement.AddAttribute("DataXPath", _value.DataXPath);
@@ -80,7 +80,7 @@ namespace Cyledex.Word.AddIn.Model
 
                 // Assigning through the property raises "Value"; OnPropertyHasChanged skips
                 // control text updates while IsDeserializing is set.
-                Value = new LabelValue(labelName, axDataSectionTypeType ?? AxDataSectionType.Default, dataXPath, labelCode, isCodeManuallyEntered);
+                Value = new LabelValue(labelName, axDataSectionTypeType ?? AxDataSectionType.None, dataXPath, labelCode, isCodeManuallyEntered);
             }
         }
 

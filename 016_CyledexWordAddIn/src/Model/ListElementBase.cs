@@ -91,9 +91,9 @@ namespace Cyledex.Word.AddIn.Model
                     BindingManager.SerializeBinding(sortDescriptorElement, item.Binding, "Binding");
             }
 
-            // Serial is the default and is omitted; OnDeserialize falls back to Serial when the
+            // Unknown is the default and is omitted; OnDeserialize falls back to Unknown when the
             // attribute is missing.
-            if (_renderMode != ListRenderMode.Serial)
+            if (_renderMode != ListRenderMode.Unknown)
                 xElement.AddAttribute("RenderMode", (int)RenderMode);
         }
 
@@ -120,7 +120,7 @@ namespace Cyledex.Word.AddIn.Model
             }
 
             // Assigned to the field, bypassing the property's change notification.
-            _renderMode = xElement.GetAttributeEnum<ListRenderMode>("RenderMode") ?? ListRenderMode.Serial;
+            _renderMode = xElement.GetAttributeEnum<ListRenderMode>("RenderMode") ?? ListRenderMode.Unknown;
         }
 
         protected override void OnCopyFrom(T sourceElement)

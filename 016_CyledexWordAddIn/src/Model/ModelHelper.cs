@@ -5,10 +5,11 @@ using Cyledex.Word.AddIn.ViewModel;
 using Cyledex.Word.AddIn.View.ElementViews;
 using Cyledex.Word.Interop;
 using Cyledex.Xml;
-using Word = Microsoft.Office.Interop.Word;
 
 namespace Cyledex.Word.AddIn.Model
 {
+    using Word = Microsoft.Office.Interop.Word;
+
     /// <summary>
     /// Maps element type names and content control titles to element instances, and handles the
     /// global ids kept in control tags.

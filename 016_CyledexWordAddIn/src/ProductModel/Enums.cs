@@ -25,6 +25,7 @@ namespace Cyledex.Word.AddIn.ProductModel
 	internal enum ProductId
 	{
 		Toolkit = 0,
+		ReportBuilderForWord = 1,
 		CyledexAx = 3
 	}
 }

@@ -96,7 +96,7 @@ namespace Cyledex.Word.AddIn.ViewModels
 
             if (Kind == DxsNodeViewModelKind.ElementType)
             {
-                foreach (var dxsNode in ((DxsElement)_dxsNode).Attributes.Where(a => a.Namespace != XmlToDsxConverter._docdtNamespace).OrderBy(a => a.Name))
+                foreach (var dxsNode in ((DxsElement)_dxsNode).Attributes.Where(a => a.Namespace != XsdToDxsConverter._docdtNamespace).OrderBy(a => a.Name))
                     Children.Add(new DxsNodeViewModel(dxsNode, _depth - 1));
 
                 foreach (var dxsNode in ((DxsElement)_dxsNode).Children.OrderBy(a => a.Name))

@@ -123,7 +123,7 @@ namespace Cyledex.Word.AddIn.ViewModels
 
 				if (this._dxsNode is DxsElement)
 				{
-					if (((DxsElement) this._dxsNode).ElementContentType == DxsElementContentType.ComplexType ||
+					if (((DxsElement) this._dxsNode).ElementContentType == DxsElementContentType.ElementOnly ||
 						((DxsElement) this._dxsNode).ElementContentType == DxsElementContentType.Empty)
 					{
 						return DxsObjectContentType.Complex;

@@ -147,7 +147,7 @@ namespace Cyledex.Word.AddIn.ViewModels
 
 					// A bracketed source name prefixes the path only for non-default sources: in
 					// AX every section but MainData, elsewhere any non-default source.
-					if (ProductInfo.This.Id == ProductId.CyledexAx && ds != null && ds.AxDataSectionType != Model.Data.AxDataSectionType.MainData
+					if (ProductInfo.This.Id == ProductId.CyledexAx && ds != null && ds.AxDataSectionType != Cyledex.Word.AddIn.Model.Data.AxDataSectionType.MainData
 						||
 						ProductInfo.This.Id != ProductId.CyledexAx && ds != null && !ds.IsDefault)
 					{

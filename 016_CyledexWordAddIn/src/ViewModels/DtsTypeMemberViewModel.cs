@@ -8,21 +8,6 @@ using Cyledex.CyledexTypeSystem.Metadata;
 namespace Cyledex.Word.AddIn.ViewModels
 {
 	/// <summary>
-	/// Simple enum similar to "Kind" property of <see cref="DtsTypeBase"/> class.
-	/// </summary>
-	public enum DtsTypeMemberViewModelKind
-	{
-		Object,
-		SimpleTextValue,
-		SimpleNumberValue,
-		SimpleDateTimeValue,
-		SimpleBooleanValue,
-		SimpleBinaryValue,
-		List,
-		Group
-	}
-
-	/// <summary>
 	/// View-model for .Net data source type member.
 	/// </summary>
 	public class DtsTypeMemberViewModel : TreeNodeViewModelBase

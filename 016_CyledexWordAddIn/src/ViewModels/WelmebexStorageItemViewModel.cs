@@ -1,5 +1,5 @@
 using System.Linq;
-using Welmebex.Server.Csom.WelmebexServiceReference;
+using Cloudox.Server.Csom.CloudoxServiceReference;
 
 namespace Cyledex.Word.AddIn.ViewModels
 {

@@ -263,8 +263,10 @@ namespace Microsoft.Office.Interop.Excel
             return text;
         }
 
+        /// <summary>As in Excel, activating the active sheet changes nothing and raises no event.</summary>
         internal void ActivateSheet(Worksheet sheet)
         {
+            if (_activeSheet == sheet) return;
             _activeSheet = sheet;
             Selection = sheet.get_Range("A1");
             SheetActivate?.Invoke(sheet);
@@ -382,13 +384,14 @@ namespace Microsoft.Office.Interop.Excel
 
         public int Count => _count ?? AreaList.Sum(a => (a.Row2 - a.Row1 + 1) * (a.Column2 - a.Column1 + 1));
 
-        public object Left => (Column - 1) * ColumnWidth;
+        // Variant properties: the interop types give them as dynamic, so callers convert them with a plain cast.
+        public dynamic Left => (Column - 1) * ColumnWidth;
 
-        public object Top => (Row - 1) * RowHeight;
+        public dynamic Top => (Row - 1) * RowHeight;
 
-        public object Width => ColumnCount * ColumnWidth;
+        public dynamic Width => ColumnCount * ColumnWidth;
 
-        public object Height => RowCount * RowHeight;
+        public dynamic Height => RowCount * RowHeight;
 
         /// <summary>A single cell's value (null when empty); setting writes every cell and raises SheetChange.</summary>
         public object Value

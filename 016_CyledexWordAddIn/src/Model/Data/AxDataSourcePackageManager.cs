@@ -302,11 +302,11 @@ namespace Cyledex.Word.AddIn.Model.Data {
             // 'MainData'. The name is a constant, so the quotes never need escaping.
             string xPathStr = string.Format("{0}[@{1} = '{2}']", XN.dsp.dataSection.XPathName(nm), XN.dsp._type.XPathName(nm), dataSectionTypeAttributeValue);
             XElement dataSectionXElement = dataSectionsXElement.XPathSelectElement(xPathStr, nm);
-            // A missing section returns false with a null error message. Callers must check
-            // dataSectionDefined to tell "absent" apart from "present but invalid".
+            // A missing section is no error: callers check dataSectionDefined to tell "absent"
+            // apart from "present and valid".
             if (dataSectionXElement == null) {
                 dataSectionDefined = false;
-                return false;
+                return true;
             }
             dataSectionDefined = true;
             

@@ -1,4 +1,4 @@
-namespace Cyledex.Word.AddIn.Model.Data.DotNetObject
+namespace Cyledex.ClrTypeSystem.Metadata
 {
     /// <summary>
     /// Supplies TypeInfo objects by numeric id so types and members can refer to each other by id.

@@ -1,6 +1,6 @@
 using System;
 
-namespace Cyledex.Word.AddIn.Model.Data.DotNetObject
+namespace Cyledex.ClrTypeSystem.Metadata
 {
     [Serializable]
     public class MemberInfo

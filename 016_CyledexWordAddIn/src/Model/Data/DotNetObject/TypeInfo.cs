@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 #endregion ***[Using directives]********************
 
-namespace Cyledex.Word.AddIn.Model.Data.DotNetObject
+namespace Cyledex.ClrTypeSystem.Metadata
 {
     /// <summary>
     /// Describes a .NET type by name and identifier; related types are resolved through the owning
@@ -52,6 +52,8 @@ namespace Cyledex.Word.AddIn.Model.Data.DotNetObject
         }
 
         public bool IsSimple { get; internal set; }
+
+        public bool IsNumber { get; internal set; }
 
         public bool IsCollection { get; internal set; }
 

@@ -1,4 +1,4 @@
-namespace Cyledex.Word.AddIn.Model.Data.DotNetObject
+namespace Cyledex.ClrTypeSystem.Metadata
 {
     /// <summary>
     /// Values start at 1, leaving 0 unused as the default.

@@ -17,6 +17,9 @@ namespace Cyledex.Word.AddIn.Model.Data.Xml
     /// </summary>
     public class XsdToDxsConverter
     {
+        /// <summary>The namespace of the type-system attributes (prefix cyledexdt).</summary>
+        internal const string _docdtNamespace = "http://www.cyledex.com/datatypes";
+
         private List<DxsElement> _registeredDxsElements;
         private XmlSchemaObjectTable _compiledSchemaTypes;
         private XmlNamespaceManager _xmlNamespaceManager;

@@ -1,0 +1,217 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml;
+using System.Xml.Linq;
+using System.Xml.Schema;
+using Cyledex.ClrTypeSystem.Metadata;
+using Cyledex.CyledexTypeSystem.Metadata;
+using Cyledex.Word.AddIn.Model.Data.Xml;
+
+namespace Cyledex.Word.AddIn.Model.Data
+{
+    /// <summary>
+    /// What a data source, a binding or a data context yields at design time: nothing (Null), an error, or a valid
+    /// result with the schema it describes: a .NET type (<see cref="TypeInfo"/>), XML schema nodes
+    /// (<see cref="DxsObject"/>s) or a type-system type (<see cref="TypeBase"/>); an empty result has no schema yet.
+    /// </summary>
+    internal struct SchemaObject
+    {
+        private readonly object _value;
+
+        private SchemaObject(DataSource originDataSource, object value, bool isValid, string errorMessage)
+        {
+            OriginDataSource = originDataSource;
+            _value = value;
+            IsNull = !isValid && errorMessage == null;
+            ErrorMessage = errorMessage;
+        }
+
+        public static SchemaObject Null => new SchemaObject(null, null, false, null);
+
+        public static SchemaObject Valid(DataSource originDataSource, object value = null) => new SchemaObject(originDataSource, value, true, null);
+
+        public static SchemaObject Erroneous(DataSource originDataSource, string errorMessage) => new SchemaObject(originDataSource, null, false, errorMessage ?? "");
+
+        public DataSource OriginDataSource { get; }
+
+        public bool IsNull { get; }
+
+        public bool IsErroneous => ErrorMessage != null;
+
+        public string ErrorMessage { get; }
+
+        /// <summary>True when there is no schema to look into (null, erroneous, or valid without a schema).</summary>
+        public bool IsEmpty => _value == null;
+
+        public DataKind DataKind
+        {
+            get
+            {
+                if (_value is TypeInfo) return DataKind.DotNetObject;
+                if (_value is IEnumerable<DxsObject>) return DataKind.Xml;
+                if (_value is TypeBase) return DataKind.DtsObject;
+                return OriginDataSource?.DataKind ?? DataKind.DotNetObject;
+            }
+        }
+
+        public TypeInfo AsDotNetType() => _value as TypeInfo;
+
+        public IEnumerable<DxsObject> AsDXS() => _value as IEnumerable<DxsObject>;
+
+        public TypeBase AsDtsType() => _value as TypeBase;
+    }
+}
+
+namespace Cyledex.Word.AddIn.Model.Data.Xml
+{
+    /// <summary>A node of the tree an XML schema is read into (DXS), or a simple value an XPath function yields.</summary>
+    public abstract class DxsObject
+    {
+        public Type DataType { get; set; }
+    }
+
+    public class DxsValue : DxsObject
+    {
+    }
+
+    public abstract class DxsNode : DxsObject
+    {
+        public string Name { get; set; }
+
+        public string Namespace { get; set; }
+
+        public string NamespacePrefix { get; set; }
+
+        public DxsElement Parent { get; set; }
+
+        /// <summary>The code of the label the schema names for this node (AX data source packages), if any.</summary>
+        public string LabelReference { get; set; }
+
+        public string QualifiedName => string.IsNullOrEmpty(NamespacePrefix) ? Name : NamespacePrefix + ":" + Name;
+    }
+
+    public class DxsAttribute : DxsNode
+    {
+        public string DefaultValue { get; set; }
+    }
+
+    public class DxsElement : DxsNode
+    {
+        public DxsElementContentType ElementContentType { get; set; }
+
+        public string XmlSchemaTypeName { get; set; }
+
+        public decimal MinOccurs { get; set; }
+
+        public decimal MaxOccurs { get; set; }
+
+        public List<DxsAttribute> Attributes { get; } = new List<DxsAttribute>();
+
+        public List<DxsElement> Children { get; } = new List<DxsElement>();
+
+        /// <summary>The path from this element to a node below it ("a/b/@c").</summary>
+        public string GetXPath(DxsObject target)
+        {
+            var steps = new List<string>();
+            for (var node = target as DxsNode; node != null && node != this; node = node.Parent)
+                steps.Insert(0, (node is DxsAttribute ? "@" : "") + node.QualifiedName);
+            return string.Join("/", steps);
+        }
+    }
+
+    /// <summary>Reads a schema set into DXS trees and the prefixes of its namespaces.</summary>
+    internal class DxsManager
+    {
+        private readonly XsdToDxsConverter _converter = new XsdToDxsConverter();
+        private readonly IEnumerable<DxsElement> _roots;
+
+        public DxsManager(XmlSchemaSet xmlSchemaSet)
+        {
+            if (!xmlSchemaSet.IsCompiled)
+                xmlSchemaSet.Compile();
+            _roots = _converter.Convert(xmlSchemaSet);
+        }
+
+        public XmlNamespaceManager XmlNamespaceManager => _converter.XmlNamespaceManager;
+
+        public IEnumerable<DxsElement> GeRootDxsElements() => _roots;
+    }
+}
+
+namespace Cyledex.Word.AddIn
+{
+    /// <summary>XML names of the AX data source packages (dsp), the XML Schema (xs) and the package copy kept in a template (axt, its elements in the AX template namespace); the package's attributes are in its namespace too.</summary>
+    internal static class XN
+    {
+        internal static class dsp
+        {
+            private static readonly XNamespace _ = "http://schemas.cyledex.com/dynamics-ax/data-source-packages";
+            public static readonly XName dataSourcePackage = _ + "dataSourcePackage";
+            public static readonly XName design = _ + "design";
+            public static readonly XName languages = _ + "languages";
+            public static readonly XName language = _ + "language";
+            public static readonly XName systemInfo = _ + "systemInfo";
+            public static readonly XName reporting = _ + "reporting";
+            public static readonly XName dataSections = _ + "dataSections";
+            public static readonly XName dataSection = _ + "dataSection";
+            public static readonly XName schema = _ + "schema";
+            public static readonly XName data = _ + "data";
+            public static readonly XName labels = _ + "labels";
+            public static readonly XName label = _ + "label";
+            public static readonly XName text = _ + "text";
+            public static readonly XName _value = _ + "value";
+            public static readonly XName _language = _ + "language";
+            public static readonly XName _type = _ + "type";
+            public static readonly XName _code = _ + "code";
+            public static readonly XName _name = _ + "name";
+            public static readonly XName _section = _ + "section";
+            public static readonly XName _flavour = _ + "flavour";
+            public static readonly XName _reportId = _ + "reportId";
+            public static readonly XName _reportGroupId = _ + "reportGroupId";
+            public static readonly XName _dataSourceType = _ + "dataSourceType";
+            public static readonly XName _dsProviderClassName = _ + "dsProviderClassName";
+            public static readonly XName _erModelMappingGuid = _ + "erModelMappingGuid";
+            public static readonly XName _erModelMappingName = _ + "erModelMappingName";
+            public static readonly XName _erDataModelGuid = _ + "erDataModelGuid";
+            public static readonly XName _erDataModelName = _ + "erDataModelName";
+            public static readonly XName _erSolutionGuid = _ + "erSolutionGuid";
+            public static readonly XName _erSolutionName = _ + "erSolutionName";
+        }
+
+        internal static class xs
+        {
+            public static readonly XName schema = XNamespace.Get("http://www.w3.org/2001/XMLSchema") + "schema";
+        }
+
+        internal static class axt
+        {
+            public const string NS = "http://schemas.cyledex.com/dynamics-ax/templates";
+            private static readonly XNamespace _ = NS;
+            public static readonly XName dataSourcePackage = _ + "DataSourcePackage";
+            public static readonly XName ssrsReportInfo = _ + "SsrsReportInfo";
+            public static readonly XName languages = _ + "Languages";
+            public static readonly XName language = _ + "Language";
+            public static readonly XName labels = _ + "Labels";
+            public static readonly XName label = _ + "Label";
+            public static readonly XName text = _ + "Text";
+            public static readonly XName _uri = "Uri";
+            public static readonly XName _defaultLanguage = "DefaultLanguage";
+            public static readonly XName _value = "Value";
+            public static readonly XName _language = "Language";
+            public static readonly XName _name = "Name";
+            public static readonly XName _code = "Code";
+            public static readonly XName _section = "Section";
+            public static readonly XName _reportId = "ReportId";
+            public static readonly XName _reportGroupId = "ReportGroupId";
+            public static readonly XName _dataSourceType = "DataSourceType";
+            public static readonly XName _dataSourceProviderClassName = "DataSourceProviderClassName";
+            public static readonly XName _erModelMappingGuid = "ErModelMappingGuid";
+            public static readonly XName _erModelMappingName = "ErModelMappingName";
+            public static readonly XName _erDataModelGuid = "ErDataModelGuid";
+            public static readonly XName _erDataModelName = "ErDataModelName";
+            public static readonly XName _erSolutionGuid = "ErSolutionGuid";
+            public static readonly XName _erSolutionName = "ErSolutionName";
+        }
+    }
+}
