@@ -396,41 +396,6 @@ internal sealed class SparseSeries
     /// </summary>
     public int ToStorageIndex(int index) => index < 0 || index > entries.Count ? throw new Exception(string.Format(ResourceStrings.hwa(1626266634), index)) : index < baseCount ? index : gapStart + index - baseCount;
 }
-// XsltVariable is a variable of the reporting's XSLT context (ProcessingContext, XPathNavigatorWrapper,
-// XsltExtensionFunction: report generation, issue 5). It is built with those: define REPORTING_XSLT
-// once they are in the build.
-#if REPORTING_XSLT
-internal sealed class XsltVariable : IXsltContextVariable
-{
-    private string prefix;
-    private string name;
-    public XsltVariable(ProcessingContext context, string variablePrefix, string variableName)
-    {
-        prefix = variablePrefix;
-        name = variableName;
-    }
-    public bool IsLocal => false;
-    public bool IsParam => false;
-    public XPathResultType VariableType => XPathResultType.Any;
-    /// <summary>
-    /// Returns fixed values for known variable names and null for any other name.
-    /// </summary>
-    public object Evaluate(XsltContext xsltContext)
-    {
-        if (name == ResourceStrings.hwa(1626324387))
-            return ResourceStrings.hwa(1626225215);
-        if (name == ResourceStrings.hwa(1626101587))
-            return ResourceStrings.hwa(1626225191);
-        if (name == ResourceStrings.hwa(1626101546))
-            return ResourceStrings.hwa(1626225291);
-        if (name == ResourceStrings.hwa(1626102651))
-            return new XPathNavigatorWrapper(XsltExtensionFunction.CreateEmptyElement().CreateNavigator());
-        if (name == ResourceStrings.hwa(1626314843))
-            return ResourceStrings.hwa(1626225199);
-        return null;
-    }
-}
-#endif
 internal sealed class ByteBufferSource : BufferBase
 {
     private byte[] buffer;

@@ -1,4 +1,4 @@
-using Cyledex.Licensing.AX;
+using Cyledex.Toolkit.Licensing.AX;
 using System;
 
 internal static class LicenseTypes

@@ -17,12 +17,12 @@ internal sealed class EmfRawRecord2 : EmfRecord
 		Buffer(content);
 	}
 
-	public override fo.EmfRecordType RecordType()
+	public override fo.EmfRecordType GetRecordType()
 	{
 		return _type;
 	}
 
-	public override uint Size()
+	public override uint GetRecordSize()
 	{
 		return _size;
 	}

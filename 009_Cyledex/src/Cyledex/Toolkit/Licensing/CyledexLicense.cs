@@ -152,8 +152,7 @@ namespace Cyledex.Toolkit.Licensing
             }
 
             DateTime issuedDate;
-            // Unlike the other dates, the issued date is parsed with the current culture.
-            if (!DateTime.TryParse(issuedDateAttribute.Value, out issuedDate))
+            if (!DateTime.TryParse(issuedDateAttribute.Value, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out issuedDate))
 
             {
                 throw new Exception(string.Format(ResourceStrings2.DecodeString(1197435318), issuedDateAttribute.Value));
