@@ -15,7 +15,7 @@ internal static class NodeExtensions
         foreach (var node in source)
         {
             yield return node;
-            foreach (var child in node.GetProvidersUsing().FlattenNodes())
+            foreach (var child in node.GetProvidersUsed().FlattenNodes())
             {
                 yield return child;
             }

@@ -293,7 +293,8 @@ internal sealed class WorksheetTemplateProcessor
       cell.SetValue(instance.ResultValue);
       // The value kind is applied only when the element defines a text mode; otherwise the cell
       // keeps its template style.
-      ApplyValueKind(cell, instance.GetFieldNode().GetValueBinding()?.DataType?.GetStyle());
+      if (instance.GetFieldNode().GetValueBinding()?.DataType != null)
+        ApplyValueKind(cell, instance.GetFieldNode().GetValueBinding()?.DataType.GetStyle());
     }
   }
 

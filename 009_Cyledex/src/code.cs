@@ -108,82 +108,121 @@ internal sealed class FieldTypeValidator : IEvaluator
     }
 }
 
-/// <summary>
-/// A node of the design-time dependency graph: it stands for one thing a binding result can
-/// depend on (a binding site, a data source, an element's data context, a variable, ...). A node
-/// knows the nodes it uses (its dependencies) and the nodes using it, so a change can invalidate
-/// everything that depends on it (see TemplateContext).
-/// </summary>
 internal abstract class ModelBindingBase
 {
-    private readonly HashSet<ModelBindingBase> _providersUsed = new HashSet<ModelBindingBase>();
-    private readonly HashSet<ModelBindingBase> _providersUsing = new HashSet<ModelBindingBase>();
-    private readonly object _owner;
+    #region Fields
 
-    /// <summary>
-    /// The owner must be non-null because Equals, GetHashCode and ToString all call through it.
-    /// </summary>
-    protected ModelBindingBase(object owner)
-    {
-        _owner = owner ?? throw new ArgumentNullException(nameof(owner));
-    }
+    private readonly HashSet<ModelBindingBase> children;
 
-    /// <summary>The object the node stands for (a model object, a data source name, ...).</summary>
-    public object GetOwner() => _owner;
+    private readonly HashSet<ModelBindingBase> parents;
 
-    /// <summary>The key the node is registered under in the TemplateContext.</summary>
+    private readonly object value;
+    #endregion Fields
+
+    #region Abstract Methods
+
     public abstract BindingTarget CreateBindingReference();
+    #endregion Abstract Methods
+
+    #region Abstract Methods
 
     public abstract BindingSiteKind GetSiteKind();
+    #endregion Abstract Methods
 
-    /// <summary>The keys of the nodes this node depends on.</summary>
+    #region Constructors
+
+    /// <summary>
+    /// The wrapped value must be non-null because Equals, GetHashCode and ToString all call through
+    /// it.
+    /// </summary>
+    public ModelBindingBase(object a)
+    {
+        if (a == null)
+        {
+            throw new ArgumentNullException(ResourceStrings2.GetString(1197272375));
+        }
+        this.value = a;
+        this.children = new HashSet<ModelBindingBase>();
+        this.parents = new HashSet<ModelBindingBase>();
+    }
+    #endregion Constructors
+
+    #region Methods
+
+    public object GetOwner()
+    {
+        return value;
+    }
+
+    /// <summary>
+    /// Returns the live set, so callers see later additions and removals.
+    /// </summary>
+    public IEnumerable<ModelBindingBase> GetProvidersUsed()
+    {
+        return children;
+    }
+
+    public IEnumerable<ModelBindingBase> GetProvidersUsing()
+    {
+        return parents;
+    }
+
     public abstract IEnumerable<BindingTarget> GetDependencyTargets();
 
-    /// <summary>The nodes this node depends on (a live view).</summary>
-    public IEnumerable<ModelBindingBase> GetProvidersUsed() => _providersUsed;
-
-    /// <summary>The nodes that depend on this node (a live view).</summary>
-    public IEnumerable<ModelBindingBase> GetProvidersUsing() => _providersUsing;
-
-    public bool UsesProvider(ModelBindingBase provider) => _providersUsed.Contains(provider);
-
-    /// <summary>
-    /// Records that this node depends on <paramref name="provider"/>; both directions are kept in
-    /// step. Adding a dependency twice throws.
-    /// </summary>
-    public void AddProviderUsed(ModelBindingBase provider)
+    public bool UsesProvider(ModelBindingBase a)
     {
-        if (!_providersUsed.Add(provider))
-            throw new Exception(string.Format("The node {0} already uses {1}.", this, provider));
-        if (!provider._providersUsing.Add(this))
-            throw new Exception(string.Format("The node {0} is already used by {1}.", provider, this));
-    }
-
-    /// <summary>Undoes <see cref="AddProviderUsed"/>; throws if either side was not recorded.</summary>
-    public void RemoveProviderUsed(ModelBindingBase provider)
-    {
-        if (!_providersUsed.Remove(provider))
-            throw new Exception(string.Format("The node {0} does not use {1}.", this, provider));
-        if (!provider._providersUsing.Remove(this))
-            throw new Exception(string.Format("The node {0} is not used by {1}.", provider, this));
+        return children.Contains(a);
     }
 
     /// <summary>
-    /// Two nodes are equal when their owners are equal and they are of the same kind; the sets
-    /// rely on this.
+    /// Keeps both directions of the link in step. Adding a child that is already present, by Equals
+    /// on the wrapped value, throws.
     /// </summary>
-    public override bool Equals(object obj)
+    public void AddProviderUsed(ModelBindingBase a)
     {
-        return obj is ModelBindingBase other && other.GetType() == GetType() && GetOwner().Equals(other.GetOwner());
+        if (!children.Add(a))
+        {
+            throw new Exception(string.Format(ResourceStrings2.GetString(1197272322), a));
+        }
+        if (!a.parents.Add(this))
+        {
+            throw new Exception(string.Format(ResourceStrings2.GetString(1197265577), a, this));
+        }
+    }
+
+    /// <summary>
+    /// Undoes both sides of the link and throws if either side was not recorded.
+    /// </summary>
+    public void RemoveProviderUsed(ModelBindingBase a)
+    {
+        if (!children.Remove(a))
+        {
+            throw new Exception(string.Format(ResourceStrings2.GetString(1197265618), a));
+        }
+        if (!a.parents.Remove(this))
+        {
+            throw new Exception(string.Format(ResourceStrings2.GetString(1197265532), this));
+        }
+    }
+
+    /// <summary>
+    /// Two bindings are equal when their wrapped values are equal; the child and parent sets rely
+    /// on this.
+    /// </summary>
+    public override bool Equals(object a)
+    {
+        var b = a as ModelBindingBase;
+        return b != null && GetOwner().Equals(b.GetOwner());
     }
 
     public override int GetHashCode()
     {
-        return GetOwner().GetHashCode() * GetType().GetHashCode();
+        return GetOwner().GetHashCode()*GetType().GetHashCode();
     }
 
     public override string ToString()
     {
-        return string.Format("{0}: {1}", GetSiteKind(), GetOwner());
+        return string.Format(ResourceStrings2.GetString(1197265897), GetSiteKind(), GetOwner());
     }
+    #endregion Methods
 }

@@ -32,6 +32,8 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
         {
             LicenseManager.Validate(typeof(ExcelApplicationController));
             ApplicationController = new ExcelApplicationController(Application, Globals.Factory, CustomTaskPanes, _ribbon.RefreshUI);
+            // The live preview regenerates on the host's keyboard and mouse input (hooks on this, the host's UI thread).
+            WindowsMessageMonitor.SetWindowsHooks();
         }
 
         private void ThisAddIn_Shutdown(object sender, EventArgs e)

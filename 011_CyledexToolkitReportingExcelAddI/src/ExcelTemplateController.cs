@@ -199,7 +199,7 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
             }
         }
 
-        internal override IDocumentObjectPropertyProvider DocumentObjectPropertyProvider => ExcelDocumentObjectPropertyProvider.Instance;
+        public override IDocumentObjectPropertyProvider DocumentObjectPropertyProvider => ExcelDocumentObjectPropertyProvider.Instance;
 
         #region User settings
 

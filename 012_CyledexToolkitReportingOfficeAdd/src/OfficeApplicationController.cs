@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using CommunityToolkit.Mvvm.Messaging;
 using Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization.V2;
-using Cyledex.Utilities;
 using Microsoft.Office.Tools;
 
 namespace Cyledex.Toolkit.Reporting.Office.AddIn
@@ -25,8 +24,6 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
             CustomTaskPanes = customTaskPanes;
             _refreshRibbonCallback = refreshRibbonCallback;
             CreateUIArtifactProvider();
-            // The live preview regenerates on the host's keyboard and mouse input.
-            WindowsMessageMonitor.SetWindowsHooks();
         }
 
         public static OfficeApplicationController This =>

@@ -123,7 +123,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
 
         public abstract bool IsPreviewAvailable { get; }
 
-        internal abstract IDocumentObjectPropertyProvider DocumentObjectPropertyProvider { get; }
+        public abstract IDocumentObjectPropertyProvider DocumentObjectPropertyProvider { get; }
 
         public abstract string DocumentFilePath { get; }
 

@@ -40,6 +40,8 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn
         {
             LicenseManager.Validate(typeof(WordApplicationController));
             ApplicationController = new WordApplicationController(Application, Globals.Factory, CustomTaskPanes, _ribbon.RefreshUI);
+            // The live preview regenerates on the host's keyboard and mouse input (hooks on this, the host's UI thread).
+            WindowsMessageMonitor.SetWindowsHooks();
         }
 
         private void ThisAddIn_Shutdown(object sender, EventArgs e)

@@ -215,7 +215,7 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn {
         }
 
         /// <exclude></exclude>
-        internal override IDocumentObjectPropertyProvider DocumentObjectPropertyProvider {
+        public override IDocumentObjectPropertyProvider DocumentObjectPropertyProvider {
             get {
                 return WordDocumentObjectPropertyProvider.Instance;
             }

@@ -474,7 +474,7 @@ namespace Cyledex.Word.AddIn
 
             try
             {
-                e.CanExecute = AddInDocument.CanAddElementToCurrentRange((Model.ElementType)e.Parameter);
+                e.CanExecute = AddInDocument.CanAddElementToCurrentRange((ElementType)e.Parameter);
             }
             catch
             { }

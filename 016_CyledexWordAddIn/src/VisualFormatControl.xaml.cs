@@ -88,30 +88,30 @@ namespace Cyledex.Word.AddIn
                         // case only sets visibility.
                         switch (vfo.FormatProperty.Code)
                         {
-                            case Model.FormatPropertyCode.Bold:
+                            case FormatPropertyCode.Bold:
                                 this.img_Bold.Visibility = Visibility.Visible;
                                 break;
-                            case Model.FormatPropertyCode.Italic:
+                            case FormatPropertyCode.Italic:
                                 this.img_Italic.Visibility = Visibility.Visible;
                                 break;
-                            case Model.FormatPropertyCode.ShapeFillColor:
+                            case FormatPropertyCode.ShapeFillColor:
                                 this.img_BackgroundColor.Visibility = Visibility.Visible;
                                 break;
                             // Shape fill and table cell background colors share the background
                             // color icon.
-                            case Model.FormatPropertyCode.TableCellBackgroundColor:
+                            case FormatPropertyCode.TableCellBackgroundColor:
                                 this.img_BackgroundColor.Visibility = Visibility.Visible;
                                 break;
-                            case Model.FormatPropertyCode.TextColor:
+                            case FormatPropertyCode.TextColor:
                                 this.img_ForegroundColor.Visibility = Visibility.Visible;
                                 break;
-                            case Model.FormatPropertyCode.Underline:
+                            case FormatPropertyCode.Underline:
                                 this.img_Underline.Visibility = Visibility.Visible;
                                 break;
-                            case Model.FormatPropertyCode.FontSize:
+                            case FormatPropertyCode.FontSize:
                                 this.img_FontSize.Visibility = Visibility.Visible;
                                 break;
-                            case Model.FormatPropertyCode.TableColumnVisible:
+                            case FormatPropertyCode.TableColumnVisible:
                                 this.img_TableColumnVisibility.Visibility = Visibility.Visible;
                                 break;
                             // Any format code not listed here is also shown with the background

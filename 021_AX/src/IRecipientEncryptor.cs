@@ -3,8 +3,8 @@ using Org.BouncyCastle.X509;
 internal interface IRecipientEncryptor
 {
     /// <summary>
-    /// Takes both sender and recipient certificates; the content goes in as text and comes out as
-    /// bytes.
+    /// Takes the certificate to check and its issuer's; the responder URL goes in as text and the
+    /// encoded OCSP response comes out as bytes.
     /// </summary>
-    byte[] Encrypt(X509Certificate senderCertificate, X509Certificate recipientCertificate, string content);
+    byte[] GetEncoded(X509Certificate checkCert, X509Certificate issuerCert, string url);
 }

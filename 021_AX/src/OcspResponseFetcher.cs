@@ -5,7 +5,7 @@ using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Ocsp;
 using Org.BouncyCastle.X509;
 
-internal sealed class OcspResponseFetcher
+internal sealed class OcspResponseFetcher : IRecipientEncryptor
 {
 	private readonly DelegatedOcspValidator ocspValidator;
 

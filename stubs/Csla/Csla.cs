@@ -22,8 +22,7 @@ namespace Csla
     public enum DataPortalOperations
     {
         Create,
-        Fetch,
-        Update
+        Fetch
     }
 
     public class DataPortalEventArgs : EventArgs

@@ -1,7 +1,7 @@
 // Stand-in for Microsoft.PowerFx (not served): configuration, option sets, custom (reflection) functions, symbol
 // tables and the RecalcEngine that checks and evaluates formulas. It binds and evaluates names, record fields,
-// literals, operators and function calls (the custom functions plus Text, If, IsBlank, Blank, CountRows, Sum,
-// Concatenate, Len, Upper, Lower, Date, DateTime, Time); anything else is an ExpressionError.
+// literals, operators and function calls (the custom functions plus Text, Blank, CountRows, Sum, Len, Date, DateTime
+// and Time); anything else is an ExpressionError.
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
@@ -106,8 +106,6 @@ namespace Microsoft.PowerFx
                 throw;
             }
         }
-
-        public TexlFunction GetTexlFunction() => new TexlFunction(Name, ReturnType, _paramTypes.Select((t, i) => "arg" + (i + 1)).ToArray());
     }
 
     public sealed class FunctionInfo
@@ -348,15 +346,10 @@ namespace Microsoft.PowerFx
         private static readonly Dictionary<string, BuiltIn> Library = new Dictionary<string, BuiltIn>
         {
             ["Text"] = new BuiltIn(1, 2, _ => FormulaType.String, a => FormulaValue.New(a.Length == 1 ? Str(a[0]) : TextFormat.Format(a[0], Str(a[1])))),
-            ["If"] = new BuiltIn(2, 3, t => t[1], a => a[0] is BooleanValue b && b.Value ? a[1] : a.Length == 3 ? a[2] : FormulaValue.NewBlank(a[1].Type)),
-            ["IsBlank"] = new BuiltIn(1, 1, _ => FormulaType.Boolean, a => FormulaValue.New(a[0] is BlankValue || (a[0] is StringValue s && s.Value.Length == 0))),
             ["Blank"] = new BuiltIn(0, 0, _ => FormulaType.Blank, a => FormulaValue.NewBlank()),
             ["CountRows"] = new BuiltIn(1, 1, _ => FormulaType.Decimal, a => FormulaValue.New(a[0] is TableValue t ? t.Count() : 0)),
             ["Sum"] = new BuiltIn(2, 2, _ => FormulaType.Decimal, null),
-            ["Concatenate"] = new BuiltIn(1, int.MaxValue, _ => FormulaType.String, a => FormulaValue.New(string.Concat(a.Select(Str)))),
             ["Len"] = new BuiltIn(1, 1, _ => FormulaType.Decimal, a => FormulaValue.New(Str(a[0]).Length)),
-            ["Upper"] = new BuiltIn(1, 1, _ => FormulaType.String, a => FormulaValue.New(Str(a[0]).ToUpperInvariant())),
-            ["Lower"] = new BuiltIn(1, 1, _ => FormulaType.String, a => FormulaValue.New(Str(a[0]).ToLowerInvariant())),
             ["Date"] = new BuiltIn(3, 3, _ => FormulaType.Date, a => FormulaValue.NewDateOnly(new DateTime((int)Dec(a[0]), (int)Dec(a[1]), (int)Dec(a[2])))),
             ["DateTime"] = new BuiltIn(6, 7, _ => FormulaType.DateTime, a => FormulaValue.New(new DateTime((int)Dec(a[0]), (int)Dec(a[1]), (int)Dec(a[2]), (int)Dec(a[3]), (int)Dec(a[4]), (int)Dec(a[5]), a.Length > 6 ? (int)Dec(a[6]) : 0))),
             ["Time"] = new BuiltIn(3, 4, _ => FormulaType.Time, a => FormulaValue.New(new TimeSpan(0, (int)Dec(a[0]), (int)Dec(a[1]), (int)Dec(a[2]), a.Length > 3 ? (int)Dec(a[3]) : 0))),

@@ -248,7 +248,6 @@ namespace Microsoft.PowerFx.Syntax
         public TexlNode Root { get; }
         public IReadOnlyList<Token> Tokens { get; }
         public IEnumerable<ExpressionError> Errors { get; }
-        public bool HasError => Errors.Any();
     }
 }
 

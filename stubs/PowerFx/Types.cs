@@ -95,7 +95,6 @@ namespace Microsoft.PowerFx.Types
         internal OptionSetValueType(DName optionSetName, OptionSet optionSet) { OptionSetName = optionSetName; _optionSet = optionSet; }
         internal override DKind Kind => DKind.OptionSetValue;
         public DName OptionSetName { get; }
-        public IEnumerable<DName> LogicalNames => _optionSet?.Options.Keys ?? Enumerable.Empty<DName>();
 
         public bool TryGetValue(DName logicalName, out OptionSetValue value)
         {
@@ -121,9 +120,6 @@ namespace Microsoft.PowerFx.Types
 
         public FormulaType GetFieldType(string fieldName) =>
             TryGetFieldType(fieldName, out var type) ? type : throw new InvalidOperationException($"No field {fieldName}");
-
-        public IEnumerable<NamedFormulaType> GetFieldTypes() =>
-            FieldNames.Select(n => new NamedFormulaType(n, GetFieldType(n)));
 
         public override bool Equals(object other) =>
             other is AggregateType t && t.GetType() == GetType() && t.FieldNames.OrderBy(n => n).SequenceEqual(FieldNames.OrderBy(n => n))

@@ -54,7 +54,7 @@ namespace Microsoft.SharePoint.Client
 
         public FieldType FieldTypeKind => State.Type;
 
-        /// <summary>The field as its own type (FieldText, FieldChoice, ...).</summary>
+        /// <summary>The field as its own type (FieldText, FieldMultiChoice, ...).</summary>
         public Field TypedObject
         {
             get
@@ -70,7 +70,6 @@ namespace Microsoft.SharePoint.Client
                     case FieldType.Currency:
                         return new FieldNumber(Context, library, State, FromBaseType);
                     case FieldType.Choice:
-                        return new FieldChoice(Context, library, State, FromBaseType);
                     case FieldType.MultiChoice:
                         return new FieldMultiChoice(Context, library, State, FromBaseType);
                     case FieldType.User:
@@ -126,14 +125,6 @@ namespace Microsoft.SharePoint.Client
         public string[] Choices => State.Choices ?? new string[0];
     }
 
-    public class FieldChoice : FieldMultiChoice
-    {
-        internal FieldChoice(ClientRuntimeContext context, string library, FieldState state, bool fromBaseType)
-            : base(context, library, state, fromBaseType)
-        {
-        }
-    }
-
     public class FieldUser : Field
     {
         internal FieldUser(ClientRuntimeContext context, string library, FieldState state, bool fromBaseType)
@@ -172,10 +163,6 @@ namespace Microsoft.SharePoint.Client
                 .Concat(added.Select(f => new Field(Context, library, f, false)))
                 .ToList();
         }
-
-        public Field GetByInternalNameOrTitle(string strName) =>
-            Items().FirstOrDefault(f => f.InternalName == strName || f.Title == strName)
-            ?? throw new ServerException($"Column '{strName}' does not exist.", "System.ArgumentException");
     }
 
     public class FieldLookupValue
@@ -188,8 +175,6 @@ namespace Microsoft.SharePoint.Client
     public class FieldUserValue : FieldLookupValue
     {
         public string Email { get; set; }
-
-        public static FieldUserValue FromUser(string userName) => new FieldUserValue { LookupValue = userName };
     }
 
     public class FieldUrlValue

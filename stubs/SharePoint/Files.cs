@@ -307,8 +307,6 @@ namespace Microsoft.SharePoint.Client
 
         public File File => new File(Context, _url);
 
-        public Dictionary<string, object> FieldValues => Context.Site.Item(_url).Values;
-
         /// <summary>Writes the values set; a file must be checked out, and each column must exist.</summary>
         public void Update()
         {

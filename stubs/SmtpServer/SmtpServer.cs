@@ -25,9 +25,9 @@ namespace Cyledex.Stubs.Smtp
         private readonly List<ReceivedMessage> _messages = new List<ReceivedMessage>();
 
         /// <summary>
-        /// Starts listening; with a user name, mail is accepted only after AUTH with these credentials.
+        /// Starts listening; mail is accepted only after AUTH with these credentials.
         /// </summary>
-        public SmtpServer(string username = null, string password = null)
+        public SmtpServer(string username, string password)
         {
             _username = username;
             _password = password;
@@ -70,7 +70,7 @@ namespace Cyledex.Stubs.Smtp
                 var reader = new StreamReader(stream, Encoding.UTF8);
                 var writer = new StreamWriter(stream, new UTF8Encoding(false)) { NewLine = "\r\n", AutoFlush = true };
                 writer.WriteLine("220 localhost SMTP replacement ready");
-                bool authenticated = _username == null;
+                bool authenticated = false;
                 ReceivedMessage message = null;
                 string line;
                 while ((line = reader.ReadLine()) != null)
@@ -163,7 +163,7 @@ namespace Cyledex.Stubs.Smtp
                 return false;
             }
 
-            return _username == null || (user == _username && password == _password);
+            return user == _username && password == _password;
         }
 
         private static string Prompt(StreamReader reader, StreamWriter writer, string prompt)

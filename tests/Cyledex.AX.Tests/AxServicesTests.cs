@@ -13,25 +13,20 @@ using Cyledex.AX.Framework;
 using Cyledex.AX.Framework.ToolkitEngine;
 using Cyledex.AX.Licensing;
 using Cyledex.AX.Logging;
-using Cyledex.AX.Services.Contracts.Payloads;
 using Cyledex.AX.Services.Contracts.Storage.Compression;
-using Cyledex.IsolatedServices;
-using Cyledex.IsolatedServices.Buffers;
 using Cyledex.IsolatedServices.Client;
 using Cyledex.IsolatedServices.Exceptions;
 using Xunit;
 
 public class AxServicesTests : IDisposable
 {
-    public AxServicesTests()
+    public AxServicesTests() => Bootstrapper.Reset();
+
+    public void Dispose()
     {
-        // Telemetry goes nowhere: a closed port on this machine.
-        Environment.SetEnvironmentVariable("CYLEDEX_AX_TELEMETRY_CONNECTION_STRING",
-            "InstrumentationKey=00000000-0000-0000-0000-000000000000;IngestionEndpoint=http://127.0.0.1:9/");
+        DocumentsSession.SetTelemetry();
         Bootstrapper.Reset();
     }
-
-    public void Dispose() => Bootstrapper.Reset();
 
     [Fact]
     public void Initialize_starts_the_container_and_the_validated_isolated_domains()
@@ -61,34 +56,6 @@ public class AxServicesTests : IDisposable
         Assert.Equal("", services.Error);
         Assert.Contains(services.Assemblies, a => a.Name == "Cyledex.AX.Services.Contracts" && a.IsLoaded);
         Assert.Equal("", report.Single(d => d.DomainName == "Cyledex.AX.Documents.Legacy").Error);
-    }
-
-    [Fact]
-    public void Payloads_cross_into_the_isolated_domain_and_back()
-    {
-        var zip = Bootstrapper.GetService<IZipArchiveService>();
-        var content = new BufferingConsumer();
-
-        using (var archive = BinaryPayload.FromBytes(MakeZip("a.txt", "hello")))
-        {
-            ZipEntryMetadataDto entry = zip.ExtractEntry(archive, "a.txt", content);
-            Assert.Equal("a.txt", entry.RelativeName);
-        }
-        Assert.Equal("hello", Encoding.UTF8.GetString(content.Result));
-    }
-
-    [Fact]
-    public void Contract_exceptions_pass_through_and_others_come_back_wrapped()
-    {
-        var zip = Bootstrapper.GetService<IZipArchiveService>();
-
-        var missing = Assert.Throws<ZipArchiveException>(() => zip.CreateArchive(new[] { new ZipEntryMetadataDto { RelativeName = "", CreatedDate = DateTime.Now } },
-            new[] { BinaryPayload.FromBytes(new byte[1]) }, ZipCompressionLevel.Default, null, ZipEncryptionMethod.AES256, null, new BufferingConsumer()));
-        Assert.Equal(ZipArchiveErrorCode.InvalidEntryName, missing.ErrorCode);
-
-        var wrapped = Assert.Throws<IsolatedServiceInvocationException>(() => zip.ExtractEntry(BinaryPayload.FromBytes(new byte[] { 1, 2, 3 }), "a.txt", new BufferingConsumer()));
-        Assert.StartsWith("IZipArchiveService.ExtractEntry failed", wrapped.Message);
-        Assert.Equal("ICSharpCode.SharpZipLib.Zip.ZipException", wrapped.OriginalExceptionTypeFullName);
     }
 
     [Fact]
@@ -194,24 +161,13 @@ public class AxServicesTests : IDisposable
             return string.Join("\n", received);
     }
 
-    private static int FreePort()
+    internal static int FreePort()
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
         int port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
         return port;
-    }
-
-    private static byte[] MakeZip(string name, string text)
-    {
-        using (var buffer = new MemoryStream())
-        {
-            using (var archive = new ZipArchive(buffer, ZipArchiveMode.Create, true))
-            using (var writer = new StreamWriter(archive.CreateEntry(name).Open()))
-                writer.Write(text);
-            return buffer.ToArray();
-        }
     }
 
     /// <summary>

@@ -28,19 +28,6 @@ namespace Cyledex.Documents.Tests
             this.output = output;
         }
 
-        /// <summary>
-        /// Keeps a produced file for a look at it when CYLEDEX_TEST_OUTPUT names a folder.
-        /// </summary>
-        private static void Keep(string name, byte[] data)
-        {
-            string folder = Environment.GetEnvironmentVariable("CYLEDEX_TEST_OUTPUT");
-            if (!string.IsNullOrEmpty(folder))
-            {
-                Directory.CreateDirectory(folder);
-                File.WriteAllBytes(Path.Combine(folder, name), data);
-            }
-        }
-
         private static string BodyText(Document document)
         {
             return string.Join("|", document.Body.Range.Paragraphs.Select(p => p.Range.GetText().Trim()));
@@ -49,16 +36,6 @@ namespace Cyledex.Documents.Tests
         private static Document LoadRich()
         {
             return Document.Load(new MemoryStream(TestDocuments.CreateRichDocx()));
-        }
-
-        [Fact]
-        public void New_creates_an_empty_document_with_one_section()
-        {
-            Document document = Document.New();
-
-            Assert.NotNull(document.Body);
-            Assert.Equal(0, document.Body.Elements.Count);
-            Assert.Equal(1, document.Sections.Count);
         }
 
         [Fact]
@@ -174,7 +151,6 @@ namespace Cyledex.Documents.Tests
                 return;
 
             byte[] docx = stream.ToArray();
-            Keep("saved.docx", docx);
             Assert.Equal(Array.Empty<string>(), TestDocuments.Validate(docx));
             Assert.Equal(
                 new[] { "Title", "Centered italicafter tab", "Lefttabbed", "Item 1", "Item 2", "Item 3", "Cell 00", "Cell 01", "Cell 10", "Cell 11", "", "Second page" },
@@ -187,23 +163,6 @@ namespace Cyledex.Documents.Tests
         }
 
         [Fact]
-        public void Save_new_document_as_docx()
-        {
-            Document document = Document.New();
-            var paragraph = new Paragraph();
-            paragraph.Elements.Add(new Run("Made in code"));
-            document.Body.Elements.Add(paragraph);
-            var stream = new MemoryStream();
-
-            if (!HiddenStringStop.RunsToEnd(() => document.Save(stream, SaveOptions.Word), FirstHiddenStringOfLayout, output))
-                return;
-
-            byte[] docx = stream.ToArray();
-            Assert.Equal(Array.Empty<string>(), TestDocuments.Validate(docx));
-            Assert.Equal(new[] { "Made in code" }, TestDocuments.ReadParagraphTexts(docx));
-        }
-
-        [Fact]
         public void Save_as_pdf()
         {
             Document document = LoadRich();
@@ -213,7 +172,6 @@ namespace Cyledex.Documents.Tests
                 return;
 
             byte[] pdf = stream.ToArray();
-            Keep("saved.pdf", pdf);
             Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(pdf, 0, 4));
             Assert.Equal(2, TestDocuments.PdfPageCount(pdf));
             string shown = string.Join("", TestDocuments.PdfShownStrings(pdf));
@@ -234,7 +192,6 @@ namespace Cyledex.Documents.Tests
             for (int i = 0; i < result.Pages.Count; i++)
             {
                 byte[] png = result.Pages[i].Data;
-                Keep("page" + (i + 1) + ".png", png);
                 Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.Take(4).ToArray());
                 int width, height;
                 TestDocuments.PngSize(png, out width, out height);

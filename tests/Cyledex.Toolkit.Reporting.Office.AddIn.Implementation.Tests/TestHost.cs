@@ -89,7 +89,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn.Implementation.Tests
         public override object DocumentWindow => null;
         public override IntPtr DocumentWindowHwnd => IntPtr.Zero;
         public override bool IsPreviewAvailable => true;
-        internal override IDocumentObjectPropertyProvider DocumentObjectPropertyProvider => null;
+        public override IDocumentObjectPropertyProvider DocumentObjectPropertyProvider => null;
         public override string DocumentFilePath => null;
         public override bool IsDocumentSaved { get; set; }
         public override bool CanAddElementToCurrentRange(ElementType elementType) => true;

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Xml.Linq;
 using Cloudox.Server.Csom;
 using StorageIdentifier = Cloudox.Server.Csom.CloudoxServiceReference.StorageIdentifier;
+using ElementType = Cyledex.Documents.Reporting.Model.ElementType;
 using Cyledex.ClrTypeSystem.Metadata;
 using Cyledex.ClrTypeSystem.Metadata.Converters;
 using Cyledex.CyledexTypeSystem.Metadata;

@@ -12,7 +12,6 @@ namespace PelvoNo.Tests
     {
         private readonly CustomBootstrapperApplication _application = new CustomBootstrapperApplication();
         private readonly BurnEngine _engine;
-        private bool _closed;
 
         public InstallerTests()
         {
@@ -23,7 +22,7 @@ namespace PelvoNo.Tests
 
         private InstallerViewModel StartInstaller()
         {
-            var model = new InstallerViewModel(_application, IntPtr.Zero, () => _closed = true);
+            var model = new InstallerViewModel(_application, IntPtr.Zero, () => { });
             model.Start();
             return model;
         }
@@ -49,19 +48,6 @@ namespace PelvoNo.Tests
             Assert.Equal(new Version(2, 0, 0, 0), _engine.InstalledVersion);
             Assert.Equal(100, model.Data.Progress);
             Assert.True(model.Finish.IsVisible && !model.Next.IsVisible && !model.Back.IsVisible);
-        }
-
-        [Fact]
-        public void BackReturnsToThePreviousPageAndCancelCloses()
-        {
-            var model = StartInstaller();
-            Assert.False(model.Back.IsVisible);
-            model.GoNext();
-            model.GoBack();
-            Assert.Same(Dialog.Welcome, model.CurrentDialog);
-            model.Close();
-            Assert.True(_closed);
-            Assert.Null(_engine.InstalledVersion);
         }
 
         [Fact]

@@ -12,7 +12,6 @@ using Cyledex.Documents.ObjectModel.Pagination;
 internal sealed class ExportContext
 {
     private readonly Document document;
-    private readonly SaveOptions saveOptions;
     private readonly bool reportProgress;
     private int paragraphCount;
     private int paragraphsDone;
@@ -20,11 +19,8 @@ internal sealed class ExportContext
     public ExportContext(Document document, SaveOptions saveOptions, bool reportProgress)
     {
         this.document = document;
-        this.saveOptions = saveOptions;
         this.reportProgress = reportProgress;
     }
-
-    public SaveOptions GetSaveOptions() { return saveOptions; }
 
     /// <summary>Starts counting the paragraphs of a pass over the document.</summary>
     public void Initialize()
@@ -137,7 +133,6 @@ internal sealed class PrintJobContext
     }
 
     public PrinterSession GetPrinter() { return printer; }
-    public System.Printing.PrintTicket GetPrintTicket() { return printTicket; }
     public PrintPageSelection GetPageSelection() { return pageSelection; }
 
     /// <summary>The job's ticket for a page of the orientation, fed from the tray.</summary>

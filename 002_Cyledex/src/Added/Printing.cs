@@ -21,8 +21,6 @@ internal sealed class PrinterSession
         this.printerName = printerName ?? GetDefaultPrinterName();
     }
 
-    public string GetPrinterName() { return printerName; }
-
     public int GetLastError() { return lastError; }
 
     private static string GetDefaultPrinterName()

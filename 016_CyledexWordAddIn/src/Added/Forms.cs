@@ -77,11 +77,3 @@ namespace Cyledex.Word.AddIn
         }
     }
 }
-
-namespace Cyledex.Utilities
-{
-    internal static class BrowserHelper
-    {
-        public static void OpenUrl(string url) => System.Diagnostics.Process.Start(url);
-    }
-}

@@ -8,37 +8,9 @@ using System.Xml.XPath;
 using Cyledex.Word.AddIn.Model.Data;
 using Cyledex.Xml;
 
-namespace Cyledex.Word.AddIn
-{
-    /// <summary>How much of the data schemas the panes show: all members for developers, the public ones for end users.</summary>
-    public enum UserExperienceMode
-    {
-        Developer = 1,
-        EndUser = 2
-    }
-}
-
 namespace Cyledex.Word.AddIn.Model
 {
     using Word = Microsoft.Office.Interop.Word;
-
-    /// <summary>The element kinds; the first nine keep the numbers of the generation side (Cyledex.Word.Model.ElementType).</summary>
-    public enum ElementType
-    {
-        List = 0,
-        Group = 1,
-        Field = 2,
-        Image = 3,
-        If = 4,
-        Chart = 5,
-        Hyperlink = 6,
-        SummaryField = 7,
-        SubDocument = 8,
-        Barcode = 9,
-        Label = 10,
-        Var = 11,
-        Context = 12
-    }
 
     internal interface IElement : IBusinessObject
     {
@@ -127,15 +99,7 @@ namespace Cyledex.Word.AddIn.Model
         public Word.ContentControl ElementControl => OwnerAddInDocument?.FindContentControl(Id);
 
         /// <summary>An element inside another one that provides data gets its data context from it.</summary>
-        public bool ShouldDataContextExist => GetParentDataContext() != null;
-
-        internal IElement GetParentDataContext()
-        {
-            for (var parent = ParentElement; parent != null; parent = parent.ParentElement)
-                if (!parent.GetProvidingDataContext().IsNull)
-                    return parent;
-            return null;
-        }
+        public bool ShouldDataContextExist => DataContext.FindProvider(this) != null;
 
         public void AttachToElementControl(string id)
         {
@@ -369,31 +333,6 @@ namespace Cyledex.Word.AddIn.Model
         public override string ToString() => Type.ToString();
     }
 
-    [Flags]
-    public enum FormatPropertyKind
-    {
-        CharacterFormat = 1,
-        ParagraphFormat = 2,
-        TableFormat = 4,
-        TableRowFormat = 8,
-        TableCellFormat = 16,
-        TableColumnFormat = 32,
-        ShapeFormat = 64
-    }
-
-    public enum FormatPropertyCode
-    {
-        TextColor = 1,
-        Bold = 2,
-        Italic = 3,
-        Underline = 4,
-        FontSize = 5,
-        TableCellBackgroundColor = 20,
-        TableColumnVisible = 30,
-        ShapeFillColor = 40,
-        ShapeOutlineColor = 41
-    }
-
     public enum FormatPropertyType
     {
         Any = 0
@@ -606,8 +545,8 @@ namespace Cyledex.Word.AddIn.Model.Data
 
         public IElement Element { get; private set; }
 
-
-        private static IElement FindProvider(IElement element)
+        /// <summary>The nearest enclosing element that provides a data context.</summary>
+        internal static IElement FindProvider(IElement element)
         {
             for (var parent = element.ParentElement; parent != null; parent = parent.ParentElement)
                 if (!parent.GetProvidingDataContext().IsNull)

@@ -30,17 +30,6 @@ namespace Cyledex.Word.AddIn
         DataSource DataSource { get; set; }
     }
 
-    /// <summary>Settings the WPF panes inherit down their element tree.</summary>
-    internal class AddInSettings : DependencyObject
-    {
-        public static readonly DependencyProperty UserExperienceModeProperty = DependencyProperty.RegisterAttached("UserExperienceMode", typeof(UserExperienceMode), typeof(AddInSettings),
-            new FrameworkPropertyMetadata(UserExperienceMode.Developer, FrameworkPropertyMetadataOptions.Inherits));
-
-        public static UserExperienceMode GetUserExperienceMode(DependencyObject obj) => (UserExperienceMode)obj.GetValue(UserExperienceModeProperty);
-
-        public static void SetUserExperienceMode(DependencyObject obj, UserExperienceMode value) => obj.SetValue(UserExperienceModeProperty, value);
-    }
-
     internal static class UtilityMethods
     {
         /// <summary>Shows a form in a window; a dialog returns the window's result.</summary>

@@ -72,15 +72,6 @@ namespace Microsoft.Office.Interop.Excel
             WorkbookOpen?.Invoke(workbook);
             Activate(workbook);
         }
-
-        internal bool OnBeforeSave(Workbook workbook, bool saveAsUI)
-        {
-            bool cancel = false;
-            WorkbookBeforeSave?.Invoke(workbook, saveAsUI, ref cancel);
-            return cancel;
-        }
-
-        internal void OnSheetBeforeDelete(Worksheet sheet) => SheetBeforeDelete?.Invoke(sheet);
     }
 
     public class Workbooks : Items<Workbook>
@@ -145,24 +136,6 @@ namespace Microsoft.Office.Interop.Excel
         public object ActiveSheet => _activeSheet;
 
         public CustomXMLParts CustomXMLParts { get; } = new CustomXMLParts();
-
-        public void Activate() => Application.Activate(this);
-
-        /// <summary>Raises WorkbookBeforeSave, then writes the file; a workbook without a file is left to the real host's Save As dialog.</summary>
-        public void Save()
-        {
-            if (Application.OnBeforeSave(this, Path == "") || Path == "") return;
-            SaveCopyAs(System.IO.Path.Combine(Path, Name));
-            Saved = true;
-        }
-
-        /// <summary>Closes the workbook (raising the VSTO Shutdown) and activates the last one left.</summary>
-        public void Close(object SaveChanges = null, object Filename = null, object RouteWorkbook = null)
-        {
-            Shutdown?.Invoke(this, EventArgs.Empty);
-            Application.Workbooks.List.Remove(this);
-            if (Application.ActiveWorkbook == this) Application.Activate(Application.Workbooks.List.LastOrDefault());
-        }
 
         public void SaveCopyAs(object Filename)
         {
@@ -333,13 +306,6 @@ namespace Microsoft.Office.Interop.Excel
         public CustomProperties CustomProperties { get; } = new CustomProperties();
 
         public void Activate() => Workbook.ActivateSheet(this);
-
-        /// <summary>Raises SheetBeforeDelete and removes the sheet.</summary>
-        public void Delete()
-        {
-            Workbook.Application.OnSheetBeforeDelete(this);
-            Workbook.Sheets.List.Remove(this);
-        }
 
         /// <summary>A range by address ("B2", "A1:C3", with or without $) or by its two corner cells.</summary>
         public Range get_Range(object Cell1, object Cell2 = null)

@@ -97,13 +97,6 @@ namespace Microsoft.Office.Interop.Word
             return cancel;
         }
 
-        internal bool OnBeforeSave(Document document, bool saveAsUI)
-        {
-            bool cancel = false;
-            DocumentBeforeSave?.Invoke(document, ref saveAsUI, ref cancel);
-            return cancel;
-        }
-
         internal void OnSelectionChange(Selection selection) => WindowSelectionChange?.Invoke(selection);
     }
 
@@ -232,13 +225,6 @@ namespace Microsoft.Office.Interop.Word
         {
             if (ProtectionType != WdProtectionType.wdNoProtection && (Password as string ?? "") != _password) throw new COMException("The password is incorrect.");
             ProtectionType = WdProtectionType.wdNoProtection;
-        }
-
-        /// <summary>Raises DocumentBeforeSave, then writes the file; a document without a file is left to the real host's Save As dialog.</summary>
-        public void Save()
-        {
-            if (Application.OnBeforeSave(this, Path == "") || Path == "") return;
-            SaveAs2(System.IO.Path.Combine(Path, Name));
         }
 
         /// <summary>Writes a .docx; of the other arguments only CompatibilityMode (the 17th) is read.</summary>

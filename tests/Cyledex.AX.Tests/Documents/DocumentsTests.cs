@@ -26,11 +26,7 @@ using W = DocumentFormat.OpenXml.Wordprocessing;
 /// </summary>
 public class DocumentsTests : IDisposable
 {
-    public DocumentsTests()
-    {
-        DocumentsSession.SetTelemetry();
-        Bootstrapper.Reset();
-    }
+    public DocumentsTests() => Bootstrapper.Reset();
 
     public void Dispose() => Bootstrapper.Reset();
 

@@ -18,7 +18,6 @@ public class DocumentsLabelTests : IDisposable
 
     public DocumentsLabelTests()
     {
-        DocumentsSession.SetTelemetry();
         Bootstrapper.Reset();
         string folder = Directory.CreateDirectory(Path.Combine(_root, "FleetManagement", "Fleet", "AxLabelFile", "LabelResources", "en-US")).FullName;
         File.WriteAllText(Path.Combine(folder, "FLT.en-US.label.txt"), "Truck=Lorry\n ;A road vehicle\nCar=Automobile\nno label here\n");

@@ -29,7 +29,6 @@ using BasicOcspRespGenerator = Org.BouncyCastle.Ocsp.BasicOcspRespGenerator;
 using Org.BouncyCastle.Pkcs;
 using Org.BouncyCastle.Security;
 using Org.BouncyCastle.X509;
-using PdfSharp.Pdf;
 using Xunit;
 
 public class PdfSigningTests : LoopbackTest
@@ -103,17 +102,6 @@ public class PdfSigningTests : LoopbackTest
         Assert.Throws<DocFullEditionFeatureException>(() => DocPdfSigner.SignPdf(new MemoryStream(), new MemoryStream(), null));
     }
 
-    private static byte[] MakePdf()
-    {
-        using (var document = new PdfDocument())
-        using (var output = new MemoryStream())
-        {
-            document.AddPage();
-            document.Save(output, false);
-            return output.ToArray();
-        }
-    }
-
     /// <summary>
     /// True when the CMS in /Contents is the certificate's signature of the byte ranges around it.
     /// </summary>
@@ -132,7 +120,7 @@ public class PdfSigningTests : LoopbackTest
     [Fact]
     public void A_pdf_signed_with_a_local_certificate_carries_a_valid_signature()
     {
-        byte[] pdf = MakePdf();
+        byte[] pdf = PdfTests.MakePdf(1);
         using (X509Certificate2 certificate = SelfSignedCertificate())
         using (var provider = new DocLocalCertificateExternalSignatureProvider(certificate))
         {
@@ -153,10 +141,7 @@ public class PdfSigningTests : LoopbackTest
     public void An_ltv_signature_stores_the_issuers_ocsp_answer_in_the_document()
     {
         AsymmetricCipherKeyPair caKeys = NewKeyPair();
-        var free = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        int port = ((IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
+        int port = AxServicesTests.FreePort();
         var responder = new HttpListener();
         responder.Prefixes.Add($"http://127.0.0.1:{port}/");
         responder.Start();
@@ -183,7 +168,7 @@ public class PdfSigningTests : LoopbackTest
             }, null);
             try
             {
-                string signed = Encoding.GetEncoding("ISO-8859-1").GetString(Sign(MakePdf(), provider));
+                string signed = Encoding.GetEncoding("ISO-8859-1").GetString(Sign(PdfTests.MakePdf(1), provider));
 
                 Assert.Matches(@"/DSS\s+\d+ 0 R", signed);
                 Assert.Matches(@"/OCSPs\s*\[\s*\d+ 0 R\s*\]", signed);
@@ -211,7 +196,7 @@ public class PdfSigningTests : LoopbackTest
                 using (var provider = new DocAzureKeyVaultExternalSignatureProvider("ax-app", "app-secret", vault.Uri + "secrets/signing-public", vault.Uri + "keys/signing"))
                 {
                     Assert.False(provider.Certificate.HasPrivateKey);
-                    Assert.True(HasValidSignature(Sign(MakePdf(), provider), certificate));
+                    Assert.True(HasValidSignature(Sign(PdfTests.MakePdf(1), provider), certificate));
                 }
             }
             finally

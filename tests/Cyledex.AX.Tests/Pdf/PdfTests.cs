@@ -17,17 +17,16 @@ using Cyledex.AX.Documents.Pdf.Properties;
 using Cyledex.AX.Licensing;
 using Cyledex.AX.Services.Contracts.Documents.Pdf;
 using Cyledex.AX.Services.Documents.Pdf;
-using Cyledex.AX.Tests.Storage;
 using Cyledex.IsolatedServices.Buffers;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
 using Xunit;
 
-public class PdfTests : LoopbackTest
+public class PdfTests
 {
     private static PdfServiceGateway Gateway => Bootstrapper.GetService<PdfServiceGateway>();
 
-    private static byte[] MakePdf(int pages)
+    internal static byte[] MakePdf(int pages)
     {
         using (var document = new PdfDocument())
         using (var output = new MemoryStream())

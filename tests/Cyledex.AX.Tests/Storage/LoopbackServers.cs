@@ -42,13 +42,6 @@ internal static class SharedAssemblies
 /// </summary>
 public abstract class LoopbackTest : IDisposable
 {
-    protected LoopbackTest()
-    {
-        // Telemetry goes nowhere: a closed port on this machine.
-        Environment.SetEnvironmentVariable("CYLEDEX_AX_TELEMETRY_CONNECTION_STRING",
-            "InstrumentationKey=00000000-0000-0000-0000-000000000000;IngestionEndpoint=http://127.0.0.1:9/");
-    }
-
     public virtual void Dispose()
     {
     }

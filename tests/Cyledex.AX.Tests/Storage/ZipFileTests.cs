@@ -9,7 +9,7 @@ using ZipFile = Cyledex.AX.Storage.File.ZipFile;
 
 namespace Cyledex.AX.Tests.Storage;
 
-public class ZipFileTests : LoopbackTest
+public class ZipFileTests
 {
     private static ZipFileEntryCollection Entries() => new ZipFileEntryCollection
     {

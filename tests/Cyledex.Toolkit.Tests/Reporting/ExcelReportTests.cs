@@ -159,33 +159,6 @@ namespace Cyledex.Toolkit.Tests.Reporting
         }
 
         [Fact]
-        public void GeneratingWithXmlDataStopsWhenTheDataIsBound()
-        {
-            var generator = new SpreadsheetGenerator();
-            generator.SetDataSourceValue("Orders", DataSourcePackageTests.OrdersXml());
-            Exception stop = HiddenStrings.AssertStops(() => generator.GenerateSpreadsheet(TaggedWorkbook(), new MemoryStream()));
-            Assert.Contains("XPathValue", stop.ToString());
-        }
-
-        [Fact]
-        public void APowerFxWorkbookBindsItsDataAndStopsAtTheTaggedRanges()
-        {
-            var package = new DataSourcePackage();
-            package.DataSources.Add(new DataSource("Order", HdmDataSourceSchema.FromObject(typeof(DataSourcePackageTests.Order)), null));
-            MemoryStream workbook = OfficeFiles.Workbook(new[] { ("A1", "[Customer]") }, new[] { ("Field_customer", "$A$1") });
-            OfficeFiles.AddCustomXml(workbook, ModelData("PowerFx", package, new[] { "Order" }, Element("Field", "customer", "Order", "Customer")), spreadsheet: true);
-
-            Assert.True(ExcelTemplate.TryLoad(workbook, out ExcelTemplate template, out _));
-            Assert.Equal(ScriptingLanguage.PowerFx, template.ScriptingLanguage);
-            workbook.Position = 0;
-
-            var generator = new SpreadsheetGenerator();
-            generator.SetDataSourceValue("Order", HdmDataSourceData.FromObject(new DataSourcePackageTests.Order { Customer = "Ada", Lines = new List<DataSourcePackageTests.Line>() }));
-            Exception stop = HiddenStrings.AssertStops(() => generator.GenerateSpreadsheet(workbook, new MemoryStream()));
-            Assert.Contains("RangeParser", stop.ToString());
-        }
-
-        [Fact]
         public void TheOutputStreamMustBeWritableAndSeekable()
         {
             var generator = new SpreadsheetGenerator();

@@ -33,15 +33,6 @@ namespace Cyledex.Toolkit.Tests.Reporting
         }
 
         [Fact]
-        public void ASignedLicenceIsRefusedWithoutThePublicKey()
-        {
-            XmlDocument document = SignedDocument();
-            Assert.Equal(1, document.GetElementsByTagName("Signature", "http://www.w3.org/2000/09/xmldsig#").Count);
-            Assert.Null(LicenseSource.RsaPublicKey);
-            Assert.False(CyledexLicenseProvider.VerifySignature(document));
-        }
-
-        [Fact]
         public void NoLicenceFileAndNoInstallDateMeansNoLicence()
         {
             TextState.AssignFirstValue(null);

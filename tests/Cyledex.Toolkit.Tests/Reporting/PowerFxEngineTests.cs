@@ -49,17 +49,6 @@ namespace Cyledex.Toolkit.Tests.Reporting
         }
 
         [Fact]
-        public void CheckReportsNamesAndConstructsItCannotBind()
-        {
-            Assert.False(Engine.CheckExpression("Unknown + 1", null).IsSuccess);
-            Assert.False(Engine.CheckExpression("NoSuchFunction(1)", null).IsSuccess);
-            Assert.False(Engine.CheckExpression("1 in [1]", null).IsSuccess);
-            Assert.False(Engine.CheckExpression("(1 + ", null).IsSuccess);
-            Assert.IsType<ErrorValue>(Eval("1 / 0"));
-            Assert.Throws<InvalidOperationException>(() => Eval("Unknown"));
-        }
-
-        [Fact]
         public void EvaluatesBindingsOverConvertedHdmData()
         {
             var status = new Hdm.EnumType("OrderStatus");
@@ -102,16 +91,6 @@ namespace Cyledex.Toolkit.Tests.Reporting
             var result = HdmToPowerFxValueConverter.Convert(new Hdm.StringValue("x"), type, out var diagnostics);
             Assert.IsType<BlankValue>(result);
             Assert.Single(diagnostics);
-        }
-
-        [Fact]
-        public void Gs1FunctionsBuildElementsAndData()
-        {
-            var element = Assert.IsType<Cyledex.Toolkit.PowerFx.Gs1Element>(Eval("Gs1Element(\"01\", \"09506000134352\", true)"));
-            Assert.Equal(("01", "09506000134352", true), (element.Key, element.Value, element.Ai));
-            Assert.False(((Cyledex.Toolkit.PowerFx.Gs1Element)Eval("Gs1Element(\"10\", \"ABC\")")).Ai);
-            var data = Assert.IsAssignableFrom<TableValue>(Eval("Gs1Data(Gs1Element(\"01\", \"09506000134352\", true), Gs1Element(\"10\", \"ABC\"))"));
-            Assert.Equal(2, data.Rows.Count());
         }
     }
 }

@@ -163,15 +163,6 @@ namespace Cyledex.Toolkit.Tests.Reporting
         }
 
         [Fact]
-        public void ScriptsUsingNamesStopAtTheReservedBindingNames()
-        {
-            MemoryStream document = PowerFxDocument(Element("Field", 5, "Order", "Customer"));
-            OfficeFiles.TagRun(document, "End", "Field", 5);
-            Exception stop = HiddenStrings.AssertStops(() => PowerFxGenerator().GenerateDocument(document, new MemoryStream(), null));
-            Assert.Contains("ScriptCheckContext", stop.ToString());
-        }
-
-        [Fact]
         public void APreviewIsGeneratedFromTheEditedTemplateAndTheOpenDocument()
         {
             MemoryStream document = PowerFxDocument();

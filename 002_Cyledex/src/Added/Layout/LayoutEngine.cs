@@ -238,8 +238,6 @@ internal sealed class PlacementList
         return placement;
     }
 
-    public IEnumerable<ElementPlacement> GetAll() { return placements.Values; }
-
     public void Clear() { placements.Clear(); }
 }
 
@@ -366,7 +364,6 @@ internal sealed class LayoutContext
     public LayoutController GetController() { return controller; }
     public LayoutFlow GetFlow() { return flow; }
     public LayoutMode GetMode() { return mode; }
-    public void SetMode(LayoutMode value) { mode = value; }
     public DocumentLayout GetDocumentLayout() { return documentLayout; }
     public void SetDocumentLayout(DocumentLayout value) { documentLayout = value; }
     public StoryLocation GetStoryLocation() { return storyLocation; }

@@ -127,7 +127,6 @@ internal sealed class SpecialCharacterElement : ElementBase
 /// </summary>
 internal abstract class LayoutElementBase : ChildItem
 {
-    private readonly bool endsWithSpace;
     private readonly CharacterFormat format;
     private readonly double ascent;
     private readonly double descent;
@@ -141,7 +140,6 @@ internal abstract class LayoutElementBase : ChildItem
         CharacterFormat format, double ascent, double descent, double lineGap, XFont font, double position, double subSuperDisplacement)
         : base(element, area, x, y, width, height)
     {
-        this.endsWithSpace = endsWithSpace;
         this.format = format;
         this.ascent = ascent;
         this.descent = descent;
@@ -151,7 +149,6 @@ internal abstract class LayoutElementBase : ChildItem
         this.subSuperDisplacement = subSuperDisplacement;
     }
 
-    public bool EndsWithSpace() { return endsWithSpace; }
     public CharacterFormat GetFormat() { return format; }
     public double GetAscent() { return ascent; }
     public double GetDescent() { return descent; }
@@ -232,7 +229,6 @@ internal sealed class ListNumberElement : LayoutElementBase
     private readonly string text;
     private readonly Brush foreground;
     private readonly double numberOffset;
-    private readonly double trailingWidth;
 
     public ListNumberElement(Paragraph paragraph, LayoutNode area, double width, double height, string text, CharacterFormat format,
         double ascent, double descent, double lineGap, XFont font, Brush foreground, double numberOffset, double trailingWidth,
@@ -242,13 +238,11 @@ internal sealed class ListNumberElement : LayoutElementBase
         this.text = text;
         this.foreground = foreground;
         this.numberOffset = numberOffset;
-        this.trailingWidth = trailingWidth;
     }
 
     public string GetText() { return text; }
     public Brush GetForeground() { return foreground; }
     public double GetNumberOffset() { return numberOffset; }
-    public double GetTrailingWidth() { return trailingWidth; }
 }
 
 /// <summary>A check box form field, as a square of the given size.</summary>
@@ -286,7 +280,6 @@ internal sealed class LineBox : ChildItem
     private readonly double startX;
     private readonly List<Rect> obstacles;
     private readonly List<Interval> exclusions;
-    private readonly bool isFirst;
     private double ascent;
     private double descent;
     private double lineGap;
@@ -305,7 +298,6 @@ internal sealed class LineBox : ChildItem
         this.startX = startX;
         this.obstacles = obstacles;
         this.exclusions = exclusions;
-        this.isFirst = isFirst;
     }
 
     public List<ChildItem> GetItems() { return items; }
@@ -315,7 +307,6 @@ internal sealed class LineBox : ChildItem
     public List<Rect> GetObstacles() { return obstacles; }
     public bool HasObstacles() { return obstacles != null && obstacles.Count > 0; }
     public List<Interval> GetExclusions() { return exclusions ?? new List<Interval>(); }
-    public bool IsFirst() { return isFirst; }
     public double GetAscent() { return ascent; }
     public void SetAscent(double value) { ascent = value; }
     public double GetDescent() { return descent; }
@@ -425,9 +416,7 @@ internal sealed class CellFragment : ChildItem
     private readonly int startRow;
     private readonly int startColumn;
     private readonly int rowSpan;
-    private readonly int columnSpan;
     private readonly TextBoxElement content;
-    private readonly TableFormat tableFormat;
     private readonly TableCellFormat cellFormat;
     private readonly SegmentFrame frame;
     private List<ChildItem> items;
@@ -441,9 +430,7 @@ internal sealed class CellFragment : ChildItem
         this.startRow = startRow;
         this.startColumn = startColumn;
         this.rowSpan = rowSpan;
-        this.columnSpan = columnSpan;
         this.content = content;
-        this.tableFormat = tableFormat;
         this.cellFormat = cellFormat;
         this.frame = frame;
     }
@@ -451,14 +438,11 @@ internal sealed class CellFragment : ChildItem
     public int GetStartRow() { return startRow; }
     public int GetStartColumn() { return startColumn; }
     public int GetRowSpan() { return rowSpan; }
-    public int GetColumnSpan() { return columnSpan; }
     public TextBoxElement GetContent() { return content; }
-    public TableFormat GetTableFormat() { return tableFormat; }
     public TableCellFormat GetCellFormat() { return cellFormat; }
     public SegmentFrame GetFrame() { return frame; }
     public List<ChildItem> GetItems() { return items; }
     public void SetItems(List<ChildItem> value) { items = value; }
-    public double GetHorizontalPadding() { return horizontalPadding; }
     public void SetHorizontalPadding(double value) { horizontalPadding = value; }
     public double GetVerticalPadding() { return verticalPadding; }
     public void SetVerticalPadding(double value) { verticalPadding = value; }

@@ -51,31 +51,4 @@ namespace Cyledex.Documents.ObjectModel
         public Element Element { get; private set; }
         public int Index { get; private set; }
     }
-
-    /// <summary>
-    /// Subscribes a listener without the source keeping it alive: once the listener is collected,
-    /// the next event unsubscribes this handler.
-    /// </summary>
-    internal sealed class WeakEventHandler<T> where T : EventArgs
-    {
-        private readonly WeakReference target;
-        private readonly System.Reflection.MethodInfo method;
-        private readonly Action<EventHandler<T>> unregister;
-
-        public WeakEventHandler(EventHandler<T> handler, Action<EventHandler<T>> unregister)
-        {
-            target = new WeakReference(handler.Target);
-            method = handler.Method;
-            this.unregister = unregister;
-        }
-
-        public void Handler(object sender, T e)
-        {
-            object listener = target.Target;
-            if (listener != null || method.IsStatic)
-                method.Invoke(listener, new object[] { sender, e });
-            else
-                unregister(Handler);
-        }
-    }
 }

@@ -15,8 +15,6 @@ namespace Cyledex.Documents.ObjectModel
     /// <summary>Where a content position sits relative to its story or element.</summary>
     public enum PositionAnchor
     {
-        StartOfStory = 0,
-        EndOfStory = 1,
         StartOfElement = 2,
         EndOfElement = 3,
     }

@@ -26,18 +26,10 @@ namespace Cyledex.Documents.ObjectModel
     /// <summary>The DEVMODE paper source (dmDefaultSource) codes.</summary>
     internal enum DmPaperSourceKind
     {
-        Upper = 1,
-        Lower = 2,
-        Middle = 3,
         Manual = 4,
-        Envelope = 5,
         ManualEnvelope = 6,
         Automatic = 7,
         Tractor = 8,
-        SmallFormat = 9,
-        LargeFormat = 10,
-        LargeCapacity = 11,
         Cassette = 14,
-        FormSource = 15,
     }
 }

@@ -32,24 +32,6 @@ namespace Cyledex.Documents.ObjectModel
             get { return new PdfPermissions(); }
         }
 
-        /// <summary>Permissions that allow everything.</summary>
-        public static PdfPermissions AllowAll
-        {
-            get
-            {
-                return new PdfPermissions
-                {
-                    AccessibilityExtractContent = true,
-                    AssembleDocument = true,
-                    ExtractContent = true,
-                    FillInForms = true,
-                    ModifyAnnotations = true,
-                    ModifyDocument = true,
-                    Print = PdfPrintPermission.HighResolution,
-                };
-            }
-        }
-
         public bool AccessibilityExtractContent { get; set; }
 
         public bool AssembleDocument { get; set; }

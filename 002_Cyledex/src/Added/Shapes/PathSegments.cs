@@ -1,7 +1,7 @@
 using System.Runtime.InteropServices;
 using Cyledex.Documents.ObjectModel.Shapes.Expressions;
 
-// Written for this build: the path segments the shape loaders (002 Shape.cs/Path.Merge, the
+// Written for this build: the path segments the shape loaders (002 Shape.cs, the
 // builders) create and draw besides LineToSegment, ArcToSegment (003) and
 // QuadraticBezierToSegment (002). Same form as QuadraticBezierToSegment.
 namespace Cyledex.Documents.ObjectModel.Shapes

@@ -1164,7 +1164,7 @@ namespace Cyledex.Documents.ObjectModel
             TextDeleting += new EventHandler<TextEditedEventArgs>(new WeakEventHandler<TextEditedEventArgs>(handler, h =>
             {
                 TextDeleting -= h;
-            }).Handler);
+            }).OnEvent);
         }
 
         internal void NotifyTextChanged(TextBase text, string value)
@@ -1183,7 +1183,7 @@ namespace Cyledex.Documents.ObjectModel
 
         internal void AddTextReplacedListener(EventHandler<TextReplacedEventArgs> handler)
         {
-            TextReplacing += new EventHandler<TextReplacedEventArgs>(new WeakEventHandler<TextReplacedEventArgs>(handler, RemoveTextReplacedHandler).Handler);
+            TextReplacing += new EventHandler<TextReplacedEventArgs>(new WeakEventHandler<TextReplacedEventArgs>(handler, RemoveTextReplacedHandler).OnEvent);
         }
 
         internal void NotifyTextReplaced(Text original, Text first, Text second)
@@ -1202,7 +1202,7 @@ namespace Cyledex.Documents.ObjectModel
 
         internal void AddElementChangedListener(EventHandler<ElementChangedEventArgs> handler)
         {
-            ElementRemoving += new EventHandler<ElementChangedEventArgs>(new WeakEventHandler<ElementChangedEventArgs>(handler, RemoveElementChangedHandler).Handler);
+            ElementRemoving += new EventHandler<ElementChangedEventArgs>(new WeakEventHandler<ElementChangedEventArgs>(handler, RemoveElementChangedHandler).OnEvent);
         }
 
         internal void NotifyElementChanged(ElementCollection elements, Element element, int elementIndex)

@@ -16,15 +16,6 @@ namespace Cyledex.Documents.ObjectModel
     }
 
     /// <summary>
-    /// Where a resolved character value is read for: the run text or a list bullet.
-    /// </summary>
-    internal enum ValueSource
-    {
-        Normal = 0,
-        Bullet = 1,
-    }
-
-    /// <summary>
     /// A registered property of a <see cref="DocumentObject"/> type (see DocumentObject.CreateProperty).
     /// </summary>
     internal sealed class PropertyKey<P> : FormatContext

@@ -35,7 +35,6 @@ namespace Cyledex.Toolkit.Documents
         {
             // The property has a setter only, so it can be written but not read through this
             // member. It reads back only through the key.
-            get { return GetValue(ApplicationNameKey); }
             set
             {
                 SetValue(ApplicationNameKey, value);
@@ -50,7 +49,6 @@ namespace Cyledex.Toolkit.Documents
         /// </value>
         public string ApplicationVersion
         {
-            get { return GetValue(ApplicationVersionKey); }
             set
             {
                 SetValue(ApplicationVersionKey, value);
@@ -65,7 +63,6 @@ namespace Cyledex.Toolkit.Documents
         /// </value>
         public string Author
         {
-            get { return GetValue(AuthorKey); }
             set
             {
                 SetValue(AuthorKey, value);
@@ -80,7 +77,6 @@ namespace Cyledex.Toolkit.Documents
         /// </value>
         public string Category
         {
-            get { return GetValue(CategoryKey); }
             set
             {
                 SetValue(CategoryKey, value);
@@ -95,7 +91,6 @@ namespace Cyledex.Toolkit.Documents
         /// </value>
         public string Comments
         {
-            get { return GetValue(CommentsKey); }
             set
             {
                 SetValue(CommentsKey, value);
@@ -110,7 +105,6 @@ namespace Cyledex.Toolkit.Documents
         /// </value>
         public string Company
         {
-            get { return GetValue(CompanyKey); }
             set
             {
                 SetValue(CompanyKey, value);
@@ -127,7 +121,6 @@ namespace Cyledex.Toolkit.Documents
         {
             // The stored value is a System.DateTime as given. No time zone or Kind conversion
             // happens here.
-            get { return GetValue(DateCreatedKey); }
             set
             {
                 SetValue(DateCreatedKey, value);
@@ -142,7 +135,6 @@ namespace Cyledex.Toolkit.Documents
         /// </value>
         public System.DateTime DateLastModified
         {
-            get { return GetValue(DateLastModifiedKey); }
             set
             {
                 SetValue(DateLastModifiedKey, value);
@@ -157,7 +149,6 @@ namespace Cyledex.Toolkit.Documents
         /// </value>
         public string Keywords
         {
-            get { return GetValue(KeywordsKey); }
             set
             {
                 SetValue(KeywordsKey, value);
@@ -172,7 +163,6 @@ namespace Cyledex.Toolkit.Documents
         /// </value>
         public string Manager
         {
-            get { return GetValue(ManagerKey); }
             set
             {
                 SetValue(ManagerKey, value);
@@ -187,7 +177,6 @@ namespace Cyledex.Toolkit.Documents
         /// </value>
         public string Subject
         {
-            get { return GetValue(SubjectKey); }
             set
             {
                 SetValue(SubjectKey, value);
@@ -202,7 +191,6 @@ namespace Cyledex.Toolkit.Documents
         /// </value>
         public string Title
         {
-            get { return GetValue(TitleKey); }
             set
             {
                 SetValue(TitleKey, value);

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using Cyledex.Documents.ObjectModel.Shapes.Expressions;
 
@@ -15,8 +14,6 @@ namespace Cyledex.Documents.ObjectModel.Shapes
         private double height;
         private bool closed;
         private PathSegmentCollection segments;
-        private bool hasStroke = true;
-        private PathFillMode fillMode = PathFillMode.Normal;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="Path"/> class.
@@ -101,22 +98,12 @@ namespace Cyledex.Documents.ObjectModel.Shapes
         /// <summary>
         /// Gets a value specifying whether this path has a stroke.
         /// </summary>
-        public bool HasStroke => hasStroke;
-
-        internal void SetHasStroke(bool value)
-        {
-            hasStroke = value;
-        }
+        public bool HasStroke => true;
 
         /// <summary>
         /// Gets a value specifying the fill for this path.
         /// </summary>
-        public PathFillMode FillMode => fillMode;
-
-        internal void SetFillMode(PathFillMode value)
-        {
-            fillMode = value;
-        }
+        public PathFillMode FillMode => PathFillMode.Normal;
 
         internal override void OnCreateCopy(DocumentObject dest, CloneContext context)
         {
@@ -127,39 +114,8 @@ namespace Cyledex.Documents.ObjectModel.Shapes
             target.width = width;
             target.height = height;
             target.closed = closed;
-            target.hasStroke = hasStroke;
-            target.fillMode = fillMode;
             target.segments = new PathSegmentCollection();
             target.segments.AddRange(segments.Select(s => (PathSegment)s.Clone()));
-        }
-
-        /// <summary>
-        /// Combines several paths into one path. Width and height come from the first path only,
-        /// and the result is empty when the sequence is empty.
-        /// </summary>
-        internal static Path Merge(IEnumerable<Path> paths)
-        {
-            Path result = new Path();
-
-            bool isFirst = true;
-            foreach (var path in paths)
-            {
-                if (isFirst)
-                {
-                    result.SetWidth(path.Width);
-                    result.SetHeight(path.Height);
-                }
-
-                // Each source path's starting point becomes an explicit MoveTo, so the merged path
-                // jumps to the next subpath instead of drawing a line to it.
-                result.Segments.Add(new MoveToSegment(path.StartingPointX, path.StartingPointY));
-                // Segments are cloned so that no segment is shared between paths.
-                result.Segments.AddRange(path.Segments.Select(s => (PathSegment)s.Clone()));
-
-                isFirst = false;
-            }
-
-            return result;
         }
     }
 }

@@ -432,8 +432,8 @@ public class Shape : ShapeBase
     }
 
     /// <summary>
-    /// Handles moveTo: the first one of an empty path becomes its starting point (Path.Merge
-    /// recreates that move), later ones start a new figure.
+    /// Handles moveTo: the first one of an empty path becomes its starting point, later ones
+    /// start a new figure.
     /// </summary>
     private void ParseMoveToElement(XmlElement moveToElement, Path path)
     {
@@ -456,19 +456,51 @@ public class Shape : ShapeBase
     /// </summary>
     private void ParseArcElement(XmlElement arcToElement, Path path)
     {
+        Argument wr;
         var wrStr = arcToElement.GetAttribute("wR");
-        Argument wr = !string.IsNullOrEmpty(wrStr) ? ParseArg(wrStr) : Argument.LiteralZero;
+        if (!string.IsNullOrEmpty(wrStr))
+        {
+            wr = ParseArg(wrStr);
+        }
+        else
+        {
+            wr = Argument.LiteralZero;
+        }
 
+        Argument hr;
         var hrStr = arcToElement.GetAttribute("hR");
-        Argument hr = !string.IsNullOrEmpty(hrStr) ? ParseArg(hrStr) : Argument.LiteralZero;
+        if (!string.IsNullOrEmpty(hrStr))
+        {
+            hr = ParseArg(hrStr);
+        }
+        else
+        {
+            hr = Argument.LiteralZero;
+        }
 
+        Argument sa;
         var saStr = arcToElement.GetAttribute("stAng");
-        Argument sa = !string.IsNullOrEmpty(saStr) ? ParseArg(saStr) : Argument.LiteralZero;
+        if (!string.IsNullOrEmpty(saStr))
+        {
+            sa = ParseArg(saStr);
+        }
+        else
+        {
+            sa = Argument.LiteralZero;
+        }
 
-        var swStr = arcToElement.GetAttribute("swAng");
-        Argument sw = !string.IsNullOrEmpty(swStr) ? ParseArg(swStr) : Argument.LiteralZero;
+        Argument ea;
+        var eaStr = arcToElement.GetAttribute("swAng");
+        if (!string.IsNullOrEmpty(eaStr))
+        {
+            ea = ParseArg(eaStr);
+        }
+        else
+        {
+            ea = Argument.LiteralZero;
+        }
 
-        path.Segments.Add(new ArcToSegment(wr, hr, sa, sw));
+        path.Segments.Add(new ArcToSegment(wr, hr, sa, ea));
     }
 
     /// <summary>

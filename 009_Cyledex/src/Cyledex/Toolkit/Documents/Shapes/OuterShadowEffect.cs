@@ -73,7 +73,6 @@ namespace Cyledex.Toolkit.Documents.Shapes
         /// </summary>
         public double HorizontalScalingFactor
         {
-            get { return GetValue(HorizontalScalingFactorKey); }
             set => SetValue(HorizontalScalingFactorKey, value);
         }
         
@@ -82,7 +81,6 @@ namespace Cyledex.Toolkit.Documents.Shapes
         /// </summary>
         public double VerticalScalingFactor
         {
-            get { return GetValue(VerticalScalingFactorKey); }
             set => SetValue(VerticalScalingFactorKey, value);
         }
         

@@ -17,7 +17,6 @@ namespace Cyledex.Toolkit.Documents.Shapes
 
 		public ShapeBorderCompoundType CompoundType
 		{
-			get { return GetValue(CompoundTypeProperty); }
 			set { base.SetValue(CompoundTypeProperty, value); }
 		}
 		

@@ -3,7 +3,7 @@ using System.Text;
 namespace Cyledex.AX.Framework.Collections
 {
     /// <summary>
-    /// Named values (issue-18 gap, written here for <see cref="DocDictionary{TKey,TValue}.SerializeToJson"/>).
+    /// Named values; <see cref="DocDictionary{TKey,TValue}.SerializeToJson"/> writes a dictionary as this type.
     /// </summary>
     public class DocKeyValueCollection : DocDictionary<string, object>
     {
