@@ -77,7 +77,14 @@ internal sealed partial class DocumentConverter
     {
         if (format == null)
             return null;
-        W.RunProperties properties = BuildRunProperties(format);
+        return CopyProperties<T>(BuildRunProperties(format));
+    }
+
+    /// <summary>
+    /// Copies the children of built properties into another properties element type; null when there are none.
+    /// </summary>
+    private static T CopyProperties<T>(OpenXmlCompositeElement properties) where T : OpenXmlCompositeElement, new()
+    {
         if (properties.ChildElements.Count == 0)
             return null;
         var result = new T();
@@ -185,13 +192,7 @@ internal sealed partial class DocumentConverter
     {
         if (format == null)
             return null;
-        W.ParagraphProperties properties = BuildParagraphProperties(format);
-        if (properties.ChildElements.Count == 0)
-            return null;
-        var result = new T();
-        foreach (OpenXmlElement child in properties.ChildElements)
-            result.AppendChild(child.CloneNode(true));
-        return result;
+        return CopyProperties<T>(BuildParagraphProperties(format));
     }
 
     internal W.ParagraphProperties WriteParagraphFormat(ParagraphFormat format)
