@@ -240,7 +240,7 @@ namespace Cyledex.Dml
 				XElement[] collectionItemElements;
 				if (isContentProperty)
 				{
-					collectionItemElements = memberXElement.Parent.Elements(memberXElement.Name).ToArray();
+					collectionItemElements = memberXElement.Parent.Elements().Where(e => !e.Name.LocalName.Contains('.')).ToArray();
 				}
 				else
 				{

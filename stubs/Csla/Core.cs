@@ -129,6 +129,7 @@ namespace Csla.Core
 
         public void CancelEdit()
         {
+            if (_editLevels.Count == 0) return;
             var state = _editLevels.Pop();
             Fields = state.Key;
             IsDirty = state.Value;

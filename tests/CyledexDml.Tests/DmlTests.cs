@@ -34,6 +34,10 @@ namespace CyledexDml.Tests
         }
     }
 
+    public class Magazine : Book
+    {
+    }
+
     public class DmlTests
     {
         private const string Markup =
@@ -59,6 +63,16 @@ namespace CyledexDml.Tests
             Shelf copy = Read(written);
             Assert.Equal(new[] { "A", "B" }, copy.Books.Select(b => b.Title));
             Assert.Same(copy.Books[1], copy.Favorite);
+        }
+
+        [Fact]
+        public void ReadsMixedContentInDocumentOrder()
+        {
+            Shelf shelf = Read("<Shelf xmlns='clr-namespace:CyledexDml.Tests; assembly=CyledexDml.Tests'><Book Title='A'/><Magazine Title='M'/>" +
+                "<Shelf.Favorite><Book Title='F'/></Shelf.Favorite><Book Title='B'/></Shelf>");
+            Assert.Equal(new[] { "A", "M", "B" }, shelf.Books.Select(b => b.Title));
+            Assert.IsType<Magazine>(shelf.Books[1]);
+            Assert.Equal("F", shelf.Favorite.Title);
         }
 
         [Fact]
