@@ -1,9 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;
 using Cyledex.Word.Model;
+using Cyledex.Word.Model.Data;
 using Cyledex.Word.Model.Definitions;
 using Xunit;
 
@@ -93,6 +96,59 @@ namespace Cyledex.Word.Tests
             Assert.Contains("ResourceStrings2", stop.ToString());
             using (WordprocessingDocument copy = WordprocessingDocument.Open(output, false))
                 Assert.NotNull(copy.MainDocumentPart.Document.Body);
+        }
+
+        [Fact]
+        public void GenerationWritesFieldsAndListItemsIntoTheirControlsAndDropsAFalseIf()
+        {
+            var report = new Report { Title = "Orders", Orders = new[] { new BindingTests.Order { Customer = "Ann" }, new BindingTests.Order { Customer = "Bob" }, new BindingTests.Order { Customer = "Cy" } } };
+            var writer = new DocumentGenerator(report);
+            writer.SetDefaultDataSource(DataSourceFactory.CreateDataSourceFromXml(BindingTests.Xml("<DataSource kind='1' name='main'/>")));
+            // The definition reader stops at hidden strings (the part's namespace, the "unbound" lookup value), so
+            // the definitions get what it would read (id, children, value binding) directly.
+            Define(writer, new FieldElementDefinition(writer), "1", "Title");
+            Define(writer, new ListElementDefinition(writer) { SortDescriptors = new SortDescriptorDefinition[0] }, "2", "Orders", "3");
+            Define(writer, new FieldElementDefinition(writer), "3", "Customer");
+            Define(writer, new IfElementDefinition(writer), "4", "Shown");
+            foreach (ElementDefinitionBase definition in writer.ElementDefinitionCollection.Values)
+                definition.LinkChildren();
+            string path = Path.GetTempFileName();
+            using (writer.XmlTemplate = WordprocessingDocument.Create(path, WordprocessingDocumentType.Document))
+            {
+                writer.XmlTemplate.AddMainDocumentPart().Document = new Document(new Body(
+                    new Paragraph(new Run(new Text("Report ") { Space = SpaceProcessingModeValues.Preserve }), Control<SdtRun, SdtContentRun>("1", new Run(new Text("[Title]")))),
+                    Control<SdtBlock, SdtContentBlock>("2", new Paragraph(Control<SdtRun, SdtContentRun>("3", new Run(new Text("[Customer]"))))),
+                    Control<SdtBlock, SdtContentBlock>("4", new Paragraph(new Run(new Text("hidden"))))));
+                writer.CreateElements();
+            }
+
+            using (WordprocessingDocument output = WordprocessingDocument.Open(path, false))
+                Assert.Equal(new[] { "Report Orders", "Ann", "Bob", "Cy" }, output.MainDocumentPart.Document.Body.Elements<Paragraph>().Select(p => p.InnerText));
+            Assert.True(writer.GetResult().Succeeded);
+        }
+
+        private static void Define(DocumentGenerator writer, BindableElementDefinition definition, string id, string path, params string[] children)
+        {
+            typeof(ElementDefinitionBase).GetField("id", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(definition, id);
+            typeof(ElementDefinitionBase).GetField("childIds", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(definition, children);
+            typeof(BindableElementDefinition).GetField("_valueBinding", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(definition, BindingDefinition.Load(writer, BindingTests.Xml("<E><B kind='1' text='main' path='" + path + "'/></E>"), "B"));
+            writer.ElementDefinitionCollection.Add(id, definition);
+        }
+
+        private static TControl Control<TControl, TContent>(string id, OpenXmlElement content) where TControl : SdtElement, new() where TContent : OpenXmlCompositeElement, new()
+        {
+            var control = new TControl();
+            control.Append(new SdtProperties(new Tag { Val = id }), new TContent());
+            control.LastChild.Append(content);
+            return control;
+        }
+
+        public class Report
+        {
+            public string Title { get; set; }
+            public BindingTests.Order[] Orders { get; set; }
+            public bool Shown { get; set; }
         }
     }
 }
