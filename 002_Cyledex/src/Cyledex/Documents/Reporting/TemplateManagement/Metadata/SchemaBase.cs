@@ -9,5 +9,10 @@ namespace Cyledex.Documents.Reporting.TemplateManagement.Metadata;
 [ComVisible(true)]
 public abstract class SchemaBase
 {
+    /// <summary>
+    /// Implementations fill this object from the given element.
+    /// </summary>
+    internal abstract void ReadFromXml(XElement element);
+
     internal abstract void WriteToXml(XElement element);
 }

@@ -65,8 +65,9 @@ namespace Cyledex.Documents.Reporting.TemplateManagement.Metadata
 		/// replaced, so the rest of its content is kept.
 		/// </summary>
 		/// <summary>
-		/// Keeps the stored metadata (rewritten by ToXml) and reads its data sources: name, kind and
-		/// whether it is the default.
+		/// Keeps the stored metadata (rewritten by ToXml) and reads its data sources: name, kind,
+		/// whether it is the default, and the schema and preview data (XML ones, the only kind
+		/// there is).
 		/// </summary>
 		internal void Load(XDocument doc)
 		{
@@ -76,7 +77,20 @@ namespace Cyledex.Documents.Reporting.TemplateManagement.Metadata
 			foreach (XElement item in doc.XPathSelectElements("/" + MetadataConstants.NS_PREFIX + ":DocumentTemplateMetadata/" + MetadataConstants.DATA_SOURCES + "/" + MetadataConstants.DATA_SOURCE, nsm))
 			{
 				DataKind kind = (DataKind)int.Parse((string)item.Attribute("dataKind"));
-				DataSources.Add((string)item.Attribute("isDefault") == "true" ? new DataSource(kind) : new DataSource(kind, (string)item.Attribute("name")));
+				DataSource dataSource = (string)item.Attribute("isDefault") == "true" ? new DataSource(kind) : new DataSource(kind, (string)item.Attribute("name"));
+				if (item.Element("schema") != null)
+				{
+					Xml.Schema schema = new Xml.Schema();
+					schema.ReadFromXml(item.Element("schema"));
+					dataSource.Schema = schema;
+				}
+				if (item.Element("previewData") != null)
+				{
+					Xml.PreviewData previewData = new Xml.PreviewData();
+					previewData.Deserialize(item.Element("previewData"));
+					dataSource.PreviewData = previewData;
+				}
+				DataSources.Add(dataSource);
 			}
 		}
 

@@ -353,6 +353,20 @@ namespace Cyledex.Documents.Reporting.TemplateManagement.Metadata.Xml
 		#endregion
 
 		/// <summary>
+		/// Reads back what <see cref="WriteToXml"/> stores: the origin, the source path and the
+		/// schemas (the main one first); the namespace list is derived from the schemas again.
+		/// </summary>
+		internal override void ReadFromXml(XElement docTemplateXsdSchema)
+		{
+			SetOrigin((SchemaOrigin)int.Parse(XmlBuilder.GetAttributeValue(docTemplateXsdSchema, (XName)(MetadataConstants.ORIGIN))));
+			this.m_strSchemaUrl = XmlBuilder.GetAttributeValue(docTemplateXsdSchema, (XName)(Origin == SchemaOrigin.Xsd ? MetadataConstants.SOURCE_PATH : MetadataConstants.ORIGINAL_FILE_PATH));
+
+			XElement xsdDefinition = docTemplateXsdSchema.Element((XName)(MetadataConstants.XSD_DEFINITION));
+			XElement[] importedSchemas = xsdDefinition.Elements((XName)(MetadataConstants.XML_IMPORT_SCHEMAS)).Elements().ToArray();
+			this.m_xmlSchemaSet = FromXsd(xsdDefinition.Element((XName)(MetadataConstants.XML_SCHEMAS)).Elements().First(), importedSchemas).m_xmlSchemaSet;
+		}
+
+		/// <summary>
 		/// Stores the origin, source path, schema XML and namespace list into the given element.
 		/// </summary>
 		internal override void WriteToXml(XElement docTemplateXsdSchema)
