@@ -1,8 +1,15 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text;
+using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using Cyledex.Documents.ObjectModel;
+using SdtContentHelper = Cyledex.Toolkit.Documents.SdtContentHelper;
+using A = DocumentFormat.OpenXml.Drawing;
+using W = DocumentFormat.OpenXml.Wordprocessing;
 
 namespace Cyledex.Documents.Reporting
 {
@@ -11,9 +18,10 @@ namespace Cyledex.Documents.Reporting
     using Cyledex.Documents.Reporting.Model.Definitions;
     /// <summary>
     /// Generates a document from a Word template and a data object: reads the template's definition
-    /// (<see cref="CustomXmlPartManager"/>), binds its elements to the data, collects the errors met
-    /// on the way and saves the result in the format of the output file's extension (written from
-    /// 015's generator).
+    /// (<see cref="CustomXmlPartManager"/>), binds its elements to the data, writes each element's
+    /// result in place of its content control (the control whose tag is the element's id), collects
+    /// the errors met on the way and saves the result in the format of the output file's extension
+    /// (written from 015's generator).
     /// </summary>
     public class DocumentGenerator
     {
@@ -65,8 +73,7 @@ namespace Cyledex.Documents.Reporting
                         return GetResult();
                     if (DefaultDataSource != null)
                         DefaultDataSource.Value = data;
-                    foreach (ElementDefinitionBase definition in elementDefinitions.Values.Where(d => d.Parent == null).ToList())
-                        CreateElement(definition, null, null);
+                    CreateElements();
                     customXmlPartManager.SaveDocument();
                 }
                 stream.Position = 0;
@@ -76,16 +83,32 @@ namespace Cyledex.Documents.Reporting
         }
 
         /// <summary>
-        /// Creates and binds the element of a definition, then the elements of its children: once
-        /// per item of a list (per group of a group element), not at all under a false if element,
-        /// under the value of a context element.
+        /// Creates the elements of the top-level definitions, each in the body, header or footer
+        /// that holds its control, and writes their results into the document.
         /// </summary>
-        private void CreateElement(ElementDefinitionBase definition, Model.ElementBase parent, DataContext dataContext)
+        internal void CreateElements()
+        {
+            MainDocumentPart main = document.MainDocumentPart;
+            List<OpenXmlElement> stories = new OpenXmlElement[] { main.Document }.Concat(main.HeaderParts.Select(p => p.Header)).Concat(main.FooterParts.Select(p => p.Footer)).ToList();
+            foreach (ElementDefinitionBase definition in elementDefinitions.Values.Where(d => d.Parent == null).ToList())
+                CreateElement(definition, null, null, stories.FirstOrDefault(story => FindControl(story, definition.GetKey()) != null));
+        }
+
+        /// <summary>
+        /// Creates and binds the element of a definition, then the elements of its children: once
+        /// per item of a list (per group of a group element), each in its own copy of the list
+        /// control's content; not at all under a false if element; under the value of a context
+        /// element. Then writes the element's result in place of its control in
+        /// <paramref name="scope"/> (none: the element has no control there).
+        /// </summary>
+        private void CreateElement(ElementDefinitionBase definition, Model.ElementBase parent, DataContext dataContext, OpenXmlElement scope)
         {
             Model.ElementBase element = Model.ElementBase.Create(this, definition, parent, dataContext);
             ElementInitializing?.Invoke(this, new ElementInitializeEventArgs(element));
             element.Initialize();
             definition.SetResolved(true);
+            W.SdtElement control = FindControl(scope, definition.GetKey());
+            OpenXmlElement content = control == null ? null : SdtContentHelper.GetSdtContentElement(control);
 
             IEnumerable<DataContext> childContexts = new[] { dataContext };
             BindableElement bindable = element as BindableElement;
@@ -103,8 +126,126 @@ namespace Cyledex.Documents.Reporting
                 childContexts = new[] { new DataContext(origin, bindable.GetValueObject()) };
 
             foreach (DataContext childContext in childContexts.ToList())
+            {
+                OpenXmlElement childScope = element is ListElement && content != null ? control.InsertBeforeSelf(content.CloneNode(true)) : content;
                 foreach (ElementDefinitionBase child in definition.EnumerateChildren())
-                    CreateElement(child, element, childContext);
+                    CreateElement(child, element, childContext, childScope);
+                if (childScope != content)
+                    Unwrap(childScope, childScope);
+            }
+            if (control != null)
+                WriteElement(element, control, content);
+        }
+
+        /// <summary>
+        /// Writes the result of an element into its control's content, then puts the content in
+        /// place of the control; a list (its copies are already in place) or a false if leaves
+        /// nothing.
+        /// </summary>
+        private void WriteElement(Model.ElementBase element, W.SdtElement control, OpenXmlElement content)
+        {
+            switch (element)
+            {
+                case FieldElement field:
+                    SetText(content, field.Text);
+                    break;
+                case LabelElement label:
+                    SetText(content, label.Text);
+                    break;
+                case HyperlinkElement _:
+                case VarElement _:
+                    SetText(content, FieldElement.FormatValue(((BindableElement)element).GetValueObject(), null));
+                    break;
+                case ImageElement image:
+                    SetPicture(content, image.Value, false);
+                    break;
+                case BarcodeElement barcode:
+                    byte[] svg = null;
+                    try
+                    {
+                        if (barcode.Text != null)
+                            svg = Encoding.UTF8.GetBytes(Cyledex.Toolkit.Reporting.Office.Execution.BarcodeImageGenerator.GenerateBarcodeSvgImage((Cyledex.Toolkit.Reporting.Model.BarcodeSymbology)barcode.Symbology, barcode.Text, Cyledex.Toolkit.Documents.Colors.Black, out _, out _));
+                    }
+                    catch (Exception e)
+                    {
+                        AddMessage(Severity.Error, string.Format("The barcode of element {0} could not be drawn: {1}", element.Name, e.Message));
+                    }
+                    SetPicture(content, svg, true);
+                    break;
+                case SubDocumentElement subDocument:
+                    // An alternative-format chunk holds the sub-document; it stands only in place
+                    // of a block control in the body.
+                    content.RemoveAllChildren();
+                    if (subDocument.Value != null && control is W.SdtBlock && control.Ancestors<W.Body>().Any())
+                    {
+                        AlternativeFormatImportPart chunk = document.MainDocumentPart.AddAlternativeFormatImportPart(subDocument.DocumentFormat == SubDocumentFormat.Html ? AlternativeFormatImportPartType.Html : AlternativeFormatImportPartType.WordprocessingML);
+                        chunk.FeedData(new MemoryStream(subDocument.Value));
+                        content.AppendChild(new W.AltChunk { Id = document.MainDocumentPart.GetIdOfPart(chunk) });
+                    }
+                    break;
+            }
+            if (element is ListElement || element is IfElement && !((IfElement)element).Value)
+                control.Remove();
+            else
+                Unwrap(control, content);
+        }
+
+        /// <summary>
+        /// The first control in <paramref name="scope"/> whose tag names the element id: the id
+        /// itself, or 016's global id "document-id", read as the definition reader reads ids.
+        /// </summary>
+        private static W.SdtElement FindControl(OpenXmlElement scope, string id)
+        {
+            return scope?.Descendants<W.SdtElement>().FirstOrDefault(control =>
+            {
+                string tag = control.SdtProperties?.GetFirstChild<W.Tag>()?.Val?.Value;
+                uint tagId;
+                return tag != null && uint.TryParse(tag.Substring(tag.LastIndexOf('-') + 1), out tagId) && ((int)tagId).ToString(CultureInfo.InvariantCulture) == id;
+            });
+        }
+
+        /// <summary>Puts the children of <paramref name="content"/> in place of <paramref name="wrapper"/>.</summary>
+        private static void Unwrap(OpenXmlElement wrapper, OpenXmlElement content)
+        {
+            foreach (OpenXmlElement child in content?.ChildElements.ToList() ?? new List<OpenXmlElement>())
+            {
+                child.Remove();
+                wrapper.InsertBeforeSelf(child);
+            }
+            wrapper.Remove();
+        }
+
+        /// <summary>
+        /// Puts <paramref name="text"/> in the first text of the content (keeping that run's
+        /// format) and drops the other texts; line breaks become breaks.
+        /// </summary>
+        private static void SetText(OpenXmlElement content, string text)
+        {
+            W.Text first = content.Descendants<W.Text>().FirstOrDefault()
+                ?? (content.Descendants<W.Paragraph>().FirstOrDefault() ?? content).AppendChild(new W.Run()).AppendChild(new W.Text());
+            foreach (W.Text other in content.Descendants<W.Text>().Where(t => t != first).ToList())
+                other.Remove();
+            string[] lines = (text ?? string.Empty).Replace("\r\n", "\n").Split('\n');
+            first.Text = lines[0];
+            first.Space = SpaceProcessingModeValues.Preserve;
+            OpenXmlElement last = first;
+            foreach (string line in lines.Skip(1))
+                last = last.InsertAfterSelf(new W.Break()).InsertAfterSelf(new W.Text(line) { Space = SpaceProcessingModeValues.Preserve });
+        }
+
+        /// <summary>
+        /// Points the first picture of the content to <paramref name="data"/> (an SVG image when
+        /// <paramref name="svg"/>); no data removes the picture.
+        /// </summary>
+        private static void SetPicture(OpenXmlElement content, byte[] data, bool svg)
+        {
+            W.Drawing drawing = content.Descendants<W.Drawing>().FirstOrDefault();
+            A.Blip blip = drawing?.Descendants<A.Blip>().FirstOrDefault();
+            string id;
+            if (data == null)
+                drawing?.Remove();
+            else if (blip != null && SdtContentHelper.AddImageToPart(content.Ancestors<OpenXmlPartRootElement>().First().OpenXmlPart, data, svg, out id))
+                blip.Embed = id;
         }
 
         internal DocumentGenerationResult GetResult()
