@@ -10,8 +10,10 @@ using Cyledex.Documents.Reporting.Model.Data;
 using Cyledex.Documents.Reporting.Model.Definitions;
 using Cyledex.Documents.Reporting.TemplateManagement;
 using Cyledex.Documents.Reporting.TemplateManagement.Metadata.Xml;
+using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using Xunit;
+using W = DocumentFormat.OpenXml.Wordprocessing;
 
 namespace Cyledex.Documents.Tests.Reporting
 {
@@ -54,6 +56,20 @@ namespace Cyledex.Documents.Tests.Reporting
         {
             typeof(BindableElementDefinition).GetField("_valueBinding", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(definition, Binding(path));
             return definition;
+        }
+
+        // As InitializeFromDocument reads them: the element id as key, the ids of the children.
+        private static T Keyed<T>(DocumentGenerator generator, T definition, string key, params string[] childKeys) where T : ElementDefinitionBase
+        {
+            typeof(ElementDefinitionBase).GetField("key", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(definition, key);
+            typeof(ElementDefinitionBase).GetField("childKeys", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(definition, childKeys);
+            generator.elementDefinitions.Add(key, definition);
+            return definition;
+        }
+
+        private static W.SdtProperties Tag(string id)
+        {
+            return new W.SdtProperties(new W.Tag { Val = id });
         }
 
         private static E Create<E>(DocumentGenerator generator, ElementDefinitionBase definition, DataContext context = null) where E : ElementBase
@@ -120,6 +136,36 @@ namespace Cyledex.Documents.Tests.Reporting
             Assert.Null(Create<ImageElement>(generator, Bound(new ImageElementDefinition(generator), "Text")).Value);
             Assert.Equal("not base64!", Create<BarcodeElement>(generator, Bound(new BarcodeElementDefinition(generator), "Text")).Text);
             Assert.False(generator.GetResult().Succeeded);
+        }
+
+        [Fact]
+        public void Generation_writes_each_result_in_place_of_the_control_tagged_with_its_id()
+        {
+            var report = new Report();
+            var generator = Generator(new { report.Date, report.Orders, Shown = false });
+            Keyed(generator, Bound(new FieldElementDefinition(generator) { FormatString = "yyyy-MM-dd" }, "Date"), "1");
+            Keyed(generator, Bound(new ListElementDefinition(generator) { SortDescriptors = new List<SortDescriptorDefinition>() }, "Orders"), "2", "3");
+            Keyed(generator, Bound(new FieldElementDefinition(generator), "Amount"), "3");
+            Keyed(generator, Bound(new IfElementDefinition(generator), "Shown"), "4");
+            foreach (ElementDefinitionBase definition in generator.elementDefinitions.Values)
+                definition.LinkChildren();
+            var stream = new MemoryStream();
+            using (var package = WordprocessingDocument.Create(stream, WordprocessingDocumentType.Document))
+                package.AddMainDocumentPart().Document = new W.Document(new W.Body(
+                    new W.Paragraph(new W.Run(new W.Text("Date: ") { Space = SpaceProcessingModeValues.Preserve }), new W.SdtRun(Tag("1"), new W.SdtContentRun(new W.Run(new W.Text("[Date]"))))),
+                    new W.SdtBlock(Tag("2"), new W.SdtContentBlock(new W.Paragraph(new W.SdtRun(Tag("3"), new W.SdtContentRun(new W.Run(new W.Text("[Amount]"))))))),
+                    new W.SdtBlock(Tag("4"), new W.SdtContentBlock(new W.Paragraph(new W.Run(new W.Text("Shown only when true")))))));
+
+            using (generator.document = WordprocessingDocument.Open(stream, true))
+                generator.CreateElements();
+
+            using (var package = WordprocessingDocument.Open(stream, false))
+            {
+                W.Body body = package.MainDocumentPart.Document.Body;
+                Assert.Equal(new[] { "Date: 2016-08-25", "2", "1", "3" }, body.Elements<W.Paragraph>().Select(p => p.InnerText));
+                Assert.Empty(body.Descendants<W.SdtElement>());
+            }
+            Assert.True(generator.GetResult().Succeeded);
         }
 
         private static string FindUp(string relativePath)
@@ -190,6 +236,34 @@ namespace Cyledex.Documents.Tests.Reporting
                 Assert.Equal(new[] { "Orders", "Customers" }, document.Metadata.DataSources.Select(d => d.Name));
                 Assert.All(document.Metadata.DataSources, d => Assert.Equal(MetadataKind.Xml, d.DataKind));
             }
+        }
+
+        [Fact]
+        public void A_template_opened_and_closed_keeps_its_data_sources_schemas_and_preview_data()
+        {
+            var stream = new MemoryStream();
+            var docx = TestDocuments.CreateDocx("Orders");
+            stream.Write(docx, 0, docx.Length);
+            stream.Position = 0;
+            var sample = XElement.Parse("<Orders><Order Id=\"1\"/></Orders>");
+            using (TemplateDocument document = TemplateDocument.Open(stream))
+            {
+                document.MakeTemplate();
+                document.Metadata.DataSources.Add(new MetadataDataSource(MetadataKind.Xml, "Orders") { Schema = Schema.FromSampleXml("orders.xml", sample), PreviewData = new PreviewData(sample) });
+            }
+            stream.Position = 0;
+            TemplateDocument.Open(stream).Dispose();
+
+            stream.Position = 0;
+            using (TemplateDocument document = TemplateDocument.Open(stream))
+            {
+                MetadataDataSource source = document.Metadata.DataSources.Single();
+                Assert.Equal("orders.xml", ((Schema)source.Schema).SourceFilePath);
+                Assert.Equal(sample.ToString(), ((PreviewData)source.PreviewData).SampleXml.ToString());
+            }
+            stream.Position = 0;
+            using (var package = WordprocessingDocument.Open(stream, false))
+                Assert.Contains("name=\"Order\"", XDocument.Load(package.MainDocumentPart.CustomXmlParts.Single().GetStream()).ToString());
         }
     }
 }
