@@ -123,16 +123,7 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn.Tests
             Assert.Empty(controller.TaggingElementManager.GetContentControls());
             Assert.Empty(controller.Template.GetElements());
 
-            try
-            {
-                AddAtEnd(controller, ElementType.Barcode);
-            }
-            catch (ArgumentException)
-            {
-                // a new barcode element has no symbology (None) to draw until 009 gives it a default
-            }
-            var barcode = controller.Template.GetElements().OfType<BarcodeElement>().Single();
-            barcode.Symbology = BarcodeSymbology.Code128;
+            var barcode = AddAtEnd(controller, ElementType.Barcode);
             Assert.Equal(1, ControlOf(controller, barcode).Range.InlineShapes.Count);
         }
 

@@ -256,8 +256,10 @@ namespace Cyledex.Toolkit.Reporting.Model
     {
         private BarcodeSymbology _symbology;
 
+        /// <summary>A new barcode is a QR Code, as a definition without a symbology is read.</summary>
         public BarcodeElement(string id) : base(id)
         {
+            _symbology = BarcodeSymbology.QrCode;
         }
 
         internal BarcodeElement(BarcodeElementModel barcodeMdo) : base(barcodeMdo)
