@@ -272,7 +272,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
         protected void OnDocumentShutdownTriggered() => Dispose();
 
         /// <summary>
-        /// Follows the edits of an element: the document shows its binding or label, and a barcode its symbology.
+        /// Follows the edits of an element: the document shows a leaf element's binding or label, and a barcode its symbology.
         /// </summary>
         protected void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
@@ -284,7 +284,9 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
             {
                 case nameof(BindableElement.ValueBinding):
                 case nameof(LabelElement.Value):
-                    SetTaggingElementPhysicalElementDisplayText(element, DisplayTextProvider.GetDisplayText(element));
+                    // A list, group, if or context keeps its content (a var its marker): only the leaf kinds show the text.
+                    if (element.Type is ElementType.Field or ElementType.Image or ElementType.Hyperlink or ElementType.SummaryField or ElementType.SubDocument or ElementType.Chart or ElementType.Barcode or ElementType.Label)
+                        SetTaggingElementPhysicalElementDisplayText(element, DisplayTextProvider.GetDisplayText(element));
                     break;
                 case nameof(BarcodeElement.Symbology):
                     UpdateBarcodeDummyShape((BarcodeElement)element);
