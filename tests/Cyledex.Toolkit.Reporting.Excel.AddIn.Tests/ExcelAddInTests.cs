@@ -151,6 +151,40 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn.Tests
         }
 
         [Fact]
+        public void AddElementToCurrentRange_DrawsANewBarcode()
+        {
+            Assert.IsType<BarcodeElement>(Add("D5", ElementType.Barcode));
+
+            var shape = Assert.Single(Sheet.Shapes.Cast<XL.Shape>());
+            Assert.Equal(5, shape.TopLeftCell.Row);
+        }
+
+        [Fact]
+        public void BindingAList_KeepsTheFieldInside()
+        {
+            var list = (ListElement)Add("B2:D5", ElementType.List);
+            var field = (FieldElement)Add("C3", ElementType.Field);
+            field.ValueBinding = new Binding { Source = DataSourceBindingSource.Get("Order"), Script = "Customer" };
+
+            list.ValueBinding = new Binding { Source = DataSourceBindingSource.Get("Order"), Script = "Items" };
+
+            Assert.Equal("Customer", Sheet.get_Range("C3").Value);
+            Assert.Same(list, field.ParentElement);
+        }
+
+        [Fact]
+        public void RemoveElement_LeavesNoNameForANewElementToNestInto()
+        {
+            var ifElement = Add("B2:D5", ElementType.If);
+            _controller.RemoveElement(ifElement);
+
+            Assert.DoesNotContain(Sheet.Names.Cast<XL.Name>(), n => n.Name.EndsWith("_" + ifElement.Id));
+            var field = Add("C3", ElementType.Field);
+            Assert.Null(field.ParentElement);
+            Assert.Same(field, Assert.Single(_controller.Template.Stories[0].Elements));
+        }
+
+        [Fact]
         public void TaggingElementManager_InsertsElementsOnlyWhereTheyNest()
         {
             var list = Add("B2:D5", ElementType.List);

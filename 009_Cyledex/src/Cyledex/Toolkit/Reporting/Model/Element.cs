@@ -116,6 +116,14 @@ namespace Cyledex.Toolkit.Reporting.Model
 			base.OnAttach();
 		}
 
+		/// <inheritdoc/>
+		private protected override void OnDetachedFromTemplate()
+		{
+			// A removed element is no longer found by its id.
+			OwnerTemplate.DetachElement(this);
+			base.OnDetachedFromTemplate();
+		}
+
 		/// <summary>
 		/// Called when the element's Id changes.
 		/// </summary>

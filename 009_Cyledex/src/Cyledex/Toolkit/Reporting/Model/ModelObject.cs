@@ -70,17 +70,15 @@ namespace Cyledex.Toolkit.Reporting.Model
 
         internal void SetParent(ModelObject parent)
         {
-            bool wasAttached = IsAttachedToTemplate;
+            // Told before the parent goes, so the object can still reach the template it leaves.
+            if (parent == null && IsAttachedToTemplate)
+                NotifyDetached();
             _parent = parent;
             if (parent != null)
             {
                 parent.OnChildAdded(this);
                 if (IsAttachedToTemplate)
                     NotifyAttached();
-            }
-            else if (wasAttached)
-            {
-                NotifyDetached();
             }
         }
 

@@ -97,6 +97,11 @@ namespace Cyledex.Toolkit.Reporting.Model
             _registeredElements[element.Id] = element;
         }
 
+        internal void DetachElement(Element element)
+        {
+            _registeredElements.Remove(element.Id);
+        }
+
         internal void InvalidateElementsByModelObject(ModelObject modelObject)
         {
             _templateContext.InvalidateModelObject(modelObject);
@@ -110,15 +115,19 @@ namespace Cyledex.Toolkit.Reporting.Model
 
         /// <summary>
         /// Rearranges the registered elements into the stories and nesting described by
-        /// <paramref name="storyInfos"/>; elements no story mentions are dropped.
+        /// <paramref name="storyInfos"/>; elements no story mentions are dropped from the tree but
+        /// stay registered (a Word control brought back by undo finds its element again).
         /// </summary>
         internal void BuildElementStructure(IList<StoryInfo> storyInfos)
         {
-            foreach (Element element in _registeredElements.Values.ToList())
+            List<Element> elements = _registeredElements.Values.ToList();
+            foreach (Element element in elements)
                 (element.ParentModelObject as Story)?.Elements.Remove(element);
-            foreach (Element element in _registeredElements.Values.ToList())
+            foreach (Element element in elements)
                 (element.ParentModelObject as CompositeElement)?.Elements.Remove(element);
             Stories.Clear();
+            foreach (Element element in elements)
+                _registeredElements[element.Id] = element;
             foreach (StoryInfo storyInfo in storyInfos)
                 Stories.Add(BuildStory(storyInfo));
         }
