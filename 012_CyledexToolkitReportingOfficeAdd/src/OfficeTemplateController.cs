@@ -284,8 +284,9 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
             {
                 case nameof(BindableElement.ValueBinding):
                 case nameof(LabelElement.Value):
-                    // A list, group, if or context keeps its content (a var its marker): only the leaf kinds show the text.
-                    if (element.Type is ElementType.Field or ElementType.Image or ElementType.Hyperlink or ElementType.SummaryField or ElementType.SubDocument or ElementType.Chart or ElementType.Barcode or ElementType.Label)
+                    // A list, group, if or context keeps its content (a var its marker), an image or barcode its picture
+                    // (in Excel a shape, without a named range): only the other leaf kinds show the text.
+                    if (element.Type is ElementType.Field or ElementType.Hyperlink or ElementType.SummaryField or ElementType.SubDocument or ElementType.Chart or ElementType.Label)
                         SetTaggingElementPhysicalElementDisplayText(element, DisplayTextProvider.GetDisplayText(element));
                     break;
                 case nameof(BarcodeElement.Symbology):

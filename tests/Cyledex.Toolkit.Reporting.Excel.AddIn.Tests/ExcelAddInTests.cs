@@ -153,7 +153,8 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn.Tests
         [Fact]
         public void AddElementToCurrentRange_DrawsANewBarcode()
         {
-            Assert.IsType<BarcodeElement>(Add("D5", ElementType.Barcode));
+            var barcode = Assert.IsType<BarcodeElement>(Add("D5", ElementType.Barcode));
+            barcode.ValueBinding = new Binding { Source = DataSourceBindingSource.Get("Order"), Script = "Customer" };
 
             var shape = Assert.Single(Sheet.Shapes.Cast<XL.Shape>());
             Assert.Equal(5, shape.TopLeftCell.Row);
