@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Cyledex.Toolkit.Documents;
+using Cyledex.Toolkit.Documents.Tables;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using Xunit;
@@ -46,6 +47,19 @@ namespace Cyledex.Toolkit.Tests.Documents
 
             Assert.Equal(new[] { "Title", "Body" }, Texts(document));
             Assert.Equal(OutlineLevel.Level1, ((Paragraph)document.Body.Elements[0]).ParagraphFormat.OutlineLevel);
+        }
+
+        [Fact]
+        public void Load_ReadsTableColumnsAndCells()
+        {
+            W.TableCell Cell(string text) => new W.TableCell(new W.Paragraph(new W.Run(new W.Text(text))));
+            Document document = Load(new W.Table(new W.TableGrid(new W.GridColumn { Width = "2000" }, new W.GridColumn { Width = "3000" }),
+                new W.TableRow(Cell("A1"), Cell("B1")), new W.TableRow(Cell("A2"), Cell("B2"))), new W.Paragraph());
+
+            Table table = document.Body.Elements.OfType<Table>().Single();
+            Assert.Equal(new[] { 100.0, 150.0 }, table.Columns.Select(c => c.PreferredWidth.Value));
+            Assert.Equal(new[] { "A1", "B1", "A2", "B2" }, table.Rows.SelectMany(r => r.Cells).Select(c => c.GetPlainText()));
+            Assert.Equal("B2", table.GetCellAt(1, 1).GetPlainText());
         }
 
         [Fact]

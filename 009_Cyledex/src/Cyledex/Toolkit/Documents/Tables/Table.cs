@@ -28,7 +28,7 @@ namespace Cyledex.Toolkit.Documents.Tables
 		TableCell[,] cells;
 		Dictionary<TableCell, int> rowIndexDictionary;
 		Dictionary<TableCell, int> colIndexDictionary;
-		static readonly PropertyKey<TableColumnCollection> ColumnsProperty = new PropertyKey<TableColumnCollection>();
+		static readonly PropertyKey<TableColumnCollection> ColumnsProperty = new PropertyKey<TableColumnCollection>(o => new TableColumnCollection(o));
 		System.Collections.ObjectModel.ReadOnlyCollection<TableRow> rows;
 		/// <summary>
 		/// -1 means the header row count has not been worked out yet.
