@@ -50,11 +50,11 @@ public class DocumentsTests : IDisposable
 
     /// <summary>
     /// Each engine loads the documents (and appends them) and stops at its first hidden string:
-    /// NextGen where it reads the font tables and writes fonts, Legacy where it numbers lists
+    /// NextGen where it reads and writes run fonts (FontIdentifier), Legacy where it numbers lists
     /// before the layout.
     /// </summary>
     [Theory]
-    [InlineData(DocEngineType.NextGen, "HeaderTable", "FontIdentifier")]
+    [InlineData(DocEngineType.NextGen, "FontIdentifier", "FontIdentifier")]
     [InlineData(DocEngineType.Legacy, "ListNumberingCalculator", "ListNumberingCalculator")]
     public void Word_tools_run_into_the_engine_up_to_its_hidden_strings(DocEngineType engine, string renderStop, string writeStop)
     {

@@ -1,8 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Cyledex.Toolkit.Documents;
 using Cyledex.Toolkit.Documents.Tables;
+using Cyledex.Toolkit.Tests.Reporting;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using Xunit;
@@ -60,6 +62,15 @@ namespace Cyledex.Toolkit.Tests.Documents
             Assert.Equal(new[] { 100.0, 150.0 }, table.Columns.Select(c => c.PreferredWidth.Value));
             Assert.Equal(new[] { "A1", "B1", "A2", "B2" }, table.Rows.SelectMany(r => r.Cells).Select(c => c.GetPlainText()));
             Assert.Equal("B2", table.GetCellAt(1, 1).GetPlainText());
+        }
+
+        [Fact]
+        public void Load_RunFonts_GoOnToTheFontNames()
+        {
+            var run = new W.Run(new W.RunProperties(new W.RunFonts { Ascii = "Arial" }), new W.Text("x"));
+
+            Exception stop = HiddenStrings.AssertStops(() => Load(new W.Paragraph(run)));
+            Assert.Contains("FontIdentifier", stop.ToString());
         }
 
         [Fact]

@@ -199,8 +199,8 @@ namespace Cyledex.Toolkit.Tests.Reporting
 
         /// <summary>
         /// PDF output goes through the document library (part 009's documents side): the filled
-        /// document is loaded and laid out. Laying out text looks up the system fonts through the
-        /// Windows shell, so off Windows the run ends there.
+        /// document is loaded and laid out. Laying out text reads each run's font, whose names are
+        /// hidden strings (FontIdentifier), so the run ends there.
         /// </summary>
         [Fact]
         public void PdfOutputGoesThroughTheDocumentLibrary()
@@ -213,7 +213,8 @@ namespace Cyledex.Toolkit.Tests.Reporting
                 return;
             }
             Assert.Contains("PdfPageRenderer.Render", error.ToString());
-            Assert.IsType<DllNotFoundException>(error.InnerException);
+            Assert.Contains("FontIdentifier", error.ToString());
+            Assert.True(HiddenStrings.IsHiddenStringStop(error));
         }
     }
 }

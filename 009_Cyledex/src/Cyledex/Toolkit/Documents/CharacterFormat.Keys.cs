@@ -10,7 +10,7 @@ namespace Cyledex.Toolkit.Documents
         internal static readonly PropertyKey<Border> afua = new PropertyKey<Border>("Border");
         internal static readonly PropertyKey<bool> afub = new PropertyKey<bool>("DoubleStrikethrough");
         internal static readonly PropertyKey<Brush> afuc = new PropertyKey<Brush>("Foreground", Brushes.Black);
-        internal static readonly PropertyKey<FontIdentifier> afud = new PropertyKey<FontIdentifier>("Font");
+        internal static readonly PropertyKey<FontIdentifier> afud = new PropertyKey<FontIdentifier>("Font", o => new FontIdentifier());
         internal static readonly PropertyKey<double> afue = new PropertyKey<double>("FontSize", 11);
         internal static readonly PropertyKey<bool> afuf = new PropertyKey<bool>("Hidden");
         internal static readonly PropertyKey<Brush> afug = new PropertyKey<Brush>("Highlight");

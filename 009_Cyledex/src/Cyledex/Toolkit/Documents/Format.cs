@@ -17,11 +17,13 @@ namespace Cyledex.Toolkit.Documents
 
         /// <summary>
         /// The effective value of a property (or of the nested property alternativeProperty inside
-        /// it).
+        /// it). A value set nowhere whose key makes one (the font names) is made and kept on this
+        /// format, as GetValue does, so what is set through it stays.
         /// </summary>
         internal object agpc(FormatOverride property, FormatOverride alternativeProperty, ResolveContext? context)
         {
-            return ResolveEffectiveValue(property, alternativeProperty, context);
+            return ResolveEffectiveValue(property, alternativeProperty, context)
+                ?? (alternativeProperty == null && property.GetGetter() != null ? GetValue(property) : null);
         }
 
         /// <summary>
