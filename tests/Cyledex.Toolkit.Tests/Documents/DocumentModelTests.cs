@@ -90,13 +90,13 @@ namespace Cyledex.Toolkit.Tests.Documents
                 new W.Paragraph(new W.Run(new W.FieldChar { FieldCharType = W.FieldCharValues.Begin }), new W.Run(new W.FieldCode(" TOC ")),
                     new W.Run(new W.FieldChar { FieldCharType = W.FieldCharValues.Separate }), new W.Run(new W.Text("old")),
                     new W.Run(new W.FieldChar { FieldCharType = W.FieldCharValues.End })),
-                Heading(0, "Intro"), new W.Paragraph(new W.Run(new W.Text("Body"))), Heading(1, "Details"));
+                Heading(0, "Alpha"), new W.Paragraph(new W.Run(new W.Text("Body"))), Heading(1, "Chapter 10"));
             var field = document.Body.ContentRange.Fields().Single();
 
             field.UpdateTableOfContents(new FormatContext(new FlatFormatProvider(), new Dictionary<Paragraph, string>(), new ElementRange(document.Body)));
 
             List<Paragraph> entries = document.Body.Elements.OfType<Paragraph>().Skip(1).Take(2).ToList();
-            Assert.Equal(new[] { "Intro*** Error!", "Details*** Error!" }, entries.Select(p => p.GetPlainText()));
+            Assert.Equal(new[] { "Alpha*** Error!", "Chapter 10*** Error!" }, entries.Select(p => p.GetPlainText()));
             Assert.Equal(new[] { 0.0, 18.0 }, entries.Select(p => p.ParagraphFormat.LeftIndentation.Points));
             Assert.Equal(TabStopLeader.Dot, entries[0].ParagraphFormat.TabStops.Single().Leader);
         }

@@ -612,7 +612,7 @@ namespace Cyledex.Toolkit.Documents.Fields
 	        /// vertical tab or no-break space, the text up to the next such character (txt), then
 	        /// tab breaks (lb). Quoted strings match separately, and their groups are left unused.
 	        /// </summary>
-	        private static Regex mTocTextExpression = new Regex(@"(""(\\.|[^""\\])*"")|^\s*((?<t>\t)|(?<l>\v)|(?<w>\x00A0))?(?<txt>[^\t\v\x00A0]*)(\s*(?<lb>\t)\s*(?:"")?)*", RegexOptions.Compiled);
+	        private static Regex mTocTextExpression = new Regex(@"(""(\\.|[^""\\])*"")|^\s*((?<t>\t)|(?<l>\v)|(?<w>\u00A0))?(?<txt>[^\t\v\u00A0]*)(\s*(?<lb>\t)\s*(?:"")?)*", RegexOptions.Compiled);
 
 			/// <summary>
 			/// Rebuilds the table of contents from its switches: \* limits entries to one
