@@ -39,6 +39,9 @@ public class KeyVaultTests : LoopbackTest
 
         Assert.Equal("second", Secret.GetSecret("ax-app", "app-secret", _vault.Uri + "secrets/smtp-password"));
         Assert.Equal("first", Secret.GetSecret("ax-app", "app-secret", _vault.Uri + "secrets/smtp-password/" + first));
+
+        _vault.SetSecret("smtp-password", "rotated");
+        Assert.Equal("rotated", Secret.GetSecret("ax-app", "app-secret", _vault.Uri + "secrets/smtp-password"));
     }
 
     [Fact]
@@ -50,15 +53,17 @@ public class KeyVaultTests : LoopbackTest
 
         Assert.Equal(_certificate.Thumbprint, certificate.Thumbprint);
         Assert.True(certificate.HasPrivateKey);
+        Assert.Throws<Exception>(() => Certificate.GetCertificate("ax-app", "wrong", _vault.Uri + "secrets/signing"));
     }
 
     [Fact]
-    public void An_unknown_secret_and_a_wrong_application_secret_are_reported()
+    public void An_unknown_secret_and_a_wrong_application_secret_after_a_correct_read_are_reported()
     {
         var unknown = Assert.Throws<Exception>(() => Secret.GetSecret("ax-app", "app-secret", _vault.Uri + "secrets/none"));
         Assert.Contains("A secret with (name/id) none was not found", unknown.Message);
 
         _vault.SetSecret("smtp-password", "first");
+        Assert.Equal("first", Secret.GetSecret("ax-app", "app-secret", _vault.Uri + "secrets/smtp-password"));
         var refused = Assert.Throws<Exception>(() => Secret.GetSecret("ax-app", "wrong", _vault.Uri + "secrets/smtp-password"));
         Assert.Contains("ClientSecretCredential authentication failed", refused.Message);
     }

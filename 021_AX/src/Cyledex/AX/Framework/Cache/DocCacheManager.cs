@@ -106,6 +106,29 @@ namespace Cyledex.AX.Framework.Cache
         }
 
         /// <summary>
+        /// Clears a region here: it gets a new Guid, so every entry built from the old one is
+        /// dropped (see _globalCacheKeys). The region Dynamics AX keeps is not changed.
+        /// </summary>
+        /// <param name="key">The region to clear.</param>
+        internal static void DeleteFromCacheIfKeyExists(DocGlobalCacheKey key)
+        {
+            var globalCacheKeys = GetInstance()._globalCacheKeys;
+            if (globalCacheKeys.ContainsKey(key))
+            {
+                globalCacheKeys[key] = Guid.NewGuid();
+            }
+        }
+
+        /// <summary>
+        /// Removes every entry whose key begins with the region's Guid, by clearing the region.
+        /// </summary>
+        /// <param name="key">The region to clear.</param>
+        internal static void RemoveItemsFromCacheByPrefix(DocGlobalCacheKey key)
+        {
+            DeleteFromCacheIfKeyExists(key);
+        }
+
+        /// <summary>
         /// Gets the AzureKeyVaultAuthentication tenant ID if it's cached.
         /// </summary>
         /// <param name="valueFactory">The delegate used to generate a tenant ID if there is no value with the given key.</param>
@@ -191,6 +214,23 @@ namespace Cyledex.AX.Framework.Cache
             // The return value is ignored; the call is made to update _globalCacheKeys, which the
             // next line then reads. Keep the two lines in this order.
             GetGlobalCacheRegion(DocGlobalCacheKey.AzureKeyVaultSecret);
+            var cacheGlobalSecretKey = _globalCacheKeys[DocGlobalCacheKey.AzureKeyVaultSecret];
+            var secretCacheKey = DocCacheHelper.GetUniqueCacheKey("AzureKeyVaultSecrets", $"{cacheGlobalSecretKey:N}_{secretId}");
+
+            //The secret will be held in cache for 10 minutes.
+            return _cache.GetOrAdd(secretCacheKey, valueFactory, DateTimeOffset.Now.AddSeconds(600));
+        }
+
+        /// <summary>
+        /// Gets the AzureKeyVault secret from cache (or adds it to the cache), under the secret region
+        /// as it stands here: it is not read again from Dynamics AX, so a region cleared by
+        /// DeleteFromCacheIfKeyExists holds no earlier value.
+        /// </summary>
+        /// <param name="secretId">The secret ID.</param>
+        /// <param name="valueFactory">The function that is going to be called in case the secret doesn't exists in the cache.</param>
+        /// <returns>The secret from the cache.</returns>
+        internal string GetFromCacheOrSet(string secretId, Func<string> valueFactory)
+        {
             var cacheGlobalSecretKey = _globalCacheKeys[DocGlobalCacheKey.AzureKeyVaultSecret];
             var secretCacheKey = DocCacheHelper.GetUniqueCacheKey("AzureKeyVaultSecrets", $"{cacheGlobalSecretKey:N}_{secretId}");
 

@@ -43,17 +43,22 @@ namespace Cyledex.AX.Services.Security
                 .Sign(new SignatureAlgorithm(algorithm.ToString()), digest).Signature;
 
         private TokenCredential Credential(KeyVaultConnectionDto connection) =>
-            _credentials.GetOrAdd(connection.CacheKey, _ =>
-            {
-                var options = new ClientSecretCredentialOptions();
-                string authorityHost = Environment.GetEnvironmentVariable("CYLEDEX_AX_ENTRA_AUTHORITY_HOST");
-                if (!string.IsNullOrEmpty(authorityHost))
-                {
-                    options.AuthorityHost = new Uri(authorityHost);
-                    options.DisableInstanceDiscovery = true;
-                }
+            _credentials.GetOrAdd(connection.CacheKey, _ => SignInCredential(connection));
 
-                return new ClientSecretCredential(connection.TenantId, connection.ApplicationId, connection.ApplicationSecret, options);
-            });
+        /// <summary>
+        /// The application's credential for the connection's tenant, on the sign-in host.
+        /// </summary>
+        internal static ClientSecretCredential SignInCredential(KeyVaultConnectionDto connection)
+        {
+            var options = new ClientSecretCredentialOptions();
+            string authorityHost = Environment.GetEnvironmentVariable("CYLEDEX_AX_ENTRA_AUTHORITY_HOST");
+            if (!string.IsNullOrEmpty(authorityHost))
+            {
+                options.AuthorityHost = new Uri(authorityHost);
+                options.DisableInstanceDiscovery = true;
+            }
+
+            return new ClientSecretCredential(connection.TenantId, connection.ApplicationId, connection.ApplicationSecret, options);
+        }
     }
 }

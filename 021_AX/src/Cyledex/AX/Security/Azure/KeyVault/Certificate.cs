@@ -48,10 +48,10 @@ namespace Cyledex.AX.Security.Azure.KeyVault
 
             var keyVaultSecret = KeyVaultProtocolUtils.GetKeyVaultIdentifier(secretUrl, KeyVaultObjectType.Secret, null);
 
-            // Both cache regions are re-read from Dynamics AX on every call, so the cache below never
-            // returns a value stored before the host flushed a region.
-            DocCacheManager.GetGlobalCacheRegion(DocGlobalCacheKey.AzureKeyVaultAuthentication);
-            DocCacheManager.GetGlobalCacheRegion(DocGlobalCacheKey.AzureKeyVaultCertificate);
+            // Both cache prefixes are cleared on every call, so the global cache below never
+            // returns a value stored by an earlier call.
+            DocCacheManager.RemoveItemsFromCacheByPrefix(DocGlobalCacheKey.AzureKeyVaultAuthentication);
+            DocCacheManager.RemoveItemsFromCacheByPrefix(DocGlobalCacheKey.AzureKeyVaultCertificate);
 
             var cacheManager = DocCacheManager.GetInstance();
 

@@ -4,7 +4,7 @@ using Cyledex.AX.Framework.Cache;
 using Cyledex.AX.Framework.Extensions;
 using Cyledex.AX.ResourceFiles.Localization;
 using Cyledex.AX.Services.Contracts.Security.Azure.KeyVault;
-using Cyledex.AX.Dynamics.AX.Application.Security;
+using Cyledex.AX.Services.Contracts.Security.Azure.KeyVault.Authentication;
 
 namespace Cyledex.AX.Security.Azure.KeyVault
 {
@@ -46,10 +46,10 @@ namespace Cyledex.AX.Security.Azure.KeyVault
                 KeyVaultObjectType.Secret,
                 null);
 
-            // Both cache regions are re-read from Dynamics AX before every lookup, so entries stored
-            // before the host flushed a region are not reused.
-            DocCacheManager.GetGlobalCacheRegion(DocGlobalCacheKey.AzureKeyVaultAuthentication);
-            DocCacheManager.GetGlobalCacheRegion(DocGlobalCacheKey.AzureKeyVaultSecret);
+            // Both global cache keys are cleared before every lookup, so earlier authentication
+            // and secret entries are not reused across calls.
+            DocCacheManager.DeleteFromCacheIfKeyExists(DocGlobalCacheKey.AzureKeyVaultAuthentication);
+            DocCacheManager.DeleteFromCacheIfKeyExists(DocGlobalCacheKey.AzureKeyVaultSecret);
             DocCacheManager cacheManager = DocCacheManager.GetInstance();
 
             try
@@ -57,12 +57,12 @@ namespace Cyledex.AX.Security.Azure.KeyVault
                 // The token is requested before the cache is checked, so a sign-in failure is
                 // raised even when a cached value exists.
                 KeyVaultConnectionDto connection =
-                    DocAzureSetupManagement.CreateConnection(applicationId, applicationSecret, secretDto);
+                    MicrosoftEntraIdService.GetAccessToken(applicationId, applicationSecret, secretDto);
                 string entryKey = secretDto.SourceId;
 
                 // The cache key is the secret's SourceId from the parsed URL, so two URLs that
                 // parse to the same SourceId share one cached value.
-                return cacheManager.GetOrAddAzureKeyVaultSecretFromCache(entryKey,
+                return cacheManager.GetFromCacheOrSet(entryKey,
                     () =>
                     {
                         IAzureKeyVaultService azureKeyVaultService = GetAzureKeyVaultService();
