@@ -2,7 +2,7 @@
 // in CSOM and run by ExecuteQuery against a site kept in a local folder (see LocalSite). Each
 // ExecuteQuery builds the web request CSOM would send and raises ExecutingWebRequest, so credentials
 // put their token on it; when the setting CYLEDEX_SHAREPOINT_TOKEN is set, a request without that
-// bearer token is refused as unauthorized.
+// bearer token is refused as unauthorized. A REST request (/_api/) goes to the loopback server in Rest.cs.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -192,7 +192,10 @@ namespace Microsoft.SharePoint.Client
     {
         internal WebRequestExecutor(string url)
         {
-            WebRequest = (HttpWebRequest)System.Net.WebRequest.Create(url);
+            var uri = new Uri(url);
+            WebRequest = uri.AbsolutePath.IndexOf("/_api/", StringComparison.OrdinalIgnoreCase) >= 0
+                ? LocalRestServer.Create(uri)
+                : (HttpWebRequest)System.Net.WebRequest.Create(url);
         }
 
         public HttpWebRequest WebRequest { get; }

@@ -75,6 +75,19 @@ public class SharePointTests : LoopbackTest
     }
 
     [Fact]
+    public void A_file_is_downloaded_with_the_token_and_refused_with_another()
+    {
+        _proxy.UploadFile("Documents", "O'Brien.txt", Text("order of O'Brien"));
+
+        var content = new MemoryStream();
+        _proxy.DownloadFile("Documents/O'Brien.txt", content);
+        Assert.Equal("order of O'Brien", Encoding.UTF8.GetString(content.ToArray()));
+
+        using (var stranger = new DocSharePointProxy(Host, "sites/ax", new DocSharePointAccessTokenCredentials("other")))
+            Assert.Contains("(401) Unauthorized", Assert.Throws<DocSharePointException>(() => stranger.DownloadFile("Documents/O'Brien.txt", new MemoryStream())).Message);
+    }
+
+    [Fact]
     public void Column_values_are_read_with_the_file_and_writing_them_needs_a_licence()
     {
         _proxy.UploadFile("Documents", "order.txt", Text("order"));

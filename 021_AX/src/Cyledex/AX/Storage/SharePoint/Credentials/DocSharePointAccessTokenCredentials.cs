@@ -5,7 +5,7 @@ namespace Cyledex.AX.Storage.SharePoint.Credentials;
 /// <summary>
 /// The SharePoint authentication credentials using OAuth2 token.
 /// </summary>
-public class DocSharePointAccessTokenCredentials: DocSharePointCredentialsBase, ICsomCredentialsProvider
+public class DocSharePointAccessTokenCredentials: DocSharePointCredentialsBase, ICsomCredentialsProvider, IDocSharePointFormsDigestCredentials
 {
     private string _accessToken;
 
@@ -26,6 +26,10 @@ public class DocSharePointAccessTokenCredentials: DocSharePointCredentialsBase, 
         // again.
         clientContext.ExecutingWebRequest += ClientContextOnExecutingWebRequest;
     }
+
+    // The REST calls the proxy sends itself (the file download) carry the same token.
+    void IDocSharePointFormsDigestCredentials.SetFormsDigestCredentials(WebRequestExecutor requestExecutor) =>
+        ((ICsomCredentialsProvider)this).SetCsomRequestCredentials(requestExecutor);
 
     void ICsomCredentialsProvider.SetCsomRequestCredentials(WebRequestExecutor requestExecutor)
     {

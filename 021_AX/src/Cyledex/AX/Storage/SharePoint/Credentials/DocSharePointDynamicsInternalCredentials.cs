@@ -12,7 +12,7 @@ namespace Cyledex.AX.Storage.SharePoint.Credentials
     /// Represents the credentials needed to authenticate to SharePoint running in Dynamics 365 environment using SharePoint on-premise container.
     /// </summary>
     [Obsolete("This class is obsolete and will be removed by the end of 2025 (when 10.0.42 is obsolete). Use DocSharePointAccessTokenCredentials instead.", false)]
-    public class DocSharePointDynamicsInternalCredentials : DocSharePointCredentialsBase, IDocSelfAuthenticatedClientContext
+    public class DocSharePointDynamicsInternalCredentials : DocSharePointCredentialsBase, IDocSelfAuthenticatedClientContext, IDocSharePointFormsDigestCredentials
     {
         /// <summary>
         /// Host, site and user id together form the cache key for the user token, so all three are
@@ -126,6 +126,10 @@ namespace Cyledex.AX.Storage.SharePoint.Credentials
             // is picked up by later requests on the same context.
             clientContext.ExecutingWebRequest += OnExecutingWebRequest;
         }
+
+        // The REST calls the proxy sends itself (the file download) carry the same token.
+        void IDocSharePointFormsDigestCredentials.SetFormsDigestCredentials(WebRequestExecutor requestExecutor) =>
+            ((IDocSelfAuthenticatedClientContext)this).SetAuthorization(requestExecutor);
 
         void IDocSelfAuthenticatedClientContext.SetAuthorization(WebRequestExecutor webRequestExecutor)
         {

@@ -7,7 +7,7 @@ namespace Cyledex.AX.Storage.SharePoint.Credentials
     /// <summary>
     /// Provides token-based credentials for accessing SharePoint Online accounts.
     /// </summary>
-    public class DocSharePointOnlineCredentials : DocSharePointCredentialsBase, IDocRequestHeadersUpdater
+    public class DocSharePointOnlineCredentials : DocSharePointCredentialsBase, IDocRequestHeadersUpdater, IDocSharePointFormsDigestCredentials
     {
         private readonly string m_username;
         private readonly DocSharePointOnlineAuthenticationManager m_authenticationManager;
@@ -100,6 +100,10 @@ namespace Cyledex.AX.Storage.SharePoint.Credentials
         }
 
         #endregion
+
+        // The REST calls the proxy sends itself (the file download) carry the same token.
+        void IDocSharePointFormsDigestCredentials.SetFormsDigestCredentials(WebRequestExecutor requestExecutor) =>
+            ((IDocRequestHeadersUpdater)this).UpdateRequestHeaders(requestExecutor);
 
         /// <summary>
         /// Resolves a bearer token for the request's own host, so one instance can serve several
