@@ -89,7 +89,7 @@ internal sealed class LayoutItem
     /// </summary>
     public override string ToString()
     {
-        return string.Format(StringTable.azt(-527942925), Context(), Element().GetType().Name, Layout().GetArea(), Layout().GetIndex(), Layout().GetTarget().GetType().Name);
+        return string.Format(StringTable.azt(-527942925), Context(), Element().GetType().Name, Layout().GetParent(), Layout().GetIndex(), Layout().GetTarget().GetType().Name);
     }
 
     #endregion

@@ -192,41 +192,15 @@ internal sealed class LayoutFlow
 }
 
 /// <summary>
-/// Where an element was laid out: its order in the layout and its first area.
-/// </summary>
-internal sealed class ElementPlacement
-{
-    private readonly int index;
-    private readonly Element target;
-    private readonly LayoutNode area;
-
-    public ElementPlacement(int index, Element target, LayoutNode area)
-    {
-        this.index = index;
-        this.target = target;
-        this.area = area;
-    }
-
-    public int GetIndex() { return index; }
-    public Element GetTarget() { return target; }
-    public LayoutNode GetArea() { return area; }
-
-    public override string ToString()
-    {
-        return index + ": " + target.GetType().Name;
-    }
-}
-
-/// <summary>
 /// The placements made so far in a layout pass, by element.
 /// </summary>
 internal sealed class PlacementList
 {
     private readonly Dictionary<Element, ElementPlacement> placements = new Dictionary<Element, ElementPlacement>();
 
-    public ElementPlacement Add(Element element, LayoutNode area)
+    public ElementPlacement Add(LayoutContext context, Element element, LayoutNode area)
     {
-        ElementPlacement placement = new ElementPlacement(placements.Count, element, area);
+        ElementPlacement placement = new ElementPlacement(context, element, placements.Count, area, area.GetCurrentY());
         placements[element] = placement;
         return placement;
     }
@@ -470,7 +444,7 @@ internal sealed class DocumentLayout
         ElementPlacement placement = context.GetController().GetPlacements().Get(element);
         if (placement == null)
             return false;
-        return area == null || placement.GetArea().FindAncestor<ContentArea>() == area;
+        return area == null || placement.GetParent().FindAncestor<ContentArea>() == area;
     }
 
     /// <summary>
@@ -500,7 +474,7 @@ internal sealed class DocumentLayout
         ElementLayout layout = CreateLayout(element, area);
         if (layout == null)
             return area;
-        context.GetController().GetPlacements().Add(element, area);
+        context.GetController().GetPlacements().Add(context, element, area);
         LayoutResult layoutResult = layout.DoLayout();
         if (layoutResult == null || layoutResult.IsRetryLayoutingRequired())
             return layout.GetArea();

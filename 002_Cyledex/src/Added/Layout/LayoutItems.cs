@@ -106,22 +106,6 @@ internal sealed class FloatingShapeAnchor : ElementBase
 }
 
 /// <summary>
-/// A page or column break.
-/// </summary>
-internal sealed class SpecialCharacterElement : ElementBase
-{
-    private readonly SpecialCharacterType type;
-
-    public SpecialCharacterElement(SpecialCharacter element, SpecialCharacterType type)
-        : base(element)
-    {
-        this.type = type;
-    }
-
-    public SpecialCharacterType GetSpecialType() { return type; }
-}
-
-/// <summary>
 /// An inline item measured with a font: text, space, tab, break, list number, paragraph mark.
 /// Position raises (negative) or lowers the item; the sub/superscript displacement moves it further.
 /// </summary>
