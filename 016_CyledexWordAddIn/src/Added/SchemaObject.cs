@@ -65,16 +65,11 @@ namespace Cyledex.Word.AddIn.Model.Data
 
 namespace Cyledex.Word.AddIn.Model.Data.Xml
 {
-    /// <summary>A node of the tree an XML schema is read into (DXS), or a simple value an XPath function yields.</summary>
-    public abstract class DxsObject
-    {
-        public Type DataType { get; set; }
-    }
-
-    public class DxsValue : DxsObject
-    {
-    }
-
+    /// <summary>
+    /// A node of the tree an XML schema is read into (DXS). DxsObject and DxsValue are 009's (CyledexXmlSchema); the
+    /// add-in's schema reader (XsdToDxsConverter) and its callers need nodes, elements and attributes of their own:
+    /// the content types of Enums.cs, default values, occurrences, and element lists they can add to and take from.
+    /// </summary>
     public abstract class DxsNode : DxsObject
     {
         public string Name { get; set; }
