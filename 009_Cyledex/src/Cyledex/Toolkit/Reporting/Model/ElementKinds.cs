@@ -256,7 +256,7 @@ namespace Cyledex.Toolkit.Reporting.Model
     {
         private BarcodeSymbology _symbology;
 
-        /// <summary>A new barcode is a QR Code, as a definition without a symbology is read.</summary>
+        /// <summary>A new barcode is a QR Code, the product's default (as 002's BarcodeElementDefinition).</summary>
         public BarcodeElement(string id) : base(id)
         {
             _symbology = BarcodeSymbology.QrCode;
