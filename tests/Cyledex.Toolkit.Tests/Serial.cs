@@ -1,2 +1,0 @@
-// Mono's test host crashes now and then when these tests run side by side (native drawing and font code); run them one at a time.
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
