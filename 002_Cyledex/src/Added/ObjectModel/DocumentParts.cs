@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using System.Linq;
 using System.Threading;
 
-// Written for this build: the members of Document that its file calls and does not hold. Append,
-// the section list and the section-break hooks are ported from 003's older Document.cs (Append,
-// AddSection/InsertSectionBreak/RemoveSectionBreak, ParagraphNumberingBuilder).
+// Written for this build: the members of Document that its file calls and does not hold (Append and
+// the list labels are 003's, in 003's Document.Moved.cs). The section list is rebuilt from the
+// initial section and the body's section breaks: 003's AddSection, InsertSectionBreak and
+// RemoveSectionBreak keep a section list of their own, which 002's Document does not hold.
 namespace Cyledex.Documents.ObjectModel
 {
     public partial class Document
@@ -72,76 +72,6 @@ namespace Cyledex.Documents.ObjectModel
         }
 
         /// <summary>
-        /// Appends a copy of <paramref name="sourceDocument"/> to the end of this document, after the
-        /// delimiter the options ask for. Styles, lists and sections the copied content refers to
-        /// are imported as the options say.
-        /// </summary>
-        public void Append(Document sourceDocument, ImportOptions importOptions)
-        {
-            if (sourceDocument == null)
-                throw new ArgumentNullException("sourceDocument");
-            if (importOptions == null)
-                importOptions = new ImportOptions();
-
-            CloneContext context = new CloneContext(CloneMode.Importing, this, importOptions);
-            // The body is copied before any delimiter is added, so every style, list and section
-            // it refers to is imported once through the same context.
-            List<Element> elements = CloneArray(sourceDocument.Body.Elements, context);
-
-            if (importOptions.ImportedDocumentDelimiter == ImportedDocumentDelimiter.SourceDocumentStartingSection ||
-                importOptions.ImportedDocumentDelimiter == ImportedDocumentDelimiter.TargetDocumentInsertionPointSection)
-            {
-                Section section;
-                if (importOptions.ImportedDocumentDelimiter == ImportedDocumentDelimiter.SourceDocumentStartingSection)
-                {
-                    // A missing header or footer slot gets an empty one, so the appended section does
-                    // not inherit the previous section's.
-                    section = (Section)sourceDocument.Sections[0].CloneWithContext(context);
-                    HeaderFooterSet headersFooters = section.HeadersFooters;
-                    if (headersFooters.HeaderDefault == null) headersFooters.HeaderDefault = new HeaderFooter();
-                    if (headersFooters.HeaderFirstPage == null) headersFooters.HeaderFirstPage = new HeaderFooter();
-                    if (headersFooters.HeaderEvenPages == null) headersFooters.HeaderEvenPages = new HeaderFooter();
-                    if (headersFooters.FooterDefault == null) headersFooters.FooterDefault = new HeaderFooter();
-                    if (headersFooters.FooterFirstPage == null) headersFooters.FooterFirstPage = new HeaderFooter();
-                    if (headersFooters.FooterEvenPages == null) headersFooters.FooterEvenPages = new HeaderFooter();
-                }
-                else
-                {
-                    section = (Section)Sections.Last().CloneWithContext(context);
-                }
-
-                Body.Elements.Add(new SectionBreak(section));
-                switch (importOptions.ImportedDocumentDelimiterSectionStart)
-                {
-                    case ImportedDocumentDelimiterSectionStart.ForceContinuous: section.Start = SectionStart.Continuous; break;
-                    case ImportedDocumentDelimiterSectionStart.ForceEvenPage: section.Start = SectionStart.EvenPage; break;
-                    case ImportedDocumentDelimiterSectionStart.ForceOddPage: section.Start = SectionStart.OddPage; break;
-                    case ImportedDocumentDelimiterSectionStart.ForceNewPage: section.Start = SectionStart.NewPage; break;
-                }
-
-                // No starting number continues the page numbers of the previous section; 1 restarts them.
-                if (importOptions.ImportedDocumentPageNumbering == ImportedDocumentPageNumbering.ForceContinuation)
-                    section.PageSetup.PageNumbersStartingNumber = null;
-                else if (importOptions.ImportedDocumentPageNumbering == ImportedDocumentPageNumbering.ForceRestart)
-                    section.PageSetup.PageNumbersStartingNumber = 1;
-            }
-            else if (importOptions.ImportedDocumentDelimiter == ImportedDocumentDelimiter.PageBreak)
-            {
-                Body.Elements.Add(new Paragraph(new Element[] { new Run(SpecialCharacterType.PageBreak) }));
-            }
-            else if (importOptions.ImportedDocumentDelimiter == ImportedDocumentDelimiter.ColumnBreak)
-            {
-                Body.Elements.Add(new Paragraph(new Element[] { new Run(SpecialCharacterType.ColumnBreak) }));
-            }
-
-            AppendToSectionFromDocument(sourceDocument, elements, context);
-            PerformClonePendingActions(context);
-            ResetSections();
-            // Bookmark names from the source can clash with names already here.
-            EnsureBookmarkNamesAreUnique();
-        }
-
-        /// <summary>
         /// Adds imported elements at the end of the body (the last section). When the source's
         /// default formats differ from this document's, the imported paragraphs and runs get the
         /// source defaults as their own formatting, so they keep their look.
@@ -178,32 +108,6 @@ namespace Cyledex.Documents.ObjectModel
             }
         }
 
-        private sealed partial class ListNumberingCalculator
-        {
-            /// <summary>
-            /// The label of every list paragraph: the body first, then headers and footers. Counters
-            /// carry over between stories, since they are kept per list.
-            /// </summary>
-            internal Dictionary<Paragraph, string> Calculate()
-            {
-                var stories = new List<Story>();
-                stories.Add(document.Body);
-                stories.AddRange(document.Sections.SelectMany(s => s.HeadersFooters).Select(p => (Story)p.Value));
-                var labels = new Dictionary<Paragraph, string>();
-                foreach (Story story in stories)
-                {
-                    foreach (Paragraph paragraph in story.GetDescendants<Paragraph>())
-                    {
-                        var listLevel = (ListLevel)ParagraphFormat.ResolveParagraphValue(paragraph, ParagraphFormat.ListLevelProperty, null, null);
-                        if (listLevel == null || labels.ContainsKey(paragraph))
-                            continue;
-                        // Bullets show their format text and do not count.
-                        labels.Add(paragraph, listLevel.NumberStyle == NumberStyle.Bullet ? listLevel.NumberFormat : FormatLevelNumber(listLevel));
-                    }
-                }
-                return labels;
-            }
-        }
     }
 }
 
