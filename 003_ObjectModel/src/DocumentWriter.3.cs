@@ -155,52 +155,6 @@ internal sealed partial class DocumentWriter
         return new DocumentFormat.OpenXml.Wordprocessing.Shading { Fill = GetColor(brush).ToString() };
     }
 
-    private DocumentFormat.OpenXml.Wordprocessing.SpacingBetweenLines ConvertSpacingBetweenLines(ParagraphFormat style)
-    {
-        // Each value is taken only when set on this format, so inherited values are not repeated
-        // and an unset one leaves its attribute off the element.
-        LineSpacing? lineSpacing = style.IsSet(ParagraphFormat.LineSpacingProperty) ? (LineSpacing?)style.GetValue<LineSpacing>(ParagraphFormat.LineSpacingProperty) : null;
-        Length? spaceBefore = style.IsSet(ParagraphFormat.SpaceBeforeProperty) ? (Length?)style.GetValue<Length>(ParagraphFormat.SpaceBeforeProperty) : null;
-        Length? spaceAfter = style.IsSet(ParagraphFormat.SpaceAfterProperty) ? (Length?)style.GetValue<Length>(ParagraphFormat.SpaceAfterProperty) : null;
-
-        // With none of the three set no w:spacing is emitted at all.
-        if (!lineSpacing.HasValue && !spaceBefore.HasValue && !spaceAfter.HasValue)
-            return null;
-
-        DocumentFormat.OpenXml.Wordprocessing.SpacingBetweenLines spacing = new DocumentFormat.OpenXml.Wordprocessing.SpacingBetweenLines();
-
-        if (lineSpacing.HasValue)
-        {
-            switch (lineSpacing.Value.Rule)
-            {
-                case LineSpacingRule.AtLeast:
-                    spacing.LineRule = DocumentFormat.OpenXml.Wordprocessing.LineSpacingRuleValues.AtLeast;
-                    // AtLeast and Exactly values are treated as points and written in twips, so 12
-                    // pt becomes "240".
-                    spacing.Line = Length.FromPoints(lineSpacing.Value.Value).ToTwips().ToString();
-                    break;
-                case LineSpacingRule.Exactly:
-                    spacing.LineRule = DocumentFormat.OpenXml.Wordprocessing.LineSpacingRuleValues.Exact;
-                    spacing.Line = Length.FromPoints(lineSpacing.Value.Value).ToTwips().ToString();
-                    break;
-                default:
-                    spacing.LineRule = DocumentFormat.OpenXml.Wordprocessing.LineSpacingRuleValues.Auto;
-                    // Auto spacing is stored in 240ths of a line, so a multiple of 1.5 is written
-                    // as "360" and double spacing as "480".
-                    spacing.Line = (lineSpacing.Value.Value * 240d).ToString();
-                    break;
-            }
-        }
-
-        if (spaceBefore.HasValue)
-            spacing.Before = spaceBefore.Value.ToTwips().ToString();
-
-        if (spaceAfter.HasValue)
-            spacing.After = spaceAfter.Value.ToTwips().ToString();
-
-        return spacing;
-    }
-
     private DocumentFormat.OpenXml.Wordprocessing.Tabs ConvertTabs(ParagraphFormat style)
     {
         TabStopCollection tabStops;

@@ -1,14 +1,13 @@
-using System.Globalization;
 using Cyledex.Documents.ObjectModel;
 using DocumentFormat.OpenXml;
 using W = DocumentFormat.OpenXml.Wordprocessing;
 using Color = Cyledex.Documents.ObjectModel.Color;
 
 // Written for this build: the builders of the DOCX writer (DocumentConverter) that put together
-// run and paragraph properties for each place they are written (direct formatting, paragraph
-// mark, document defaults, styles, list levels). Each writes only what is set on the format, from
-// the single-property builders the writer holds; the paragraph indentation and spacing builders
-// are ported from 003's DocumentWriter (CreateIndentation, ConvertSpacingBetweenLines).
+// run properties for each place they are written (direct formatting, paragraph mark, document
+// defaults, styles, list levels), each writing only what is set on the format, from the
+// single-property builders the writer holds; and what the paragraph builders moved in from 003's
+// DocumentWriter (DocumentConverter.Paragraphs.cs) call and the source does not hold.
 internal sealed partial class DocumentConverter
 {
     /// <summary>
@@ -26,34 +25,19 @@ internal sealed partial class DocumentConverter
     }
 
     /// <summary>
-    /// An on/off element for a flag set on the format: without val when on, val="0" when off;
-    /// null when the flag is not set.
-    /// </summary>
-    private static T CreateOnOff<T>(Format format, Cyledex.Documents.ObjectModel.PropertyKey<bool> key) where T : W.OnOffType, new()
-    {
-        bool value;
-        if (!format.TryGetValue(key, out value))
-            return null;
-        var element = new T();
-        if (!value)
-            element.Val = false;
-        return element;
-    }
-
-    /// <summary>
     /// The run properties set on the format, in schema order.
     /// </summary>
     private W.RunProperties BuildRunProperties(CharacterFormat format)
     {
         var properties = new W.RunProperties();
         properties.RunFonts = CreateRunFonts(format);
-        properties.Bold = CreateOnOff<W.Bold>(format, CharacterFormat.BoldKey);
-        properties.Italic = CreateOnOff<W.Italic>(format, CharacterFormat.ItalicKey);
-        properties.Caps = CreateOnOff<W.Caps>(format, CharacterFormat.AllCapsKey);
-        properties.SmallCaps = CreateOnOff<W.SmallCaps>(format, CharacterFormat.SmallCapsKey);
-        properties.Strike = CreateOnOff<W.Strike>(format, CharacterFormat.StrikethroughKey);
-        properties.DoubleStrike = CreateOnOff<W.DoubleStrike>(format, CharacterFormat.DoubleStrikethroughKey);
-        properties.Vanish = CreateOnOff<W.Vanish>(format, CharacterFormat.HiddenKey);
+        properties.Bold = PropertyConverter.ToElement<W.Bold>(format, CharacterFormat.BoldKey);
+        properties.Italic = PropertyConverter.ToElement<W.Italic>(format, CharacterFormat.ItalicKey);
+        properties.Caps = PropertyConverter.ToElement<W.Caps>(format, CharacterFormat.AllCapsKey);
+        properties.SmallCaps = PropertyConverter.ToElement<W.SmallCaps>(format, CharacterFormat.SmallCapsKey);
+        properties.Strike = PropertyConverter.ToElement<W.Strike>(format, CharacterFormat.StrikethroughKey);
+        properties.DoubleStrike = PropertyConverter.ToElement<W.DoubleStrike>(format, CharacterFormat.DoubleStrikethroughKey);
+        properties.Vanish = PropertyConverter.ToElement<W.Vanish>(format, CharacterFormat.HiddenKey);
         properties.Color = CreateColor(format);
         properties.Spacing = CreateSpacing(format);
         properties.CharacterScale = CreateCharacterScale(format);
@@ -64,7 +48,7 @@ internal sealed partial class DocumentConverter
         properties.Underline = GetUnderline(format);
         properties.Shading = CreateShading(format);
         properties.VerticalTextAlignment = GetVerticalTextAlignment(format);
-        properties.RightToLeftText = CreateOnOff<W.RightToLeftText>(format, CharacterFormat.RightToLeftKey);
+        properties.RightToLeftText = PropertyConverter.ToElement<W.RightToLeftText>(format, CharacterFormat.RightToLeftKey);
         properties.Languages = CreateLanguages(format);
         return properties;
     }
@@ -164,129 +148,14 @@ internal sealed partial class DocumentConverter
         return new W.Highlight { Val = best.Value };
     }
 
-    /// <summary>
-    /// The paragraph properties set on the format, in schema order.
-    /// </summary>
-    private W.ParagraphProperties BuildParagraphProperties(ParagraphFormat format)
-    {
-        var properties = new W.ParagraphProperties();
-        properties.KeepNext = CreateOnOff<W.KeepNext>(format, ParagraphFormat.KeepWithNextProperty);
-        properties.KeepLines = CreateOnOff<W.KeepLines>(format, ParagraphFormat.KeepLinesTogetherProperty);
-        properties.PageBreakBefore = CreateOnOff<W.PageBreakBefore>(format, ParagraphFormat.PageBreakBeforeProperty);
-        properties.WidowControl = CreateOnOff<W.WidowControl>(format, ParagraphFormat.WidowControlProperty);
-        properties.NumberingProperties = GetNumberingProperties(format);
-        properties.ParagraphBorders = GetParagraphBorders(format);
-        properties.Shading = GetParagraphShading(format);
-        properties.Tabs = GetTabs(format);
-        properties.BiDi = CreateOnOff<W.BiDi>(format, ParagraphFormat.RightToLeftProperty);
-        properties.SpacingBetweenLines = CreateSpacingBetweenLines(format);
-        properties.Indentation = CreateIndentation(format);
-        properties.ContextualSpacing = CreateOnOff<W.ContextualSpacing>(format, ParagraphFormat.NoSpaceBetweenParagraphsOfSameStyleProperty);
-        properties.MirrorIndents = CreateOnOff<W.MirrorIndents>(format, ParagraphFormat.MirrorIndentsProperty);
-        properties.Justification = GetJustification(format);
-        properties.OutlineLevel = GetOutlineLevel(format);
-        return properties;
-    }
-
-    private T CreateParagraphPropertiesAs<T>(ParagraphFormat format) where T : OpenXmlCompositeElement, new()
-    {
-        if (format == null)
-            return null;
-        return CopyProperties<T>(BuildParagraphProperties(format));
-    }
-
-    internal W.ParagraphProperties WriteParagraphFormat(ParagraphFormat format)
-    {
-        return CreateParagraphPropertiesAs<W.ParagraphProperties>(format);
-    }
-
-    private W.ParagraphPropertiesBaseStyle CreateParagraphPropertiesBaseStyle(ParagraphFormat format)
-    {
-        return CreateParagraphPropertiesAs<W.ParagraphPropertiesBaseStyle>(format);
-    }
-
-    private W.StyleParagraphProperties CreateStyleParagraphProperties(ParagraphFormat format)
-    {
-        return CreateParagraphPropertiesAs<W.StyleParagraphProperties>(format);
-    }
-
-    private W.PreviousParagraphProperties CreatePreviousParagraphProperties(ParagraphFormat format)
-    {
-        return CreateParagraphPropertiesAs<W.PreviousParagraphProperties>(format);
-    }
-
-    /// <summary>
-    /// Indents set on the format, in twips. A negative first-line indent is written as a hanging
-    /// indent, with the left indent moved by it so the first line still starts where it did.
-    /// </summary>
-    private W.Indentation CreateIndentation(ParagraphFormat format)
-    {
-        Length start, end, firstLine;
-        bool hasStart = format.TryGetValue(ParagraphFormat.LeftIndentationProperty, out start);
-        bool hasEnd = format.TryGetValue(ParagraphFormat.RightIndentationProperty, out end);
-        bool hasFirstLine = format.TryGetValue(ParagraphFormat.SpecialIndentationProperty, out firstLine);
-        if (!hasStart && !hasEnd && !hasFirstLine)
-            return null;
-
-        var result = new W.Indentation();
-        if (hasStart)
-        {
-            double left = start.ToTwips();
-            if (hasFirstLine && firstLine.ToTwips() < 0)
-                left -= firstLine.ToTwips();
-            result.Left = left.ToString(CultureInfo.InvariantCulture);
-        }
-        if (hasEnd)
-            result.Right = end.ToTwips().ToString(CultureInfo.InvariantCulture);
-        if (hasFirstLine)
-        {
-            if (firstLine.ToTwips() < 0)
-                result.Hanging = (-firstLine.ToTwips()).ToString(CultureInfo.InvariantCulture);
-            else
-                result.FirstLine = firstLine.ToTwips().ToString(CultureInfo.InvariantCulture);
-        }
-        return result;
-    }
-
-    /// <summary>
-    /// Line spacing and the space before and after set on the format. At-least and exact spacing
-    /// are written in twips, automatic (multiple) spacing in 240ths of a line.
-    /// </summary>
-    private W.SpacingBetweenLines CreateSpacingBetweenLines(ParagraphFormat format)
-    {
-        LineSpacing lineSpacing;
-        Length before, after;
-        bool hasLine = format.TryGetValue(ParagraphFormat.LineSpacingProperty, out lineSpacing);
-        bool hasBefore = format.TryGetValue(ParagraphFormat.SpaceBeforeProperty, out before);
-        bool hasAfter = format.TryGetValue(ParagraphFormat.SpaceAfterProperty, out after);
-        if (!hasLine && !hasBefore && !hasAfter)
-            return null;
-
-        var spacing = new W.SpacingBetweenLines();
-        if (hasLine)
-        {
-            switch (lineSpacing.Rule)
-            {
-                case LineSpacingRule.AtLeast:
-                    spacing.LineRule = W.LineSpacingRuleValues.AtLeast;
-                    spacing.Line = Length.FromPoints(lineSpacing.Value).ToTwips().ToString(CultureInfo.InvariantCulture);
-                    break;
-                case LineSpacingRule.Exactly:
-                    spacing.LineRule = W.LineSpacingRuleValues.Exact;
-                    spacing.Line = Length.FromPoints(lineSpacing.Value).ToTwips().ToString(CultureInfo.InvariantCulture);
-                    break;
-                default:
-                    spacing.LineRule = W.LineSpacingRuleValues.Auto;
-                    spacing.Line = ((int)(lineSpacing.Value * 240d)).ToString(CultureInfo.InvariantCulture);
-                    break;
-            }
-        }
-        if (hasBefore)
-            spacing.Before = before.ToTwips().ToString(CultureInfo.InvariantCulture);
-        if (hasAfter)
-            spacing.After = after.ToTwips().ToString(CultureInfo.InvariantCulture);
-        return spacing;
-    }
+    // The names 003's paragraph builders (DocumentConverter.Paragraphs.cs) call for the
+    // single-property builders this writer holds under other names.
+    private W.Justification ConvertJustification(ParagraphFormat format) => GetJustification(format);
+    private W.Shading ConvertParagraphShading(ParagraphFormat format) => GetParagraphShading(format);
+    private W.ParagraphBorders ConvertParagraphBorders(ParagraphFormat format) => GetParagraphBorders(format);
+    private W.NumberingProperties ConvertNumberingProperties(ParagraphFormat format) => GetNumberingProperties(format);
+    private W.OutlineLevel ConvertOutlineLevel(ParagraphFormat format) => GetOutlineLevel(format);
+    private W.Tabs ConvertTabs(ParagraphFormat format) => GetTabs(format);
 }
 
 /// <summary>
@@ -299,5 +168,26 @@ internal static class BreakOwnerResolver
     internal static Element GetOwner(SectionBreak sectionBreak)
     {
         return sectionBreak.GetPreviousSibling() as Paragraph;
+    }
+}
+
+/// <summary>
+/// The on/off elements the writer's property builders ask for.
+/// </summary>
+internal static class PropertyConverter
+{
+    /// <summary>
+    /// An on/off element for a flag set on the format: without val when on, val="0" when off;
+    /// null when the flag is not set.
+    /// </summary>
+    internal static T ToElement<T>(Format format, Cyledex.Documents.ObjectModel.PropertyKey<bool> key) where T : W.OnOffType, new()
+    {
+        bool value;
+        if (!format.TryGetValue(key, out value))
+            return null;
+        var element = new T();
+        if (!value)
+            element.Val = false;
+        return element;
     }
 }
