@@ -117,44 +117,6 @@ internal sealed partial class DocumentConverter
 			peeked.Add(new d2c.Run(new d2cCF.FieldEnd()));
 		}
 
-		void ConvertFieldChar(OpenXmlWord.FieldChar source)
-		{
-			d2cCF.FieldCharacter fc;
-
-			// If the field char type cannot be parsed, no character is emitted, which can leave
-			// the surrounding field sequence unbalanced.
-			OpenXmlWord.FieldCharValues? charType = BrushParser.aei<OpenXmlWord.FieldCharValues>(source.FieldCharType);
-			if (!charType.HasValue)
-			{
-				return;
-			}
-
-			switch (charType.Value)
-			{
-				case OpenXmlWord.FieldCharValues.Begin:
-					fc = new d2cCF.FieldStart();
-					break;
-				case OpenXmlWord.FieldCharValues.End:
-					fc = new d2cCF.FieldEnd();
-					break;
-				case OpenXmlWord.FieldCharValues.Separate:
-					fc = new d2cCF.FieldSeparator();
-					break;
-				default:
-					// Any enumeration value outside begin, separate and end fails the whole
-					// conversion instead of being skipped.
-					throw new Exception(string.Format(StringTable.azt(-527950413), typeof(OpenXmlWord.FieldCharValues), charType.Value));
-			}
-
-			collectionStack.Peek().Add(fc);
-			// Only a begin character converts its children, so the FieldStart is the parent that
-			// form field data sees when it is nested inside.
-			if (fc is d2cCF.FieldStart)
-			{
-				ConvertChildren(source.ChildElements, fc);
-			}
-		}
-
 		void ConvertFieldCode(OpenXmlWord.FieldCode source)
 		{
 			// InnerText joins all descendant text, so an instruction split across child nodes

@@ -414,36 +414,6 @@ internal sealed partial class DocumentConverter
         }
 
         /// <summary>
-        /// Extracts a dictionary of key-value pairs from a given style string
-        /// </summary>
-        /// <param name="style">Style string</param>
-        /// <returns>Returns a dictionary of key-value pairs</returns>
-        private Dictionary<string, string> ParseStyleMap(string style)
-        {
-            // Entries are separated by ';' and empty entries are dropped.
-            string[] entries = style.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
-            Dictionary<string, string> styleMap = new Dictionary<string, string>();
-            for (int i = 0; i < entries.Length; i++)
-            {
-                string[] pair = entries[i].Split(new[] { ':' });
-                // An entry needs exactly one ':'. A value that itself contains a colon, or an
-                // entry without one, is ignored.
-                if (pair.Length == 2)
-                {
-                    // Keys are trimmed and lower-cased, while values keep their case. For a
-                    // duplicate key the first occurrence wins, so "Width:10pt;width:5pt" yields
-                    // width = 10pt.
-                    string key = pair[0].Trim().ToLower();
-                    if (!styleMap.ContainsKey(key))
-                    {
-                        styleMap.Add(pair[0].Trim().ToLower(), pair[1].Trim());
-                    }
-                }
-            }
-            return styleMap;
-        }
-
-        /// <summary>
         /// Parses a given length and returns a corresponding value.
         /// </summary>
         /// <param name="text">The length to parse</param>
@@ -573,26 +543,5 @@ internal sealed partial class DocumentConverter
             public Dictionary<global::DocumentFormat.OpenXml.Wordprocessing.TableCell, int> ParentCellColumnIndexes = new Dictionary<DocumentFormat.OpenXml.Wordprocessing.TableCell, int>();
         }
 
-    }
-
-    /// <summary>
-    /// Identifies a numbered list by its abstract and instance numbers.
-    /// </summary>
-    private sealed class ListState
-    {
-        public int AbstractNumId;
-        public int NumberId;
-
-        public bool MatchesNumberInstance(DocumentFormat.OpenXml.Wordprocessing.NumberingInstance instance)
-        {
-            // An instance without a number id never matches.
-            return instance.NumberID != null && instance.NumberID.HasValue && instance.NumberID.Value == NumberId;
-        }
-
-        public bool MatchesAbstractNum(DocumentFormat.OpenXml.Wordprocessing.AbstractNum abstractNum)
-        {
-            // An abstract numbering without an id never matches.
-            return abstractNum.AbstractNumberId != null && abstractNum.AbstractNumberId.HasValue && abstractNum.AbstractNumberId.Value == AbstractNumId;
-        }
     }
 }

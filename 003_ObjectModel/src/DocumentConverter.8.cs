@@ -230,30 +230,6 @@ internal sealed partial class DocumentConverter
     /// </summary>
     private sealed class ContentConverter
     {
-        private DocumentConverter owner;
-        private DocumentFormat.OpenXml.Drawing.Theme theme;
-        private DocumentFormat.OpenXml.Drawing.FillStyleList fillStyles;
-        private DocumentFormat.OpenXml.Drawing.LineStyleList lineStyles;
-
-        public ContentConverter(DocumentConverter instance) 
-        {
-            owner = instance;
-
-            if (owner.mainPart.ThemePart != null && owner.mainPart.ThemePart.Theme != null)
-            {
-                theme = owner.mainPart.ThemePart.Theme;
-                if (theme.ThemeElements != null)
-                {
-                    DocumentFormat.OpenXml.Drawing.FormatScheme formatScheme = theme.ThemeElements.FormatScheme;
-                    if (formatScheme != null)
-                    {
-                        fillStyles = formatScheme.FillStyleList;
-                        lineStyles = formatScheme.LineStyleList;
-                    }
-                }
-            }
-        }
-
         /// <summary>
         /// Maps a scheme colour name to a theme colour. Text1 and Background1 are aliases of Dark1
         /// and Light1, and Text2 and Background2 are aliases of Dark2 and Light2. Unhandled names

@@ -194,30 +194,6 @@ sealed partial class DocumentConverter
 			return tf;
 		}
 
-		private void ApplyParagraphProperties(OxmlWat.ParagraphProperties oxmlPara)
-		{
-			D.Paragraph dsPara = elementStack.Count > 0 ? elementStack.Peek() as D.Paragraph : null;
-			if (dsPara == null)
-				return;
-
-			if (oxmlPara.ParagraphStyleId != null && oxmlPara.ParagraphStyleId.Val != null && oxmlPara.ParagraphStyleId.Val.HasValue)
-			{
-				dsPara.Style = owner.GetStyle<D.ParagraphStyle>(oxmlPara.ParagraphStyleId.Val.Value);
-			}
-
-			// The paragraph format is always replaced as a whole, even when the properties element
-			// is empty.
-			dsPara.ParagraphFormat = this.owner.ReadParagraphFormat(oxmlPara);
-
-			if (oxmlPara.ParagraphMarkRunProperties != null)
-				dsPara.ParagraphMarkCharacterFormat = this.owner.ReadCharacterFormat(oxmlPara.ParagraphMarkRunProperties);
-
-			// Section properties in the paragraph end a section. ApplySectionProperties marks it
-			// as pending.
-			if (oxmlPara.SectionProperties != null)
-				this.ConvertElement(oxmlPara.SectionProperties);
-		}
-
 		private void ImportRun(OxmlWat.Run oxmlRun)
 		{
 			D.Run dsRun = new D.Run();
@@ -230,21 +206,6 @@ sealed partial class DocumentConverter
 				dsRun.CharacterFormat = this.owner.ReadCharacterFormat(oxmlRun.RunProperties);
 
 			ConvertChildren(oxmlRun.ChildElements, dsRun);
-		}
-
-		private void ApplyRunProperties(OxmlWat.RunProperties oxmlRunProperties)
-		{
-			D.Run dsRun = this.elementStack.Count > 0 ? this.elementStack.Peek() as D.Run : null;
-			if (dsRun == null)
-				return;
-
-			if (oxmlRunProperties.RunStyle != null && oxmlRunProperties.RunStyle.Val != null && oxmlRunProperties.RunStyle.Val.HasValue)
-			{
-				dsRun.Style = this.owner.GetStyle<D.CharacterStyle>(oxmlRunProperties.RunStyle.Val.Value);
-			}
-
-			// This replaces any character format ImportRun has already read for the same run.
-			dsRun.CharacterFormat = this.owner.ReadCharacterFormat(oxmlRunProperties);
 		}
 
 		private void ImportText(OxmlWat.Text oxmlText)
@@ -349,22 +310,6 @@ sealed partial class DocumentConverter
 
 				tbl.Columns.Add(col);
 			}
-		}
-
-		private void ApplyTableProperties(OxmlWat.TableProperties oxmlTableProperties)
-		{
-			D.Tables.Table tbl = this.elementStack.Count > 0 ? this.elementStack.Peek() as D.Tables.Table : null;
-			if (tbl == null)
-				return;
-
-			tbl.ConditionalFormattingUsage = this.owner.ConvertConditionalFormatting(oxmlTableProperties.TableLook);
-
-			if (oxmlTableProperties.TableStyle != null && oxmlTableProperties.TableStyle.Val != null && oxmlTableProperties.TableStyle.Val.HasValue)
-			{
-				tbl.Style = this.owner.GetStyle<D.Tables.TableStyle>(oxmlTableProperties.TableStyle.Val.Value);
-			}
-
-			tbl.TableFormat = this.owner.ReadTableFormat(oxmlTableProperties);
 		}
 
 		private void ImportTableRow(OxmlWat.TableRow oxmlTableRow)

@@ -43,7 +43,6 @@ internal sealed partial class DocumentConverter
     private MainDocumentPart mainPart;
     private ThemePart themePart;
     private int compatibilityMode;
-    private List<ParagraphFormat> paragraphFormats = new List<ParagraphFormat>();
     private List<Cyledex.Documents.ObjectModel.Tables.Table> tables = new List<Cyledex.Documents.ObjectModel.Tables.Table>();
     private WordprocessingDocument wordDocument;
     public DocumentConverter(Document doc)

@@ -9,102 +9,11 @@ using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using W = DocumentFormat.OpenXml.Wordprocessing;
 using Vml = DocumentFormat.OpenXml.Vml;
-using Border = Cyledex.Documents.ObjectModel.Border;
-using TabStop = Cyledex.Documents.ObjectModel.TabStop;
 
-// Written for this build: more members the DOCX importer calls and no part holds (borders, tab
-// stops, numbering lookup, embedded fonts, form-field content, VML helpers, chart content).
+// Written for this build: more members the DOCX importer calls and no part holds (embedded fonts,
+// form-field content, VML helpers, chart content).
 internal sealed partial class DocumentImporter
 {
-    /// <summary>
-    /// A border (w:top, w:left, ...): its style, colour (black when auto or not given, or when
-    /// ignoreColor), width (w:sz, eighths of a point) and distance from the text (w:space, points).
-    /// Styles the model has no counterpart for, and borders without a size, give no border.
-    /// (Ported from 003's older reader, ReadBorderWithSpacing.)
-    /// </summary>
-    private Border ReadBorder(W.BorderType border, out Length distance, bool ignoreColor)
-    {
-        distance = border.Space != null && border.Space.HasValue ? Length.FromPoints(border.Space.Value) : Length.Zero;
-
-        Color color = ignoreColor
-            ? Colors.Black
-            : ResolveColor(border.Color, border.ThemeColor, border.ThemeShade, border.ThemeTint, Colors.Black, Colors.Black);
-
-        BorderStyle style;
-        switch (border.Val != null && border.Val.HasValue ? border.Val.Value : W.BorderValues.None)
-        {
-            case var switchValue1 when switchValue1 == W.BorderValues.Dashed: style = BorderStyle.Dashed; break;
-            case var switchValue2 when switchValue2 == W.BorderValues.DotDash: style = BorderStyle.DotDash; break;
-            case var switchValue3 when switchValue3 == W.BorderValues.DotDotDash: style = BorderStyle.DotDotDash; break;
-            case var switchValue4 when switchValue4 == W.BorderValues.Dotted: style = BorderStyle.Dotted; break;
-            case var switchValue5 when switchValue5 == W.BorderValues.Double: style = BorderStyle.Double; break;
-            case var switchValue6 when switchValue6 == W.BorderValues.DoubleWave: style = BorderStyle.DoubleWave; break;
-            case var switchValue7 when switchValue7 == W.BorderValues.Single: style = BorderStyle.Single; break;
-            case var switchValue8 when switchValue8 == W.BorderValues.Triple: style = BorderStyle.Triple; break;
-            case var switchValue9 when switchValue9 == W.BorderValues.Wave: style = BorderStyle.Wave; break;
-            default: return Border.None;
-        }
-
-        if (border.Size == null || !border.Size.HasValue)
-            return Border.None;
-
-        return new Border(style, color, Length.FromEighthPoints(border.Size.Value));
-    }
-
-    /// <summary>
-    /// A tab stop (w:tab); null for a cleared stop or one without a position.
-    /// </summary>
-    private TabStop? CreateTabStop(W.TabStop tabStop)
-    {
-        if (tabStop.Position == null || !tabStop.Position.HasValue)
-            return null;
-
-        TabStopAlignment alignment;
-        switch (tabStop.Val != null && tabStop.Val.HasValue ? tabStop.Val.Value : W.TabStopValues.Left)
-        {
-            case var switchValue10 when switchValue10 == W.TabStopValues.Clear: return null;
-            case var switchValue11 when switchValue11 == W.TabStopValues.Center: alignment = TabStopAlignment.Center; break;
-            case var switchValue12 when switchValue12 == W.TabStopValues.Right:
-            case var switchValue13 when switchValue13 == W.TabStopValues.End: alignment = TabStopAlignment.Right; break;
-            case var switchValue14 when switchValue14 == W.TabStopValues.Decimal: alignment = TabStopAlignment.Decimal; break;
-            case var switchValue15 when switchValue15 == W.TabStopValues.Bar: alignment = TabStopAlignment.Bar; break;
-            case var switchValue16 when switchValue16 == W.TabStopValues.Number: alignment = TabStopAlignment.List; break;
-            default: alignment = TabStopAlignment.Left; break;
-        }
-
-        TabStopLeader leader;
-        switch (tabStop.Leader != null && tabStop.Leader.HasValue ? tabStop.Leader.Value : W.TabStopLeaderCharValues.None)
-        {
-            case var switchValue17 when switchValue17 == W.TabStopLeaderCharValues.Dot:
-            case var switchValue18 when switchValue18 == W.TabStopLeaderCharValues.MiddleDot: leader = TabStopLeader.Dot; break;
-            case var switchValue19 when switchValue19 == W.TabStopLeaderCharValues.Hyphen: leader = TabStopLeader.Hyphen; break;
-            case var switchValue20 when switchValue20 == W.TabStopLeaderCharValues.Underscore:
-            case var switchValue21 when switchValue21 == W.TabStopLeaderCharValues.Heavy: leader = TabStopLeader.Underscore; break;
-            default: leader = TabStopLeader.None; break;
-        }
-
-        return new TabStop(Length.FromTwips(tabStop.Position.Value), alignment, leader);
-    }
-
-    /// <summary>
-    /// The numbering instance and abstract numbering being looked up in GetList.
-    /// </summary>
-    private sealed class NumberingFilter
-    {
-        internal int targetNumberId;
-        internal int targetAbstractNumberId;
-
-        internal bool MatchesNumberId(W.NumberingInstance instance)
-        {
-            return instance.NumberID != null && instance.NumberID.HasValue && instance.NumberID.Value == targetNumberId;
-        }
-
-        internal bool MatchesAbstractNumberId(W.AbstractNum abstractNum)
-        {
-            return abstractNum.AbstractNumberId != null && abstractNum.AbstractNumberId.HasValue && abstractNum.AbstractNumberId.Value == targetAbstractNumberId;
-        }
-    }
-
     /// <summary>
     /// The font file of an embedded font (w:embedRegular, ...): the font part's data with its
     /// obfuscation removed (ECMA-376 part 1, 17.8.1: the first 32 bytes are XORed with the font
@@ -264,28 +173,6 @@ internal sealed partial class DocumentImporter
                 value = default(OpenXmlAttribute);
                 return false;
             }
-        }
-
-        /// <summary>
-        /// A VML style attribute ("width:72pt;height:36pt;...") as names and values (names in lower
-        /// case, values trimmed).
-        /// </summary>
-        private static Dictionary<string, string> ParseShapeStyleAttribute(string style)
-        {
-            var result = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-            if (string.IsNullOrEmpty(style))
-                return result;
-            foreach (string declaration in style.Split(';'))
-            {
-                int colon = declaration.IndexOf(':');
-                if (colon <= 0)
-                    continue;
-                string name = declaration.Substring(0, colon).Trim().ToLowerInvariant();
-                string value = declaration.Substring(colon + 1).Trim();
-                if (name.Length > 0)
-                    result[name] = value;
-            }
-            return result;
         }
 
         /// <summary>
