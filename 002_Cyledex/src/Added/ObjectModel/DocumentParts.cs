@@ -72,9 +72,8 @@ namespace Cyledex.Documents.ObjectModel
         }
 
         /// <summary>
-        /// Adds imported elements at the end of the body (the last section). When the source's
-        /// default formats differ from this document's, the imported paragraphs and runs get the
-        /// source defaults as their own formatting, so they keep their look.
+        /// Adds imported elements at the end of the body (the last section). The two flags are not
+        /// read: nothing calls this with the source's default formats to keep.
         /// </summary>
         private void AppendToSectionFromDocument(List<Element> elements, CloneContext context, bool keepCharacterDefaults, bool keepParagraphDefaults)
         {
