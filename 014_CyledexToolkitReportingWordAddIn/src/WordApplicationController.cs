@@ -107,7 +107,7 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn
 		{
 			get
 			{
-				// Metric units, picas and points all map to Millimeters; every other unit, inches
+				// Metric units, picas and points all map to Points; every other unit, inches
 				// included, maps to Inches.
 				switch (Application.Options.MeasurementUnit)
 				{
@@ -115,7 +115,7 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn
 					case WdMeasurementUnits.wdMillimeters:
 					case WdMeasurementUnits.wdPicas:
 					case WdMeasurementUnits.wdPoints:
-						return MeasurementUnit.Millimeters;
+						return MeasurementUnit.Points;
 
 					default:
 						return MeasurementUnit.Inches;
