@@ -65,7 +65,7 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn
         }
 
         /// <summary>
-        /// Occurs after the Startup event.
+        /// Hooks the Startup and Shutdown handlers and raises Startup.
         /// </summary>
         protected override void FinishInitialization()
         {
