@@ -406,7 +406,7 @@ internal sealed class PrimarySubtable
     }
 
     /// <summary>
-    /// The glyph for a code, or -1; a symbol font also answers codes 0x20-0xFF through its
+    /// The glyph for a code, or -1; a symbol font also answers codes below 0x100 through its
     /// 0xF000 page.
     /// </summary>
     public int GetGlyphIndex(int code)
