@@ -223,7 +223,7 @@ namespace Cyledex.Toolkit.Documents
         }
 
         /// <summary>
-        /// True while element-removal events are held back (during bulk edits).
+        /// Whether element-removal events are held back; nothing sets it, so every removal raises one.
         /// </summary>
         internal bool GetFlag() => _suppressCollectionEvents;
     }
