@@ -20,4 +20,8 @@ internal static partial class ImageInspector
         horizontalDpi = stated ? info.Metadata.HorizontalResolution * toDpi : 96;
         verticalDpi = stated ? info.Metadata.VerticalResolution * toDpi : 96;
     }
+
+    /// <summary>The same facts, under the name the worksheet renderer calls.</summary>
+    internal static void GetImageInfo(byte[] data, out int width, out int height, out double horizontalDpi, out double verticalDpi)
+        => GetImageSize(data, out width, out height, out horizontalDpi, out verticalDpi);
 }

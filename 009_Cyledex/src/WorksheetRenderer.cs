@@ -208,7 +208,7 @@ internal sealed class WorksheetRenderer
 		double verticalResolution;
 		try
 		{
-			ImageInspector.GetImageSize(imageItem.ImageData, out int widthInPixels, out int heightInPixels, out horizontalResolution, out verticalResolution);
+			ImageInspector.GetImageInfo(imageItem.ImageData, out int widthInPixels, out int heightInPixels, out horizontalResolution, out verticalResolution);
 			imageWidth = widthInPixels;
 			imageHeight = heightInPixels;
 			imageAspectRatio = (double) imageWidth / (double) imageHeight;

@@ -128,9 +128,11 @@ internal sealed class ChildRuleValidator<T0, T1> : IValidator where T0 : ModelOb
 
 	private bool TryValidate(T0 row, out BrokenValidationRule brokenValidationRule)
 	{
-		// The children's broken rules are computed on request (ModelObject.GetBrokenValidationRules),
-		// so nothing has to be refreshed first.
 		IEnumerable<T1> children = GetSelector().Invoke(row);
+		foreach (T1 child in children)
+		{
+			child.aiyz(string.Empty);
+		}
 		if (!BrokenValidationRule.TryGetHighestBrokenValidationRuleSeverity(children.SelectMany((T1 h) => h.GetBrokenValidationRules()), out var brokenRuleSeverity))
 		{
 			brokenValidationRule = null;

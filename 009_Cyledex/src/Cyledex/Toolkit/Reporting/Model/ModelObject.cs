@@ -173,7 +173,16 @@ namespace Cyledex.Toolkit.Reporting.Model
 
         public IEnumerable<BrokenValidationRule> GetBrokenValidationRules()
         {
-            return GetValidators().SelectMany(v => v.Validate(this, null)).ToList();
+            return aiyz(null);
+        }
+
+        /// <summary>
+        /// Runs the validators for one property (every property when the name is empty) and returns
+        /// the rules they find broken.
+        /// </summary>
+        internal IEnumerable<BrokenValidationRule> aiyz(string propertyName)
+        {
+            return GetValidators().SelectMany(v => v.Validate(this, propertyName)).ToList();
         }
 
         internal T GetAttachedPropertyValue<MO, T>(AttachedProperty<MO, T> attachedProperty) where MO : IAttachedPropertyHost
