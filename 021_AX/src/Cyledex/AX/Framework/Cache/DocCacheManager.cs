@@ -112,15 +112,12 @@ namespace Cyledex.AX.Framework.Cache
         /// <param name="key">The region to clear.</param>
         internal static void DeleteFromCacheIfKeyExists(DocGlobalCacheKey key)
         {
-            var globalCacheKeys = GetInstance()._globalCacheKeys;
-            if (globalCacheKeys.ContainsKey(key))
-            {
-                globalCacheKeys[key] = Guid.NewGuid();
-            }
+            // Every region is there from the constructor on.
+            SetGlobalCacheRegion(key, Guid.NewGuid());
         }
 
         /// <summary>
-        /// Removes every entry whose key begins with the region's Guid, by clearing the region.
+        /// Drops every entry built from the region's Guid, by clearing the region.
         /// </summary>
         /// <param name="key">The region to clear.</param>
         internal static void RemoveItemsFromCacheByPrefix(DocGlobalCacheKey key)
