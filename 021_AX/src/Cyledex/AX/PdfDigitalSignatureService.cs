@@ -141,11 +141,11 @@ namespace Cyledex.AX
                 this.digestAlgorithmName = digestAlgorithmName;
             }
 
-            public override byte[] SignAuthenticatedAttributes(byte[] authenticatedAttributes)
+            public override byte[] SignAuthenticatedAttributes(byte[] digest)
             {
-                // The service passes the DER-encoded attributes, so the key hashes them with the
-                // digest algorithm and signs; ECDSA signatures come DER-encoded, as CMS needs.
-                return CertificateUtils.SignData(authenticatedAttributes, this.keyContainer, this.digestAlgorithmName, encodeSignatureData: true);
+                // The service passes an already computed digest, so the key must sign it as a hash
+                // and must not hash it again.
+                return CertificateUtils.SignHash(digest, this.keyContainer, this.digestAlgorithmName, hashHasAlreadyBeenComputed: true);
             }
 
             public void Dispose()

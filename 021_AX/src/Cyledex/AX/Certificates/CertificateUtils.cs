@@ -122,6 +122,35 @@ namespace Cyledex.AX.Certificates
             throw new NotSupportedException("Unsupported private key type.");
         }
 
+        /// <summary>
+        /// Signs a digest (or, unless it has already been computed, the digest of the data) with
+        /// the key, as SignData does; ECDSA signatures come DER-encoded, as CMS needs.
+        /// </summary>
+        internal static byte[] SignHash(byte[] data, AsymmetricAlgorithm privateKey, HashAlgorithmName hashAlgorithm,
+            bool hashHasAlreadyBeenComputed)
+        {
+            byte[] hash = data;
+            if (!hashHasAlreadyBeenComputed)
+            {
+                using (var hasher = IncrementalHash.CreateHash(hashAlgorithm))
+                {
+                    hasher.AppendData(data);
+                    hash = hasher.GetHashAndReset();
+                }
+            }
+            switch (privateKey)
+            {
+                case RSA rsaPrivateKey:
+                    return rsaPrivateKey.SignHash(hash, hashAlgorithm, RSASignaturePadding.Pkcs1);
+                case ECDsa ecDsaPrivateKey:
+                    return CertificateService.EncodeDerSignature(ecDsaPrivateKey.SignHash(hash));
+                case DSA dsaPrivateKey:
+                    return dsaPrivateKey.CreateSignature(hash);
+            }
+
+            throw new NotSupportedException("Unsupported private key type.");
+        }
+
 
         /// <summary>
         /// Loads certificate from a stream and decrypts its private key using the provided password.

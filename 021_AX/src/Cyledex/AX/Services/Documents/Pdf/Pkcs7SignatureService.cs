@@ -50,7 +50,7 @@ namespace Cyledex.AX.Services.Documents.Pdf
                 var generator = new CmsSignedDataGenerator();
                 generator.AddSignerInfoGenerator(new SignerInfoGeneratorBuilder()
                     .WithSignedAttributeGenerator(new DefaultSignedAttributeTableGenerator(new AttributeTable(attributes)))
-                    .Build(new RawSignatureFactory(signatureAlgorithm, signer), chain[0]));
+                    .Build(new RawSignatureFactory(signatureAlgorithm, request.DigestAlgorithmName, signer), chain[0]));
                 generator.AddCertificates(CollectionUtilities.CreateStore(chain));
                 return generator.Generate(new CmsProcessableByteArray(content), false).GetEncoded();
             }
@@ -145,30 +145,34 @@ namespace Cyledex.AX.Services.Documents.Pdf
 
         /// <summary>
         /// A signature factory whose signatures come from the raw signer: BouncyCastle streams the
-        /// DER-encoded signed attributes into it.
+        /// DER-encoded signed attributes into it, and the signer signs their digest.
         /// </summary>
         private sealed class RawSignatureFactory : ISignatureFactory
         {
             private readonly RawSigner _signer;
+            private readonly string _digestAlgorithm;
 
-            public RawSignatureFactory(string algorithm, RawSigner signer)
+            public RawSignatureFactory(string algorithm, string digestAlgorithm, RawSigner signer)
             {
                 AlgorithmDetails = new DefaultSignatureAlgorithmIdentifierFinder().Find(algorithm);
+                _digestAlgorithm = digestAlgorithm;
                 _signer = signer;
             }
 
             public object AlgorithmDetails { get; }
 
-            public IStreamCalculator<IBlockResult> CreateCalculator() => new Calculator(_signer);
+            public IStreamCalculator<IBlockResult> CreateCalculator() => new Calculator(_signer, _digestAlgorithm);
 
             private sealed class Calculator : IStreamCalculator<IBlockResult>
             {
                 private readonly RawSigner _signer;
+                private readonly string _digestAlgorithm;
                 private readonly MemoryStream _attributes = new MemoryStream();
 
-                public Calculator(RawSigner signer)
+                public Calculator(RawSigner signer, string digestAlgorithm)
                 {
                     _signer = signer;
+                    _digestAlgorithm = digestAlgorithm;
                 }
 
                 public Stream Stream => _attributes;
@@ -177,7 +181,7 @@ namespace Cyledex.AX.Services.Documents.Pdf
                 {
                     try
                     {
-                        return new SimpleBlockResult(_signer.SignAuthenticatedAttributes(_attributes.ToArray()));
+                        return new SimpleBlockResult(_signer.SignAuthenticatedAttributes(DigestUtilities.CalculateDigest(_digestAlgorithm, _attributes.ToArray())));
                     }
                     catch (Exception ex) when (!(ex is Pkcs7SignatureException))
                     {
