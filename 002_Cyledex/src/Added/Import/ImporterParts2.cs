@@ -60,7 +60,7 @@ internal sealed partial class DocumentImporter
     /// <summary>
     /// Word before 2013 (compatibility mode below 15) keeps a numbered field in a table cell that
     /// holds only the field as separate content; its result text is the cell's only text. Such a
-    /// field keeps its cached result, so nothing is rebuilt here beyond checking the cells.
+    /// field keeps its cached result: this walks the cells' nested tables and changes nothing.
     /// </summary>
     private void PostprocessTableCellsNumberedFields(Cyledex.Documents.ObjectModel.Tables.Table table)
     {

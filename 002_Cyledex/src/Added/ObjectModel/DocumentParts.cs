@@ -112,7 +112,8 @@ namespace Cyledex.Documents.ObjectModel
 
 /// <summary>
 /// Runs document rendering work on a single-threaded apartment thread, which WPF (XPS, images,
-/// printing) needs; an exception thrown there is thrown again on the calling thread.
+/// printing) needs; an exception thrown there is thrown on the calling thread as the inner
+/// exception of a new one with its message.
 /// </summary>
 internal static class WordOpenXmlDocumentParser
 {

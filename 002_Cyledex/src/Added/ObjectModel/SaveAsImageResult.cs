@@ -9,8 +9,8 @@ namespace Cyledex.Documents.ObjectModel
     public abstract class FixedDocumentSaveOptions : SaveOptions
     {
         /// <summary>
-        /// Gets or sets how trailing content is trimmed before the pages are produced (read by
-        /// printing through EMF; the page layout does not trim yet).
+        /// Gets or sets how trailing content is trimmed before the pages are produced (set by
+        /// printing through EMF; nothing reads it: the page layout does not trim).
         /// </summary>
         public DocumentTrimmingMode DocumentTrimmingMode { get; set; }
     }

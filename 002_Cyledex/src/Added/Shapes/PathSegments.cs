@@ -1,8 +1,8 @@
 using System.Runtime.InteropServices;
 using Cyledex.Documents.ObjectModel.Shapes.Expressions;
 
-// Written for this build: the path segments the shape loaders (002 Shape.cs, the
-// builders) create and draw besides LineToSegment, ArcToSegment (003) and
+// Written for this build: the path segments the shape loader (003 Shape.cs) and the builders
+// create and draw besides LineToSegment, ArcToSegment (003) and
 // QuadraticBezierToSegment (002). Same form as QuadraticBezierToSegment.
 namespace Cyledex.Documents.ObjectModel.Shapes
 {
