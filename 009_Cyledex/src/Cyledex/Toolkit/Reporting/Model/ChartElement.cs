@@ -75,7 +75,7 @@ namespace Cyledex.Toolkit.Reporting.Model
         #region CollectionInputElement implementation
 
         /// <summary>
-        /// Cached until InvalidatedProduced clears it; needs an attached template, since
+        /// Cached until ClearResultProviders clears it; needs an attached template, since
         /// OwnerTemplate is read on the first call.
         /// </summary>
         internal IInputItemProvider GetInputItemProvider() => m_categoryBindingSourceProvider ?? (m_categoryBindingSourceProvider = OwnerTemplate.GetResultProviderFactory().CreateInputItemProvider(this));

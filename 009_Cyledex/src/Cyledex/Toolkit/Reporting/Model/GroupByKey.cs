@@ -53,7 +53,7 @@ namespace Cyledex.Toolkit.Reporting.Model
             get { return _binding; }
             set
             {
-                // InitBindingValue receives the old and new binding together with the change
+                // SetBinding receives the old and new binding together with the change
                 // handler, so that a nested change on the binding is raised as a change of this
                 // key's Binding property.
                 Binding.SetBinding(BindingSite,

@@ -1456,8 +1456,8 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 			if (!TryGetBindableElementValueBindingValue(ifElementMDO, execution, out var bindingResultValue))
 				return false;
 
-			// An empty selection means "false" without a warning. Reverse does not apply here, so
-			// an empty set is always false even when Reverse is set.
+			// An empty selection means "false" without a warning. Invert does not apply here, so
+			// an empty set is always false even when Invert is set.
 			if (bindingResultValue.IsEmptyNodeSet())
 			{
 				return false;
@@ -1469,7 +1469,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 					resultTypeConversionError);
 				return false;
 			}
-			// Reverse flips the outcome: with Reverse set, a true condition skips the subtree and
+			// Invert flips the outcome: with Invert set, a true condition skips the subtree and
 			// false processes it. A non-bool value counts as false before the flip.
 			return (resultValue is bool boolResult ? boolResult : false) ^ ifElementMDO.GetInvert();
 		}
