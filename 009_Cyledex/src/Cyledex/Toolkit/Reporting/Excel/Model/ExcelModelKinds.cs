@@ -297,7 +297,7 @@ namespace Cyledex.Toolkit.Reporting.Excel.Model.TemplateModelData
 namespace Cyledex.Toolkit.Reporting.Excel.Model.TemplateModelData.Serialization.V2
 {
     // Text forms of the Excel codes in version 2 model data. The original text tables are not in
-    // the sources; these write the member names (a stand-in, listed in the report).
+    // the sources; these write the member names (a stand-in, named in the README).
 
     internal sealed class OoxmlRepeatDirectionCode : EnumSerialization<OoxmlRepeatDirectionCode, RepeatDirectionCode>
     {

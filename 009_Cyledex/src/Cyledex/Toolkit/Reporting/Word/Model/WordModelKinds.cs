@@ -194,7 +194,7 @@ namespace Cyledex.Toolkit.Reporting.Word.Model
 
     // Text forms of the Word codes in model data, in the lower-case, dash-separated style of
     // WordDocumentObjectCodeConverter. The original tables are not in the sources (a stand-in,
-    // listed in the report).
+    // named in the README).
 
     internal sealed class RepeatModeCodeConverter : EnumSerialization<RepeatModeCodeConverter, RepeatModeCode>
     {

@@ -25,7 +25,7 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData
 namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
 {
     // Text forms of the model enums in version 2 model data. The original text tables are not in
-    // the sources; these write the enum member names (a stand-in, listed in the report).
+    // the sources; these write the enum member names (a stand-in, named in the README).
 
     /// <summary>Scripting language as "XPath" or "PowerFx".</summary>
     internal sealed class ScriptingLanguage2 : EnumSerialization<ScriptingLanguage2, ScriptingLanguage>
