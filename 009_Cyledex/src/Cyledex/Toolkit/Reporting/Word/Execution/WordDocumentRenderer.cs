@@ -13,6 +13,7 @@ using DW = DocumentFormat.OpenXml.Drawing.Wordprocessing;
 using Element = Cyledex.Toolkit.Reporting.Model.DataObjects.Element;
 using ExecutionDiagnostic = Cyledex.Toolkit.Reporting.Execution.Diagnostic;
 using RepeatMode = Cyledex.Toolkit.Reporting.Word.Model.RepeatMode;
+using SdtContentHelper = Cyledex.Toolkit.Documents.SdtContentHelper;
 using WordAttachedProperties = Cyledex.Toolkit.Reporting.Word.Model.AttachedProperties;
 
 namespace Cyledex.Toolkit.Reporting.Word.Execution
@@ -120,7 +121,7 @@ namespace Cyledex.Toolkit.Reporting.Word.Execution
                         if (ifInstance.ResultValue)
                         {
                             using (ifInstance.StartChildren())
-                                ProcessChildren(GetContent(sdt), part);
+                                ProcessChildren(SdtContentHelper.GetSdtContentElement(sdt), part);
                             Unwrap(sdt);
                         }
                         else
@@ -130,14 +131,14 @@ namespace Cyledex.Toolkit.Reporting.Word.Execution
                         break;
                     case ContextElementInstance contextInstance:
                         using (contextInstance.StartChildren())
-                            ProcessChildren(GetContent(sdt), part);
+                            ProcessChildren(SdtContentHelper.GetSdtContentElement(sdt), part);
                         Unwrap(sdt);
                         break;
                     case HyperlinkElementInstance hyperlink:
                         using (hyperlink.StartChildren())
-                            ProcessChildren(GetContent(sdt), part);
+                            ProcessChildren(SdtContentHelper.GetSdtContentElement(sdt), part);
                         if (hyperlink.Uri != null)
-                            WrapRunsInHyperlink(GetContent(sdt), part, hyperlink.Uri);
+                            WrapRunsInHyperlink(SdtContentHelper.GetSdtContentElement(sdt), part, hyperlink.Uri);
                         Unwrap(sdt);
                         break;
                     case RepeaterElementInstance repeater:
@@ -183,17 +184,12 @@ namespace Cyledex.Toolkit.Reporting.Word.Execution
 
         #region Content controls
 
-        private static OpenXmlElement GetContent(SdtElement sdt)
-        {
-            return sdt.ChildElements.FirstOrDefault(e => e.LocalName == "sdtContent");
-        }
-
         /// <summary>Replaces the control by its content.</summary>
         private static void Unwrap(SdtElement sdt)
         {
             if (sdt.Parent == null)
                 return;
-            OpenXmlElement content = GetContent(sdt);
+            OpenXmlElement content = SdtContentHelper.GetSdtContentElement(sdt);
             if (content != null)
             {
                 foreach (OpenXmlElement child in content.ChildElements.ToList())
@@ -211,7 +207,7 @@ namespace Cyledex.Toolkit.Reporting.Word.Execution
         /// </summary>
         private static void ReplaceWithText(SdtElement sdt, string text)
         {
-            OpenXmlElement content = GetContent(sdt);
+            OpenXmlElement content = SdtContentHelper.GetSdtContentElement(sdt);
             RunProperties runProperties = content?.Descendants<RunProperties>().FirstOrDefault()?.CloneNode(true) as RunProperties
                 ?? sdt.GetFirstChild<SdtProperties>()?.GetFirstChild<RunProperties>()?.CloneNode(true) as RunProperties;
             Run run = CreateTextRun(text ?? string.Empty, runProperties);
@@ -272,7 +268,7 @@ namespace Cyledex.Toolkit.Reporting.Word.Execution
         private void Repeat(SdtElement sdt, RepeaterElementInstance repeater, Element element, OpenXmlPart part)
         {
             RepeatMode mode = element.GetAttachedPropertyValue<RepeaterElement, RepeatMode>(WordAttachedProperties.RepeatMode) ?? RepeatMode.Auto;
-            OpenXmlElement content = GetContent(sdt);
+            OpenXmlElement content = SdtContentHelper.GetSdtContentElement(sdt);
             List<OpenXmlElement> unit = content?.ChildElements.ToList() ?? new List<OpenXmlElement>();
             if (mode == RepeatMode.TableRow && !(sdt is SdtRow))
             {
