@@ -79,7 +79,7 @@ namespace Cyledex.Word.AddIn
             // check if it is reasonable to notify user and let him set check box to not show messages again
 
             if (ProductInfo.This.LicenseRightsManager.License != null &&
-                ProductInfo.This.LicenseRightsManager.License.LicenseDurationType == CyledexLicenseConsts.LicenseDurationTypes.Trial &&
+                ProductInfo.This.LicenseRightsManager.License.LicenseDurationType == CyledexLicenseConsts.LicenseDurationTypes.WithExpirationDate &&
                 ProductInfo.This.LicenseRightsManager.License.SubscriptionEndDate != null)
             {
                 int diffInDays = (ProductInfo.This.LicenseRightsManager.License.SubscriptionEndDate.Value.Date - DateTime.Now.Date).Days;

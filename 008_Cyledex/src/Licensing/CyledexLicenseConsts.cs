@@ -34,7 +34,7 @@ namespace Cyledex.Licensing
         /// <summary>
         /// Types of license duration supported by Cyledex.
         /// </summary>
-        public enum LicenseDurationTypes { Permanent, Trial, TrialNoLicense };
+        public enum LicenseDurationTypes { Permanent, Trial, TrialNoLicense, WithExpirationDate };
 
         /// <summary>
         /// Represents text "unlimited" in any of the license policies that limit the number of documents
