@@ -31,11 +31,11 @@ namespace Cyledex.Documents.ObjectModel
             CreateProperty<Section, PageSetup>(x => x.PageSetup, _ => new PageSetup(), PropertyKind.TreeNode);
 
         /// <summary>
-        /// Defaults to false (as w:titlePg does), so the first page uses the default header and
-        /// footer unless this is set.
+        /// Defaults to true, so the first page uses a distinct header and footer unless this is
+        /// cleared.
         /// </summary>
         internal static readonly PropertyKey<bool> FirstPageHeaderFooterDiffersProperty
-            = CreateProperty<Section, bool>(x => x.FirstPageHeaderFooterDiffers, false);
+            = CreateProperty<Section, bool>(x => x.FirstPageHeaderFooterDiffers, true);
 
         internal static readonly PropertyKey<PaperSourceSettings> PaperSourceSettingsProperty =
             CreateProperty<Section, PaperSourceSettings>(x => x.PaperSourceSettings, PropertyKind.TreeNode);
