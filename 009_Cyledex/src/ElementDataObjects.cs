@@ -144,6 +144,9 @@ internal sealed class DocumentObjectPropertyOverride2 : ModelDataObject
         get => _binding;
         set => SetPropertyValue(ref _binding, value);
     }
+
+    /// <summary>The binding the XPath engine checks first (the same as <see cref="Binding"/>).</summary>
+    public BindingModel DataBinding => _binding;
 }
 
 /// <summary>An element holding child elements.</summary>

@@ -144,10 +144,10 @@ namespace Cyledex.Toolkit.Reporting.Data.DataSourcePackage
     /// <summary>Which reader a data source package was loaded with.</summary>
     internal enum LoadFormat
     {
-        /// <summary>The older package format (LegacyNames).</summary>
+        /// <summary>The package read by DataSourcePackageReader (root named in LegacyNames).</summary>
+        Terse,
+        /// <summary>The package read by DataSourcePackageReader2 (root named in ModernNames).</summary>
         Legacy,
-        /// <summary>The current package format (ModernNames).</summary>
-        Modern,
     }
 }
 

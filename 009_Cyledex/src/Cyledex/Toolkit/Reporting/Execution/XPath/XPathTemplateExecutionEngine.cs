@@ -373,10 +373,10 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 
 			foreach (DocumentObjectPropertyOverride2 documentObjectPropertyOverrideMDO in documentObjectPropertyOverrideMDOs)
 			{
-				if (documentObjectPropertyOverrideMDO.TargetObject == null)
+				if (documentObjectPropertyOverrideMDO.DataBinding == null)
 				{
 					toReturn.Add(new DocumentObjectPropertyOverrideValue(documentObjectPropertyOverrideMDO, null));
-					execution.LogWarning($"Document object property override has null '{nameof(DocumentObjectPropertyOverride2.TargetObject)}'.");
+					execution.LogWarning($"Document object property override has null '{nameof(DocumentObjectPropertyOverride2.DataBinding)}'.");
 					continue;
 				}
 
@@ -391,7 +391,7 @@ namespace Cyledex.Toolkit.Reporting.Execution.XPath
 				if (dataBindingMDO == null)
 				{
 					toReturn.Add(new DocumentObjectPropertyOverrideValue(documentObjectPropertyOverrideMDO, null));
-					execution.LogWarning($"Document object property override's '{nameof(DocumentObjectPropertyOverride2.Binding)}' is not specified.");
+					execution.LogWarning($"Document object property override's '{nameof(DocumentObjectPropertyOverride2.DataBinding)}' is not specified.");
 					continue;
 				}
 
