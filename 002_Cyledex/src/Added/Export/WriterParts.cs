@@ -7,7 +7,8 @@ using Color = Cyledex.Documents.ObjectModel.Color;
 // run properties for each place they are written (direct formatting, paragraph mark, document
 // defaults, styles, list levels), each writing only what is set on the format, from the
 // single-property builders the writer holds; and what the paragraph builders moved in from 003's
-// DocumentWriter (DocumentConverter.Paragraphs.cs) call and the source does not hold.
+// DocumentWriter (DocumentConverter.Paragraphs.cs) call: the on/off helper, which the source does
+// not hold, and their names for this writer's single-property builders.
 internal sealed partial class DocumentConverter
 {
     /// <summary>

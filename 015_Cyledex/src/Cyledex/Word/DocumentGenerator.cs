@@ -1,3 +1,5 @@
+extern alias Toolkit;
+
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -10,6 +12,7 @@ using A = DocumentFormat.OpenXml.Drawing;
 using C = DocumentFormat.OpenXml.Drawing.Charts;
 using DW = DocumentFormat.OpenXml.Drawing.Wordprocessing;
 using PIC = DocumentFormat.OpenXml.Drawing.Pictures;
+using SdtContentHelper = Toolkit::Cyledex.Toolkit.Documents.SdtContentHelper;
 using Cyledex.Word.Model;
 using Cyledex.Word.Model.Data;
 using Cyledex.Word.Model.Definitions;
@@ -111,7 +114,7 @@ namespace Cyledex.Word
 			else if (element is IfElement && !((IfElement)element).Value)
 				childContexts = Enumerable.Empty<DataContext>();
 
-			List<OpenXmlElement> contents = controls.Select(GetContent).ToList();
+			List<OpenXmlElement> contents = controls.Select(SdtContentHelper.GetSdtContentElement).ToList<OpenXmlElement>();
 			List<OpenXmlElement> templates = list != null ? contents.Select(c => c.CloneNode(true)).ToList() : contents;
 			if (list != null)
 				contents.ForEach(c => c.RemoveAllChildren());
@@ -128,11 +131,6 @@ namespace Cyledex.Word
 				WriteElement(element, control);
 		}
 
-		private static OpenXmlElement GetContent(SdtElement control)
-		{
-			return control.ChildElements.First(c => c.LocalName == "sdtContent");
-		}
-
 		/// <summary>
 		/// Writes the element's result into its control, then puts the control's content in the
 		/// control's place. A false if element's control is removed with its content; list, group
@@ -140,7 +138,7 @@ namespace Cyledex.Word
 		/// </summary>
 		private void WriteElement(ElementBase element, SdtElement control)
 		{
-			OpenXmlElement content = GetContent(control);
+			OpenXmlElement content = SdtContentHelper.GetSdtContentElement(control);
 			if (element is IfElement && !((IfElement)element).Value)
 			{
 				control.Remove();
@@ -156,12 +154,7 @@ namespace Cyledex.Word
 				WriteSubDocument((SubDocumentElement)element, control, content);
 			else if (element is ChartElement)
 				FillChart((ChartElement)element, content);
-			foreach (OpenXmlElement child in content.ChildElements.ToList())
-			{
-				child.Remove();
-				control.InsertBeforeSelf(child);
-			}
-			control.Remove();
+			SdtContentHelper.RemoveSdtWrapper(control);
 		}
 
 		/// <summary>

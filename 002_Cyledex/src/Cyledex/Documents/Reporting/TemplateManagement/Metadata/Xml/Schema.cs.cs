@@ -218,7 +218,7 @@ namespace Cyledex.Documents.Reporting.TemplateManagement.Metadata.Xml
 
         #region "Private Methods"
         /// <summary>
-        /// Requires a non-null main stream. The main schema is added first, and ReadFromXml writes
+        /// Requires a non-null main stream. The main schema is added first, and WriteToXml writes
         /// the first schema of the set as the main one.
         /// </summary>
         private XmlSchemaSet GetSchemaSet(Stream xsdStream, Stream[] referencedXsdStreams)
