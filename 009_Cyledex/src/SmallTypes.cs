@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 /// <summary>Thrown where a value is used in a way it does not allow (DoubleValue.ToString).</summary>
 internal sealed class InvalidUsageException : Exception
@@ -22,4 +23,10 @@ internal static class WordFileExtensions
     public static bool IsMacroEnabledTemplate(string extension) => Is(extension, ".dotm");
 
     private static bool Is(string extension, string kind) => string.Equals(extension, kind, StringComparison.OrdinalIgnoreCase);
+}
+
+/// <summary>The parts joined into one string, in order (XmlHelpers.RemoveControlChars).</summary>
+internal static class StringHelpers
+{
+    public static string ConcatAll(IEnumerable<string> parts) => string.Concat(parts);
 }

@@ -20,7 +20,7 @@ internal static class XmlHelpers
         if (!text.Any(c => c < ' '))
             return text;
 
-        return string.Concat(text.Select(c =>
+        return StringHelpers.ConcatAll(text.Select(c =>
         {
             if (c >= ' ')
                 return c.ToString();

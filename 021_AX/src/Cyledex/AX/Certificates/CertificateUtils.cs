@@ -129,15 +129,9 @@ namespace Cyledex.AX.Certificates
         internal static byte[] SignHash(byte[] data, AsymmetricAlgorithm privateKey, HashAlgorithmName hashAlgorithm,
             bool hashHasAlreadyBeenComputed)
         {
-            byte[] hash = data;
             if (!hashHasAlreadyBeenComputed)
-            {
-                using (var hasher = IncrementalHash.CreateHash(hashAlgorithm))
-                {
-                    hasher.AppendData(data);
-                    hash = hasher.GetHashAndReset();
-                }
-            }
+                return SignData(data, privateKey, hashAlgorithm, encodeSignatureData: true);
+            byte[] hash = data;
             switch (privateKey)
             {
                 case RSA rsaPrivateKey:
