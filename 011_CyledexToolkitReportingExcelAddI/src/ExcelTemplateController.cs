@@ -534,7 +534,7 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
 
             //For compatibility with EDM version 2 
             foreach (CustomXMLPart part in
-                ExcelWorkbook.CustomXMLParts.SelectByNamespace(SerializationV2Names.ModelDataNames.NS.NamespaceName))
+                ExcelWorkbook.CustomXMLParts.SelectByNamespace(XN.md.NS.NamespaceName))
                 part.Delete();
         }
 

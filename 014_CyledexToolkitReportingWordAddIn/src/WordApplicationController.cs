@@ -243,7 +243,7 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn
 			if (numberOfElements > 0)
 			{
 				if(NotificationBox.ShowQuestion($"You are about to convert this template into the ordinary document. This template contains {numberOfElements}" +
-					" tagging elements which will all be deleted. Do you want to proceed?") != NotificationResult.Ok)
+					" tagging elements which will all be deleted. Do you want to proceed?") != NotificationResult.Yes)
 				{
 					RefreshRibbon();
 					return;
