@@ -409,7 +409,7 @@ namespace Cyledex.Word.AddIn
             {
                 bool isDefault = dsElement.GetAttributeBoolean(DataSource.ATTRIBUTE_IS_DEFAULT) ?? false;
                 var dataSource = isDefault ? DefaultDataSource : new DataSource(this, false);
-                dataSource.AxDataSectionType = dsElement.GetAttributeEnum<AxDataSectionType>("AxDataSectionType") ?? AxDataSectionType.None;
+                dataSource.AxDataSectionType = dsElement.GetAttributeEnum<AxDataSectionType>(XN.axt._dataSectionType) ?? AxDataSectionType.None;
                 dataSource.Deserialize(dsElement);
                 if (!isDefault)
                     AdditionalDataSources.Add(dataSource);
@@ -436,7 +436,7 @@ namespace Cyledex.Word.AddIn
                 XElement dsElement = dataSourcesElement.AddElement("DataSource");
                 dataSource.Serialize(dsElement);
                 if (dataSource.AxDataSectionType != AxDataSectionType.None)
-                    dsElement.AddAttribute("AxDataSectionType", (int)dataSource.AxDataSectionType);
+                    dsElement.AddAttribute(XN.axt._dataSectionType, (int)dataSource.AxDataSectionType);
             }
             if (AxDataSourcePackageManager.PackageUri != null)
                 AxDataSourcePackageManager.SerializeToProjectData(root.AddElement(XN.axt.dataSourcePackage));

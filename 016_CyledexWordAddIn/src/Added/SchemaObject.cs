@@ -136,7 +136,10 @@ namespace Cyledex.Word.AddIn.Model.Data.Xml
 
 namespace Cyledex.Word.AddIn
 {
-    /// <summary>XML names of the AX data source packages (dsp), the XML Schema (xs) and the package copy kept in a template (axt, its elements in the AX template namespace); the package's attributes are in its namespace too.</summary>
+    using AxTemplateNames = Cyledex.Toolkit.Reporting.Model.XPath.XPathNames.AxTemplateNames;
+
+    /// <summary>XML names of the AX data source packages (dsp, attributes in the package's namespace too), the XML Schema (xs)
+    /// and the package copy kept in a template (axt, elements and attributes in the AX template namespace).</summary>
     internal static class XN
     {
         internal static class dsp
@@ -179,34 +182,36 @@ namespace Cyledex.Word.AddIn
             public static readonly XName schema = XNamespace.Get("http://www.w3.org/2001/XMLSchema") + "schema";
         }
 
+        /// <summary>The package copy in a template: 009's names (XPathNames.AxTemplateNames), as 002's reader of it
+        /// (AxDataSourcePackageInfo) names them too.</summary>
         internal static class axt
         {
-            public const string NS = "http://schemas.cyledex.com/dynamics-ax/templates";
-            private static readonly XNamespace _ = NS;
-            public static readonly XName dataSourcePackage = _ + "DataSourcePackage";
-            public static readonly XName ssrsReportInfo = _ + "SsrsReportInfo";
-            public static readonly XName languages = _ + "Languages";
-            public static readonly XName language = _ + "Language";
-            public static readonly XName labels = _ + "Labels";
-            public static readonly XName label = _ + "Label";
-            public static readonly XName text = _ + "Text";
-            public static readonly XName _uri = "Uri";
-            public static readonly XName _defaultLanguage = "DefaultLanguage";
-            public static readonly XName _value = "Value";
-            public static readonly XName _language = "Language";
-            public static readonly XName _name = "Name";
-            public static readonly XName _code = "Code";
-            public static readonly XName _section = "Section";
-            public static readonly XName _reportId = "ReportId";
-            public static readonly XName _reportGroupId = "ReportGroupId";
-            public static readonly XName _dataSourceType = "DataSourceType";
-            public static readonly XName _dataSourceProviderClassName = "DataSourceProviderClassName";
-            public static readonly XName _erModelMappingGuid = "ErModelMappingGuid";
-            public static readonly XName _erModelMappingName = "ErModelMappingName";
-            public static readonly XName _erDataModelGuid = "ErDataModelGuid";
-            public static readonly XName _erDataModelName = "ErDataModelName";
-            public static readonly XName _erSolutionGuid = "ErSolutionGuid";
-            public static readonly XName _erSolutionName = "ErSolutionName";
+            public const string NS = AxTemplateNames.TemplateNamespace;
+            public static readonly XName dataSourcePackage = AxTemplateNames.dataSourcePackage;
+            public static readonly XName ssrsReportInfo = AxTemplateNames.ssrsReportInfo;
+            public static readonly XName languages = AxTemplateNames.languages;
+            public static readonly XName language = AxTemplateNames.language;
+            public static readonly XName labels = AxTemplateNames.labels;
+            public static readonly XName label = AxTemplateNames.label;
+            public static readonly XName text = AxTemplateNames.text;
+            public static readonly XName _uri = AxTemplateNames._uri;
+            public static readonly XName _defaultLanguage = AxTemplateNames._defaultLanguage;
+            public static readonly XName _value = AxTemplateNames._value;
+            public static readonly XName _language = AxTemplateNames._language;
+            public static readonly XName _name = AxTemplateNames._name;
+            public static readonly XName _code = AxTemplateNames._code;
+            public static readonly XName _section = AxTemplateNames._section;
+            public static readonly XName _reportId = AxTemplateNames._reportId;
+            public static readonly XName _reportGroupId = AxTemplateNames._reportGroupId;
+            public static readonly XName _dataSourceType = AxTemplateNames._dataSourceType;
+            public static readonly XName _dataSourceProviderClassName = AxTemplateNames._dataSourceProviderClassName;
+            public static readonly XName _dataSectionType = AxTemplateNames._dataSectionType;
+            public static readonly XName _erModelMappingGuid = AxTemplateNames._erModelMappingGuid;
+            public static readonly XName _erModelMappingName = AxTemplateNames._erModelMappingName;
+            public static readonly XName _erDataModelGuid = AxTemplateNames._erDataModelGuid;
+            public static readonly XName _erDataModelName = AxTemplateNames._erDataModelName;
+            public static readonly XName _erSolutionGuid = AxTemplateNames._erSolutionGuid;
+            public static readonly XName _erSolutionName = AxTemplateNames._erSolutionName;
         }
     }
 }

@@ -65,19 +65,17 @@ namespace Cyledex.Word.AddIn
         /// <summary>The path relative to the document's folder when it lies below it; else the path as it is.</summary>
         public static string GetRelativePathFromAbsolute(string path, string documentFilePath)
         {
-            if (!IsRelativePath(path, documentFilePath))
+            if (string.IsNullOrEmpty(path) || string.IsNullOrEmpty(documentFilePath) || !Path.IsPathRooted(path))
                 return path;
             string folder = Path.GetDirectoryName(documentFilePath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
-            return Path.GetFullPath(path).Substring(folder.Length);
+            string fullPath = Path.GetFullPath(path);
+            return fullPath.StartsWith(folder, StringComparison.OrdinalIgnoreCase) ? fullPath.Substring(folder.Length) : path;
         }
 
-        /// <summary>True when the path lies in the document's folder or below (and so can be kept relative).</summary>
+        /// <summary>True when the path is already relative (kept against the document's folder); absolute paths and URLs are not.</summary>
         public static bool IsRelativePath(string path, string documentFilePath)
         {
-            if (string.IsNullOrEmpty(path) || string.IsNullOrEmpty(documentFilePath) || !Path.IsPathRooted(path))
-                return false;
-            string folder = Path.GetDirectoryName(documentFilePath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
-            return Path.GetFullPath(path).StartsWith(folder, StringComparison.OrdinalIgnoreCase);
+            return !string.IsNullOrEmpty(path) && !Path.IsPathRooted(path) && !Uri.IsWellFormedUriString(path, UriKind.Absolute);
         }
     }
 

@@ -18,7 +18,7 @@ namespace Cyledex.Word.AddIn.Model.Data.Xml
     public class XsdToDxsConverter
     {
         /// <summary>The namespace of the type-system attributes (prefix cyledexdt).</summary>
-        internal const string _docdtNamespace = "http://www.cyledex.com/datatypes";
+        internal const string _docdtNamespace = Cyledex.Word.Shared.Constants.NAMESPACE_URI_CYLEDEX_DATATYPES;
 
         private List<DxsElement> _registeredDxsElements;
         private XmlSchemaObjectTable _compiledSchemaTypes;
