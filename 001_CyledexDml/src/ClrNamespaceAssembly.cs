@@ -87,9 +87,10 @@ namespace Cyledex.Dml {
 			if(!object.ReferenceEquals(obj1, null) && object.ReferenceEquals(obj2, null)) {
 				return false;
 			}
-			// Equality is decided by comparing hash codes, so any change to GetHashCode changes
-			// equality as well.
-			return object.Equals(obj1.GetHashCode(), obj2.GetHashCode());
+			// Equality is decided by comparing each name, with null treated as empty, which keeps it
+			// consistent with GetHashCode.
+			return string.Equals(obj1.NamespaceName ?? string.Empty, obj2.NamespaceName ?? string.Empty, StringComparison.Ordinal)
+				&& string.Equals(obj1.AssemblyName ?? string.Empty, obj2.AssemblyName ?? string.Empty, StringComparison.Ordinal);
 		}
 
 		/// <summary>
