@@ -95,8 +95,8 @@ namespace Cyledex.Dml
                     }
                     if (_defaultValue == null)
                     {
-                        return DeclaringType.Type.IsValueType
-                            ? Activator.CreateInstance(DeclaringType.Type)
+                        return PropertyType.Type.IsValueType
+                            ? Activator.CreateInstance(PropertyType.Type)
                             : null;
                     }
                 }
