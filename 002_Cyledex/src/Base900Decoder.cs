@@ -538,7 +538,7 @@ internal static partial class Base900Decoder
                 flag = true;
             }
 
-            if (num % 15 == 0 || num2 == 902 || flag)
+            if (num > 0 && (num % 15 == 0 || num2 == 902 || flag))
             {
                 string text = Base900Decoder.DecodeBase900(array, num);
                 if (text == null)
