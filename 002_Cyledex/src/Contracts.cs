@@ -201,7 +201,7 @@ internal enum PdfStringEncoding
     StandardEncoding = 1,
     PDFDocEncoding = 2,
     WinAnsiEncoding = 3,
-    MacRomanEncoding = 5,
+    MacRomanEncoding = 4,
     MacExpertEncoding = 5,
     Unicode = 6,
 }
