@@ -89,7 +89,7 @@ namespace Cyledex.CyledexTypeSystem.Data
 					SetClrValue((DateTime) ClrValue);
 					break;
 				case SimpleTypeKind.Binary:
-					if (!(ClrValue is byte[] || ClrValue.GetType().FullName == "System.IO.Stream"))
+					if (!(ClrValue is byte[] || ClrValue is System.IO.Stream))
 						throw new Exception(
 							string.Format("Attempting to assign '{0}' to a variable known to be of type 'byte[]'.",
 							              ClrValue.GetType()));
