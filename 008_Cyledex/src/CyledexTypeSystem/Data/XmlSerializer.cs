@@ -167,11 +167,12 @@ namespace Cyledex.CyledexTypeSystem.Data
 						case SimpleTypeKind.Text:
 							// A null text value leaves the element empty, which reads back as an
 							// empty string rather than null.
-							valueNode.Value = (string)simpleValue.ClrValue;
+							if (simpleValue.ClrValue != null)
+								valueNode.Value = (string)simpleValue.ClrValue;
 							break;
 						case SimpleTypeKind.Number:
-							// Null number, boolean and date values leave the element empty; the
-							// reader then stops at such an element.
+							// Null number, boolean, date and binary values leave the element empty;
+							// the reader reads such an element back as no value.
 							if (simpleValue.ClrValue != null)
 								valueNode.Value = ((decimal)simpleValue.ClrValue).ToString(CultureInfo.InvariantCulture);
 							break;
@@ -184,9 +185,8 @@ namespace Cyledex.CyledexTypeSystem.Data
 								valueNode.Value = ((DateTime)simpleValue.ClrValue).ToString(CultureInfo.InvariantCulture);
 							break;
 						case SimpleTypeKind.Binary:
-							// Convert.ToBase64String throws on a null array, so a null binary
-							// value cannot be serialized.
-							valueNode.Value = Convert.ToBase64String((byte[])simpleValue.ClrValue);
+							if (simpleValue.ClrValue != null)
+								valueNode.Value = Convert.ToBase64String((byte[])simpleValue.ClrValue);
 							break;
 						default:
 							throw new Exception(string.Format(Strings.TypeIsNotSupportedByThisStandardDefinition, ((SimpleType)value.Type).SimpleKind));
@@ -329,27 +329,39 @@ namespace Cyledex.CyledexTypeSystem.Data
 							svalue = _typeManager.SimpleTypeText.CreateInstance(valueXElement.Value);
 							break;
 						case SimpleTypeKind.Number:
-							//Empty Values are Not supported in this standard version
+							// An empty value is read back as no value.
 							if (string.IsNullOrEmpty(valueXElement.Value))
-								return;
+							{
+								svalue = null;
+								break;
+							}
 							svalue = _typeManager.SimpleTypeNumber.CreateInstance(decimal.Parse(valueXElement.Value, CultureInfo.InvariantCulture));
 							break;
 						case SimpleTypeKind.Boolean:
-							//Empty Values are Not supported in this standard version
+							// An empty value is read back as no value.
 							if (string.IsNullOrEmpty(valueXElement.Value))
-								return;
+							{
+								svalue = null;
+								break;
+							}
 							svalue = _typeManager.SimpleTypeBoolean.CreateInstance(bool.Parse(valueXElement.Value));
 							break;
 						case SimpleTypeKind.DateTime:
-							//Empty Values are Not supported in this standard version
+							// An empty value is read back as no value.
 							if (string.IsNullOrEmpty(valueXElement.Value))
-								return;
+							{
+								svalue = null;
+								break;
+							}
 							svalue = _typeManager.SimpleTypeDateTime.CreateInstance(DateTime.Parse(valueXElement.Value, CultureInfo.InvariantCulture));
 							break;
 						case SimpleTypeKind.Binary:
-							//Empty Values are Not supported in this standard version
+							// An empty value is read back as no value.
 							if (string.IsNullOrEmpty(valueXElement.Value))
-								return;
+							{
+								svalue = null;
+								break;
+							}
 							svalue = _typeManager.SimpleTypeBinary.CreateInstance(Convert.FromBase64String(valueXElement.Value));
 							break;
 						default:
@@ -397,8 +409,6 @@ namespace Cyledex.CyledexTypeSystem.Data
 			//second step
 			foreach (var valueXElement in _serializationRoot.Elements())
 			{
-				// Throws KeyNotFoundException for any element skipped when the first pass stopped
-				// early.
 				int serializableObjectIndex = int.Parse(valueXElement.GetAttributeString(XmlConstants.Value.IndexAttributeName));
 				
 				DtsValueBase value = _deserializedObjects[serializableObjectIndex];

@@ -109,7 +109,8 @@ namespace Cyledex.CyledexTypeSystem.Data
 				switch (((SimpleType)val.Type).SimpleKind)
 				{
 					case SimpleTypeKind.Text:
-						newValXElem.Value = (string)simpleValue.ClrValue;
+						if (simpleValue.ClrValue != null)
+							newValXElem.Value = (string)simpleValue.ClrValue;
 						break;
 					case SimpleTypeKind.Number:
 						if (simpleValue.ClrValue != null)
@@ -124,7 +125,8 @@ namespace Cyledex.CyledexTypeSystem.Data
 							newValXElem.Value = ((DateTime)simpleValue.ClrValue).ToString(CultureInfo.InvariantCulture);
 						break;
 					case SimpleTypeKind.Binary:
-						newValXElem.Value = Convert.ToBase64String((byte[])simpleValue.ClrValue);
+						if (simpleValue.ClrValue != null)
+							newValXElem.Value = Convert.ToBase64String((byte[])simpleValue.ClrValue);
 						break;
 					default:
 						throw new Exception(string.Format(ResourceStrings.SerializeSimpleValue_Undefined_SimpleKind, ((SimpleType)val.Type).SimpleKind));
@@ -258,25 +260,37 @@ namespace Cyledex.CyledexTypeSystem.Data
 							break;
 						case SimpleTypeKind.Number:
 							if (string.IsNullOrEmpty(valueElem.Value))
-								return;
+							{
+								newValue = null;
+								break;
+							}
 
 							newValue = typeManager.SimpleTypeNumber.CreateInstance(decimal.Parse(valueElem.Value, CultureInfo.InvariantCulture));
 							break;
 						case SimpleTypeKind.Boolean:
 							if (string.IsNullOrEmpty(valueElem.Value))
-								return;
+							{
+								newValue = null;
+								break;
+							}
 
 							newValue = typeManager.SimpleTypeBoolean.CreateInstance(bool.Parse(valueElem.Value));
 							break;
 						case SimpleTypeKind.DateTime:
 							if (string.IsNullOrEmpty(valueElem.Value))
-								return;
+							{
+								newValue = null;
+								break;
+							}
 
 							newValue = typeManager.SimpleTypeDateTime.CreateInstance(DateTime.Parse(valueElem.Value, CultureInfo.InvariantCulture));
 							break;
 						case SimpleTypeKind.Binary:
 							if (string.IsNullOrEmpty(valueElem.Value))
-								return;
+							{
+								newValue = null;
+								break;
+							}
 
 							newValue = typeManager.SimpleTypeBinary.CreateInstance(Convert.FromBase64String(valueElem.Value));
 							break;
