@@ -108,6 +108,7 @@ namespace Cyledex.CyledexTypeSystem.Metadata
 			FieldInfo field = new FieldInfo(this, name, typeName, canAccessExpress, accessExpress);
 			// A duplicate field name makes Dictionary.Add throw ArgumentException.
 			this.fields.Add(name, field);
+			this.fieldInfos = null;
 			return field;
 		}
 
