@@ -149,7 +149,9 @@ namespace Cyledex.CyledexTypeSystem.Metadata.Converters
             {
                 Type elementClrType = null;
                 // SingleOrDefault throws if a type implements IEnumerable<T> for more than one T.
-                Type genericIEnumerable = clrType.GetInterfaces().SingleOrDefault(l => l.IsGenericType && (l.GetGenericTypeDefinition() == typeof(IEnumerable<>)));
+                Type genericIEnumerable = (clrType.IsInterface && clrType.IsGenericType && (clrType.GetGenericTypeDefinition() == typeof(IEnumerable<>)))
+                    ? clrType
+                    : clrType.GetInterfaces().SingleOrDefault(l => l.IsGenericType && (l.GetGenericTypeDefinition() == typeof(IEnumerable<>)));
                 if (genericIEnumerable != null)
                 {
                     if (clrType.IsArray)
