@@ -492,9 +492,9 @@ namespace Cyledex.Documents.ObjectModel
             {
                 val = null;
 
-                // Reads through CharacterStyle.CharacterFormatProperty even though the owner is a
+                // Reads through ParagraphStyle.CharacterFormatProperty because the owner is a
                 // paragraph style.
-                Format.TryGetStyleValue<ParagraphStyle, CharacterFormat>((ParagraphStyle)GetOwner(), CharacterStyle.CharacterFormatProperty, coreProperty, defaultCoreProperty, ref val);
+                Format.TryGetStyleValue<ParagraphStyle, CharacterFormat>((ParagraphStyle)GetOwner(), ParagraphStyle.CharacterFormatProperty, coreProperty, defaultCoreProperty, ref val);
 
                 if (val != null)
                 {
