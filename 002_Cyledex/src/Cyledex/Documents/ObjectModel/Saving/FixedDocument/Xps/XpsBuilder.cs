@@ -176,7 +176,7 @@ namespace Cyledex.Documents.ObjectModel.Saving.FixedDocument.Xps
 			lineWS.StrokeThickness = ConvertPointsToDips(strokeWidth);
 			lineWS.Stroke = ConvertBrushToWpfBrush(stroke);
 
-			AddVisual(lineWS, lineWS.X1, lineWS.Y1);
+			AddVisual(lineWS, 0, 0);
 		}
 
 		public void DrawRectangle(Brush fill, double x, double y, double width, double height)
@@ -508,7 +508,7 @@ namespace Cyledex.Documents.ObjectModel.Saving.FixedDocument.Xps
 			{
 				if (decorations == null)
 				{
-					decorations = System.Windows.TextDecorations.Strikethrough;
+					decorations = System.Windows.TextDecorations.Strikethrough.Clone();
 				}
 				else
 				{
@@ -639,7 +639,7 @@ namespace Cyledex.Documents.ObjectModel.Saving.FixedDocument.Xps
 				if (xIsRight)
 				{
 					//adjust to the right
-					Canvas.SetRight(element, clipRegion.Value.GetCanvas().ActualWidth - xDpi);
+					Canvas.SetRight(element, clipRegion.Value.GetCanvas().Width - xDpi);
 				}
 				else
 				{
@@ -821,6 +821,10 @@ namespace Cyledex.Documents.ObjectModel.Saving.FixedDocument.Xps
 						toY1 = trans.Transform(quadraticTo.Y1) * scaleY * POINTS_TO_DIPS;
 						toX2 = trans.Transform(quadraticTo.X2) * scaleX * POINTS_TO_DIPS;
 						toY2 = trans.Transform(quadraticTo.Y2) * scaleY * POINTS_TO_DIPS;
+						GetWpfPathFromDomShape_FlipPointHorizontallyOrVertically(pathWidth, pathHeight,
+							ref toX1, ref toY1, isHorizontallyFlipped, isVerticallyFlipped);
+						GetWpfPathFromDomShape_FlipPointHorizontallyOrVertically(pathWidth, pathHeight,
+							ref toX2, ref toY2, isHorizontallyFlipped, isVerticallyFlipped);
 
 						QuadraticBezierSegment quadraticBezier = new QuadraticBezierSegment(
 							new System.Windows.Point(toX1, toY1),
@@ -847,6 +851,12 @@ namespace Cyledex.Documents.ObjectModel.Saving.FixedDocument.Xps
 						toY2 = trans.Transform(cubicTo.Y2) * scaleY * POINTS_TO_DIPS;
 						toX3 = trans.Transform(cubicTo.X3) * scaleX * POINTS_TO_DIPS;
 						toY3 = trans.Transform(cubicTo.Y3) * scaleY * POINTS_TO_DIPS;
+						GetWpfPathFromDomShape_FlipPointHorizontallyOrVertically(pathWidth, pathHeight,
+							ref toX1, ref toY1, isHorizontallyFlipped, isVerticallyFlipped);
+						GetWpfPathFromDomShape_FlipPointHorizontallyOrVertically(pathWidth, pathHeight,
+							ref toX2, ref toY2, isHorizontallyFlipped, isVerticallyFlipped);
+						GetWpfPathFromDomShape_FlipPointHorizontallyOrVertically(pathWidth, pathHeight,
+							ref toX3, ref toY3, isHorizontallyFlipped, isVerticallyFlipped);
 
 						BezierSegment cubicBezier = new BezierSegment(
 							new System.Windows.Point(toX1, toY1),
@@ -893,7 +903,7 @@ namespace Cyledex.Documents.ObjectModel.Saving.FixedDocument.Xps
 			// InvariantCulture keeps a dot as the decimal separator, which the path syntax passed
 			// to Geometry.Parse requires. One decimal is kept: 10 pt gives 13.33 dips, written as
 			// "13.3".
-			return string.Format(CultureInfo.InvariantCulture, "{0:###.#}", points * 96/72);
+			return string.Format(CultureInfo.InvariantCulture, "{0:0.#}", points * 96/72);
 		}
 
 		internal static System.Windows.Media.Color ConvertColorToWpfColor(Color color)
