@@ -114,8 +114,8 @@ namespace Cyledex.Documents.ObjectModel.Shapes
 		}
 
 		/// <summary>
-		/// Builds the wrap polygon lazily and keeps it until width, height, wrap polygon or the
-		/// effective height changes.
+		/// Builds the wrap polygon lazily and keeps it until width, height, wrap polygon, rotation,
+		/// wrapping style or the effective height changes.
 		/// </summary>
 		internal Polygon GetWrapPolygon()
 		{
@@ -181,12 +181,11 @@ namespace Cyledex.Documents.ObjectModel.Shapes
 		}
 
 		/// <summary>
-		/// Only wrap polygon, width and height changes drop the cached polygon. Rotation and
-		/// wrapping style changes leave it in place until something else clears it.
+		/// Wrap polygon, width, height, rotation and wrapping style changes drop the cached polygon.
 		/// </summary>
 		protected override void OnPropertyChanged(string propertyName, object oldValue)
 		{
-			if (this.cachedPolygon != null && (propertyName.Equals(ShapeBase.WrapPolygonKey.__n1849b8c2d66caed63eb4528a()) || propertyName.Equals(ShapeBase.WidthKey.__n1849b8c2d66caed63eb4528a()) || propertyName.Equals(ShapeBase.HeightKey.__n1849b8c2d66caed63eb4528a())))
+			if (this.cachedPolygon != null && (propertyName.Equals(ShapeBase.WrapPolygonKey.__n1849b8c2d66caed63eb4528a()) || propertyName.Equals(ShapeBase.WidthKey.__n1849b8c2d66caed63eb4528a()) || propertyName.Equals(ShapeBase.HeightKey.__n1849b8c2d66caed63eb4528a()) || propertyName.Equals(ShapeBase.RotationKey.__n1849b8c2d66caed63eb4528a()) || propertyName.Equals(ShapeBase.TextWrappingStyleKey.__n1849b8c2d66caed63eb4528a())))
 			{
 				this.cachedPolygon = null;
 			}
