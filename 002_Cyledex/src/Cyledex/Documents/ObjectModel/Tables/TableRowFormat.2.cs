@@ -8,7 +8,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
     /// </summary>
     /// <seealso cref="TableRow.Format" />
     [ComVisible(true)]
-    public class TableRowFormat : Format
+    public partial class TableRowFormat : Format
 	{
 		/// <summary>
 		/// Rows may break across pages by default, have automatic height, are visible, and are not
