@@ -99,7 +99,7 @@ namespace Cyledex.Documents.Reporting.Model.Data.Xml
 			}
 			else
 			{
-				bindingResultValueObject = ValueObjectBase.Create(DataKind.Xml, xmlNodesArray.ToArray(), _dataContentType);
+				bindingResultValueObject = ValueObjectBase.Create(DataKind.Xml, xmlNodesArray != null ? xmlNodesArray.ToArray() : new XmlNode[0], _dataContentType);
 			}
 		}
 
