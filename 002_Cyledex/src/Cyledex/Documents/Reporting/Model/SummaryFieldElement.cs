@@ -217,6 +217,7 @@ namespace Cyledex.Documents.Reporting.Model
             // null entries. When nulls are kept, [3, null, 5] becomes [3, 0, 5]: Sum 8, Average
             // 2.67.
             buildCollection(ref items, elementType);
+            isAllNull = items.Length == 0;
 
             var typedCollection = convertCollection(items, ref elementType);
             if (typedCollection == null)
