@@ -473,16 +473,16 @@ internal static class ArrayHelpers
         }
     }
     /// <summary>
-    /// Zero gives an empty string. A negative value never reaches zero, because the signed shift
-    /// keeps the sign bit set.
+    /// Zero gives an empty string. A negative value gives its 32-bit two's complement form,
+    /// because the shift is done on the unsigned bits.
     /// </summary>
     public static string ToBinaryString(int value)
     {
         char[] array = new char[32];
         int length = 0;
-        for (; value != 0; value >>= 1)
+        for (uint bits = (uint)value; bits != 0; bits >>= 1)
         {
-            array[length++] = (value & 1) == 1 ? '1' : '0';
+            array[length++] = (bits & 1) == 1 ? '1' : '0';
         }
         Array.Reverse(array, 0, length);
         return new string(array, 0, length);
