@@ -41,7 +41,7 @@ internal sealed class DateTimeValue : SerializableValue
     {
         // Formats the value in the "u" pattern and replaces every colon with an apostrophe.
         var str = _value.ToString(@"u").Replace(':', '\'');
-        return string.Format(@"D:{0}{1}", _value, str);
+        return string.Format(@"D:{0}", str);
     }
 
     #endregion
