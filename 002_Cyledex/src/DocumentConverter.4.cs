@@ -193,9 +193,9 @@ internal sealed partial class DocumentConverter
 				tableCellWidth2.Type = TableWidthUnitValues.Pct;
 				// Word stores percentage widths in fiftieths of a percent, so the model's
 				// percentage is multiplied by 50. For example, 25 % becomes 1250. A fractional
-				// input can yield a fractional string.
+				// input is rounded to the nearest whole unit.
 				num = tableWidth.Value * 50.0;
-				tableCellWidth2.Width = num.ToString(CultureInfo.InvariantCulture);
+				tableCellWidth2.Width = ((int)Math.Round(num)).ToString(CultureInfo.InvariantCulture);
 				return tableCellWidth2;
 		}
 
