@@ -65,9 +65,9 @@ internal sealed partial class DocumentConverter
             sectionProps.AppendChild(pageBorders);
             if (borders.TryGetValue(ObjectModel.PageBorders.OffsetsRelativeProperty, out ObjectModel.PageBordersRelativePositioning offsetsRelative))
             {
-                // Offsets relative to Text are written as OffsetFrom=Page, and any other
-                // positioning leaves OffsetFrom unset. Both cases keep this mapping as it stands.
-                if (offsetsRelative == ObjectModel.PageBordersRelativePositioning.Text)
+                // Offsets relative to Page are written as OffsetFrom=Page, and any other
+                // positioning leaves OffsetFrom unset, which is the text-relative default.
+                if (offsetsRelative == ObjectModel.PageBordersRelativePositioning.Page)
                 {
                     pageBorders.OffsetFrom = DocumentFormat.OpenXml.Wordprocessing.PageBorderOffsetValues.Page;
                 }
