@@ -47,9 +47,9 @@ internal sealed partial class DocumentImporter
                         if (OnOffFlagReader.TryParsePoints(value, ResourceStrings.GetString(1626245842), out height)) oShape.Height = height;
                 }
 
-                // Only textbox shapes take a vertical anchor. The cast holds because CreateShape
-                // builds textbox-bearing shapes as Shape.
-                if (vmlShapeSource.GetFirstChild<Vml.TextBox>() != null) // if textbox
+                // Only textbox shapes built as Shape take a vertical anchor. A shape whose image
+                // data comes first is a Picture and keeps no anchor.
+                if (oShape is Shape && vmlShapeSource.GetFirstChild<Vml.TextBox>() != null) // if textbox
                 {
                     string value;
                     if (shapeStyle.TryGetValue("v-text-anchor", out value)) // and vertical alignment is set, use it.
@@ -558,6 +558,8 @@ internal sealed partial class DocumentImporter
                 if (child is Vml.ImageData)
                 {
                     oShape = LoadPicture(part, (Vml.ImageData)child);
+                    if (oShape == null)
+                        return null;
                 }
                 else if (child is Vml.TextBox)
                 {
@@ -612,15 +614,15 @@ internal sealed partial class DocumentImporter
 
 
             {
-                OpenXmlAttribute fillOn;
-                // Fill is taken from the "filled" attribute's value only when it is non-empty and
-                // "fill" is not "f" or "false". An absent "fill" counts as on.
-                if (style.TryGetValue("filled", out fillOn) && !String.IsNullOrEmpty(fillOn.Value))
+                OpenXmlAttribute fillColor;
+                // Fill is taken from the "fillcolor" attribute's value only when it is non-empty and
+                // "filled" is not "f" or "false". An absent "filled" counts as on.
+                if (style.TryGetValue("fillcolor", out fillColor) && !String.IsNullOrEmpty(fillColor.Value))
                 {
-                    OpenXmlAttribute fillColor;
-                    if (!(style.TryGetValue("fill", out fillColor))
-                        || fillColor.Value != "f" && fillColor.Value != "false")
-                        shape.Fill = OnOffFlagReader.TryParseToBrush(fillOn.Value);
+                    OpenXmlAttribute fillOn;
+                    if (!(style.TryGetValue("filled", out fillOn))
+                        || fillOn.Value != "f" && fillOn.Value != "false")
+                        shape.Fill = OnOffFlagReader.TryParseToBrush(fillColor.Value);
                 }
             }
 
