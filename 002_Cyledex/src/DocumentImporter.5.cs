@@ -334,7 +334,7 @@ internal sealed partial class DocumentImporter
             }
             // Each guide that has both a name and a formula is parsed and added as a formula.
             // Guides missing either one are ignored.
-            AdjustValueList avList = p.GetFirstChild<AdjustValueList>();
+            AdjustValueList avList = p?.GetFirstChild<AdjustValueList>();
             if (avList != null)
             {
                 for (int i = 0; i < avList.ChildElements.Count; i++)
