@@ -421,12 +421,12 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 
 	public void DrawRectangle(Cyledex.Documents.ObjectModel.Brush fill, double x, double y, double width, double height)
 	{
-		pageGraphics.FillRectangle(CreateGdiBrush(fill, default(System.Drawing.RectangleF)), (float)x, (float)y, (float)width, (float)height);
+		pageGraphics.FillRectangle(CreateGdiBrush(fill, new System.Drawing.RectangleF((float)x, (float)y, (float)width, (float)height)), (float)x, (float)y, (float)width, (float)height);
 	}
 
 	public void DrawRectangle(Cyledex.Documents.ObjectModel.Brush fill, Cyledex.Documents.ObjectModel.Brush stroke, double strokeWidth, double x, double y, double width, double height)
 	{
-		pageGraphics.FillRectangle(CreateGdiBrush(fill, default(System.Drawing.RectangleF)), (float)x, (float)y, (float)width, (float)height);
+		pageGraphics.FillRectangle(CreateGdiBrush(fill, new System.Drawing.RectangleF((float)x, (float)y, (float)width, (float)height)), (float)x, (float)y, (float)width, (float)height);
 		pageGraphics.DrawRectangle(CreateGdiPen(stroke, strokeWidth, Cyledex.Documents.ObjectModel.Shapes.ShapeBorderDashType.Solid), (float)x, (float)y, (float)width, (float)height);
 	}
 
@@ -475,7 +475,7 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 		switch (jointType)
 		{
 		case Cyledex.Documents.ObjectModel.Shapes.ShapeBorderJointType.Round:
-			pageGraphics.FillRectangle(CreateGdiBrush(brush, default(System.Drawing.RectangleF)), (float)left, (float)top, (float)width, (float)height);
+			pageGraphics.FillRectangle(CreateGdiBrush(brush, new System.Drawing.RectangleF((float)left, (float)top, (float)width, (float)height)), (float)left, (float)top, (float)width, (float)height);
 			break;
 		// For the bevel joint, a polygon cut at every corner by half the thickness is filled
 		// inside the band clip, which gives diagonal corners.
@@ -494,11 +494,11 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 				new System.Drawing.PointF((float)(left + width - half), (float)(top + height)),
 				new System.Drawing.PointF((float)(left + half), (float)(top + height))
 			});
-			pageGraphics.FillPath(CreateGdiBrush(brush, default(System.Drawing.RectangleF)), bevelPath);
+			pageGraphics.FillPath(CreateGdiBrush(brush, new System.Drawing.RectangleF((float)left, (float)top, (float)width, (float)height)), bevelPath);
 			break;
 		}
 		default:
-			pageGraphics.FillRectangle(CreateGdiBrush(brush, default(System.Drawing.RectangleF)), (float)left, (float)top, (float)width, (float)height);
+			pageGraphics.FillRectangle(CreateGdiBrush(brush, new System.Drawing.RectangleF((float)left, (float)top, (float)width, (float)height)), (float)left, (float)top, (float)width, (float)height);
 			break;
 		}
 		pageGraphics.Restore(gstate);
@@ -593,8 +593,9 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 		{
 			foreground = Cyledex.Documents.ObjectModel.Brushes.Black;
 		}
-		System.Drawing.Brush brush = CreateGdiBrush(foreground, default(System.Drawing.RectangleF));
-		System.Drawing.Brush brush2 = CreateGdiBrush(underlineBrush, default(System.Drawing.RectangleF));
+		System.Drawing.RectangleF textBounds = new System.Drawing.RectangleF((float)x, (float)(y - font.GetTopIndentation()), (float)(font.MeasureStringWidth(text) / font.Scaling), (float)font.GetHeight());
+		System.Drawing.Brush brush = CreateGdiBrush(foreground, textBounds);
+		System.Drawing.Brush brush2 = CreateGdiBrush(underlineBrush, textBounds);
 		// GenericTypographic removes the default padding, so glyph positions match the layout's
 		// own measured widths; trailing spaces are kept in the measurement.
 		System.Drawing.StringFormat stringFormat = System.Drawing.StringFormat.GenericTypographic;
@@ -695,7 +696,8 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 
 	public void DrawImage(Cyledex.Documents.ObjectModel.Saving.FixedDocument.ImageInfo image, string name, double x, double y, double width, double height)
 	{
-		System.Drawing.Image gdiImage = System.Drawing.Image.FromStream(new System.IO.MemoryStream(image.Data));
+		using System.IO.MemoryStream imageStream = new System.IO.MemoryStream(image.Data);
+		using System.Drawing.Image gdiImage = System.Drawing.Image.FromStream(imageStream);
 		pageGraphics.DrawImage(gdiImage, (float)x, (float)y, (float)width, (float)height);
 	}
 
