@@ -14,7 +14,7 @@ internal sealed class OpenTypeFont
     private FontFile _file;
     private bool _isParsed;
     private string _familyName;
-    private FontDirectory _fontDirectory;
+    private volatile FontDirectory _fontDirectory;
     private TypefaceMetrics _typefaceMetrics;
 
     internal FontCollectionType Format;
@@ -120,8 +120,9 @@ internal sealed class OpenTypeFont
                 if (_fontDirectory == null)
                 {
                     Parse();
-                    _fontDirectory = new FontDirectory(this);
-                    _typefaceMetrics = new TypefaceMetrics(_fontDirectory);
+                    FontDirectory fontDirectory = new FontDirectory(this);
+                    _typefaceMetrics = new TypefaceMetrics(fontDirectory);
+                    _fontDirectory = fontDirectory;
                 }
             }
         }
@@ -390,6 +391,14 @@ internal sealed class OpenTypeFont
             parser.AddTable(GlyphTable);
         }
 
+        if (NameTable != null)
+        {
+            parser.AddTable(NameTable);
+        }
+        if (HheaTable != null)
+        {
+            parser.AddTable(HheaTable);
+        }
         if (HeadTable != null)
         {
             parser.AddTable(HeadTable);
@@ -546,7 +555,7 @@ internal sealed class OpenTypeFont
         public void Write(FontWriter writer)
         {
             writer.WriteUInt32(SfntVersion);
-            writer.WriteInt32(NumTables);
+            writer.WriteUInt16((ushort)NumTables);
             writer.WriteUInt16(SearchRange);
             writer.WriteUInt16(EntrySelector);
             writer.WriteUInt16(RangeShift);
