@@ -56,10 +56,14 @@ internal sealed class PresentationDocumentHandle : DocumentPackage
     public PresentationDocumentHandle(string fileName, System.IO.MemoryStream stream)
         : base(fileName, stream)
     {
+        if (this.GetDocumentType() != typeof(PresentationDocument))
+            throw new InvalidDocumentTypeException(ResourceStrings.GetString(1626162755));
     }
 
     public PresentationDocumentHandle(string fileName, System.IO.MemoryStream stream, bool flag)
         : base(fileName, stream, flag)
     {
+        if (this.GetDocumentType() != typeof(PresentationDocument))
+            throw new InvalidDocumentTypeException(ResourceStrings.GetString(1626162755));
     }
 }
