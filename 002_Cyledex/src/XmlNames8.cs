@@ -1,14 +1,15 @@
 internal static class XmlNames8
 {
     /// <summary>
-    /// Every name below shares the WordprocessingML main namespace, so each matches only elements
-    /// in that namespace.
+    /// The alternate-content element names below use the markup-compatibility namespace, the
+    /// Requires attribute name has no namespace, and the other names use the WordprocessingML main namespace.
     /// </summary>
     public static readonly System.Xml.Linq.XNamespace XmlNamespace = (System.Xml.Linq.XNamespace)"http://schemas.openxmlformats.org/wordprocessingml/2006/main";
-    public static readonly System.Xml.Linq.XName RootName = XmlNamespace + "AlternateContent";
-    public static readonly System.Xml.Linq.XName ItemName = XmlNamespace + "Choice";
-    public static readonly System.Xml.Linq.XName ValueName = XmlNamespace + "Fallback";
-    public static readonly System.Xml.Linq.XName KeyName = XmlNamespace + "Requires";
+    private static readonly System.Xml.Linq.XNamespace McNamespace = (System.Xml.Linq.XNamespace)"http://schemas.openxmlformats.org/markup-compatibility/2006";
+    public static readonly System.Xml.Linq.XName RootName = McNamespace + "AlternateContent";
+    public static readonly System.Xml.Linq.XName ItemName = McNamespace + "Choice";
+    public static readonly System.Xml.Linq.XName ValueName = McNamespace + "Fallback";
+    public static readonly System.Xml.Linq.XName KeyName = System.Xml.Linq.XName.Get("Requires");
     /// <summary>
     /// These two local names are read from the resource table by key.
     /// </summary>
