@@ -385,7 +385,8 @@ internal sealed class XsltExtensionFunction : IXsltContextFunction
                     {
                         arg1 = (double)args[0];
                     }
-                    else if (TryParseDateTime(args[0], out DateTime valueDate, out string errMess)) //args[0] is a DateTime
+                    else if (!double.TryParse(ArgumentTypeToString(nav != null ? nav.Clone() : args[0]), NumberStyles.Any, CultureInfo.InvariantCulture, out _)
+                             && TryParseDateTime(args[0], out DateTime valueDate, out string errMess)) //args[0] is a DateTime
                     {
                         arg1 = valueDate;
                     }
@@ -572,13 +573,14 @@ internal sealed class XsltExtensionFunction : IXsltContextFunction
                             string.Format(ResourceStrings.hwa(1626096319)));
                     }
                     DateTime v;
-                    string errorMessage;
-                    if (!TryParseDateTime(args[0], out v, out errorMessage))
+                    string errorMessage = null;
+                    if (args.Length == 0 || !TryParseDateTime(args[0], out v, out errorMessage))
                     {
                         if (errorMessage != null)
                         {
                             throw new Exception(string.Format(ResourceStrings.hwa(1626096430), errorMessage));
                         }
+                        return new XPathNavigatorWrapper(newDateTimeElement(null).CreateNavigator());
                     }
                     return new XPathNavigatorWrapper(newDateTimeElement(v).CreateNavigator());
                 }

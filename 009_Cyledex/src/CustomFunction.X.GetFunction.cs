@@ -624,7 +624,8 @@ internal sealed class XsltExtensionFunction : IXsltContextFunction
                 {
                     dateTime = (double)args[0];
                 }
-                else if (TryToDateTime(args[0], out var dateTimeCore, out var error))
+                else if (!double.TryParse(ToStringArgument(firstArgument is XPathNodeIterator numberIterator ? numberIterator.Clone() : firstArgument), NumberStyles.Any, CultureInfo.InvariantCulture, out _)
+                         && TryToDateTime(args[0], out var dateTimeCore, out var error))
                 {
                     dateTime = dateTimeCore;
                 }
@@ -852,10 +853,16 @@ internal sealed class XsltExtensionFunction : IXsltContextFunction
                     return ErrorValues.Instance;
                 }
 
-                if (!TryToDateTime(args[0], out var dateTimeVal, out var error) && error != null)
+                string error = null;
+                if (args.Length == 0 || !TryToDateTime(args[0], out var dateTimeVal, out error))
                 {
-                    myContext.SetErrorState("Error during parsing of the date argument: " + error);
-                    return ErrorValues.Instance;
+                    if (error != null)
+                    {
+                        myContext.SetErrorState("Error during parsing of the date argument: " + error);
+                        return ErrorValues.Instance;
+                    }
+
+                    return new NavigatorResult(CreateDateTimeElement(null).CreateNavigator());
                 }
 
                 return new NavigatorResult(CreateDateTimeElement(dateTimeVal).CreateNavigator());
