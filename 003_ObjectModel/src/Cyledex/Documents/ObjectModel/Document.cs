@@ -408,7 +408,7 @@ namespace Cyledex.Documents.ObjectModel
 		
 		private void LoadDocumentStreamInternal(string path)
 		{
-			using (FileStream fileStream = File.Open(path, FileMode.Open))
+			using (FileStream fileStream = File.Open(path, FileMode.Open, FileAccess.Read, FileShare.Read))
 			{
 				DocumentConverter documentConverter = new DocumentConverter(this);
 				documentConverter.Read(fileStream);
