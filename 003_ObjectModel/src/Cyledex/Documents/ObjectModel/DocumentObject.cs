@@ -775,7 +775,7 @@ namespace Cyledex.Documents.ObjectModel
                 {
                     // Tree-node values are deep-cloned so the copy gets its own children rather
                     // than sharing them with the source.
-                    dest.SetValue(property, ((DocumentObject)val).CloneWithContext(context));
+                    dest.SetValue(property, val == null ? null : ((DocumentObject)val).CloneWithContext(context));
                 }
                 else if (val is ICloneable)
                 {
