@@ -287,6 +287,11 @@ namespace Cyledex.Documents.ObjectModel.Fields
 
         private void SetResultText(string value, bool isError)
         {
+            if (fieldInstructionTextRange == null)
+            {
+                return;
+            }
+
             var run = (Run)null;
             for (var i = 0; i < fieldInstructionTextRange.GetElements().Count; ++i)
             {
