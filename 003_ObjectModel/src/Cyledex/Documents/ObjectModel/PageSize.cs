@@ -40,7 +40,7 @@ namespace Cyledex.Documents.ObjectModel
 		static readonly PageSize p_A4 = new PageSize(Length.FromInches(8.27), Length.FromInches(11.69));
 		static readonly PageSize p_A5 = new PageSize(Length.FromInches(5.83), Length.FromInches(8.27));
 		static readonly PageSize p_A6 = new PageSize(Length.FromInches(4.13), Length.FromInches(5.83));
-		static readonly PageSize p_B4 = new PageSize(Length.FromInches(7.17), Length.FromInches(10.12));
+		static readonly PageSize p_B4 = new PageSize(Length.FromInches(9.84), Length.FromInches(13.9));
 		static readonly PageSize p_B5 = new PageSize(Length.FromInches(6.93), Length.FromInches(9.84));
 		static readonly PageSize p_Letter = new PageSize(Length.FromInches(8.5), Length.FromInches(11));
 		static readonly PageSize p_Legal = new PageSize(Length.FromInches(8.5), Length.FromInches(14));
