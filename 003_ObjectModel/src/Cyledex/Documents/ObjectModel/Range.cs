@@ -277,7 +277,7 @@ namespace Cyledex.Documents.ObjectModel
 			var itemsc = items.ToArray();
 			for (int i = 0; i < itemsc.Length; i++)
 			{
-				items[i].GetContainingList().Remove(items[i]);
+				itemsc[i].GetContainingList().Remove(itemsc[i]);
 			}
 			Stale();
 		}
