@@ -88,7 +88,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
 		/// <returns>Table columns</returns>
 		internal TableColumn[] GetColumnCache()
 		{
-			// Returns null until the cache has been built by GetCellGrid, GetCellPosition,
+			// Returns null until the cache has been built by GetCellGrid, GetCellPosition, GetCellAt,
 			// FillMissingCells or EnsureCellParagraphs, and again after any row or cell change.
 			return cachedColumns;
 		}
@@ -143,7 +143,8 @@ namespace Cyledex.Documents.ObjectModel.Tables
 		internal TableCell GetCellAt(int rowIndex, int columnIndex)
 		{
 			// Only the upper bounds are checked; indexes past the last row or column return null.
-			// The cell matrix and column cache are read directly, so they must already be built.
+			// The cell matrix and column cache are built first if they are not cached.
+			if (cachedCellMatrix == null) InitializeElementCache();
 			if (rowIndex >= Rows.Count || columnIndex >= GetColumnCache().Length)
 				return null;
 
