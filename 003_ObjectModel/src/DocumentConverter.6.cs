@@ -101,9 +101,9 @@ internal sealed partial class DocumentConverter {
         private void ApplyShapeProperties(_D.Shape s, _WP.WordprocessingShape a, _WP.ShapeProperties sp) {
             PresetGeometry pGeom = sp.GetFirstChild<PresetGeometry>();
             // When no preset is given, the shape falls back to a line.
-            ShapeTypeValues preset = pGeom.Preset != null && pGeom.Preset.HasValue ? pGeom.Preset.Value : ShapeTypeValues.Line;
+            ShapeTypeValues preset = pGeom != null && pGeom.Preset != null && pGeom.Preset.HasValue ? pGeom.Preset.Value : ShapeTypeValues.Line;
             s.GeometryType = GetGeometryType(preset);
-            if (pGeom.AdjustValueList != null) {
+            if (pGeom != null && pGeom.AdjustValueList != null) {
                 for (int i = 0; i < pGeom.AdjustValueList.ChildElements.Count; i++) {
                     ShapeGuide sg = pGeom.AdjustValueList.ChildElements[i] as ShapeGuide;
                     // Guides without a name or formula are skipped, not turned into empty
