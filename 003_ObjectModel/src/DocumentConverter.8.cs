@@ -48,16 +48,16 @@ internal sealed partial class DocumentConverter
             DocumentFormat.OpenXml.Drawing.LuminanceOffset lumOffset =
                 reference.GetFirstChild<DocumentFormat.OpenXml.Drawing.LuminanceOffset>();
 
-            // The luminance change is applied only when both the modulation and the offset are
-            // present. If only one is present, neither is applied.
-            if (lum != null && lum.Val != null && lum.Val.HasValue && lumOffset != null && lumOffset.Val != null && lumOffset.Val.HasValue)
+            // The luminance change is applied when the modulation is present. A missing offset
+            // counts as zero.
+            if (lum != null && lum.Val != null && lum.Val.HasValue)
             {
                 float h, l, s;
                 // ToHsl takes its outputs in the order h, s, l, so the local declaration order
                 // does not matter.
                 result.ToHsl(out h, out s, out l);
 
-                float newL = lumOffset.Val / 100000.0f;
+                float newL = (lumOffset != null && lumOffset.Val != null && lumOffset.Val.HasValue) ? lumOffset.Val / 100000.0f : 0f;
                 float newD = lum.Val / 100000.0f;
 
                 // The new lightness is l times the modulation plus the offset. For example, with
