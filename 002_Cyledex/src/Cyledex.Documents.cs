@@ -13,7 +13,7 @@ internal sealed partial class DocumentImporter {
         if (shading != null) {
             // Shading with no resolvable fill falls back to transparent, so the run gets no
             // visible background.
-            format.Background = (ObjectModel.Brush)ResolveColor(shading.Fill, shading.ThemeFill, shading.ThemeFillShade, shading.ThemeTint, ObjectModel.Colors.Transparent, ObjectModel.Colors.Transparent);
+            format.Background = (ObjectModel.Brush)ResolveColor(shading.Fill, shading.ThemeFill, shading.ThemeFillShade, shading.ThemeFillTint, ObjectModel.Colors.Transparent, ObjectModel.Colors.Transparent);
         }
 
         // The on/off flags are applied only when ReadFlag returns a value, so an absent element

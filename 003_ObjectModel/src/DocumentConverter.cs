@@ -345,7 +345,7 @@ internal sealed partial class DocumentConverter
         Shading docxShading = rPRtemplate.GetFirstChild<Shading>();
         if (docxShading != null)
             rPrRes.Background = ReadColor(docxShading.Fill,
-                docxShading.ThemeFill, docxShading.ThemeFillShade, docxShading.ThemeTint, Colors.Transparent);
+                docxShading.ThemeFill, docxShading.ThemeFillShade, docxShading.ThemeFillTint, Colors.Transparent);
 
         Bold bold = rPRtemplate.GetFirstChild<Bold>();
         // OnOffTypeToBool returns null when the element is absent, so the property is left
