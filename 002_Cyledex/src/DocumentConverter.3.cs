@@ -514,12 +514,12 @@ sealed partial class DocumentConverter
 	private VerticalMerge BuildVerticalMerge(TableCell tableCell)
 	{
 		int span;
-		// Only spans above one mark the cell as a continuation of a vertical merge; a span of
+		// Only spans above one mark the cell as the start of a vertical merge; a span of
 		// zero, one or a missing value yields no merge element.
 		if (tableCell.TryGetValue(TableCell.RowSpanProperty, out span) && span > 1)
 			return new VerticalMerge
 			{
-				Val = MergedCellValues.Continue
+				Val = MergedCellValues.Restart
 			};
 
 		return null;
@@ -541,7 +541,7 @@ sealed partial class DocumentConverter
 		if (GetBrushColor(shadingBrush).IsTransparent())
 			return new Shading { Val = ShadingPatternValues.Clear };
 
-		return new Shading { Fill = GetBrushColor(shadingBrush).ToHexString() };
+		return new Shading { Val = ShadingPatternValues.Clear, Fill = GetBrushColor(shadingBrush).ToHexString() };
 	}
 	#endregion
 }

@@ -114,7 +114,7 @@ internal sealed partial class DocumentWriter
 				return new TableWidth()
 				{
 					Type = TableWidthUnitValues.Dxa,
-					Width = Length.FromPoints(width.Value).Points.ToString(CultureInfo.InvariantCulture)
+					Width = Length.FromPoints(width.Value).ToTwips().ToString(CultureInfo.InvariantCulture)
 				};
 			case Cyledex.Documents.ObjectModel.Tables.TableWidthRule.Percentage:
 				return new TableWidth()
@@ -261,7 +261,7 @@ internal sealed partial class DocumentWriter
 		{
 			// Only spans greater than 1 produce a vMerge element.
 			if (rowSpan > 1)
-				return new VerticalMerge() { Val = MergedCellValues.Continue };
+				return new VerticalMerge() { Val = MergedCellValues.Restart };
 		}
 		return null;
 	}
@@ -284,6 +284,7 @@ internal sealed partial class DocumentWriter
 		else
 			return new DocumentFormat.OpenXml.Wordprocessing.Shading()
 			{
+				Val = ShadingPatternValues.Clear,
 				Fill = GetColor(fill).ToHexRgbString()
 			};
 	}
@@ -401,7 +402,7 @@ internal sealed partial class DocumentWriter
 				return new TableCellWidth()
 				{
 					Type = TableWidthUnitValues.Dxa,
-					Width = Length.FromPoints(width.Value).Points.ToString(CultureInfo.InvariantCulture)
+					Width = Length.FromPoints(width.Value).ToTwips().ToString(CultureInfo.InvariantCulture)
 				};
 			case Cyledex.Documents.ObjectModel.Tables.TableWidthRule.Percentage:
 				return new TableCellWidth()
