@@ -350,7 +350,7 @@ internal sealed partial class DocumentWriter {
             var tableElement = new DocumentFormat.OpenXml.Wordprocessing.Table();
             containerStack.Peek().AppendChild<DocumentFormat.OpenXml.Wordprocessing.Table>(tableElement);
             var grid = new TableGrid();
-            // The grid goes in before the table properties, which are appended after it.
+            // The grid goes in first; the table properties are later placed ahead of it.
             tableElement.Append(grid);
 
             for (int index = 0; index < table.Columns.Count; ++index) {
@@ -374,7 +374,7 @@ internal sealed partial class DocumentWriter {
             var properties = this.builder.ConvertTableProperties(table);
             // The builder may return null, and then no table properties element is added.
             if (properties != null)
-                tableElement.Append(properties);
+                tableElement.PrependChild(properties);
 
             WriteElements(table.Elements, tableElement);
         }
