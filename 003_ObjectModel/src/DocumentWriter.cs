@@ -346,24 +346,24 @@ internal sealed partial class DocumentWriter
 			throw new Exception(string.Format("Unexpected style type {0}", style.GetType()));
 
             // Every written style is marked as a primary style, whatever its type.
-            declaration.Append(new PrimaryStyle());
+            declaration.PrimaryStyle = new PrimaryStyle();
 
 		// UI priority is 0 for the default style of each type and 9 for names starting with
 		// "Heading". All other styles get 39.
 		if (declaration.Default != null && declaration.Default.HasValue &&
 		            declaration.Default.Value)
 		{
-			declaration.Append(new UIPriority { Val = 0 });
+			declaration.UIPriority = new UIPriority { Val = 0 };
 		}
 		else
 		{
 			if (style.Name.StartsWith("Heading"))
 			{
-				declaration.Append(new UIPriority { Val = 9 });
+				declaration.UIPriority = new UIPriority { Val = 9 };
 			}
 			else
 			{
-				declaration.Append(new UIPriority { Val = 39 });
+				declaration.UIPriority = new UIPriority { Val = 39 };
 			}
 		}
 	}
