@@ -386,19 +386,23 @@ internal sealed partial class TemplateDocument2
 
 	public void SaveFile(string path)
 	{
-		StreamWriter streamWriter = new StreamWriter(path, append: false, GetWriteEncoding());
-		Save(streamWriter);
+		using (StreamWriter streamWriter = new StreamWriter(path, append: false, GetWriteEncoding()))
+		{
+			Save(streamWriter);
+		}
 	}
 
 	public void SaveFile(string path, Encoding encoding)
 	{
-		StreamWriter streamWriter = new StreamWriter(path, append: false, encoding);
-		Save(streamWriter);
+		using (StreamWriter streamWriter = new StreamWriter(path, append: false, encoding))
+		{
+			Save(streamWriter);
+		}
 	}
 
 	/// <summary>
-	/// Only flushes the writer. The Stream and file overloads hand their new StreamWriter here
-	/// without disposing it.
+	/// Only flushes the writer. The Stream overloads hand their new StreamWriter here without
+	/// disposing it, while the file overloads dispose theirs afterwards.
 	/// </summary>
 	public void Save(StreamWriter writer)
 	{
@@ -471,10 +475,10 @@ internal sealed partial class TemplateDocument2
 			{
 			case ParserState.Outside:
 				// Tag matches are tested at position - 1, the index of the character just read,
-				// because Advance has already moved position past it. A tag only counts when
-				// position + tag length is below the source length, which also keeps Substring in
+				// because Advance has already moved position past it. A tag only counts when it
+				// fits between position - 1 and the end of source, which also keeps Substring in
 				// range. Example: length 10, tag length 2, position 5 tests indices 4 and 5.
-				if (position + openTag.Length < source.Length && source.Substring(position - 1, openTag.Length) == openTag)
+				if (position - 1 + openTag.Length <= source.Length && source.Substring(position - 1, openTag.Length) == openTag)
 				{
 					state = ParserState.Inside;
 					// The outer segment ends just before the open tag. The Text segment that
@@ -486,19 +490,20 @@ internal sealed partial class TemplateDocument2
 				}
 				break;
 			case ParserState.Inside:
-				if (position + closeTag.Length < source.Length && source.Substring(position - 1, closeTag.Length) == closeTag)
+				if (position - 1 + closeTag.Length <= source.Length && source.Substring(position - 1, closeTag.Length) == closeTag)
 				{
 					state = ParserState.Outside;
-					// This length runs closeTag.Length past position, and position is then pushed
-					// forward by the same amount. The next Code segment therefore starts after the
+					// This length ends at the last close tag character, and position is then moved
+					// just past the tag. The next Code segment therefore starts right after the
 					// skipped characters.
-					current.Length = position + closeTag.Length - current.Start;
-					position = position + closeTag.Length;
+					current.Length = position - 1 + closeTag.Length - current.Start;
+					position = position - 1 + closeTag.Length;
 					// Skipped characters are not fed through Advance, so line is not incremented
 					// for any newline inside them. Only column moves.
-					column = column + closeTag.Length;
+					column = column + closeTag.Length - 1;
 					current = CreateSegment(SegmentKind.Code);
 					BeginSegment();
+					current.Start = position;
 				}
 				break;
 			}
