@@ -96,8 +96,8 @@ namespace Cyledex.Documents.Reporting.Model.Data.Xml
             }
             else
             {
-                // If the source holds no nodes, xResultObjects stays null and ToArray throws.
-                bindingResultValueObject = ValueObjectBase.Create(DataKind.Xml, xResultObjects.ToArray(), this.mDataType);
+                // If the source holds no nodes, xResultObjects stays null and an empty result is produced.
+                bindingResultValueObject = ValueObjectBase.Create(DataKind.Xml, (xResultObjects ?? Enumerable.Empty<XObject>()).ToArray(), this.mDataType);
             }
         }
 
