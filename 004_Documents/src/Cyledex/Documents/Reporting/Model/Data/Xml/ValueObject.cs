@@ -431,19 +431,20 @@ namespace Cyledex.Documents.Reporting.Model.Data.Xml
                 }
 
                 XElement valueGroup;
-                // A null FinalValue, such as an empty typed value, makes the dictionary lookup
-                // throw.
-                if (!groups.ContainsKey(bindingResult.ValueObject.FinalValue))
+                // A null FinalValue, such as an empty typed value, is grouped under an empty
+                // key.
+                object groupKey = bindingResult.ValueObject.FinalValue ?? string.Empty;
+                if (!groups.ContainsKey(groupKey))
                 {
 
                     valueGroup = new XElement(XName.Get(TemplateDataGenerator.VALUE_NODE_ELEMENT_NAME, TemplateDataGenerator.NAMESPACE),
                                                                                                                         new XAttribute(IdentifiedGroupAttributeName, TemplateDataGenerator.NAMESPACE),
-                                                                                                                        new XAttribute(XName.Get(@"value", TemplateDataGenerator.NAMESPACE), bindingResult.ValueObject.FinalValue));
-                    groups[bindingResult.ValueObject.FinalValue] = valueGroup;
+                                                                                                                        new XAttribute(XName.Get(@"value", TemplateDataGenerator.NAMESPACE), groupKey));
+                    groups[groupKey] = valueGroup;
                 }
                 else
                 {
-                    valueGroup = groups[bindingResult.ValueObject.FinalValue];
+                    valueGroup = groups[groupKey];
                 }
 
                 // Single() requires each item to be exactly one node. The node is added to the
