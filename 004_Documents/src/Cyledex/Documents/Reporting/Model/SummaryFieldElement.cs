@@ -148,7 +148,10 @@ namespace Cyledex.Documents.Reporting.Model
 
 			//filter nulls[i.e. reference items only]
 			if (IgnoreNullValues)
+			{
 				values = values.Where(o => o != null).ToArray();
+				isEmpty = values.Length == 0;
+			}
 			else
 			{
 				// Without IgnoreNullValues, nulls become the default of a value type, so [2, null,
@@ -172,7 +175,7 @@ namespace Cyledex.Documents.Reporting.Model
 				case AggregateFunction.Sum:
 					return Sum(typedValues, itemType);
 				case AggregateFunction.Average:
-					// isEmpty means zero items before filtering. In that case Average, Min and Max
+					// isEmpty means zero items left after filtering. In that case Average, Min and Max
 					// return null, while Sum of the default int type returns 0.
 					if (isEmpty)
 						return null;
@@ -247,6 +250,9 @@ namespace Cyledex.Documents.Reporting.Model
 
 			if (itemType == typeof(Nullable<decimal>))
 				return values.Cast<Nullable<decimal>>().ToArray();
+
+			if (itemType == typeof(DateTime))
+				return values.Cast<DateTime>().ToArray();
 
 			// Unlisted types stay as object[]. First and Last accept them; the other functions
 			// report an error and return null.
