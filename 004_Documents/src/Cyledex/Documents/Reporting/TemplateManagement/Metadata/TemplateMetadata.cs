@@ -82,7 +82,8 @@ namespace Cyledex.Documents.Reporting.TemplateManagement.Metadata
 			foreach (var dSource in DataSources)
 			{
 				// Each source gets its own dataSource element in collection order.
-				XElement dataSourceEl = dataSourcesEl.GetOrAddElement("dataSource");
+				XElement dataSourceEl = new XElement("dataSource");
+				dataSourcesEl.Add(dataSourceEl);
 
 				dSource.WriteXml(dataSourceEl);
 			}
@@ -107,7 +108,8 @@ namespace Cyledex.Documents.Reporting.TemplateManagement.Metadata
 
 			foreach (var dSource in DataSources)
 			{
-				XElement dataSourceEl = dataSourcesEl.GetOrAddElement("dataSource");
+				XElement dataSourceEl = new XElement("dataSource");
+				dataSourcesEl.Add(dataSourceEl);
 
 				dSource.WriteXml(dataSourceEl);
 			}
@@ -124,9 +126,9 @@ namespace Cyledex.Documents.Reporting.TemplateManagement.Metadata
 
 			DataSource dSource;
 			var metadata = doc.XPathSelectElement("/tp:metadata", nsManager);
-			// Elements are matched in the metadata namespace, so unqualified dataSource elements
-			// are not loaded.
-			var dsNodes = metadata.XPathSelectElements("tp:dataSources/tp:dataSource");
+			// Elements are matched without a namespace, as the writer stores dataSource elements
+			// unqualified.
+			var dsNodes = metadata.XPathSelectElements("dataSources/dataSource");
 
 			foreach (var dsNode in dsNodes)
 			{
