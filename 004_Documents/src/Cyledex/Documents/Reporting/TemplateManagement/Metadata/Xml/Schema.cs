@@ -198,13 +198,15 @@ namespace Cyledex.Documents.Reporting.TemplateManagement.Metadata.Xml
 			mainSchemaStream = new MemoryStream();
 			XmlWriter con = XmlWriter.Create(mainSchemaStream);
 
-			XmlElementHelper.Save(source.XPathSelectElement("tp:schema"), con);
+			XElement schemaSetEl = source.GetOrAddElement("schemaSet");
+			XElement schemasEl = schemaSetEl.GetOrAddElement("schemas");
+			XmlElementHelper.Save(schemasEl.Elements().First(), con);
 			// Flushing makes sure the bytes reach the stream before it is rewound and read.
 			con.Flush();
 			mainSchemaStream.Position = 0;
 
-			// Every tp:schema child is also passed as a referenced schema.
-			XElement[] refSchemasEl = source.XPathSelectElements("tp:schema").ToArray();
+			// Every schema stored under the "schema" element is passed as a referenced schema.
+			XElement[] refSchemasEl = schemaSetEl.Elements().Where(e => e.Name.LocalName == "schema").SelectMany(e => e.Elements()).ToArray();
 			MemoryStream[] refSchemasStreamArray = new MemoryStream[refSchemasEl.Length];
 			for (int i = 0; i < refSchemasEl.Length; i++)
 			{
