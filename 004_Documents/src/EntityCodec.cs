@@ -681,8 +681,8 @@ internal sealed class EntityCodec {
         return EncodeString(text, useNames, false);
     }
     /// <summary>
-    /// Works on individual UTF-16 code units, so a character outside the BMP becomes two numeric
-    /// entities, one per surrogate. Null returns null and the empty string is returned as is.
+    /// Works on code points, so a character outside the BMP, stored as a surrogate pair, becomes one
+    /// numeric entity. Null returns null and the empty string is returned as is.
     /// </summary>
     public static string EncodeString(string text, bool useNames, bool escapeMarkup) {
         if (null == text) {
@@ -694,6 +694,10 @@ internal sealed class EntityCodec {
         StringBuilder result = new StringBuilder(text.Length);
         for (int i = 0; i < text.Length; i++) {
             int codePoint = text[i];
+            if (char.IsSurrogatePair(text, i)) {
+                codePoint = char.ConvertToUtf32(text, i);
+                i++;
+            }
             // ASCII passes through unchanged unless escapeMarkup is set. Even then only '"', '&',
             // '<' and '>' are escaped; the apostrophe is not.
             if (codePoint <= 0x7f) {
