@@ -237,8 +237,19 @@ internal sealed class NodeNavigator : XPathNavigator
                 case XmlNodeKind.Text:
                     return ((HtmlTextNode)(object)element).Data;
                 case XmlNodeKind.Element:
-                    // An element's value is its inner HTML, not only the concatenated text.
-                    return this.attributeIx == -1 ? element.InnerHTML : this.element.Attributes[this.attributeIx].Value;
+                    // An element's value is the concatenated text of its descendant text nodes.
+                    if (this.attributeIx != -1)
+                    {
+                        return this.element.Attributes[this.attributeIx].Value;
+                    }
+
+                    StringBuilder text = new StringBuilder();
+                    foreach (XPathNavigator textNode in this.Clone().SelectDescendants(XPathNodeType.Text, false))
+                    {
+                        text.Append(textNode.Value);
+                    }
+
+                    return text.ToString();
                 case XmlNodeKind.Document:
                     return String.Empty;
                 default:
