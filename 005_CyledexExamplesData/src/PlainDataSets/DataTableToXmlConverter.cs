@@ -169,6 +169,7 @@ namespace Cyledex.Examples.Data.PlainDataSets
             xsdTableRows.Particle = xsdTableRowsSequence;
 
 			XmlSchemaElement xmlSchemaElementForDataRow = AddXsdElementForDataRow(xmlSchema, _dataTable);
+			xmlSchemaElementForDataRow.MaxOccursString = "unbounded";
 
             xsdTableRowsSequence.Items.Add(xmlSchemaElementForDataRow);
 
@@ -185,9 +186,11 @@ namespace Cyledex.Examples.Data.PlainDataSets
 			XmlSchemaComplexType xsdDataRow;
 			// A table's complex type is added to the schema items once and referenced by name from
 			// each row element.
-			if (xmlSchema.SchemaTypes.Contains(new XmlQualifiedName(dataTable.TableName)))
+			string typeName = GetDataTableOrColumnName(dataTable.TableName);
+			XmlSchemaComplexType existingType = xmlSchema.Items.OfType<XmlSchemaComplexType>().FirstOrDefault(t => t.Name == typeName);
+			if (existingType != null)
 			{
-				xsdDataRow = (XmlSchemaComplexType)xmlSchema.SchemaTypes[new XmlQualifiedName(dataTable.TableName)];
+				xsdDataRow = existingType;
 			}
 			else
 			{
@@ -238,6 +241,7 @@ namespace Cyledex.Examples.Data.PlainDataSets
 					// The name is replaced with the parent-relation name so it matches the element
 					// GetXml writes.
 					parentRelationElement.Name = GetParentRelationXElementName(dataRelation);
+					parentRelationElement.MinOccurs = 0;
 				}
 
 				foreach (DataRelation dataRelation in dataTable.ChildRelations)
@@ -263,8 +267,10 @@ namespace Cyledex.Examples.Data.PlainDataSets
 					xsdDataRowSequence.Items.Add(childRelationElement);
 					childRelationElement.Name = GetChildRelationXElementName(dataRelation) + NAME_EXTENSION_ROWS;
 					childRelationElement.SchemaType = childRelationRows;
+					childRelationElement.MinOccurs = 0;
 
 					XmlSchemaElement xmlSchemaElementForDataRow = AddXsdElementForDataRow(xmlSchema, dataRelation.ChildTable);
+					xmlSchemaElementForDataRow.MaxOccursString = "unbounded";
 
                     childRelationRowsSequence.Items.Add(xmlSchemaElementForDataRow);
 				}
