@@ -120,7 +120,7 @@ namespace Cyledex.ReportingServices.Forms
 
 	public class FrameworkElement: ManagedObject
 	{
-		public static readonly ManagedProperty<GridLength> HeightProperty = RegisterProperty((RowDefinition o) => o.Height);
+		public static readonly ManagedProperty<GridLength> HeightProperty = RegisterProperty((FrameworkElement o) => o.Margin);
 
 		public GridLength Margin
 		{
