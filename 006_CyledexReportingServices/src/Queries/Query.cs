@@ -33,6 +33,7 @@ namespace Cyledex.ReportingServices.Queries
             _parameters = new ManagedCollection<Parameter>(this);
             _variables = new ManagedCollection<Variable>(this);
             _program = new ManagedCollection<ExecutionNode>(this);
+            DtsTypeManager = new TypeManager();
         }
 
         public ObservableCollection<Parameter> Parameters
