@@ -57,8 +57,8 @@ namespace Cyledex.CyledexTypeSystem.Metadata
 		/// <value>The array of defined fields.</value>
 		public FieldInfo[] Fields
 		{
-			// The array is built on first read and never rebuilt, so fields added later do not
-			// appear in it; order follows the dictionary's enumeration.
+			// The array is built on first read and rebuilt after a field is added;
+			// order follows the dictionary's enumeration.
 			get { return _fieldsArr ?? (_fieldsArr = _fields.Values.ToArray()); }
 		}
 
@@ -155,8 +155,9 @@ namespace Cyledex.CyledexTypeSystem.Metadata
 		{
 			FieldInfo fieldInfo = new FieldInfo(this, name, type, originKey, rowOrder);
 			
-			// Does not reset _fieldsArr, so an array already built by Fields stays as it was.
+			// Resets _fieldsArr so that Fields rebuilds the array on its next read.
 			_fields.Add(name, fieldInfo);
+			_fieldsArr = null;
 
 			return fieldInfo;
 		}
