@@ -204,7 +204,7 @@ public class DotNetToDtsConverter
         {
             elementTypeOfCollection = null;
             // SingleOrDefault throws if the type implements IEnumerable<T> for more than one T.
-            System.Type enumerableInterface = clrType.GetInterfaces().SingleOrDefault(t => ((t.IsGenericType && (t.GetGenericTypeDefinition() == typeof(System.Collections.Generic.IEnumerable<>)))));
+            System.Type enumerableInterface = clrType.GetInterfaces().Concat(new System.Type[] { clrType }).SingleOrDefault(t => ((t.IsGenericType && (t.GetGenericTypeDefinition() == typeof(System.Collections.Generic.IEnumerable<>)))));
             if ((enumerableInterface != null))
             {
                 // Arrays take GetElementType, so byte[][] yields byte[], which is the Binary
@@ -222,6 +222,12 @@ public class DotNetToDtsConverter
             {
                 elementTypeOfCollection = typeof(object);
             }
+            // A collection whose element type is the collection itself has no list type.
+            if (elementTypeOfCollection == clrType)
+            {
+                conversionErrors.Add(new ConversionError(string.Format(Strings.ErrTypeCannotBeConverted, clrType.FullName)));
+                return null;
+            }
             // Any failure for the element type makes the whole collection fail. No extra error is
             // added here, because the recursive call has already recorded one.
             elementOfCollectionDtsType = this.ConvertDotNetType(elementTypeOfCollection, conversionErrors);
@@ -231,7 +237,7 @@ public class DotNetToDtsConverter
             }
             ListType listType = this.typeManager.GetOrAddListType(elementOfCollectionDtsType);
             // The recursive element conversion may already have cached this exact type, for
-            // example a collection whose element is itself. Using Add without this check would
+            // example a collection whose element type has a property of the collection's type. Using Add without this check would
             // throw on the duplicate key.
             if (!this.convertedDotNetTypes.ContainsKey(clrType))
             {
