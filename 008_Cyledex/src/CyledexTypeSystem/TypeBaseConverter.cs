@@ -38,6 +38,12 @@ namespace Cyledex.CyledexTypeSystem
         {
             if (value is string)
             {
+                // An empty name means no type is selected.
+                if (((string)value).Length == 0)
+                {
+                    return null;
+                }
+
                 // A missing type manager throws NullReferenceException here rather than the
                 // undefined-type message below.
                 TypeBase type = GetTypeManager(context).GetTypeByFullName((string)value);
@@ -81,7 +87,7 @@ namespace Cyledex.CyledexTypeSystem
         /// </summary>
         private TypeManager GetTypeManager(ITypeDescriptorContext context)
         {
-            ITypeManagerProvider typeManagerProvider = (ITypeManagerProvider)context.GetService(typeof(ITypeManagerProvider));
+            ITypeManagerProvider typeManagerProvider = context == null ? null : (ITypeManagerProvider)context.GetService(typeof(ITypeManagerProvider));
             if (typeManagerProvider == null)
             {
                 return null;
