@@ -110,7 +110,7 @@ internal sealed class AssemblyCatalog : CatalogBase
         foreach (var member in members)
         {
             // Indexers are left out because they cannot be read without arguments.
-            if ((member is PropertyInfo) && member.Name == @"Item"
+            if ((member is PropertyInfo)
                 && ((PropertyInfo)member).GetIndexParameters().Length > 0)
             {
                 continue;
