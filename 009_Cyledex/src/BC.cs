@@ -396,7 +396,7 @@ internal sealed class Pen2 : RecordBase
 
 	public override int GetHashCode()
 	{
-		return base.GetHashCode();
+		return RuntimeHelpers.GetHashCode(GetOwner()) * -1521134295 + EqualityComparer<DashStyleCode>.Default.GetHashCode(GetKind());
 	}
 
 	public override string ToString()
