@@ -210,13 +210,13 @@ internal sealed class BinaryModelWriter
     }
 
     /// <summary>
-    /// Only the pen is serialized, as either a quad of shorts or a float rectangle. Any other pen
-    /// type throws after the header is already written.
+    /// The start and sweep angles are written first, then the pen as either a quad of shorts or a
+    /// float rectangle. Any other pen type throws after the header is already written.
     /// </summary>
     private void WriteDrawArc(EmfPlusDrawArc node)
     {
-        node.GetStartAngle();
-        node.GetSweepAngle();
+        writer.Write(node.GetStartAngle());
+        writer.Write(node.GetSweepAngle());
         EmfPlusPen pen = node.GetPen();
         if (pen is RecordTypes.QuadShort)
         {
