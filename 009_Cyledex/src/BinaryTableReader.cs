@@ -39,8 +39,9 @@ internal sealed class BinaryTableReader : BinaryRecord2
 				if (entry.Offset > 0u)
 				{
 					// The offset is relative to where the table starts, not to the stream. The
-					// reader is not moved back afterward, so the next header entry is read from
-					// after the sub-table.
+					// reader is moved back afterward, so the next header entry is read from the
+					// header array.
+					int resumePosition = reader.GetPosition();
 					reader.Seek((int)(tableStart + (long)entry.Offset));
 					uint subCount = reader.ReadUInt32();
 					List<SubEntry> subList = new List<SubEntry>();
@@ -52,6 +53,7 @@ internal sealed class BinaryTableReader : BinaryRecord2
 						subList.Add(subEntry);
 					}
 					subEntries = subList.ToArray();
+					reader.Seek(resumePosition);
 				}
 			}
 			headerEntries = entries.ToArray();
