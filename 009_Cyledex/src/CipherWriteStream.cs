@@ -96,6 +96,10 @@ internal sealed class CipherWriteStream : Stream
             return;
         }
         this.priateProperty = value;
+        if (value != null)
+            this.InitializeKeys(value);
+        else
+            this.keys = null;
     }
 
     protected void ApplyKeyStream(byte[] buffer, int index, int count)
