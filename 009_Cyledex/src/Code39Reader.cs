@@ -162,6 +162,8 @@ internal sealed class Code39Reader : BarcodeBase
             // The last character must equal ALPHABET_STRING[sum of the other characters' indices %
             // 43]; e.g. for "AB" the sum is 10 + 11 = 21, so the check character is 'L'.
             var max = _decodeRowResult.Length - 1;
+            if (max < 0)
+                return null;
             var total = 0;
             for (var i = 0; i < max; i++)
             {
