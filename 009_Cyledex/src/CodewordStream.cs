@@ -44,13 +44,14 @@ internal sealed class CodewordStream
 		// Each byte is widened to a char from 0 to 255, so the rest of the encoder sees exactly
 		// one char per byte.
 		byte[] bytes = encoding.GetBytes(msg);
+		bool unmapped = CountQuestionMarks(encoding.GetString(bytes)) > CountQuestionMarks(msg);
 		var sb = new StringBuilder(bytes.Length);
 		for (int i = 0, c = bytes.Length; i < c; i++)
 		{
 			char ch = (char)(bytes[i] & 0xff);
-			// A '?' byte with no '?' at the same index of msg is taken as a character the encoding
-			// could not map, and the message is rejected.
-			if (ch == '?' && msg[i] != '?')
+			// When the decoded bytes hold more '?' than msg, a character could not be mapped by the
+			// encoding, and the message is rejected.
+			if (ch == '?' && unmapped)
 			{
 				throw new ArgumentException("Message contains characters outside " + encoding.WebName + " encoding.");
 			}
@@ -205,5 +206,18 @@ internal sealed class CodewordStream
 	public void SetDone(bool done)
 	{
 		this.done = done;
+	}
+
+	private static int CountQuestionMarks(string s)
+	{
+		int count = 0;
+		foreach (char c in s)
+		{
+			if (c == '?')
+			{
+				count++;
+			}
+		}
+		return count;
 	}
 }
