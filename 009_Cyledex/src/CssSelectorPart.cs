@@ -200,16 +200,16 @@ internal sealed class CssSelectorPart
                     sb.Append(" > ");
                     break;
                 case CssCombinator.PrecededBy:
-                    // A plain space is the descendant combinator in CSS text.
-                    sb.Append(" ");
+                    // A tilde is the general sibling combinator in CSS text.
+                    sb.Append(" ~ ");
                     break;
             }
         }
         if (_tagName != null) sb.Append(_tagName);
         if (_id != null) sb.AppendFormat("#{0}", _id);
         if (_cssClass != null) sb.AppendFormat(".{0}", _cssClass);
-        // The pseudoclass is written inside square brackets, not after a colon.
-        if (_pseudoClass != null) sb.AppendFormat("[{0}]", _pseudoClass);
+        // The pseudoclass is written after a colon.
+        if (_pseudoClass != null) sb.AppendFormat(":{0}", _pseudoClass);
         if (_attributes != null) sb.Append(_attributes.ToString());
         if (_pseudoElement != null) sb.Append(_pseudoElement.ToString());
         // The rest of the sequence is rendered recursively, so a very long chain deepens the call
