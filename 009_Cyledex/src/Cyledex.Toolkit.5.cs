@@ -117,9 +117,9 @@ internal static class ExcelFormulaParsing
         // token and its leading whitespace share a line. For example, position 5 and column 6 with
         // two spaces before them give position 3 and column 4.
         Irony.Parsing.SourceLocation newLocation = new Irony.Parsing.SourceLocation(formerLeftLocation, location.Line,
-                                                                         location.Column +
-                                                                         location.Position -
-                                                                         formerLeftLocation);
+                                                                         location.Column -
+                                                                         (location.Position -
+                                                                         formerLeftLocation));
         // The end position stays fixed, so the span grows by the whitespace absorbed. For example,
         // an end of 6 with a new start of 3 gives a length of 3.
         node.Span = new Irony.Parsing.SourceSpan(newLocation, node.Span.EndPosition - formerLeftLocation);
