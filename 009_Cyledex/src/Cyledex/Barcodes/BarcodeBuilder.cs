@@ -95,9 +95,9 @@ namespace Cyledex.Barcodes
 		}
 
 		/// <summary>
-		/// These four symbologies are two-dimensional matrix codes whose shape must not be
-		/// stretched. Gs1DataMatrix is not listed here, so it reports no fixed ratio even though it
-		/// maps to DATA_MATRIX.
+		/// These five symbologies are two-dimensional matrix codes whose shape must not be
+		/// stretched. Gs1DataMatrix is listed too, since it maps to DATA_MATRIX and is forced
+		/// square.
 		/// </summary>
 		private static bool HasSymbologyFixedAspectRatio(Symbology symbology)
 		{
@@ -105,6 +105,7 @@ namespace Cyledex.Barcodes
 			{
 				case Symbology.Aztec:
 				case Symbology.DataMatrix:
+				case Symbology.Gs1DataMatrix:
 				case Symbology.Gs1QrCode:
 				case Symbology.QrCode:
 				{
