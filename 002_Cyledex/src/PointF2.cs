@@ -63,10 +63,12 @@ internal struct PointF2
 		return GetX() <= (point.GetX() + 0.0000001) && GetX() >= (point.GetX() - 0.0000001) && GetY() <= (point.GetY() + 0.0000001) && GetY() >= (point.GetY() - 0.0000001);
 	}
 
+	// Equals compares within a tolerance, so no hash of the exact coordinates can stay consistent
+	// with it; every point therefore shares one hash code.
 	[SuppressMessage("Microsoft.Usage", "CA2303:DoNotHardcodeLocaleSpecificStrings")]
 	public override int GetHashCode()
 	{
-		return base.GetHashCode();
+		return 0;
 	}
 
 	[SuppressMessage("Microsoft.Globalization", "CA1305:SpecifyIFormatProvider")]

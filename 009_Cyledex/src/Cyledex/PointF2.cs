@@ -64,7 +64,9 @@ internal struct PointF2
             && GetX() <= other.GetX() + .0000001 && GetX() >= other.GetX() - .0000001
             && GetY() <= other.GetY() + .0000001 && GetY() >= other.GetY() - .0000001;
 
-    public override int GetHashCode() => base.GetHashCode();
+    // Equals compares within a tolerance, so no hash of the exact coordinates can stay consistent
+    // with it; every point therefore shares one hash code.
+    public override int GetHashCode() => 0;
 
     /// <summary>
     /// Returns a string that represents the current object.
