@@ -418,7 +418,7 @@ namespace Cyledex.Toolkit.Documents
 
         internal string ToRgbHexString()
         {
-            return _color.ToString("X6");
+            return (_color & 0xFFFFFF).ToString("X6");
         }
 
         /// <summary>
@@ -428,7 +428,7 @@ namespace Cyledex.Toolkit.Documents
         /// <returns>String containing the hexadecimal representation of a color, e.g. "#FFFF0000"</returns>
         internal string ToPrefixedHexString()
         {
-            return "#" + _color.ToString("X6");
+            return "#" + _color.ToString("X8");
         }
 
         /// <summary>
