@@ -948,7 +948,7 @@ namespace Cyledex.Toolkit.Documents
 							goto done;
 
 						endElement = endPrev;
-						endIndex = (endElement is TextBase) ? ((TextBase)endElement).Value.Length : 0;
+						endIndex = (endElement is TextBase) ? ((TextBase)endElement).Value.Length - 1 : 0;
 						endInclusive = true;
 					}
 					else
@@ -1179,7 +1179,7 @@ namespace Cyledex.Toolkit.Documents
 						yield break;
 					}
 
-					position += match.Length;
+					position += match.Length > 0 ? match.Length : 1;
 				}
 			}
 
@@ -1284,9 +1284,9 @@ namespace Cyledex.Toolkit.Documents
 			{
 				TextSegment segment = FindSegment(offset);
 				element = segment.GetElement();
-				// The element offset here ignores the segment's element offset, so it is exact
-				// only for segments that start at the element's first character.
-				elementOffset = offset - segment.GetStart();
+				// The element offset adds the segment's element offset, so it is exact also for
+				// segments that start partway into the element.
+				elementOffset = offset - segment.GetStart() + segment.GetElementOffset();
 			}
 
 			/// <summary>
@@ -1360,8 +1360,10 @@ namespace Cyledex.Toolkit.Documents
 				// the story is empty.
 				if (args.GetElement().IsAncestorOrSelfOf(_resumeElement))
 				{
-					if (args.GetElements().Count > 0)
+					if (args.GetIndex() < args.GetElements().Count)
 						_current = args.GetElements()[args.GetIndex()];
+					else if (args.GetElements().Count > 0)
+						_current = args.GetElements()[args.GetIndex() - 1].GetNextSiblingInAncestors();
 					else if (args.GetElements().GetOwner() is Element)
 						_current = ((Element)args.GetElements().GetOwner()).GetNextInDocumentOrder();
 					else
