@@ -62,18 +62,18 @@ namespace Cyledex.Toolkit.Documents
         internal override Brush LightenBrush(float percentage)
         {
             // Each stop keeps its offset, and the angle carries over. Its colour goes through
-            // ToFloatColor, BlendWithWhite(0.5f) and back through ToColor.
+            // ToFloatColor, BlendWithWhite(percentage) and back through ToColor.
             return new LinearGradientBrush(Angle, GradientStops
-                .Select(b => new GradientStop(b.Offset, b.Color.ToFloatColor().BlendWithWhite(0.5f).ToColor()))
+                .Select(b => new GradientStop(b.Offset, b.Color.ToFloatColor().BlendWithWhite(percentage).ToColor()))
                 .ToArray());
         }
 
         internal override Brush DarkenBrush(float percentage)
         {
-            // Same shape as LightenBrush, but each colour goes through ScaleLightness(0.5f)
+            // Same shape as LightenBrush, but each colour goes through ScaleLightness(percentage)
             // instead.
             return new LinearGradientBrush(Angle, GradientStops
-                .Select(b => new GradientStop(b.Offset, b.Color.ToFloatColor().ScaleLightness(0.5f).ToColor()))
+                .Select(b => new GradientStop(b.Offset, b.Color.ToFloatColor().ScaleLightness(percentage).ToColor()))
                 .ToArray());
         }
 
@@ -111,7 +111,7 @@ namespace Cyledex.Toolkit.Documents
             {
                 // Stops are compared pairwise by position, so the same stops in a different order
                 // are unequal.
-                if (gradientStops.Count != b.gradientStops.Count)
+                if (angle != b.angle || gradientStops.Count != b.gradientStops.Count)
                 {
                     return false;
                 }
