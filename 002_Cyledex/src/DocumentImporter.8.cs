@@ -109,6 +109,9 @@ internal sealed partial class DocumentImporter
                 return owner.listReader.ReadColor(element, null);
             }
 
+            if (owner.themePart?.Theme?.ThemeElements?.ColorScheme == null)
+                return Color.Empty;
+
             // The map is built lazily on first use and then reused for every later lookup.
             if (schemeColors == null)
                 BuildColorMap();

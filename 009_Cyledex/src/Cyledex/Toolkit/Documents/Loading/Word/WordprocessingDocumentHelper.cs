@@ -313,7 +313,7 @@ namespace Cyledex.Toolkit.Documents.Loading.Word
 			/// <param name="colorElement">we need this when color must be be derived from the first child of a line/fill element</param>
 			public Color GetSchemeColor(SchemeColorValues schemeColorValues, OpenXmlElement colorElement)
 			{
-				ColorScheme t = _themePart.Theme.ThemeElements.ColorScheme;
+				ColorScheme t = _themePart?.Theme?.ThemeElements?.ColorScheme;
 
 				// A placeholder colour has no entry in the scheme. It takes its colour from the
 				// element supplied by the caller, and gives Empty when there is none.
@@ -324,6 +324,9 @@ namespace Cyledex.Toolkit.Documents.Loading.Word
 
 					return _parent.DrawingML.ReadElementColor(colorElement, null);
 				}
+
+				if (t == null)
+					return Color.Empty;
 
 				// The map is built lazily on first use. It reads the settings part once and is
 				// then reused for later calls.
