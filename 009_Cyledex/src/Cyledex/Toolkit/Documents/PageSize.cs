@@ -57,7 +57,7 @@ namespace Cyledex.Toolkit.Documents
         /// <include file='XmlCommentsForCS.xml' path='doc/members/member[@name="P:Cyledex.Toolkit.Documents.PageSize.A6"]/*' />
         public static PageSize A6 { get { return s_A6; } }
 
-        private static readonly PageSize s_B4 = new PageSize(Length.FromInches(7.17), Length.FromInches(10.12));
+        private static readonly PageSize s_B4 = new PageSize(Length.FromInches(9.84), Length.FromInches(13.9));
         /// <include file='XmlCommentsForCS.xml' path='doc/members/member[@name="P:Cyledex.Toolkit.Documents.PageSize.B4"]/*' />
         public static PageSize B4 { get { return s_B4; } }
 
