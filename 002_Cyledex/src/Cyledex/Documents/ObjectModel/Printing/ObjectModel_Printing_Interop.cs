@@ -130,7 +130,7 @@ namespace Cyledex.Documents.ObjectModel.Printing
 		public static extern int PTCloseProvider(IntPtr phProvider);
 
 		[DllImport("Prntvpt.dll", ExactSpelling = true, CharSet = CharSet.Unicode)]
-		public static extern int PTGetPrintCapabilities(IntPtr hProvider, System.Runtime.InteropServices.ComTypes.IStream pPrintTicket, System.Runtime.InteropServices.ComTypes.IStream pCapabilities, out string errorMessage);
+		public static extern int PTGetPrintCapabilities(IntPtr hProvider, System.Runtime.InteropServices.ComTypes.IStream pPrintTicket, System.Runtime.InteropServices.ComTypes.IStream pCapabilities, [MarshalAs(UnmanagedType.BStr)] out string errorMessage);
 
 		/// <summary>
 		/// cbDevmode must cover the whole DEVMODE, including any driver-private bytes after it.

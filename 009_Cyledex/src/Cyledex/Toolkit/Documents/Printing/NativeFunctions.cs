@@ -52,7 +52,7 @@ namespace Cyledex.Toolkit.Documents.Printing
         public static extern int PTCloseProvider(IntPtr phProvider);
 
         [DllImport("Prntvpt.dll", ExactSpelling=true, CharSet=CharSet.Unicode)]
-        public static extern int PTGetPrintCapabilities(IntPtr hProvider, System.Runtime.InteropServices.ComTypes.IStream pPrintTicket, System.Runtime.InteropServices.ComTypes.IStream pCapabilities, out string errorMessage);
+        public static extern int PTGetPrintCapabilities(IntPtr hProvider, System.Runtime.InteropServices.ComTypes.IStream pPrintTicket, System.Runtime.InteropServices.ComTypes.IStream pCapabilities, [MarshalAs(UnmanagedType.BStr)] out string errorMessage);
 
         [DllImport("Prntvpt.dll", ExactSpelling = true, CharSet = CharSet.Auto, CallingConvention = CallingConvention.StdCall)]
         public static extern int PTConvertDevModeToPrintTicket(IntPtr hProvider, uint cbDevmode, IntPtr pDevmode, int scope, System.Runtime.InteropServices.ComTypes.IStream pPrintTicket);
