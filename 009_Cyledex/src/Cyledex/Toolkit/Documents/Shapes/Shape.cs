@@ -266,9 +266,9 @@ namespace Cyledex.Toolkit.Documents.Shapes
                 SetupPath((XmlElement)pathNodeList[i]);
             }
 
-            // Only the adjust values under avLst become formulas. Guides in other lists are not
-            // read here.
-            var formulas = geometry.SelectNodes("a:avLst/a:gd", nsmgr);
+            // The adjust values under avLst and the guides under gdLst become formulas, in
+            // document order.
+            var formulas = geometry.SelectNodes("a:avLst/a:gd | a:gdLst/a:gd", nsmgr);
             Formulas = new FormulaCollection();
             for (int i = 0; i < formulas.Count; i++)
             {
