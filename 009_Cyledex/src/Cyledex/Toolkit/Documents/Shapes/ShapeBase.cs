@@ -296,13 +296,15 @@ namespace Cyledex.Toolkit.Documents.Shapes
         /// <param name="oldValue">The old property value.</param>
         protected override void OnPropertyChanged(string propertyName, object oldValue)
         {
-            // Only changes to the wrap polygon, width or height drop the cache. Rotation, wrapping
-            // style and distance from text do not, and AdjustHeight handles height offsets.
+            // Only changes to the wrap polygon, width, height, rotation or wrapping style drop the
+            // cache. Distance from text does not, and AdjustHeight handles height offsets.
             if (wrapPolygon != null)
             {
                 if (propertyName.Equals(WrapPolygonProperty.GetLabel()) ||
                     propertyName.Equals(WidthProperty.GetLabel()) ||
-                    propertyName.Equals(HeightProperty.GetLabel()))
+                    propertyName.Equals(HeightProperty.GetLabel()) ||
+                    propertyName.Equals(RotationProperty.GetLabel()) ||
+                    propertyName.Equals(TextWrappingStyleProperty.GetLabel()))
                 {
                     wrapPolygon = null;
                 }
