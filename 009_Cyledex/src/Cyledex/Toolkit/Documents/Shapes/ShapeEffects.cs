@@ -55,7 +55,13 @@ namespace Cyledex.Toolkit.Documents.Shapes
 			// A key that was set to null counts as no effect, so no null ever reaches the caller.
 			if(TryGetValue3<OuterShadowEffect>(OuterShadowProperty, out outerShadow) && outerShadow != null)
 			{
-				yield return this.OuterShadow;
+				yield return outerShadow;
+			}
+
+			GlowEffect glow;
+			if(TryGetValue3<GlowEffect>(GlowProperty, out glow) && glow != null)
+			{
+				yield return glow;
 			}
 		}
 	}
