@@ -140,6 +140,11 @@ namespace Cyledex.Toolkit.Fonts
             {
                 // Any failure is rethrown with its source named: the file path when there is one,
                 // otherwise the font source's type name.
+                if (fontFile == null)
+                {
+                    return 0;
+                }
+
                 string sourceInformation = "an instance of '" + fontFile.SourceFontSource.GetType().Name + "'";
                 if (!String.IsNullOrEmpty(fontFile.SourceFilePath))
                 {
