@@ -182,13 +182,13 @@ namespace Cyledex.Toolkit.Fonts
             int pos = name.IndexOf(@" Small caps", StringComparison.OrdinalIgnoreCase);
             if (pos > 0)
             {
-                name = name.Substring(0, pos) + name.Substring(pos + 4, name.Length - pos - 4);
+                name = name.Substring(0, pos) + name.Substring(pos + 11, name.Length - pos - 11);
             }
 
             pos = name.IndexOf(@" Smallcaps", StringComparison.OrdinalIgnoreCase);
             if (pos > 0)
             {
-                name = name.Substring(0, pos) + name.Substring(pos + 6, name.Length - pos - 6);
+                name = name.Substring(0, pos) + name.Substring(pos + 10, name.Length - pos - 10);
             }
 
             name = name.Trim();
