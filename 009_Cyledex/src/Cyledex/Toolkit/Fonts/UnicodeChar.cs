@@ -34,13 +34,13 @@ namespace Cyledex.Toolkit.Fonts
                     }
                     else
                     {
-                        return Char.ConvertToUtf32(str, charIndex);
+                        return str[charIndex];
                     }
                 }
                 else
                 {
                     isSurrogatePair = false;
-                    return Char.ConvertToUtf32(str, charIndex);
+                    return str[charIndex];
                 }
             }
 
