@@ -14,10 +14,17 @@ namespace Cyledex.Toolkit.PowerFx.Functions
         {
         }
 
-        public BlobValue Execute(StringValue text)
+        public FormulaValue Execute(StringValue text)
         {
-            // Malformed Base64 throws FormatException instead of returning a formula error.
-            return FormulaValue.NewBlob(Convert.FromBase64String(text.Value));
+            // Malformed Base64 is reported to the formula as an error value.
+            try
+            {
+                return FormulaValue.NewBlob(Convert.FromBase64String(text.Value));
+            }
+            catch (FormatException ex)
+            {
+                return FormulaValue.NewError(new ExpressionError { Kind = ErrorKind.InvalidArgument, Message = ex.Message });
+            }
         }
     }
 }
