@@ -248,7 +248,7 @@ namespace Cyledex.Toolkit.PowerFx
             // The label code is copied for every metadata kind, after the switch has picked the
             // concrete type.
             result.LabelCode = labelCode;
-            metadataHDM.DisplayName = displayName;
+            result.DisplayName = displayName;
             
             return result;
         }
