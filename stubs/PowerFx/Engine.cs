@@ -1,7 +1,7 @@
 // Stand-in for Microsoft.PowerFx (not served): configuration, option sets, custom (reflection) functions, symbol
 // tables and the RecalcEngine that checks and evaluates formulas. It binds and evaluates names, record fields,
-// literals, operators and function calls (the custom functions plus Text, Blank, CountRows, Sum, Len, Date, DateTime
-// and Time); anything else is an ExpressionError.
+// literals, operators, the DateTimeFormat enum and function calls (the custom functions plus Text, Blank, CountRows,
+// Sum, Len, Date, DateTime and Time); anything else is an ExpressionError.
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
@@ -184,7 +184,8 @@ namespace Microsoft.PowerFx
 
         public Binder(SymbolTable globals, RecordType record, List<ExpressionError> errors) { _globals = globals; _record = record; _errors = errors; }
 
-        internal OptionSet OptionSet(string name) => _globals._optionSets.TryGetValue(name, out var set) ? set : null;
+        internal OptionSet OptionSet(string name) => _globals._optionSets.TryGetValue(name, out var set) ? set
+            : name == TextFormat.DateTimeFormat.EntityName.Value ? TextFormat.DateTimeFormat : null;
 
         private FormulaType Fail(TexlNode node, string message)
         {
@@ -368,6 +369,9 @@ namespace Microsoft.PowerFx
             ["LongDateTime24"] = "F", ["ShortDateTime"] = "g", ["ShortDateTime24"] = "g", ["ShortDateTimeWithSeconds"] = "G",
             ["UTC"] = "yyyy-MM-ddTHH:mm:ss.fffZ", ["ISO8601"] = "yyyy-MM-ddTHH:mm:ss.fffZ",
         };
+
+        /// <summary>The built-in DateTimeFormat enum (DateTimeFormat.LongDate, ...): its members name the formats above.</summary>
+        internal static readonly OptionSet DateTimeFormat = new OptionSet("DateTimeFormat", Named.Keys.ToImmutableDictionary(k => new DName(k), k => new DName(k)));
 
         public static string Format(FormulaValue value, string format)
         {

@@ -45,7 +45,7 @@ namespace Cyledex.Toolkit.PowerFx
     }
 
     /// <summary>
-    /// Format names that go into Text() as quoted strings; any other format string is put into the
+    /// Format names that go into Text() as DateTimeFormat members; any other format string is put into the
     /// expression as written.
     /// </summary>
     private static readonly HashSet<string> _dateTimeFormatEnumNames = InitializeDateTimeFormatEnumNames();
@@ -178,9 +178,9 @@ namespace Cyledex.Toolkit.PowerFx
 
     private string GetFormatValueExpression(FormulaValue value, string formatString)
     {
-      // The name is matched after Trim(), but the untrimmed string is what goes inside the quotes.
+      // The name is matched after Trim() and used as a DateTimeFormat member.
       if (_dateTimeFormatEnumNames.Contains(formatString.Trim()))
-        return $"Text({value.ToExpression()}, \"{formatString}\")";
+        return $"Text({value.ToExpression()}, DateTimeFormat.{formatString.Trim()})";
       else
         return $"Text({value.ToExpression()}, {formatString})";
     }
