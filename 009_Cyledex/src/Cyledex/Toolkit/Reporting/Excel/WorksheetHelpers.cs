@@ -26,9 +26,8 @@ static internal class WorksheetHelpers
             if (_nameReservedCharacters.Contains(name[i]))
             {
                 // Quotes the whole name once at the first reserved character, for example "My
-                // Sheet" becomes "'My Sheet'". Quotes already inside the name are left as they
-                // are.
-                return $"\'{name}\'";
+                // Sheet" becomes "'My Sheet'". Quotes already inside the name are doubled.
+                return $"\'{name.Replace("\'", "\'\'")}\'";
                 
             }
         }
