@@ -122,6 +122,7 @@ namespace Cyledex.Toolkit.Reporting.Model
             // binding. A null binding stays null.
             return new GroupByKey
             {
+                Name = Name,
                 Binding = Binding?.CloneDeep()
             };
         }
