@@ -51,10 +51,9 @@ namespace Cyledex.Toolkit.Reporting.Model
             var a1 = value1._elementStructureIndexes;
             var a2 = value2._elementStructureIndexes;
 
-            // An empty or null chain, or a single index of 0, all count as undefined, so None,
-            // default and { 0 } compare equal.
-            bool isNone1 = a1 == null || a1.Length == 0 || (a1.Length == 1 && a1[0] == 0);
-            bool isNone2 = a2 == null || a2.Length == 0 || (a2.Length == 1 && a2[0] == 0);
+            // An empty or null chain both count as undefined, so None and default compare equal.
+            bool isNone1 = a1 == null || a1.Length == 0;
+            bool isNone2 = a2 == null || a2.Length == 0;
 
             if (isNone1 && isNone2)
                 return true;
