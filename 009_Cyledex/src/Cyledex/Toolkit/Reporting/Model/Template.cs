@@ -114,10 +114,10 @@ namespace Cyledex.Toolkit.Reporting.Model
             get;
         }
         /// <summary>
-        /// True when either list is empty, so a story with elements but no child stories, or child
-        /// stories but no elements, counts as empty.
+        /// True only when both lists are empty, so a story with elements but no child stories, or
+        /// child stories but no elements, does not count as empty.
         /// </summary>
-        public bool IsEmpty => ChildStories.Count == 0 || Elements.Count == 0;
+        public bool IsEmpty => ChildStories.Count == 0 && Elements.Count == 0;
         public void AddChildStory(StoryInfo childStory)
         {
             if (_childStories == null)
