@@ -232,8 +232,16 @@ namespace Cyledex.Toolkit.Reporting.Model.XPath
 			{
 				if (value is string text)
 				{
-					obj = Convert.FromBase64String(text);
-					result = true;
+					try
+					{
+						obj = Convert.FromBase64String(text);
+						result = true;
+					}
+					catch (FormatException)
+					{
+						obj = null;
+						result = false;
+					}
 				}
 				else if (value is byte[] array)
 				{
