@@ -516,7 +516,7 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
 
             // If it has children, create them recursively, and add them to its child model objects.
             if (element is ChildCollectionHolder compositeBindableElement
-                && elementIdToChildElementIdsMappings.TryGetValue(element.Id, out List<string> childElementIds))
+                && elementIdToChildElementIdsMappings.TryGetValue(elementXElement.GetAttributeString(TemplateXmlNames._ELM_Element_Id), out List<string> childElementIds))
             {
                 foreach (string childElementId in childElementIds)
                 {
