@@ -339,6 +339,7 @@ namespace Cyledex.Toolkit.Reporting.TemplateManagement
     {
       this.ProductType = this.GetProductTypeFromDataSourcePackage(dataSourcePackageDSP);
       this.ModifiedProductVersion = Assembly.GetExecutingAssembly().GetName().Version ?? throw new Exception("Failed to retrieve product version.");
+      this.ScriptingLanguage = this.GetScriptingLanguageFromDataSourcePackage(dataSourcePackageDSP);
       this._minProductVersion = this.GetMinProductVersionFromScriptingLanguage();
       this._legacyCompatibilityMode = false;
       // PreviewData only keeps the template reference, so it can be created before the package is
