@@ -8,9 +8,9 @@ namespace Cyledex.Xml.Helpers
 	{
     public static string XPathName(this XName xName, IXmlNamespaceResolver xmlNamespaceResolver)
     {
-      // XNamespace.None is not null, so a name without a namespace still goes through LookupPrefix
-      // and gets a prefix joined with a colon.
-      return xName.Namespace != null ?
+      // XNamespace.None is not null, so a name without a namespace is compared against it and
+      // returned as its local name alone.
+      return xName.Namespace != XNamespace.None ?
         $"{xmlNamespaceResolver.LookupPrefix(xName.NamespaceName)}:{xName.LocalName}"
         : xName.LocalName;
     }
