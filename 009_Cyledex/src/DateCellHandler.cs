@@ -131,6 +131,7 @@ internal sealed class DateCellHandler
     CellFormatDescription cellFormatDesc)
   {
     var cellFormat = (CellFormat)sourceCellFormat.Clone();
+    this.cellFormatsList.Add(cellFormat);
     this.cellFormats.AppendChild(cellFormat);
 
     // Count is read after the append, so the new index is Count − 1. For example, 10 becomes 11
