@@ -136,7 +136,7 @@ internal sealed partial class DocumentElementConverter
                 percent.Type = TableWidthUnitValues.Pct;
                 // Word stores percentage widths in fiftieths of a percent, so a model value of 25
                 // becomes 1250.
-                double pctWidth = width.Value * 50;
+                double pctWidth = Math.Round(width.Value * 50);
                 percent.Width = pctWidth.ToString(CultureInfo.InvariantCulture);
                 return percent;
             default:
