@@ -85,7 +85,7 @@ internal sealed partial class DocumentConverter
                 {
                     Color = color.ToHexString()
                 };
-                mainDocumentPart.Document.Append(new OpenXmlElement[1] { element });
+                mainDocumentPart.Document.InsertBefore(element, mainDocumentPart.Document.Body);
             }
         }
         AnchorFactory anchorFactory = new AnchorFactory(this, document.Body, mainDocumentPart, mainDocumentPart.Document.Body);

@@ -86,8 +86,8 @@ internal sealed partial class DocumentElementConverter {
                     Color = colorObj.ToHexNoAlpha()
                 };
 
-                // The background is appended after the body, as a child of the document element.
-                mainPart.Document.Append(documentBackground);
+                // The background is inserted before the body, as a child of the document element.
+                mainPart.Document.InsertBefore(documentBackground, mainPart.Document.Body);
             }
         }
 
