@@ -37,12 +37,12 @@ internal static class ElementQueries
   {
     // The search stops at this paragraph itself and at shapes and shape groups, so paragraphs
     // inside a shape are not returned.
-    return (Paragraph)p.FindPrevious(x => x is Paragraph && x != p, null, x => x == p || x is Shape || x is ShapeGroup);
+    return (Paragraph)p.FindNext(x => x is Paragraph && x != p, null, x => x == p || x is Shape || x is ShapeGroup);
   }
 
   public static Paragraph FindPreviousParagraph(Paragraph p)
   {
-    return (Paragraph)p.FindNext(x => x is Paragraph && x != p, null, x => x == p || x is Shape);
+    return (Paragraph)p.FindPrevious(x => x is Paragraph && x != p, null, x => x == p || x is Shape);
   }
 
   public static Element FindEnclosingRow(Element e)
