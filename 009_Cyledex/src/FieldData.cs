@@ -180,14 +180,18 @@ internal sealed partial class FieldData
 
     public void Save(string path)
     {
-        StreamWriter tw = new StreamWriter(path, false, GetEncodingOrDefault());
-        Save(tw);
+        using (StreamWriter tw = new StreamWriter(path, false, GetEncodingOrDefault()))
+        {
+            Save(tw);
+        }
     }
 
     public void Save(string path, System.Text.Encoding encoding)
     {
-        StreamWriter tw = new StreamWriter(path, false, encoding);
-        Save(tw);
+        using (StreamWriter tw = new StreamWriter(path, false, encoding))
+        {
+            Save(tw);
+        }
     }
 
     public void Save(StreamWriter w)
@@ -270,11 +274,13 @@ internal sealed partial class FieldData
                     {
                         state = ParseState.Text;
                         // The Text item includes the end marker, and scanning resumes past it.
-                        currentToken.Length = position + EndMarker.Length - currentToken.Start;
+                        currentToken.Length = position - 1 + EndMarker.Length - currentToken.Start;
                         position += EndMarker.Length;
                         column += EndMarker.Length;
                         currentToken = CreateItem(FieldFlags.BLOB);
                         StartItem();
+                        position--;
+                        column--;
                     }
                     break;
             }
