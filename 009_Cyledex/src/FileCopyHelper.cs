@@ -8,7 +8,9 @@ using System.IO;
 			if (!File.Exists(sourcePath))
 				return;
 
-			Directory.CreateDirectory(Path.GetDirectoryName(destPath));
+			string destDir = Path.GetDirectoryName(destPath);
+			if (!string.IsNullOrEmpty(destDir))
+				Directory.CreateDirectory(destDir);
 			// File.Copy with overwrite fails on a read-only destination, so the flag is cleared
 			// first.
 			ClearReadOnly(destPath);
