@@ -779,11 +779,11 @@ internal sealed class FixedDocumentImageBuilder2 : IBuilder
 
     public void DrawImage(ImageInfo imageInfo, string imgFileName, double x, double y, double width, double height)
     {
-        var output = new System.IO.MemoryStream(imageInfo.Data);
-
-        var img = System.Drawing.Image.FromStream(output);
-
-        currentPageGraphics.DrawImage(img, (float)x, (float)y, (float)width, (float)height);
+        using (var output = new System.IO.MemoryStream(imageInfo.Data))
+        using (var img = System.Drawing.Image.FromStream(output))
+        {
+            currentPageGraphics.DrawImage(img, (float)x, (float)y, (float)width, (float)height);
+        }
     }
 
     public void AddHyperlink(HyperlinkInfo hyperlinkInfo, double x, double y, double width, double height)
