@@ -111,7 +111,17 @@ internal sealed class FontHandle : RecordBase
 
     public override int GetHashCode()
     {
-        return base.GetHashCode();
+        // Built only from fields that Equals compares, so equal values hash alike.
+        unchecked
+        {
+            int hash = 17;
+            hash = hash * 31 + (m_name == null ? 0 : m_name.GetHashCode());
+            hash = hash * 31 + (m_bold ? 1 : 0);
+            hash = hash * 31 + (m_italic ? 1 : 0);
+            hash = hash * 31 + (m_underline ? 1 : 0);
+            hash = hash * 31 + (m_strikethru ? 1 : 0);
+            return hash;
+        }
     }
 
     public override string ToString()
