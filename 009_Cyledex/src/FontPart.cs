@@ -79,12 +79,12 @@ internal sealed class FontPart : DocumentPart
     internal override void PrepareForSave()
     {
         base.PrepareForSave();
-        GlyphMap glyphMap = ltm().mtl;
         var stringBuilder = new System.Text.StringBuilder(ResourceStrings2.DecodeString(1197406716));
         // If there is no index table, no width entry is written, but the embedder and overlay are
         // still prepared.
         if (ltk != null)
         {
+            GlyphMap glyphMap = ltm().mtl;
             int[] glyphIndices = ltk.aejv();
             int length = glyphIndices.Length;
             var widths = new int[length];
@@ -101,8 +101,8 @@ internal sealed class FontPart : DocumentPart
         }
         // The embedder and overlay are prepared after the width entry is stored in the embedder's
         // dictionary.
-        _embeddedFont.PrepareForSave();
-        ltl.PrepareForSave();
+        _embeddedFont?.PrepareForSave();
+        ltl?.PrepareForSave();
     }
 
     internal override MetaInfo Meta
