@@ -253,7 +253,9 @@ internal sealed class FunctionArgument {
    }
   } else {
    Cyledex.Toolkit.Documents.Color result;
-   if (Cyledex.Toolkit.Documents.Color.TryGetFromName(valueText, out result)) {
+   if (valueKind == ValueKind.String && (valueText.Length == 7 || valueText.Length == 4) && valueText.StartsWith(ResourceStrings2.GetString(1197406276))) {
+    hex = valueText.Substring(1);
+   } else if (Cyledex.Toolkit.Documents.Color.TryGetFromName(valueText, out result)) {
     return result;
    }
   }
