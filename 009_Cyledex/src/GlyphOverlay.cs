@@ -86,10 +86,10 @@ end";
         writer.WriteLine(string.Format("<{0:X04}> <{1:X04}>", min, max));
         writer.WriteLine("endcodespacerange");
 
-        writer.WriteLine(string.Format("{0} {0} <0000>", dictionary.Count));
+        writer.WriteLine(string.Format("{0} beginbfrange", dictionary.Count));
         foreach (KeyValuePair<int, int> pair in dictionary)
         {
-            writer.WriteLine(string.Format(@"<{0:X04}> <{1:X04}>", pair.Key, pair.Value));
+            writer.WriteLine(string.Format(@"<{0:X04}> <{0:X04}> <{1:X04}>", pair.Key, pair.Value));
         }
         writer.WriteLine("endbfrange");
 
