@@ -56,12 +56,12 @@ internal static partial class HighLevelEncoder
         if (str.StartsWith(ResourceStrings2.GetString(1197401394)) && str.EndsWith(ResourceStrings2.GetString(1197401356)))
         {
             encodingModeHint = 5;
-            str = str.Substring(7, str.Length - 7);
+            str = str.Substring(7, str.Length - 7 - ResourceStrings2.GetString(1197401356).Length);
         }
         else if (str.StartsWith(ResourceStrings2.GetString(1197401349)) && str.EndsWith(ResourceStrings2.GetString(1197401356)))
         {
             encodingModeHint = 6;
-            str = str.Substring(7, str.Length - 7);
+            str = str.Substring(7, str.Length - 7 - ResourceStrings2.GetString(1197401356).Length);
         }
         var enc = Encode(str, encoding, bg, t, encodingModeHint);
         return Encodings.Latin1.GetString(enc, 0, enc.Length);
