@@ -19,22 +19,26 @@ internal sealed class IndexedItemList {
   index = value;
  }
  internal bool ItemsEqual(System.Collections.Generic.List<PointTriple> other) {
-  return GetItems().Equals(other);
+  return other != null && System.Linq.Enumerable.SequenceEqual(GetItems(), other);
  }
  public override string ToString() {
   return ResourceStrings2.GetString(1197392403) + (GetItems() != null ? GetItems().ToString() : null) + ResourceStrings2.GetString(1197392488);
  }
  /// <summary>
- /// List.Equals compares references, not contents. Index plays no part in Equals or GetHashCode.
+ /// Items are compared by contents, in order. Index plays no part in Equals or GetHashCode.
  /// </summary>
  public override bool Equals(object obj) {
   if (!(obj is IndexedItemList)) {
    return false;
   }
   IndexedItemList other = (IndexedItemList)obj;
-  return GetItems().Equals(other.GetItems());
+  return System.Linq.Enumerable.SequenceEqual(GetItems(), other.GetItems());
  }
  public override int GetHashCode() {
-  return GetItems().GetHashCode();
+  int hash = 1;
+  foreach (PointTriple item in GetItems()) {
+   hash = unchecked(31 * hash + System.Collections.Generic.EqualityComparer<PointTriple>.Default.GetHashCode(item));
+  }
+  return hash;
  }
 }
