@@ -13,6 +13,7 @@ internal sealed class NavigatorResult : XPathNodeIterator
     /// MoveNext returns false at once.
     /// </summary>
     private int position; // 0 - first, 1 - empty
+    private bool empty;
 
     #endregion
 
@@ -26,6 +27,7 @@ internal sealed class NavigatorResult : XPathNodeIterator
         if (bEmpty)
         {
             position = 1;
+            empty = true;
         }
     }
 
@@ -34,6 +36,7 @@ internal sealed class NavigatorResult : XPathNodeIterator
         // The navigator is cloned so that the copy can move independently of the source.
         navigator = other.navigator.Clone();
         position = other.position;
+        empty = other.empty;
     }
 
     #region Overrides of XPathNodeIterator
@@ -55,7 +58,7 @@ internal sealed class NavigatorResult : XPathNodeIterator
 
     public override int Count
     {
-        get { return 1; }
+        get { return empty ? 0 : 1; }
     }
 
     public override bool MoveNext()
