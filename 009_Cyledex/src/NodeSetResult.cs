@@ -16,8 +16,10 @@ internal sealed class NodeSetResult : XPathNodeIterator
 
     public override XPathNodeIterator Clone()
     {
-        // The clone starts again before the first item rather than at the current position.
-        return new NodeSetResult(_thisList);
+        // The clone keeps the current position.
+        NodeSetResult clone = new NodeSetResult(_thisList);
+        clone._index = _index;
+        return clone;
     }
 
     public override XPathNavigator Current
