@@ -32,7 +32,8 @@ internal sealed class NumericValue2 : ContentItem
 
     public override bool Equals(object obj)
     {
-        return _path.Equals(obj);
+        NumericValue2 other = obj as NumericValue2;
+        return ReferenceEquals(other, null) ? _path.Equals(obj) : _path.Equals(other._path);
     }
 
     public override int GetHashCode()
