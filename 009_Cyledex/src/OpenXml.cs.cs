@@ -11,7 +11,7 @@ internal sealed partial class OpenXmlConverter
         {
             if (element is DocumentFormat.OpenXml.Drawing.Charts.AreaChartSeries)
             {
-                VisitBarChartSeries((DocumentFormat.OpenXml.Drawing.Charts.BarChartSeries)element);
+                VisitCompositeElement((DocumentFormat.OpenXml.OpenXmlCompositeElement)element);
                 return;
             }
 
