@@ -25,7 +25,7 @@ internal sealed partial class OpenXmlConverter
 
 		var shading = run.GetFirstChild<Shading>();
 		if (shading != null)
-			format.Background = this.ReadColor(shading.Fill, shading.ThemeFill, shading.ThemeFillShade, shading.ThemeTint, Colors.Transparent, Colors.Transparent);
+			format.Background = this.ReadColor(shading.Fill, shading.ThemeFill, shading.ThemeFillShade, shading.ThemeFillTint, Colors.Transparent, Colors.Transparent);
 
 		var bold = OnOffHelper.OnOffTypeToNullableBool(run.GetFirstChild<Bold>());
 		if (bold != null)
