@@ -79,10 +79,9 @@ internal sealed partial class OpenXmlConverter
                     }
                 }
 
-                // Text anchoring applies only when the source has a text box child. The cast to
-                // Shape relies on BuildShapeBase producing a Shape, not a Picture, for every
-                // element that has a text box.
-                if (openXmlSource.GetFirstChild<V.TextBox>() != null && hint.TryGetValue("v-text-anchor", out string vTextAnchor))
+                // Text anchoring applies only when the source has a text box child and
+                // BuildShapeBase produced a Shape. A Picture has no text content to anchor.
+                if (shapeBase is Shape && openXmlSource.GetFirstChild<V.TextBox>() != null && hint.TryGetValue("v-text-anchor", out string vTextAnchor))
                 {
                     // Only the listed anchors map to Center or Bottom. Any other value, including
                     // unknown ones, falls back to Top.
