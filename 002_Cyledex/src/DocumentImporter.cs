@@ -237,7 +237,11 @@ internal sealed partial class DocumentImporter
 	private void ReadStyles()
 	{
 		StyleDefinitionsPart styleDefinitionsPart = MainPart.StyleDefinitionsPart;
-		// The styles part is read without a null check, so the package must contain a styles part.
+		// A package without a styles part is read without styles.
+		if (styleDefinitionsPart == null)
+		{
+			return;
+		}
 		if (styleDefinitionsPart.Styles.DocDefaults != null)
 		{
 			if (styleDefinitionsPart.Styles.DocDefaults.RunPropertiesDefault != null && styleDefinitionsPart.Styles.DocDefaults.RunPropertiesDefault.RunPropertiesBaseStyle != null)

@@ -91,6 +91,7 @@ internal sealed partial class OpenXmlConverter {
 
     private void ImportStyles() {
         OXPackaging.StyleDefinitionsPart styleDefinitionsPart = mainPart.StyleDefinitionsPart;
+        if (styleDefinitionsPart == null) return;
         if (styleDefinitionsPart.Styles.DocDefaults != null) {
             if (styleDefinitionsPart.Styles.DocDefaults.RunPropertiesDefault != null && styleDefinitionsPart.Styles.DocDefaults.RunPropertiesDefault.RunPropertiesBaseStyle != null) document.DefaultCharacterFormat = CreateCharacterFormat(styleDefinitionsPart.Styles.DocDefaults.RunPropertiesDefault.RunPropertiesBaseStyle);
             if (styleDefinitionsPart.Styles.DocDefaults.ParagraphPropertiesDefault != null && styleDefinitionsPart.Styles.DocDefaults.ParagraphPropertiesDefault.ParagraphPropertiesBaseStyle != null) document.DefaultParagraphFormat = ReadParagraphFormat(styleDefinitionsPart.Styles.DocDefaults.ParagraphPropertiesDefault.ParagraphPropertiesBaseStyle);
