@@ -16,7 +16,7 @@ internal enum PdfEncodingKind
     StandardEncoding = 1,
     PDFDocEncoding = 2,
     WinAnsiEncoding = 3,
-    MacRomanEncoding = 5,
+    MacRomanEncoding = 4,
     MacExpertEncoding = 5,
     Unicode = 6,
 }
