@@ -676,6 +676,8 @@ internal sealed class PageImageBuilder : IBuilder
 				var y1 = oy + pathUnitToPt.Transform(qu.Y1) * scaleY;
 				var x2 = ox + pathUnitToPt.Transform(qu.X2) * scaleX;
 				var y2 = oy + pathUnitToPt.Transform(qu.Y2) * scaleY;
+				PathHelper.FlipPoint(ox, oy, ow, oh, ref x1, ref y1, atInside, atCenter);
+				PathHelper.FlipPoint(ox, oy, ow, oh, ref x2, ref y2, atInside, atCenter);
 
 				// A quadratic curve is raised to a cubic: each control point lies 2/3 of the way
 				// from an end point toward the quadratic control point.
@@ -703,6 +705,9 @@ internal sealed class PageImageBuilder : IBuilder
 				var y2 = oy + pathUnitToPt.Transform(cb.Y2) * scaleY;
 				var x3 = ox + pathUnitToPt.Transform(cb.X3) * scaleX;
 				var y3 = oy + pathUnitToPt.Transform(cb.Y3) * scaleY;
+				PathHelper.FlipPoint(ox, oy, ow, oh, ref x1, ref y1, atInside, atCenter);
+				PathHelper.FlipPoint(ox, oy, ow, oh, ref x2, ref y2, atInside, atCenter);
+				PathHelper.FlipPoint(ox, oy, ow, oh, ref x3, ref y3, atInside, atCenter);
 
 				gp.AddBezier(new PointF2((float)cx, (float)cy), new PointF2((float)x1, (float)y1), new PointF2((float)x2, (float)y2), new PointF2((float)x3, (float)y3));
 

@@ -905,6 +905,8 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 				double controlY = top + transform.Transform(quadraticBezierToSegment.Y1) * scaleY;
 				double endX = left + transform.Transform(quadraticBezierToSegment.X2) * scaleX;
 				double endY = top + transform.Transform(quadraticBezierToSegment.Y2) * scaleY;
+				PathHelper.FlipPoint(left, top, width, height, ref controlX, ref controlY, flipHorizontal, flipVertical);
+				PathHelper.FlipPoint(left, top, width, height, ref endX, ref endY, flipHorizontal, flipVertical);
 				// A quadratic curve is raised to a cubic: each control point lies two thirds of
 				// the way from its end point to the quadratic control point.
 				double control1X = currentX + 2.0 / 3.0 * (controlX - currentX);
@@ -924,6 +926,9 @@ internal sealed partial class FixedDocumentImageBuilder : Cyledex.Documents.Obje
 				double control2Y = top + transform.Transform(cubicBezierToSegment.Y2) * scaleY;
 				double endX = left + transform.Transform(cubicBezierToSegment.X3) * scaleX;
 				double endY = top + transform.Transform(cubicBezierToSegment.Y3) * scaleY;
+				PathHelper.FlipPoint(left, top, width, height, ref control1X, ref control1Y, flipHorizontal, flipVertical);
+				PathHelper.FlipPoint(left, top, width, height, ref control2X, ref control2Y, flipHorizontal, flipVertical);
+				PathHelper.FlipPoint(left, top, width, height, ref endX, ref endY, flipHorizontal, flipVertical);
 				graphicsPath.AddBezier((float)currentX, (float)currentY, (float)control1X, (float)control1Y, (float)control2X, (float)control2Y, (float)endX, (float)endY);
 				currentX = endX;
 				currentY = endY;

@@ -716,6 +716,11 @@ internal sealed class PdfDocumentBuilder : IBuilder
         double y2 = top + context.Transform(q2Bezier.Y2) *
           scaleFactorY;
 
+        PathHelper.FlipPoint(left, top, width, height,
+          ref x1, ref y1, fitToWidth, fitToHeight);
+        PathHelper.FlipPoint(left, top, width, height,
+          ref x2, ref y2, fitToWidth, fitToHeight);
+
         // A quadratic segment is converted to a cubic one by placing both control points two
         // thirds of the way from each end point toward the quadratic control point. For start
         // (0,0), control (3,3) and end (6,0), this gives c1 = (2,2) and c2 = (4,2).
@@ -752,6 +757,13 @@ internal sealed class PdfDocumentBuilder : IBuilder
           scaleFactorX;
         double finalY = top + context.Transform(cBezier.Y3) *
           scaleFactorY;
+
+        PathHelper.FlipPoint(left, top, width, height,
+          ref c1X, ref c1Y, fitToWidth, fitToHeight);
+        PathHelper.FlipPoint(left, top, width, height,
+          ref c2X, ref c2Y, fitToWidth, fitToHeight);
+        PathHelper.FlipPoint(left, top, width, height,
+          ref finalX, ref finalY, fitToWidth, fitToHeight);
 
         graphicsPath.AddBezier (
           offsetX, offsetY, c1X, c1Y, c2X, c2Y, finalX, finalY);

@@ -1029,9 +1029,13 @@ internal sealed class FixedDocumentImageBuilder2 : IBuilder
                 double x2 = x + (engine.CalculateValue(seg.X2) * horizontalMultiplier);
                 double y2 = y + (engine.CalculateValue(seg.Y2) * verticalMultiplier);
 
+                RenderingHelper.FlipPointHorizontallyOrVertically(
+                    x, y, width, height, ref x1, ref y1, isFlipHorizontally, isFlipVertically);
+                RenderingHelper.FlipPointHorizontallyOrVertically(
+                    x, y, width, height, ref x2, ref y2, isFlipHorizontally, isFlipVertically);
+
                 // Converts the quadratic to a cubic: each control point lies two thirds of the way
-                // from an end point toward the quadratic control point. Unlike the other segments,
-                // this one is not flipped.
+                // from an end point toward the quadratic control point.
                 double px1 = nextX + (2.0 / 3.0) * (x1 - nextX);
                 double py1 = nextY + (2.0 / 3.0) * (y1 - nextY);
 
@@ -1058,6 +1062,13 @@ internal sealed class FixedDocumentImageBuilder2 : IBuilder
 
                 var finalX = x + (engine.CalculateValue(seg.X3) * horizontalMultiplier);
                 var finalY = y + (engine.CalculateValue(seg.Y3) * verticalMultiplier);
+
+                RenderingHelper.FlipPointHorizontallyOrVertically(
+                    x, y, width, height, ref px1, ref py1, isFlipHorizontally, isFlipVertically);
+                RenderingHelper.FlipPointHorizontallyOrVertically(
+                    x, y, width, height, ref px2, ref py2, isFlipHorizontally, isFlipVertically);
+                RenderingHelper.FlipPointHorizontallyOrVertically(
+                    x, y, width, height, ref finalX, ref finalY, isFlipHorizontally, isFlipVertically);
 
                 gPath.AddBezier((float)nextX, (float)nextY, (float)px1, (float)py1, (float)px2, (float)py2, (float)finalX, (float)finalY);
 

@@ -395,7 +395,7 @@ sealed class PdfDocumentBuilder : IBuilder
                     // moves leftward.
                     utf32Char = utf32Chars[utf32Chars.Length - i - 1];
                     if (previousUtf32Char != 0)
-                        coordX -= font.GetKerningDistance(previousUtf32Char, utf32Chars[i]) * font.Scaling;
+                        coordX -= font.GetKerningDistance(previousUtf32Char, utf32Char) * font.Scaling;
                 }
                 else
                 {
@@ -656,6 +656,8 @@ sealed class PdfDocumentBuilder : IBuilder
                 double y1 = y + (formulaExecutionEngine.CalculateValue(quadraticBezierTo.Y1) * ymul);
                 double x2 = x + (formulaExecutionEngine.CalculateValue(quadraticBezierTo.X2) * xmul);
                 double y2 = y + (formulaExecutionEngine.CalculateValue(quadraticBezierTo.Y2) * ymul);
+                RenderingHelper.FlipPointHorizontallyOrVertically(x, y, width, height, ref x1, ref y1, xFlipped, yFlipped);
+                RenderingHelper.FlipPointHorizontallyOrVertically(x, y, width, height, ref x2, ref y2, xFlipped, yFlipped);
                 // This raises a quadratic Bézier to a cubic one: each inner control point lies 2/3
                 // of the way from an endpoint toward the single quadratic control point.
                 var a = previousX + 0.66666666666666666666666666666667 * (x1 - previousX);
@@ -679,6 +681,9 @@ sealed class PdfDocumentBuilder : IBuilder
                 double y2 = y + (formulaExecutionEngine.CalculateValue(cubicSegmentTo.Y2) * ymul);
                 double x3 = x + (formulaExecutionEngine.CalculateValue(cubicSegmentTo.X3) * xmul);
                 double y3 = y + (formulaExecutionEngine.CalculateValue(cubicSegmentTo.Y3) * ymul);
+                RenderingHelper.FlipPointHorizontallyOrVertically(x, y, width, height, ref x1, ref y1, xFlipped, yFlipped);
+                RenderingHelper.FlipPointHorizontallyOrVertically(x, y, width, height, ref x2, ref y2, xFlipped, yFlipped);
+                RenderingHelper.FlipPointHorizontallyOrVertically(x, y, width, height, ref x3, ref y3, xFlipped, yFlipped);
                 xGraphicsPath.AddBezier(previousX, previousY, x1, y1, x2, y2, x3, y3);
                 previousX = x3;
                 previousY = y3;
