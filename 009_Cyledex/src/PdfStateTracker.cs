@@ -25,6 +25,8 @@ internal sealed class PdfStateTracker : ICloneable
 
 	private string dashPattern;
 
+	private double dashWidth = -1.0;
+
 	private ColorValue2 strokeColor = ColorValue2.hgj;
 
 	private bool strokeOverprint;
@@ -117,7 +119,7 @@ internal sealed class PdfStateTracker : ICloneable
 		}
 		// Custom is rewritten every call because its pattern can change while the style stays
 		// Custom.
-		if (lineStyle != stroke.dde || stroke.dde == LineStyle.Custom)
+		if (lineStyle != stroke.dde || stroke.dde == LineStyle.Custom || dashWidth != stroke.ddn())
 		{
 			double width = stroke.ddn();
 			// A width of 2 gives a dash length of 6.
@@ -174,6 +176,7 @@ internal sealed class PdfStateTracker : ICloneable
 			}
 			}
 			lineStyle = style;
+			dashWidth = width;
 		}
 		if (colorSpace != ColorSpaceKind.Cmyk)
 		{
