@@ -107,9 +107,9 @@ internal sealed class PowerFxBindingValidator : BindingResultProvider
                 {
                     FormulaType bindingSourceResult = variableBindingData.Value.AsPowerFx().Type;
 
-                    // Compared by reference against the declared source type, so the script result
-                    // must be the same FormulaType instance.
-                    if (bindingSourceResult != check.ReturnType)
+                    // Compared by value against the declared source type, so an equal FormulaType
+                    // instance created separately still matches.
+                    if (!object.Equals(bindingSourceResult, check.ReturnType))
                     {
                         string errorMessage =
                             "Type missmatch: the type of the script result '" + check.ReturnType.GetName() + "' is different that the type of the '" + String.Format("{0}' which is '{1}'.", variableBindingData.Identifier, bindingSourceResult);
