@@ -50,6 +50,8 @@ internal sealed class ResourceCounter : BinaryRecord2
             CaretOffset = reader.ReadUInt16();
             Reserved1 = reader.ReadUInt16();
             Reserved2 = reader.ReadUInt16();
+            reader.ReadUInt16();
+            reader.ReadUInt16();
             MetricDataFormat = reader.ReadUInt16();
             HorizontalMetricCount = reader.ReadUInt16();
         }
