@@ -497,16 +497,15 @@ internal sealed class ScriptedBindingResult : BindingResultProvider
     }
 
     /// <summary>
-    /// Removes doc('name') calls so the rest can run as plain XPath. Because the open pattern
-    /// matches any doc(, any script containing doc( returns null, including one with only
-    /// well-formed calls.
+    /// Removes doc('name') calls so the rest can run as plain XPath. Returns null when a doc(
+    /// call that is not in the plain doc('name') form remains.
     /// </summary>
     public static string StripScriptDirectives(string script)
     {
-        string xpath = null;
-        if (!DOC_OPEN_PATTERN.IsMatch(script))
+        string xpath = DOC_EQUAL_NAME_PATTERN.Replace(script, string.Empty);
+        if (DOC_OPEN_PATTERN.IsMatch(xpath))
         {
-            xpath = DOC_EQUAL_NAME_PATTERN.Replace(script, string.Empty);
+            xpath = null;
         }
         return xpath;
     }
