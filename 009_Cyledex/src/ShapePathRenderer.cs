@@ -165,13 +165,16 @@ internal static class ShapePathRenderer
             {
                 var q = segment as QuadraticBezierToSegment;
 
-                // Bezier control points are scaled and offset but, unlike line and move points,
-                // not flipped.
+                // Bezier control points are scaled, offset and, like line and move points,
+                // flipped.
                 double x1 = left + formulaExecutionEngine.CalculateValue(q.X1) * xScale;
                 double y1 = top + formulaExecutionEngine.CalculateValue(q.Y1) * yScale;
 
                 double x2 = left + formulaExecutionEngine.CalculateValue(q.X2) * xScale;
                 double y2 = top + formulaExecutionEngine.CalculateValue(q.Y2) * yScale;
+
+                RenderingHelper.FlipPointHorizontallyOrVertically(left, top, width, height, ref x1, ref y1, flipHorizontally, flipVertically);
+                RenderingHelper.FlipPointHorizontallyOrVertically(left, top, width, height, ref x2, ref y2, flipHorizontally, flipVertically);
 
                 pathBuilder.AddQuadraticBezier(new PointF((float)currentX, (float)currentY), new PointF((float)x1, (float)y1),
                     new PointF((float)x2, (float)y2));
@@ -193,6 +196,10 @@ internal static class ShapePathRenderer
 
                 double x3 = left + formulaExecutionEngine.CalculateValue(c.X3) * xScale;
                 double y3 = top + formulaExecutionEngine.CalculateValue(c.Y3) * yScale;
+
+                RenderingHelper.FlipPointHorizontallyOrVertically(left, top, width, height, ref x1, ref y1, flipHorizontally, flipVertically);
+                RenderingHelper.FlipPointHorizontallyOrVertically(left, top, width, height, ref x2, ref y2, flipHorizontally, flipVertically);
+                RenderingHelper.FlipPointHorizontallyOrVertically(left, top, width, height, ref x3, ref y3, flipHorizontally, flipVertically);
 
                 pathBuilder.AddCubicBezier(new PointF((float)currentX, (float)currentY), new PointF((float)x1, (float)y1),
                     new PointF((float)x2, (float)y2), new PointF((float)x3, (float)y3));
