@@ -526,7 +526,7 @@ internal sealed class TableLayout : ElementLayout
 
 					if (panel == null)
 					{
-						double schy = GetRowTop(thisCurrentTable, col.startRow) + cellSpacing + col.topBorderWidth;
+						double schy = GetRowTop(thisCurrentTable, col.startRow) + col.topBorderWidth;
 						SegmentFrame overlap = null;
 						if (collapseBorders == false)
 							overlap = new SegmentFrame(col.cell, thisCurrentTable.GetArea(), col.left, schy, col.width, 0, col.leftBorder, col.topBorder, col.rightBorder, col.bottomBorder);

@@ -1120,7 +1120,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 					if (cell == null)
 					{
-						double y = GetRowY(tableCanvas, cellLayout.startRow) + cellSpacing + cellLayout.GetBorders().topBorderWidth;
+						double y = GetRowY(tableCanvas, cellLayout.startRow) + cellLayout.GetBorders().topBorderWidth;
 						BorderedElement border = null;
 
 						if (collapseBorders == false)
