@@ -74,7 +74,8 @@ internal sealed class TextBoxElement : CanvasShape, CellContent
                 GetLayout().Y = y + margin.Top.Points + padding.Top.Points + shape.GetOutlineMargin().Top.Points;
             else if (shape.Content.VerticalAlignment == TextBoxContentVerticalAlignment.Center)
                 GetLayout().Y = y + ((height - margin.Top.Points - margin.Bottom.Points) - padding.Top.Points -
-                                     padding.Bottom.Points) / 2 - GetLayout().ContentHeight / 2 + padding.Top.Points;
+                                     padding.Bottom.Points) / 2 - GetLayout().ContentHeight / 2 + padding.Top.Points +
+                                 margin.Top.Points;
             else if (shape.Content.VerticalAlignment == TextBoxContentVerticalAlignment.Bottom)
                 GetLayout().Y = y + height - (margin.Bottom.Points + padding.Bottom.Points) -
                                 (shape.GetOutlineMargin().Bottom.Points + GetLayout().ContentHeight);
