@@ -48,7 +48,7 @@ internal sealed class WorksheetRenderer
 
 		WorksheetPart targetWorksheetPart = exportContext.GetTarget().WorksheetPart;
 		if (targetWorksheetPart != null && targetWorksheetPart.DrawingsPart != null)
-			lastDrawingId = (int) targetWorksheetPart.DrawingsPart.WorksheetDrawing.Descendants<NonVisualDrawingProperties>().Select(p => p.Id?.Value ?? 0U).Max();
+			lastDrawingId = (int) targetWorksheetPart.DrawingsPart.WorksheetDrawing.Descendants<NonVisualDrawingProperties>().Select(p => p.Id?.Value ?? 0U).DefaultIfEmpty(0U).Max();
 	}
 
 	public void WriteRows()
