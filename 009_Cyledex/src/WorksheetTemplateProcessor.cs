@@ -200,8 +200,8 @@ internal sealed class WorksheetTemplateProcessor
 
   private void DeleteRelatedPart(OpenXmlPart owingPart, string relationshipId)
   {
-    OpenXmlPart part = owingPart.GetPartById(relationshipId);
-    owingPart.DeletePart(part);
+    if (owingPart.TryGetPartById(relationshipId, out OpenXmlPart part))
+      owingPart.DeletePart(part);
   }
 
   /// <summary>
