@@ -674,16 +674,21 @@ internal sealed class FileSystemHelper {
         }
     }
     /// <summary>
-    /// An existing target is never overwritten. An IOException from the copy is retried every 50 ms
-    /// with no limit.
+    /// An existing target is never overwritten. An IOException from the copy, other than a missing
+    /// file or folder, is retried every 50 ms with no limit.
     /// </summary>
     public static void EnsureFileCopied(System.IO.FileInfo source, System.IO.FileInfo target) {
         while (true) {
+            target.Refresh();
             if (target.Exists) {
                 break;
             }
             try {
                 System.IO.File.Copy(source.FullName, target.FullName);
+            } catch (System.IO.FileNotFoundException) {
+                throw;
+            } catch (System.IO.DirectoryNotFoundException) {
+                throw;
             } catch (System.IO.IOException) {
                 System.Threading.Thread.Sleep(50);
                 continue;
@@ -692,8 +697,8 @@ internal sealed class FileSystemHelper {
         }
     }
     /// <summary>
-    /// Creates a zero-length file only if none exists, retrying on IOException like the methods
-    /// above.
+    /// Creates a zero-length file only if none exists, retrying on IOException other than a missing
+    /// folder, like the methods above.
     /// </summary>
     public static void EnsureEmptyFile(System.IO.FileInfo file) {
         while (true) {
@@ -702,6 +707,8 @@ internal sealed class FileSystemHelper {
             }
             try {
                 System.IO.File.WriteAllText(file.FullName, string.Empty);
+            } catch (System.IO.DirectoryNotFoundException) {
+                throw;
             } catch (System.IO.IOException) {
                 System.Threading.Thread.Sleep(50);
                 continue;
