@@ -86,15 +86,14 @@ internal sealed class ResourceCache : CacheBase
     {
         if (part.HasOwner())
         {
-            foreach (CacheKey key in scopes.Keys)
+            foreach (CacheKey key in new System.Collections.Generic.List<CacheKey>(scopes.Keys))
             {
                 var obj = scopes[key];
                 if (obj.GetOwner() != null && obj.GetOwner().GetPart() == part)
                 {
                     // Removing while enumerating the key collection would make the next step
-                    // throw, so the loop stops after the first match.
+                    // throw, so the loop runs over a copy of the keys.
                     scopes.Remove(key);
-                    break;
                 }
             }
         }
