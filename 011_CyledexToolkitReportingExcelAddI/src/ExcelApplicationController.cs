@@ -413,7 +413,7 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
 
         private void Application_SheetBeforeDelete(object sheet)
         {
-            var worksheet = (Excel.Worksheet)sheet;
+            if (!(sheet is Excel.Worksheet worksheet)) return;
             // The parent workbook is used as the key, so deletions in non-template workbooks are
             // ignored.
             var parentWorkbook = (Excel.Workbook)worksheet.Parent;
