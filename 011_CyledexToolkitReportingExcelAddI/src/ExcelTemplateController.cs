@@ -47,10 +47,10 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
         internal ExcelTemplateController(Workbook excelWorkbook, ExcelTemplate template)
             : base(excelWorkbook, template)
         {
-            // Excel's Sheets collection is 1-based, so item i + 1 is the sheet at zero-based
-            // position i. Every sheet gets its story before the name snapshot below is taken.
-            for (int i = 0; i < ExcelWorkbook.Sheets.Count; i++)
-                TaggingElementManager.GetOrCreateStoryForWorksheet(ExcelWorkbook.Sheets[i + 1] as Worksheet);
+            // Excel's Worksheets collection is 1-based, so item i + 1 is the worksheet at zero-based
+            // position i. Every worksheet gets its story before the name snapshot below is taken.
+            for (int i = 0; i < ExcelWorkbook.Worksheets.Count; i++)
+                TaggingElementManager.GetOrCreateStoryForWorksheet(ExcelWorkbook.Worksheets[i + 1] as Worksheet);
 
             // The snapshot records sheet names so that HasWorksheetsConfigurationChanged can later
             // spot renamed, added or moved sheets.
@@ -411,9 +411,9 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
         private bool HasWorksheetsConfigurationChanged()
         {
             bool changed = false;
-            for (int i = 0; i < ExcelWorkbook.Sheets.Count; i++)
+            for (int i = 0; i < ExcelWorkbook.Worksheets.Count; i++)
             {
-                var sheet = (Worksheet)ExcelWorkbook.Sheets[i + 1];
+                var sheet = (Worksheet)ExcelWorkbook.Worksheets[i + 1];
 
                 // The story for the sheet at zero-based position i must end up at index i in
                 // Template.Stories. For example, if the sheet in position 2 (i = 1) has its story

@@ -625,7 +625,7 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
 
         internal Worksheet GetWorksheetForStory(Story story)
         {
-            foreach (Worksheet worksheet in TemplateController.ExcelWorkbook.Sheets)
+            foreach (Worksheet worksheet in TemplateController.ExcelWorkbook.Worksheets)
             {
                 // The lookup goes through GetOrCreateStoryForWorksheet, so it may add identifiers
                 // and empty stories to sheets that had none.
