@@ -116,6 +116,8 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
 
             // Clipping to the grid window keeps the frame off the ribbon, headings and other
             // windows.
+            var clientOrigin = PointToScreen(Point.Empty);
+            graphics.TranslateTransform(-clientOrigin.X, -clientOrigin.Y);
             graphics.Clip = new Region(new RectangleF(screenLeft, screenTop, screenWidth, screenHeight));
 
             var textFont = new Font("Segoe UI", 8);
