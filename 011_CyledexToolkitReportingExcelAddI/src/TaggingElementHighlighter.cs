@@ -47,11 +47,24 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
             _excelOverlayForm.Visible = false;
 
             _excelOverlayForm.Show(
-                System.Windows.Forms.NativeWindow.FromHandle(
+                new WindowHandleWrapper(
                     new System.IntPtr(
                         ((Microsoft.Office.Interop.Excel._Application)_templateController.Application)
                         .ActiveWindow.Hwnd)));
         }
+
+        private sealed class WindowHandleWrapper : IWin32Window
+        {
+            public WindowHandleWrapper(IntPtr handle)
+            {
+                Handle = handle;
+            }
+
+            public IntPtr Handle { get; }
+        }
+
+        [DllImport("user32.dll")]
+        private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
 
         public void Invalidate()
         {
@@ -139,9 +152,11 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
             // A scale factor of 150 gives 1.5, applied to the pane's pixel positions.
             var xScaleFactor = scaleFactor / 100d;
 
-            IntPtr hdc = Win32Helpers.GetDC(new IntPtr(window.Hwnd));
+            IntPtr dcHwnd = new IntPtr(window.Hwnd);
+            IntPtr hdc = Win32Helpers.GetDC(dcHwnd);
             double dpiScalingX = Win32Helpers.GetDeviceCaps(hdc, Win32Helpers.LOGPIXELSX);
             double dpiScalingY = Win32Helpers.GetDeviceCaps(hdc, Win32Helpers.LOGPIXELSY);
+            ReleaseDC(dcHwnd, hdc);
 
             double screenLeft = pane.PointsToScreenPixelsX((int)(double)selectionRange.Left) * xScaleFactor;
             double screenTop = pane.PointsToScreenPixelsY((int)(double)selectionRange.Top) * xScaleFactor;
