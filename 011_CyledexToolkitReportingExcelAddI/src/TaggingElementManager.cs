@@ -36,15 +36,11 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
 
             var targetWorksheet = (Worksheet)targetRange.Areas[1].Worksheet;
 
-            // A false result with a null parent still lets insertion go ahead at story level. Only
-            // a false result with a parent set throws. The multi-area case has already been
+            // Any false result throws. The multi-area case has already been
             // rejected above.
             if (!TryGetElementInsertionPositionInElementStructure(elementType, targetRange, out var parentElement, out var childElements))
             {
-                if (parentElement != null)
-                {
-                    throw new Exception("Cannot insert an element at this location because the inserted element would overlap with another element, or the parent element is not a composite element, or the target range is a multi-area range.");
-                }
+                throw new Exception("Cannot insert an element at this location because the inserted element would overlap with another element, or the parent element is not a composite element, or the target range is a multi-area range.");
             }
             element = CreateAndAddTaggingElement(elementType, targetWorksheet, targetRange, (CompositeElement) parentElement, childElements);
             OnTaggingElementAdded(element);
@@ -677,12 +673,12 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
         {
             var allTaggingElementNamedRanges = new List<Microsoft.Office.Interop.Excel.Range>();
 
-            // All elements of the active sheet's story are assumed to be range-based.
-            // GetElementNamedRange throws for a shape-based element that has no named range.
+            // A shape-based element is represented by the top-left cell of its shape.
+            // GetElementLayoutRange throws for an element whose shape or named range is gone.
             var taggingElements = GetOrCreateStoryForWorksheet((Worksheet)TemplateController.ExcelWorkbook.ActiveSheet).Elements.GetDescendantElementsInStructuralOrder();
             foreach (var taggingElement in taggingElements)
             {
-                var taggingElementNamedRange = GetElementNamedRange(taggingElement);
+                var taggingElementNamedRange = GetElementLayoutRange(taggingElement);
                 allTaggingElementNamedRanges.Add(taggingElementNamedRange);
             }
 
