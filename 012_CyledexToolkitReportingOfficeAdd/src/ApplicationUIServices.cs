@@ -18,6 +18,8 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
         public Stack<WindowFormViewModel> ModalWindowFormViewModels { get; } =
             new Stack<WindowFormViewModel>();
 
+        private readonly Dispatcher _uiDispatcher = Dispatcher.CurrentDispatcher;
+
         private ApplicationUIServices()
         {
         }
@@ -32,7 +34,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
 
         public void InvokeMethodOnUiThread(Delegate method, params object[] args)
         {
-            Dispatcher.CurrentDispatcher.Invoke(method, args);
+            _uiDispatcher.Invoke(method, args);
         }
     }
 }
