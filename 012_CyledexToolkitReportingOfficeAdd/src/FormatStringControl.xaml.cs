@@ -253,7 +253,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
         {
             // Skipped while the control itself writes Text, to avoid a loop through
             // Element.FormattingInfo.
-            if (_isFormatSelectedViaFormatForm)
+            if (_isFormatSelectedViaFormatForm || Element == null)
                 return;
 
             if (String.IsNullOrWhiteSpace(Text))
