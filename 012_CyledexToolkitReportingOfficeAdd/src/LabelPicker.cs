@@ -125,7 +125,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
 			// Returns until the control template is applied; before that the PART getters would
 			// throw TemplatePartNotLoadedException, and Element can be set before the template
 			// exists.
-			if (Template == null || Element == null)
+			if (_displayLabelCodeTextBlock == null || Element == null)
 			{
 				return;
 			}
