@@ -93,7 +93,7 @@ internal class QuickBuilderTaskPaneViewModel : FormViewModel,
             bsvm => bsvm.BindingSource is DataContextBindingSource);
         if (orgBindingSourceViewModel != null)
         {
-            SelectedBindingSource = orgBindingSourceViewModel.BindingSource;
+            SelectBindingSource(orgBindingSourceViewModel.BindingSource);
             return;
         }
 
@@ -101,7 +101,7 @@ internal class QuickBuilderTaskPaneViewModel : FormViewModel,
         // looks up the shared root-document cache slot.
         if (_selectionArtifactsCache.TryGetLastUsedBindingSource(CurrentSelection.SelectedElement as CompositeElement, out var lastUsedBindingSource))
         {
-            SelectedBindingSource = lastUsedBindingSource;
+            SelectBindingSource(lastUsedBindingSource);
             return;
         }
 
@@ -113,10 +113,19 @@ internal class QuickBuilderTaskPaneViewModel : FormViewModel,
 
         if (primaryDataSource != null)
         {
-            SelectedBindingSource = ApplicableBindingSourceViewModels.SingleOrDefault(
+            SelectBindingSource(ApplicableBindingSourceViewModels.SingleOrDefault(
                 bsvm => bsvm.BindingSource is DataSourceBindingSource dsbs &&
-                        dsbs.DataSourceName.Equals(primaryDataSource.Name)).BindingSource;
+                        dsbs.DataSourceName.Equals(primaryDataSource.Name)).BindingSource);
         }
+    }
+
+    private void SelectBindingSource(IBindingSource bindingSource)
+    {
+        // The same source for another selection still rebuilds the result tree for that selection.
+        if (Equals(SelectedBindingSource, bindingSource))
+            OnSelectedBindingSourceChanged();
+        else
+            SelectedBindingSource = bindingSource;
     }
 
     private IEnumerable<IBindingSource> GetApplicableValueBindingSources()
