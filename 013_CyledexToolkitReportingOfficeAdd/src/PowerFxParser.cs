@@ -1120,6 +1120,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn.SyntaxEditor.PowerFx
                     return ((IList<string>)parser.Strings)[index].Length;
                 }
 
+                lock (tokenSync)
                 for (var line = range.StartPoint.Y; line <= range.EndPoint.Y; line++)
                 {
                     var lineTokens = tokens?.GetTokens(line, true);
@@ -1503,7 +1504,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn.SyntaxEditor.PowerFx
                 {
                     // Line y is joined with the tokens of line y - deltaY that start at column x
                     // or later. The lines after it move up by -deltaY.
-                    for (int i = y; i < Count + deltaY - 1; i++)
+                    for (int i = y; i < Count + deltaY; i++)
                     {
                         if (i == y)
                             this[i] = CopyPrevTokens(this[i], i - deltaY, x);
@@ -1513,7 +1514,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn.SyntaxEditor.PowerFx
 
                     // Trims the surplus entries from the end and stops early if the list runs
                     // empty.
-                    for (int i = 0; i <= -deltaY; i++)
+                    for (int i = 0; i < -deltaY; i++)
                     {
                         if (Count == 0)
                             break;
@@ -1538,6 +1539,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn.SyntaxEditor.PowerFx
 
                 foreach (var t in line)
                 {
+                    var toLineEnd = (long)t.Start + t.Length >= int.MaxValue;
                     if (t.Start >= x)
                     {
                         // A one-character symbol token exactly at the edit point is emptied rather
@@ -1559,12 +1561,14 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn.SyntaxEditor.PowerFx
                         // symbol.
                         if (t.Start + t.Length == x && deltaX > 0 && (IsStopChar(ch) || IsSymbolStyle(t.Style)))
                             continue;
-                        // Tokens that run to line end have length int.MaxValue (see
-                        // AddSyntaxToken). That length is kept as is, so adding deltaX cannot
-                        // overflow.
-                        t.Length += t.Length == int.MaxValue ? 0 : deltaX;
+                        // Tokens that run to line end keep their end at int.MaxValue (see
+                        // AddSyntaxToken), so deltaX is not added to them and cannot overflow.
+                        t.Length += toLineEnd ? 0 : deltaX;
                         t.Length = Math.Max(t.Length, 0);
                     }
+
+                    if (toLineEnd)
+                        t.Length = int.MaxValue - t.Start;
                 }
             }
 
