@@ -181,7 +181,18 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn.SyntaxEditor.PowerFx
                     {
                         PowerFxParameterInfo paramInfo;
                         startPos = resolver.GetLineSpanStart(position.Y) + position.X;
-                        intellisense = powerFxScope?.Suggest(strings.Text, startPos);
+
+                        if (startPos >= 0 && startPos <= strings.Text.Length)
+                        {
+                            try
+                            {
+                                intellisense = powerFxScope?.Suggest(strings.Text, startPos);
+                            }
+                            catch
+                            {
+                                intellisense = null;
+                            }
+                        }
                         var functionSignatures = intellisense?.SignatureHelp?.Signatures;
                         // With no signature help, both indexes default to 0, so the first
                         // signature and first parameter are highlighted.
