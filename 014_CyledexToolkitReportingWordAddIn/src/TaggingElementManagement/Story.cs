@@ -69,7 +69,7 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn.TaggingElementManagement
 					// Descendant fragments that belong to another document story (comments).
 					ContentControlStructure.AddContentControlsOfNestedStory(
 						commentRange.ContentControls.Cast<Word.ContentControl>(),
-						commentRange.ParentContentControl);
+						comment.Scope.ParentContentControl);
 				}
 
 				foreach (Word.Footnote footnote in range.Footnotes)

@@ -789,6 +789,7 @@ namespace Microsoft.Office.Interop.Word
         private Comment() { }
 
         public Range Range => null;
+        public Range Scope => null;
     }
 
     public class Footnotes : Items<Footnote> { }
