@@ -36,7 +36,7 @@ namespace Cyledex.Documents.Reporting.Model.Data.DotNetObject
                 }
                 if (member is PropertyInfo)
                 {
-                    if (currentValue.GetType().BaseType.FullName.Equals("System.Data.EntityObject") && DataObjectPropertyIsNull(currentValue, (PropertyInfo)member))
+                    if (currentValue.GetType().BaseType.FullName.Equals("System.Data.DataRow") && DataObjectPropertyIsNull(currentValue, (PropertyInfo)member))
                     {
                         currentValue = null;
                         break;
@@ -51,7 +51,7 @@ namespace Cyledex.Documents.Reporting.Model.Data.DotNetObject
             errorMessage = null;
         }
 
-        /// <summary>A value-type property "Age" of an entity object is null when its IsAgeNull() says so.</summary>
+        /// <summary>A value-type property "Age" of a typed data row is null when its IsAgeNull() says so.</summary>
         private bool DataObjectPropertyIsNull(object owner, PropertyInfo propInfo)
         {
             if (!propInfo.PropertyType.IsValueType)

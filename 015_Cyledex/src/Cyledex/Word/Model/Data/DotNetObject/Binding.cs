@@ -65,9 +65,9 @@ namespace Cyledex.Word.Model.Data.DotNetObject
 
                 if (fi is PropertyInfo)
                 {
-                    // For entity objects, a value-type property paired with an Is<Name>Null()
+                    // For typed data rows, a value-type property paired with an Is<Name>Null()
                     // method reporting true is treated as null instead of being read.
-                    if (currentValue.GetType().BaseType.FullName.Equals(@"System.Data.EntityObject") && DataObjectPropertyIsNull(currentValue, (PropertyInfo)fi))
+                    if (currentValue.GetType().BaseType.FullName.Equals(@"System.Data.DataRow") && DataObjectPropertyIsNull(currentValue, (PropertyInfo)fi))
                     {
                         currentValue = null;
                         break;
