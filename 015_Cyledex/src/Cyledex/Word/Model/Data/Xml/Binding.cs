@@ -97,8 +97,8 @@ namespace Cyledex.Word.Model.Data.Xml
                 return;
             }
 
-            // If the source held no nodes, xObjects is still null here and ToArray throws.
-            bindingResultValueObject = ValueObjectBase.Create(DataKind.Xml, xObjects.ToArray(), _dataType);
+            // If the source held no nodes, xObjects is still null here and an empty result is used.
+            bindingResultValueObject = ValueObjectBase.Create(DataKind.Xml, (xObjects ?? Enumerable.Empty<XObject>()).ToArray(), _dataType);
         }
 
         /// <summary>
