@@ -406,18 +406,20 @@ namespace Cyledex.Word.Model.Data.Xml
                 }
 
                 XElement pictureElement = null;
-                // The final value is the dictionary key, so a null key throws. Keys of different
-                // types, such as the string "1" and the number 1, form separate groups.
-                if (!xmlPerListItem.ContainsKey(r.ValueObject.FinalValue))
+                // The final value is the dictionary key; a null final value is grouped under an
+                // empty string. Keys of different types, such as the string "1" and the number 1,
+                // form separate groups.
+                object groupKey = r.ValueObject.FinalValue ?? String.Empty;
+                if (!xmlPerListItem.ContainsKey(groupKey))
                 {
                     pictureElement = new XElement(XName.Get("placeholder", "urn:cyledex-temp-ns"),
                         new XAttribute(_xmlns, "urn:cyledex-temp-ns"),
-                        new XAttribute(XName.Get("name", "urn:cyledex-temp-ns"), r.ValueObject.FinalValue));
+                        new XAttribute(XName.Get("name", "urn:cyledex-temp-ns"), groupKey));
 
-                    xmlPerListItem[r.ValueObject.FinalValue] = pictureElement;
+                    xmlPerListItem[groupKey] = pictureElement;
                 }
                 else
-                    pictureElement = xmlPerListItem[r.ValueObject.FinalValue];
+                    pictureElement = xmlPerListItem[groupKey];
 
                 // Each list item must wrap exactly one XObject, or Single throws. Adding a node
                 // that already has a parent makes LINQ to XML attach a copy of it.
