@@ -172,13 +172,14 @@ namespace Cyledex.Word.Model
 
                     // If both keys are null, the pair is equal. A single null key sorts first for
                     // Ascending and last for Descending.
-                    if (progr1.ValueObject == null && progr2.ValueObject == null) 
+                    if ((progr1.ValueObject == null || progr1.ValueObject.FinalValue == null) &&
+                        (progr2.ValueObject == null || progr2.ValueObject.FinalValue == null))
                         return 0;
 
-                    if (progr1.ValueObject == null)
+                    if (progr1.ValueObject == null || progr1.ValueObject.FinalValue == null)
                         return (-1) * sign;
 
-                    if (progr2.ValueObject == null)
+                    if (progr2.ValueObject == null || progr2.ValueObject.FinalValue == null)
                         return sign;
 
                     IComparable comparable1 = progr1.ValueObject.FinalValue as IComparable;
