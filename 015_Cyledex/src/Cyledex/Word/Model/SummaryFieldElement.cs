@@ -186,6 +186,9 @@ namespace Cyledex.Word.Model
             // with the null as zero, and 4 when nulls are ignored.
             FixSourceValues(ref values, type);
 
+            if (values.Length == 0 && AggregateFunction != AggregateFunction.Sum && AggregateFunction != AggregateFunction.StdDev)
+                return null;
+
             // Types other than the listed numeric ones and DateTime stay an object array. For
             // those, only First and Last return a value.
             IEnumerable typedValues = ToTypedSet(values, type);
@@ -229,7 +232,7 @@ namespace Cyledex.Word.Model
         private void FixSourceValues(ref object[] values, Type defType)
         {
             // Ignoring nulls can leave the array empty. Then Average, Min, Max, First and Last
-            // throw from LINQ, while Sum gives zero and StdDev gives 0.
+            // give null, while Sum gives zero and StdDev gives 0.
             if (IgnoreNullValues)
             {
                 values = values.Where(o => o != null).ToArray();
