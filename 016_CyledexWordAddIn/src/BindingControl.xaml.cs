@@ -164,6 +164,7 @@ namespace Cyledex.Word.AddIn
                 {
                     MessageBox.Show("There is no data source(s) to bind to. First add at least one data source to the template and then try again.",
                                     "Cyledex Toolkit", MessageBoxButton.OK, MessageBoxImage.Warning);
+                    ctrl._isEditingCanceled = true;
                     ctrl.IsEditing = false;
                     return;
                 }
