@@ -5,6 +5,9 @@ using Cyledex.Documents.ObjectModel;
 using Cyledex.Documents.ObjectModel.Tables;
 using Xunit;
 using Xunit.Abstractions;
+using DocumentFormat.OpenXml.Packaging;
+using V = DocumentFormat.OpenXml.Vml;
+using W = DocumentFormat.OpenXml.Wordprocessing;
 
 namespace Cyledex.Documents.Tests
 {
@@ -94,6 +97,26 @@ namespace Cyledex.Documents.Tests
             HeaderFooter header = document.Sections[0].HeadersFooters.HeaderDefault;
             Assert.Equal("Header text", header.Range.GetText());
             Assert.Equal("Footer text", document.Sections[0].HeadersFooters.FooterDefault.Range.GetText());
+        }
+
+        [Fact]
+        public void Load_reads_the_fill_colour_of_vml_shapes()
+        {
+            var stream = new MemoryStream();
+            byte[] docx = TestDocuments.CreateDocx("Shapes");
+            stream.Write(docx, 0, docx.Length);
+            using (var package = WordprocessingDocument.Open(stream, true))
+            {
+                package.MainDocumentPart.Document.Body.Elements<W.Paragraph>().First().AppendChild(new W.Run(new W.Picture(
+                    new V.Rectangle { FillColor = "#FF0000" },
+                    // Image data without a relationship id gives no picture: the shape is left out.
+                    new V.Shape(new V.ImageData()) { FillColor = "#00FF00", Filled = true })));
+            }
+
+            Document document = Document.Load(new MemoryStream(stream.ToArray()));
+
+            var shape = document.Body.Range.Paragraphs[0].Elements.OfType<Run>().SelectMany(r => r.Elements).OfType<Cyledex.Documents.ObjectModel.Shapes.ShapeBase>().Single();
+            Assert.Equal("FF0000", ((SolidColorBrush)shape.Fill).Color.ToHexString());
         }
 
         [Fact]
