@@ -84,6 +84,20 @@ namespace Cyledex.Tests
         }
 
         [Fact]
+        public void UnassignedSimpleValuesRoundTripThroughXml()
+        {
+            var tm = new TypeManager();
+            DtsList numbers = tm.GetOrAddListType(tm.SimpleTypeNumber).CreateInstance(new DtsValueBase[] { tm.SimpleTypeNumber.CreateInstance(), tm.SimpleTypeNumber.CreateInstance(5m) });
+            DtsList texts = tm.GetOrAddListType(tm.SimpleTypeText).CreateInstance(new DtsValueBase[] { tm.SimpleTypeText.CreateInstance(), tm.SimpleTypeText.CreateInstance("A") });
+
+            var numbersCopy = (DtsList)XmlSerializer.DeserializeFromXmlString(tm, XmlSerializer.SerializeToXmlString(numbers));
+            var textsCopy = (DtsList)XmlSerializer.DeserializeFromXmlString(tm, XmlSerializer.SerializeToXmlString(texts));
+
+            Assert.Equal(new object[] { null, 5m }, numbersCopy.Cast<DtsSimpleValue>().Select(v => v?.ClrValue));
+            Assert.Equal(new object[] { "", "A" }, textsCopy.Cast<DtsSimpleValue>().Select(v => v.ClrValue));
+        }
+
+        [Fact]
         public void ClrObjectBecomesDtsObjectWithListField()
         {
             var order = (DtsObject)DotNetToDtsConverter.ConvertDotNetValueToDtsValue(NewOrder());
