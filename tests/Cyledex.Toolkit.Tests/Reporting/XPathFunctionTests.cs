@@ -116,7 +116,8 @@ namespace Cyledex.Toolkit.Tests.Reporting
         {
             Assert.Equal(12.0, Evaluate("cfx:round(/Orders/Order[1]/Total, 0)"));
             Assert.Equal(3.14, Evaluate("cfx:round(3.14159, 2)"));
-            // format() tries a date first, and "12.5" reads as a date: numbers go in as numbers
+            // "12.5" also reads as a date; format() takes it as the number it is
+            Assert.Equal("12.50", Evaluate("cfx:format(/Orders/Order[1]/Total, '0.00')"));
             Assert.Equal("12.50", Evaluate("cfx:format(number(/Orders/Order[1]/Total), '0.00')"));
             Assert.Equal("12,50", Evaluate("cfx:format(number(/Orders/Order[1]/Total), '0.00', 'de-DE')"));
             Assert.Equal("7", Evaluate("string(cfx:absolute(/Orders/Order[2]/Total))"));
@@ -134,6 +135,7 @@ namespace Cyledex.Toolkit.Tests.Reporting
             Assert.Equal("2024-02-29", Text(Evaluate("cfx:AddMonths(/Orders/Order[1]/Date, 1)")));
             Assert.Equal("2025-02-28T10:30:00", Text(Evaluate("cfx:AddYears(/Orders/Order[2]/Date, 1)")));
             Assert.Equal("2024", Evaluate("cfx:format(cfx:dateTime('2024-01-31'), 'yyyy')"));
+            Assert.Equal("", Text(Evaluate("cfx:dateTime(/Orders/Order[1]/Missing)")));
         }
 
         [Fact]
