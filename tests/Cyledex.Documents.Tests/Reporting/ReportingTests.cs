@@ -139,6 +139,18 @@ namespace Cyledex.Documents.Tests.Reporting
         }
 
         [Fact]
+        public void A_summary_field_over_only_ignored_null_values_has_no_value()
+        {
+            var generator = Generator(new { Rows = new[] { new { Value = (int?)null }, new { Value = (int?)null } } });
+            var definition = Bound(new SummaryFieldElementDefinition(generator) { IgnoreNullValues = true }, "Rows");
+            typeof(SummaryFieldElementDefinition).GetField("aggregateBinding", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(definition, Binding("Value"));
+            typeof(SummaryFieldElementDefinition).GetField("aggregateFunction", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(definition, AggregateFunction.Average);
+
+            Assert.Null(Create<SummaryFieldElement>(generator, definition).AggregatedValue);
+            Assert.True(generator.GetResult().Succeeded);
+        }
+
+        [Fact]
         public void Generation_writes_each_result_in_place_of_the_control_tagged_with_its_id()
         {
             var report = new Report();
