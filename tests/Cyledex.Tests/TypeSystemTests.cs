@@ -20,6 +20,11 @@ namespace Cyledex.Tests
         public List<Line> Lines { get; set; }
     }
 
+    public class Basket
+    {
+        public IEnumerable<Line> Lines { get; set; }
+    }
+
     public class TypeSystemTests
     {
         private static Order NewOrder()
@@ -41,6 +46,17 @@ namespace Cyledex.Tests
             var lines = Assert.IsType<ListType>(order.GetField("Lines").FieldType);
             Assert.Equal("List{Cyledex.Tests.Line}", lines.FullName);
             Assert.Same(tm.SimpleTypeText, ((ComplexType)lines.ElementType).GetField("Product").FieldType);
+        }
+
+        [Fact]
+        public void EnumerablePropertyBecomesListOfItsElementType()
+        {
+            var tm = new TypeManager();
+            ConversionError[] errors;
+            var basket = (ComplexType)new DotNetToDtsConverter(tm).GetDtsTypeForDotNetType(typeof(Basket), out errors);
+
+            Assert.Null(errors);
+            Assert.Equal("List{Cyledex.Tests.Line}", basket.GetField("Lines").FieldType.FullName);
         }
 
         [Fact]
