@@ -114,6 +114,22 @@ namespace Cyledex.Tests
         }
 
         [Fact]
+        public void FieldAddedAfterWritingTypesIsWrittenNextTime()
+        {
+            var source = new TypeManager();
+            ComplexType item = source.AddComplexType("Item", "Shop");
+            item.AddField("Name", source.SimpleTypeText);
+            source.SerializeToXml();
+            item.AddField("Price", source.SimpleTypeNumber);
+
+            var target = new TypeManager();
+            target.DeserializeFromXml(source.SerializeToXml());
+
+            var copy = (ComplexType)target.GetTypeByFullName("Shop.Item");
+            Assert.Same(target.SimpleTypeNumber, copy.GetField("Price").FieldType);
+        }
+
+        [Fact]
         public void ClrObjectBecomesDtsObjectWithListField()
         {
             var order = (DtsObject)DotNetToDtsConverter.ConvertDotNetValueToDtsValue(NewOrder());
