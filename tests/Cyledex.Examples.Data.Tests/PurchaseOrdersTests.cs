@@ -73,5 +73,15 @@ namespace Cyledex.Examples.Data.Tests
             var creationDate = orderType.AttributeUses.Values.Cast<XmlSchemaAttribute>().Single(a => a.Name == "Creation_Date");
             Assert.Equal(XmlTypeCode.DateTime, creationDate.AttributeSchemaType.TypeCode);
         }
+
+        [Fact]
+        public void NestedXmlIsValidAgainstTheSchema()
+        {
+            var schemas = new XmlSchemaSet();
+            schemas.Add(new DataTableToXmlConverter(DataAccess.LoadPurchaseOrders()).GetXmlSchema());
+            var xml = new XDocument(new DataTableToXmlConverter(DataAccess.LoadPurchaseOrders()).GetXml());
+
+            xml.Validate(schemas, (sender, e) => Assert.Fail(e.Message));
+        }
     }
 }
