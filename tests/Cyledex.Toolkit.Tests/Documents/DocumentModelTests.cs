@@ -100,5 +100,24 @@ namespace Cyledex.Toolkit.Tests.Documents
             Assert.Equal(new[] { 0.0, 18.0 }, entries.Select(p => p.ParagraphFormat.LeftIndentation.Points));
             Assert.Equal(TabStopLeader.Dot, entries[0].ParagraphFormat.TabStops.Single().Leader);
         }
+
+        [Fact]
+        public void Find_RegexMatchingEmptyText_MovesOnAfterEachMatch()
+        {
+            Document document = Load(new W.Paragraph(new W.Run(new W.Text("Hello world"))));
+
+            Assert.Equal(2, document.Body.ContentRange.Find(new System.Text.RegularExpressions.Regex("(?=o)")).Take(3).Count());
+        }
+
+        [Fact]
+        public void Replace_InAFoundRange_ReplacesEachMatchOnce()
+        {
+            Document document = Load(new W.Paragraph(new W.Run(new W.Text("Total: 10 + 20"))));
+            ContentRange sum = document.Body.ContentRange.Find("10 + 20").Single();
+
+            sum.Replace(new System.Text.RegularExpressions.Regex(@"\d+"), m => (int.Parse(m.Value) * 2).ToString());
+
+            Assert.Equal(new[] { "Total: 20 + 40" }, Texts(document));
+        }
     }
 }
