@@ -216,5 +216,13 @@ namespace Cyledex.Toolkit.Tests.Reporting
             Assert.Contains("FontIdentifier", error.ToString());
             Assert.True(HiddenStrings.IsHiddenStringStop(error));
         }
+
+        [Fact]
+        public void ANewPowerFxTemplateRequiresTheFirstPowerFxVersion()
+        {
+            var template = Cyledex.Toolkit.Reporting.Word.Model.WordTemplate.New(OfficeFiles.Document("Order report"), PowerFxPackage());
+
+            Assert.Equal(new Version(7, 0), template.MinimumProductVersion);
+        }
     }
 }
