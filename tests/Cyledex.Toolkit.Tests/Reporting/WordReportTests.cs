@@ -224,5 +224,17 @@ namespace Cyledex.Toolkit.Tests.Reporting
 
             Assert.Equal(new Version(7, 0), template.MinimumProductVersion);
         }
+
+        [Fact]
+        public void ACopiedGroupKeepsTheNamesOfItsKeys()
+        {
+            var group = new Cyledex.Toolkit.Reporting.Model.GroupElement("1");
+            group.GroupByKeys.Add(new Cyledex.Toolkit.Reporting.Model.GroupByKey { Name = "TEAM" });
+            var copy = new Cyledex.Toolkit.Reporting.Model.GroupElement("2");
+
+            copy.CopyPropertiesFrom(group);
+
+            Assert.Equal("TEAM", copy.GroupByKeys.Single().Name);
+        }
     }
 }
