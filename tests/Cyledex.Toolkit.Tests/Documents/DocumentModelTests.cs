@@ -42,6 +42,22 @@ namespace Cyledex.Toolkit.Tests.Documents
             return document.Body.Elements.OfType<Paragraph>().Select(p => p.GetPlainText()).ToArray();
         }
 
+        private static Document LoadPackage(Action<MainDocumentPart> build)
+        {
+            var stream = new MemoryStream();
+            using (var package = WordprocessingDocument.Create(stream, WordprocessingDocumentType.Document))
+                build(package.AddMainDocumentPart());
+            return Document.Load(new MemoryStream(stream.ToArray()));
+        }
+
+        [Fact]
+        public void Load_PackageWithoutStylesPart_ReadsTheBody()
+        {
+            Document document = LoadPackage(main => main.Document = new W.Document(new W.Body(new W.Paragraph(new W.Run(new W.Text("Body"))))));
+
+            Assert.Equal(new[] { "Body" }, Texts(document));
+        }
+
         [Fact]
         public void Load_ReadsParagraphTextAndOutlineLevel()
         {
