@@ -8,6 +8,7 @@ using Cyledex.Toolkit.Tests.Reporting;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using Xunit;
+using A = DocumentFormat.OpenXml.Drawing;
 using W = DocumentFormat.OpenXml.Wordprocessing;
 
 namespace Cyledex.Toolkit.Tests.Documents
@@ -56,6 +57,22 @@ namespace Cyledex.Toolkit.Tests.Documents
             Document document = LoadPackage(main => main.Document = new W.Document(new W.Body(new W.Paragraph(new W.Run(new W.Text("Body"))))));
 
             Assert.Equal(new[] { "Body" }, Texts(document));
+        }
+
+        [Fact]
+        public void Load_RunShadingWithThemeFill_TakesTheFillTint()
+        {
+            Document document = LoadPackage(main =>
+            {
+                var shading = new W.Shading { Val = W.ShadingPatternValues.Clear, Fill = "4472C4", ThemeFill = W.ThemeColorValues.Accent1, ThemeFillTint = "80" };
+                main.Document = new W.Document(new W.Body(new W.Paragraph(new W.Run(new W.RunProperties(shading), new W.Text("x")))));
+                main.AddNewPart<ThemePart>().Theme = new A.Theme(new A.ThemeElements(
+                    new A.ColorScheme(new A.Accent1Color(new A.RgbColorModelHex { Val = "4472C4" })) { Name = "Office" },
+                    new A.FontScheme(), new A.FormatScheme())) { Name = "Office Theme" };
+            });
+
+            Run run = document.Body.GetDescendants<Run>().Single();
+            Assert.Equal(Color.FromRgb(0xA1, 0xB8, 0xE1), ((SolidColorBrush)run.CharacterFormat.Background).Color);
         }
 
         [Fact]
