@@ -9,6 +9,8 @@ using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using Xunit;
 using A = DocumentFormat.OpenXml.Drawing;
+using C = DocumentFormat.OpenXml.Drawing.Charts;
+using DW = DocumentFormat.OpenXml.Drawing.Wordprocessing;
 using W = DocumentFormat.OpenXml.Wordprocessing;
 
 namespace Cyledex.Toolkit.Tests.Documents
@@ -73,6 +75,23 @@ namespace Cyledex.Toolkit.Tests.Documents
 
             Run run = document.Body.GetDescendants<Run>().Single();
             Assert.Equal(Color.FromRgb(0xA1, 0xB8, 0xE1), ((SolidColorBrush)run.CharacterFormat.Background).Color);
+        }
+
+        [Fact]
+        public void Load_AreaChart_GivesAChartShape()
+        {
+            Document document = LoadPackage(main =>
+            {
+                main.AddNewPart<ChartPart>("rIdChart").ChartSpace = new C.ChartSpace(new C.Chart(new C.PlotArea(new C.AreaChart(
+                    new C.AreaChartSeries(new C.Index { Val = 0U }, new C.Order { Val = 0U }, new C.Values(new C.NumberReference(new C.NumberingCache(
+                        new C.NumericPoint(new C.NumericValue("4")) { Index = 0U }, new C.NumericPoint(new C.NumericValue("7")) { Index = 1U }))))))));
+                var chart = new A.Graphic(new A.GraphicData(new C.ChartReference { Id = "rIdChart" }) { Uri = "http://schemas.openxmlformats.org/drawingml/2006/chart" });
+                main.Document = new W.Document(new W.Body(new W.Paragraph(new W.Run(new W.Drawing(new DW.Inline(
+                    new DW.Extent { Cx = 3000000L, Cy = 2000000L }, new DW.DocProperties { Id = 1U, Name = "Chart 1" }, chart))))));
+            });
+
+            ShapeContainer shape = document.Body.GetDescendants<ShapeContainer>().Single();
+            Assert.Equal(3000000, shape.Width.ToEmu());
         }
 
         [Fact]
