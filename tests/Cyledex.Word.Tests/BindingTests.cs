@@ -57,6 +57,19 @@ namespace Cyledex.Word.Tests
         }
 
         [Fact]
+        public void DotNetBindingReadsANullCellOfATypedDataRowAsNull()
+        {
+            var table = new OrderTable();
+            table.Rows.Add(table.NewRow());
+            DataSourceBase source = DataSourceFactory.CreateDataSource(DataKind.DotNetObject);
+            source.Value = table.Rows[0];
+
+            BindingResult amount = Bind(source, "Amount");
+            Assert.True(amount.IsSuccessful);
+            Assert.Null(amount.ValueObject.Value);
+        }
+
+        [Fact]
         public void XmlBindingEvaluatesXPathWithTheNamespacesOfItsDataSource()
         {
             DataSourceBase source = DataSourceFactory.CreateDataSourceFromXml(Xml(
@@ -108,6 +121,25 @@ namespace Cyledex.Word.Tests
             Assert.Equal("root", BindingBase.CreateBinding(atRoot, customer).GetResult().ValueObject.Value);
             Assert.Null(BindingBase.CreateBinding(atRoot, unknown).Source);
             Assert.False(generator.GetResult().Succeeded);
+        }
+
+        /// <summary>A typed dataset's table and row, as the dataset designer writes them.</summary>
+        public class OrderTable : System.Data.DataTable
+        {
+            public OrderTable() : base("Order") { Columns.Add("Amount", typeof(int)); }
+
+            protected override Type GetRowType() => typeof(OrderRow);
+
+            protected override System.Data.DataRow NewRowFromBuilder(System.Data.DataRowBuilder builder) => new OrderRow(builder);
+        }
+
+        public class OrderRow : System.Data.DataRow
+        {
+            internal OrderRow(System.Data.DataRowBuilder builder) : base(builder) { }
+
+            public int Amount => (int)this["Amount"];
+
+            public bool IsAmountNull() => IsNull("Amount");
         }
 
         public class Order
