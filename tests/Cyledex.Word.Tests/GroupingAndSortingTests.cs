@@ -107,6 +107,21 @@ namespace Cyledex.Word.Tests
         }
 
         [Fact]
+        public void NullSortKeysComeFirstWhenAscending()
+        {
+            var definition = new ListElementDefinition(generator) { SortDescriptors = new List<SortDescriptorDefinition>
+            {
+                new SortDescriptorDefinition(SortBinding("Note"), SortDirection.Ascending),
+            } };
+            var list = (ListElement)ElementBase.Create(generator, definition, null, null);
+            list.Value = new[] { new Order { Customer = "a", Note = "y" }, new Order { Customer = "b" }, new Order { Customer = "c", Note = "x" } };
+
+            list.Initialize();
+
+            Assert.Equal(new[] { "b", "c", "a" }, list.Value.Cast<Order>().Select(o => o.Customer));
+        }
+
+        [Fact]
         public void AFailingSortKeyIsReportedAndLeavesTheOrder()
         {
             var definition = new ListElementDefinition(generator) { SortDescriptors = new List<SortDescriptorDefinition>
