@@ -234,6 +234,20 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn.Tests
         }
 
         [Fact]
+        public void HighlightTaggingElement_SelectsThePictureCellOfAnImage()
+        {
+            Add("B2", ElementType.Field);
+            Add("D5", ElementType.Image);
+
+            _controller.HighlightTaggingElement();
+
+            var selection = Assert.IsType<XL.Range>(_excel.Selection);
+            Assert.Equal(2, selection.Areas.Count);
+            Assert.Equal(5, selection.Areas[2].Row);
+            Assert.Equal(4, selection.Areas[2].Column);
+        }
+
+        [Fact]
         public void SheetChange_DropsElementsWhoseNamedRangeIsGone()
         {
             var field = Add("B2", ElementType.Field);
