@@ -125,6 +125,20 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn.Implementation.Tests
             Assert.Equal(15, styles[2]);
         }
 
+        [Fact]
+        public void Token_colours_follow_a_joined_line_and_a_string_running_on_to_the_next_line()
+        {
+            // Deleting the line break before the last line joins that line's colours onto the line before it.
+            var parser = Parse("1 +\r\nSum(2)", out _);
+            parser.PositionChanged(3, 0, 3, -1);
+            Assert.Equal(15, Styles(parser, "1 +Sum(2)")[3]);
+
+            // A character typed before a string that runs on to the next line moves its colour along.
+            parser = Parse("1 & \"a\r\nb\"", out _);
+            parser.PositionChanged(0, 0, 1, 0);
+            Assert.Equal(7, Styles(parser, " 1 & \"a")[5]);
+        }
+
         private sealed class TwiceFunction : ReflectionFunction
         {
             public TwiceFunction() : base("Twice", FormulaType.Number, FormulaType.Number) { }
