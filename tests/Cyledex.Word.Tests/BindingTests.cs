@@ -81,6 +81,17 @@ namespace Cyledex.Word.Tests
         }
 
         [Fact]
+        public void XmlBindingOnASourceWithoutNodesGivesAnEmptyResult()
+        {
+            DataSourceBase source = DataSourceFactory.CreateDataSource(DataKind.Xml);
+            source.Value = new XElement[0];
+
+            BindingResult orders = Bind(source, "Order");
+            Assert.True(orders.IsSuccessful);
+            Assert.Equal("", orders.ValueObject.FinalValue);
+        }
+
+        [Fact]
         public void DtsBindingFollowsFieldsAndTheParameterRules()
         {
             var types = new TypeManager();
