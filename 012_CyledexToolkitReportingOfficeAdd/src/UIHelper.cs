@@ -119,11 +119,6 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
 		}
 
 		/// <summary>
-		/// The dispatcher of the thread that creates the services, the UI thread of the template controller.
-		/// </summary>
-		private readonly System.Windows.Threading.Dispatcher _uiDispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
-
-		/// <summary>
 		/// Gets the <see cref="OfficeTemplateController"/> instance managing the current <see cref="RichOfficeTemplate"/>.
 		/// </summary>
 		/// <value>The template controller.</value>
@@ -148,9 +143,9 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
 		/// <param name="args">The arguments.</param>
 		public void InvokeMethodOnUiThread(System.Delegate method, params object[] args)
 		{
-			// Dispatches through the UI thread's dispatcher (Office add-ins have no WPF Application);
-			// Invoke blocks until the method returns.
-			_uiDispatcher.Invoke(method, args);
+			// Dispatches through the application services' UI thread dispatcher; Invoke blocks until
+			// the method returns.
+			ApplicationUIServices.This.InvokeMethodOnUiThread(method, args);
 		}
 	}
 }
