@@ -31,6 +31,11 @@ namespace Cyledex.Word.AddIn
 
 			// The query tree is loaded once, when the form is built.
 			QueryFolderInfoResult result = client.GetRootQueryFolder();
+			if (!result.Successful)
+			{
+				MessageBox.Show("The list of queries cannot be loaded.", "Cyledex", MessageBoxButton.OK, MessageBoxImage.Warning);
+				return;
+			}
 			_rootQueryFolderInfo = result.Entity;
 
 			trv_CyledexQueries.ItemsSource = new object[] { new QueryItemViewModel(_rootQueryFolderInfo) };

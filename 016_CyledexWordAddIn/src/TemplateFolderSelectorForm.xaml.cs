@@ -25,6 +25,11 @@ namespace Cyledex.Word.AddIn
 
 			// The whole folder tree is loaded once, when the form is built.
 			TemplateFolderInfoResult result = client.GetRootTemplateFolder();
+			if (!result.Successful)
+			{
+				MessageBox.Show("The list of template folders cannot be loaded.", "Cyledex", MessageBoxButton.OK, MessageBoxImage.Warning);
+				return;
+			}
 			_rootTemplateFolderInfo = result.Entity;
 
 			trv_Templates.ItemsSource = new object[] { new TemplateItemViewModel(_rootTemplateFolderInfo) };

@@ -13,13 +13,18 @@ namespace Cyledex.Word.AddIn
 
         /// <summary>
         /// The server is queried synchronously while the form is built. The tree has a single root
-        /// node.
+        /// node, or none when the server reports a failure.
         /// </summary>
         public TemplateSelectorForm()
         {
             this.InitializeComponent();
             var webServiceClient = DrsWebServiceProxy.Create();
             var getFolderResult = webServiceClient.GetRootTemplateFolder();
+            if (!getFolderResult.Successful)
+            {
+                MessageBox.Show("The list of templates cannot be loaded.", "Cyledex", MessageBoxButton.OK, MessageBoxImage.Warning);
+                return;
+            }
             _rootTemplateFolderInfo = getFolderResult.Entity;
             trv_Templates.ItemsSource = new[] { new TemplateItemViewModel(_rootTemplateFolderInfo) };
         }
