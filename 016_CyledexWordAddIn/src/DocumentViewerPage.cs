@@ -45,10 +45,23 @@ namespace Cyledex.Word.AddIn
                 RenderOptions.SetClearTypeHint(this, ClearTypeHint.Enabled);
             }
 
+            private Visual _visual;
+
             public Visual Visual 
             { 
-                get;
-                set; 
+                get { return _visual; }
+                set 
+                {
+                    if (_visual == value)
+                        return;
+                    if (_visual != null)
+                        RemoveVisualChild(_visual);
+                    _visual = value;
+                    if (_visual != null)
+                        AddVisualChild(_visual);
+                    InvalidateMeasure();
+                    InvalidateVisual();
+                }
             }
 
             /// <summary>
