@@ -299,6 +299,7 @@ namespace Cyledex.Word.AddIn
                 // off. This closes the popup through its IsOpen binding.
                 if(!ctrl.Element.OwnerAddInDocument.DataSources.Any())
                 {
+                    ctrl._isEditingCanceled = true;
                     ctrl.IsEditing = false;
                     return;
                 }
