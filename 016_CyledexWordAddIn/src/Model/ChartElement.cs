@@ -347,13 +347,14 @@ namespace Cyledex.Word.AddIn.Model
 
             foreach(var s in sourceElement._seriesList)
             {
-                // The initializer sets the binding, but insertion replaces it, so the copied
-                // series ends up with an empty-path binding.
-                _seriesList.Add(new ChartElementSeries
+                // Insertion replaces the binding, so the copied binding is set after adding.
+                var series = new ChartElementSeries
                 {
-                    Name = s.Name,
-                    Binding = s.Binding != null ? s.Binding.CopyForElement(this) : null
-                });
+                    Name = s.Name
+                };
+                _seriesList.Add(series);
+                if (s.Binding != null)
+                    series.Binding = s.Binding.CopyForElement(this);
             }
         }
 
