@@ -229,12 +229,14 @@ namespace Cyledex.Word.AddIn.Model.Data
             if (_source != source)
             {
                 _source = source;
+                _result = null;
                 sourceChanged = true;
             }
             bool pathChanged = false;
             if (_path != path)
             {
                 _path = path;
+                _result = null;
                 pathChanged = true;
             }
 
