@@ -210,10 +210,9 @@ namespace Cyledex.Word.AddIn.Model.Data
                     _previewData.PropertyChanged += PreviewData_PropertyChanged;
                 }
 
-                // A new preview data object raises the schema change events, not
-                // PreviewDataChanged. Only property changes inside the preview data raise
-                // PreviewDataChanged.
-                OnSchemaChanged();
+                // A new preview data object raises PreviewDataChanged, as do property changes
+                // inside the preview data.
+                OnPreviewDataChanged();
             }
         }
         #endregion
