@@ -15,8 +15,9 @@ namespace Cyledex.Word.AddIn.Model.Data.Xml
             XmlReader reader = XmlReader.Create(xmlStream);
             XmlSchemaSet schemaset = new XmlSchemaSet();
             XmlSchemaInference inference = new XmlSchemaInference();
-            // Restricted type inference keeps simple types to xs:string, while relaxed occurrence
-            // lets elements be optional and repeat beyond what the sample shows.
+            // Restricted type inference gives simple types such as xs:decimal or xs:date from the
+            // sample's values, while relaxed occurrence lets elements be optional and repeat beyond
+            // what the sample shows.
             inference.TypeInference = XmlSchemaInference.InferenceOption.Restricted;
             inference.Occurrence = XmlSchemaInference.InferenceOption.Relaxed;
             try
