@@ -174,6 +174,9 @@ namespace Cyledex.Word.AddIn.Model.Data.Xml
                         }
                         foreach (DxsAttribute attr in baseTypeDxsElement.Attributes)
                         {
+                            // Attributes the restricted type still declares in AttributeUses are kept.
+                            if (complexType.AttributeUses.Contains(new XmlQualifiedName(attr.Name, attr.Namespace)))
+                                continue;
                             DxsAttribute attribut = currentDxsElement.Attributes.SingleOrDefault(a => a.Name == attr.Name);
                             currentDxsElement.Attributes.Remove(attribut);
                         }
