@@ -79,9 +79,9 @@ namespace Cyledex.Wpf.Shared
 
 		protected override void OnClosing(CancelEventArgs e)
 		{
-            // Reads IsDirty before the base class runs its closing logic. This assumes DataSource
-            // is not null here.
-            _ = DataSource.IsDirty;
+            // Reads IsDirty before the base class runs its closing logic. DataSource
+            // may be null here.
+            _ = DataSource?.IsDirty;
             base.OnClosing(e);
 		}
 
