@@ -17,7 +17,7 @@ namespace Cyledex.ReportingServices.Wpf.ViewModels
 	public abstract class TreeNodeViewModelBase<T> : ViewModelBase, ITreeNodeModelView
 		where T : TreeNodeViewModelBase<T>
 	{
-		private bool _text;
+		private string _text;
 		private bool _isExpanded;
 		private bool _isSelected;
 
@@ -54,7 +54,7 @@ namespace Cyledex.ReportingServices.Wpf.ViewModels
 		/// </summary>
 		public T Parent { get; private set; }
 
-		public bool Text
+		public string Text
 		{
 			get
 			{

@@ -21,7 +21,7 @@ namespace Cyledex.Word.AddIn.ViewModels
 
            _expandedLevel = 0;
         }
-        private bool _text = false;
+        private string _text;
         /// <summary>
         /// Tracks how deep Expand and Collapse have opened the tree below this node. A value of -1
         /// means fully collapsed.
@@ -36,7 +36,7 @@ namespace Cyledex.Word.AddIn.ViewModels
         public T Parent { get; private set; }
  
 
-        public bool Text
+        public string Text
         {
             get { return _text; }
             set

@@ -14,10 +14,10 @@ namespace Cyledex.Wpf.ViewModels
         where T : TreeNodeViewModelBase<T>
     {
         /// <summary>
-        /// The field backing Text is a bool, so Text only holds a true/false flag and raises a
-        /// change only when the flag flips.
+        /// The field backing Text holds the node's label; Text raises a change only when the
+        /// label changes.
         /// </summary>
-        private bool _text;
+        private string _text;
         private bool _isExpanded;
         private bool _isSelected;
         private bool _canEdit;
@@ -69,7 +69,7 @@ namespace Cyledex.Wpf.ViewModels
         /// </summary>
         public T Parent { get; private set; }
 
-        public bool Text
+        public string Text
         {
             get { return _text; }
             set
