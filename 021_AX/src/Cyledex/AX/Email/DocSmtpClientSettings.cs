@@ -55,7 +55,7 @@ namespace Cyledex.AX.Email
         public DocSmtpClientSettings(string host, int port, bool useSecureConnection, DocSmtpAuthentication authentication, string username = null, string password = null)
             : this(host, port, useSecureConnection)
         {
-            if (Authentication == DocSmtpAuthentication.UsernameAndPassword)
+            if (authentication == DocSmtpAuthentication.UsernameAndPassword)
             {
                 if (string.IsNullOrWhiteSpace(username))
                 {
@@ -68,7 +68,7 @@ namespace Cyledex.AX.Email
                 }
             }
 
-            if (Authentication == DocSmtpAuthentication.Ntlm)
+            if (authentication == DocSmtpAuthentication.Ntlm)
             {
                 if (!string.IsNullOrEmpty(username) || !string.IsNullOrEmpty(password))
                 {
