@@ -53,10 +53,16 @@ namespace Cyledex.AX.Fonts
             // The stream must report its Length, so it has to be seekable.
             stream.ThrowIfNullOrEmtpy(nameof(stream));
 
-            // The buffer is sized to the full stream length and filled with a single Read call
-            // starting at the current position.
+            // The buffer is sized to the full stream length and filled by repeated Read calls
+            // starting at the beginning of the stream.
             Bytes = new byte[stream.Length];
-            stream.Read(Bytes, 0, Bytes.Length);
+            stream.Position = 0;
+            int offset = 0;
+            int read;
+            while (offset < Bytes.Length && (read = stream.Read(Bytes, offset, Bytes.Length - offset)) > 0)
+            {
+                offset += read;
+            }
             Name = name;
         }
 
