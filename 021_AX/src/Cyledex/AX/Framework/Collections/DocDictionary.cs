@@ -81,12 +81,12 @@ namespace Cyledex.AX.Framework.Collections
         /// <returns>The JSON string representation of the instance.</returns>
         public string SerializeToJson()
         {
-            // Serializes with the runtime type DocKeyValueCollection instead of this dictionary
-            // type, so that type's converters and shape decide the JSON. Dates are written with
-            // seven fractional digits and a trailing Z.
+            // Serializes a DocKeyValueCollection with that type, so that type's converters and
+            // shape decide the JSON; other instances use their own runtime type. Dates are written
+            // with seven fractional digits and a trailing Z.
             var json = JsonSerializer.Serialize(
                 this,
-                typeof(DocKeyValueCollection),
+                this is DocKeyValueCollection ? typeof(DocKeyValueCollection) : GetType(),
                 new JsonSerializerOptions
                 {
                     DefaultIgnoreCondition = JsonIgnoreCondition.Never,

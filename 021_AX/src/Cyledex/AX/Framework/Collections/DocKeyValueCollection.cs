@@ -3,7 +3,7 @@ using System.Text;
 namespace Cyledex.AX.Framework.Collections
 {
     /// <summary>
-    /// Named values; <see cref="DocDictionary{TKey,TValue}.SerializeToJson"/> writes a dictionary as this type.
+    /// Named values; <see cref="DocDictionary{TKey,TValue}.SerializeToJson"/> writes an instance as this type.
     /// </summary>
     public class DocKeyValueCollection : DocDictionary<string, object>
     {
