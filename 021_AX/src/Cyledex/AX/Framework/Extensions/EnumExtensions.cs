@@ -18,8 +18,10 @@ namespace Cyledex.AX.Framework.Extensions
         public static string GetDescription(this Enum value)
         {
             // A combined flags value or an undefined numeric value has no field of that name, so
-            // fieldInfo is null and the next line throws NullReferenceException.
+            // fieldInfo is null and the value's string form is returned.
             var fieldInfo = value.GetType().GetField(value.ToString());
+            if (fieldInfo == null)
+                return value.ToString();
 
             var attributes = (DescriptionAttribute[])fieldInfo.GetCustomAttributes(typeof(DescriptionAttribute), false);
             // Only the first DescriptionAttribute is used; inherited attributes are not searched.
