@@ -95,9 +95,9 @@ namespace Cyledex.AX.Reporting
                     return null;
                 }
 
-                // A byte[] is not an IList here only because arrays do implement IList; a stored
-                // byte[] would pass this check and be returned as a list of bytes.
-                if (!(_result is IList))
+                // Arrays implement IList, so a stored byte[] is refused explicitly rather than
+                // returned as a list of bytes.
+                if (!(_result is IList) || _result is byte[])
                 {
                     throw new Exception(string.Format("The result is not a '{0}' but a value of type '{1}'.", typeof(IList).Name, _result.GetType().Name));
                 }

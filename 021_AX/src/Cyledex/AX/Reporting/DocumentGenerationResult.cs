@@ -130,7 +130,7 @@ namespace Cyledex.AX.Reporting
         public IList? ResultAsPageImageList => m_result switch
         {
             null => null,
-            IList list => list,
+            IList list and not byte[] => list,
             _ => throw new Exception($"The result is not a 'IList' but a value of type '{m_result.GetType().Name}'.")
         };
 
