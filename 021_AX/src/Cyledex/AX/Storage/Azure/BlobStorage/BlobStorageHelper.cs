@@ -154,11 +154,19 @@ namespace Cyledex.AX.Storage.Azure.BlobStorage
                 // check if extended guessing of the content type of the blob is needed
                 if (contentType.Equals("application/octet-stream") && fileStream.CanSeek)
                 {
-                    var extendedContentType = DocFileDetection.GetKnownFileType(fileStream).ToMimeType();
-                    // The stream is rewound after detection, which reads from it, so that the
-                    // upload starts at byte 0. If detection throws, the catch skips this line, and
-                    // the stream may be left mid-way while the name-based type is kept.
-                    fileStream.Position = 0;
+                    string extendedContentType;
+                    try
+                    {
+                        extendedContentType = DocFileDetection.GetKnownFileType(fileStream).ToMimeType();
+                    }
+                    finally
+                    {
+                        // The stream is rewound after detection, which reads from it, so that the
+                        // upload starts at byte 0. If detection throws, the stream is still rewound
+                        // while the name-based type is kept.
+                        fileStream.Position = 0;
+                    }
+
                     contentType = extendedContentType;
                 }
             }

@@ -279,13 +279,18 @@ namespace Cyledex.AX.Storage.Azure.FileShare
 				// and the stream can be rewound afterwards.
 				if (result.Equals("application/octet-stream") && fileStream.CanSeek)
 				{
-					// try to detect type of the file from its header contents
-					DocFileType fileType = DocFileDetection.GetKnownFileType(fileStream);
-					result = fileType.ToMimeType();
-
-					// reset the stream position if not already at start
-					// ReSharper disable once PossibleNullReferenceException
-					fileStream.Position = 0;
+					try
+					{
+						// try to detect type of the file from its header contents
+						DocFileType fileType = DocFileDetection.GetKnownFileType(fileStream);
+						result = fileType.ToMimeType();
+					}
+					finally
+					{
+						// reset the stream position if not already at start, also when detection throws
+						// ReSharper disable once PossibleNullReferenceException
+						fileStream.Position = 0;
+					}
 				}
 			}
 			catch
