@@ -83,7 +83,7 @@ public static class DocSharePointUrlHelper
             return '/' + serverRelativeSiteUrl;
 
         path = path.Trim('\\', '/');
-        if (path.StartsWith(serverRelativeSiteUrl, StringComparison.InvariantCultureIgnoreCase))
+        if (!string.IsNullOrEmpty(serverRelativeSiteUrl) && path.StartsWith(serverRelativeSiteUrl, StringComparison.InvariantCultureIgnoreCase))
         {
             path = path.Remove(0, serverRelativeSiteUrl.Length).TrimStart('\\', '/');
         }
@@ -151,7 +151,7 @@ public static class DocSharePointUrlHelper
         {
             // Personal-site hosts end in "-my" before the domain only when given as the first
             // label; the segment test covers personal sites addressed by path.
-            if (hostUri.Host.EndsWith("-my", StringComparison.OrdinalIgnoreCase))
+            if (hostUri.Host.Split('.')[0].EndsWith("-my", StringComparison.OrdinalIgnoreCase))
             {
                 isPersonalSite = true;
             }
