@@ -1,4 +1,5 @@
 using System.Collections.Concurrent;
+using System.Runtime.CompilerServices;
 using Microsoft.SharePoint.Client;
 
 namespace Cyledex.AX.Storage.SharePoint.Credentials;
@@ -8,18 +9,17 @@ namespace Cyledex.AX.Storage.SharePoint.Credentials;
 /// </summary>
 public abstract class DocSharePointCredentialsBase: IDocSharePointCredentials
 {
-    readonly ConcurrentDictionary<int, bool> _alreadySet = new();
+    readonly ConditionalWeakTable<ClientContext, object> _alreadySet = new();
 
     /// <inheritdoc />
     public void SetCredentials(ClientContext clientContext)
     {
-        // Contexts are tracked by hash code, so two distinct contexts with equal hash codes would
-        // share one entry and the second would never get credentials.
-        var hashCode = clientContext.GetHashCode();
+        // Contexts are tracked by reference, so each distinct context gets its own entry.
 
-        // TryAdd is atomic, so concurrent calls for the same context subscribe only once. Entries
-        // are never removed.
-        if (!_alreadySet.TryAdd(hashCode, true))
+        // GetValue stores one value per context atomically, so concurrent calls for the same context
+        // subscribe only once. Entries are dropped once their context is collected.
+        var marker = new object();
+        if (_alreadySet.GetValue(clientContext, _ => marker) != marker)
             return;
 
         SetCredentialsCore(clientContext);
