@@ -117,11 +117,11 @@ namespace Cyledex.AX.Storage.SharePoint
                 file = _clientContext.Web.GetFileByServerRelativeUrl(fileUrl);
             }
 
-            // Metadata mode loads only the item fields and the list and web ids. Otherwise the
-            // file's default properties are loaded.
+            // Metadata mode loads only the item fields, the list and web ids, and the URL and id
+            // that GetFile reads. Otherwise the file's default properties are loaded.
             if (loadProperties)
             {
-                _clientContext.Load(file, f => f.ListItemAllFields, f => f.ListId, f => f.WebId);
+                _clientContext.Load(file, f => f.ListItemAllFields, f => f.ListId, f => f.WebId, f => f.ServerRelativeUrl, f => f.UniqueId);
             }
             else
             {
@@ -301,6 +301,8 @@ namespace Cyledex.AX.Storage.SharePoint
                     && sharePointException.ServerErrorTypeName.Equals("System.IO.FileNotFoundException"))
                     throw new DocSharePointNotFoundException(string.Format(Messages.SharePointFileNotFound,
                         relativeOrFullFilePath));
+                if (ex is DocSharePointNotFoundException)
+                    throw;
                 throw new DocSharePointException(string.Format(Messages.SharePointDownloadFileVersionFailed,
                     relativeOrFullFilePath, versionLabel), ex);
             }
