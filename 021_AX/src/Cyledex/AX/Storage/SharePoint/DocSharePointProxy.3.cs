@@ -146,7 +146,9 @@ namespace Cyledex.AX.Storage.SharePoint
                 relativePath = relativePath.Trim(' ').TrimEnd('/', '\\');
             }
 
-            string fullUrl = siteUrl + "/" + relativePath;
+            string fullUrl = Uri.TryCreate(relativePath, UriKind.Absolute, out var absolutePathUri) && (absolutePathUri.Scheme == Uri.UriSchemeHttp || absolutePathUri.Scheme == Uri.UriSchemeHttps)
+                ? relativePath
+                : siteUrl + "/" + relativePath.TrimStart('/', '\\');
 
             var queryParams = new List<string>();
 
@@ -163,7 +165,7 @@ namespace Cyledex.AX.Storage.SharePoint
             {
                 // With recursion the path prefix matches every item below the folder at any depth.
                 // The trailing slash keeps a sibling such as "Docs2" from matching "Docs".
-                queryParams.Add($@"(Path:""{fullUrl}/"")");
+                queryParams.Add($@"(Path:""{fullUrl.TrimEnd('/')}/"")");
 
                 //Some library item, AllItems.aspx to be exact, may block the query of the library source and its child items. Exclude the library itself to avoid such error.
                 var folderName = Path.GetFileName(fullUrl);
@@ -173,22 +175,23 @@ namespace Cyledex.AX.Storage.SharePoint
             //Exclude AllItems.aspx
             queryParams.Add(@"(-Filename:""AllItems.aspx"")");
 
-            // Name values are inserted into the query text as given, so quotes or query operators
-            // in them change the query.
+            // Name values are inserted as quoted phrases; quote characters, which SharePoint names
+            // cannot contain, are removed so the phrase cannot be closed early.
             if (!string.IsNullOrEmpty(searchOptions.SearchFields?.FileOrFolderName))
             {
+                var nameValue = searchOptions.SearchFields.FileOrFolderName.Replace("\"", string.Empty);
                 switch (searchOptions.SearchFields.FileOrFolderNameCompareOption)
                 {
                     case DocSharePointQueryFieldCompareType.Equals:
-                        queryParams.Add($@"(Filename=""{searchOptions.SearchFields.FileOrFolderName}"")");
+                        queryParams.Add($@"(Filename=""{nameValue}"")");
                         break;
                     case DocSharePointQueryFieldCompareType.StartsWith:
                         // The trailing wildcard makes this a prefix match; Contains below also
                         // puts one in front.
-                        queryParams.Add($@"(Filename:""{searchOptions.SearchFields.FileOrFolderName}*"")");
+                        queryParams.Add($@"(Filename:""{nameValue}*"")");
                         break;
                     case DocSharePointQueryFieldCompareType.Contains:
-                        queryParams.Add($@"(Filename:""*{searchOptions.SearchFields.FileOrFolderName}*"")");
+                        queryParams.Add($@"(Filename:""*{nameValue}*"")");
                         break;
                 }
             }
