@@ -12,6 +12,7 @@ namespace Cyledex.AX.Storage.SharePoint
     using File = Microsoft.SharePoint.Client.File;
     using System.Net.Security;
     using System.Net.Http;
+    using System.Globalization;
     using System.Security.Authentication;
     using System.Security.Cryptography.X509Certificates;
 
@@ -177,7 +178,7 @@ namespace Cyledex.AX.Storage.SharePoint
                 // role gives view only.
                 var res = Web.CreateAnonymousLinkWithExpiration(_clientContext, fullUrl,
                     sharingOptions.Role == DocSharePointSharingRole.Edit,
-                    sharingOptions.ExpiresOn.ToString("yyyy-MM-ddTHH:mm:sszzz"));
+                    sharingOptions.ExpiresOn.ToString("yyyy-MM-ddTHH:mm:sszzz", CultureInfo.InvariantCulture));
 
                 _clientContext.ExecuteQueryWithRetry(3, 1);
 
