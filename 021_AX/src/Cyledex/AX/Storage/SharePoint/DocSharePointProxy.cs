@@ -381,7 +381,7 @@ namespace Cyledex.AX.Storage.SharePoint
 
                 if (!string.IsNullOrWhiteSpace(searchOptions.Query))
                 {
-                    var escapedSearchQuery = HttpUtility.UrlEncode(searchOptions.Query);
+                    var escapedSearchQuery = searchOptions.Query.Replace("\"", " ");
                     switch (searchOptions.SearchFields)
                     {
                         case DocSharePointSiteSearchField.Title:
