@@ -182,8 +182,10 @@ namespace Cyledex.AX.Storage.SharePoint.Model
             if (!column.FieldType.IsSupportedForUpdate())
                 throw new DocSharePointException(string.Format(Messages.SharePointRequestedFieldNotSupportedForUpdate, Title, FieldType));
 
-            // A null raw value clears the column as text, whatever the column type.
-            if (Value == null)
+            // A null raw value with no typed value set clears the column as text, whatever the column type.
+            if (Value == null && ValueAsDateTime == null && ValueAsInteger == null && ValueAsNumber == null
+                && ValueAsBoolean == null && ValueAsString == null && ValueAsMultipleStringList == null
+                && ValueAsUserOrGroupList == null && ValueAsUrl == null)
             {
                 column.SetTextValue(null);
                 return column;
