@@ -79,7 +79,7 @@ namespace Cyledex.AX.Storage.SharePoint.Model
             // The parent is derived from the URL with file-system path rules and converted back to
             // forward slashes, e.g. "/sites/a/Docs/Sub" gives "/sites/a/Docs". This must run after
             // serverRelativeUrl is assigned, because it reads the ServerRelativeUrl property.
-            this.parentFolderServerRelativeUrl = string.IsNullOrEmpty(this.ServerRelativeUrl) ? null : Path.GetDirectoryName(this.ServerRelativeUrl).Replace('\\', '/');
+            this.parentFolderServerRelativeUrl = string.IsNullOrEmpty(this.ServerRelativeUrl) ? null : Path.GetDirectoryName(this.ServerRelativeUrl)?.Replace('\\', '/');
             this.timeCreated = this.IsPropertyAvailable(nameof(Folder.TimeCreated)) ? ClientSideFolder().TimeCreated : (DateTime?)null;
             this.timeLastModified = this.IsPropertyAvailable(nameof(Folder.TimeLastModified)) ? ClientSideFolder().TimeLastModified : (DateTime?)null;
         }
