@@ -149,7 +149,7 @@ namespace Cyledex.AX.Storage.SharePoint.Model
 				return "".GetHashCode();
 			}
 
-			return Url.GetHashCode();
+			return StringComparer.OrdinalIgnoreCase.GetHashCode(Url);
 		}
 
 		public string Description { get; set; }
@@ -202,7 +202,7 @@ namespace Cyledex.AX.Storage.SharePoint.Model
 
 		public DocSharePointSite GetByTitle(string title)
 		{
-			return this.FirstOrDefault(x => x.Title.Equals(title));
+			return this.FirstOrDefault(x => string.Equals(x.Title, title));
 		}
 	}
 
