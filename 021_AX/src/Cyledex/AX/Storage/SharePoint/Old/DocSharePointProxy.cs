@@ -547,9 +547,14 @@ namespace Cyledex.AX.Storage.SharePoint.Old
             string data =
                 "{ '__metadata': { 'type': 'SP.Folder' }, 'ServerRelativeUrl': '" + relativePath?.Replace("'", "''") + "'}";
 
-            HttpWebRequest request = PreparePostWebRequest(folderInfo.Uri, data);
+            HttpWebRequest request = PreparePostWebRequest(folderInfo.Uri);
             request.Accept = "application/json;odata=verbose";
             request.ContentType = "application/json;odata=verbose";
+            using (TextWriter writer = new StreamWriter(request.GetRequestStream(), Encoding.UTF8))
+            {
+                writer.Write(data);
+                writer.Flush();
+            }
 
             // Folder creation is expected to return 201 Created. Anything else throws with the
             // parsed error, which may be null when the body was not JSON.
@@ -712,8 +717,13 @@ namespace Cyledex.AX.Storage.SharePoint.Old
             }
             batchData.AppendLine(string.Format("--batch_{0:N}--", batchGuid));
 
-            HttpWebRequest request = PreparePostWebRequest(batchUri.Uri, batchData.ToString());
+            HttpWebRequest request = PreparePostWebRequest(batchUri.Uri);
             request.ContentType = string.Format("multipart/mixed; boundary=batch_{0:N}", batchGuid);
+            using (TextWriter writer = new StreamWriter(request.GetRequestStream(), Encoding.UTF8))
+            {
+                writer.Write(batchData.ToString());
+                writer.Flush();
+            }
 
             HttpExecutorResult<FolderResults, SPError> result = new HttpExecutorResult<FolderResults, SPError>() { Content = new FolderResults() { Results = new List<SPFolder>() } };
 
