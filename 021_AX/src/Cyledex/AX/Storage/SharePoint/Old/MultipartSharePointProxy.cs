@@ -68,11 +68,12 @@ namespace Cyledex.AX.Storage.SharePoint.Old
 
                 if (string.IsNullOrEmpty(data))
                 {
-                    data = Headers[HttpRequestHeader.ContentType];
+                    string contentType = Headers[HttpRequestHeader.ContentType];
+                    data = null;
 
                     // With neither header present the loop runs over an empty array and the result
                     // stays null.
-                    foreach (string item in data?.Split(';') ?? new string[0])
+                    foreach (string item in contentType?.Split(';') ?? new string[0])
                     {
                         string part = item.Trim();
                         if (part.StartsWith("charset", StringComparison.InvariantCultureIgnoreCase))
