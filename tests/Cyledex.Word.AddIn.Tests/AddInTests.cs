@@ -149,6 +149,20 @@ namespace Cyledex.Word.AddIn.Tests
         }
 
         [Fact]
+        public void ATypeRestrictedFromABaseKeepsTheBasesAttributes()
+        {
+            var set = new System.Xml.Schema.XmlSchemaSet();
+            set.Add(null, System.Xml.XmlReader.Create(new StringReader(@"<xs:schema xmlns:xs='http://www.w3.org/2001/XMLSchema'>
+<xs:complexType name='Base'><xs:sequence><xs:element name='Note' type='xs:string' minOccurs='0'/></xs:sequence><xs:attribute name='id' type='xs:string'/></xs:complexType>
+<xs:complexType name='Order'><xs:complexContent><xs:restriction base='Base'><xs:sequence/></xs:restriction></xs:complexContent></xs:complexType>
+<xs:element name='Order' type='Order'/></xs:schema>")));
+            set.Compile();
+
+            var order = new XsdToDxsConverter().Convert(set).Single();
+            Assert.Equal("id", order.Attributes.Single().Name);
+        }
+
+        [Fact]
         public void ADotNetTypeDataSourceDescribesTheTypesMembers()
         {
             var template = NewTemplate();
