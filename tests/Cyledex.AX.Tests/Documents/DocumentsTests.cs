@@ -123,6 +123,16 @@ public class DocumentsTests : IDisposable
     }
 
     [Fact]
+    public void A_font_source_reads_the_whole_stream_though_it_was_left_at_the_end()
+    {
+        byte[] font = File.ReadAllBytes("/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf");
+        var stream = new MemoryStream();
+        stream.Write(font, 0, font.Length);
+        using (var source = new DocMemoryFontSource(stream))
+            Assert.Equal(font, source.Bytes);
+    }
+
+    [Fact]
     public void NextGen_fonts_reload_up_to_the_hidden_strings_of_the_font_tables()
     {
         using (DocumentsSession.Engine(DocEngineType.NextGen))
