@@ -48,6 +48,14 @@ public class DocumentsTests : IDisposable
         }
     }
 
+    [Fact]
+    public void A_single_generated_document_is_not_read_as_a_page_image_list()
+    {
+        var selection = new GenerationSelection(DocumentsEngineType.NextGen, new TemplateEngineVersionInfo(null, null, null, null, false));
+        var result = DocumentGenerationResult.FromOneResult(new Cyledex.AX.Services.Contracts.Documents.DocumentGenerationResultDto(), new byte[] { 37, 80, 68, 70 }, selection);
+        Assert.Throws<Exception>(() => result.ResultAsPageImageList);
+    }
+
     /// <summary>
     /// Each engine loads the documents (and appends them) and stops at its first hidden string:
     /// NextGen where it reads and writes run fonts (FontIdentifier), Legacy where it numbers lists
