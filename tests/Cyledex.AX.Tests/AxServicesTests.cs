@@ -10,6 +10,7 @@ using Autofac;
 using Cyledex.AX;
 using Cyledex.AX.CompositionRoot;
 using Cyledex.AX.Framework;
+using Cyledex.AX.Framework.Collections;
 using Cyledex.AX.Framework.ToolkitEngine;
 using Cyledex.AX.Licensing;
 using Cyledex.AX.Logging;
@@ -88,6 +89,13 @@ public class AxServicesTests : IDisposable
             }
         }
         Assert.Equal(DocAxLicenseStatus.NoLicense, DocAxLicenseManager.LicenseStatus);
+    }
+
+    [Fact]
+    public void A_dictionary_that_is_no_key_value_collection_serializes_to_json()
+    {
+        var pages = new DocDictionary<string, int> { { "invoice", 3 } };
+        Assert.Equal("{\"invoice\":3}", pages.SerializeToJson());
     }
 
     [Fact]
