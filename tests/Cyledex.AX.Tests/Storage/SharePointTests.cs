@@ -111,6 +111,14 @@ public class SharePointTests : LoopbackTest
     }
 
     [Fact]
+    public void A_missing_version_is_reported_as_not_found()
+    {
+        _proxy.UploadFile("Documents", "terms.txt", Text("first"));
+
+        Assert.Throws<DocSharePointNotFoundException>(() => _proxy.DownloadFileVersion("Documents/terms.txt", "9.0", new MemoryStream()));
+    }
+
+    [Fact]
     public void A_missing_file_and_a_wrong_token_are_reported()
     {
         Assert.False(_proxy.FileExists("Documents/none.txt"));
