@@ -119,6 +119,16 @@ public class SharePointTests : LoopbackTest
     }
 
     [Fact]
+    public void A_recursive_search_finds_items_below_a_path_with_a_leading_slash()
+    {
+        _proxy.UploadFile("Documents/2024", "invoice.txt", Text("invoice"), new DocSharePointFileUploadOptions { CreateNonExistingFolders = true });
+
+        DocSharePointFolderItemResult found = _proxy.GetFolderItems("/Documents", new DocSharePointFolderSearchOptions { Recursive = true });
+
+        Assert.Contains("invoice.txt", found.Items.Select(i => i.Name));
+    }
+
+    [Fact]
     public void A_missing_file_and_a_wrong_token_are_reported()
     {
         Assert.False(_proxy.FileExists("Documents/none.txt"));
