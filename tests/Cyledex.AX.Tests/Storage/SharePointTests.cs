@@ -129,6 +129,18 @@ public class SharePointTests : LoopbackTest
     }
 
     [Fact]
+    public void A_site_is_found_by_a_title_with_a_space()
+    {
+        Directory.CreateDirectory(Path.Combine(_root, "contoso.sharepoint.com", "sites", "Sales Team"));
+        using (var sales = new DocSharePointProxy(Host, "sites/Sales Team", new DocSharePointAccessTokenCredentials(Token)))
+        {
+            DocSharePointSiteResult found = sales.FindSites(new DocSharePointSiteSearchOptions { Query = "Sales Team", SearchFields = DocSharePointSiteSearchField.Title });
+
+            Assert.Equal(new[] { "Sales Team" }, found.Sites.Select(s => s.Title));
+        }
+    }
+
+    [Fact]
     public void A_missing_file_and_a_wrong_token_are_reported()
     {
         Assert.False(_proxy.FileExists("Documents/none.txt"));
