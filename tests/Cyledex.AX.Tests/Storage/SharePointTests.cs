@@ -141,6 +141,17 @@ public class SharePointTests : LoopbackTest
     }
 
     [Fact]
+    public void An_empty_column_is_filled_from_its_typed_value()
+    {
+        _proxy.UploadFile("Documents", "order.txt", Text("order"));
+        DocSharePointFieldValue customer = _proxy.GetFile("Documents/order.txt", readMetadata: true).Fields["Customer"];
+
+        customer.ValueAsString = "Contoso";
+
+        Assert.Equal("Contoso", customer.ToUpdateColumn().TextValue);
+    }
+
+    [Fact]
     public void A_missing_file_and_a_wrong_token_are_reported()
     {
         Assert.False(_proxy.FileExists("Documents/none.txt"));
