@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using Cyledex.AX.Licensing;
 using Cyledex.AX.Storage.SharePoint;
+using Cyledex.AX.Storage.SharePoint.Common;
 using Cyledex.AX.Storage.SharePoint.Credentials;
 using Cyledex.AX.Storage.SharePoint.Exceptions;
 using Cyledex.AX.Storage.SharePoint.Model;
@@ -149,6 +150,12 @@ public class SharePointTests : LoopbackTest
         customer.ValueAsString = "Contoso";
 
         Assert.Equal("Contoso", customer.ToUpdateColumn().TextValue);
+    }
+
+    [Fact]
+    public void An_absolute_url_on_a_root_site_gives_its_server_relative_path()
+    {
+        Assert.Equal("/Documents/order.txt", DocSharePointUrlHelper.GetServerRelativePath(Host, Host + "/Documents/order.txt"));
     }
 
     [Fact]
