@@ -159,6 +159,13 @@ public class SharePointTests : LoopbackTest
     }
 
     [Fact]
+    public void The_root_folder_of_a_root_site_is_read()
+    {
+        using (var root = new DocSharePointProxy(Host, "", new DocSharePointAccessTokenCredentials(Token)))
+            Assert.Equal("/", root.GetFolder("/").ServerRelativeUrl);
+    }
+
+    [Fact]
     public void A_missing_file_and_a_wrong_token_are_reported()
     {
         Assert.False(_proxy.FileExists("Documents/none.txt"));
