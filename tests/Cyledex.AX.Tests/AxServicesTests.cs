@@ -99,6 +99,17 @@ public class AxServicesTests : IDisposable
     }
 
     [Fact]
+    public void Known_file_types_are_detected_from_their_headers()
+    {
+        var docx = new MemoryStream();
+        using (var package = new ZipArchive(docx, ZipArchiveMode.Create, true))
+            package.CreateEntry("word/document.xml");
+        Assert.Equal(DocFileType.Docx, DocFileDetection.GetKnownFileType(docx.ToArray()));
+        Assert.Equal(DocFileType.Pdf, DocFileDetection.GetKnownFileType(Encoding.ASCII.GetBytes("%PDF-1.7\n%%EOF")));
+        Assert.Equal(DocFileType.Unknown, DocFileDetection.GetKnownFileType(Encoding.ASCII.GetBytes("invoice 42, paid")));
+    }
+
+    [Fact]
     public void An_exception_and_a_report_execution_event_reach_the_telemetry_endpoint()
     {
         var port = FreePort();

@@ -12,6 +12,29 @@ namespace Cyledex.AX.Framework
     {
         private static readonly List<DocFileTypeDescriptor> fileTypeDescriptors;
 
+        static DocFileDetection()
+        {
+            // Each format's signature at its offset; Zip comes last, and its descriptor tells the
+            // Office and XPS packages apart by their parts.
+            fileTypeDescriptors = new List<DocFileTypeDescriptor>
+            {
+                new DocFileTypeDescriptor(DocFileType.Pdf, new byte[] { 0x25, 0x50, 0x44, 0x46 }, 0, 4),
+                new DocFileTypeDescriptor(DocFileType.Png, new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A }, 0, 8),
+                new DocFileTypeDescriptor(DocFileType.Jpeg, new byte[] { 0xFF, 0xD8, 0xFF }, 0, 3),
+                new DocFileTypeDescriptor(DocFileType.Gif, new byte[] { 0x47, 0x49, 0x46, 0x38 }, 0, 4),
+                new DocFileTypeDescriptor(DocFileType.Jp2, new byte[] { 0x00, 0x00, 0x00, 0x0C, 0x6A, 0x50, 0x20, 0x20, 0x0D, 0x0A, 0x87, 0x0A }, 0, 12),
+                new DocFileTypeDescriptor(DocFileType.Tif, new byte[] { 0x49, 0x49, 0x2A, 0x00 }, 0, 4),
+                new DocFileTypeDescriptor(DocFileType.Tif, new byte[] { 0x4D, 0x4D, 0x00, 0x2A }, 0, 4),
+                new DocFileTypeDescriptor(DocFileType.Emf, new byte[] { 0x20, 0x45, 0x4D, 0x46 }, 40, 44),
+                new DocFileTypeDescriptor(DocFileType.Bmp, new byte[] { 0x42, 0x4D }, 0, 2),
+                new DocFileTypeDescriptor(DocFileType.Rtf, new byte[] { 0x7B, 0x5C, 0x72, 0x74, 0x66 }, 0, 5),
+                new DocFileTypeDescriptor(DocFileType.Ttf, new byte[] { 0x00, 0x01, 0x00, 0x00 }, 0, 4),
+                new DocFileTypeDescriptor(DocFileType.Otf, new byte[] { 0x4F, 0x54, 0x54, 0x4F }, 0, 4),
+                new DocFileTypeDescriptor(DocFileType.Ttc, new byte[] { 0x74, 0x74, 0x63, 0x66 }, 0, 4),
+                new DocZipFileTypeDescriptor(DocFileType.Zip, new byte[] { 0x50, 0x4B, 0x03, 0x04 }, 0, 4),
+            };
+        }
+
         /// <summary>
         /// Scans an arbitrary stream for known file signatures at the appropriate
         /// offsets.
