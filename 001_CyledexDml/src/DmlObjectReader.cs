@@ -126,9 +126,7 @@ namespace Cyledex.Dml
                 dmlNode = GetDmlObjectNode(value);
             }
 
-            DmlMemberNode dmlMemberNode = new DmlMemberNode(propertyAbstraction.Name, propertyAbstraction.PropertyType, dmlNode, propertyAbstraction.IsContentProperty, propertyAbstraction.DeclaringType);
-
-            return dmlMemberNode;
+            return new DmlMemberNode(propertyAbstraction.Name, propertyAbstraction.PropertyType, dmlNode, propertyAbstraction.IsContentProperty, propertyAbstraction.DeclaringType);
         }
 
         /// <summary>

@@ -204,16 +204,12 @@ namespace Cyledex.Dml
         {
             object instance = dmlMemberNode.ParentNode.Instance;
 
-            MarkupExtensionContext markupExtensionContext = new MarkupExtensionContext(_serializationContext, instance, dmlMemberNode.Name);
-            return markupExtensionContext;
+            return new MarkupExtensionContext(_serializationContext, instance, dmlMemberNode.Name);
         }
 
         private TypeDescriptorContext CreateTypeDescriptorContext(object instance, string propertyName)
         {
-            object ownerInstance = instance;
-
-            TypeDescriptorContext typeDescriptorContext = new TypeDescriptorContext(_serializationContext, ownerInstance, propertyName);
-            return typeDescriptorContext;
+            return new TypeDescriptorContext(_serializationContext, instance, propertyName);
         }
 
         private void FillCollection(System.Collections.IList collection, DmlMemberNode dmlMemberNode)

@@ -157,8 +157,7 @@ namespace Cyledex.Dml
 				dmlMemberValueNode = new DmlStringValueNode(memberValueString);
 			}
 
-			DmlMemberNode dmlMemberNode = new DmlMemberNode(memberName, propertyAbstractionOnDmlObject.PropertyType, dmlMemberValueNode, isContentProperty, declaringTypeAbstraction);
-			return dmlMemberNode;
+			return new DmlMemberNode(memberName, propertyAbstractionOnDmlObject.PropertyType, dmlMemberValueNode, isContentProperty, declaringTypeAbstraction);
 		}
 
 		private DmlMemberNode GetDmlMemberNode_XElement(XElement memberXElement, DmlObjectNodeBase dmlObjectNode)
@@ -272,8 +271,7 @@ namespace Cyledex.Dml
 				dmlMemberValueNode = GetDmlObjectNode(memberValueElement);
 			}
 
-			DmlMemberNode dmlMemberNode = new DmlMemberNode(memberName, propertyAbstractionOnDmlObject.PropertyType, dmlMemberValueNode, isContentProperty, declaringTypeAbstraction);
-			return dmlMemberNode;
+			return new DmlMemberNode(memberName, propertyAbstractionOnDmlObject.PropertyType, dmlMemberValueNode, isContentProperty, declaringTypeAbstraction);
 		}
 
 		private DmlCollectionNode GetDmlCollectionNode(Type itemType, IEnumerable<XElement> itemXElements)

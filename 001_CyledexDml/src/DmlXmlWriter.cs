@@ -65,8 +65,7 @@ namespace Cyledex.Dml
             if (dmlNode.ValueNode is DmlStringValueNode)//member is simple string attribute
             {
                 string memberValueString = ((DmlStringValueNode)dmlNode.ValueNode).Value;
-                XAttribute attributeXml = new XAttribute(dmlNode.Name, memberValueString);
-                return attributeXml;
+                return new XAttribute(dmlNode.Name, memberValueString);
             }
 
             if (dmlNode.ValueNode is DmlObjectNode)//member is a value-type complex object (e.g. Thickness as XAML)

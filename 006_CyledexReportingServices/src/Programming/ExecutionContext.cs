@@ -39,9 +39,8 @@ namespace Cyledex.ReportingServices.Programming
 
         internal string GetCurrentExecutionOffset()
         {
-            string executionOffset = string.Join(".",
+            return string.Join(".",
                 _executionOffsetStack.Skip(1).Reverse().Select(eos => eos.ToString()).ToArray());
-            return executionOffset;
         }
 
         internal string GetCurrentStackTrace()

@@ -14,8 +14,7 @@ namespace Cyledex.ReportingServices.Data.DmlExtensions
         protected override object ProvideValue(IServiceProvider serviceProvider)
         {
             var typeManagerProvider = (ITypeManagerProvider)serviceProvider.GetService(typeof(ITypeManagerProvider));
-            var converter = new DtsToClrConverter(typeManagerProvider.GetTypeManager());
-            return converter;
+            return new DtsToClrConverter(typeManagerProvider.GetTypeManager());
         }
 
         protected override bool DeferExecution()

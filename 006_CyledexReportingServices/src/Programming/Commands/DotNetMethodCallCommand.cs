@@ -77,7 +77,7 @@ namespace Cyledex.ReportingServices.Programming.Commands
             Assembly assembly = null;
             try
             {
-                assembly = assembly = Assembly.LoadFrom(AssemblyFileName);
+                assembly = Assembly.LoadFrom(AssemblyFileName);
             }
             catch (Exception ex)
             {
