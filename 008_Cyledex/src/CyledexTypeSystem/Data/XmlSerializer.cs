@@ -321,9 +321,8 @@ namespace Cyledex.CyledexTypeSystem.Data
 					// The Kind attribute holds the enum's integer value as written by
 					// SerializeValue.
 					var simpleTypeKind = valueXElement.GetAttributeEnum<SimpleTypeKind>(XmlConstants.Value.KindAttributeName).Value;
-					SimpleTypeKind sType = simpleTypeKind;
 					DtsSimpleValue svalue;
-					switch (sType)
+					switch (simpleTypeKind)
 					{
 						case SimpleTypeKind.Text:
 							svalue = _typeManager.SimpleTypeText.CreateInstance(valueXElement.Value);

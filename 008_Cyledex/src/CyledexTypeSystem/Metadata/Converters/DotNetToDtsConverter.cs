@@ -91,12 +91,10 @@ public class DotNetToDtsConverter
                     typeof(System.DateTime),
                     typeof(bool?),
                     typeof(System.DateTime?)}).ToArray();
-        System.Type[] numericTypesAsStrings_local = DotNetToDtsConverter.numericTypes;
         // Full names, such as "System.Int32" and "System.Nullable`1[[...]]", let callers match by
         // name without loading the Type.
-        DotNetToDtsConverter.numericTypesAsStrings = numericTypesAsStrings_local.Select(s => s.FullName).ToArray();
-        System.Type[] valueTypes_local = DotNetToDtsConverter.valueTypes;
-        DotNetToDtsConverter.valueTypesAsStrings = valueTypes_local.Select(s => s.FullName).ToArray();
+        DotNetToDtsConverter.numericTypesAsStrings = DotNetToDtsConverter.numericTypes.Select(s => s.FullName).ToArray();
+        DotNetToDtsConverter.valueTypesAsStrings = DotNetToDtsConverter.valueTypes.Select(s => s.FullName).ToArray();
     }
     
     internal static string[] GetNumericTypesAsStrings()
