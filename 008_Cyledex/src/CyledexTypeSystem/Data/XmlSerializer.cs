@@ -56,7 +56,7 @@ namespace Cyledex.CyledexTypeSystem.Data
 				{
 					internal static readonly XName FieldsCollectionName = DataNamespace + "Fields";
 					internal static readonly XName FieldName = DataNamespace + "Field";
-					internal static readonly XName FiledNameAttributeName = "FieldName";
+					internal static readonly XName FieldNameAttributeName = "FieldName";
 					internal static readonly XName ValueIndexAttributeName = "ValueIndex";
 				}
 
@@ -232,7 +232,7 @@ namespace Cyledex.CyledexTypeSystem.Data
 					if (fv.Value != null)
 					{
 						var fieldNode = fieldsNode.AddElement(XmlConstants.Value.Field.FieldName);
-						fieldNode.AddAttribute(XmlConstants.Value.Field.FiledNameAttributeName, fi.Name);
+						fieldNode.AddAttribute(XmlConstants.Value.Field.FieldNameAttributeName, fi.Name);
 						int fieldValueIndex = SerializeValue(fv.Value);
 						// The field node is added before recursing, so child value elements are
 						// appended after this value's element.
@@ -428,7 +428,7 @@ namespace Cyledex.CyledexTypeSystem.Data
 						if (!string.IsNullOrEmpty(fieldNode.GetAttributeString(XmlConstants.Value.Field.ValueIndexAttributeName)))
 						{
 							int fieldValueIndex = int.Parse(fieldNode.GetAttributeString(XmlConstants.Value.Field.ValueIndexAttributeName));
-							string fieldName = fieldNode.GetAttributeString(XmlConstants.Value.Field.FiledNameAttributeName);
+							string fieldName = fieldNode.GetAttributeString(XmlConstants.Value.Field.FieldNameAttributeName);
 							FieldValue fv = fvalue.GetFieldValue(fieldName);
 							// The target may be any value, including this one, since all instances
 							// already exist.

@@ -110,7 +110,7 @@ public class DotNetToDtsConverter
     /// <summary>
     /// Creates a new instance of the <see cref="TypeBase"/> class mapped to a .NET type.
     /// </summary>
-    /// <param name="typeREF">The .NET type.</param>
+    /// <param name="dotNetType">The .NET type.</param>
     /// <param name="conversionErrors">If there are errors during conversion, they will be reported here.</param>
     /// <returns>
     /// A new instance of a class derived from <see cref="TypeBase"/> which reflects the specified .NET type
@@ -120,18 +120,18 @@ public class DotNetToDtsConverter
     /// reflects the same .NET type, to which the <see cref="ListType.ElementType"/> of the original .NET type is mapped.
     /// Similarly all complex .NET types are converted into instances of type <see cref="ComplexType"/>.
     /// </returns>
-    public TypeBase GetDtsTypeForDotNetType(System.Type typeREF, out ConversionError[] conversionErrors)
+    public TypeBase GetDtsTypeForDotNetType(System.Type dotNetType, out ConversionError[] conversionErrors)
     {
         // The out parameter stays null when conversion succeeds, so callers test it for null
         // rather than for an empty array.
         conversionErrors = null;
         System.Collections.Generic.List<ConversionError> errors = new System.Collections.Generic.List<ConversionError>();
-        TypeBase TResult = this.ConvertDotNetType(typeREF, errors);
+        TypeBase result = this.ConvertDotNetType(dotNetType, errors);
         if ((errors.Count > 0))
         {
             conversionErrors = errors.ToArray();
         }
-        return TResult;
+        return result;
     }
     
     /// <summary>
@@ -351,12 +351,12 @@ public class DotNetToDtsConverter
     {
         conversionErrors = null;
         System.Collections.Generic.List<ConversionError> errors = new System.Collections.Generic.List<ConversionError>();
-        DtsValueBase TResult = this.ConvertClrObjectCore(clrObject, typeMustBeCreated, errors);
+        DtsValueBase result = this.ConvertClrObjectCore(clrObject, typeMustBeCreated, errors);
         if ((errors.Count > 0))
         {
             conversionErrors = errors.ToArray();
         }
-        return TResult;
+        return result;
     }
     
     /// <summary>
@@ -615,14 +615,14 @@ public class DotNetToDtsConverter
                 return null;
             }
             ConversionError[] conversionErrors;
-            DtsValueBase tmpVal = this.converter.ConvertClrObject(propValue, true, out conversionErrors);
+            DtsValueBase propDtsValue = this.converter.ConvertClrObject(propValue, true, out conversionErrors);
             if ((conversionErrors != null))
             {
                 // Conversion errors for the property value throw with the field and declaring type
                 // named. Unlike the top-level call, they are not collected.
                 throw new System.Exception(string.Format(Strings.ErrUnableToCreateValueFromDotNetProperty, dtsField.FieldInfo.Name, dtsField.FieldInfo.DeclaringType.FullName, string.Join(System.Environment.NewLine, conversionErrors.Select(ce => ce.Message).ToArray())));
             }
-            return tmpVal;
+            return propDtsValue;
         }
     }
 }
