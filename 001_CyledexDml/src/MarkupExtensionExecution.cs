@@ -28,7 +28,7 @@ namespace Cyledex.Dml
 
 		internal void Execute()
 		{
-			this.ResoreSerializationContextState();
+			this.RestoreSerializationContextState();
 			object value = this.MarkupExtension.ProvideValue(this.MarkupExtensionContext);
 			this.PropertyAbstraction.SetValue(Instance, value);
 		}
@@ -39,7 +39,7 @@ namespace Cyledex.Dml
 			this._nameScopesSnapshot = sc.CloneNameScopeStack();
 		}
 
-		private void ResoreSerializationContextState()
+		private void RestoreSerializationContextState()
 		{
 			var sc = this.MarkupExtensionContext.SerializationContext;
 			sc.SetNameScopeStack(_nameScopesSnapshot);
