@@ -92,10 +92,10 @@ namespace Cyledex.ReportingServices.Packaging
 				
 				// As with the query part, the old element is removed before validation. A rejected
 				// value leaves the form part empty.
-				var oldQueryXEl = formPartXEl.Elements().FirstOrDefault();
-				if (oldQueryXEl != null)
+				var oldFormXEl = formPartXEl.Elements().FirstOrDefault();
+				if (oldFormXEl != null)
 				{
-					oldQueryXEl.Remove();
+					oldFormXEl.Remove();
 				}
 
 				if (value.Name != XName.Get(typeof(Forms.Form).Name, "http://www.cyledex.com/forms"))

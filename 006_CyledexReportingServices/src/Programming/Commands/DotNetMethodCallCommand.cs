@@ -106,13 +106,13 @@ namespace Cyledex.ReportingServices.Programming.Commands
             ParameterInfo[] methodParams = method.GetParameters();
             for (int i = 0; i < methodParams.Length; i++)
             {
-                var methodParameterREF = methodParams[i];
+                var methodParameterInfo = methodParams[i];
                 var methodParameter =
                     Parameters.SingleOrDefault(p => p.Name.Equals(methodParams[i].Name));
                 if (methodParameter == null)
                 {
                     context.AddError(string.Format("Method '{0}' expects parameter '{1}' which was not provided.",
-                        MethodName, methodParameterREF.Name));
+                        MethodName, methodParameterInfo.Name));
                     return;
                 }
 
