@@ -146,14 +146,14 @@ namespace Cyledex.ReportingServices.Wpf
       System.Windows.Controls.ComboBox wpfComboBox = new System.Windows.Controls.ComboBox();
       wpfComboBox.Margin = new Thickness(3);
       // The selection and the item list both come from the same form object.
-      var binding1 = new System.Windows.Data.Binding("SelectedItem");
-      binding1.Source = comboBoxDRSF;
-      binding1.Mode = System.Windows.Data.BindingMode.TwoWay;
-      System.Windows.Data.BindingOperations.SetBinding(wpfComboBox, System.Windows.Controls.Primitives.Selector.SelectedItemProperty, binding1);
-      var binding2 = new System.Windows.Data.Binding("ItemsSource");
-      binding2.Source = comboBoxDRSF;
-      binding2.Mode = System.Windows.Data.BindingMode.TwoWay;
-      System.Windows.Data.BindingOperations.SetBinding(wpfComboBox, System.Windows.Controls.ItemsControl.ItemsSourceProperty, binding2);
+      var selectedItemBinding = new System.Windows.Data.Binding("SelectedItem");
+      selectedItemBinding.Source = comboBoxDRSF;
+      selectedItemBinding.Mode = System.Windows.Data.BindingMode.TwoWay;
+      System.Windows.Data.BindingOperations.SetBinding(wpfComboBox, System.Windows.Controls.Primitives.Selector.SelectedItemProperty, selectedItemBinding);
+      var itemsSourceBinding = new System.Windows.Data.Binding("ItemsSource");
+      itemsSourceBinding.Source = comboBoxDRSF;
+      itemsSourceBinding.Mode = System.Windows.Data.BindingMode.TwoWay;
+      System.Windows.Data.BindingOperations.SetBinding(wpfComboBox, System.Windows.Controls.ItemsControl.ItemsSourceProperty, itemsSourceBinding);
 
       return wpfComboBox;
     }

@@ -109,7 +109,7 @@ namespace Cyledex.Wpf.Shared
 			Result = FormResult.Ok;
 
 			var bo = DataSource as ISavable;
-			var ec = DataSource as ISupportUndo;
+			var undoable = DataSource as ISupportUndo;
             if (bo == null)
             {
                 return;
@@ -117,9 +117,9 @@ namespace Cyledex.Wpf.Shared
 
 			// Commits the BeginEdit level from OnStarted before saving. Objects that do not
 			// support undo are saved directly.
-			if (ec != null)
+			if (undoable != null)
 			{
-				ec.ApplyEdit();
+				undoable.ApplyEdit();
 			}
             // Save returns a new instance rather than updating this one, so the form switches
             // DataSource to the returned object.
