@@ -16,7 +16,7 @@ namespace Cyledex.Dml
         #region Private fields
 
         private readonly SerializationContext _serializationContext;
-        private readonly PropertyInfo _propertyInfoREF;
+        private readonly PropertyInfo _propertyInfo;
         private readonly ManagedProperty _managedProperty;
         private int? _serializationPriority;
         private object _defaultValue;
@@ -26,12 +26,12 @@ namespace Cyledex.Dml
 
         #region Constructors
 
-        internal PropertyAbstraction(SerializationContext serializationContext, TypeAbstraction declaringType, PropertyInfo propertyInfoREF)
+        internal PropertyAbstraction(SerializationContext serializationContext, TypeAbstraction declaringType, PropertyInfo propertyInfo)
         {
             _serializationContext = serializationContext;
             DeclaringType = declaringType;
-            _propertyInfoREF = propertyInfoREF;
-            Name = _propertyInfoREF.Name;
+            _propertyInfo = propertyInfo;
+            Name = _propertyInfo.Name;
         }
 
         internal PropertyAbstraction(SerializationContext serializationContext, TypeAbstraction declaringType,
@@ -59,7 +59,7 @@ namespace Cyledex.Dml
         {
             get
             {
-                return _propertyInfoREF == null || _propertyInfoREF.CanWrite;
+                return _propertyInfo == null || _propertyInfo.CanWrite;
             }
         }
 
@@ -69,8 +69,8 @@ namespace Cyledex.Dml
             {
                 // The abstraction comes from the context cache, so repeated reads return the same
                 // TypeAbstraction instance.
-                return _propertyInfoREF != null
-                    ? _serializationContext.GetAbstractionForType(_propertyInfoREF.PropertyType)
+                return _propertyInfo != null
+                    ? _serializationContext.GetAbstractionForType(_propertyInfo.PropertyType)
                     : _serializationContext.GetAbstractionForType(_managedProperty.PropertyType);
             }
         }
@@ -81,12 +81,12 @@ namespace Cyledex.Dml
             {
                 if (!_IsDefaultValueObtained)
                 {
-                    if (_propertyInfoREF != null)
+                    if (_propertyInfo != null)
                     {
                         // The inherit flag is true, so a DefaultValueAttribute declared on an
                         // overridden base property is also picked up.
                         var defaultValueAttribute =
-                            (DefaultValueAttribute)_propertyInfoREF.GetCustomAttributes(
+                            (DefaultValueAttribute)_propertyInfo.GetCustomAttributes(
                                 typeof(DefaultValueAttribute), true).FirstOrDefault();
                         if (defaultValueAttribute != null)
                         {
@@ -123,12 +123,12 @@ namespace Cyledex.Dml
             {
                 if (!_serializationPriority.HasValue)
                 {
-                    if (_propertyInfoREF != null)
+                    if (_propertyInfo != null)
                     {
                         // The inherit flag is false, and SingleOrDefault throws if the attribute
                         // appears more than once on the property.
                         var serializationPriorityAttribute =
-                            (DmlSerializationPriorityAttribute)_propertyInfoREF.GetCustomAttributes(
+                            (DmlSerializationPriorityAttribute)_propertyInfo.GetCustomAttributes(
                                 typeof(DmlSerializationPriorityAttribute), false).SingleOrDefault();
                         if (serializationPriorityAttribute != null)
                         {
@@ -155,9 +155,9 @@ namespace Cyledex.Dml
 
         internal object GetValue(object instance)
         {
-            if (_propertyInfoREF != null)
+            if (_propertyInfo != null)
             {
-                return _propertyInfoREF.GetValue(instance, null);
+                return _propertyInfo.GetValue(instance, null);
             }
             // A ManagedProperty value can only be read from a ManagedObject; any other instance
             // throws InvalidCastException.
@@ -166,9 +166,9 @@ namespace Cyledex.Dml
 
         internal void SetValue(object instance, object value)
         {
-            if (_propertyInfoREF != null)
+            if (_propertyInfo != null)
             {
-                _propertyInfoREF.SetValue(instance, value, null);
+                _propertyInfo.SetValue(instance, value, null);
                 return;
             }
             ((ManagedObject)instance).SetValue(_managedProperty, value);

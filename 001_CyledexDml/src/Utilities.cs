@@ -90,11 +90,11 @@ namespace Cyledex.Dml
             return typeof(object);
         }
 
-        internal static bool IsPropertyDmlRoundTrippable(PropertyInfo propertyInfoREF)
+        internal static bool IsPropertyDmlRoundTrippable(PropertyInfo propertyInfo)
         {
             // GetAccessors returns only public accessors, so a count of two means the property has
             // both a public getter and a public setter.
-            return propertyInfoREF.GetAccessors().Length == 2;
+            return propertyInfo.GetAccessors().Length == 2;
         }
     }
 }
