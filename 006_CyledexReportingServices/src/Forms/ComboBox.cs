@@ -7,11 +7,11 @@ namespace Cyledex.ReportingServices.Forms
     {
         // Dependency property definition for the SelectedItem
         public static readonly ManagedProperty<object> SelectedItemProperty =
-            (ManagedProperty<object>)RegisterProperty((ComboBox o) => o.SelectedItem);
+            RegisterProperty((ComboBox o) => o.SelectedItem);
 
         // Dependency property definition for the ItemsSource
         public static readonly ManagedProperty<IEnumerable<object>> ItemsSourceProperty =
-            (ManagedProperty<IEnumerable<object>>)RegisterProperty((ComboBox o) => o.ItemsSource);
+            RegisterProperty((ComboBox o) => o.ItemsSource);
         
         public object SelectedItem
         {

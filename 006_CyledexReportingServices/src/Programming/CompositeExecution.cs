@@ -8,7 +8,7 @@ namespace Cyledex.ReportingServices.Programming
     {
         // Dependency property registration
         public static readonly ManagedProperty<IEnumerable<ExecutionNode>> ChildrenProperty =
-            (ManagedProperty<IEnumerable<ExecutionNode>>)RegisterProperty((CompositeExecution o) => o.Children);
+            RegisterProperty((CompositeExecution o) => o.Children);
 
         public IEnumerable<ExecutionNode> Children
         {

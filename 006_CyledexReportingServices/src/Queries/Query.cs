@@ -18,11 +18,11 @@ namespace Cyledex.ReportingServices.Queries
         
         // Dependency property definition for the ResultProperty
         public static readonly ManagedProperty<DtsValueBase> ResultProperty =
-           (ManagedProperty<DtsValueBase>)RegisterProperty((Query o) => o.Result);
+           RegisterProperty((Query o) => o.Result);
 
         // Dependency property definition for the DisplayName property
         public static readonly ManagedProperty<string> DisplayNameProperty =
-            (ManagedProperty<string>)RegisterProperty((Query o) => o.DisplayName);
+            RegisterProperty((Query o) => o.DisplayName);
 
 
         public static readonly ManagedProperty<string> UseValueForQueryParameterProperty =

@@ -22,7 +22,7 @@ namespace Cyledex.ReportingServices.Programming.Commands
 
         // Dependency property definition for the ClrType
         public static readonly ManagedProperty<Type> ClrTypeProperty =
-            (ManagedProperty<Type>)RegisterProperty((DotNetMethodCallCommand o) => o.ClrType);
+            RegisterProperty((DotNetMethodCallCommand o) => o.ClrType);
 
         public Type ClrType
         {
@@ -32,7 +32,7 @@ namespace Cyledex.ReportingServices.Programming.Commands
 
         // Dependency property definition for the ClrTypeFullName
         public static readonly ManagedProperty<string> ClrTypeFullNameProperty =
-            (ManagedProperty<string>)RegisterProperty((DotNetMethodCallCommand o) => o.ClrTypeFullName);
+            RegisterProperty((DotNetMethodCallCommand o) => o.ClrTypeFullName);
 
         public string ClrTypeFullName
         {

@@ -15,7 +15,7 @@ namespace Cyledex.ReportingServices.Programming.Commands
         }
 
         public static readonly ManagedProperty<string> QueryIdProperty =
-            (ManagedProperty<string>)RegisterProperty((ExecuteQueryCommand o) => o.QueryId);
+            RegisterProperty((ExecuteQueryCommand o) => o.QueryId);
 
         public string QueryId
         {
@@ -36,7 +36,7 @@ namespace Cyledex.ReportingServices.Programming.Commands
     public class QueryParameterValue : ManagedObject
     {
         public static readonly ManagedProperty<DtsValueBase> ValueProperty =
-            (ManagedProperty<DtsValueBase>)RegisterProperty((QueryParameterValue o) => o.Value);
+            RegisterProperty((QueryParameterValue o) => o.Value);
 
         public string Name { get; set; }
 

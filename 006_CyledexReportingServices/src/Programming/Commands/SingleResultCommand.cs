@@ -8,7 +8,7 @@ namespace Cyledex.ReportingServices.Programming.Commands
     {
         // Dependency property definition for the ResultProperty
         public static readonly ManagedProperty<Result> ResultProperty =
-           (ManagedProperty<Result>)RegisterProperty((SingleResultCommand o) => o.Result);
+           RegisterProperty((SingleResultCommand o) => o.Result);
 
         public Result Result
         {

@@ -101,18 +101,18 @@ namespace Cyledex.CyledexTypeSystem.Metadata
                     {
                         public static readonly XName Field = ns + "field";
 
-                        public static readonly XName Name = (XName)Type.Name;
+                        public static readonly XName Name = Type.Name;
 
-                        public static readonly XName Namespace = (XName)Type.Namespace;
+                        public static readonly XName Namespace = Type.Namespace;
 
                         /// <summary>
                         /// A field's type is stored under the attribute name "keyTypeFullName",
                         /// shared with group keys. Keep this string unchanged to stay compatible
                         /// with existing files.
                         /// </summary>
-                        public static readonly XName TypeFullName = (XName)Type.KeyTypeFullName;
+                        public static readonly XName TypeFullName = Type.KeyTypeFullName;
 
-                        public static readonly XName OriginKey = (XName)Type.OriginKey;
+                        public static readonly XName OriginKey = Type.OriginKey;
                     }
                 }
             }
