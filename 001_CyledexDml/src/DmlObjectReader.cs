@@ -165,7 +165,7 @@ namespace Cyledex.Dml
             {
                 bool matched = true;
 
-                List<PropertyAbstraction> _propertiesSetThroughConstructor = new List<PropertyAbstraction>();
+                List<PropertyAbstraction> constructorParameterProperties = new List<PropertyAbstraction>();
 
                 ParameterInfo[] parameters = constructor.GetParameters();
                 foreach (ParameterInfo param in parameters)
@@ -192,13 +192,13 @@ namespace Cyledex.Dml
                         matched = false;
                         break;
                     }
-                    _propertiesSetThroughConstructor.Add(matchedPropertyAbstraction);
+                    constructorParameterProperties.Add(matchedPropertyAbstraction);
                 }
 
                 if (matched == true)
                 {
                     selectedConstructor = constructor;
-                    propertiesSetThroughConstructor = _propertiesSetThroughConstructor;
+                    propertiesSetThroughConstructor = constructorParameterProperties;
                 }
             }
 
@@ -210,7 +210,7 @@ namespace Cyledex.Dml
             // Argument strings follow the parameter order of the chosen constructor.
             string[] constructorParameterValueStrings = propertiesSetThroughConstructor.Select(p => Utilities.GetStringRepresentationOfValue(propertyValues[p])).ToArray();
 
-            Dictionary<string, string> _propertyValues = propertyValues.Where(pv => !propertiesSetThroughConstructor.Contains(pv.Key)).ToDictionary(pv => pv.Key.Name, pv => Utilities.GetStringRepresentationOfValue(pv.Value));
+            Dictionary<string, string> namedPropertyValueStrings = propertyValues.Where(pv => !propertiesSetThroughConstructor.Contains(pv.Key)).ToDictionary(pv => pv.Key.Name, pv => Utilities.GetStringRepresentationOfValue(pv.Value));
 
             DmlMarkupExtensionNode dmlMarkupExtensionNode = new DmlMarkupExtensionNode();
             dmlMarkupExtensionNode.InstanceType = _serializationContext.GetAbstractionForType(markupExtension.GetType());

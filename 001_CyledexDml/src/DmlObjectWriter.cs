@@ -12,7 +12,7 @@ namespace Cyledex.Dml
     {
         private SerializationContext _serializationContext;
 
-        private List<MarkupExtensionExecution> _deferedMarkupExtensionExecutions = new List<MarkupExtensionExecution>();
+        private List<MarkupExtensionExecution> _deferredMarkupExtensionExecutions = new List<MarkupExtensionExecution>();
 
         internal DmlObjectWriter(SerializationContext serializationContext)
         {
@@ -25,7 +25,7 @@ namespace Cyledex.Dml
             // resolve names declared anywhere in it, including later in the document.
             object result = GetObject(dmlObjectNode);
 
-            foreach (MarkupExtensionExecution mee in _deferedMarkupExtensionExecutions)
+            foreach (MarkupExtensionExecution mee in _deferredMarkupExtensionExecutions)
             {
                 mee.Execute();
             }
@@ -172,7 +172,7 @@ namespace Cyledex.Dml
                     if (markupExtension.DeferExecution())
                     {
                         MarkupExtensionExecution markupExtensionExecution = new MarkupExtensionExecution(dmlObjectNode.Instance, propertyAbstraction, markupExtension, markupExtensionContext);
-                        _deferedMarkupExtensionExecutions.Add(markupExtensionExecution);
+                        _deferredMarkupExtensionExecutions.Add(markupExtensionExecution);
                         // A deferred extension sets the property itself later, so the assignment
                         // below is skipped.
                         ignore = true;
@@ -255,15 +255,15 @@ namespace Cyledex.Dml
                 }
             }
 
-            MarkupExtension _markupExtension = (MarkupExtension)selectedConstructor.Invoke(constructorParameterValues);
+            MarkupExtension markupExtension = (MarkupExtension)selectedConstructor.Invoke(constructorParameterValues);
             // The context is attached before members are set, in case their setters use it.
-            _markupExtension.SerializationContext = _serializationContext;
+            markupExtension.SerializationContext = _serializationContext;
 
-            dmlMarkupExtensionNode.Instance = _markupExtension;
+            dmlMarkupExtensionNode.Instance = markupExtension;
 
             GetObject_SetMembersValues(dmlMarkupExtensionNode);
 
-            return _markupExtension;
+            return markupExtension;
         }
     }
 }
