@@ -105,14 +105,14 @@ namespace Cyledex.Dml
         /// Generated names count up from the number of nodes already named. For example, the third
         /// node named gets "Elm_3". A node that was named before keeps its first name.
         /// </summary>
-        internal string EnsureDmlObjectNodeName(DmlObjectNode dmsObjectNode)
+        internal string EnsureDmlObjectNodeName(DmlObjectNode dmlObjectNode)
         {
             string name;
-            if (!_dmlNodeToNameMappings.TryGetValue(dmsObjectNode, out name))
+            if (!_dmlNodeToNameMappings.TryGetValue(dmlObjectNode, out name))
             {
                 name = "Elm_" + (_dmlNodeToNameMappings.Count + 1);
-                dmsObjectNode.Name = name.ToString();
-                _dmlNodeToNameMappings.Add(dmsObjectNode, dmsObjectNode.Name);
+                dmlObjectNode.Name = name;
+                _dmlNodeToNameMappings.Add(dmlObjectNode, dmlObjectNode.Name);
             }
             return name;
         }
