@@ -81,7 +81,7 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
         /// </value>
         public Microsoft.Office.Interop.Excel.Application Application
         {
-            get { return ExcelApplicationController.This.Application as Microsoft.Office.Interop.Excel.Application; }
+            get { return ExcelApplicationController.This.Application; }
         }
 
         /// <inheritdoc />
@@ -403,7 +403,7 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
             // collection so the template no longer lists the deleted sheet.
             if (TaggingElementManager.TryGetStoryForWorksheet(worksheet, out var story))
             {
-                ((IList)story.OwnerCollection).Remove(story);
+                story.OwnerCollection.Remove(story);
                 NotifyElementTreeChanged();
             }
         }

@@ -34,7 +34,7 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
                                     + " only be a range with a single area.");
             }
 
-            var targetWorksheet = (Worksheet)targetRange.Areas[1].Worksheet;
+            var targetWorksheet = targetRange.Areas[1].Worksheet;
 
             // Any false result throws. The multi-area case has already been
             // rejected above.
@@ -94,7 +94,7 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
                 // none of them is owned by two collections at once.
                 foreach (var childElement in childElements)
                 {
-                    ((IList)childElement.OwnerCollection).Remove(childElement);
+                    childElement.OwnerCollection.Remove(childElement);
                 }
 
                 // The children are re-added in reading order, row first and then column. For
@@ -329,7 +329,7 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
 
             // Excel returns the name with its sheet prefix, because it was added through
             // worksheet.Names. Only the part after the prefix is stored on the element.
-            var fullNamedRangeName = (string) namedRange.Name;
+            var fullNamedRangeName = namedRange.Name;
             if (string.IsNullOrEmpty(fullNamedRangeName))
             {
                 throw new Exception("A named range expected.");
@@ -595,7 +595,7 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
             {
                 // The story records the sheet index from when it was created, but it is matched by
                 // identifier only.
-                wsStory = new Story(new SheetStoryIdentifier(wsId, (int) worksheet.Index));
+                wsStory = new Story(new SheetStoryIdentifier(wsId, worksheet.Index));
                 TemplateController.Template.Stories.Add(wsStory);
             }
             return wsStory;
@@ -712,7 +712,7 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
                     for (int i = childElements.Length - 1; i >= 0; i--)
                     {
                         var element2 = childElements[i];
-                        ((IList) element2.OwnerCollection).Remove(element2);
+                        element2.OwnerCollection.Remove(element2);
                         elementParentCollection.Insert(elementIndexInItsCollection, element2);
                     }
                 }
@@ -721,7 +721,7 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
             // The worksheet is resolved before the element is detached, because element.Story is
             // needed to find it.
             var worksheet = GetWorksheetForStory(element.Story);
-            ((IList) element.OwnerCollection).Remove(element);
+            element.OwnerCollection.Remove(element);
 
             if (TaggingElementShape.IsShapeBasedTaggingElement(element))
             {
@@ -748,7 +748,7 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
         {
             if (story.Elements.Count == 0)
             {
-                ((IList) story.OwnerCollection).Remove(story);
+                story.OwnerCollection.Remove(story);
             }
         }
 
@@ -774,14 +774,14 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
                 {
                     if (!TryGetElementShape(element, out Shape _))
                     {
-                        ((IList) element.OwnerCollection).Remove(element);
+                        element.OwnerCollection.Remove(element);
                     }
                 }
                 else
                 {
                     if (!TryGetElementNamedRange(element, out Microsoft.Office.Interop.Excel.Range _))
                     {
-                        ((IList) element.OwnerCollection).Remove(element);
+                        element.OwnerCollection.Remove(element);
                     }
                 }
             }
@@ -899,7 +899,7 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
 
             var elementNamedRange = GetElementNamedRange(element);
 
-            ((Worksheet)elementNamedRange.Worksheet).Activate();
+            elementNamedRange.Worksheet.Activate();
             // The range is selected again only if the selection differs from it. This avoids
             // selecting a range that is already selected.
             if (TemplateController.SelectedExcelObject is Shape || TemplateController.SelectedExcelObject is Microsoft.Office.Interop.Excel.Range selectedRange && !selectedRange.SameAs(elementNamedRange))

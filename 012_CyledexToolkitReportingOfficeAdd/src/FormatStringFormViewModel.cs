@@ -70,13 +70,13 @@ internal class FormatStringFormViewModel : WindowFormViewModel
     /// </summary>
     private ReadOnlyCollection<FormatStringCategory> GetFormatStringCategories()
     {
-        ScriptingLanguage scriptingLanguage = ((Template)UIServices.TemplateController.Template).ScriptingLanguage;
+        ScriptingLanguage scriptingLanguage = UIServices.TemplateController.Template.ScriptingLanguage;
 
         ReadOnlyCollection<FormatStringCategory> formatStringCategories = scriptingLanguage switch
         {
             ScriptingLanguage.XPath => GetFormatStringCategories_XPath(),
             ScriptingLanguage.PowerFx => GetFormatStringCategories_PowerFx(),
-            _ => throw new ValueOfUnsupportedTypeException(((Template)UIServices.TemplateController.Template).ScriptingLanguage)
+            _ => throw new ValueOfUnsupportedTypeException(UIServices.TemplateController.Template.ScriptingLanguage)
         };
 
         return formatStringCategories;
@@ -250,12 +250,12 @@ internal class FormatStringFormViewModel : WindowFormViewModel
 
     private void OnHelp()
     {
-        ScriptingLanguage scriptingLanguage = ((Template)UIServices.TemplateController.Template).ScriptingLanguage;
+        ScriptingLanguage scriptingLanguage = UIServices.TemplateController.Template.ScriptingLanguage;
         string helpDocUrl = scriptingLanguage switch
         {
             ScriptingLanguage.XPath => "https://docs.microsoft.com/en-us/dotnet/standard/base-types/formatting-types",
             ScriptingLanguage.PowerFx => "https://learn.microsoft.com/en-us/power-platform/power-fx/reference/function-text#predefined-datetime-formats",
-            _ => throw new ValueOfUnsupportedTypeException(((Template)UIServices.TemplateController.Template).ScriptingLanguage)
+            _ => throw new ValueOfUnsupportedTypeException(UIServices.TemplateController.Template.ScriptingLanguage)
         };
 
         // On .NET Framework, Process.Start with a URL goes through the shell, which opens the
@@ -308,7 +308,7 @@ internal class FormatStringFormViewModel : WindowFormViewModel
         {
             string result;
 
-            ScriptingLanguage scriptingLanguage = ((Template)UIServices.TemplateController.Template).ScriptingLanguage;
+            ScriptingLanguage scriptingLanguage = UIServices.TemplateController.Template.ScriptingLanguage;
             switch (scriptingLanguage)
             {
                 case ScriptingLanguage.XPath:
@@ -318,7 +318,7 @@ internal class FormatStringFormViewModel : WindowFormViewModel
                     result = GetFormattedSampleValue_PowerFx();
                     break;
                 default:
-                    throw new ValueOfUnsupportedTypeException(((Template)UIServices.TemplateController.Template).ScriptingLanguage);
+                    throw new ValueOfUnsupportedTypeException(UIServices.TemplateController.Template.ScriptingLanguage);
             }
 
             return result;
@@ -326,7 +326,7 @@ internal class FormatStringFormViewModel : WindowFormViewModel
 
         private string GetFormattedSampleValue_PowerFx()
         {
-            PowerFxEngine powerFxEngine = ((PowerFxScriptingEngineArtifacts)((Template)UIServices.TemplateController.Template).ScriptingEngineArtifacts).PowerFxEngine;
+            PowerFxEngine powerFxEngine = ((PowerFxScriptingEngineArtifacts)UIServices.TemplateController.Template.ScriptingEngineArtifacts).PowerFxEngine;
 
             // Integer and Decimal entries share the sample 123456.789, so an integer format shows
             // how a fractional value is rendered. Every PowerFx entry here is Decimal or DateTime.

@@ -59,7 +59,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
 			set => SetValue(ElementProperty, value);
 		}
 
-		private OfficeTemplate ReportTemplate => ((LabelElement)Element)?.OwnerTemplate as OfficeTemplate ?? throw new Exception(@"Template is null.");
+		private OfficeTemplate ReportTemplate => Element?.OwnerTemplate as OfficeTemplate ?? throw new Exception(@"Template is null.");
 
 		private UIServices UIServices => AddInSettings.GetUIServices(this);
 

@@ -132,7 +132,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
         {
             List<FormattingInfoViewModel> formattingInfos;
 
-            var scriptingLanguage = ((Template)UIServices.TemplateController.Template).ScriptingLanguage;
+            var scriptingLanguage = UIServices.TemplateController.Template.ScriptingLanguage;
             switch (scriptingLanguage)
             {
                 case ScriptingLanguage.XPath:
@@ -145,7 +145,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
                         formattingInfos = GetFormattingInfos_PowerFx(formattedValueType);
                         break;
                     }
-                default: throw new ValueOfUnsupportedTypeException(((Template)UIServices.TemplateController.Template).ScriptingLanguage);
+                default: throw new ValueOfUnsupportedTypeException(UIServices.TemplateController.Template.ScriptingLanguage);
             }
 
             // The null-format entry must stay first: the constructor inserts custom patterns at
@@ -288,13 +288,13 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
         /// </summary>
         private void OnHelp()
         {
-            var scriptingLanguage = ((Template)UIServices.TemplateController.Template).ScriptingLanguage;
+            var scriptingLanguage = UIServices.TemplateController.Template.ScriptingLanguage;
 
             var url = scriptingLanguage switch
             {
                 ScriptingLanguage.XPath => "https://docs.microsoft.com/en-us/dotnet/standard/base-types/formatting-types",
                 ScriptingLanguage.PowerFx => "https://learn.microsoft.com/en-us/power-platform/power-fx/reference/function-text#predefined-datetime-formats",
-                _ => throw new ValueOfUnsupportedTypeException(((Template)UIServices.TemplateController.Template).ScriptingLanguage),
+                _ => throw new ValueOfUnsupportedTypeException(UIServices.TemplateController.Template.ScriptingLanguage),
             };
 
             // Passing a URL to Process.Start relies on shell execution, which is the default on
@@ -369,11 +369,11 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
 
             private string GetFormattedSampleValue()
             {
-                var result = ((Template)UIServices.TemplateController.Template).ScriptingLanguage switch
+                var result = UIServices.TemplateController.Template.ScriptingLanguage switch
                 {
                     ScriptingLanguage.XPath => GetFormattedSampleValue_XPath(),
                     ScriptingLanguage.PowerFx => GetFormattedSampleValue_PowerFx(),
-                    _ => throw new ValueOfUnsupportedTypeException(((Template)UIServices.TemplateController.Template).ScriptingLanguage),
+                    _ => throw new ValueOfUnsupportedTypeException(UIServices.TemplateController.Template.ScriptingLanguage),
                 };
                 return result;
             }
@@ -382,7 +382,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
             {
                 // This cast assumes that a PowerFx template always carries PowerFx engine
                 // artifacts.
-                var powerFxEngine = ((PowerFxScriptingEngineArtifacts)((Template)UIServices.TemplateController.Template).ScriptingEngineArtifacts).PowerFxEngine;
+                var powerFxEngine = ((PowerFxScriptingEngineArtifacts)UIServices.TemplateController.Template.ScriptingEngineArtifacts).PowerFxEngine;
 
                 FormulaValue formulaValue = FormattedValueTypeCategory switch
                 {

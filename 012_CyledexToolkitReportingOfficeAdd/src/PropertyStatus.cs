@@ -112,13 +112,13 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
             // object no longer shown cannot trigger refreshes here.
             if ((object)oldModelObject != null)
             {
-                ((ModelObject)oldModelObject).PropertyChanged -= ModelObject_PropertyChanged;
+                oldModelObject.PropertyChanged -= ModelObject_PropertyChanged;
                 oldModelObject.DescendantChanged -= ModelObject_DescendantChanged;
             }
 
             if ((object)newModelObject != null)
             {
-                ((ModelObject)newModelObject).PropertyChanged += ModelObject_PropertyChanged;
+                newModelObject.PropertyChanged += ModelObject_PropertyChanged;
                 newModelObject.DescendantChanged += ModelObject_DescendantChanged;
             }
 

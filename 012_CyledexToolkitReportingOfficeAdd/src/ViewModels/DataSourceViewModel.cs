@@ -26,7 +26,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn.ViewModels
         {
             _dataSource = dataSource;
 
-            ((DM.ModelObject)_dataSource).PropertyChanged += OnDataSourcePropertyChanged;
+            _dataSource.PropertyChanged += OnDataSourcePropertyChanged;
 
             TemplateController = templateController;
 
