@@ -194,8 +194,7 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
                 }
 
                 //All other cases
-                var range = selection as Range;
-                return range;
+                return selection as Range;
             }
         }
 

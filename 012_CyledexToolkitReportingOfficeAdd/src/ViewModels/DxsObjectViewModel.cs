@@ -275,8 +275,7 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn.ViewModels
 
             if (dataSourceViewModel.DxsObject is DxsElement dxsElement)
             {
-                var path = dxsElement.GetXPath((DxsNode)DxsObject);
-                return path;
+                return dxsElement.GetXPath((DxsNode)DxsObject);
             }
 
             return "";

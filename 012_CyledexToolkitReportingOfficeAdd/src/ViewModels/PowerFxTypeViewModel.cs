@@ -60,14 +60,12 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn.ViewModels
                 return null;
             }
 
-            var vm = new PowerFxTypeViewModel(templateController, scriptingEngineSchema.RootValueType, showLabelInfo);
-            return vm;
+            return new PowerFxTypeViewModel(templateController, scriptingEngineSchema.RootValueType, showLabelInfo);
         }
 
-        public static PowerFxTypeViewModel CreateFromResult(OfficeTemplateController templateController, Model.PowerFx.PowerFxResult resut, bool showLabelInfo)
+        public static PowerFxTypeViewModel CreateFromResult(OfficeTemplateController templateController, Model.PowerFx.PowerFxResult result, bool showLabelInfo)
         {
-            var vm = new PowerFxTypeViewModel(templateController, resut.Type, showLabelInfo);
-            return vm;
+            return new PowerFxTypeViewModel(templateController, result.Type, showLabelInfo);
         }
 
         private OfficeTemplateController TemplateController { get; }
