@@ -885,28 +885,28 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn.SyntaxEditor.PowerFx
                 return -1;
 
             if (kind.Equals(FormulaType.Boolean))
-                return 50;
+                return ParserConsts.BooleanIndex;
 
             if (kind.Equals(FormulaType.Date) || kind.Equals(FormulaType.DateTime) || kind.Equals(FormulaType.DateTimeNoTimeZone))
-                return 52;
+                return ParserConsts.DateTimeIndex;
 
             if (kind.Equals(FormulaType.Color))
-                return 53;
+                return ParserConsts.EnumIndex;
 
             if (kind.Equals(FormulaType.Number) || kind.Equals(FormulaType.Decimal))
-                return 55;
+                return ParserConsts.NumberIndex;
 
             if (kind.Equals(FormulaType.String))
-                return 56;
+                return ParserConsts.TextIndex;
 
             if (kind._type.IsRecord || kind._type.IsRecordNonObjNull)
-                return 51;
+                return ParserConsts.ComplexIndex;
 
             if (kind._type.IsEnum)
-                return 53;
+                return ParserConsts.EnumIndex;
 
             if (kind._type.IsPrimitive)
-                return 8;
+                return ParserConsts.FieldIndex;
 
             return -1;
         }
@@ -920,33 +920,33 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn.SyntaxEditor.PowerFx
             switch (kind)
             {
                 case DKind.Boolean:
-                    return 50;
+                    return ParserConsts.BooleanIndex;
 
                 case DKind.Record:
                 case DKind.Table:
-                    return 51;
+                    return ParserConsts.ComplexIndex;
 
                 case DKind.Date:
                 case DKind.AppInfo:
                 case DKind.TimeZoneInfo:
-                    return 52;
+                    return ParserConsts.DateTimeIndex;
 
                 case DKind.Color:
                 case DKind.OptionSetValue:
-                    return 53;
+                    return ParserConsts.EnumIndex;
 
                 case DKind.Number:
                 case DKind.Decimal:
-                    return 55;
+                    return ParserConsts.NumberIndex;
 
                 case DKind.String:
-                    return 56;
+                    return ParserConsts.TextIndex;
 
                 case DKind.Currency:
-                    return 53;
+                    return ParserConsts.EnumIndex;
 
                 case DKind.Error:
-                    return 8;
+                    return ParserConsts.FieldIndex;
 
                 default:
                     return index;
@@ -958,37 +958,37 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn.SyntaxEditor.PowerFx
             switch (kind)
             {
                 case SuggestionKind.Function:
-                    return 10;
+                    return ParserConsts.MethodIndex;
 
                 case SuggestionKind.KeyWord:
-                    return 44;
+                    return ParserConsts.KeywordIndex;
 
                 case SuggestionKind.Global:
-                    return 48;
+                    return ParserConsts.LocalIndex;
 
                 case SuggestionKind.Field:
-                    return 8;
+                    return ParserConsts.FieldIndex;
 
                 case SuggestionKind.Local:
-                    return 48;
+                    return ParserConsts.LocalIndex;
 
                 case SuggestionKind.Type:
-                    return 53;
+                    return ParserConsts.EnumIndex;
 
                 case SuggestionKind.QualifyingEnum:
-                    return 44;
+                    return ParserConsts.KeywordIndex;
 
                 case SuggestionKind.ServiceFunctionOption:
-                    return 48;
+                    return ParserConsts.LocalIndex;
 
                 case SuggestionKind.Service:
-                    return 10;
+                    return ParserConsts.MethodIndex;
 
                 case SuggestionKind.ScopeVariable:
-                    return 10;
+                    return ParserConsts.MethodIndex;
 
                 case SuggestionKind.Alias:
-                    return 48;
+                    return ParserConsts.LocalIndex;
 
                 default:
                     return -1;
@@ -998,10 +998,10 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn.SyntaxEditor.PowerFx
         private static int GetSuggestionCategoryIndex(DKind kind, int index)
         {
             if (kind == DKind.Record || kind == DKind.Table)
-                return 51;
+                return ParserConsts.ComplexIndex;
 
             if (kind == DKind.Color || kind == DKind.OptionSetValue)
-                return 53;
+                return ParserConsts.EnumIndex;
 
             return index;
         }
