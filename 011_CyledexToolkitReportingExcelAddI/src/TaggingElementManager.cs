@@ -711,9 +711,9 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
                     // so they end up in their original order just before the composite.
                     for (int i = childElements.Length - 1; i >= 0; i--)
                     {
-                        var element2 = childElements[i];
-                        element2.OwnerCollection.Remove(element2);
-                        elementParentCollection.Insert(elementIndexInItsCollection, element2);
+                        var childElement = childElements[i];
+                        childElement.OwnerCollection.Remove(childElement);
+                        elementParentCollection.Insert(elementIndexInItsCollection, childElement);
                     }
                 }
             }

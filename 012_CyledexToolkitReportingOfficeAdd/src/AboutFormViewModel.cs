@@ -27,8 +27,8 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
 			// attribute throws here.
 			var attribute = productCoreAssembly.GetCustomAttributes(typeof(ProductReleaseDateAttribute), false).SingleOrDefault() as ProductReleaseDateAttribute ?? throw new Exception($"{nameof(ProductReleaseDateAttribute)} not found.");
 			ReleaseDate = string.Format("Release Date: {0:d}", attribute.ReleaseDate);
-			var attribute1 = productCoreAssembly.GetCustomAttributes(typeof(AssemblyCopyrightAttribute), false).SingleOrDefault() as AssemblyCopyrightAttribute ?? throw new Exception($"{nameof(AssemblyCopyrightAttribute)} not found.");
-			Copyright = attribute1.Copyright;
+			var copyrightAttribute = productCoreAssembly.GetCustomAttributes(typeof(AssemblyCopyrightAttribute), false).SingleOrDefault() as AssemblyCopyrightAttribute ?? throw new Exception($"{nameof(AssemblyCopyrightAttribute)} not found.");
+			Copyright = copyrightAttribute.Copyright;
 		}
 
 		/// <summary>

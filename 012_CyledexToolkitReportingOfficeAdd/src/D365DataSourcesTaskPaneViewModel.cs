@@ -161,11 +161,11 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
 			if (dsnvm == null)
 				return;
 
-			var dsnvm2 = SelectedSchemaViewModel as TreeViewItemViewModel;
-			if (dsnvm2 == null)
+			var selectedTreeItem = SelectedSchemaViewModel as TreeViewItemViewModel;
+			if (selectedTreeItem == null)
 				return;
 
-			var dsvm = dsnvm2.GetAncestorOrSelf<DataSourceViewModel>();
+			var dsvm = selectedTreeItem.GetAncestorOrSelf<DataSourceViewModel>();
 			if (dsvm == null)
 				return;
 
@@ -190,11 +190,11 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
 		/// </summary>
 		private bool OnCanEditPreviewData()
 		{
-			var dsnvm2 = SelectedSchemaViewModel as TreeViewItemViewModel;
-			if (dsnvm2 == null)
+			var selectedTreeItem = SelectedSchemaViewModel as TreeViewItemViewModel;
+			if (selectedTreeItem == null)
 				return false;
 
-			var dsvm = dsnvm2.GetAncestorOrSelf<DataSourceViewModel>();
+			var dsvm = selectedTreeItem.GetAncestorOrSelf<DataSourceViewModel>();
 			if (dsvm == null)
 				return false;
 
@@ -206,11 +206,11 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
 
 		private void OnEditPreviewData()
 		{
-			var dsnvm2 = SelectedSchemaViewModel as TreeViewItemViewModel;
-			if (dsnvm2 == null)
+			var selectedTreeItem = SelectedSchemaViewModel as TreeViewItemViewModel;
+			if (selectedTreeItem == null)
 				return;
 
-			var dsvm = dsnvm2.GetAncestorOrSelf<DataSourceViewModel>();
+			var dsvm = selectedTreeItem.GetAncestorOrSelf<DataSourceViewModel>();
 			if (dsvm == null)
 				return;
 

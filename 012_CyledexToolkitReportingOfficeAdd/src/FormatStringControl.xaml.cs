@@ -72,18 +72,18 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
                     _ => ""
                 };
 
-                var vm2 = new NumberOrDateTimeFormattingInfoFormViewModel(uiServices, displayResultValueTypeCategory, Element.FormattingInfo);
+                var vm = new NumberOrDateTimeFormattingInfoFormViewModel(uiServices, displayResultValueTypeCategory, Element.FormattingInfo);
                 // The dialog result is applied only on Ok; cancel leaves FormattingInfo untouched.
-                var ret2 = WindowHelpers.ShowDialog(vm2, $"{ valueTypeString } Format", 650, 300);
-                if (ret2 == DialogResult.OK)
-                    Element.FormattingInfo = vm2.SelectedFormattingInfo;
+                var ret = WindowHelpers.ShowDialog(vm, $"{ valueTypeString } Format", 650, 300);
+                if (ret == DialogResult.OK)
+                    Element.FormattingInfo = vm.SelectedFormattingInfo;
             }
             else if (displayResultValueTypeCategory == FormattedValueTypeCategory.String)
             {
-                var vm3 = new StringFormattingInfoFormViewModel(uiServices, Element.FormattingInfo);
-                var ret3 = WindowHelpers.ShowDialog(vm3, "String Format", 400, 200);
-                if (ret3 == DialogResult.OK)
-                    Element.FormattingInfo = vm3.SelectedFormat;
+                var vm = new StringFormattingInfoFormViewModel(uiServices, Element.FormattingInfo);
+                var ret = WindowHelpers.ShowDialog(vm, "String Format", 400, 200);
+                if (ret == DialogResult.OK)
+                    Element.FormattingInfo = vm.SelectedFormat;
             }
             else
             {

@@ -138,21 +138,21 @@ namespace Cyledex.Toolkit.Reporting.Office.AddIn
 				wpfFrm.DesiredSize.Width,
 				wpfFrm.DesiredSize.Height));
 
-			var elementHost1 = new System.Windows.Forms.Integration.ElementHost();
+			var elementHost = new System.Windows.Forms.Integration.ElementHost();
 			form.SuspendLayout();
 
-			elementHost1.AutoSize = false;
+			elementHost.AutoSize = false;
 			// The extra 10 pixels of height give the hosted content some slack. DesiredSize is in
 			// WPF units and is truncated to whole pixels, so a width of 300.6 becomes 300.
-			elementHost1.Size = new System.Drawing.Size((int)wpfFrm.DesiredSize.Width, (int)wpfFrm.DesiredSize.Height + 10);
-			elementHost1.Margin = System.Windows.Forms.Padding.Empty;
-			elementHost1.Padding = System.Windows.Forms.Padding.Empty;
-			elementHost1.Child = wpfFrm;
+			elementHost.Size = new System.Drawing.Size((int)wpfFrm.DesiredSize.Width, (int)wpfFrm.DesiredSize.Height + 10);
+			elementHost.Margin = System.Windows.Forms.Padding.Empty;
+			elementHost.Padding = System.Windows.Forms.Padding.Empty;
+			elementHost.Child = wpfFrm;
 
 
 			form.Margin = System.Windows.Forms.Padding.Empty;
 			form.Padding = System.Windows.Forms.Padding.Empty;
-			form.Controls.Add(elementHost1);
+			form.Controls.Add(elementHost);
 
 			form.ResumeLayout(false);
 

@@ -366,15 +366,15 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn {
                 // Groups and canvases are searched recursively. Other shape types, such as
                 // pictures, never contain the range.
                 case MsoShapeType.msoGroup:
-                    foreach (Microsoft.Office.Interop.Word.Shape shape2 in shape.GroupItems) {
-                        if (this.GetIsRangeInsideShape(range, shape2)) {
+                    foreach (Microsoft.Office.Interop.Word.Shape groupItem in shape.GroupItems) {
+                        if (this.GetIsRangeInsideShape(range, groupItem)) {
                             return true;
                         }
                     }
                     break;
                 case MsoShapeType.msoCanvas:
-                    foreach (Microsoft.Office.Interop.Word.Shape shape2 in shape.CanvasItems) {
-                        if (this.GetIsRangeInsideShape(range, shape2)) {
+                    foreach (Microsoft.Office.Interop.Word.Shape canvasItem in shape.CanvasItems) {
+                        if (this.GetIsRangeInsideShape(range, canvasItem)) {
                             return true;
                         }
                     }
