@@ -127,20 +127,20 @@ namespace Cyledex.Toolkit.Reporting.Excel.AddIn
             var selectedRectangle = _currentRectangle;
             selectedRectangle.Inflate(1, 1);
 
-            var titleRectagle = _currentRectangle;
+            var titleRectangle = _currentRectangle;
             // The label sits directly above the selection, one text-height higher.
-            titleRectagle.Offset(0, -textSize.Height);
+            titleRectangle.Offset(0, -textSize.Height);
 
             var titlePadding = _currentRectangle.Location;
             titlePadding.Y += -textSize.Height;
 
             Color highlightColor = Color.FromArgb(33, 44, 240);
-            var titleRamke = new RectangleF(titlePadding, textSize);
+            var titleFrame = new RectangleF(titlePadding, textSize);
 
-            e.Graphics.FillRectangle(new SolidBrush(Color.FromArgb(100, highlightColor)), titleRamke);
-            e.Graphics.DrawRectangle(new Pen(highlightColor, 2), titleRamke.X, titleRamke.Y, titleRamke.Width, titleRamke.Height);
+            e.Graphics.FillRectangle(new SolidBrush(Color.FromArgb(100, highlightColor)), titleFrame);
+            e.Graphics.DrawRectangle(new Pen(highlightColor, 2), titleFrame.X, titleFrame.Y, titleFrame.Width, titleFrame.Height);
 
-            graphics.DrawString(text, textFont, new SolidBrush(Color.Black), titleRectagle);
+            graphics.DrawString(text, textFont, new SolidBrush(Color.Black), titleRectangle);
             e.Graphics.DrawRectangle(new Pen(highlightColor, 4), selectedRectangle.X, selectedRectangle.Y, selectedRectangle.Width, selectedRectangle.Height);
         }
 

@@ -165,12 +165,12 @@ internal class VisualFormatOverrideListFormViewModel : WindowFormViewModel
     /// </summary>
     private void OnAddItem()
     {
-        var mppo = new DocumentObjectPropertyOverride();
-        Element.DocumentObjectPropertyOverrides.Add(mppo);
-        var mppovm = new DocumentObjectPropertyOverrideViewModel(UIServices.TemplateController, mppo);
-        DocumentObjectPropertyOverrideViewModels.Add(mppovm);
+        var propertyOverride = new DocumentObjectPropertyOverride();
+        Element.DocumentObjectPropertyOverrides.Add(propertyOverride);
+        var propertyOverrideViewModel = new DocumentObjectPropertyOverrideViewModel(UIServices.TemplateController, propertyOverride);
+        DocumentObjectPropertyOverrideViewModels.Add(propertyOverrideViewModel);
         // Selecting the new row makes it the one being edited and enables Delete.
-        SelectedDocumentObjectPropertyOverrideViewModel = mppovm;
+        SelectedDocumentObjectPropertyOverrideViewModel = propertyOverrideViewModel;
     }
 
     private bool OnCanDeleteItem()
