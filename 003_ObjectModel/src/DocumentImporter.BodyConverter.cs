@@ -1,5 +1,5 @@
 // 003's reader's methods moved into the built importer: ContentConverter2's ApplyParagraphProperties,
-// ApplyRunProperties, ApplyTableProperties (DocumentConverter.9.cs) and ConvertFieldChar (DocumentConverter.10.cs),
+// ApplyRunProperties, ApplyTableProperties (DocumentConverter.BodyConverter.RunsAndTables.cs) and ConvertFieldChar (DocumentConverter.BodyConverter.FieldsAndDrawings.cs),
 // moved out of 003's older reader (not in the build); BodyConverter is the importer's version of that class.
 using System;
 

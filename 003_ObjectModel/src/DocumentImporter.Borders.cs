@@ -1,4 +1,4 @@
-// 003's reader's method moved into the built importer: ReadBorderWithSpacing, moved out of DocumentConverter.2.cs
+// 003's reader's method moved into the built importer: ReadBorderWithSpacing, moved out of DocumentConverter.ParagraphAndTableFormats.cs
 // (003's older reader, not in the build) under the name and form the importer's callers use.
 using DocumentFormat.OpenXml.Wordprocessing;
 

@@ -1,5 +1,5 @@
 // 003's reader's members moved into the built importer: the paragraphFormats list (DocumentConverter.cs) and
-// ReadTabStop (DocumentConverter.2.cs), moved out of 003's older reader (not in the build) under the names the
+// ReadTabStop (DocumentConverter.ParagraphAndTableFormats.cs), moved out of 003's older reader (not in the build) under the names the
 // importer's callers use.
 using System.Collections.Generic;
 using DocumentFormat.OpenXml.Wordprocessing;

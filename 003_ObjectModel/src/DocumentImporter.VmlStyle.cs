@@ -1,5 +1,5 @@
 // 003's reader's method moved into the built importer: ContentConverter2's ParseStyleMap, moved out of
-// DocumentConverter.11.cs (003's older reader, not in the build) under the name the importer's VML reader uses.
+// DocumentConverter.BodyConverter.VmlShapes.cs (003's older reader, not in the build) under the name the importer's VML reader uses.
 using System;
 using System.Collections.Generic;
 
