@@ -1,4 +1,4 @@
-// Moved out of Cyledex_Documents_Scans.cs: a variable of the XSLT processing context (ProcessingContext,
+// Moved out of MiscellaneousTypes.cs: a variable of the XSLT processing context (ProcessingContext,
 // XPathNavigatorWrapper), which is not in the source; nothing calls it. Kept out of the build (see the project file).
 using System.Xml.XPath;
 using System.Xml.Xsl;

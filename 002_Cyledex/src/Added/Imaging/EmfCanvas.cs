@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.IO;
 
-// Written for this build: the drawing surface PageImageBuilder (Cyledex.Documents.3.cs) draws a
+// Written for this build: the drawing surface PageImageBuilder (PageImageBuilder.cs) draws a
 // page on when a page is saved as EMF with EngineSettings.EmfImageGenerator = CyledexGenerator.
 // The page is recorded into an EMF (System.Drawing.Imaging.Metafile, EMF+ dual) in points.
 
