@@ -14,7 +14,7 @@ internal static class ResourceStrings
     internal static string GetString(int id) { return toolkit::ResourceStrings2.GetString(id); }
     internal static string Get(int id) { return toolkit::ResourceStrings2.GetString(id); }
 
-    /// <summary>Messages kept by name (not hidden): read from the message table (Added/Resources/Resources.resx).</summary>
+    /// <summary>Messages kept by name (not hidden): read from the message table (Cyledex/Documents/ObjectModel/Properties/Resources.resx).</summary>
     internal static string GetString(string name) { return Cyledex.Documents.ObjectModel.Properties.MessageTable.Get(name); }
 }
 
