@@ -5,7 +5,7 @@ using System.Reflection;
 
 /// <summary>
 /// The hidden-string lookups this part calls under several names (ResourceStrings.hwa/GetString/Get,
-/// StringLookup, NameLookup, StringTable): all are the decoder the code holds, 009's
+/// StringLookup, NameLookup, StringTable): all are the decoder the code holds, Cyledex.Toolkit's
 /// ResourceStrings2.GetString.
 /// </summary>
 internal static class ResourceStrings

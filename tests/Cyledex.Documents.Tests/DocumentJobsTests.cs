@@ -15,7 +15,7 @@ namespace Cyledex.Documents.Tests
     /// The jobs of Cyledex.Documents, each through <see cref="Document"/>: create, load, append,
     /// concatenate, clone, and save as DOCX, PDF and page images.
     /// Every save lays the document out first, and the layout's first step (the list numbering
-    /// labels) reads a hidden string: until part 009's decoder has its string table, the save tests
+    /// labels) reads a hidden string: until Cyledex.Toolkit's decoder has its string table, the save tests
     /// check that the job stops exactly there (see <see cref="HiddenStringStop"/>), and once it
     /// has, they check the output. XPS and printing need WPF/Windows and have no test here.
     /// </summary>

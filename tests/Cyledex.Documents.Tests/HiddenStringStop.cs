@@ -6,8 +6,8 @@ using Xunit.Abstractions;
 namespace Cyledex.Documents.Tests
 {
     /// <summary>
-    /// Runs a job that may reach one of the library's hidden strings. They are read through part
-    /// 009's decoder (ResourceStrings2), which has no string table in this build and fails on the
+    /// Runs a job that may reach one of the library's hidden strings. They are read through
+    /// Cyledex.Toolkit's decoder (ResourceStrings2), which has no string table in this build and fails on the
     /// first read. A job that stops there must stop in the expected place, and nowhere else; a job
     /// that gets past it (once the decoder has its table) goes on to its assertions.
     /// </summary>
@@ -30,7 +30,7 @@ namespace Cyledex.Documents.Tests
             catch (Exception ex) when (IsDecoderFailure(ex))
             {
                 string reader = FirstReaderFrame(ex);
-                output.WriteLine("Stops at a hidden string (009's decoder has no string table), read by: " + reader);
+                output.WriteLine("Stops at a hidden string (Cyledex.Toolkit's decoder has no string table), read by: " + reader);
                 Assert.Contains(expectedReader, reader);
                 return false;
             }

@@ -15,7 +15,7 @@ namespace Cyledex.Documents.Tests
     /// <summary>
     /// Small DOCX inputs built with the Open XML SDK, and readers for what the library writes.
     /// The inputs hold no colours, theme, settings or language parts: reading those reaches hidden
-    /// strings of the importer (the "auto" colour, language names), which only part 009's decoder
+    /// strings of the importer (the "auto" colour, language names), which only Cyledex.Toolkit's decoder
     /// gives.
     /// </summary>
     internal static class TestDocuments

@@ -22,7 +22,7 @@ using DocumentFormat.OpenXml.Packaging;
 
 namespace Cyledex.Documents.ObjectModel
 {
-    // Inside the namespace so these win over same-named internal types that part 009 (referenced,
+    // Inside the namespace so these win over same-named internal types that Cyledex.Toolkit (referenced,
     // with InternalsVisibleTo) declares in the global namespace.
     using Cyledex.Documents.ObjectModel.Pagination;
 

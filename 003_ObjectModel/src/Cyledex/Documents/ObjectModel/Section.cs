@@ -4,7 +4,7 @@ using System.Linq.Expressions;
 
 namespace Cyledex.Documents.ObjectModel
 {
-    // Inside the namespace so these win over same-named internal types that part 009 (referenced,
+    // Inside the namespace so these win over same-named internal types that Cyledex.Toolkit (referenced,
     // with InternalsVisibleTo) declares in the global namespace.
     using Cyledex.Documents.ObjectModel.Properties;
 

@@ -21,7 +21,7 @@ namespace Cyledex.Documents.Reporting
     /// (<see cref="CustomXmlPartManager"/>), binds its elements to the data, writes each element's
     /// result in place of its content control (the control whose tag is the element's id), collects
     /// the errors met on the way and saves the result in the format of the output file's extension
-    /// (written from 015's generator).
+    /// (written from Cyledex.Word's generator).
     /// </summary>
     public class DocumentGenerator
     {
@@ -192,7 +192,7 @@ namespace Cyledex.Documents.Reporting
 
         /// <summary>
         /// The first control in <paramref name="scope"/> whose tag names the element id: the id
-        /// itself, or 016's global id "document-id", read as the definition reader reads ids.
+        /// itself, or Cyledex.Word.AddIn's global id "document-id", read as the definition reader reads ids.
         /// </summary>
         private static W.SdtElement FindControl(OpenXmlElement scope, string id)
         {

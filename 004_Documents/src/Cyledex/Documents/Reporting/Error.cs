@@ -1,6 +1,6 @@
 namespace Cyledex.Documents.Reporting
 {
-    /// <summary>Represents an error that has resulted in a failed document generation (written from 015's Error).</summary>
+    /// <summary>Represents an error that has resulted in a failed document generation (written from Cyledex.Word's Error).</summary>
     public class Error
     {
         internal Error(Severity severity, string message)

@@ -59,10 +59,10 @@ internal static class XmlBuilder
 
 namespace Cyledex.Documents.Reporting
 {
-    /// <summary>Names of the data XML (the same names as 009's XPathNames).</summary>
+    /// <summary>Names of the data XML (the same names as Cyledex.Toolkit's XPathNames).</summary>
     internal static class XN
     {
-        /// <summary>Simple values as elements (009: SimpleTypeElementNames).</summary>
+        /// <summary>Simple values as elements (Cyledex.Toolkit: SimpleTypeElementNames).</summary>
         internal static class dste
         {
             public const string NS = "http://schemas.cyledex.com/data/simple-type-elements";
@@ -81,7 +81,7 @@ namespace Cyledex.Documents.Reporting
             public static readonly XName _Key = XName.Get("Key", NS);
         }
 
-        /// <summary>The Dynamics AX data-source package of a template (009: AxTemplateNames).</summary>
+        /// <summary>The Dynamics AX data-source package of a template (Cyledex.Toolkit: AxTemplateNames).</summary>
         internal static class AxXmlNames
         {
             public const string NS = "http://schemas.cyledex.com/dynamics-ax/templates";
@@ -115,7 +115,7 @@ namespace Cyledex.Documents.Reporting
         {
             public const string DSTPrefix = "dste";
             public const string DSTNamespaceName = XN.dste.NS;
-            /// <summary>The prefix of the namespace-mapping elements in a data source's definition (016's "cyledex" namespace).</summary>
+            /// <summary>The prefix of the namespace-mapping elements in a data source's definition (Cyledex.Word.AddIn's "cyledex" namespace).</summary>
             public const string CyledexGroupPrefix_Prax = "cyledex";
         }
     }

@@ -4,7 +4,7 @@ using Cyledex.Documents.Reporting.Model.Definitions;
 
 namespace Cyledex.Documents.Reporting.Model
 {
-    /// <summary>Base class for all document elements (written from 015's ElementBase).</summary>
+    /// <summary>Base class for all document elements (written from Cyledex.Word's ElementBase).</summary>
     [System.Runtime.InteropServices.ComVisible(true)]
     public abstract class ElementBase
     {
@@ -91,7 +91,7 @@ namespace Cyledex.Documents.Reporting.Model
         protected abstract void OnInitialize();
     }
 
-    /// <summary>Represents a document element that can be bound to a data source (written from 015's BindableElement).</summary>
+    /// <summary>Represents a document element that can be bound to a data source (written from Cyledex.Word's BindableElement).</summary>
     [System.Runtime.InteropServices.ComVisible(true)]
     public abstract class BindableElement : ElementBase
     {

@@ -4,7 +4,7 @@ using Cyledex.Documents.Reporting.Model.Definitions;
 
 namespace Cyledex.Documents.Reporting.Model
 {
-    /// <summary>A chart bound to a collection: categories and series per item (written from 015's ChartElement).</summary>
+    /// <summary>A chart bound to a collection: categories and series per item (written from Cyledex.Word's ChartElement).</summary>
     [System.Runtime.InteropServices.ComVisible(true)]
     public class ChartElement : BindableElement, ICollectionBoundElement
     {

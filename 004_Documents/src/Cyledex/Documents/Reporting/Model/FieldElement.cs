@@ -1,4 +1,4 @@
-// Written from 015's FieldElement (the same element in the older namespace).
+// Written from Cyledex.Word's FieldElement (the same element in the older namespace).
 using Cyledex.Documents.Reporting.Model.Data;
 using System;
 

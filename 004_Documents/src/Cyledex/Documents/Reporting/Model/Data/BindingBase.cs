@@ -5,7 +5,7 @@ using Cyledex.Documents.Reporting.Model.Definitions;
 
 namespace Cyledex.Documents.Reporting.Model.Data
 {
-    /// <summary>Provides data binding for document elements (written from 015's BindingBase).</summary>
+    /// <summary>Provides data binding for document elements (written from Cyledex.Word's BindingBase).</summary>
     [System.Runtime.InteropServices.ComVisible(true)]
     public abstract class BindingBase
     {
@@ -149,7 +149,7 @@ namespace Cyledex.Documents.Reporting.Model.Data
         public string ErrorMessage { get; private set; }
     }
 
-    /// <summary>A data source of the template (written from 015's DataSourceBase).</summary>
+    /// <summary>A data source of the template (written from Cyledex.Word's DataSourceBase).</summary>
     [System.Runtime.InteropServices.ComVisible(true)]
     public abstract class DataSourceBase : IBindingSource
     {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Cyledex.Documents.Reporting.Model.Definitions;
 
-/// <summary>The part of an element a formatting binding applies to (016's TargetWordObjectType).</summary>
+/// <summary>The part of an element a formatting binding applies to (Cyledex.Word.AddIn's TargetWordObjectType).</summary>
 internal enum ElementFlags
 {
     Default = 0,
@@ -31,7 +31,7 @@ internal enum ProcessingMode
 
 namespace Cyledex.Documents.Reporting.Model.Definitions
 {
-    /// <summary>The symbology of a barcode element (the values of 009's BarcodeSymbology).</summary>
+    /// <summary>The symbology of a barcode element (the values of Cyledex.Toolkit's BarcodeSymbology).</summary>
     [System.Runtime.InteropServices.ComVisible(true)]
     public enum BarcodeSymbology
     {
@@ -47,7 +47,7 @@ namespace Cyledex.Documents.Reporting.TemplateManagement.Metadata
         CyledexAx = 1,
     }
 
-    /// <summary>Where an XML schema came from (as 016's SchemaOrigin).</summary>
+    /// <summary>Where an XML schema came from (as Cyledex.Word.AddIn's SchemaOrigin).</summary>
     public enum SchemaOrigin
     {
         SampleXml = 1,

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 
-// Written from 015's Model/Data/DotNetObject (the same data kind in the older namespace); the types
+// Written from Cyledex.Word's Model/Data/DotNetObject (the same data kind in the older namespace); the types
 // are found by these names through reflection.
 namespace Cyledex.Documents.Reporting.Model.Data.DotNetObject
 {
