@@ -7,12 +7,12 @@ using DocumentFormat.OpenXml;
 using D = DocumentFormat.OpenXml.Drawing;
 using DW = DocumentFormat.OpenXml.Drawing.Wordprocessing;
 
-// Written for this build: the two drawing builders of the DOCX writer's AnchorFactory that its
+// Written for this build: the two drawing builders of the DOCX writer's BodyWriter that its
 // parts call and do not hold: the shape properties (transform, geometry, fill, outline, effects)
 // and the floating anchor (wp:anchor) of a shape or picture that is not inline.
 internal sealed partial class DocumentConverter
 {
-    private sealed partial class AnchorFactory
+    private sealed partial class BodyWriter
     {
         /// <summary>
         /// Fills a shape-properties element (pic:spPr, wps:spPr): transform, geometry, fill,

@@ -5,7 +5,7 @@ using Drawing = DocumentFormat.OpenXml.Wordprocessing.Drawing;
 
 internal sealed partial class DocumentConverter
 {
-		private sealed partial class AnchorFactory
+		private sealed partial class BodyWriter
 		{
 			/// <summary>
 			/// Builds the drawing for one object: the graphic data holds the object's markup and a

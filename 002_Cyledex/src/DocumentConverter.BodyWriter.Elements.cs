@@ -12,7 +12,7 @@ using W = DocumentFormat.OpenXml.Wordprocessing;
 
 internal sealed partial class DocumentConverter
 {
-    private sealed partial class AnchorFactory
+    private sealed partial class BodyWriter
     {
         #region Write member-level
 

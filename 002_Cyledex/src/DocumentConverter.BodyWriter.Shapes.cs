@@ -13,7 +13,7 @@ using Wps = DocumentFormat.OpenXml.Office2010.Word.DrawingShape;
 
 internal sealed partial class DocumentConverter
 {
-	private sealed partial class AnchorFactory
+	private sealed partial class BodyWriter
 	{
 		private Np.Picture CreatePicture(Cyledex.Documents.ObjectModel.Shapes.Picture a)
 		{
@@ -152,7 +152,7 @@ internal sealed partial class DocumentConverter
 				c.TextBoxContent = new W.TextBoxContent();
 				// The nested factory shares the converter, so ids and the image lookup carry over into the
 				// text box.
-				AnchorFactory d = new AnchorFactory(converter, a.Content, part, c.TextBoxContent);
+				BodyWriter d = new BodyWriter(converter, a.Content, part, c.TextBoxContent);
 				d.Write();
 			}
 

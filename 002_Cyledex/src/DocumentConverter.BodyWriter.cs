@@ -16,7 +16,7 @@ using ObjectModel = Cyledex.Documents.ObjectModel;
 // ReSharper disable PartialTypeWithSinglePart
 internal sealed partial class DocumentConverter
 {
-    private sealed partial class AnchorFactory
+    private sealed partial class BodyWriter
     {
         /// <summary>
         /// Writes one story (body, header or footer) into a given Open XML container and part.
@@ -40,7 +40,7 @@ internal sealed partial class DocumentConverter
 
         private readonly System.Collections.Generic.Dictionary<ObjectModel.Tables.TableCell, TableCell> cellMap = new System.Collections.Generic.Dictionary<ObjectModel.Tables.TableCell, TableCell>();
 
-        public AnchorFactory(DocumentConverter converter, ObjectModel.Story story, OpenXmlPart part, OpenXmlCompositeElement parent)
+        public BodyWriter(DocumentConverter converter, ObjectModel.Story story, OpenXmlPart part, OpenXmlCompositeElement parent)
         {
             this.converter = converter;
             this.story = story;

@@ -311,7 +311,7 @@ internal sealed partial class DocumentConverter
             headerFooterSet.TryGetValue(ObjectModel.HeaderFooterSet.HeaderDefaultKey, out ObjectModel.HeaderFooter runOfHeaderFooter);
 
             // Each entry gets its own new part and a reference whose relationship id comes from
-            // the main document part. The part's root element is set before AnchorFactory writes
+            // the main document part. The part's root element is set before BodyWriter writes
             // into it.
             foreach (KeyValuePair<ObjectModel.HeaderFooterType, ObjectModel.HeaderFooter> pair in headerFooterSet)
             {
@@ -381,7 +381,7 @@ internal sealed partial class DocumentConverter
                     sectionProps.Append(new DocumentFormat.OpenXml.Wordprocessing.FooterReference() { Id = rId, Type = type });
                 }
 
-                new AnchorFactory(this, hf, part, root).Write();
+                new BodyWriter(this, hf, part, root).Write();
             }
         }
         SchemaOrder.Sort(sectionProps, SchemaOrder.SectionProperties);

@@ -88,8 +88,8 @@ internal sealed partial class DocumentConverter
                 mainDocumentPart.Document.InsertBefore(element, mainDocumentPart.Document.Body);
             }
         }
-        AnchorFactory anchorFactory = new AnchorFactory(this, document.Body, mainDocumentPart, mainDocumentPart.Document.Body);
-        anchorFactory.Write();
+        BodyWriter bodyWriter = new BodyWriter(this, document.Body, mainDocumentPart, mainDocumentPart.Document.Body);
+        bodyWriter.Write();
     }
     private void WriteSettings()
     {

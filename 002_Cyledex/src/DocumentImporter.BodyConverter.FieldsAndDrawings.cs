@@ -283,7 +283,7 @@ internal sealed partial class DocumentImporter
 			string instructionText;
 			// The instruction text comes back only through the out parameter; when it is null the
 			// shape is added on its own, without field markers.
-			var shape = owner.listReader.ConvertDrawing(drawing.Inline, drawing.Anchor, CurrentPart, out instructionText);
+			var shape = owner.shapeConverter.ConvertDrawing(drawing.Inline, drawing.Anchor, CurrentPart, out instructionText);
 			if (shape != null)
 			{
 				// When an instruction is present, the shape sits between the separator and the
@@ -308,12 +308,12 @@ internal sealed partial class DocumentImporter
 
 		private void RegisterShapeType(DocumentFormat.OpenXml.Vml.Shapetype shapeType)
 		{
-			owner.noteReader.RegisterShapeType(shapeType);
+			owner.vmlShapeConverter.RegisterShapeType(shapeType);
 		}
 
 		private void WriteVmlShape(DocumentFormat.OpenXml.Vml.Shape shape)
 		{
-			var s = owner.noteReader.CreateShape(CurrentPart, shape);
+			var s = owner.vmlShapeConverter.CreateShape(CurrentPart, shape);
 			if (s != null)
 			{
 				collectionStack.Peek().Add(s);
@@ -322,7 +322,7 @@ internal sealed partial class DocumentImporter
 
 		private void WriteVmlLine(DocumentFormat.OpenXml.Vml.Line line)
 		{
-			var s = owner.noteReader.CreateShape(CurrentPart, line);
+			var s = owner.vmlShapeConverter.CreateShape(CurrentPart, line);
 			if (s != null)
 			{
 				collectionStack.Peek().Add(s);
@@ -331,7 +331,7 @@ internal sealed partial class DocumentImporter
 
 		private void WriteVmlRectangle(DocumentFormat.OpenXml.Vml.Rectangle rectangle)
 		{
-			var s = owner.noteReader.CreateShape(CurrentPart, rectangle);
+			var s = owner.vmlShapeConverter.CreateShape(CurrentPart, rectangle);
 			if (s != null)
 			{
 				collectionStack.Peek().Add(s);
@@ -340,7 +340,7 @@ internal sealed partial class DocumentImporter
 
 		private void WriteVmlRoundRectangle(DocumentFormat.OpenXml.Vml.RoundRectangle roundRectangle)
 		{
-			var s = owner.noteReader.CreateShape(CurrentPart, roundRectangle);
+			var s = owner.vmlShapeConverter.CreateShape(CurrentPart, roundRectangle);
 			if (s != null)
 			{
 				collectionStack.Peek().Add(s);

@@ -106,7 +106,7 @@ internal sealed partial class DocumentImporter
             {
                 if (element == null)
                     return Color.Empty;
-                return owner.listReader.ReadColor(element, null);
+                return owner.shapeConverter.ReadColor(element, null);
             }
 
             if (owner.themePart?.Theme?.ThemeElements?.ColorScheme == null)
@@ -131,7 +131,7 @@ internal sealed partial class DocumentImporter
 
             OpenXmlElement fill = fillStyles.ChildElements[index];
             bool ignored;
-            return owner.listReader.ReadBrush(fill, element, out ignored);
+            return owner.shapeConverter.ReadBrush(fill, element, out ignored);
         }
 
         public void ApplyOutline(int index, OpenXmlElement element, ShapeOutline shapeOutline)
@@ -146,7 +146,7 @@ internal sealed partial class DocumentImporter
             // The cast assumes every child of lineStyles is an Outline; any other element throws
             // InvalidCastException.
             A.Outline outline = (A.Outline)lineStyles.ChildElements[index];
-            owner.listReader.ApplyOutline(outline, element, shapeOutline);
+            owner.shapeConverter.ApplyOutline(outline, element, shapeOutline);
         }
     }
 

@@ -148,7 +148,7 @@ internal sealed partial class DocumentImporter
         }
     }
 
-    private sealed partial class NoteConverter
+    private sealed partial class VmlShapeConverter
     {
         /// <summary>
         /// A VML attribute looked up on the element first, then on the shape type it references.

@@ -112,7 +112,7 @@ internal sealed partial class DocumentImporter
                 if (sc.Val == null || !sc.Val.HasValue) return Cyledex.Documents.ObjectModel.Color.Empty;
                 // Scheme colours are looked up through the content reader using docpart. Callers
                 // may pass null here, as the effect readers do.
-                color = owner.contentReader.GetColor(sc.Val.Value, docpart).ToHslColor();
+                color = owner.colorResolver.GetColor(sc.Val.Value, docpart).ToHslColor();
             }
             else if (cc is DocumentFormat.OpenXml.Drawing.RgbColorModelHex)
             {

@@ -367,13 +367,13 @@ internal sealed partial class DocumentImporter
                 }
                 // The reference's first child is passed along as the color to apply to the theme
                 // outline.
-                owner.contentReader.ApplyOutline((int)l.Index.Value - 1, l.FirstChild, shape.Outline);
+                owner.colorResolver.ApplyOutline((int)l.Index.Value - 1, l.FirstChild, shape.Outline);
             }
 
             FillReference f = style.FillReference;
             if (f != null && f.Index != null && f.Index.HasValue && f.Index.Value > 0)
             {
-                Brush fill = owner.contentReader.GetFill((int)f.Index.Value - 1, f.FirstChild);
+                Brush fill = owner.colorResolver.GetFill((int)f.Index.Value - 1, f.FirstChild);
                 // If the theme returns no brush, the shape keeps its current fill.
                 if (fill != null)
                 {

@@ -12,7 +12,7 @@ using Vml = DocumentFormat.OpenXml.Vml;
 
 internal sealed partial class DocumentImporter
 {
-    private sealed partial class NoteConverter
+    private sealed partial class VmlShapeConverter
     {
         /// <summary>
         /// Builds a model shape from a VML element and its style string. It returns null for

@@ -6,12 +6,12 @@ using Shapes = Cyledex.Documents.ObjectModel.Shapes;
 // ReSharper disable once CheckNamespace
 internal sealed partial class DocumentImporter
 {
-	private sealed partial class NoteConverter
+	private sealed partial class VmlShapeConverter
 	{
 		private readonly DocumentImporter importer;
 		private Dictionary<string, Shapetype> shapeTypes;
 
-		public NoteConverter(DocumentImporter documentImporter)
+		public VmlShapeConverter(DocumentImporter documentImporter)
 		{
 			importer = documentImporter;
 		}

@@ -21,11 +21,11 @@ internal sealed partial class DocumentImporter
 {
 	private Document document;
 
-	private ColorResolver contentReader;
+	private ColorResolver colorResolver;
 
-	private ShapeConverter listReader;
+	private ShapeConverter shapeConverter;
 
-	private NoteConverter noteReader;
+	private VmlShapeConverter vmlShapeConverter;
 
 	private int compatibilityMode;
 
@@ -69,9 +69,9 @@ internal sealed partial class DocumentImporter
 		MainPart = wordDocument.MainDocumentPart;
 		// ThemePart can be null when the package has no theme.
 		themePart = MainPart.ThemePart;
-		contentReader = new ColorResolver(this);
-		listReader = new ShapeConverter(this);
-		noteReader = new NoteConverter(this);
+		colorResolver = new ColorResolver(this);
+		shapeConverter = new ShapeConverter(this);
+		vmlShapeConverter = new VmlShapeConverter(this);
 		// The order of these steps matters. Settings set compatibilityMode before any formats are
 		// read, and styles must be in stylesById before the body converter resolves style
 		// references. Deferred formatting and tables are finished only after the whole body has

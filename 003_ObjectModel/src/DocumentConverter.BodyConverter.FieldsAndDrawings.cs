@@ -10,7 +10,7 @@ using d2cCF = Cyledex.Documents.ObjectModel.Fields;
 
 internal sealed partial class DocumentConverter
 {
-	internal sealed partial class ContentConverter2
+	internal sealed partial class BodyConverter
 	{
 		#region Methods
 

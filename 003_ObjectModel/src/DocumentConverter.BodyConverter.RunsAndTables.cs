@@ -12,7 +12,7 @@ using DS = Cyledex.Documents.ObjectModel.Shapes;
 
 sealed partial class DocumentConverter
 {
-	internal sealed partial class ContentConverter2
+	internal sealed partial class BodyConverter
 	{
 		#region Private methods
 

@@ -12,7 +12,7 @@ using O = DocumentFormat.OpenXml;
 
 internal sealed partial class DocumentConverter
 {
-    internal sealed partial class ContentConverter2
+    internal sealed partial class BodyConverter
     {
         /// <summary>
         /// Converts a VML shape element and its style into a shape.
@@ -388,7 +388,7 @@ internal sealed partial class DocumentConverter
                 return null;
             // The text box body is converted by a nested converter on the same part, writing
             // straight into the shape's content elements.
-            ContentConverter2 converter = new ContentConverter2(owner, part, shape.Content.Elements);
+            BodyConverter converter = new BodyConverter(owner, part, shape.Content.Elements);
             converter.Convert(content);
             // Default insets are 0.1in left and right and 0.05in top and bottom.
             Length left = Length.FromInches(0.1), top = Length.FromInches(0.05), right = Length.FromInches(0.1), bottom = Length.FromInches(0.05);

@@ -29,7 +29,7 @@ internal sealed partial class DocumentConverter
 
                 // The context element is passed through because the placeholder colour is resolved
                 // against it rather than the theme.
-                result = owner.contentConverter.ResolveSchemeColor(schemeColor.Val, context);
+                result = owner.colorResolver.ResolveSchemeColor(schemeColor.Val, context);
             }
             else if (reference is DocumentFormat.OpenXml.Drawing.RgbColorModelHex)
             {
@@ -228,7 +228,7 @@ internal sealed partial class DocumentConverter
     /// When the package has no theme part, no theme elements or no format scheme, these fields stay
     /// null. The lookups below then return nothing instead of throwing.
     /// </summary>
-    private sealed class ContentConverter
+    private sealed class ColorResolver
     {
         /// <summary>
         /// Maps a scheme colour name to a theme colour. Text1 and Background1 are aliases of Dark1
@@ -316,7 +316,7 @@ internal sealed partial class DocumentConverter
         }
     }
 
-    internal sealed partial class ContentConverter2
+    internal sealed partial class BodyConverter
     {
         /// <summary>
         /// The three stacks track the current nesting while content is walked. New model elements
@@ -337,7 +337,7 @@ internal sealed partial class DocumentConverter
 
         private Dictionary<Cyledex.Documents.ObjectModel.Fields.FieldStart, Cyledex.Documents.ObjectModel.Fields.FormField> formFields;
 
-        public ContentConverter2(DocumentConverter instance, OpenXmlPart part, ElementCollection elements)
+        public BodyConverter(DocumentConverter instance, OpenXmlPart part, ElementCollection elements)
         {
             owner = instance;
             this.part = part;

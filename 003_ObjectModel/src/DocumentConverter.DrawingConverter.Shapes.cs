@@ -75,7 +75,7 @@ internal sealed partial class DocumentConverter {
         private void ApplyTextBox(_D.Shape s, _WP.WordprocessingShape a, _WP.TextBoxInfo2 tb, OpenXmlPart p) {
             // Without text box content, neither content nor insets are applied.
             if (tb.TextBoxContent == null) return;
-            ContentConverter2 ctx = new ContentConverter2(owner, p, s.Content.Elements);
+            BodyConverter ctx = new BodyConverter(owner, p, s.Content.Elements);
             ctx.Convert(tb.TextBoxContent);
             var sp = a.FirstOrDefault(e1 => e1 is _WP.TextBodyProperties);
             if (sp != null) {
@@ -136,12 +136,12 @@ internal sealed partial class DocumentConverter {
                     shp.Outline = new _D.ShapeOutline();
                 // Style indexes are 1-based and 0 means no reference, so 0 is skipped and index 3
                 // reads theme line entry 2.
-                owner.contentConverter.ApplyLineStyle((int)lr.Index.Value - 1, lr.FirstChild, shp.Outline);
+                owner.colorResolver.ApplyLineStyle((int)lr.Index.Value - 1, lr.FirstChild, shp.Outline);
             }
             _A.FillReference fr = ss.FillReference;
             if (fr != null && fr.Index != null && fr.Index.HasValue && fr.Index.Value > 0) {
                 // The same 1-based shift applies to fill: index 1 reads theme fill entry 0.
-                Brush newBrush = owner.contentConverter.GetFillBrush((int)fr.Index.Value - 1, fr.FirstChild);
+                Brush newBrush = owner.colorResolver.GetFillBrush((int)fr.Index.Value - 1, fr.FirstChild);
                 // A null brush leaves any fill already on the shape unchanged.
                 if (newBrush != null)
                     shp.Fill = newBrush;

@@ -34,7 +34,7 @@ using TableStyleConditionalFormattingSet = Cyledex.Documents.ObjectModel.Tables.
 internal sealed partial class DocumentConverter
 {
     private Document document;
-    private ContentConverter contentConverter;
+    private ColorResolver colorResolver;
     private DrawingConverter resourceResolver;
     private Dictionary<string, Section> sectionsByName = new Dictionary<string, Section>();
     private Dictionary<string, Style> stylesById = new Dictionary<string, Style>();
@@ -56,14 +56,14 @@ internal sealed partial class DocumentConverter
         wordDocument = WordprocessingDocument.Open(docxStream, false);
         mainPart = wordDocument.MainDocumentPart;
         themePart = mainPart.ThemePart;
-        contentConverter = new ContentConverter(this);
+        colorResolver = new ColorResolver(this);
         resourceResolver = new DrawingConverter(this);
         // Settings come first, then styles, then body content. ReadStyles fills stylesById, and
         // GetStyle throws for any id not registered there, so anything that resolves style ids has
         // to run after it.
         ReadSettings();
         ReadStyles();
-        ContentConverter2 converter = new ContentConverter2(this, mainPart, document.Body.Elements);
+        BodyConverter converter = new BodyConverter(this, mainPart, document.Body.Elements);
         converter.Convert(null);
         ConvertParagraphsAndTables();
         AdjustTablesInBody();

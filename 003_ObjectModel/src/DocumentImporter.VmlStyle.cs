@@ -1,11 +1,11 @@
-// 003's reader's method moved into the built importer: ContentConverter2's ParseStyleMap, moved out of
+// 003's reader's method moved into the built importer: BodyConverter's ParseStyleMap, moved out of
 // DocumentConverter.BodyConverter.VmlShapes.cs (003's older reader, not in the build) under the name the importer's VML reader uses.
 using System;
 using System.Collections.Generic;
 
 internal sealed partial class DocumentImporter
 {
-    private sealed partial class NoteConverter
+    private sealed partial class VmlShapeConverter
     {
         /// <summary>
         /// Extracts a dictionary of key-value pairs from a given style string
