@@ -11,62 +11,62 @@ internal sealed partial class DocumentConverter
 			/// Builds the drawing for one object: the graphic data holds the object's markup and a
 			/// URI naming its kind, then it is wrapped inline or anchored.
 			/// </summary>
-			private Drawing CreateDrawing(ShapeBase a)
+			private Drawing CreateDrawing(ShapeBase shape)
 			{
-				DocumentFormat.OpenXml.Drawing.GraphicData b;
-				Drawing c = new Drawing();
-				DocumentFormat.OpenXml.Drawing.Graphic d = new DocumentFormat.OpenXml.Drawing.Graphic();
-				b = new DocumentFormat.OpenXml.Drawing.GraphicData();
-				d.GraphicData = b;
-				if (a is Picture)
+				DocumentFormat.OpenXml.Drawing.GraphicData graphicData;
+				Drawing drawing = new Drawing();
+				DocumentFormat.OpenXml.Drawing.Graphic graphic = new DocumentFormat.OpenXml.Drawing.Graphic();
+				graphicData = new DocumentFormat.OpenXml.Drawing.GraphicData();
+				graphic.GraphicData = graphicData;
+				if (shape is Picture)
 				{
-					DocumentFormat.OpenXml.Drawing.Pictures.Picture g = this.CreatePicture((Picture)a);
-					b.AppendChild<DocumentFormat.OpenXml.Drawing.Pictures.Picture>(g);
-					b.Uri = ResourceStrings.hwa(1626262207);
+					DocumentFormat.OpenXml.Drawing.Pictures.Picture picture = this.CreatePicture((Picture)shape);
+					graphicData.AppendChild<DocumentFormat.OpenXml.Drawing.Pictures.Picture>(picture);
+					graphicData.Uri = ResourceStrings.hwa(1626262207);
 				}
-				else if (a is Shape)
+				else if (shape is Shape)
 				{
-					DocumentFormat.OpenXml.Office2010.Word.DrawingShape.WordprocessingShape h = this.CreateShape((Shape)a);
-					b.AppendChild<DocumentFormat.OpenXml.Office2010.Word.DrawingShape.WordprocessingShape>(h);
-					b.Uri = ResourceStrings.hwa(1626262368);
+					DocumentFormat.OpenXml.Office2010.Word.DrawingShape.WordprocessingShape wordprocessingShape = this.CreateShape((Shape)shape);
+					graphicData.AppendChild<DocumentFormat.OpenXml.Office2010.Word.DrawingShape.WordprocessingShape>(wordprocessingShape);
+					graphicData.Uri = ResourceStrings.hwa(1626262368);
 				}
-				else if (a is ShapeGroup)
+				else if (shape is ShapeGroup)
 				{
-					DocumentFormat.OpenXml.Office2010.Word.DrawingGroup.WordprocessingGroup i = this.CreateGroup((ShapeGroup)a);
-					b.AppendChild<DocumentFormat.OpenXml.Office2010.Word.DrawingGroup.WordprocessingGroup>(i);
-					b.Uri = ResourceStrings.hwa(1626262328);
+					DocumentFormat.OpenXml.Office2010.Word.DrawingGroup.WordprocessingGroup group = this.CreateGroup((ShapeGroup)shape);
+					graphicData.AppendChild<DocumentFormat.OpenXml.Office2010.Word.DrawingGroup.WordprocessingGroup>(group);
+					graphicData.Uri = ResourceStrings.hwa(1626262328);
 				}
 				else
 				{
 					// Only pictures, shapes, groups and canvases are supported; any other shape
 					// type stops the conversion with an exception naming that type.
-					if (!(a is DrawingCanvas))
+					if (!(shape is DrawingCanvas))
 					{
-						throw new Exception(string.Format(ResourceStrings.hwa(1626262407), a.GetType()));
+						throw new Exception(string.Format(ResourceStrings.hwa(1626262407), shape.GetType()));
 					}
-					DocumentFormat.OpenXml.Office2010.Word.DrawingCanvas.WordprocessingCanvas j = this.CreateCanvas((DrawingCanvas)a);
-					b.AppendChild<DocumentFormat.OpenXml.Office2010.Word.DrawingCanvas.WordprocessingCanvas>(j);
-					b.Uri = ResourceStrings.hwa(1626262512);
+					DocumentFormat.OpenXml.Office2010.Word.DrawingCanvas.WordprocessingCanvas canvas = this.CreateCanvas((DrawingCanvas)shape);
+					graphicData.AppendChild<DocumentFormat.OpenXml.Office2010.Word.DrawingCanvas.WordprocessingCanvas>(canvas);
+					graphicData.Uri = ResourceStrings.hwa(1626262512);
 				}
 				// Inline drawings sit in the text flow; every other wrapping style becomes a
 				// floating anchor, with the graphic appended after the anchor's own positioning
 				// children.
-				if (a.TextWrappingStyle == TextWrappingStyle.InLineWithText)
+				if (shape.TextWrappingStyle == TextWrappingStyle.InLineWithText)
 				{
-					DocumentFormat.OpenXml.Drawing.Wordprocessing.Inline e = this.CreateInline(a);
-					c.Inline = e;
-					e.Graphic = d;
+					DocumentFormat.OpenXml.Drawing.Wordprocessing.Inline inline = this.CreateInline(shape);
+					drawing.Inline = inline;
+					inline.Graphic = graphic;
 				}
 				else
 				{
-					DocumentFormat.OpenXml.Drawing.Wordprocessing.Anchor f = this.CreateAnchor(a);
-					c.Anchor = f;
-					f.AppendChild<DocumentFormat.OpenXml.Drawing.Graphic>(d);
+					DocumentFormat.OpenXml.Drawing.Wordprocessing.Anchor anchor = this.CreateAnchor(shape);
+					drawing.Anchor = anchor;
+					anchor.AppendChild<DocumentFormat.OpenXml.Drawing.Graphic>(graphic);
 				}
-				return c;
+				return drawing;
 			}
 
-			private DocumentFormat.OpenXml.Drawing.Wordprocessing.Inline CreateInline(ShapeBase a)
+			private DocumentFormat.OpenXml.Drawing.Wordprocessing.Inline CreateInline(ShapeBase shape)
 			{
 				// The inline element is created with its document properties as the only initial
 				// child.
@@ -83,23 +83,23 @@ internal sealed partial class DocumentConverter
 				docProperties.Id = num;
 				j.Name = string.Empty;
 				h[i] = j;
-				DocumentFormat.OpenXml.Drawing.Wordprocessing.Inline k = new DocumentFormat.OpenXml.Drawing.Wordprocessing.Inline(g);
-				k.DistanceFromLeft = (uint)a.DistanceFromText.Left.ToWholeEmus();
-				k.DistanceFromTop = (uint)a.DistanceFromText.Top.ToWholeEmus();
-				k.DistanceFromRight = (uint)a.DistanceFromText.Right.ToWholeEmus();
-				k.DistanceFromBottom = (uint)a.DistanceFromText.Bottom.ToWholeEmus();
-				k.Extent = new DocumentFormat.OpenXml.Drawing.Wordprocessing.Extent
+				DocumentFormat.OpenXml.Drawing.Wordprocessing.Inline inline = new DocumentFormat.OpenXml.Drawing.Wordprocessing.Inline(g);
+				inline.DistanceFromLeft = (uint)shape.DistanceFromText.Left.ToWholeEmus();
+				inline.DistanceFromTop = (uint)shape.DistanceFromText.Top.ToWholeEmus();
+				inline.DistanceFromRight = (uint)shape.DistanceFromText.Right.ToWholeEmus();
+				inline.DistanceFromBottom = (uint)shape.DistanceFromText.Bottom.ToWholeEmus();
+				inline.Extent = new DocumentFormat.OpenXml.Drawing.Wordprocessing.Extent
 				{
-					Cx = (long)a.Width.ToWholeEmus(),
-					Cy = (long)a.Height.ToWholeEmus()
+					Cx = (long)shape.Width.ToWholeEmus(),
+					Cy = (long)shape.Height.ToWholeEmus()
 				};
 				ShapeOutline shapeOutline;
 				// The outline width is applied equally to all four edges of the effect extent;
 				// without an outline, or when the stored value is null, no effect extent is
 				// written.
-				if (a.TryGetValue(ShapeBase.OutlineProperty, out shapeOutline) && shapeOutline != null)
+				if (shape.TryGetValue(ShapeBase.OutlineProperty, out shapeOutline) && shapeOutline != null)
 				{
-					k.EffectExtent = new DocumentFormat.OpenXml.Drawing.Wordprocessing.EffectExtent
+					inline.EffectExtent = new DocumentFormat.OpenXml.Drawing.Wordprocessing.EffectExtent
 					{
 						LeftEdge = (long)shapeOutline.Width.ToWholeEmus(),
 						TopEdge = (long)shapeOutline.Width.ToWholeEmus(),
@@ -107,7 +107,7 @@ internal sealed partial class DocumentConverter
 						BottomEdge = (long)shapeOutline.Width.ToWholeEmus()
 					};
 				}
-				return k;
+				return inline;
 			}
 		}
 }

@@ -15,7 +15,7 @@ internal sealed partial class DocumentConverter
 {
 	private sealed partial class BodyWriter
 	{
-		private Np.Picture CreatePicture(Cyledex.Documents.ObjectModel.Shapes.Picture a)
+		private Np.Picture CreatePicture(Cyledex.Documents.ObjectModel.Shapes.Picture picture)
 		{
 			// The shared counter gives every drawing element a distinct id, including those
 			// written by nested factories for text-box content.
@@ -27,18 +27,18 @@ internal sealed partial class DocumentConverter
 			double b;
 			// Amount is in thousandths of a percent of opacity, so a value of 0.25 gives 75000.
 			// Zero or an absent value writes no modulation, leaving the image fully opaque.
-			if (a.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.Picture.TransparencyProperty, out b) && b > 0.0)
+			if (picture.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.Picture.TransparencyProperty, out b) && b > 0.0)
 			{
 				D.AlphaModulationFixed l = new D.AlphaModulationFixed { Amount = (int)((1.0 - b) * 100000.0) };
 				q.AppendChild(l);
 			}
 
 			string e;
-			if (a.ImageData != null)
+			if (picture.ImageData != null)
 			{
 				// A relationship id already recorded for this image is reused, and no new part is
 				// created.
-				if (!converter.imageIds.TryGetValue(a.ImageData, out e))
+				if (!converter.imageIds.TryGetValue(picture.ImageData, out e))
 				{
 					ImagePart c;
 					// The image part must belong to the part that holds the drawing, because the
@@ -75,37 +75,37 @@ internal sealed partial class DocumentConverter
 					}
 
 					e = part.GetIdOfPart(c);
-					c.FeedData(new System.IO.MemoryStream(a.ImageData.GetBytes()));
+					c.FeedData(new System.IO.MemoryStream(picture.ImageData.GetBytes()));
 				}
 
 				q.Embed = e;
 			}
 
-			if (a.ImageData != null)
+			if (picture.ImageData != null)
 			{
 				// The source rectangle is emitted only when at least one edge is cropped. Each
 				// edge is in thousandths of a percent, so a crop of 12.5 becomes 12500.
-				if (a.ImageData.CropLeft > 0.0 || a.ImageData.CropTop > 0.0 || a.ImageData.CropRight > 0.0 || a.ImageData.CropBottom > 0.0)
+				if (picture.ImageData.CropLeft > 0.0 || picture.ImageData.CropTop > 0.0 || picture.ImageData.CropRight > 0.0 || picture.ImageData.CropBottom > 0.0)
 				{
 					D.SourceRectangle g = new D.SourceRectangle();
-					if (a.ImageData.CropLeft > 0.0)
+					if (picture.ImageData.CropLeft > 0.0)
 					{
-						g.Left = (int)(a.ImageData.CropLeft * 1000.0);
+						g.Left = (int)(picture.ImageData.CropLeft * 1000.0);
 					}
 
-					if (a.ImageData.CropTop > 0.0)
+					if (picture.ImageData.CropTop > 0.0)
 					{
-						g.Top = (int)(a.ImageData.CropTop * 1000.0);
+						g.Top = (int)(picture.ImageData.CropTop * 1000.0);
 					}
 
-					if (a.ImageData.CropRight > 0.0)
+					if (picture.ImageData.CropRight > 0.0)
 					{
-						g.Right = (int)(a.ImageData.CropRight * 1000.0);
+						g.Right = (int)(picture.ImageData.CropRight * 1000.0);
 					}
 
-					if (a.ImageData.CropBottom > 0.0)
+					if (picture.ImageData.CropBottom > 0.0)
 					{
-						g.Bottom = (int)(a.ImageData.CropBottom * 1000.0);
+						g.Bottom = (int)(picture.ImageData.CropBottom * 1000.0);
 					}
 
 					p.AppendChild(g);
@@ -117,42 +117,42 @@ internal sealed partial class DocumentConverter
 			D.Stretch k = new D.Stretch { FillRectangle = new D.FillRectangle() };
 			p.AppendChild(k);
 			Np.ShapeProperties d = new Np.ShapeProperties();
-			ApplyShapeProperties(a, d);
+			ApplyShapeProperties(picture, d);
 			o.AppendChild(d);
 			return o;
 		}
 
-		private Wps.WordprocessingShape CreateShape(Cyledex.Documents.ObjectModel.Shapes.Shape a)
+		private Wps.WordprocessingShape CreateShape(Cyledex.Documents.ObjectModel.Shapes.Shape shape)
 		{
 			Wps.WordprocessingShape d = new Wps.WordprocessingShape();
 			d.Append(new Wps.NonVisualDrawingShapeProperties());
 			Wps.ShapeProperties b = new Wps.ShapeProperties();
-			ApplyShapeProperties(a, b);
+			ApplyShapeProperties(shape, b);
 			d.AppendChild(b);
 			Wps.TextBodyProperties c = new Wps.TextBodyProperties();
 			// The text box is added only for non-empty content. Body properties are always
 			// appended, and they come after the text box to keep schema order.
-			if (a.Content != null && a.Content.Elements.Count > 0)
+			if (shape.Content != null && shape.Content.Elements.Count > 0)
 			{
-				Wps.TextBoxInfo2 e = CreateTextBoxInfo(a);
+				Wps.TextBoxInfo2 e = CreateTextBoxInfo(shape);
 				d.Append(e);
-				ApplyTextBodyProperties(a, c);
+				ApplyTextBodyProperties(shape, c);
 			}
 
 			d.AppendChild(c);
 			return d;
 		}
 
-		private Wps.TextBoxInfo2 CreateTextBoxInfo(Cyledex.Documents.ObjectModel.Shapes.Shape a)
+		private Wps.TextBoxInfo2 CreateTextBoxInfo(Cyledex.Documents.ObjectModel.Shapes.Shape shape)
 		{
 			Wps.TextBoxInfo2 c = new Wps.TextBoxInfo2();
 			TextBoxContent b;
-			if (a.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.Shape.ContentProperty, out b) && b != null)
+			if (shape.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.Shape.ContentProperty, out b) && b != null)
 			{
 				c.TextBoxContent = new W.TextBoxContent();
 				// The nested factory shares the converter, so ids and the image lookup carry over into the
 				// text box.
-				BodyWriter d = new BodyWriter(converter, a.Content, part, c.TextBoxContent);
+				BodyWriter d = new BodyWriter(converter, shape.Content, part, c.TextBoxContent);
 				d.Write();
 			}
 
@@ -162,56 +162,56 @@ internal sealed partial class DocumentConverter
 		/// <summary>
 		/// This expects a.Content to be non-null, which CreateShape checks before calling it.
 		/// </summary>
-		private void ApplyTextBodyProperties(Cyledex.Documents.ObjectModel.Shapes.Shape a, Wps.TextBodyProperties b)
+		private void ApplyTextBodyProperties(Cyledex.Documents.ObjectModel.Shapes.Shape shape, Wps.TextBodyProperties bodyProperties)
 		{
 			Padding c;
-			if (a.Content.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.TextBoxContent.PaddingKey, out c))
+			if (shape.Content.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.TextBoxContent.PaddingKey, out c))
 			{
-				b.LeftInset = c.Left.ToWholeEmus();
-				b.TopInset = c.Top.ToWholeEmus();
-				b.RightInset = c.Right.ToWholeEmus();
-				b.BottomInset = c.Bottom.ToWholeEmus();
+				bodyProperties.LeftInset = c.Left.ToWholeEmus();
+				bodyProperties.TopInset = c.Top.ToWholeEmus();
+				bodyProperties.RightInset = c.Right.ToWholeEmus();
+				bodyProperties.BottomInset = c.Bottom.ToWholeEmus();
 			}
 
 			TextBoxContentVerticalAlignment d;
-			if (a.Content.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.TextBoxContent.VerticalAlignmentKey, out d))
+			if (shape.Content.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.TextBoxContent.VerticalAlignmentKey, out d))
 			{
 				// Top alignment sets no anchor and falls back to the default.
 				switch (d)
 				{
 					case TextBoxContentVerticalAlignment.Center:
 						{
-							b.Anchor = D.TextAnchoringTypeValues.Center;
+							bodyProperties.Anchor = D.TextAnchoringTypeValues.Center;
 							break;
 						}
 
 					case TextBoxContentVerticalAlignment.Bottom:
 						{
-							b.Anchor = D.TextAnchoringTypeValues.Bottom;
+							bodyProperties.Anchor = D.TextAnchoringTypeValues.Bottom;
 							break;
 						}
 				}
 			}
 
-			if (a.ResizeToFitContent)
+			if (shape.ResizeToFitContent)
 			{
-				b.AppendChild(new D.ShapeAutoFit());
+				bodyProperties.AppendChild(new D.ShapeAutoFit());
 			}
 		}
 
-		private void AppendOuterShadow(OuterShadowEffect a, D.EffectList b)
+		private void AppendOuterShadow(OuterShadowEffect shadow, D.EffectList effectList)
 		{
 			D.OuterShadow c = new D.OuterShadow();
-			b.AppendChild(c);
+			effectList.AppendChild(c);
 			Length g;
 			// Zero or absent values are left out, so the defaults apply.
-			if (a.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.OuterShadowEffect.BlurRadiusKey, out g) && g != Cyledex.Documents.ObjectModel.Length.Zero)
+			if (shadow.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.OuterShadowEffect.BlurRadiusKey, out g) && g != Cyledex.Documents.ObjectModel.Length.Zero)
 			{
 				c.BlurRadius = g.ToWholeEmus();
 			}
 
 			double d;
-			if (a.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.OuterShadowEffect.AngleKey, out d) && d > 0)
+			if (shadow.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.OuterShadowEffect.AngleKey, out d) && d > 0)
 			{
 				// Direction is in 60000ths of a degree, so 45 becomes 2700000. Zero is skipped
 				// because it equals the default.
@@ -219,35 +219,35 @@ internal sealed partial class DocumentConverter
 			}
 
 			Length e;
-			if (a.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.OuterShadowEffect.DistanceKey, out e) && e != Cyledex.Documents.ObjectModel.Length.Zero)
+			if (shadow.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.OuterShadowEffect.DistanceKey, out e) && e != Cyledex.Documents.ObjectModel.Length.Zero)
 			{
 				c.Distance = e.ToWholeEmus();
 			}
 
-			if (a.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.OuterShadowEffect.ColorKey, out Color f) && f != Cyledex.Documents.ObjectModel.Color.Empty)
+			if (shadow.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.OuterShadowEffect.ColorKey, out Color f) && f != Cyledex.Documents.ObjectModel.Color.Empty)
 			{
 				c.RgbColorModelHex = new D.RgbColorModelHex { Val = f.ToHexString() };
 			}
 		}
 
-		private void AppendGlow(Cyledex.Documents.ObjectModel.Shapes.GlowEffect a, D.EffectList b)
+		private void AppendGlow(Cyledex.Documents.ObjectModel.Shapes.GlowEffect glow, D.EffectList effectList)
 		{
 			D.Glow c = new D.Glow();
-			b.AppendChild(c);
+			effectList.AppendChild(c);
 			// The glow's own colour (slip mended: the outer shadow's colour key was read here).
-			if (a.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.GlowEffect.ColorKey, out Color d) && d != Cyledex.Documents.ObjectModel.Color.Empty)
+			if (glow.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.GlowEffect.ColorKey, out Color d) && d != Cyledex.Documents.ObjectModel.Color.Empty)
 			{
 				c.RgbColorModelHex = new D.RgbColorModelHex { Val = d.ToHexString() };
 			}
 
 			Length e;
-			if (a.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.GlowEffect.SizeKey, out e) && e != Cyledex.Documents.ObjectModel.Length.Zero)
+			if (glow.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.GlowEffect.SizeKey, out e) && e != Cyledex.Documents.ObjectModel.Length.Zero)
 			{
 				c.Radius = e.ToWholeEmus();
 			}
 		}
 
-		private Wpg.WordprocessingGroup CreateGroup(ShapeGroup a)
+		private Wpg.WordprocessingGroup CreateGroup(ShapeGroup group)
 		{
 			Wpg.WordprocessingGroup c = new Wpg.WordprocessingGroup();
 			c.NonVisualGroupDrawingShapeProperties = new Wpg.NonVisualGroupDrawingShapeProperties();
@@ -256,10 +256,10 @@ internal sealed partial class DocumentConverter
 			long e = 0;
 			// Only a group nested in another composite takes its own offset. A top-level group
 			// stays at the origin and is placed by its anchor.
-			if (a.FindAncestor<CompositeShapeBase>() != null)
+			if (group.FindAncestor<CompositeShapeBase>() != null)
 			{
-				d = a.OffsetX.ToWholeEmus();
-				e = a.OffsetY.ToWholeEmus();
+				d = group.OffsetX.ToWholeEmus();
+				e = group.OffsetY.ToWholeEmus();
 			}
 
 			c.GroupShapeProperties.Append(new D.Transform2D(new D.Offset
@@ -268,10 +268,10 @@ internal sealed partial class DocumentConverter
 				Y = e
 			}, new D.Extents
 			{
-				Cx = a.Width.ToWholeEmus(),
-				Cy = a.Height.ToWholeEmus()
+				Cx = group.Width.ToWholeEmus(),
+				Cy = group.Height.ToWholeEmus()
 			}));
-			foreach (ShapeBase b in a.Shapes)
+			foreach (ShapeBase b in group.Shapes)
 			{
 				OpenXmlElement f = CreateShapeElement(b);
 				// Children with no mapping return null and are skipped.
@@ -284,12 +284,12 @@ internal sealed partial class DocumentConverter
 			return c;
 		}
 
-		private Wpc.WordprocessingCanvas CreateCanvas(Cyledex.Documents.ObjectModel.Shapes.DrawingCanvas a)
+		private Wpc.WordprocessingCanvas CreateCanvas(Cyledex.Documents.ObjectModel.Shapes.DrawingCanvas canvas)
 		{
 			Wpc.WordprocessingCanvas d = new Wpc.WordprocessingCanvas();
 			OpenXmlElement c;
 			Brush e;
-			if (a.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.ShapeBase.FillProperty, out e) && e != null)
+			if (canvas.TryGetValue(Cyledex.Documents.ObjectModel.Shapes.ShapeBase.FillProperty, out e) && e != null)
 			{
 				c = CreateFill(e);
 				if (c != null)
@@ -300,7 +300,7 @@ internal sealed partial class DocumentConverter
 
 			// Whole formatting is set before the shapes, so it comes ahead of them in child order.
 			d.WholeFormatting = new Wpc.WholeFormatting();
-			foreach (ShapeBase b in a.Shapes)
+			foreach (ShapeBase b in canvas.Shapes)
 			{
 				OpenXmlElement f = CreateShapeElement(b);
 				if (f != null)
@@ -312,32 +312,32 @@ internal sealed partial class DocumentConverter
 			return d;
 		}
 
-		private OpenXmlElement CreateShapeElement(ShapeBase a)
+		private OpenXmlElement CreateShapeElement(ShapeBase shape)
 		{
-			if (a is Cyledex.Documents.ObjectModel.Shapes.Picture)
+			if (shape is Cyledex.Documents.ObjectModel.Shapes.Picture)
 			{
-				return CreatePicture(a as Cyledex.Documents.ObjectModel.Shapes.Picture);
+				return CreatePicture(shape as Cyledex.Documents.ObjectModel.Shapes.Picture);
 			}
 
-			if (a is Cyledex.Documents.ObjectModel.Shapes.Shape)
+			if (shape is Cyledex.Documents.ObjectModel.Shapes.Shape)
 			{
-				return CreateShape((a as Cyledex.Documents.ObjectModel.Shapes.Shape));
+				return CreateShape((shape as Cyledex.Documents.ObjectModel.Shapes.Shape));
 			}
 
-			if (a is ShapeGroup)
+			if (shape is ShapeGroup)
 			{
-				return CreateGroup(a as ShapeGroup);
+				return CreateGroup(shape as ShapeGroup);
 			}
 
 			// Other shape kinds yield null, and every caller skips null.
 			return null;
 		}
 
-		private OpenXmlElement CreateFill(Brush a)
+		private OpenXmlElement CreateFill(Brush brush)
 		{
-			if (a is SolidColorBrush)
+			if (brush is SolidColorBrush)
 			{
-				SolidColorBrush k = a as SolidColorBrush;
+				SolidColorBrush k = brush as SolidColorBrush;
 				return new D.SolidFill {
 					RgbColorModelHex = new D.RgbColorModelHex {
 						Val = k.Color.ToHexString()
@@ -345,9 +345,9 @@ internal sealed partial class DocumentConverter
 				};
 			}
 
-			if (a is LinearGradientBrush)
+			if (brush is LinearGradientBrush)
 			{
-				LinearGradientBrush l = a as LinearGradientBrush;
+				LinearGradientBrush l = brush as LinearGradientBrush;
 				D.GradientFill b = new D.GradientFill();
 				for (int c = 0; c < l.GradientStops.Count; c++)
 				{

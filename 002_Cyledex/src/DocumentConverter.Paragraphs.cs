@@ -9,25 +9,25 @@ internal sealed partial class DocumentConverter
     /// Assigning null to a typed child property leaves that child absent. So the count check below
     /// tells whether any paragraph property was set at all.
     /// </summary>
-    private DocumentFormat.OpenXml.Wordprocessing.ParagraphProperties WriteParagraphFormat(ParagraphFormat a)
+    private DocumentFormat.OpenXml.Wordprocessing.ParagraphProperties WriteParagraphFormat(ParagraphFormat format)
     {
         var result = new DocumentFormat.OpenXml.Wordprocessing.ParagraphProperties();
 
-        result.Justification = ConvertJustification(a);
-        result.Shading = ConvertParagraphShading(a);
-        result.ParagraphBorders = ConvertParagraphBorders(a);
-        result.KeepLines = PropertyConverter.ToElement<DocumentFormat.OpenXml.Wordprocessing.KeepLines>(a, ParagraphFormat.KeepLinesTogetherProperty);
-        result.KeepNext = PropertyConverter.ToElement<DocumentFormat.OpenXml.Wordprocessing.KeepNext>(a, ParagraphFormat.KeepWithNextProperty);
-        result.Indentation = CreateIndentation(a);
-        result.SpacingBetweenLines = ConvertSpacingBetweenLines(a);
-        result.NumberingProperties = ConvertNumberingProperties(a);
-        result.MirrorIndents = PropertyConverter.ToElement<DocumentFormat.OpenXml.Wordprocessing.MirrorIndents>(a, ParagraphFormat.MirrorIndentsProperty);
-        result.ContextualSpacing = PropertyConverter.ToElement<DocumentFormat.OpenXml.Wordprocessing.ContextualSpacing>(a, ParagraphFormat.NoSpaceBetweenParagraphsOfSameStyleProperty);
-        result.OutlineLevel = ConvertOutlineLevel(a);
-        result.PageBreakBefore = PropertyConverter.ToElement<DocumentFormat.OpenXml.Wordprocessing.PageBreakBefore>(a, ParagraphFormat.PageBreakBeforeProperty);
-        result.BiDi = PropertyConverter.ToElement<DocumentFormat.OpenXml.Wordprocessing.BiDi>(a, ParagraphFormat.RightToLeftProperty);
-        result.Tabs = ConvertTabs(a);
-        result.WidowControl = PropertyConverter.ToElement<DocumentFormat.OpenXml.Wordprocessing.WidowControl>(a, ParagraphFormat.WidowControlProperty);
+        result.Justification = ConvertJustification(format);
+        result.Shading = ConvertParagraphShading(format);
+        result.ParagraphBorders = ConvertParagraphBorders(format);
+        result.KeepLines = PropertyConverter.ToElement<DocumentFormat.OpenXml.Wordprocessing.KeepLines>(format, ParagraphFormat.KeepLinesTogetherProperty);
+        result.KeepNext = PropertyConverter.ToElement<DocumentFormat.OpenXml.Wordprocessing.KeepNext>(format, ParagraphFormat.KeepWithNextProperty);
+        result.Indentation = CreateIndentation(format);
+        result.SpacingBetweenLines = ConvertSpacingBetweenLines(format);
+        result.NumberingProperties = ConvertNumberingProperties(format);
+        result.MirrorIndents = PropertyConverter.ToElement<DocumentFormat.OpenXml.Wordprocessing.MirrorIndents>(format, ParagraphFormat.MirrorIndentsProperty);
+        result.ContextualSpacing = PropertyConverter.ToElement<DocumentFormat.OpenXml.Wordprocessing.ContextualSpacing>(format, ParagraphFormat.NoSpaceBetweenParagraphsOfSameStyleProperty);
+        result.OutlineLevel = ConvertOutlineLevel(format);
+        result.PageBreakBefore = PropertyConverter.ToElement<DocumentFormat.OpenXml.Wordprocessing.PageBreakBefore>(format, ParagraphFormat.PageBreakBeforeProperty);
+        result.BiDi = PropertyConverter.ToElement<DocumentFormat.OpenXml.Wordprocessing.BiDi>(format, ParagraphFormat.RightToLeftProperty);
+        result.Tabs = ConvertTabs(format);
+        result.WidowControl = PropertyConverter.ToElement<DocumentFormat.OpenXml.Wordprocessing.WidowControl>(format, ParagraphFormat.WidowControlProperty);
 
         // Returns null instead of an empty pPr when nothing was set.
         return result.ChildElements.Count > 0 ? result : null;
@@ -37,25 +37,25 @@ internal sealed partial class DocumentConverter
     /// Same mapping as WriteParagraphFormat but for the base-style container type. Keep the
     /// four paragraph builders in step when adding a property.
     /// </summary>
-    private DocumentFormat.OpenXml.Wordprocessing.ParagraphPropertiesBaseStyle CreateParagraphPropertiesBaseStyle(ParagraphFormat a)
+    private DocumentFormat.OpenXml.Wordprocessing.ParagraphPropertiesBaseStyle CreateParagraphPropertiesBaseStyle(ParagraphFormat format)
     {
         var result = new DocumentFormat.OpenXml.Wordprocessing.ParagraphPropertiesBaseStyle();
 
-        result.Justification = ConvertJustification(a);
-        result.Shading = ConvertParagraphShading(a);
-        result.ParagraphBorders = ConvertParagraphBorders(a);
-        result.KeepLines = PropertyConverter.ToElement<DocumentFormat.OpenXml.Wordprocessing.KeepLines>(a, ParagraphFormat.KeepLinesTogetherProperty);
-        result.KeepNext = PropertyConverter.ToElement<DocumentFormat.OpenXml.Wordprocessing.KeepNext>(a, ParagraphFormat.KeepWithNextProperty);
-        result.Indentation = CreateIndentation(a);
-        result.SpacingBetweenLines = ConvertSpacingBetweenLines(a);
-        result.NumberingProperties = ConvertNumberingProperties(a);
-        result.MirrorIndents = PropertyConverter.ToElement<DocumentFormat.OpenXml.Wordprocessing.MirrorIndents>(a, ParagraphFormat.MirrorIndentsProperty);
-        result.ContextualSpacing = PropertyConverter.ToElement<DocumentFormat.OpenXml.Wordprocessing.ContextualSpacing>(a, ParagraphFormat.NoSpaceBetweenParagraphsOfSameStyleProperty);
-        result.OutlineLevel = ConvertOutlineLevel(a);
-        result.PageBreakBefore = PropertyConverter.ToElement<DocumentFormat.OpenXml.Wordprocessing.PageBreakBefore>(a, ParagraphFormat.PageBreakBeforeProperty);
-        result.BiDi = PropertyConverter.ToElement<DocumentFormat.OpenXml.Wordprocessing.BiDi>(a, ParagraphFormat.RightToLeftProperty);
-        result.Tabs = ConvertTabs(a);
-        result.WidowControl = PropertyConverter.ToElement<DocumentFormat.OpenXml.Wordprocessing.WidowControl>(a, ParagraphFormat.WidowControlProperty);
+        result.Justification = ConvertJustification(format);
+        result.Shading = ConvertParagraphShading(format);
+        result.ParagraphBorders = ConvertParagraphBorders(format);
+        result.KeepLines = PropertyConverter.ToElement<DocumentFormat.OpenXml.Wordprocessing.KeepLines>(format, ParagraphFormat.KeepLinesTogetherProperty);
+        result.KeepNext = PropertyConverter.ToElement<DocumentFormat.OpenXml.Wordprocessing.KeepNext>(format, ParagraphFormat.KeepWithNextProperty);
+        result.Indentation = CreateIndentation(format);
+        result.SpacingBetweenLines = ConvertSpacingBetweenLines(format);
+        result.NumberingProperties = ConvertNumberingProperties(format);
+        result.MirrorIndents = PropertyConverter.ToElement<DocumentFormat.OpenXml.Wordprocessing.MirrorIndents>(format, ParagraphFormat.MirrorIndentsProperty);
+        result.ContextualSpacing = PropertyConverter.ToElement<DocumentFormat.OpenXml.Wordprocessing.ContextualSpacing>(format, ParagraphFormat.NoSpaceBetweenParagraphsOfSameStyleProperty);
+        result.OutlineLevel = ConvertOutlineLevel(format);
+        result.PageBreakBefore = PropertyConverter.ToElement<DocumentFormat.OpenXml.Wordprocessing.PageBreakBefore>(format, ParagraphFormat.PageBreakBeforeProperty);
+        result.BiDi = PropertyConverter.ToElement<DocumentFormat.OpenXml.Wordprocessing.BiDi>(format, ParagraphFormat.RightToLeftProperty);
+        result.Tabs = ConvertTabs(format);
+        result.WidowControl = PropertyConverter.ToElement<DocumentFormat.OpenXml.Wordprocessing.WidowControl>(format, ParagraphFormat.WidowControlProperty);
 
         return result.ChildElements.Count > 0 ? result : null;
     }
