@@ -129,49 +129,49 @@ public abstract class ElementDefinitionBase
 	/// </summary>
 	protected virtual void OnDeserialize(System.Xml.XmlElement elementXElement)
 	{
-		int num = 0;
-		string text = XmlValueReader.GetAttribute(elementXElement, ResourceStrings.hwa(1626279277));
-		if (string.IsNullOrEmpty(text))
+		int index = 0;
+		string keyText = XmlValueReader.GetAttribute(elementXElement, ResourceStrings.hwa(1626279277));
+		if (string.IsNullOrEmpty(keyText))
 		{
 			throw new Exception(string.Format(ResourceStrings.hwa(1626279268)));
 		}
 		// The key is parsed as uint and then cast to int, so values above int.MaxValue become
 		// negative. For example, 4294967295 is stored as "-1". The child keys below are normalised
 		// the same way, so parent and child keys still match.
-		SetKey(((int)uint.Parse(text)).ToString(CultureInfo.InvariantCulture));
+		SetKey(((int)uint.Parse(keyText)).ToString(CultureInfo.InvariantCulture));
 		SetName(elementXElement.GetAttribute(ResourceStrings.hwa(1626281321)));
 		// Bindings are replaced on each call and not appended, so a Reload does not duplicate
 		// them.
 		SetBindings(new List<BindingEntry>());
-		System.Xml.XmlNodeList xmlNodeList = elementXElement.SelectNodes(ResourceStrings.hwa(1626279223));
-		foreach (System.Xml.XmlElement item in xmlNodeList)
+		System.Xml.XmlNodeList bindingNodes = elementXElement.SelectNodes(ResourceStrings.hwa(1626279223));
+		foreach (System.Xml.XmlElement item in bindingNodes)
 		{
 			// Missing or empty attributes keep the defaults. A value that is not numeric throws
 			// FormatException.
 			ElementFlags flags = ElementFlags.Default;
-			string attribute = item.GetAttribute(ResourceStrings.hwa(1626279398));
-			if (!string.IsNullOrEmpty(attribute))
+			string flagsText = item.GetAttribute(ResourceStrings.hwa(1626279398));
+			if (!string.IsNullOrEmpty(flagsText))
 			{
-				flags = (ElementFlags)int.Parse(attribute);
+				flags = (ElementFlags)int.Parse(flagsText);
 			}
 			BindingMode mode = BindingMode.None;
-			string attribute2 = item.GetAttribute(ResourceStrings.hwa(1626279371));
-			if (!string.IsNullOrEmpty(attribute2))
+			string modeText = item.GetAttribute(ResourceStrings.hwa(1626279371));
+			if (!string.IsNullOrEmpty(modeText))
 			{
-				mode = (BindingMode)int.Parse(attribute2);
+				mode = (BindingMode)int.Parse(modeText);
 			}
 			BindingDefinition value = BindingDefinition.LoadFromXml(GetGenerator(), item, ResourceStrings.hwa(1626279067));
 			GetBindings().Add(new BindingEntry(flags, mode, value));
 		}
-		System.Xml.XmlNodeList xmlNodeList2 = elementXElement.SelectNodes(ResourceStrings.hwa(1626279382));
+		System.Xml.XmlNodeList childNodes = elementXElement.SelectNodes(ResourceStrings.hwa(1626279382));
 		// The child key array is sized exactly to the nodes found and is empty, not null, when
 		// there are none.
-		childKeys = new string[xmlNodeList2.Count];
-		while (num < xmlNodeList2.Count)
+		childKeys = new string[childNodes.Count];
+		while (index < childNodes.Count)
 		{
-			string text2 = XmlValueReader.GetAttribute(xmlNodeList2[num], ResourceStrings.hwa(1626279277));
-			childKeys[num] = ((int)uint.Parse(text2)).ToString(CultureInfo.InvariantCulture);
-			num++;
+			string childKeyText = XmlValueReader.GetAttribute(childNodes[index], ResourceStrings.hwa(1626279277));
+			childKeys[index] = ((int)uint.Parse(childKeyText)).ToString(CultureInfo.InvariantCulture);
+			index++;
 		}
 	}
 
@@ -194,15 +194,15 @@ public abstract class ElementDefinitionBase
 	/// </summary>
 	internal static ElementDefinitionBase CreateFromXml(DocumentGenerator generator, System.Xml.XmlElement element)
 	{
-		string text = XmlValueReader.GetAttribute(element, ResourceStrings.hwa(1626279351));
-		if (string.IsNullOrEmpty(text))
+		string typeText = XmlValueReader.GetAttribute(element, ResourceStrings.hwa(1626279351));
+		if (string.IsNullOrEmpty(typeText))
 		{
 			throw new Exception(string.Format(ResourceStrings.hwa(1626279308)));
 		}
-		ElementType? elementType = ParseElementType(text);
+		ElementType? elementType = ParseElementType(typeText);
 		if (!elementType.HasValue)
 		{
-			throw new Exception(string.Format(ResourceStrings.hwa(1626279517), text));
+			throw new Exception(string.Format(ResourceStrings.hwa(1626279517), typeText));
 		}
 		ElementDefinitionBase elementDefinitionBase = ((elementType == ElementType.Field) ? new FieldElementDefinition(generator) : ((elementType == ElementType.List) ? new ListElementDefinition(generator) : ((elementType == ElementType.Group) ? new GroupElementDefinition(generator) : ((elementType == ElementType.Image) ? new ImageElementDefinition(generator) : ((elementType == ElementType.If) ? new IfElementDefinition(generator) : ((elementType == ElementType.Chart) ? new ChartElementDefinition(generator) : ((elementType == ElementType.Hyperlink) ? new HyperlinkElementDefinition(generator) : ((elementType == ElementType.SummaryField) ? new SummaryFieldElementDefinition(generator) : ((elementType == ElementType.SubDocument) ? new SubDocumentElementDefinition(generator) : ((elementType == ElementType.Barcode) ? new BarcodeElementDefinition(generator) : ((elementType == ElementType.Label) ? new LabelElementDefinition(generator) : ((elementType == ElementType.Var) ? new VarElementDefinition(generator) : ((elementType != ElementType.Context) ? null : new ContextElementDefinition(generator))))))))))))));
 		if (elementDefinitionBase == null)
