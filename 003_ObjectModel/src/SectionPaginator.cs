@@ -570,29 +570,29 @@ internal sealed class SectionPaginator : PageLayoutBase
         Cyledex.Documents.ObjectModel.PageSetup pS = page.GetSection().PageSetup;
         Cyledex.Documents.ObjectModel.PageMargins pM = pS.PageMargins;
 
-        double plus;
+        double leftGutter;
         if (pM.GutterPosition == Cyledex.Documents.ObjectModel.GutterPosition.Left)
-            plus = pM.Gutter.Points;
+            leftGutter = pM.Gutter.Points;
         else
-            plus = 0;
+            leftGutter = 0;
 
-        double num2 = 0;
+        double topGutter = 0;
         if (pM.GutterPosition == Cyledex.Documents.ObjectModel.GutterPosition.Top)
-            num2 = pM.Gutter.Points;
+            topGutter = pM.Gutter.Points;
 
-        double num3;
+        double rightGutter;
         if (pM.GutterPosition == Cyledex.Documents.ObjectModel.GutterPosition.Right)
-            num3 = pM.Gutter.Points;
+            rightGutter = pM.Gutter.Points;
         else
-            num3 = 0;
+            rightGutter = 0;
 
-        double num4 = pM.Left.Points + plus;
-        double num5 = pM.Header.Points + num2;
-        double num6 = pS.PageSize.Width.Points -
-                      (pS.PageMargins.Left.Points + pS.PageMargins.Right.Points + plus + num3);
+        double x = pM.Left.Points + leftGutter;
+        double y = pM.Header.Points + topGutter;
+        double width = pS.PageSize.Width.Points -
+                      (pS.PageMargins.Left.Points + pS.PageMargins.Right.Points + leftGutter + rightGutter);
 
         // The height limit is double.MaxValue, so the header area is not capped vertically.
-        BodyBox box = new BodyBox(this, this.pages, page, num4, num5, num6, 0, double.MaxValue);
+        BodyBox box = new BodyBox(this, this.pages, page, x, y, width, 0, double.MaxValue);
         // Listeners receive true for a header area.
         OnPageLayout(new PageLayoutEventArgs(page, box, true));
         return box;
@@ -605,9 +605,9 @@ internal sealed class SectionPaginator : PageLayoutBase
 
         // Uses the same horizontal rules as the header: only a left gutter moves x, and left or
         // right gutters shrink the width.
-        double num = pM.Left.Points + (pM.GutterPosition == Cyledex.Documents.ObjectModel.GutterPosition.Left ? pM.Gutter.Points : 0);
+        double x = pM.Left.Points + (pM.GutterPosition == Cyledex.Documents.ObjectModel.GutterPosition.Left ? pM.Gutter.Points : 0);
         // Provisional y at the bottom margin. It is replaced below once handlers have run.
-        double num2 = pageSetup.PageSize.Height.Points - pM.Bottom.Points;
+        double y = pageSetup.PageSize.Height.Points - pM.Bottom.Points;
         double minWidth = pageSetup.PageSize.Width.Points -
                           (pageSetup.PageMargins.Left.Points + pageSetup.PageMargins.Right.Points +
                            (pM.GutterPosition == Cyledex.Documents.ObjectModel.GutterPosition.Left
@@ -616,14 +616,14 @@ internal sealed class SectionPaginator : PageLayoutBase
                                            ? pM.Gutter.Points
                                            : 0));
 
-        BodyBox box = new BodyBox(this, this.pages, page, num, num2, minWidth, 0, double.MaxValue);
+        BodyBox box = new BodyBox(this, this.pages, page, x, y, minWidth, 0, double.MaxValue);
         // Listeners receive false for a footer area. This runs before the value from GetCurrentY is read,
         // so that value reflects the box as the handlers left it.
         this.OnPageLayout(new PageLayoutEventArgs(page, box, false));
 
-        double num3 = box.GetCurrentY();
+        double currentY = box.GetCurrentY();
         // Example: page height 792, footer distance 36 and a GetCurrentY() result of 20 give 736.
-        box.SetTop(pageSetup.PageSize.Height.Points - pM.Footer.Points - num3);
+        box.SetTop(pageSetup.PageSize.Height.Points - pM.Footer.Points - currentY);
         return box;
     }
 

@@ -24,9 +24,9 @@ internal sealed class TextColumnBuilder : ColumnBuilderBase
   {
     // Adds only the missing boxes and chains each one from the current last box. At least one box
     // must already exist, because Last is read from the list.
-    int num1 = location.GetSection().PageSetup.TextColumns != null && location.GetSection().PageSetup.TextColumns.Count > 1 ? location.GetSection().PageSetup.TextColumns.Count : 1;
+    int columnCount = location.GetSection().PageSetup.TextColumns != null && location.GetSection().PageSetup.TextColumns.Count > 1 ? location.GetSection().PageSetup.TextColumns.Count : 1;
     int count = location.GetChildren().Count;
-    for (int index = count; index < num1; ++index)
+    for (int index = count; index < columnCount; ++index)
     {
       ColumnBox componentForComponent = this.MakeStreamForComponent(location, (ColumnBox) location.GetChildren().Last.Value);
       this.AppendElement((LayoutNode) location, (LayoutNode) componentForComponent);
@@ -55,38 +55,37 @@ internal sealed class TextColumnBuilder : ColumnBuilderBase
     return (LayoutNode) this.MakeStreamForComponent((SectionElement) pipeline, (ColumnBox) lastSectime);
   }
 
-  private ColumnBox MakeStreamForComponent(SectionElement location, ColumnBox lastSectime)
+  private ColumnBox MakeStreamForComponent(SectionElement location, ColumnBox previousColumn)
   {
-    SectionElement columnLocation1 = location;
-    Section section = columnLocation1.GetSection();
-    int num2 = section.PageSetup.TextColumns != null && section.PageSetup.TextColumns.Count != 0 ? section.PageSetup.TextColumns.Count : 1;
-    int num3;
+    Section section = location.GetSection();
+    int columnCount = section.PageSetup.TextColumns != null && section.PageSetup.TextColumns.Count != 0 ? section.PageSetup.TextColumns.Count : 1;
+    int columnIndex;
     // Numbering wraps to column 0 after the last column or when there is no earlier box.
-    if (lastSectime == null || lastSectime.GetColumnIndex() == num2 - 1)
+    if (previousColumn == null || previousColumn.GetColumnIndex() == columnCount - 1)
     {
-      num3 = 0;
+      columnIndex = 0;
     }
     else
     {
-      num3 = lastSectime.GetColumnIndex() + 1;
+      columnIndex = previousColumn.GetColumnIndex() + 1;
     }
-    double verticalOffset = 0.0;
-    double num4 = columnLocation1.GetWidth();
-    double num5 = 0.0;
-    double num6 = columnLocation1.GetHeight();
+    double x = 0.0;
+    double width = location.GetWidth();
+    double y = 0.0;
+    double height = location.GetHeight();
     TextColumnList textColumns = section.PageSetup.TextColumns;
-    if (num2 > 1)
+    if (columnCount > 1)
     {
-      Length length = textColumns[num3].Width;
-      num4 = length.Points;
+      Length length = textColumns[columnIndex].Width;
+      width = length.Points;
       // The offset sums the width plus SpaceAfter of every earlier column. With widths 200 and 150
       // and 20 after each, column 2 starts at 390 and column 0 at 0.
-      for (int index = 0; index <= num3; ++index)
+      for (int index = 0; index <= columnIndex; ++index)
       {
         if (index > 0)
-          verticalOffset += textColumns[index - 1].Width.Points + textColumns[index - 1].SpaceAfter.Points;
+          x += textColumns[index - 1].Width.Points + textColumns[index - 1].SpaceAfter.Points;
       }
     }
-    return new ColumnBox(this, columnLocation1.GetChildren(), location, verticalOffset, num5, num4, 0.0, num6, num3);
+    return new ColumnBox(this, location.GetChildren(), location, x, y, width, 0.0, height, columnIndex);
   }
 }
