@@ -339,56 +339,56 @@ namespace Cyledex.Documents.ObjectModel
 		/// table's style (or the document default table style), then the document's default
 		/// paragraph format. The first non-null result wins.
 		/// </summary>
-		internal static object ResolveParagraphValue(Paragraph a, FormatContext e, FormatContext k, ContextFlags? x)
+		internal static object ResolveParagraphValue(Paragraph paragraph, FormatContext property, FormatContext nestedProperty, ContextFlags? flags)
 		{
 			object obj;
-			Document ownerDocument = a.OwnerDocument;
+			Document ownerDocument = paragraph.OwnerDocument;
 			obj = null;
 			ParagraphFormat paragraphFormat;
 
-			if (a.TryGetValue<ParagraphFormat>(Paragraph.ParagraphFormatProperty, out paragraphFormat))
+			if (paragraph.TryGetValue<ParagraphFormat>(Paragraph.ParagraphFormatProperty, out paragraphFormat))
 		{
-			if (Format.TryResolveFormat<ParagraphFormat>(paragraphFormat, e, k, out obj))
+			if (Format.TryResolveFormat<ParagraphFormat>(paragraphFormat, property, nestedProperty, out obj))
 				return obj;
 		}
 
 		// The list-level lookup is skipped when ListLevelProperty itself is being resolved, so the
 		// level never resolves through itself.
-		if (paragraphFormat != null && paragraphFormat.HasValue(ParagraphFormat.ListLevelProperty) && (object)e != ParagraphFormat.ListLevelProperty && paragraphFormat.ListLevel != null && Format.TryResolveFormat<ParagraphFormat>(paragraphFormat.ListLevel.ParagraphFormat, e, k, out obj))
+		if (paragraphFormat != null && paragraphFormat.HasValue(ParagraphFormat.ListLevelProperty) && (object)property != ParagraphFormat.ListLevelProperty && paragraphFormat.ListLevel != null && Format.TryResolveFormat<ParagraphFormat>(paragraphFormat.ListLevel.ParagraphFormat, property, nestedProperty, out obj))
 			return obj;
 
-		if (a.Style != null)
+		if (paragraph.Style != null)
 		{
-			obj = Format.FindInheritedValue<ParagraphStyle, ParagraphFormat>(a.Style, ParagraphStyle.ParagraphFormatProperty, e, k);
+			obj = Format.FindInheritedValue<ParagraphStyle, ParagraphFormat>(paragraph.Style, ParagraphStyle.ParagraphFormatProperty, property, nestedProperty);
 		}
 		else if (ownerDocument != null && ownerDocument.DefaultParagraphStyle != null)
 		{
-			obj = Format.FindInheritedValue<ParagraphStyle, ParagraphFormat>(ownerDocument.DefaultParagraphStyle, ParagraphStyle.ParagraphFormatProperty, e, k);
+			obj = Format.FindInheritedValue<ParagraphStyle, ParagraphFormat>(ownerDocument.DefaultParagraphStyle, ParagraphStyle.ParagraphFormatProperty, property, nestedProperty);
 		}
 
 		// The table style is consulted only when the paragraph style chain gives null, so a
 		// paragraph style value outranks any table style value.
 		if (obj == null)
 		{
-			Cyledex.Documents.ObjectModel.Tables.TableCell tableCell = a.FindAncestor<Cyledex.Documents.ObjectModel.Tables.TableCell>();
+			Cyledex.Documents.ObjectModel.Tables.TableCell tableCell = paragraph.FindAncestor<Cyledex.Documents.ObjectModel.Tables.TableCell>();
 			if (tableCell != null)
 			{
 				Cyledex.Documents.ObjectModel.Tables.Table table = tableCell.FindAncestor<Cyledex.Documents.ObjectModel.Tables.Table>();
 				if (table != null && table.Style != null)
-					obj = Cyledex.Documents.ObjectModel.Tables.TableFormat.ApplyConditionalFormatting<ParagraphFormat>(table, tableCell, table.Style, Cyledex.Documents.ObjectModel.Tables.TableStyle.ParagraphFormatProperty, e, k, x);
+					obj = Cyledex.Documents.ObjectModel.Tables.TableFormat.ApplyConditionalFormatting<ParagraphFormat>(table, tableCell, table.Style, Cyledex.Documents.ObjectModel.Tables.TableStyle.ParagraphFormatProperty, property, nestedProperty, flags);
 				else if (ownerDocument != null && ownerDocument.DefaultTableStyle != null)
-					obj = Cyledex.Documents.ObjectModel.Tables.TableFormat.ApplyConditionalFormatting<ParagraphFormat>(table, tableCell, ownerDocument.DefaultTableStyle, Cyledex.Documents.ObjectModel.Tables.TableStyle.ParagraphFormatProperty, e, k, x);
+					obj = Cyledex.Documents.ObjectModel.Tables.TableFormat.ApplyConditionalFormatting<ParagraphFormat>(table, tableCell, ownerDocument.DefaultTableStyle, Cyledex.Documents.ObjectModel.Tables.TableStyle.ParagraphFormatProperty, property, nestedProperty, flags);
 			}
 		}
 
 		if (obj == null)
 		{
-			// With no owner document the registered default of k is returned when k is given, and
-			// otherwise that of e.
+			// With no owner document the registered default of nestedProperty is returned when it is given, and
+			// otherwise that of property.
 			if (ownerDocument != null)
-				return ownerDocument.DefaultParagraphFormat.ResolveProperty(e, k, default(ContextFlags?));
+				return ownerDocument.DefaultParagraphFormat.ResolveProperty(property, nestedProperty, default(ContextFlags?));
 			else
-				return k == null ? DocumentObject.GetPropertyDefaultBoxed(e) : DocumentObject.GetPropertyDefaultBoxed(k);
+				return nestedProperty == null ? DocumentObject.GetPropertyDefaultBoxed(property) : DocumentObject.GetPropertyDefaultBoxed(nestedProperty);
 		}
 		else
 			return obj;
@@ -399,26 +399,26 @@ namespace Cyledex.Documents.ObjectModel
 		/// a paragraph style resolves through the style chain and then the document defaults. Any
 		/// other format uses only its own value or the property default.
 		/// </summary>
-		internal override object ResolveProperty(FormatContext a, FormatContext e, ContextFlags? k)
+		internal override object ResolveProperty(FormatContext property, FormatContext nestedProperty, ContextFlags? flags)
 		{
 			if (OwnerElement is Paragraph)
-				return ResolveParagraphValue((Paragraph)OwnerElement, a, e, k);
+				return ResolveParagraphValue((Paragraph)OwnerElement, property, nestedProperty, flags);
 
 			object obj;
 			if (GetParent() is ParagraphStyle)
 			{
-				obj = Format.FindInheritedValue<ParagraphStyle, ParagraphFormat>((ParagraphStyle)GetParent(), ParagraphStyle.ParagraphFormatProperty, a, e);
+				obj = Format.FindInheritedValue<ParagraphStyle, ParagraphFormat>((ParagraphStyle)GetParent(), ParagraphStyle.ParagraphFormatProperty, property, nestedProperty);
 				if (obj != null)
 					return obj;
 				// This falls back to the document default format, or to the registered property
 				// default when there is no owner document.
-				return OwnerDocument != null ? OwnerDocument.DefaultParagraphFormat.ResolveProperty(a, e, k) : e == null ? DocumentObject.GetPropertyDefaultBoxed(a) : DocumentObject.GetPropertyDefaultBoxed(e);
+				return OwnerDocument != null ? OwnerDocument.DefaultParagraphFormat.ResolveProperty(property, nestedProperty, flags) : nestedProperty == null ? DocumentObject.GetPropertyDefaultBoxed(property) : DocumentObject.GetPropertyDefaultBoxed(nestedProperty);
 			}
 
-			if (Format.TryResolveFormat<ParagraphFormat>(this, a, e, out obj))
+			if (Format.TryResolveFormat<ParagraphFormat>(this, property, nestedProperty, out obj))
 				return obj;
 
-			return e == null ? DocumentObject.GetPropertyDefaultBoxed(a) : DocumentObject.GetPropertyDefaultBoxed(e);
+			return nestedProperty == null ? DocumentObject.GetPropertyDefaultBoxed(property) : DocumentObject.GetPropertyDefaultBoxed(nestedProperty);
 		}
 
 		/// <summary>
