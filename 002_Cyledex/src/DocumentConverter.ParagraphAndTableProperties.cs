@@ -173,8 +173,7 @@ internal sealed partial class DocumentConverter
 		if (outlineLevel != ObjectModel.OutlineLevel.BodyText)
 		{
 			//OutlineLevel.BodyText == 0 in our enum and 9 in the Wordprocessing.xsd enum
-			var ol = new W.OutlineLevel { Val = (Int32)outlineLevel - 1 };
-			return ol;
+			return new W.OutlineLevel { Val = (Int32)outlineLevel - 1 };
 		}
 
 		// Body text is written explicitly as 9 rather than omitted, so it overrides any outline

@@ -52,8 +52,7 @@ internal sealed class PageLayoutEngine : ColumnBuilderBase
         if (items.Count <= 0)
             return null;
 
-        LayoutNode item = items.First.Value;
-        return item;
+        return items.First.Value;
     }
 
     public override LayoutNode Create(LayoutNode element, LayoutNode area, LayoutNode block)
@@ -103,7 +102,6 @@ internal sealed class PageLayoutEngine : ColumnBuilderBase
         // continued region starts lower and is shorter.
         double height = (size.Height.Points - (offsetHeight + footerBottomMargin) - occupiedHeight);
 
-        SectionElement element = new SectionElement(this, page.GetChildren(), page, x, y, width, 0, height, section, section.OwnerDocument != null ? section.OwnerDocument.Sections.IndexOf(section) : 0, start);
-        return element;
+        return new SectionElement(this, page.GetChildren(), page, x, y, width, 0, height, section, section.OwnerDocument != null ? section.OwnerDocument.Sections.IndexOf(section) : 0, start);
     }
 }

@@ -466,8 +466,7 @@ internal sealed class SectionPaginator : PageLayoutBase
 
         Cyledex.Documents.ObjectModel.Section section = controller.GetSection();
 
-        SectionPage result = this.CreatePage(leftPage: parent, rightPage: previousParent, section: section);
-        return result;
+        return this.CreatePage(leftPage: parent, rightPage: previousParent, section: section);
     }
 
     private SectionPage CreatePage(LayoutNode leftPage, LayoutNode rightPage, Cyledex.Documents.ObjectModel.Section section)

@@ -1234,8 +1234,7 @@ internal sealed class TableLayout : ElementLayout
 		// The row's keep setting comes from the first paragraph of its first cell only.
 		Cyledex.Documents.ObjectModel.Tables.TableCell firstCell = table.GetCellGrid()[tableIndex, 0];
 		Cyledex.Documents.ObjectModel.Paragraph firstParagraph = ElementFilters.GetFirstParagraph(firstCell);
-		bool keepWithNext = GetContext().GetFormatResolver().GetParagraphFormat(firstParagraph).KeepWithNext;
-		return keepWithNext;
+		return GetContext().GetFormatResolver().GetParagraphFormat(firstParagraph).KeepWithNext;
 	}
 	/// <summary>If the table starts a keep-with-next chain, remember the first of its trailing chained rows, which will start on a new node</summary>
 	private void PrepareForcedBreak()

@@ -344,8 +344,7 @@ namespace Cyledex.Documents.ObjectModel
         /// </summary>
         public static Document New()
         {
-            Document document = new Document { InitialSection = new Section() };
-            return document;
+            return new Document { InitialSection = new Section() };
         }
 
         #region Public Events

@@ -44,8 +44,7 @@ namespace Cyledex.Documents.ObjectModel.Saving.FixedDocument.Xps
 
 			public static ClipRegion Empty()
 			{
-				ClipRegion result = new ClipRegion();
-				return result;
+				return new ClipRegion();
 			}
 
 			public bool IsEmpty()
@@ -921,8 +920,7 @@ namespace Cyledex.Documents.ObjectModel.Saving.FixedDocument.Xps
 		{
 			if (color != Color.Empty)
 			{
-				var brush = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromArgb(color.A, color.R, color.G, color.B));
-				return brush;
+				return new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromArgb(color.A, color.R, color.G, color.B));
 			}
 			return (System.Windows.Media.Brush)null;
 		}
