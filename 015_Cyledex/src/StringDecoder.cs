@@ -1,7 +1,7 @@
 extern alias Toolkit;
 
 /// <summary>
-/// The hidden-string decoder under the name this assembly's files call: it is 009's
+/// The hidden-string decoder under the name this assembly's files call: it is Cyledex.Toolkit's
 /// <c>ResourceStrings2.GetString</c>.
 /// </summary>
 internal static class StringDecoder

@@ -1,5 +1,5 @@
-// Moved out of NotificationForm.xaml.cs when the form went to 012 (where NotificationBox shows it): another copy of
-// 012's NotificationType, which is built there. Kept out of the build (see the project file).
+// Moved out of NotificationForm.xaml.cs when the form went to Cyledex.Toolkit.Reporting.Office.AddIn.Implementation (where NotificationBox shows it): another copy of
+// that project's NotificationType, which is built there. Kept out of the build (see the project file).
 namespace Cyledex.Word.AddIn
 {
     /// <summary>

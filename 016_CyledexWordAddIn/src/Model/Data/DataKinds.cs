@@ -431,7 +431,7 @@ namespace Cyledex.ClrTypeSystem.Metadata
 
 namespace Cyledex.ClrTypeSystem.Metadata.Converters
 {
-    /// <summary>Maps a described .NET type to the type system through 008's DotNetToDtsConverter, on the type loaded from its assembly.</summary>
+    /// <summary>Maps a described .NET type to the type system through Cyledex's DotNetToDtsConverter, on the type loaded from its assembly.</summary>
     public static class ClrToDtsConverter
     {
         public static TypeBase MapFromClrTypeInfo(TypeInfo typeInfo)

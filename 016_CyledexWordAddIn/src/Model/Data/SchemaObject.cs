@@ -66,7 +66,7 @@ namespace Cyledex.Word.AddIn.Model.Data
 namespace Cyledex.Word.AddIn.Model.Data.Xml
 {
     /// <summary>
-    /// A node of the tree an XML schema is read into (DXS). DxsObject and DxsValue are 009's (CyledexXmlSchema); the
+    /// A node of the tree an XML schema is read into (DXS). DxsObject and DxsValue are Cyledex.Toolkit's (CyledexXmlSchema); the
     /// add-in's schema reader (XsdToDxsConverter) and its callers need nodes, elements and attributes of their own:
     /// the content types of Enums.cs, default values, occurrences, and element lists they can add to and take from.
     /// </summary>
@@ -182,7 +182,7 @@ namespace Cyledex.Word.AddIn
             public static readonly XName schema = XNamespace.Get("http://www.w3.org/2001/XMLSchema") + "schema";
         }
 
-        /// <summary>The package copy in a template: 009's names (XPathNames.AxTemplateNames), as 002's reader of it
+        /// <summary>The package copy in a template: Cyledex.Toolkit's names (XPathNames.AxTemplateNames), as Cyledex.Documents' reader of it
         /// (AxDataSourcePackageInfo) names them too.</summary>
         internal static class axt
         {
