@@ -31,7 +31,7 @@ internal sealed class CustomXmlDataModel
 	/// <summary>
 	/// Reference to the generator that uses this definition document.
 	/// </summary>
-	DocumentGenerator fieldInfo;
+	DocumentGenerator generator;
 
 	/// <summary>
 	/// Constructor.
@@ -46,33 +46,33 @@ internal sealed class CustomXmlDataModel
 	/// </summary>		
 	public DocumentGenerator GetGenerator()
 	{
-		return fieldInfo;
+		return generator;
 	}
 
 	/// <summary>
 	/// Sets the generator that uses the DefinitionDocument.
 	/// </summary>
-	/// <param name="fieldInfo"></param>
-	private void SetFieldInfo(DocumentGenerator fieldInfo)
+	/// <param name="generator"></param>
+	private void SetGenerator(DocumentGenerator generator)
 	{
-		this.fieldInfo = fieldInfo;
+		this.generator = generator;
 	}
 
 
 	/// <summary>
 	/// Creates a definition document.
 	/// </summary>
-	/// <param name="fieldInfo"></param>
-	public static CustomXmlDataModel Create(DocumentGenerator fieldInfo)
+	/// <param name="generator"></param>
+	public static CustomXmlDataModel Create(DocumentGenerator generator)
 	{
 		CustomXmlDataModel wrapper = new CustomXmlDataModel();
-		wrapper.SetFieldInfo(fieldInfo);
+		wrapper.SetGenerator(generator);
 
 		// The generator must be set first, because loading the part goes through GetGenerator().
 		wrapper.doc = wrapper.LoadInternalXmlDocument();
 		if (wrapper.doc == null)
 		{
-			fieldInfo.AddError(Severity.Error, StringDecoder.DecodeString(1680077064));
+			generator.AddError(Severity.Error, StringDecoder.DecodeString(1680077064));
 			return null;
 		}
 
@@ -304,21 +304,21 @@ internal sealed class CustomXmlDataModel
 	/// <summary>
 	/// Gets the values of two attributes from a child node.
 	/// </summary>
-	/// <param name="attributeValue1"></param>
-	/// <param name="attributeValue2"></param>
+	/// <param name="dataSourceName"></param>
+	/// <param name="dataMember"></param>
 	/// <param name="definitionId"></param>
 	/// <param name="childNodeName"></param>
 	/// <returns></returns>
-	public bool TryGetElementValues(out string attributeValue1, out string attributeValue2, string definitionId, string childNodeName)
+	public bool TryGetElementValues(out string dataSourceName, out string dataMember, string definitionId, string childNodeName)
 	{
-		attributeValue1 = null;
-		attributeValue2 = null;
+		dataSourceName = null;
+		dataMember = null;
 
 		XmlElement node = SelectElementNode(definitionId, childNodeName);
 		if (node != null)
 		{
-			attributeValue1 = XmlAttributeHelpers.GetAttribute(node, "dataSourceName");
-			attributeValue2 = XmlAttributeHelpers.GetAttribute(node, "dataMember");
+			dataSourceName = XmlAttributeHelpers.GetAttribute(node, "dataSourceName");
+			dataMember = XmlAttributeHelpers.GetAttribute(node, "dataMember");
 			// True only means the child exists; either attribute value may still be missing.
 			return true;
 		}
@@ -332,7 +332,7 @@ internal sealed class CustomXmlDataModel
 	/// <param name="attributeName">Attribute's name.</param>
 	public string GetElementAttribute(string id, string attributeName)
 	{
-		// Warnings for a missing attribute are always requested on this path.
+		// The attribute value is always trimmed on this path.
 		return GetElementAttributeValue(id, attributeName, true);
 	}
 
@@ -341,8 +341,8 @@ internal sealed class CustomXmlDataModel
 	/// </summary>
 	/// <param name="id">Definition's id.</param>
 	/// <param name="attributeName">Attribute's name.</param>
-	/// <param name="warnIfMissing">Passed on to the attribute lookup.</param>
-	public string GetElementAttributeValue(string id, string attributeName, bool warnIfMissing)
+	/// <param name="trim">Whether the value is trimmed.</param>
+	public string GetElementAttributeValue(string id, string attributeName, bool trim)
 	{
 		XmlElement node;
 		if (!elementDefinitionsMap.TryGetValue(id, out node))
@@ -350,7 +350,7 @@ internal sealed class CustomXmlDataModel
 			GetGenerator().AddError(Severity.Error, String.Format(StringDecoder.DecodeString(1680077951), id));
 			return null;
 		}
-		return XmlAttributeHelpers.GetAttributeValue(node, attributeName, warnIfMissing);
+		return XmlAttributeHelpers.GetAttributeValue(node, attributeName, trim);
 	}
 
 
