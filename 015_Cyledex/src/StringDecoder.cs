@@ -13,13 +13,13 @@ internal static class StringDecoder
 }
 
 /// <summary>
-/// Named strings of this assembly's resources (<see cref="Resources2"/>, whose resource name is a
+/// Named strings of this assembly's resources (<see cref="AssemblyResources"/>, whose resource name is a
 /// hidden string).
 /// </summary>
 internal static class TextRes
 {
 	internal static string Get(string name)
 	{
-		return Resources2.GetResourceManager().GetString(name, Resources2.GetResourceCulture());
+		return AssemblyResources.GetResourceManager().GetString(name, AssemblyResources.GetResourceCulture());
 	}
 }

@@ -5,12 +5,12 @@ using System.Resources;
 
 [GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
 [DebuggerNonUserCode]
-internal sealed class Resources2
+internal sealed class AssemblyResources
 {
     private static ResourceManager _resourceManager;
     private static CultureInfo _resourceCulture;
 
-    internal Resources2()
+    internal AssemblyResources()
     {
     }
 
@@ -18,7 +18,7 @@ internal sealed class Resources2
     {
         if (ReferenceEquals(_resourceManager, null))
         {
-            var manager = new ResourceManager(StringDecoder.DecodeString(1680077880), typeof(Resources2).Assembly);
+            var manager = new ResourceManager(StringDecoder.DecodeString(1680077880), typeof(AssemblyResources).Assembly);
             _resourceManager = manager;
         }
         return _resourceManager;
