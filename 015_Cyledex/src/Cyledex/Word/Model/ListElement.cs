@@ -148,42 +148,42 @@ namespace Cyledex.Word.Model
                     // instead of returning the result kept from the previous item.
                     source.SetValueObject(vo1);
                     sortDescr.Binding.ResetResult();
-                    BindingResult progr1 = sortDescr.Binding.GetResult();
+                    BindingResult result1 = sortDescr.Binding.GetResult();
                     // A key that cannot be resolved is logged and the pair counts as equal, so
                     // sorting carries on.
-                    if (!progr1.IsSuccessful)
+                    if (!result1.IsSuccessful)
                     {
                         _documentGenerator.AddError(Severity.Warning,
-                            string.Format(AppStrings.ListElement_DoSort_Failed, progr1.ErrorMessage));
+                            string.Format(AppStrings.ListElement_DoSort_Failed, result1.ErrorMessage));
 
                         return 0;
                     }
 
                     source.SetValueObject(vo2);
                     sortDescr.Binding.ResetResult();
-                    BindingResult progr2 = sortDescr.Binding.GetResult();
-                    if (!progr2.IsSuccessful)
+                    BindingResult result2 = sortDescr.Binding.GetResult();
+                    if (!result2.IsSuccessful)
                     {
                         _documentGenerator.AddError(Severity.Warning,
-                            string.Format(AppStrings.ListElement_DoSort_Failed, progr2.ErrorMessage));
+                            string.Format(AppStrings.ListElement_DoSort_Failed, result2.ErrorMessage));
 
                         return 0;
                     }
 
                     // If both keys are null, the pair is equal. A single null key sorts first for
                     // Ascending and last for Descending.
-                    if ((progr1.ValueObject == null || progr1.ValueObject.FinalValue == null) &&
-                        (progr2.ValueObject == null || progr2.ValueObject.FinalValue == null))
+                    if ((result1.ValueObject == null || result1.ValueObject.FinalValue == null) &&
+                        (result2.ValueObject == null || result2.ValueObject.FinalValue == null))
                         return 0;
 
-                    if (progr1.ValueObject == null || progr1.ValueObject.FinalValue == null)
+                    if (result1.ValueObject == null || result1.ValueObject.FinalValue == null)
                         return (-1) * sign;
 
-                    if (progr2.ValueObject == null || progr2.ValueObject.FinalValue == null)
+                    if (result2.ValueObject == null || result2.ValueObject.FinalValue == null)
                         return sign;
 
-                    IComparable comparable1 = progr1.ValueObject.FinalValue as IComparable;
-                    IComparable comparable2 = progr2.ValueObject.FinalValue as IComparable;
+                    IComparable comparable1 = result1.ValueObject.FinalValue as IComparable;
+                    IComparable comparable2 = result2.ValueObject.FinalValue as IComparable;
 
                     if (comparable1 != null &&
                         comparable2 != null)
@@ -197,13 +197,13 @@ namespace Cyledex.Word.Model
 
                     // A value without non-generic IComparable may still implement IComparable<T>.
                     // That is used when the second value is assignable to T.
-                    Type comparableInterface = progr1.ValueObject.FinalValue.GetType().GetInterfaces()
+                    Type comparableInterface = result1.ValueObject.FinalValue.GetType().GetInterfaces()
                         .SingleOrDefault(t => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(IComparable<>));
 
                     if (comparableInterface != null &&
-                        comparableInterface.GetGenericArguments()[0].IsAssignableFrom(progr2.ValueObject.FinalValue.GetType()))
+                        comparableInterface.GetGenericArguments()[0].IsAssignableFrom(result2.ValueObject.FinalValue.GetType()))
                     {
-                        c = (int)comparableInterface.GetMethod("CompareTo").Invoke(progr1.ValueObject.FinalValue, new[] { progr2.ValueObject.FinalValue });
+                        c = (int)comparableInterface.GetMethod("CompareTo").Invoke(result1.ValueObject.FinalValue, new[] { result2.ValueObject.FinalValue });
                         if (c == 0)
                             continue;
 
