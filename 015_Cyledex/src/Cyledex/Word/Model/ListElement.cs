@@ -67,12 +67,12 @@ namespace Cyledex.Word.Model
         {
             base.OnLoadDefinitionData();
 
-            ListElementDefinition ld = (ListElementDefinition)GetDefinition();
+            ListElementDefinition definition = (ListElementDefinition)GetDefinition();
             // Descriptors keep definition order, which is their priority: a later one only breaks
             // ties left by earlier ones.
             this.SortDescriptors = new List<SortDescriptor>();
 
-            foreach (SortDescriptorDefinition sdd in ld.SortDescriptors)
+            foreach (SortDescriptorDefinition sdd in definition.SortDescriptors)
             {
                 BindingBase binding = BindingBase.CreateBinding(this, sdd.Binding);
                 // Each sort binding reads from its own item source. The comparer points that

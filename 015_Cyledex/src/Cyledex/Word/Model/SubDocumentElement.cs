@@ -44,10 +44,10 @@ namespace Cyledex.Word.Model
         {
             base.OnLoadDefinitionData();
 
-            SubDocumentElementDefinition defDef = (SubDocumentElementDefinition)GetDefinition();
+            SubDocumentElementDefinition definition = (SubDocumentElementDefinition)GetDefinition();
 
             // The format, .docx or .rtf, comes from the definition, not from the bound data.
-            DocumentFormat = defDef.DocumentFormat;
+            DocumentFormat = definition.DocumentFormat;
         }
 
         protected override void OnInitialize()

@@ -177,8 +177,8 @@ namespace Cyledex.Word.AddIn.Model.Data.Xml
                             // Attributes the restricted type still declares in AttributeUses are kept.
                             if (complexType.AttributeUses.Contains(new XmlQualifiedName(attr.Name, attr.Namespace)))
                                 continue;
-                            DxsAttribute attribut = currentDxsElement.Attributes.SingleOrDefault(a => a.Name == attr.Name);
-                            currentDxsElement.Attributes.Remove(attribut);
+                            DxsAttribute childAttribute = currentDxsElement.Attributes.SingleOrDefault(a => a.Name == attr.Name);
+                            currentDxsElement.Attributes.Remove(childAttribute);
                         }
                     }
 

@@ -89,11 +89,11 @@ namespace Cyledex.Word.Model.Data.DotNetObject
             // throws here.
             ListItemBindingSource source = (ListItemBindingSource)groupBinding.Source;            
             Dictionary<object, Group> groupItems = new Dictionary<object, Group>();
-            object dumbValue;
+            object nullKey;
             foreach (ValueObjectBase item in EnumerateItems())
             {
                 // Created fresh for every item, so each item with a null key gets its own group.
-                dumbValue = new object();
+                nullKey = new object();
                 // Points the shared source at this item and clears the cached result, so the key
                 // is evaluated for the current item and not the first one.
                 source.SetValueObject(item);
@@ -107,7 +107,7 @@ namespace Cyledex.Word.Model.Data.DotNetObject
                 }
 
                 //if group's key value is null, group by some unique value: new Object()
-                object key = groupingValueResult.ValueObject.FinalValue != null ? groupingValueResult.ValueObject.FinalValue : dumbValue;
+                object key = groupingValueResult.ValueObject.FinalValue != null ? groupingValueResult.ValueObject.FinalValue : nullKey;
 
                 Group group;
                 // Keys are compared with their own Equals and GetHashCode. Example: keys 1, 2, 1

@@ -58,10 +58,10 @@ namespace Cyledex.Word.Model.Data.Xml
                 {
                     // The cast expects the origin data source to be an Xml DataSource, otherwise
                     // it throws InvalidCastException.
-                    var namespceResolveer = ((DataSource)Source.OriginDataSource).XmlNamespaceManager;
+                    var namespaceResolver = ((DataSource)Source.OriginDataSource).XmlNamespaceManager;
 
-                    if (namespceResolveer != null)
-                        pathResult = xObject.XPathEvaluate(Path, namespceResolveer);
+                    if (namespaceResolver != null)
+                        pathResult = xObject.XPathEvaluate(Path, namespaceResolver);
                     else
                         pathResult = xObject.XPathEvaluate(Path);
                 }
