@@ -23,19 +23,19 @@ internal sealed class FontSourceProvider : InfiniteMarshalByRefObject, IFontSour
     /// </summary>
     private static FontSourceDto[] GetFonts(string methodName, string argument)
     {
-        ArrayList obj = (ArrayList)ReflectionHelper.InvokeStaticMethod("Dynamics.AX.Application.DocReportingSetupHelper, Dynamics.AX.CyledexAX", methodName, new object[] { argument });
-        if (obj == null || obj.Count == 0)
+        ArrayList fontSources = (ArrayList)ReflectionHelper.InvokeStaticMethod("Dynamics.AX.Application.DocReportingSetupHelper, Dynamics.AX.CyledexAX", methodName, new object[] { argument });
+        if (fontSources == null || fontSources.Count == 0)
         {
             // A null or empty result yields an empty array, never null.
             return System.Array.Empty<FontSourceDto>();
         }
 
-        FontSourceDto[] res = new FontSourceDto[obj.Count];
-        for (int i = 0; i < obj.Count; i++)
+        FontSourceDto[] res = new FontSourceDto[fontSources.Count];
+        for (int i = 0; i < fontSources.Count; i++)
         {
             // Each element must be a DocMemoryFontSource or the cast throws. It is disposed once
             // its bytes and name are in the DTO.
-            using (DocMemoryFontSource font = (DocMemoryFontSource)obj[i])
+            using (DocMemoryFontSource font = (DocMemoryFontSource)fontSources[i])
             {
                 res[i] = new FontSourceDto(font.Bytes, font.Name);
             }

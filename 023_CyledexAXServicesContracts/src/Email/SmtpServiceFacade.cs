@@ -559,13 +559,13 @@ namespace Cyledex.AX.Services.Contracts.Dynamics.Metadata
     }
     public bool TryRead(string filePath, string labelFileId, out LabelEntry[] entries)
     {
-      LabelEntry[] copy_entries = null;
+      LabelEntry[] entriesCopy = null;
       // Out parameters cannot be captured by a lambda, so the result is written to a local inside
       // the gated call and copied to the out parameter afterwards. If the portal throws, entries
       // stays null.
-      bool val = _callGate.Invoke(() => _portal.TryRead(filePath, labelFileId, out copy_entries));
-      entries = copy_entries;
-      return val;
+      bool read = _callGate.Invoke(() => _portal.TryRead(filePath, labelFileId, out entriesCopy));
+      entries = entriesCopy;
+      return read;
     }
   }
 

@@ -57,17 +57,17 @@ namespace Cyledex.AX.Services.Contracts.Documents.Legacy
         /// </summary>
         public bool TryEvaluate(XPathSessionHandle session, string? dataSectionName, string xPathExpression, out string? result, out string? errMsg)
         {
-            string? copy_result = null;
-            string? copy_errMsg = null;
-            var x = _callGate.Invoke(() =>
+            string? resultCopy = null;
+            string? errMsgCopy = null;
+            var evaluated = _callGate.Invoke(() =>
             {
-                return _portal.TryEvaluate(session, dataSectionName, xPathExpression, out copy_result, out copy_errMsg);
+                return _portal.TryEvaluate(session, dataSectionName, xPathExpression, out resultCopy, out errMsgCopy);
             });
             // If the gate throws, these lines never run and the out parameters stay unassigned to
             // the caller, because the exception propagates.
-            result = copy_result;
-            errMsg = copy_errMsg;
-            return x;
+            result = resultCopy;
+            errMsg = errMsgCopy;
+            return evaluated;
         }
 
         public bool Validate(XPathSessionHandle session)

@@ -95,20 +95,20 @@ namespace Cyledex.AX.Services.Contracts.Documents.NextGen
             {
                 // A lambda cannot capture out parameters, so locals stand in and are copied to the
                 // caller's outs afterwards.
-                string __out_argument_0 = default;
-                string __out_argument_1 = default;
+                string resultCopy = default;
+                string errMsgCopy = default;
                 
                 // The locals are filled inside the lambda as the gate runs it.
-                var __result = this.callGate.Invoke<System.Boolean>(()=>
-                    _portal.TryEvaluate(session, dataSectionName, xPathExpression, out __out_argument_0, out __out_argument_1)
+                var evaluated = this.callGate.Invoke<System.Boolean>(()=>
+                    _portal.TryEvaluate(session, dataSectionName, xPathExpression, out resultCopy, out errMsgCopy)
                 );
                 
                 // If the call throws, these lines never run and the caller's outs stay unassigned
                 // from its point of view.
-                result = __out_argument_0;
-                errMsg = __out_argument_1;
+                result = resultCopy;
+                errMsg = errMsgCopy;
                 
-                return __result;
+                return evaluated;
                 
             }
             
