@@ -7,7 +7,7 @@ using System.Diagnostics.CodeAnalysis;
 /// </summary>
 [ExcludeFromCodeCoverage]
 [AttributeUsage(AttributeTargets.All, AllowMultiple = true, Inherited = false)]
-internal sealed class Cyledex_AX_WebServiceAccess_BaseAttribute : Attribute
+internal sealed class WebServiceAccessBaseAttribute : Attribute
 {
     private readonly string _classType;
     /// <summary>
@@ -15,7 +15,7 @@ internal sealed class Cyledex_AX_WebServiceAccess_BaseAttribute : Attribute
     /// </summary>
     private bool _isEnabled;
 
-    public Cyledex_AX_WebServiceAccess_BaseAttribute(string classType)
+    public WebServiceAccessBaseAttribute(string classType)
     {
         _classType = classType;
     }
