@@ -4,10 +4,10 @@ using Org.BouncyCastle.X509;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using OCMs = Org.BouncyCastle.Asn1.Ocsp.OcspObjectIdentifiers;
-using DCFDC = Cyledex.AX.Documents.Pdf.DigitalSignature.Common;
-using DCFDE = Cyledex.AX.Documents.Pdf.DigitalSignature.Exceptions;
-using RES = Cyledex.AX.ResourceFiles.Localization;
+using OcspObjectIdentifiers = Org.BouncyCastle.Asn1.Ocsp.OcspObjectIdentifiers;
+using SignatureCommon = Cyledex.AX.Documents.Pdf.DigitalSignature.Common;
+using SignatureExceptions = Cyledex.AX.Documents.Pdf.DigitalSignature.Exceptions;
+using Localization = Cyledex.AX.ResourceFiles.Localization;
 using X509Certificate2 = System.Security.Cryptography.X509Certificates.X509Certificate2;
 
 internal sealed class DelegatedOcspValidator : OcspVerifier
@@ -145,11 +145,11 @@ internal sealed class DelegatedOcspValidator : OcspVerifier
 				}
 				if (signingCert == null)
 				{
-					throw new DCFDE.DocCertificateVerificationException(new X509Certificate2(issuerCertificate.GetEncoded()), DCFDC.DocCertificateStatus.OcspCheckFailed, RES.Messages.CertificateOCSPStatusInvalid);
+					throw new SignatureExceptions.DocCertificateVerificationException(new X509Certificate2(issuerCertificate.GetEncoded()), SignatureCommon.DocCertificateStatus.OcspCheckFailed, Localization.Messages.CertificateOCSPStatusInvalid);
 				}
 				signingCert.Verify(issuerCertificate.GetPublicKey());
 				signingCert.CheckValidity(fileSignDate);
-				if (signingCert.GetExtensionValue(new Org.BouncyCastle.Asn1.DerObjectIdentifier(OCMs.PkixOcspNocheck.Id)) == null)
+				if (signingCert.GetExtensionValue(new Org.BouncyCastle.Asn1.DerObjectIdentifier(OcspObjectIdentifiers.PkixOcspNocheck.Id)) == null)
 				{
 					X509Crl crl;
 					try
@@ -167,7 +167,7 @@ internal sealed class DelegatedOcspValidator : OcspVerifier
 						revocation.SetOnlineCheckingAllowed(enabled);
 						if (!revocation.Verify(crl, signingCert, issuerCertificate, fileSignDate))
 						{
-							throw new DCFDE.DocCertificateVerificationException(new X509Certificate2(issuerCertificate.GetEncoded()), DCFDC.DocCertificateStatus.CertificateWasRevoked, RES.Messages.CertificateOCSPIssuerCertificateRevoked);
+							throw new SignatureExceptions.DocCertificateVerificationException(new X509Certificate2(issuerCertificate.GetEncoded()), SignatureCommon.DocCertificateStatus.CertificateWasRevoked, Localization.Messages.CertificateOCSPIssuerCertificateRevoked);
 						}
 					}
 				}
@@ -194,7 +194,7 @@ internal sealed class DelegatedOcspValidator : OcspVerifier
 				}
 				if (signingCert == null)
 				{
-					throw new DCFDE.DocCertificateVerificationException(new X509Certificate2(issuerCertificate.GetEncoded()), DCFDC.DocCertificateStatus.OcspCheckFailed, RES.Messages.CertificateOCSPResponseInvalid);
+					throw new SignatureExceptions.DocCertificateVerificationException(new X509Certificate2(issuerCertificate.GetEncoded()), SignatureCommon.DocCertificateStatus.OcspCheckFailed, Localization.Messages.CertificateOCSPResponseInvalid);
 				}
 			}
 		}
