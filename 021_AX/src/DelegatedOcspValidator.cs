@@ -204,13 +204,11 @@ internal sealed class DelegatedOcspValidator : OcspVerifier
 	{
 		try
 		{
-			bool b = PdfSigningHelpers.VerifyBasicOCSPResponseSignature(resp, signCert);
-			return b;
+			return PdfSigningHelpers.VerifyBasicOCSPResponseSignature(resp, signCert);
 		}
 		catch (Exception)
 		{
-			bool b = false;
-			return b;
+			return false;
 		}
 	}
 

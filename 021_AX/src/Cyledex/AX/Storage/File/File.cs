@@ -47,8 +47,7 @@ namespace Cyledex.AX.Storage.File
             string contentType = GetBlobContentType(name);
             // A new id is a fresh GUID string; bytes and disposition start as null until the
             // caller fills them.
-            File file = new File(System.Guid.NewGuid().ToString(), name, expirationDate, null,  contentType, null);
-            return file;
+            return new File(System.Guid.NewGuid().ToString(), name, expirationDate, null,  contentType, null);
         }
 
         public static File CreateNewTemporary(string name, double expirationMinutes)
@@ -65,8 +64,7 @@ namespace Cyledex.AX.Storage.File
         /// </summary>
         public static File CreateExisting(string id, string name, DateTime expirationDate, byte[] bytes, string contentType, string contentDisposition)
         {
-            File file = new File(id, name, expirationDate, bytes, contentType, contentDisposition);
-            return file;
+            return new File(id, name, expirationDate, bytes, contentType, contentDisposition);
         }
         
         public string Id { get; private set; }

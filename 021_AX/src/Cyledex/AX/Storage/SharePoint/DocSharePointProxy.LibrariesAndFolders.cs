@@ -278,8 +278,7 @@ namespace Cyledex.AX.Storage.SharePoint
 
                 // The pending request check runs here and again inside GetFolderInternal, so it
                 // fires before any work whichever entry point is used.
-                var folder = new DocSharePointFolder(GetFolderInternal(relativeFolderPath));
-                return folder;
+                return new DocSharePointFolder(GetFolderInternal(relativeFolderPath));
 
             }
             catch (Exception e)

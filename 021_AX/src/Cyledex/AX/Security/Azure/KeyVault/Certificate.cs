@@ -61,8 +61,7 @@ namespace Cyledex.AX.Security.Azure.KeyVault
                 // The cache key is the URL exactly as passed in, not the expanded URL.
                 var base64CertValue = cacheManager.GetOrAddAzureKeyVaultCertificateFromCache(secretUrl, () =>
                 {
-                    var secretValue = GetKeyVaultService().GetSecretValue(connectionDto, keyVaultSecret.Name, keyVaultSecret.Version);
-                    return secretValue;
+                    return GetKeyVaultService().GetSecretValue(connectionDto, keyVaultSecret.Name, keyVaultSecret.Version);
                 });
 
                 // The secret must hold a base64 PFX with an empty password; the key is marked

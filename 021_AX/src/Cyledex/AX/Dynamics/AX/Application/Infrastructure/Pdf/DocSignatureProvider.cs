@@ -45,8 +45,7 @@ namespace Cyledex.AX.Dynamics.AX.Application.Infrastructure.Pdf
 			{
 				// The external provider returns the signed content as a byte array, which is
 				// passed through to the caller unchanged.
-				var stream = _signatureProvider.GetSignedCms(byteRange, ToEffectiveSignatureOptionsInternal(options));
-				return stream;
+				return _signatureProvider.GetSignedCms(byteRange, ToEffectiveSignatureOptionsInternal(options));
 			}
 		}
 
