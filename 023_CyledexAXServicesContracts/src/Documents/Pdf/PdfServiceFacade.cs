@@ -93,24 +93,22 @@ internal sealed class PdfServiceFacade : IPdfService
         }
 
         /// <summary>
-        /// There is no consumer here and nothing to release. The gate returns object, and the cast
-        /// unboxes it to bool.
+        /// There is no consumer here and nothing to release.
         /// </summary>
         public bool VerifyPdfA(BinaryPayload sourcePdf, PdfAConversionOptionsDto options)
         {
-            return (bool)_callGate.Invoke(() => _portal.VerifyPdfA(sourcePdf, options));
+            return _callGate.Invoke(() => _portal.VerifyPdfA(sourcePdf, options));
         }
 
         public bool IsDigitallySigned(BinaryPayload sourcePdf, string openPassword)
         {
-            return (bool)_callGate.Invoke(() => _portal.IsDigitallySigned(sourcePdf, openPassword));
+            return _callGate.Invoke(() => _portal.IsDigitallySigned(sourcePdf, openPassword));
         }
 
         public string GetPdfAConformanceLevel(BinaryPayload sourcePdf)
         {
-            // The gate result is cast to string, so a null returned by the service passes through
-            // as null.
-            return (string)_callGate.Invoke(() => _portal.GetPdfAConformanceLevel(sourcePdf));
+            // A null returned by the service passes through as null.
+            return _callGate.Invoke(() => _portal.GetPdfAConformanceLevel(sourcePdf));
         }
 
         public void EncryptPdf(BinaryPayload sourcePdf, PdfEncryptionPropertiesDto properties, BinaryPayloadConsumer result)
@@ -141,17 +139,17 @@ internal sealed class PdfServiceFacade : IPdfService
 
         public bool IsEncrypted(BinaryPayload sourcePdf)
         {
-            return (bool)_callGate.Invoke(() => _portal.IsEncrypted(sourcePdf));
+            return _callGate.Invoke(() => _portal.IsEncrypted(sourcePdf));
         }
 
         public PdfEncryptionPropertiesDto ReadPdfSecuritySettings(BinaryPayload sourcePdf, string openPassword)
         {
-            return (PdfEncryptionPropertiesDto)_callGate.Invoke(() => _portal.ReadPdfSecuritySettings(sourcePdf, openPassword));
+            return _callGate.Invoke(() => _portal.ReadPdfSecuritySettings(sourcePdf, openPassword));
         }
 
         public PdfInformationDto GetPdfProperties(BinaryPayload sourcePdf, string openPassword)
         {
-            return (PdfInformationDto)_callGate.Invoke(() => _portal.GetPdfProperties(sourcePdf, openPassword));
+            return _callGate.Invoke(() => _portal.GetPdfProperties(sourcePdf, openPassword));
         }
 
         /// <summary>
@@ -192,7 +190,7 @@ internal sealed class PdfServiceFacade : IPdfService
             {
                 // The return value is produced before the finally runs. The contents consumer is
                 // therefore disconnected after the array is obtained, and also on failure.
-                return (PdfAttachmentInfoDto[])_callGate.Invoke(() => _portal.GetPdfAttachments(sourcePdf, openPassword, contents));
+                return _callGate.Invoke(() => _portal.GetPdfAttachments(sourcePdf, openPassword, contents));
             }
             finally
             {

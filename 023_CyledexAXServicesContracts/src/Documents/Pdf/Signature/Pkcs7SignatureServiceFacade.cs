@@ -36,18 +36,16 @@ internal sealed class Pkcs7SignatureServiceFacade : IPkcs7SignatureService
         {
             // The RawSigner is a MarshalByRefObject, so the service calls back into it by
             // reference rather than receiving a copy.
-            return (byte[])_callGate.Invoke(() => _portal.BuildSignedCms(request, rangeBytes, signer));
+            return _callGate.Invoke(() => _portal.BuildSignedCms(request, rangeBytes, signer));
         }
 
         public int EstimateSignatureSize(Pkcs7SignatureRequestDto request)
         {
-            // The result is unboxed from object to int, so a null result would throw
-            // NullReferenceException.
-            return (int)_callGate.Invoke(() => _portal.EstimateSignatureSize(request));
+            return _callGate.Invoke(() => _portal.EstimateSignatureSize(request));
         }
 
         public LtvMaterialDto CollectLtvMaterial(Pkcs7SignatureRequestDto request)
         {
-            return (LtvMaterialDto)_callGate.Invoke(() => _portal.CollectLtvMaterial(request));
+            return _callGate.Invoke(() => _portal.CollectLtvMaterial(request));
         }
 }

@@ -133,7 +133,7 @@ internal readonly partial struct SftpPath: IEquatable<SftpPath>
         builder.Append(", DirectoryPath = ");
         // Printing the parent calls its ToString, so the output nests every ancestor up to the
         // top.
-        builder.Append((object?)this.DirectoryPath);
+        builder.Append(this.DirectoryPath);
         return true;
     }
 

@@ -44,7 +44,7 @@ namespace Cyledex.AX.Services.Concatenate.Pdf
                 // Each document is wrapped as a sequential-access payload before the gateway is
                 // called.
                 return BinaryPayloadHelper.UsePayloads<byte[], byte[]>(
-                    (IReadOnlyList<byte[]>)pdfDocuments,
+                    pdfDocuments,
                     bytes => BinaryPayload.FromBytes(bytes, AccessPattern.Sequential),
                     payloads => GetPdfServiceGateway().ConcatenatePdfSharp(payloads));
             }

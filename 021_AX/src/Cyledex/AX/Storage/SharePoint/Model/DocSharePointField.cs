@@ -64,7 +64,7 @@ namespace Cyledex.AX.Storage.SharePoint.Model
             this.BaseType = field.FromBaseType;
             // FieldTypeKind is cast to the client FieldType and mapped one to one; an unknown kind
             // becomes Invalid, which ToUpdateColumn then rejects.
-            this.FieldType = ((Microsoft.SharePoint.Client.FieldType) field.FieldTypeKind).ToDocSharePointFieldType();
+            this.FieldType = field.FieldTypeKind.ToDocSharePointFieldType();
 
             // TypedObject is tested against each specific field class in turn, and only the limits
             // of a matching class overwrite the defaults.
