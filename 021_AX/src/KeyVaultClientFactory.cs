@@ -1,9 +1,9 @@
 using System;
-using Cyledex.Azure.Security.KeyVault.Certificates;
-using Cyledex.Azure.Security.KeyVault.Keys;
-using Cyledex.Azure.Security.KeyVault.Keys.Cryptography;
-using Cyledex.Azure.Security.KeyVault.Secrets;
-using Cyledex.Azure.Identity;
+using Azure.Security.KeyVault.Certificates;
+using Azure.Security.KeyVault.Keys;
+using Azure.Security.KeyVault.Keys.Cryptography;
+using Azure.Security.KeyVault.Secrets;
+using Azure.Identity;
 using Cyledex.AX.ResourceFiles.Localization;
 using Cyledex.AX.Framework.Cache;
 using Cyledex.AX.Security.Azure.KeyVault;
