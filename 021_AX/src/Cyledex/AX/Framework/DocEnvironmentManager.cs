@@ -61,10 +61,10 @@ namespace Cyledex.AX.Framework
                         {
                             // The environment variable is checked first and wins; the registry is
                             // read only when it did not enable development mode.
-                            string dev = Environment.GetEnvironmentVariable("CyledexAXFramework_DevelopmentMode");
+                            string environmentValue = Environment.GetEnvironmentVariable("CyledexAXFramework_DevelopmentMode");
                             // Only the text "true" in any casing enables development mode; "1",
                             // "yes" or whitespace around it keep production.
-                            if (!string.IsNullOrEmpty(dev) && dev.Equals("true", StringComparison.InvariantCultureIgnoreCase))
+                            if (!string.IsNullOrEmpty(environmentValue) && environmentValue.Equals("true", StringComparison.InvariantCultureIgnoreCase))
                             {
                                 mode = EnvironmentMode.Development;
                             }
@@ -82,8 +82,8 @@ namespace Cyledex.AX.Framework
                                             // The cast assumes a string value; a value of another
                                             // registry type throws and the catch keeps production
                                             // mode.
-                                            var dev2 = (string)docKey.GetValue("DevelopmentMode");
-                                            if (!string.IsNullOrEmpty(dev2) && dev2.Equals("true", StringComparison.InvariantCultureIgnoreCase))
+                                            var registryValue = (string)docKey.GetValue("DevelopmentMode");
+                                            if (!string.IsNullOrEmpty(registryValue) && registryValue.Equals("true", StringComparison.InvariantCultureIgnoreCase))
                                             {
                                                 mode = EnvironmentMode.Development;
                                             }

@@ -69,25 +69,25 @@ namespace Cyledex.AX.Storage.SharePoint.Model
 				site.Url = properties["Path"] as string;
 			}
 
-			Guid g;
+			Guid siteId;
 			if (properties.ContainsKey("SiteId") &&
-				Guid.TryParse(properties["SiteId"] as string, out g))
+				Guid.TryParse(properties["SiteId"] as string, out siteId))
 			{
-				site.SiteId = g;
+				site.SiteId = siteId;
 			}
 
-			Guid g2;
+			Guid webId;
 			if (properties.ContainsKey("WebId") &&
-				Guid.TryParse(properties["WebId"] as string, out g2))
+				Guid.TryParse(properties["WebId"] as string, out webId))
 			{
-				site.WebId = g2;
+				site.WebId = webId;
 			}
 
-			Guid g3;
+			Guid listId;
 			if (properties.ContainsKey("ListId") &&
-				Guid.TryParse(properties["ListId"] as string, out g3))
+				Guid.TryParse(properties["ListId"] as string, out listId))
 			{
-				site.ListId = g3;
+				site.ListId = listId;
 			}
 
 			if (properties.ContainsKey("contentclass"))
