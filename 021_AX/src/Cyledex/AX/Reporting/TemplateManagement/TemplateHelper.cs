@@ -74,50 +74,23 @@ namespace Cyledex.AX.Reporting.TemplateManagement
 
         public static bool IsTemplateDocument(Stream documentStream)
         {
-            string t0;
-            string t1;
-            string t2;
-            string t3;
-            string t4;
-            string t5;
-            string t6;
-            string t7;
-            string t8;
-            string t9;
-
-            return IsTemplateDocument(documentStream, out t0, out t1, out t2, out t3,
-                out t4, out t5, out t6, out t7, out t8, out t9);
+            return IsTemplateDocument(documentStream, out _, out _, out _, out _,
+                out _, out _, out _, out _, out _, out _);
         }
 
         public static bool IsTemplateDocument(Stream documentStream, out string reportId)
         {
-            string t0;
-            string t1;
-            string t2;
-            string t3;
-            string t4;
-            string t5;
-            string t6;
-            string t7;
-            string t8;
-
-            return IsTemplateDocument(documentStream, out reportId, out t0, out t1, out t2,
-                out t3, out t4, out t5, out t6, out t7, out t8);
+            return IsTemplateDocument(documentStream, out reportId, out _, out _, out _,
+                out _, out _, out _, out _, out _, out _);
         }
 
         public static bool IsTemplateDocument(Stream documentStream, out string reportId,
             out string dataSourceProviderClassName, out bool isTemplateErBased, out string erModelMappingGuid)
         {
             string dsType;
-            string t0;
-            string t1;
-            string t2;
-            string t3;
-            string t4;
-            string t5;
 
-            var res = IsTemplateDocument(documentStream, out reportId, out t0, out dataSourceProviderClassName,
-                out erModelMappingGuid, out t1, out t2, out t3, out t4, out t5, out dsType);
+            var res = IsTemplateDocument(documentStream, out reportId, out _, out dataSourceProviderClassName,
+                out erModelMappingGuid, out _, out _, out _, out _, out _, out dsType);
             // Compared ordinally with the constant, so a differently cased type string is not
             // treated as ER based.
             isTemplateErBased = dsType == DATASOURCETYPE_ERDATAMODEL;
@@ -126,19 +99,10 @@ namespace Cyledex.AX.Reporting.TemplateManagement
 
         public static bool IsTemplateDocumentERBased(Stream documentStream)
         {
-            string t0;
-            string t1;
-            string t2;
-            string t3;
-            string t4;
-            string t5;
-            string t6;
-            string t7;
-            string t8;
             string dsType;
 
-            IsTemplateDocument(documentStream, out t0, out t1, out t2,
-                out t3, out t4, out t5, out t6, out t7, out t8, out dsType);
+            IsTemplateDocument(documentStream, out _, out _, out _,
+                out _, out _, out _, out _, out _, out _, out dsType);
             // The boolean result is ignored; a non-template leaves dsType null, so this returns
             // false.
             return dsType == DATASOURCETYPE_ERDATAMODEL;
