@@ -74,12 +74,12 @@ namespace Cyledex.AX.Storage.SharePoint
 				if (ex is DocSharePointUnauthorizedAccessException)
 					throw ex;
 
-				if (ex is ServerException se1)
+				if (ex is ServerException serverException)
 				{
 					// A FileNotFoundException from the server means the folder does not exist.
 					// destinationFolder then stays null, so the folder can be created below
 					// instead of failing.
-					if (se1.ServerErrorTypeName.Equals("System.IO.FileNotFoundException", StringComparison.InvariantCultureIgnoreCase))
+					if (serverException.ServerErrorTypeName.Equals("System.IO.FileNotFoundException", StringComparison.InvariantCultureIgnoreCase))
 					{
 						throwException = false;
 					}
