@@ -1,7 +1,7 @@
 using Cyledex.AX.Services.Contracts.Storage.Azure;
 using Cyledex.AX.Storage.Azure;
 
-internal static class AnonymousTypeService
+internal static class DocStorageAccountConnectionStringExtensions
 {
     /// <summary>
     /// Only the fields that match the connection kind are copied; every other field is left null or
