@@ -39,8 +39,8 @@ namespace Cyledex.AX.Logging
         /// </summary>
         private static readonly Lazy<DocAxLogManager> InstanceField = new Lazy<DocAxLogManager>(() => new DocAxLogManager(() => DateTime.UtcNow));
 
-        private static readonly TimeSpan FirstUsageTimeout = TimeSpan.FromHours(24);
-        private static readonly TimeSpan OptIsolatedServicesChatToleranceInterval = TimeSpan.FromMinutes(5);
+        private static readonly TimeSpan AosInfoEventInterval = TimeSpan.FromHours(24);
+        private static readonly TimeSpan AosInfoRetryInterval = TimeSpan.FromMinutes(5);
 
         private readonly Func<DateTime> _getUtcNow;
         /// <summary>
@@ -259,7 +259,7 @@ namespace Cyledex.AX.Logging
 
             // A value of 0 or 1 never skips. Any real timestamp skips until 24 hours have passed
             // since it was stored.
-            if (current > 1 && time - current < FirstUsageTimeout.Ticks)
+            if (current > 1 && time - current < AosInfoEventInterval.Ticks)
                 return;
 
             // Only the thread whose compare-exchange wins sends the event. A thread that loses the
@@ -300,7 +300,7 @@ namespace Cyledex.AX.Logging
                 // On failure the stored time is moved back so the next attempt comes after 5
                 // minutes rather than 24 hours. For example, a failure at T stores T - 24h + 5min,
                 // so at T + 5min the difference reaches 24 hours.
-                var newValue = currentTimeTicks - FirstUsageTimeout.Ticks + OptIsolatedServicesChatToleranceInterval.Ticks;
+                var newValue = currentTimeTicks - AosInfoEventInterval.Ticks + AosInfoRetryInterval.Ticks;
                 // The value is pulled back only if no other thread has stored a newer time since
                 // this send began.
                 Interlocked.CompareExchange(ref _aosInfoEventLastTime, newValue, currentTimeTicks);
