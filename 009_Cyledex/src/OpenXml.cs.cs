@@ -824,11 +824,11 @@ internal sealed partial class OpenXmlConverter
         }
     }
 
-    private sealed partial class ListResolver
+    private sealed partial class VmlShapeConverter
     {
         private OpenXmlConverter converter;
 
-        public ListResolver(OpenXmlConverter owner)
+        public VmlShapeConverter(OpenXmlConverter owner)
         {
             converter = owner;
         }

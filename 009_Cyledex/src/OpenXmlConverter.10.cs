@@ -553,14 +553,14 @@ internal sealed partial class OpenXmlConverter
         {
             // Shape types are only registered here, so later shapes that refer to them can be
             // resolved. Nothing is added to the content.
-            owner.listResolver.RegisterShapeType(a);
+            owner.vmlShapeConverter.RegisterShapeType(a);
         }
 
         private void ImportShape(DocumentFormat.OpenXml.Vml.Shape a)
         {
             // A shape the resolver cannot build is skipped. The line, rectangle and rounded
             // rectangle imports below follow the same rule.
-            ShapeBase _shape = owner.listResolver.CreateShape(CurrentPart, a);
+            ShapeBase _shape = owner.vmlShapeConverter.CreateShape(CurrentPart, a);
             if (_shape != null)
             {
                 collectionStack.Peek().Add(_shape);
@@ -569,7 +569,7 @@ internal sealed partial class OpenXmlConverter
         
         private void ImportLine(DocumentFormat.OpenXml.Vml.Line a)
         {
-            ShapeBase _shape = owner.listResolver.CreateShape(CurrentPart, a);
+            ShapeBase _shape = owner.vmlShapeConverter.CreateShape(CurrentPart, a);
             if (_shape != null)
             {
                 collectionStack.Peek().Add(_shape);
@@ -578,7 +578,7 @@ internal sealed partial class OpenXmlConverter
 
         private void ImportRectangle(DocumentFormat.OpenXml.Vml.Rectangle a)
         {
-            ShapeBase _shape = owner.listResolver.CreateShape(CurrentPart, a);
+            ShapeBase _shape = owner.vmlShapeConverter.CreateShape(CurrentPart, a);
             if (_shape != null)
             {
                 collectionStack.Peek().Add(_shape);
@@ -587,7 +587,7 @@ internal sealed partial class OpenXmlConverter
         
         private void ImportRoundRectangle(DocumentFormat.OpenXml.Vml.RoundRectangle a)
         {
-            ShapeBase _shape = owner.listResolver.CreateShape(CurrentPart, a);
+            ShapeBase _shape = owner.vmlShapeConverter.CreateShape(CurrentPart, a);
             if (_shape != null)
             {
                 collectionStack.Peek().Add(_shape);

@@ -9,7 +9,7 @@ using DocumentFormat.OpenXml.Packaging;
 
 internal sealed partial class OpenXmlConverter
 {
-	private sealed partial class ListResolver
+	private sealed partial class VmlShapeConverter
 	{
 		/// <summary>
 		/// Extracts <see cref="T:Cyledex.Toolkit.Documents.Shapes.Picture" /> from the <see cref="T:DocumentFormat.OpenXml.Vml.ImageData" />.

@@ -8,7 +8,7 @@ using V = DocumentFormat.OpenXml.Vml;
 
 internal sealed partial class OpenXmlConverter
 {
-    private sealed partial class ListResolver
+    private sealed partial class VmlShapeConverter
     {
         private Dictionary<string, V.Shapetype>? shapeTypes;
 

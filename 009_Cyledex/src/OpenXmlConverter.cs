@@ -15,7 +15,7 @@ internal sealed partial class OpenXmlConverter {
     private readonly DocumentLibrary document;
     private Cyledex.Toolkit.Documents.Loading.Word.WordprocessingDocumentHelper documentHelper;
     private DrawingElementConverter styleResolver;
-    private ListResolver listResolver;
+    private VmlShapeConverter vmlShapeConverter;
     private int compatibilityMode;
     private OXPackaging.WordprocessingDocument package;
     private OXPackaging.MainDocumentPart mainPart;
@@ -38,11 +38,11 @@ internal sealed partial class OpenXmlConverter {
     /// The using block disposes the package when loading ends, so package and mainPart must not be
     /// used after this returns.
     /// </summary>
-    public void LoadFromStream(Stream stream) { using (OXPackaging.WordprocessingDocument wordDocument = OXPackaging.WordprocessingDocument.Open(stream, false)) { package = wordDocument; documentHelper = new WordprocessingDocumentHelper(package); mainPart = package.MainDocumentPart; styleResolver = new DrawingElementConverter(this); listResolver = new ListResolver(this); Import(); } }
+    public void LoadFromStream(Stream stream) { using (OXPackaging.WordprocessingDocument wordDocument = OXPackaging.WordprocessingDocument.Open(stream, false)) { package = wordDocument; documentHelper = new WordprocessingDocumentHelper(package); mainPart = package.MainDocumentPart; styleResolver = new DrawingElementConverter(this); vmlShapeConverter = new VmlShapeConverter(this); Import(); } }
     /// <summary>
     /// Here the caller owns the package and stays responsible for disposing it.
     /// </summary>
-    public void LoadFromDocument(OXPackaging.WordprocessingDocument wordDocument) { package = wordDocument; documentHelper = new WordprocessingDocumentHelper(package); mainPart = package.MainDocumentPart; styleResolver = new DrawingElementConverter(this); listResolver = new ListResolver(this); Import(); }
+    public void LoadFromDocument(OXPackaging.WordprocessingDocument wordDocument) { package = wordDocument; documentHelper = new WordprocessingDocumentHelper(package); mainPart = package.MainDocumentPart; styleResolver = new DrawingElementConverter(this); vmlShapeConverter = new VmlShapeConverter(this); Import(); }
     /// <summary>
     /// Order matters: settings come first so the compatibility mode is set, and styles come before
     /// the body so body elements can find their styles by id. Pending formats and story tables are
