@@ -599,7 +599,7 @@ internal sealed partial class OpenXmlConverter
             if (inline != null)
                 ApplyInlineLayout(inline, output);
             else if (anchor != null)
-                ProcessChildShapes(anchor, output);
+                ApplyAnchorLayout(anchor, output);
             else
                 throw new Exception("Internal error: all arguments are null.");
 

@@ -17,7 +17,7 @@ internal sealed partial class OpenXmlConverter
         /// missing or unknown horizontal or vertical position, and on any alignment or offset text
         /// it cannot read. Shape properties whose source attribute is absent are left as they were.
         /// </summary>
-        public void ProcessChildShapes(A.Wordprocessing.Anchor anchor, ShapeBase shape)
+        public void ApplyAnchorLayout(A.Wordprocessing.Anchor anchor, ShapeBase shape)
         {
             // distances from text
             Length distanceFromLeft = 0;
