@@ -16,7 +16,7 @@ using TableWidth = Cyledex.Toolkit.Documents.Tables.TableWidth;
 
 internal sealed partial class OpenXmlConverter
 {
-    internal sealed partial class TextBoxContentImporter
+    internal sealed partial class StoryContentImporter
     {
         private void AddBookmarkStart(Wordprocessing.BookmarkStart ooBookmarkStart)
         {

@@ -20,7 +20,7 @@ using Table = Cyledex.Toolkit.Documents.Tables.Table;
 
 internal sealed partial class OpenXmlConverter
 {
-   internal sealed partial class TextBoxContentImporter
+   internal sealed partial class StoryContentImporter
    {
         private void ImportTableRowProperties(TablePropertyExceptions a)
         {

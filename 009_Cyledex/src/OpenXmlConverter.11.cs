@@ -50,7 +50,7 @@ internal sealed partial class OpenXmlConverter
 			}
 			// Text box paragraphs are imported into the shape's existing content elements before
 			// sizing and padding are applied.
-			TextBoxContentImporter importer = new TextBoxContentImporter(converter, a, c.Content.Elements);
+			StoryContentImporter importer = new StoryContentImporter(converter, a, c.Content.Elements);
 			importer.Convert(firstChild);
 			string value;
 			// Auto-fit is only switched on when the style names the decoded key with one of the

@@ -339,7 +339,7 @@ internal sealed partial class OpenXmlConverter
                 continue;
             HeaderFooter headerFooter = new HeaderFooter();
             section.HeadersFooters[type] = headerFooter;
-            new TextBoxContentImporter(this, part, headerFooter.Elements).Convert(null);
+            new StoryContentImporter(this, part, headerFooter.Elements).Convert(null);
         }
     }
 

@@ -121,7 +121,7 @@ internal sealed partial class OpenXmlConverter
         {
             if (shapeTextBoxInfo2.TextBoxContent == null)
                 return;
-            var context = new TextBoxContentImporter(owner, sourceDocPart, newShape.Content.Elements);
+            var context = new StoryContentImporter(owner, sourceDocPart, newShape.Content.Elements);
             context.Convert(shapeTextBoxInfo2.TextBoxContent);
 
             var textBodyProperties = shape.GetFirstChild<DocumentFormat.OpenXml.Office2010.Word.DrawingShape.TextBodyProperties>();

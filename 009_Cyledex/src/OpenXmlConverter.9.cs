@@ -199,7 +199,7 @@ internal sealed partial class OpenXmlConverter {
 			}
 		}
 	}
-	internal sealed partial class TextBoxContentImporter {
+	internal sealed partial class StoryContentImporter {
 		private OpenXmlConverter owner;
 		private OpenXmlPart CurrentPart;
 		private StoryKind location;
@@ -209,7 +209,7 @@ internal sealed partial class OpenXmlConverter {
 		private Stack<FieldContext> fieldStack = new Stack<FieldContext>();
 		private bool sectionFormatApplied;
 		private Dictionary<Cyledex.Toolkit.Documents.Fields.FieldStart, Cyledex.Toolkit.Documents.Fields.FormField> formFields;
-		public TextBoxContentImporter(OpenXmlConverter converter, OpenXmlPart part, Cyledex.Toolkit.Documents.ElementCollection targetCollection) {
+		public StoryContentImporter(OpenXmlConverter converter, OpenXmlPart part, Cyledex.Toolkit.Documents.ElementCollection targetCollection) {
 			owner = converter;
 			CurrentPart = part;
 			// With no target collection the stack starts empty, so content can only be added once

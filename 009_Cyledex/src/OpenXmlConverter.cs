@@ -48,7 +48,7 @@ internal sealed partial class OpenXmlConverter {
     /// the body so body elements can find their styles by id. Pending formats and story tables are
     /// handled only after the whole body has been converted.
     /// </summary>
-    private void Import() { ImportSettings(); ImportDocumentProperties(); ImportStyles(); ImportFonts(); OXWordprocessing.DocumentBackground backElement = mainPart.Document.DocumentBackground; if (backElement != null) { Color cColor = ReadColor(backElement.Color, backElement.ThemeColor, backElement.ThemeShade, backElement.ThemeTint, Colors.Transparent, Colors.Transparent); if (cColor != Color.Empty) document.Background = new SolidColorBrush(cColor); } TextBoxContentImporter sL = new TextBoxContentImporter(this, mainPart, document.Body.Elements); sL.Convert(null); ApplyPendingFormats(); ProcessStoryTables(); }
+    private void Import() { ImportSettings(); ImportDocumentProperties(); ImportStyles(); ImportFonts(); OXWordprocessing.DocumentBackground backElement = mainPart.Document.DocumentBackground; if (backElement != null) { Color cColor = ReadColor(backElement.Color, backElement.ThemeColor, backElement.ThemeShade, backElement.ThemeTint, Colors.Transparent, Colors.Transparent); if (cColor != Color.Empty) document.Background = new SolidColorBrush(cColor); } StoryContentImporter sL = new StoryContentImporter(this, mainPart, document.Body.Elements); sL.Convert(null); ApplyPendingFormats(); ProcessStoryTables(); }
 
     private void ImportSettings() {
         DocumentSettings dSettings = document.Settings;
