@@ -360,7 +360,7 @@ internal sealed partial class OpenXmlConverter
             collectionStack.Peek().Add(table);
             owner.tables.Add(table);
 
-            fieldStack.Push(new FieldContext
+            tableStack.Push(new TableContext
             {
                 ImportedTable = table
             });
@@ -368,7 +368,7 @@ internal sealed partial class OpenXmlConverter
             ConvertChildren(ooTable.ChildElements, table);
             // The context must be popped before the empty check, so that the check and any later
             // sibling see the outer context.
-            fieldStack.Pop();
+            tableStack.Pop();
 
             // A table that ends up with no rows, for example because every row was deleted, is
             // removed from its parent. It stays in owner.tables.
@@ -420,7 +420,7 @@ internal sealed partial class OpenXmlConverter
 
             // The column index restarts for each row, so that cells count grid columns from the
             // left edge.
-            fieldStack.Peek().ColumnIndex = 0;
+            tableStack.Peek().ColumnIndex = 0;
 
             if (tableRow.TableRowProperties != null)
             {
@@ -458,7 +458,7 @@ internal sealed partial class OpenXmlConverter
             }
 
             // RowIndex advances only for rows that were imported.
-            fieldStack.Peek().RowIndex++;
+            tableStack.Peek().RowIndex++;
         }
 
         private void ApplyRowProperties(TableRowProperties ooRowProperties)

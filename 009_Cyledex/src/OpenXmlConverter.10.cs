@@ -36,7 +36,7 @@ internal sealed partial class OpenXmlConverter
         private void ImportTableCell(DocumentFormat.OpenXml.Wordprocessing.TableCell a)
         {
             TableCell _cellElement = new TableCell();
-            FieldContext _rowInfo = fieldStack.Peek();
+            TableContext _rowInfo = tableStack.Peek();
             bool _mergedIntoStartCell = false;
 
             //check for cell's properties
@@ -104,7 +104,7 @@ internal sealed partial class OpenXmlConverter
                 ConvertChildren(a.ChildElements, _cellElement);
             }
             //point to next column
-            fieldStack.Peek().ColumnIndex += _cellElement.ColumnSpan;
+            tableStack.Peek().ColumnIndex += _cellElement.ColumnSpan;
         }
 
         private void ImportTableCellProperties(TableCellProperties a)
@@ -595,10 +595,10 @@ internal sealed partial class OpenXmlConverter
         }
 
         /// <summary>
-        /// Per-table state kept on fieldStack. RowIndex and ColumnIndex give the current position,
+        /// Per-table state kept on tableStack. RowIndex and ColumnIndex give the current position,
         /// and CellGrid records the start cells of vertical merges by that position.
         /// </summary>
-        internal sealed class FieldContext
+        internal sealed class TableContext
         {
             public Cyledex.Toolkit.Documents.Tables.Table ImportedTable;
             public int RowIndex, ColumnIndex;

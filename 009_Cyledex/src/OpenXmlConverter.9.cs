@@ -206,7 +206,7 @@ internal sealed partial class OpenXmlConverter {
 		private Cyledex.Toolkit.Documents.Section CurrentSection;
 		private Stack<Cyledex.Toolkit.Documents.Element> elementStack = new Stack<Cyledex.Toolkit.Documents.Element>();
 		private Stack<Cyledex.Toolkit.Documents.ElementCollection> collectionStack = new Stack<Cyledex.Toolkit.Documents.ElementCollection>();
-		private Stack<FieldContext> fieldStack = new Stack<FieldContext>();
+		private Stack<TableContext> tableStack = new Stack<TableContext>();
 		private bool sectionFormatApplied;
 		private Dictionary<Cyledex.Toolkit.Documents.Fields.FieldStart, Cyledex.Toolkit.Documents.Fields.FormField> formFields;
 		public StoryContentImporter(OpenXmlConverter converter, OpenXmlPart part, Cyledex.Toolkit.Documents.ElementCollection targetCollection) {
