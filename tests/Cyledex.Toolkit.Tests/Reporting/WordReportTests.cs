@@ -198,7 +198,7 @@ namespace Cyledex.Toolkit.Tests.Reporting
         }
 
         /// <summary>
-        /// PDF output goes through the document library (part 009's documents side): the filled
+        /// PDF output goes through the document library (Cyledex.Toolkit's documents side): the filled
         /// document is loaded and laid out. Laying out text reads each run's font, whose names are
         /// hidden strings (FontIdentifier), so the run ends there.
         /// </summary>

@@ -90,7 +90,7 @@ internal static class ReadOnlyCollectionExtensions
 /// <summary>
 /// XML names the toolkit and its add-ins read and write: the template model data (md), the XML
 /// Schema (xs), the hierarchical data model (hdm) and the XML data sources of packages (Model).
-/// In the global namespace: the add-ins (011, 012, 014) use it without importing a namespace.
+/// In the global namespace: the Excel, Office and Word add-in implementations use it without importing a namespace.
 /// </summary>
 internal static class XN
 {

@@ -256,7 +256,7 @@ namespace Cyledex.Toolkit.Reporting.Model
     {
         private BarcodeSymbology _symbology;
 
-        /// <summary>A new barcode is a QR Code, the product's default (as 002's BarcodeElementDefinition).</summary>
+        /// <summary>A new barcode is a QR Code, the product's default (as Cyledex.Documents' BarcodeElementDefinition).</summary>
         public BarcodeElement(string id) : base(id)
         {
             _symbology = BarcodeSymbology.QrCode;
@@ -319,7 +319,7 @@ namespace Cyledex.Toolkit.Reporting.Model
 
     /// <summary>
     /// The document objects and properties a template's format overrides can use. Public: the
-    /// add-ins' template controllers (011, 014) expose theirs publicly.
+    /// Excel and Word add-ins' template controllers expose theirs publicly.
     /// </summary>
     [ComVisible(true)]
     public interface IDocumentObjectPropertyProvider

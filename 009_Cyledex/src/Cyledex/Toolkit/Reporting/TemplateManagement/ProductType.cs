@@ -19,12 +19,12 @@ namespace Cyledex.Toolkit.Reporting.TemplateManagement
         Unknown = 4,
 
         /// <summary>
-        /// The reports toolkit for Dynamics 365 (012 saves its packages with the template
+        /// The reports toolkit for Dynamics 365 (the Office add-in layer saves its packages with the template
         /// information). Its number is not in the sources; 1 is one of the two left free.
         /// </summary>
         ReportsToolkitForD365 = 1,
 
-        /// <summary>The name 014 uses for <see cref="CyledexAx"/> (two names, one value).</summary>
+        /// <summary>The name the Word add-in implementation uses for <see cref="CyledexAx"/> (two names, one value).</summary>
         Cyledex_AX = CyledexAx,
     }
 }

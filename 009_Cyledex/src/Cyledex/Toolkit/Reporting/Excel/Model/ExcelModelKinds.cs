@@ -26,7 +26,7 @@ namespace Cyledex.Toolkit.Reporting.Excel.Model
     }
 
     /// <summary>
-    /// Format properties a format override can set. The add-in (011) uses the Font*/Interior*
+    /// Format properties a format override can set. The Excel add-in uses the Font*/Interior*
     /// names, this assembly the short ones: each pair is one value.
     /// </summary>
     [ComVisible(true)]

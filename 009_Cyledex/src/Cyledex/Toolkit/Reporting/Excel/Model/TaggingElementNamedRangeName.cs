@@ -14,7 +14,7 @@ internal static class TaggingElementNamedRangeName
     /// This regex has just one group, which contains the whole yet unparsed range name
     /// </summary>
     // The add-in names the ranges "{ElementType}_{ElementId}" (TaggingElementManager.GetElementRangeName
-    // in 011); the "__element_" prefix of the format note above is accepted too. Group 1 is the
+    // in the Excel add-in); the "__element_" prefix of the format note above is accepted too. Group 1 is the
     // type and group 2 the id (the pattern had one group while the code reads two).
     static private readonly Regex _elementRangeNamePattern = new(@"^(?:__element_)?([A-Za-z]+)_(.+)$", RegexOptions.Compiled);
 
@@ -64,7 +64,7 @@ internal static class TaggingElementNamedRangeName
         if (!nameMatch.Success)
         {
             // Excel gives the name of a sheet-level range with its sheet ("Report!Field_1f2e"),
-            // the name the add-in creates (TaggingElementManager in 011): the part after the
+            // the name the add-in creates (TaggingElementManager in the Excel add-in): the part after the
             // sheet is read as a range name.
             int sheetEnd = namedRangeFullName.LastIndexOf('!');
             if (sheetEnd >= 0)

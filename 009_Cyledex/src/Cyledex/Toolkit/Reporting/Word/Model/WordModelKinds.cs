@@ -156,7 +156,7 @@ namespace Cyledex.Toolkit.Reporting.Word.Model
             new WordDocumentObject(WordDocumentObjectCode.Shape, "Shape", WordDocumentObjectPropertyCategory.ShapeFormat),
         };
 
-        // Names and grouping as in the older Word add-in (016 Model/FormatProperty.cs).
+        // Names and grouping as in the older Word add-in (Cyledex.Word.AddIn's Model/FormatProperty.cs).
         private static readonly List<WordDocumentObjectProperty> _properties = new List<WordDocumentObjectProperty>
         {
             new WordDocumentObjectProperty(WordDocumentObjectPropertyCode.TextColor, "Text Color", DocumentObjectPropertyType.Color, WordDocumentObjectPropertyCategory.CharacterFormat),
