@@ -22,7 +22,7 @@ internal sealed partial class OpenXmlConverter
 {
    internal sealed partial class StoryContentImporter
    {
-        private void ImportTableRowProperties(TablePropertyExceptions a)
+        private void ImportTableRowProperties(TablePropertyExceptions propertyExceptions)
         {
             // Row-level overrides apply only when the innermost open element is a row; otherwise
             // they are ignored.
@@ -30,17 +30,17 @@ internal sealed partial class OpenXmlConverter
             //not within a row element - do nothing
             if (_rowElement == null) return;
 
-            _rowElement.TableFormatOverrides = owner.ReadTableFormat(a);
+            _rowElement.TableFormatOverrides = owner.ReadTableFormat(propertyExceptions);
         }
 
-        private void ImportTableCell(DocumentFormat.OpenXml.Wordprocessing.TableCell a)
+        private void ImportTableCell(DocumentFormat.OpenXml.Wordprocessing.TableCell cell)
         {
             TableCell _cellElement = new TableCell();
             TableContext _rowInfo = tableStack.Peek();
             bool _mergedIntoStartCell = false;
 
             //check for cell's properties
-            var _cellFormat = a.TableCellProperties;
+            var _cellFormat = cell.TableCellProperties;
             if (_cellFormat != null)
             {
                 //Scan for column span; values greater than 1 indicate merged column cells in a row
@@ -83,7 +83,7 @@ internal sealed partial class OpenXmlConverter
                                 // The merged cell's children are still converted, then the cell is
                                 // attached to the start cell's ChildCells instead of to the row
                                 // collection.
-                                ConvertChildren(a.ChildElements, _cellElement);
+                                ConvertChildren(cell.ChildElements, _cellElement);
                                 _startCell.ChildCells.Add(_cellElement);
                             }
                         }
@@ -101,13 +101,13 @@ internal sealed partial class OpenXmlConverter
             if (!_mergedIntoStartCell)
             {
                 collectionStack.Peek().Add(_cellElement);
-                ConvertChildren(a.ChildElements, _cellElement);
+                ConvertChildren(cell.ChildElements, _cellElement);
             }
             //point to next column
             tableStack.Peek().ColumnIndex += _cellElement.ColumnSpan;
         }
 
-        private void ImportTableCellProperties(TableCellProperties a)
+        private void ImportTableCellProperties(TableCellProperties cellProperties)
         {
             // Cell formatting applies only when the innermost open element is a cell; otherwise it
             // is ignored.
@@ -115,23 +115,23 @@ internal sealed partial class OpenXmlConverter
             //not within a cell element - do nothing
             if (_cellElement == null) return;
 
-            _cellElement.TableCellFormat = owner.ConvertCellFormat(a);
+            _cellElement.TableCellFormat = owner.ConvertCellFormat(cellProperties);
         }
 
         /// <summary>
         /// A begin character adds a field start and converts its children (form field data) with
         /// the start open; separate and end add the matching markers.
         /// </summary>
-        private void ImportFieldChar(DocumentFormat.OpenXml.Wordprocessing.FieldChar a)
+        private void ImportFieldChar(DocumentFormat.OpenXml.Wordprocessing.FieldChar fieldChar)
         {
-            FieldCharValues type = a.FieldCharType != null && a.FieldCharType.HasValue ? a.FieldCharType.Value : FieldCharValues.Begin;
+            FieldCharValues type = fieldChar.FieldCharType != null && fieldChar.FieldCharType.HasValue ? fieldChar.FieldCharType.Value : FieldCharValues.Begin;
             if (type == FieldCharValues.Begin)
             {
                 FieldStart _start = new FieldStart();
-                if (a.FieldLock != null && a.FieldLock.HasValue && a.FieldLock.Value)
+                if (fieldChar.FieldLock != null && fieldChar.FieldLock.HasValue && fieldChar.FieldLock.Value)
                     _start.IsLocked = true;
                 collectionStack.Peek().Add(_start);
-                ConvertChildren(a.ChildElements, _start);
+                ConvertChildren(fieldChar.ChildElements, _start);
             }
             else if (type == FieldCharValues.Separate)
                 collectionStack.Peek().Add(new FieldSeparator());
@@ -143,70 +143,70 @@ internal sealed partial class OpenXmlConverter
         /// Applies pPr to the paragraph being built: its format, style and paragraph mark format.
         /// A frame moves the paragraph into a frame in its place; a sectPr ends the section.
         /// </summary>
-        private void ImportParagraphProperties(ParagraphProperties a)
+        private void ImportParagraphProperties(ParagraphProperties paragraphProperties)
         {
             Paragraph _paragraph = elementStack.Count > 0 ? (elementStack.Peek() as Paragraph) : null;
             if (_paragraph == null) return;
 
-            _paragraph.ParagraphFormat = owner.ReadParagraphFormat(a);
-            if (a.ParagraphStyleId != null && a.ParagraphStyleId.Val != null && a.ParagraphStyleId.Val.HasValue)
-                _paragraph.Style = owner.GetStyle<ParagraphStyle>(a.ParagraphStyleId.Val.Value);
-            if (a.ParagraphMarkRunProperties != null)
-                _paragraph.ParagraphMarkCharacterFormat = owner.CreateCharacterFormat(a.ParagraphMarkRunProperties);
-            if (a.FrameProperties != null)
+            _paragraph.ParagraphFormat = owner.ReadParagraphFormat(paragraphProperties);
+            if (paragraphProperties.ParagraphStyleId != null && paragraphProperties.ParagraphStyleId.Val != null && paragraphProperties.ParagraphStyleId.Val.HasValue)
+                _paragraph.Style = owner.GetStyle<ParagraphStyle>(paragraphProperties.ParagraphStyleId.Val.Value);
+            if (paragraphProperties.ParagraphMarkRunProperties != null)
+                _paragraph.ParagraphMarkCharacterFormat = owner.CreateCharacterFormat(paragraphProperties.ParagraphMarkRunProperties);
+            if (paragraphProperties.FrameProperties != null)
             {
                 ElementCollection _list = (ElementCollection)_paragraph.GetParentList();
                 int _index = _list.IndexOf(_paragraph);
                 _list.RemoveAt(_index);
-                _list.Insert(_index, CreateFrame(a.FrameProperties, _paragraph));
+                _list.Insert(_index, CreateFrame(paragraphProperties.FrameProperties, _paragraph));
             }
-            if (a.SectionProperties != null)
-                ImportSectionProperties(a.SectionProperties);
+            if (paragraphProperties.SectionProperties != null)
+                ImportSectionProperties(paragraphProperties.SectionProperties);
         }
 
         /// <summary>
         /// Applies rPr to the run being built: its format and character style.
         /// </summary>
-        private void ImportRunProperties(RunProperties a)
+        private void ImportRunProperties(RunProperties runProperties)
         {
             Run _run = elementStack.Count > 0 ? (elementStack.Peek() as Run) : null;
             if (_run == null) return;
 
-            _run.CharacterFormat = owner.CreateCharacterFormat(a);
-            if (a.RunStyle != null && a.RunStyle.Val != null && a.RunStyle.Val.HasValue)
-                _run.Style = owner.GetStyle<CharacterStyle>(a.RunStyle.Val.Value);
+            _run.CharacterFormat = owner.CreateCharacterFormat(runProperties);
+            if (runProperties.RunStyle != null && runProperties.RunStyle.Val != null && runProperties.RunStyle.Val.HasValue)
+                _run.Style = owner.GetStyle<CharacterStyle>(runProperties.RunStyle.Val.Value);
         }
 
         /// <summary>
         /// Applies tblPr to the table being built: its format, style and the style areas in use.
         /// </summary>
-        private void ImportTableProperties(TableProperties a)
+        private void ImportTableProperties(TableProperties tableProperties)
         {
             Table _table = elementStack.Count > 0 ? (elementStack.Peek() as Table) : null;
             if (_table == null) return;
 
-            _table.TableFormat = owner.ReadTableFormat(a);
-            if (a.TableStyle != null && a.TableStyle.Val != null && a.TableStyle.Val.HasValue)
-                _table.Style = owner.GetStyle<Cyledex.Toolkit.Documents.Tables.TableStyle>(a.TableStyle.Val.Value);
-            _table.ConditionalFormattingUsage = owner.ConvertConditionalFormatting(a.TableLook);
+            _table.TableFormat = owner.ReadTableFormat(tableProperties);
+            if (tableProperties.TableStyle != null && tableProperties.TableStyle.Val != null && tableProperties.TableStyle.Val.HasValue)
+                _table.Style = owner.GetStyle<Cyledex.Toolkit.Documents.Tables.TableStyle>(tableProperties.TableStyle.Val.Value);
+            _table.ConditionalFormattingUsage = owner.ConvertConditionalFormatting(tableProperties.TableLook);
         }
 
-        private void ImportSectionProperties(SectionProperties a)
+        private void ImportSectionProperties(SectionProperties sectionProperties)
         {
-            owner.ApplySectionProperties(CurrentSection, a);
+            owner.ApplySectionProperties(CurrentSection, sectionProperties);
             // Records that section settings were applied during this import.
             sectionFormatApplied = true;
         }
 
-        private void ImportSymbolChar(SymbolChar a)
+        private void ImportSymbolChar(SymbolChar symbolChar)
         {
-            if (a.Char == null || !a.Char.HasValue)
+            if (symbolChar.Char == null || !symbolChar.Char.HasValue)
                 return;
 
             int _charCode;
             // The symbol code is read as hexadecimal; a missing or unparsable value drops the
             // symbol without adding anything.
-            if (!System.Int32.TryParse(a.Char.Value, NumberStyles.HexNumber, null, out _charCode))
+            if (!System.Int32.TryParse(symbolChar.Char.Value, NumberStyles.HexNumber, null, out _charCode))
                 return;
 
             Run _oldRun = elementStack.Peek() as Run;
@@ -228,9 +228,9 @@ internal sealed partial class OpenXmlConverter
             }
 
 
-            if (a.Font != null && a.Font.HasValue)
+            if (symbolChar.Font != null && symbolChar.Font.HasValue)
             {
-                _run.CharacterFormat.Font = (FontIdentifier)a.Font.Value;
+                _run.CharacterFormat.Font = (FontIdentifier)symbolChar.Font.Value;
             }
 
             var _text = new Text(((char)_charCode).ToString());
@@ -246,26 +246,26 @@ internal sealed partial class OpenXmlConverter
             collectionStack.Push(run.Elements);
         }
 
-        private void ImportTab(TabChar a)
+        private void ImportTab(TabChar tabChar)
         {
             collectionStack.Peek().Add(new SpecialCharacter(SpecialCharacterType.Tab));
         }
 
-        private void ImportBreak(global::DocumentFormat.OpenXml.Wordprocessing.Break a)
+        private void ImportBreak(global::DocumentFormat.OpenXml.Wordprocessing.Break breakElement)
         {
             SpecialCharacter _sc;
             // A break with no type is treated as a line break. Any typed value other than column,
             // page or text wrapping throws.
-            if (a.Type != null && a.Type.HasValue)
+            if (breakElement.Type != null && breakElement.Type.HasValue)
             {
-                if (a.Type.Value == BreakValues.Column)
+                if (breakElement.Type.Value == BreakValues.Column)
                     _sc = new SpecialCharacter(SpecialCharacterType.ColumnBreak);
-                else if (a.Type.Value == BreakValues.Page) 
+                else if (breakElement.Type.Value == BreakValues.Page) 
                     _sc = new SpecialCharacter(SpecialCharacterType.PageBreak);
-                else if (a.Type.Value == BreakValues.TextWrapping)
+                else if (breakElement.Type.Value == BreakValues.TextWrapping)
                     _sc = new SpecialCharacter(SpecialCharacterType.LineBreak);
                 else
-                    throw new Exception(string.Format("There is no mapping for break type '{0}' of value {1}", typeof(BreakValues), a.Type.Value));
+                    throw new Exception(string.Format("There is no mapping for break type '{0}' of value {1}", typeof(BreakValues), breakElement.Type.Value));
             }
             else
                 _sc = new SpecialCharacter(SpecialCharacterType.LineBreak);
@@ -273,7 +273,7 @@ internal sealed partial class OpenXmlConverter
             collectionStack.Peek().Add(_sc);
         }
 
-        private void ImportHyperlink(DocumentFormat.OpenXml.Wordprocessing.Hyperlink a)
+        private void ImportHyperlink(DocumentFormat.OpenXml.Wordprocessing.Hyperlink hyperlink)
         {
             ElementCollection _collection = collectionStack.Peek();
 
@@ -283,16 +283,16 @@ internal sealed partial class OpenXmlConverter
             string _url = "HYPERLINK ";
             // A relationship id takes precedence over an anchor. With neither, the instruction is
             // just the keyword and a space.
-            if (a.Id != null && a.Id.HasValue)
+            if (hyperlink.Id != null && hyperlink.Id.HasValue)
             {
-                var _id = a.Id.Value;
+                var _id = hyperlink.Id.Value;
                 // The URL comes from the current part's hyperlink relationship with a matching id.
                 var _hlRel = CurrentPart.HyperlinkRelationships.Where(r => r.Id == _id).FirstOrDefault();
                 _url += "\"" + _hlRel.Uri.OriginalString + "\"";
             }
-            else if (a.Anchor != null && a.Anchor.HasValue)
+            else if (hyperlink.Anchor != null && hyperlink.Anchor.HasValue)
             {
-                _url += "\"" + a.Anchor.Value + "\"";
+                _url += "\"" + hyperlink.Anchor.Value + "\"";
             }
 
             _collection.Add(new Run(new FieldInstructionText(_url)));
@@ -301,34 +301,34 @@ internal sealed partial class OpenXmlConverter
             Element _parent = (elementStack.Count > 0) ? elementStack.Peek() : null;
             // Children are converted under the current parent, so the link text lands between the
             // separator and the end.
-            ConvertChildren(a.ChildElements, _parent);
+            ConvertChildren(hyperlink.ChildElements, _parent);
 
             _collection.Add(new Run(new FieldEnd()));
         }
 
-        private void ImportSimpleField(SimpleField a)
+        private void ImportSimpleField(SimpleField simpleField)
         {
             ElementCollection _collection = collectionStack.Peek();
             _collection.Add(new Run(new FieldStart()));
             // A missing instruction gives an empty instruction text, but the field markers are
             // still written.
-            string _instr = a.Instruction != null && a.Instruction.HasValue ? a.Instruction.Value : String.Empty;
+            string _instr = simpleField.Instruction != null && simpleField.Instruction.HasValue ? simpleField.Instruction.Value : String.Empty;
             _collection.Add(new Run(new FieldInstructionText(_instr)));
             _collection.Add(new Run(new FieldSeparator()));
 
             Element _parent = (elementStack.Count > 0) ? elementStack.Peek() : null;
-            ConvertChildren(a.ChildElements, _parent);
+            ConvertChildren(simpleField.ChildElements, _parent);
 
             _collection.Add(new Run(new FieldEnd()));
         }
 
-        private void ImportFieldCode(DocumentFormat.OpenXml.Wordprocessing.FieldCode a)
+        private void ImportFieldCode(DocumentFormat.OpenXml.Wordprocessing.FieldCode fieldCode)
         {
-            var text = a.InnerText;
+            var text = fieldCode.InnerText;
             collectionStack.Peek().Add(new FieldInstructionText(text));
         }
 
-        private void ImportFormFieldData(FormFieldData a)
+        private void ImportFormFieldData(FormFieldData formFieldData)
         {
             FormField _field;
             // Form field data only applies when the innermost open element is a field start;
@@ -338,21 +338,21 @@ internal sealed partial class OpenXmlConverter
 
             // Only the first matching kind is used, checked in this order: check box, text input,
             // drop-down. Data with none of these is ignored.
-            DocumentFormat.OpenXml.Wordprocessing.CheckBox _cb = a.GetFirstChild<DocumentFormat.OpenXml.Wordprocessing.CheckBox>();
+            DocumentFormat.OpenXml.Wordprocessing.CheckBox _cb = formFieldData.GetFirstChild<DocumentFormat.OpenXml.Wordprocessing.CheckBox>();
             if (_cb != null)
             {
                 _field = CreateCheckBox(_cb);
             }
             else
             {
-                DocumentFormat.OpenXml.Wordprocessing.TextInput _ti = a.GetFirstChild<DocumentFormat.OpenXml.Wordprocessing.TextInput>();
+                DocumentFormat.OpenXml.Wordprocessing.TextInput _ti = formFieldData.GetFirstChild<DocumentFormat.OpenXml.Wordprocessing.TextInput>();
                 if (_ti != null)
                 {
                     _field = CreateTextInput(_ti);
                 }
                 else
                 {
-                    DropDownListFormField _dd = a.GetFirstChild<DropDownListFormField>();
+                    DropDownListFormField _dd = formFieldData.GetFirstChild<DropDownListFormField>();
                     if (_dd != null)
                         _field = CreateDropDown(_dd);
                     else
@@ -360,7 +360,7 @@ internal sealed partial class OpenXmlConverter
                 }
             }
 
-            Enabled _enabled = a.GetFirstChild<Enabled>();
+            Enabled _enabled = formFieldData.GetFirstChild<Enabled>();
             // An Enabled element with no value means enabled. A missing Enabled element means
             // disabled.
             if (_enabled != null)
@@ -379,7 +379,7 @@ internal sealed partial class OpenXmlConverter
                 _field.IsEnabled = false;
             }
 
-            FormFieldName _ffn = a.GetFirstChild<FormFieldName>();
+            FormFieldName _ffn = formFieldData.GetFirstChild<FormFieldName>();
             if (_ffn != null && _ffn.Val != null && _ffn.Val.HasValue)
             {
                 _field.Name = _ffn.Val.Value;
@@ -395,11 +395,11 @@ internal sealed partial class OpenXmlConverter
             formFields.Add(_fs, _field);
         }
 
-        private Cyledex.Toolkit.Documents.Fields.CheckBox CreateCheckBox(DocumentFormat.OpenXml.Wordprocessing.CheckBox a)
+        private Cyledex.Toolkit.Documents.Fields.CheckBox CreateCheckBox(DocumentFormat.OpenXml.Wordprocessing.CheckBox checkBox)
         {
             Cyledex.Toolkit.Documents.Fields.CheckBox formField = new Cyledex.Toolkit.Documents.Fields.CheckBox();
 
-            AutomaticallySizeFormField _as = a.GetFirstChild<AutomaticallySizeFormField>();
+            AutomaticallySizeFormField _as = checkBox.GetFirstChild<AutomaticallySizeFormField>();
             if (_as != null)
             {
                 // An element present without a value means true, and an absent element means
@@ -418,7 +418,7 @@ internal sealed partial class OpenXmlConverter
                 formField.AutoSize = false;
             }
 
-            DefaultCheckBoxFormFieldState _d = a.GetFirstChild<DefaultCheckBoxFormFieldState>();
+            DefaultCheckBoxFormFieldState _d = checkBox.GetFirstChild<DefaultCheckBoxFormFieldState>();
             if (_d != null)
             {
                 if (_d.Val == null || (_d.Val.HasValue && _d.Val.Value))
@@ -435,7 +435,7 @@ internal sealed partial class OpenXmlConverter
                 formField.IsChecked = false;
             }
 
-            FormFieldSize _fs = a.GetFirstChild<FormFieldSize>();
+            FormFieldSize _fs = checkBox.GetFirstChild<FormFieldSize>();
             Double _size;
             // The size is set only when it parses as a number; it is then read as points.
             if (_fs != null && _fs.Val != null && _fs.Val.HasValue && TryParseNumber(_fs.Val, out _size))
@@ -446,29 +446,29 @@ internal sealed partial class OpenXmlConverter
             return formField;
         }
 
-        private Cyledex.Toolkit.Documents.Fields.TextInput CreateTextInput(DocumentFormat.OpenXml.Wordprocessing.TextInput a)
+        private Cyledex.Toolkit.Documents.Fields.TextInput CreateTextInput(DocumentFormat.OpenXml.Wordprocessing.TextInput textInput)
         {
             Cyledex.Toolkit.Documents.Fields.TextInput formField = new Cyledex.Toolkit.Documents.Fields.TextInput();
 
-            DocumentFormat.OpenXml.Wordprocessing.Format _f = a.GetFirstChild<DocumentFormat.OpenXml.Wordprocessing.Format>();
+            DocumentFormat.OpenXml.Wordprocessing.Format _f = textInput.GetFirstChild<DocumentFormat.OpenXml.Wordprocessing.Format>();
             if (_f != null && _f.Val != null && _f.Val.HasValue)
             {
                 formField.Format = _f.Val.Value;
             }
 
-            MaxLength _ml = a.GetFirstChild<MaxLength>();
+            MaxLength _ml = textInput.GetFirstChild<MaxLength>();
             if (_ml != null && _ml.Val != null && _ml.Val.HasValue)
             {
                 formField.MaxLength = _ml.Val.Value;
             }
 
-            DefaultTextBoxFormFieldString _df = a.GetFirstChild<DefaultTextBoxFormFieldString>();
+            DefaultTextBoxFormFieldString _df = textInput.GetFirstChild<DefaultTextBoxFormFieldString>();
             if (_df != null && _df.Val != null && _df.Val.HasValue)
             {
                 formField.Text = _df.Val.Value;
             }
 
-            TextBoxFormFieldType _ti = a.GetFirstChild<TextBoxFormFieldType>();
+            TextBoxFormFieldType _ti = textInput.GetFirstChild<TextBoxFormFieldType>();
             if (_ti != null && _ti.Val != null && _ti.Val.HasValue)
             {
                 TextBoxFormFieldValues _type = _ti.Val.Value;
@@ -496,12 +496,12 @@ internal sealed partial class OpenXmlConverter
             return formField;
         }
 
-        private Cyledex.Toolkit.Documents.Fields.DropDown CreateDropDown(DocumentFormat.OpenXml.Wordprocessing.DropDownListFormField a)
+        private Cyledex.Toolkit.Documents.Fields.DropDown CreateDropDown(DocumentFormat.OpenXml.Wordprocessing.DropDownListFormField dropDownField)
         {
             Cyledex.Toolkit.Documents.Fields.DropDown dropDown = new Cyledex.Toolkit.Documents.Fields.DropDown();
 
             dropDown.Items = new List<string>();
-            foreach (var li in a.Elements<ListEntryFormField>())
+            foreach (var li in dropDownField.Elements<ListEntryFormField>())
             {
                 // An entry with no value is still added as an empty string, so the indexes of
                 // later items stay in line with the default index.
@@ -509,7 +509,7 @@ internal sealed partial class OpenXmlConverter
                 dropDown.Items.Add(_v);
             }
 
-            DefaultDropDownListItemIndex _di = a.GetFirstChild<DefaultDropDownListItemIndex>();
+            DefaultDropDownListItemIndex _di = dropDownField.GetFirstChild<DefaultDropDownListItemIndex>();
             // The default index is copied as given, with no check against the number of items.
             if (_di != null && _di.Val != null && _di.Val.HasValue)
             {
@@ -519,12 +519,12 @@ internal sealed partial class OpenXmlConverter
             return dropDown;
         }
 
-        private void ImportDrawing(DocumentFormat.OpenXml.Wordprocessing.Drawing a)
+        private void ImportDrawing(DocumentFormat.OpenXml.Wordprocessing.Drawing drawing)
         {
             string _instr;
             // The drawing importer can return a shape together with a field instruction. When an
             // instruction is returned, the shape is wrapped as the result of a SHAPE field.
-            ShapeBase _shape = owner.styleResolver.ImportDrawing(a.Inline, a.Anchor, CurrentPart, out _instr);
+            ShapeBase _shape = owner.styleResolver.ImportDrawing(drawing.Inline, drawing.Anchor, CurrentPart, out _instr);
             // A drawing that yields no shape adds nothing, not even field markers.
             if (_shape == null) return;
 
@@ -549,45 +549,45 @@ internal sealed partial class OpenXmlConverter
             }
         }
 
-        private void ImportShapeType(DocumentFormat.OpenXml.Vml.Shapetype a)
+        private void ImportShapeType(DocumentFormat.OpenXml.Vml.Shapetype shapeType)
         {
             // Shape types are only registered here, so later shapes that refer to them can be
             // resolved. Nothing is added to the content.
-            owner.vmlShapeConverter.RegisterShapeType(a);
+            owner.vmlShapeConverter.RegisterShapeType(shapeType);
         }
 
-        private void ImportShape(DocumentFormat.OpenXml.Vml.Shape a)
+        private void ImportShape(DocumentFormat.OpenXml.Vml.Shape shape)
         {
             // A shape the resolver cannot build is skipped. The line, rectangle and rounded
             // rectangle imports below follow the same rule.
-            ShapeBase _shape = owner.vmlShapeConverter.CreateShape(CurrentPart, a);
+            ShapeBase _shape = owner.vmlShapeConverter.CreateShape(CurrentPart, shape);
             if (_shape != null)
             {
                 collectionStack.Peek().Add(_shape);
             }
         }
         
-        private void ImportLine(DocumentFormat.OpenXml.Vml.Line a)
+        private void ImportLine(DocumentFormat.OpenXml.Vml.Line line)
         {
-            ShapeBase _shape = owner.vmlShapeConverter.CreateShape(CurrentPart, a);
+            ShapeBase _shape = owner.vmlShapeConverter.CreateShape(CurrentPart, line);
             if (_shape != null)
             {
                 collectionStack.Peek().Add(_shape);
             }
         }
 
-        private void ImportRectangle(DocumentFormat.OpenXml.Vml.Rectangle a)
+        private void ImportRectangle(DocumentFormat.OpenXml.Vml.Rectangle rectangle)
         {
-            ShapeBase _shape = owner.vmlShapeConverter.CreateShape(CurrentPart, a);
+            ShapeBase _shape = owner.vmlShapeConverter.CreateShape(CurrentPart, rectangle);
             if (_shape != null)
             {
                 collectionStack.Peek().Add(_shape);
             }
         }
         
-        private void ImportRoundRectangle(DocumentFormat.OpenXml.Vml.RoundRectangle a)
+        private void ImportRoundRectangle(DocumentFormat.OpenXml.Vml.RoundRectangle roundRectangle)
         {
-            ShapeBase _shape = owner.vmlShapeConverter.CreateShape(CurrentPart, a);
+            ShapeBase _shape = owner.vmlShapeConverter.CreateShape(CurrentPart, roundRectangle);
             if (_shape != null)
             {
                 collectionStack.Peek().Add(_shape);

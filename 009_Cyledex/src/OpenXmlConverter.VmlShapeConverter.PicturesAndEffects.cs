@@ -14,19 +14,19 @@ internal sealed partial class OpenXmlConverter
 		/// <summary>
 		/// Extracts <see cref="T:Cyledex.Toolkit.Documents.Shapes.Picture" /> from the <see cref="T:DocumentFormat.OpenXml.Vml.ImageData" />.
 		/// </summary>
-		private Cyledex.Toolkit.Documents.Shapes.Picture CreatePicture(OpenXmlPart a, DocumentFormat.OpenXml.Vml.ImageData b)
+		private Cyledex.Toolkit.Documents.Shapes.Picture CreatePicture(OpenXmlPart part, DocumentFormat.OpenXml.Vml.ImageData imageData)
 		{
 			// The picture is allocated before the guard, so a missing image reference still
 			// returns null rather than an empty picture.
 			Cyledex.Toolkit.Documents.Shapes.Picture picture = new Cyledex.Toolkit.Documents.Shapes.Picture();
-			if (b == null || b.RelationshipId == null || !b.RelationshipId.HasValue)
+			if (imageData == null || imageData.RelationshipId == null || !imageData.RelationshipId.HasValue)
 			{
 				return null;
 			}
-			string value = b.RelationshipId.Value;
+			string value = imageData.RelationshipId.Value;
 			// A relationship that resolves to a part other than an image part becomes null here
 			// and raises the exception below.
-			OpenXmlPart openXmlPart = a.GetPartById(value) as ImagePart;
+			OpenXmlPart openXmlPart = part.GetPartById(value) as ImagePart;
 			if (openXmlPart == null)
 			{
 				throw new Exception(string.Format(ResourceStrings2.DecodeString(1197449598), value));
@@ -41,23 +41,23 @@ internal sealed partial class OpenXmlConverter
 		/// <summary>
 		/// Extracts <see cref="P:Cyledex.Toolkit.Documents.TextBoxShape.Content" /> from the <see cref="T:DocumentFormat.OpenXml.Vml.TextBox" />.
 		/// </summary>
-		private void ApplyTextBoxPadding(OpenXmlPart a, DocumentFormat.OpenXml.Vml.TextBox b, Cyledex.Toolkit.Documents.Shapes.Shape c)
+		private void ApplyTextBoxPadding(OpenXmlPart part, DocumentFormat.OpenXml.Vml.TextBox textBox, Cyledex.Toolkit.Documents.Shapes.Shape shape)
 		{
-			DocumentFormat.OpenXml.Wordprocessing.TextBoxContent firstChild = b.GetFirstChild<DocumentFormat.OpenXml.Wordprocessing.TextBoxContent>();
+			DocumentFormat.OpenXml.Wordprocessing.TextBoxContent firstChild = textBox.GetFirstChild<DocumentFormat.OpenXml.Wordprocessing.TextBoxContent>();
 			if (firstChild == null)
 			{
 				return;
 			}
 			// Text box paragraphs are imported into the shape's existing content elements before
 			// sizing and padding are applied.
-			StoryContentImporter importer = new StoryContentImporter(converter, a, c.Content.Elements);
+			StoryContentImporter importer = new StoryContentImporter(converter, part, shape.Content.Elements);
 			importer.Convert(firstChild);
 			string value;
 			// Auto-fit is only switched on when the style names the decoded key with one of the
 			// two accepted values; any other value leaves the shape's current setting untouched.
-			if (b.Style != null && b.Style.HasValue && ParseStyleDeclarations(b.Style.Value).TryGetValue(ResourceStrings2.DecodeString(1197453282), out value) && (value.Equals(ResourceStrings2.DecodeString(1197365366)) || value.Equals(ResourceStrings2.DecodeString(1197407017))))
+			if (textBox.Style != null && textBox.Style.HasValue && ParseStyleDeclarations(textBox.Style.Value).TryGetValue(ResourceStrings2.DecodeString(1197453282), out value) && (value.Equals(ResourceStrings2.DecodeString(1197365366)) || value.Equals(ResourceStrings2.DecodeString(1197407017))))
 			{
-				c.ResizeToFitContent = true;
+				shape.ResizeToFitContent = true;
 			}
 			// Default insets of 0.1, 0.05, 0.1 and 0.05 inches apply whenever the inset attribute
 			// is absent, lacks exactly four parts, or a part fails to parse.
@@ -65,11 +65,11 @@ internal sealed partial class OpenXmlConverter
 			Cyledex.Toolkit.Documents.Length length2 = Cyledex.Toolkit.Documents.Length.FromInches(0.05);
 			Cyledex.Toolkit.Documents.Length length3 = Cyledex.Toolkit.Documents.Length.FromInches(0.1);
 			Cyledex.Toolkit.Documents.Length length4 = Cyledex.Toolkit.Documents.Length.FromInches(0.05);
-			if (b.Inset != null && b.Inset.HasValue)
+			if (textBox.Inset != null && textBox.Inset.HasValue)
 			{
 				// Each of the four inset parts is parsed on its own, so one bad entry keeps only
 				// that side's default.
-				string[] array = b.Inset.Value.Split(new char[1] { ',' });
+				string[] array = textBox.Inset.Value.Split(new char[1] { ',' });
 				if (array.Length == 4)
 				{
 					if (OnOffHelper.TryParseLength(array[0], ResourceStrings2.DecodeString(1197460695), out var result))
@@ -90,19 +90,19 @@ internal sealed partial class OpenXmlConverter
 					}
 				}
 			}
-			c.Content.Padding = new Padding(length, length2, length3, length4);
+			shape.Content.Padding = new Padding(length, length2, length3, length4);
 		}
 
-		private void ApplyShadowEffect(Cyledex.Toolkit.Documents.Shapes.ShapeBase a, OpenXmlCompositeElement b)
+		private void ApplyShadowEffect(Cyledex.Toolkit.Documents.Shapes.ShapeBase shape, OpenXmlCompositeElement element)
 		{
 			// Forwards to the outer shadow reader; this is the only effect handled here.
-			ApplyOuterShadow(a, b);
+			ApplyOuterShadow(shape, element);
 		}
 
 		/// <summary>Interprets shadow result.</summary>
-		private void ApplyOuterShadow(Cyledex.Toolkit.Documents.Shapes.ShapeBase a, OpenXmlCompositeElement b)
+		private void ApplyOuterShadow(Cyledex.Toolkit.Documents.Shapes.ShapeBase shape, OpenXmlCompositeElement element)
 		{
-			DocumentFormat.OpenXml.Vml.Shadow firstChild = b.GetFirstChild<DocumentFormat.OpenXml.Vml.Shadow>();
+			DocumentFormat.OpenXml.Vml.Shadow firstChild = element.GetFirstChild<DocumentFormat.OpenXml.Vml.Shadow>();
 			if (firstChild == null)
 			{
 				return;
@@ -149,7 +149,7 @@ internal sealed partial class OpenXmlConverter
 				outerShadowEffect.Angle = Math.Atan2(result3.Points, result2.Points) * 180.0 / Math.PI;
 				outerShadowEffect.Distance = Cyledex.Toolkit.Documents.Length.FromPoints(Math.Sqrt(result2.Points * result2.Points + result3.Points * result3.Points));
 			}
-			a.Effects.OuterShadow = outerShadowEffect;
+			shape.Effects.OuterShadow = outerShadowEffect;
 		}
 
 		/// <summary>
@@ -158,17 +158,17 @@ internal sealed partial class OpenXmlConverter
 		/// a bare number is a fraction clamped to 0..1 and scaled, so "0.25" gives 25. Empty or
 		/// unparsable input gives 0.
 		/// </summary>
-		private double ParseOpacityPercent(string a, Cyledex.Toolkit.Documents.Length b)
+		private double ParseOpacityPercent(string opacity, Cyledex.Toolkit.Documents.Length b)
 		{
-			if (a == null || a.Length == 0)
+			if (opacity == null || opacity.Length == 0)
 			{
 				return 0.0;
 			}
-			if (a[a.Length - 1] == 'f' && int.TryParse(a.Substring(0, a.Length - 1), out var result))
+			if (opacity[opacity.Length - 1] == 'f' && int.TryParse(opacity.Substring(0, opacity.Length - 1), out var result))
 			{
 				return (double)result * 100.0 / 65536.0;
 			}
-			if (a[a.Length - 1] == '%' && double.TryParse(a.Substring(0, a.Length - 1), out var result2))
+			if (opacity[opacity.Length - 1] == '%' && double.TryParse(opacity.Substring(0, opacity.Length - 1), out var result2))
 			{
 				if (result2 < 0.0)
 				{
@@ -180,7 +180,7 @@ internal sealed partial class OpenXmlConverter
 				}
 				return result2;
 			}
-			if (double.TryParse(a, NumberStyles.Any, CultureInfo.InvariantCulture, out result2))
+			if (double.TryParse(opacity, NumberStyles.Any, CultureInfo.InvariantCulture, out result2))
 			{
 				if (result2 < 0.0)
 				{
@@ -195,11 +195,11 @@ internal sealed partial class OpenXmlConverter
 			return 0.0;
 		}
 
-		private Dictionary<string, string> ParseStyleDeclarations(string a)
+		private Dictionary<string, string> ParseStyleDeclarations(string style)
 		{
 			// Declarations are separated by ';' and split on ':'; entries without exactly one
 			// colon are dropped, so values containing a colon are lost.
-			string[] array = a.Split(new char[1] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+			string[] array = style.Split(new char[1] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 			Dictionary<string, string> dictionary = new Dictionary<string, string>();
 			for (int i = 0; i < array.Length; i++)
 			{
