@@ -14,23 +14,23 @@ internal sealed class QrVersion {
     private readonly int totalCodewords;
 
     /// <summary>
-    /// Builds one version entry. c holds one EccBlocks per error-correction level and must not be
-    /// empty. The total is taken from c[0] alone, so every entry of c must describe the same number
+    /// Builds one version entry. eccBlocks holds one EccBlocks per error-correction level and must not be
+    /// empty. The total is taken from eccBlocks[0] alone, so every entry of eccBlocks must describe the same number
     /// of codewords.
     /// </summary>
-    private QrVersion(int a, int[] b, params QrVersion.EccBlocks[] c) {
-        this.versionNumber = a;
-        this.alignmentPositions = b;
-        this.eccBlocks = c;
+    private QrVersion(int versionNumber, int[] alignmentPositions, params QrVersion.EccBlocks[] eccBlocks) {
+        this.versionNumber = versionNumber;
+        this.alignmentPositions = alignmentPositions;
+        this.eccBlocks = eccBlocks;
         // Total is the sum over groups of blocks × (data codewords + per-block ECC codewords). For
         // version 5, the first entry gives 1 × (108 + 26) = 134. Its third entry gives the same: 2
         // × (15 + 18) + 2 × (16 + 18) = 66 + 68 = 134.
-        int num = 0;
-        int num2 = c[0].GetCodewordsPerBlock();
-        foreach (QrVersion.EccBlockGroup item in c[0].GetGroups()) {
-            num += item.GetBlockCount() * (item.GetDataCodewordsPerBlock() + num2);
+        int total = 0;
+        int eccCodewordsPerBlock = eccBlocks[0].GetCodewordsPerBlock();
+        foreach (QrVersion.EccBlockGroup item in eccBlocks[0].GetGroups()) {
+            total += item.GetBlockCount() * (item.GetDataCodewordsPerBlock() + eccCodewordsPerBlock);
         }
-        this.totalCodewords = num;
+        this.totalCodewords = total;
     }
 
     /// <summary>
@@ -73,8 +73,8 @@ internal sealed class QrVersion {
     /// The level's value must fall in 0..3, indexing the EccBlocks in the order they were passed to
     /// the constructor.
     /// </summary>
-    public QrVersion.EccBlocks GetEccBlocks(ErrorCorrectionLevel a) {
-        return this.eccBlocks[a.ordinal()];
+    public QrVersion.EccBlocks GetEccBlocks(ErrorCorrectionLevel level) {
+        return this.eccBlocks[level.ordinal()];
     }
 
     /// <summary>
@@ -82,12 +82,12 @@ internal sealed class QrVersion {
     /// example, 21 gives version 1 and 177 gives version 40, while 17 or 181 pass the check but
     /// fail in FromNumber, whose exception is caught here.
     /// </summary>
-    public static QrVersion TryFromDimension(int a) {
-        if (a % 4 != 1) {
+    public static QrVersion TryFromDimension(int dimension) {
+        if (dimension % 4 != 1) {
             return null;
         }
         try {
-            return FromNumber((a - 17) >> 2);
+            return FromNumber((dimension - 17) >> 2);
         }
         catch (System.ArgumentException) {
             return null;
@@ -96,13 +96,13 @@ internal sealed class QrVersion {
 
     /// <summary>
     /// Valid numbers are 1 to 40; anything else throws ArgumentException with no message.
-    /// Versions[a - 1] relies on BuildVersions listing versions in ascending order.
+    /// Versions[versionNumber - 1] relies on BuildVersions listing versions in ascending order.
     /// </summary>
-    public static QrVersion FromNumber(int a) {
-        if (a < 1 || a > 40) {
+    public static QrVersion FromNumber(int versionNumber) {
+        if (versionNumber < 1 || versionNumber > 40) {
             throw new System.ArgumentException();
         }
-        return Versions[a - 1];
+        return Versions[versionNumber - 1];
     }
 
     /// <summary>
@@ -110,23 +110,23 @@ internal sealed class QrVersion {
     /// Otherwise the entry with the smallest FormatInfo.NumBitsDiffering result is taken, but only if that
     /// result is 3 or less; if nothing is that close, the result is null.
     /// </summary>
-    internal static QrVersion ParseVersionInfo(int a) {
-        int num = int.MaxValue;
-        int num2 = 0;
+    internal static QrVersion ParseVersionInfo(int versionBits) {
+        int bestDifference = int.MaxValue;
+        int bestVersion = 0;
         for (int i = 0; i < VersionInfoBits.Length; i++) {
-            int num3 = VersionInfoBits[i];
-            if (num3 == a) {
+            int targetBits = VersionInfoBits[i];
+            if (targetBits == versionBits) {
                 return FromNumber(i + 7);
             }
-            int num4 = FormatInfo.NumBitsDiffering(a, num3);
+            int bitsDifference = FormatInfo.NumBitsDiffering(versionBits, targetBits);
             // The comparison is strict, so on a tie the lower version is kept.
-            if (num4 < num) {
-                num2 = i + 7;
-                num = num4;
+            if (bitsDifference < bestDifference) {
+                bestVersion = i + 7;
+                bestDifference = bitsDifference;
             }
         }
-        if (num <= 3) {
-            return FromNumber(num2);
+        if (bestDifference <= 3) {
+            return FromNumber(bestVersion);
         }
         return null;
     }
@@ -239,9 +239,9 @@ internal sealed class QrVersion {
 
         private readonly int dataCodewordsPerBlock;
 
-        internal EccBlockGroup(int a, int b) {
-            this.blockCount = a;
-            this.dataCodewordsPerBlock = b;
+        internal EccBlockGroup(int blockCount, int dataCodewordsPerBlock) {
+            this.blockCount = blockCount;
+            this.dataCodewordsPerBlock = dataCodewordsPerBlock;
         }
 
         public int GetBlockCount() {
@@ -263,9 +263,9 @@ internal sealed class QrVersion {
 
         private readonly QrVersion.EccBlockGroup[] groups;
 
-        internal EccBlocks(int a, params QrVersion.EccBlockGroup[] b) {
-            this.codewordsPerBlock = a;
-            this.groups = b;
+        internal EccBlocks(int codewordsPerBlock, params QrVersion.EccBlockGroup[] groups) {
+            this.codewordsPerBlock = codewordsPerBlock;
+            this.groups = groups;
         }
 
         public int GetCodewordsPerBlock() {
@@ -302,9 +302,9 @@ internal sealed class QrVersion {
 /// Routes a message about unsupported content according to the current mode.
 /// </summary>
 internal static class LogDispatcher {
-    public static void Dispatch(string a) {
+    public static void Dispatch(string description) {
         // The prefix is added before the mode is checked, so it is built even in Ignore mode.
-        string message = ResourceStrings2.GetString(1197377838) + a;
+        string message = ResourceStrings2.GetString(1197377838) + description;
         switch (ActiveContextHolder.GetCurrent()) {
         case RenderContext2.Ignore:
             return;
@@ -323,8 +323,8 @@ internal static class LogDispatcher {
         }
     }
 
-    public static void ThrowUnsupported(string a) {
-        throw new NotImplementedException(a);
+    public static void ThrowUnsupported(string message) {
+        throw new NotImplementedException(message);
     }
 }
 
@@ -337,16 +337,16 @@ internal sealed class BlockContainer : LayoutBox, CellContent
     private BreakCode borders;
 
     /// <summary>
-    /// c, d, f and g go to the base, while h and i become this box's width and height.
+    /// x, y, boxWidth and boxHeight go to the base, while width and height become this box's width and height.
     /// </summary>
     public BlockContainer
-    (Cyledex.Toolkit.Documents.Element a, Cyledex.Toolkit.Documents.Pagination.Canvas b, double c, double d, double e, double f, double g, double h, double i, List<LayoutBox> j, List<BrushedShape> k, BreakCode l)
-    : base(a, b, c, d, f, g) {
-        SetWidth(h);
-        SetHeight(i);
-        SetChildren(j);
-        SetAnnotations(k);
-        SetBorders(l);
+    (Cyledex.Toolkit.Documents.Element element, Cyledex.Toolkit.Documents.Pagination.Canvas canvas, double x, double y, double e, double boxWidth, double boxHeight, double width, double height, List<LayoutBox> children, List<BrushedShape> annotations, BreakCode borders)
+    : base(element, canvas, x, y, boxWidth, boxHeight) {
+        SetWidth(width);
+        SetHeight(height);
+        SetChildren(children);
+        SetAnnotations(annotations);
+        SetBorders(borders);
     }
 
     
@@ -354,9 +354,9 @@ internal sealed class BlockContainer : LayoutBox, CellContent
         return this.width;
     }
 
-    private void SetWidth(double a)
+    private void SetWidth(double value)
     {
-        this.width = a;
+        this.width = value;
         return;
     }
 
@@ -364,9 +364,9 @@ internal sealed class BlockContainer : LayoutBox, CellContent
         return this.height;
     }
 
-    private void SetHeight(double a)
+    private void SetHeight(double value)
     {
-        this.height = a;
+        this.height = value;
         return;
     }
 
@@ -374,9 +374,9 @@ internal sealed class BlockContainer : LayoutBox, CellContent
         return this.children;
     }
 
-    private void SetChildren(List<LayoutBox>? a)
+    private void SetChildren(List<LayoutBox>? value)
     {
-        this.children = a;
+        this.children = value;
         return;
     }
 
@@ -384,9 +384,9 @@ internal sealed class BlockContainer : LayoutBox, CellContent
         return this.annotations;
     }
 
-    private void SetAnnotations(List<BrushedShape>? a)
+    private void SetAnnotations(List<BrushedShape>? value)
     {
-        this.annotations = a;
+        this.annotations = value;
         return;
     }
 
@@ -394,9 +394,9 @@ internal sealed class BlockContainer : LayoutBox, CellContent
         return this.borders;
     }
 
-    private void SetBorders(BreakCode a)
+    private void SetBorders(BreakCode value)
     {
-        this.borders = a;
+        this.borders = value;
         return;
     }
 
@@ -431,16 +431,16 @@ internal sealed partial class CanvasTracker {
     /// </summary>
     private List<CanvasTracker.ElementCanvasSpan> spans = new List<CanvasTracker.ElementCanvasSpan>(500);
 
-    public CanvasTracker(CanvasContext a) {
-        this.context = a;
+    public CanvasTracker(CanvasContext context) {
+        this.context = context;
         ClearCachedIndexes();
     }
 
     /// <summary>
-    /// Records b as a's start canvas and c as its end canvas. Either may be null to keep the stored
-    /// value, but not both, because the check below dereferences b ?? c.
+    /// Records startCanvas as element's start canvas and endCanvas as its end canvas. Either may be null to keep the stored
+    /// value, but not both, because the check below dereferences startCanvas ?? endCanvas.
     /// </summary>
-    public void RecordCanvases(Cyledex.Toolkit.Documents.Element a, Cyledex.Toolkit.Documents.Pagination.Canvas? b, Cyledex.Toolkit.Documents.Pagination.Canvas? c) {
+    public void RecordCanvases(Cyledex.Toolkit.Documents.Element element, Cyledex.Toolkit.Documents.Pagination.Canvas? startCanvas, Cyledex.Toolkit.Documents.Pagination.Canvas? endCanvas) {
         // Nothing is recorded outside the body story or while table headers are repeated.
         if (context.GetStoryType() != 0) {
             return;
@@ -449,43 +449,43 @@ internal sealed partial class CanvasTracker {
             return;
         }
         // Elements not placed within a ChildCanvas are not tracked.
-        if ((b ?? c).GetAncestorCanvasOrSelf<ChildCanvas>() == null) {
+        if ((startCanvas ?? endCanvas).GetAncestorCanvasOrSelf<ChildCanvas>() == null) {
             return;
         }
-        int num = a.GetCachedIndex();
+        int cachedIndex = element.GetCachedIndex();
         CanvasTracker.ElementCanvasSpan span;
         // -1 marks an element that has not been recorded yet. It gets the next index, so spans
         // keep first-recorded order.
-        if (num == -1) {
-            a.SetCachedIndex(this.spans.Count);
-            span = new CanvasTracker.ElementCanvasSpan(a);
+        if (cachedIndex == -1) {
+            element.SetCachedIndex(this.spans.Count);
+            span = new CanvasTracker.ElementCanvasSpan(element);
             this.spans.Add(span);
         }
         else {
-            span = this.spans[num];
+            span = this.spans[cachedIndex];
         }
-        if (b != null) {
-            span.SetStartCanvas(b);
+        if (startCanvas != null) {
+            span.SetStartCanvas(startCanvas);
         }
-        if (c != null) {
-            span.SetEndCanvas(c);
+        if (endCanvas != null) {
+            span.SetEndCanvas(endCanvas);
         }
     }
 
     /// <summary>
-    /// Clears the canvases of a and of every span recorded after it, relying on spans being in
+    /// Clears the canvases of element and of every span recorded after it, relying on spans being in
     /// first-recorded order. This applies only to elements inside a Body story. Spans stay in the
-    /// list, so cached indices still point at them and later recording reuses them. a must already
+    /// list, so cached indices still point at them and later recording reuses them. element must already
     /// be recorded, since an index of -1 fails on spans[-1].
     /// </summary>
-    public void ResetFrom(Cyledex.Toolkit.Documents.Element a) {
-        if (!(a.GetAncestor<Cyledex.Toolkit.Documents.Story>() is Cyledex.Toolkit.Documents.Body)) {
+    public void ResetFrom(Cyledex.Toolkit.Documents.Element element) {
+        if (!(element.GetAncestor<Cyledex.Toolkit.Documents.Story>() is Cyledex.Toolkit.Documents.Body)) {
             return;
         }
         if (context.IsRepeatingHeader()) {
             return;
         }
-        for (int num = a.GetCachedIndex(); num < this.spans.Count; num++) {
+        for (int num = element.GetCachedIndex(); num < this.spans.Count; num++) {
             CanvasTracker.ElementCanvasSpan span = this.spans[num];
             span.SetStartCanvas(null);
             span.SetEndCanvas(null);
@@ -493,39 +493,39 @@ internal sealed partial class CanvasTracker {
     }
 
     /// <summary>
-    /// Decides whether an earlier paragraph or table row ended on the ChildCanvas that a starts on.
-    /// a must be recorded with a start canvas set.
+    /// Decides whether an earlier paragraph or table row ended on the ChildCanvas that element starts on.
+    /// element must be recorded with a start canvas set.
     /// </summary>
-    public bool HasPrecedingOnSameCanvas(Cyledex.Toolkit.Documents.Element a) {
-        CanvasTracker.ElementCanvasSpan span = this.spans[a.GetCachedIndex()];
+    public bool HasPrecedingOnSameCanvas(Cyledex.Toolkit.Documents.Element element) {
+        CanvasTracker.ElementCanvasSpan span = this.spans[element.GetCachedIndex()];
         Cyledex.Toolkit.Documents.Pagination.Canvas canvas = span.GetStartCanvas();
         ChildCanvas childCanvas = canvas.GetAncestorCanvasOrSelf<ChildCanvas>();
-        int num = span.GetLevel();
+        int level = span.GetLevel();
         // A section canvas below another one on the page has content before it, so the answer is
         // true without any search.
         if (!childCanvas.GetContainer().IsFirst()) {
             return true;
         }
-        int num2 = a.GetCachedIndex();
-        while (num2 > 0) {
-            num2--;
-            CanvasTracker.ElementCanvasSpan previous = this.spans[num2];
+        int index = element.GetCachedIndex();
+        while (index > 0) {
+            index--;
+            CanvasTracker.ElementCanvasSpan previous = this.spans[index];
             // Only paragraphs and table rows are compared; all other elements are passed over.
             if (!(previous.GetElement() is Cyledex.Toolkit.Documents.Paragraph) && !(previous.GetElement() is Cyledex.Toolkit.Documents.Tables.TableRow)) {
                 continue;
             }
             // Passes over spans with no end canvas, spans ending inside a ShapeOutlineInfo, and
             // spans deeper than the current level.
-            if (previous.GetEndCanvas() != null && previous.GetEndCanvas().GetAncestorCanvasOrSelf<ShapeOutlineInfo>() == null && previous.GetLevel() <= num) {
-                // && binds tighter than ||, so this holds in two cases. Either a starts in a table
+            if (previous.GetEndCanvas() != null && previous.GetEndCanvas().GetAncestorCanvasOrSelf<ShapeOutlineInfo>() == null && previous.GetLevel() <= level) {
+                // && binds tighter than ||, so this holds in two cases. Either element starts in a table
                 // cell and a same-level span ended on a different canvas, or a preceding row
-                // contains a. In both cases the search jumps to that span's enclosing row
+                // contains element. In both cases the search jumps to that span's enclosing row
                 // and continues one canvas level up. The loop's decrement then resumes just before
                 // the row's span.
-                if (canvas.Type == BreakScope.TableCell && previous.GetLevel() == num && !object.ReferenceEquals(previous.GetEndCanvas(), canvas) || previous.GetElement() is Cyledex.Toolkit.Documents.Tables.TableRow row && row.IsAncestorOf(a)) {
-                    num2 = previous.GetElement().GetAncestorOrSelf<Cyledex.Toolkit.Documents.Tables.TableRow>().GetCachedIndex();
+                if (canvas.Type == BreakScope.TableCell && previous.GetLevel() == level && !object.ReferenceEquals(previous.GetEndCanvas(), canvas) || previous.GetElement() is Cyledex.Toolkit.Documents.Tables.TableRow row && row.IsAncestorOf(element)) {
+                    index = previous.GetElement().GetAncestorOrSelf<Cyledex.Toolkit.Documents.Tables.TableRow>().GetCachedIndex();
                     canvas = canvas.ParentCanvas;
-                    num = canvas.Level;
+                    level = canvas.Level;
                     continue;
                 }
                 // The first span that passes the checks above decides the answer: true if it ends
@@ -540,20 +540,20 @@ internal sealed partial class CanvasTracker {
     }
 
     /// <summary>
-    /// Compares by reference the ChildCanvas around a's start canvas with b. a must be recorded
+    /// Compares by reference the ChildCanvas around element's start canvas with childCanvas. element must be recorded
     /// with its start canvas set; after ResetFrom that canvas is null and this throws.
     /// </summary>
-    public bool IsInStartCanvas(Cyledex.Toolkit.Documents.Element a, ChildCanvas b) {
-        CanvasTracker.ElementCanvasSpan obj = this.spans[a.GetCachedIndex()];
-        return object.ReferenceEquals(this.spans[a.GetCachedIndex()].GetStartCanvas().GetAncestorCanvasOrSelf<ChildCanvas>(), b);
+    public bool IsInStartCanvas(Cyledex.Toolkit.Documents.Element element, ChildCanvas childCanvas) {
+        CanvasTracker.ElementCanvasSpan obj = this.spans[element.GetCachedIndex()];
+        return object.ReferenceEquals(this.spans[element.GetCachedIndex()].GetStartCanvas().GetAncestorCanvasOrSelf<ChildCanvas>(), childCanvas);
     }
 
     /// <summary>
     /// Same as IsInStartCanvas, using the end canvas.
     /// </summary>
-    public bool IsInEndCanvas(Cyledex.Toolkit.Documents.Element a, ChildCanvas b) {
-        CanvasTracker.ElementCanvasSpan obj = this.spans[a.GetCachedIndex()];
-        return object.ReferenceEquals(this.spans[a.GetCachedIndex()].GetEndCanvas().GetAncestorCanvasOrSelf<ChildCanvas>(), b);
+    public bool IsInEndCanvas(Cyledex.Toolkit.Documents.Element element, ChildCanvas childCanvas) {
+        CanvasTracker.ElementCanvasSpan obj = this.spans[element.GetCachedIndex()];
+        return object.ReferenceEquals(this.spans[element.GetCachedIndex()].GetEndCanvas().GetAncestorCanvasOrSelf<ChildCanvas>(), childCanvas);
     }
 
     /// <summary>
@@ -567,17 +567,17 @@ internal sealed partial class CanvasTracker {
 
         private Cyledex.Toolkit.Documents.Pagination.Canvas? endCanvas;
 
-        public ElementCanvasSpan(Cyledex.Toolkit.Documents.Element a) {
-            SetElement(a);
+        public ElementCanvasSpan(Cyledex.Toolkit.Documents.Element element) {
+            SetElement(element);
         }
 
         public Cyledex.Toolkit.Documents.Element GetElement() {
             return this.element;
         }
 
-        private void SetElement(Cyledex.Toolkit.Documents.Element a)
+        private void SetElement(Cyledex.Toolkit.Documents.Element element)
         {
-            this.element = a;
+            this.element = element;
             return;
         }
 
@@ -592,9 +592,9 @@ internal sealed partial class CanvasTracker {
             return this.startCanvas;
         }
 
-        public void SetStartCanvas(Cyledex.Toolkit.Documents.Pagination.Canvas? a)
+        public void SetStartCanvas(Cyledex.Toolkit.Documents.Pagination.Canvas? canvas)
         {
-            this.startCanvas = a;
+            this.startCanvas = canvas;
             return;
         }
 
@@ -602,9 +602,9 @@ internal sealed partial class CanvasTracker {
             return this.endCanvas;
         }
 
-        public void SetEndCanvas(Cyledex.Toolkit.Documents.Pagination.Canvas? a)
+        public void SetEndCanvas(Cyledex.Toolkit.Documents.Pagination.Canvas? canvas)
         {
-            this.endCanvas = a;
+            this.endCanvas = canvas;
             return;
         }
 
@@ -620,7 +620,7 @@ internal sealed partial class CanvasTracker {
 }
 
 internal sealed class GroupResultProvider2 : GroupResultProvider {
-    public GroupResultProvider2(GroupElement a) : base(a) {}
+    public GroupResultProvider2(GroupElement element) : base(element) {}
     
     /// <summary>
     /// Builds the record type for a group element from its value binding. Problems are returned as
