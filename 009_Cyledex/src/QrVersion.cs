@@ -544,7 +544,6 @@ internal sealed partial class CanvasTracker {
     /// with its start canvas set; after ResetFrom that canvas is null and this throws.
     /// </summary>
     public bool IsInStartCanvas(Cyledex.Toolkit.Documents.Element element, ChildCanvas childCanvas) {
-        CanvasTracker.ElementCanvasSpan obj = this.spans[element.GetCachedIndex()];
         return object.ReferenceEquals(this.spans[element.GetCachedIndex()].GetStartCanvas().GetAncestorCanvasOrSelf<ChildCanvas>(), childCanvas);
     }
 
@@ -552,7 +551,6 @@ internal sealed partial class CanvasTracker {
     /// Same as IsInStartCanvas, using the end canvas.
     /// </summary>
     public bool IsInEndCanvas(Cyledex.Toolkit.Documents.Element element, ChildCanvas childCanvas) {
-        CanvasTracker.ElementCanvasSpan obj = this.spans[element.GetCachedIndex()];
         return object.ReferenceEquals(this.spans[element.GetCachedIndex()].GetEndCanvas().GetAncestorCanvasOrSelf<ChildCanvas>(), childCanvas);
     }
 
