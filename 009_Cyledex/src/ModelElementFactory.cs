@@ -18,44 +18,44 @@ internal sealed class ModelElementFactory : IBindingFactory
     {
     }
 
-    public DataSourceProvider2 CreateDataSourceBinding(Cyledex.Toolkit.Reporting.Model.DataSource a)
+    public DataSourceProvider2 CreateDataSourceBinding(Cyledex.Toolkit.Reporting.Model.DataSource dataSource)
     {
-        return new DataSourceAdapter(a);
+        return new DataSourceAdapter(dataSource);
     }
 
-    public BindingResultProvider CreateBindingTarget(Cyledex.Toolkit.Reporting.Model.IBinding a)
+    public BindingResultProvider CreateBindingTarget(Cyledex.Toolkit.Reporting.Model.IBinding binding)
     {
-        return new PowerFxBindingValidator(a);
+        return new PowerFxBindingValidator(binding);
     }
 
-    public IInputItemProvider CreateInputItemProvider(CollectionInputElement a)
+    public IInputItemProvider CreateInputItemProvider(CollectionInputElement element)
     {
-        return new PowerFxResultGenerator(a);
+        return new PowerFxResultGenerator(element);
     }
 
-    public ListResultProvider CreateListBinding(Cyledex.Toolkit.Reporting.Model.ListElement a)
+    public ListResultProvider CreateListBinding(Cyledex.Toolkit.Reporting.Model.ListElement element)
     {
-        return new ListElementAdapter(a);
+        return new ListElementAdapter(element);
     }
 
-    public GroupResultProvider CreateGroupBinding(Cyledex.Toolkit.Reporting.Model.GroupElement a)
+    public GroupResultProvider CreateGroupBinding(Cyledex.Toolkit.Reporting.Model.GroupElement element)
     {
-        return new GroupResultProvider2(a);
+        return new GroupResultProvider2(element);
     }
 
-    public SummaryFieldResultProvider CreateSummaryFieldBinding(Cyledex.Toolkit.Reporting.Model.SummaryFieldElement a)
+    public SummaryFieldResultProvider CreateSummaryFieldBinding(Cyledex.Toolkit.Reporting.Model.SummaryFieldElement element)
     {
-        return new SummaryFieldAdapter(a);
+        return new SummaryFieldAdapter(element);
     }
 
-    public BindableResultProvider CreateElementBinding(Cyledex.Toolkit.Reporting.Model.BindableElement a)
+    public BindableResultProvider CreateElementBinding(Cyledex.Toolkit.Reporting.Model.BindableElement element)
     {
-        return new BindableResultProvider2(a);
+        return new BindableResultProvider2(element);
     }
 
-    public ContextResultProvider CreateContextBinding(Cyledex.Toolkit.Reporting.Model.ContextElement a)
+    public ContextResultProvider CreateContextBinding(Cyledex.Toolkit.Reporting.Model.ContextElement element)
     {
-        return new ContextElementResultGenerator(a);
+        return new ContextElementResultGenerator(element);
     }
 }
 
@@ -70,15 +70,15 @@ internal sealed class FieldTypeValidator : IEvaluator
         yield return (ResourceStrings2.GetString(1197270689), new RuleCheck<Cyledex.Toolkit.Reporting.Model.FieldElement>(ValidateValueType));
     }
 
-    bool ValidateValueType(Cyledex.Toolkit.Reporting.Model.FieldElement a, RuleArgs b)
+    bool ValidateValueType(Cyledex.Toolkit.Reporting.Model.FieldElement field, RuleArgs args)
     {
         // A field with no value binding has nothing to check and counts as valid.
-        if (a.ValueBinding == null)
+        if (field.ValueBinding == null)
         {
             return true;
         }
-        var c = Cyledex.Toolkit.Reporting.Model.PowerFx.ResultExtensions.AsPowerFx(a.ValueBinding.Result).Type;
-        switch (c)
+        var type = Cyledex.Toolkit.Reporting.Model.PowerFx.ResultExtensions.AsPowerFx(field.ValueBinding.Result).Type;
+        switch (type)
         {
             case Microsoft.PowerFx.Types.StringType _:
             case Microsoft.PowerFx.Types.DecimalType _:
@@ -102,8 +102,8 @@ internal sealed class FieldTypeValidator : IEvaluator
         }
         // The message wraps the offending type's name between two resource fragments; the error
         // severity makes this a blocking failure.
-        b.Message = ResourceStrings2.GetString(1197261758) + c.GetName() + ResourceStrings2.GetString(1197260889);
-        b.SetSeverity(Cyledex.Toolkit.Reporting.Model.BrokenRuleSeverity.Error);
+        args.Message = ResourceStrings2.GetString(1197261758) + type.GetName() + ResourceStrings2.GetString(1197260889);
+        args.SetSeverity(Cyledex.Toolkit.Reporting.Model.BrokenRuleSeverity.Error);
         return false;
     }
 }
@@ -135,13 +135,13 @@ internal abstract class ModelBindingBase
     /// The wrapped value must be non-null because Equals, GetHashCode and ToString all call through
     /// it.
     /// </summary>
-    public ModelBindingBase(object a)
+    public ModelBindingBase(object owner)
     {
-        if (a == null)
+        if (owner == null)
         {
             throw new ArgumentNullException(ResourceStrings2.GetString(1197272375));
         }
-        this.value = a;
+        this.value = owner;
         this.children = new HashSet<ModelBindingBase>();
         this.parents = new HashSet<ModelBindingBase>();
     }
@@ -169,37 +169,37 @@ internal abstract class ModelBindingBase
 
     public abstract IEnumerable<BindingTarget> GetDependencyTargets();
 
-    public bool UsesProvider(ModelBindingBase a)
+    public bool UsesProvider(ModelBindingBase provider)
     {
-        return children.Contains(a);
+        return children.Contains(provider);
     }
 
     /// <summary>
     /// Keeps both directions of the link in step. Adding a child that is already present, by Equals
     /// on the wrapped value, throws.
     /// </summary>
-    public void AddProviderUsed(ModelBindingBase a)
+    public void AddProviderUsed(ModelBindingBase provider)
     {
-        if (!children.Add(a))
+        if (!children.Add(provider))
         {
-            throw new Exception(string.Format(ResourceStrings2.GetString(1197272322), a));
+            throw new Exception(string.Format(ResourceStrings2.GetString(1197272322), provider));
         }
-        if (!a.parents.Add(this))
+        if (!provider.parents.Add(this))
         {
-            throw new Exception(string.Format(ResourceStrings2.GetString(1197265577), a, this));
+            throw new Exception(string.Format(ResourceStrings2.GetString(1197265577), provider, this));
         }
     }
 
     /// <summary>
     /// Undoes both sides of the link and throws if either side was not recorded.
     /// </summary>
-    public void RemoveProviderUsed(ModelBindingBase a)
+    public void RemoveProviderUsed(ModelBindingBase provider)
     {
-        if (!children.Remove(a))
+        if (!children.Remove(provider))
         {
-            throw new Exception(string.Format(ResourceStrings2.GetString(1197265618), a));
+            throw new Exception(string.Format(ResourceStrings2.GetString(1197265618), provider));
         }
-        if (!a.parents.Remove(this))
+        if (!provider.parents.Remove(this))
         {
             throw new Exception(string.Format(ResourceStrings2.GetString(1197265532), this));
         }
@@ -209,10 +209,10 @@ internal abstract class ModelBindingBase
     /// Two bindings are equal when their wrapped values are equal; the child and parent sets rely
     /// on this.
     /// </summary>
-    public override bool Equals(object a)
+    public override bool Equals(object obj)
     {
-        var b = a as ModelBindingBase;
-        return b != null && GetOwner().Equals(b.GetOwner());
+        var other = obj as ModelBindingBase;
+        return other != null && GetOwner().Equals(other.GetOwner());
     }
 
     public override int GetHashCode()
