@@ -1,4 +1,4 @@
-// Moved out of Reporting.cs (a documents-side file): nothing calls this parser, and it needs
+// Moved out of NativeGdi.cs (then named Reporting.cs, a documents-side file): nothing calls this parser, and it needs
 // System.Text.Json and the License, LicensePart and LicenseType (CommercialStandard, ...) types,
 // none of which are in the sources. The file is kept out of the build (see the project file).
 using System;
