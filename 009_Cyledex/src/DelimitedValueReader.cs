@@ -1,14 +1,8 @@
-// The PDFsharp classes the PDF font, string and filter classes below name under other names
+// The PDFsharp classes the PDF font, string and filter classes below build on
 // (the font's ToUnicode map, internal in PDFsharp, is held as the dictionary it is).
-using BarcodeEncoder = PdfSharp.Pdf.Filters.Filter;
-using ColorProfileHolder = PdfSharp.Pdf.PdfDocument;
-using ConfigStore = PdfSharp.Pdf.PdfDictionary;
-using FontResolver = PdfSharp.Pdf.Advanced.PdfFontDescriptor;
-using GlyphOverlay = PdfSharp.Pdf.PdfDictionary;
-using MetaFactory = PdfSharp.Pdf.KeysBase;
-using OwnerDocument = PdfSharp.Pdf.PdfFontEncoding;
-using PlaceholderType = PdfSharp.Pdf.Filters.FilterParms;
-using StringKind = PdfSharp.Pdf.PdfStringEncoding;
+using PdfSharp.Pdf;
+using PdfSharp.Pdf.Advanced;
+using PdfSharp.Pdf.Filters;
 
 /// <summary>
 /// Splits text into values separated by whitespace and/or one list separator, optionally quoted.
@@ -191,17 +185,17 @@ internal sealed class DelimitedValueReader {
         return hasSeparator;
     }
 }
-internal class DocumentPart : ConfigStore {
-    private FontResolver node;
-    internal OwnerDocument owner;
+internal class DocumentPart : PdfDictionary {
+    private PdfFontDescriptor node;
+    internal PdfFontEncoding owner;
     internal GlyphIndexTable writer;
-    internal GlyphOverlay styleSet;
-    public DocumentPart(ColorProfileHolder profile) : base(profile) {
+    internal PdfDictionary styleSet;
+    public DocumentPart(PdfDocument profile) : base(profile) {
     }
-    internal FontResolver GetNode() {
+    internal PdfFontDescriptor GetNode() {
         return node;
     }
-    internal void SetNode(FontResolver value) {
+    internal void SetNode(PdfFontDescriptor value) {
         node = value;
     }
     /// <summary>
@@ -229,10 +223,10 @@ internal class DocumentPart : ConfigStore {
     internal void SetWriter(GlyphIndexTable value) {
         writer = value;
     }
-    internal GlyphOverlay GetStyles() {
+    internal PdfDictionary GetStyles() {
         return styleSet;
     }
-    internal void SetStyles(GlyphOverlay value) {
+    internal void SetStyles(PdfDictionary value) {
         styleSet = value;
     }
     /// <summary>
@@ -255,14 +249,14 @@ internal class DocumentPart : ConfigStore {
         }
         return builder.ToString();
     }
-    public class MetadataBase : MetaFactory {
+    public class MetadataBase : KeysBase {
         public MetadataBase() {
         }
     }
 }
 internal sealed class PdfStringObject : VisitableNode {
     private string value;
-    private StringKind kind;
+    private PdfStringEncoding kind;
     public PdfStringObject() {
     }
     public PdfStringObject Clone() {
@@ -277,10 +271,10 @@ internal sealed class PdfStringObject : VisitableNode {
     public void SetValue(string newValue) {
         value = newValue;
     }
-    public StringKind GetKind() {
+    public PdfStringEncoding GetKind() {
         return kind;
     }
-    public void SetKind(StringKind newKind) {
+    public void SetKind(PdfStringEncoding newKind) {
         kind = newKind;
     }
     internal override void Accept(ShapeVisitor visitor) {
@@ -428,7 +422,7 @@ internal abstract class ScriptingArtifacts {
     protected virtual void OnResetScriptingEngineDataSourceSchema(Cyledex.Toolkit.Reporting.Model.DataSource dataSource) {
     }
 }
-internal sealed class TextEncoder : BarcodeEncoder {
+internal sealed class TextEncoder : Filter {
     public TextEncoder() {
     }
     /// <summary>
@@ -518,7 +512,7 @@ internal sealed class TextEncoder : BarcodeEncoder {
     /// buffer is overwritten. Characters other than '!'..'u', 'z' and '~' are skipped, and decoding
     /// stops at "~&gt;". A lone '~' or a missing terminator throws.
     /// </summary>
-    public override byte[] Decode(byte[] data, PlaceholderType type) {
+    public override byte[] Decode(byte[] data, FilterParms type) {
         if (data == null) {
             throw new System.ArgumentNullException(ResourceStrings2.GetString(1197365827));
         }

@@ -1,13 +1,4 @@
 using PdfSharp.Drawing;
-using ClipPath = PdfSharp.Drawing.XGraphicsPath;
-using ClipRegion = PdfSharp.Drawing.XGraphicsState;
-using FillRule = PdfSharp.Drawing.XFillMode;
-using ImageInfoHolder = PdfSharp.Drawing.XImage;
-using ObjectRef = PdfSharp.Drawing.XForm;
-using PathBrush = PdfSharp.Drawing.XCombineMode;
-using PictureForm = PdfSharp.Drawing.XGraphicsContainer;
-using RenderState = PdfSharp.Drawing.XMatrixOrder;
-using StrokeState = PdfSharp.Drawing.XPen;
 
 [System.Flags]
 internal enum PdfEncodingKind
@@ -41,37 +32,37 @@ internal interface IPageResourceProvider
     /// The out part must be assigned on every return path, including when no font name is produced.
     /// </summary>
     string GetFontName(Cyledex.Toolkit.Fonts.Font font, out DocumentPart part);
-    string GetNameFor(ImageInfoHolder image);
-    string GetNameFor(ObjectRef reference);
+    string GetNameFor(XImage image);
+    string GetNameFor(XForm reference);
 }
 
 internal interface IPdfDrawingContext
 {
     void BeginPage();
-    void DrawRectangle(StrokeState pen, double x, double y, double width, double height);
-    void DrawPolygon(StrokeState pen, XPoint[] points);
-    void DrawBezier(StrokeState pen, double x1, double y1, double x2, double y2, double x3, double y3, double x4, double y4);
-    void DrawCurve(StrokeState pen, XPoint[] points);
-    void DrawCardinalSpline(StrokeState pen, XPoint[] points, double tension);
-    void DrawArc(StrokeState pen, double x, double y, double width, double height, double startAngle, double sweepAngle);
-    void DrawImage(StrokeState pen, Brush2 brush, double x, double y, double width, double height);
-    void DrawImageRects(StrokeState pen, Brush2 brush, XRect[] rects);
-    void DrawImageTransformed(StrokeState pen, Brush2 brush, double x, double y, double width, double height, double startAngle, double sweepAngle);
-    void DrawImageScaled(StrokeState pen, Brush2 brush, double x, double y, double width, double height);
-    void DrawImagePolygon(StrokeState pen, Brush2 brush, XPoint[] points, FillRule fillRule);
-    void DrawImageClipped(StrokeState pen, Brush2 brush, double x, double y, double width, double height, double startAngle, double sweepAngle);
-    void DrawImageCurve(StrokeState pen, Brush2 brush, XPoint[] points, double tension, FillRule fillRule);
-    void DrawImageBrush(StrokeState pen, Brush2 brush, ClipPath path);
+    void DrawRectangle(XPen pen, double x, double y, double width, double height);
+    void DrawPolygon(XPen pen, XPoint[] points);
+    void DrawBezier(XPen pen, double x1, double y1, double x2, double y2, double x3, double y3, double x4, double y4);
+    void DrawCurve(XPen pen, XPoint[] points);
+    void DrawCardinalSpline(XPen pen, XPoint[] points, double tension);
+    void DrawArc(XPen pen, double x, double y, double width, double height, double startAngle, double sweepAngle);
+    void DrawImage(XPen pen, Brush2 brush, double x, double y, double width, double height);
+    void DrawImageRects(XPen pen, Brush2 brush, XRect[] rects);
+    void DrawImageTransformed(XPen pen, Brush2 brush, double x, double y, double width, double height, double startAngle, double sweepAngle);
+    void DrawImageScaled(XPen pen, Brush2 brush, double x, double y, double width, double height);
+    void DrawImagePolygon(XPen pen, Brush2 brush, XPoint[] points, XFillMode fillRule);
+    void DrawImageClipped(XPen pen, Brush2 brush, double x, double y, double width, double height, double startAngle, double sweepAngle);
+    void DrawImageCurve(XPen pen, Brush2 brush, XPoint[] points, double tension, XFillMode fillRule);
+    void DrawImageBrush(XPen pen, Brush2 brush, XGraphicsPath path);
     void DrawString(string text, Cyledex.Toolkit.Fonts.Font font, Brush2 brush, Brush2 background, XRect layoutRect, ServiceLocator format);
     void DrawTextAt(double value, Cyledex.Toolkit.Fonts.Font font, Brush2 brush, XRect layoutRect, ServiceLocator format);
-    void DrawForm(ImageInfoHolder image, double x, double y, double width, double height);
-    void DrawFormScaled(ImageInfoHolder image, XRect destRect, XRect srcRect, XGraphicsUnit unit);
-    void SetClip(ClipRegion region);
-    void IntersectClip(ClipRegion region);
-    void DrawPicture(PictureForm picture, XRect destRect, XRect srcRect, XGraphicsUnit unit);
-    void DrawPictureAt(PictureForm picture);
-    void Transform(XMatrix matrix, RenderState state);
-    void DrawPath(ClipPath path, PathBrush brush);
+    void DrawForm(XImage image, double x, double y, double width, double height);
+    void DrawFormScaled(XImage image, XRect destRect, XRect srcRect, XGraphicsUnit unit);
+    void SetClip(XGraphicsState region);
+    void IntersectClip(XGraphicsState region);
+    void DrawPicture(XGraphicsContainer picture, XRect destRect, XRect srcRect, XGraphicsUnit unit);
+    void DrawPictureAt(XGraphicsContainer picture);
+    void Transform(XMatrix matrix, XMatrixOrder state);
+    void DrawPath(XGraphicsPath path, XCombineMode brush);
     void EndPage();
     void WriteComment(string text);
 }

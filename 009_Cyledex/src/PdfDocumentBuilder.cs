@@ -9,11 +9,7 @@ using Cyledex.Toolkit.Fonts;
 using PdfSharp.Drawing;
 using PdfSharp.Pdf;
 using PdfPage = PdfSharp.Pdf.PdfPage;
-using ColorProfileHolder = PdfSharp.Pdf.PdfDocument;
-using PendingOperation = PdfSharp.Drawing.XGraphics;
-using ColorValue2 = PdfSharp.Drawing.XColor;
 using PdfPageOrientation = PdfSharp.PageOrientation;
-using AnnotationDefaults = PdfSharp.Drawing.XColors;
 using Path = Cyledex.Toolkit.Documents.Shapes.Path;
 
 using System;
@@ -34,9 +30,9 @@ sealed class PdfDocumentBuilder : IBuilder
     private PdfSaveOptions m_SaveOptions;
     private Stream m_OutStream;
 
-    private ColorProfileHolder m_PdfDocument;
+    private PdfDocument m_PdfDocument;
     private PdfPage m_PdfPage;
-    private PendingOperation m_XGraphics;
+    private XGraphics m_XGraphics;
     private Stack<OutlineEntry> m_BookmarkInfoStack;
 
     /// <summary>
@@ -60,7 +56,7 @@ sealed class PdfDocumentBuilder : IBuilder
     public void BeginDocument()
     {
         PdfFontResolver.Register();
-        m_PdfDocument = new ColorProfileHolder();
+        m_PdfDocument = new PdfDocument();
     }
 
     public void EndDocument()
@@ -105,7 +101,7 @@ sealed class PdfDocumentBuilder : IBuilder
         // The page is sized to MaxHeight, not to a content height, so the background and the
         // hyperlink y-flip both use that full height.
         m_PdfPage.Height = pageCanvas.MaxHeight;
-        m_XGraphics = PendingOperation.FromPdfPage(m_PdfPage);
+        m_XGraphics = XGraphics.FromPdfPage(m_PdfPage);
 
         Brush pageBrush;
         // The page background is drawn first so that everything later on the page paints over it.
@@ -220,7 +216,7 @@ sealed class PdfDocumentBuilder : IBuilder
                 {
                     // When there is neither a fill nor a pen, the path is still emitted with a
                     // transparent zero-width pen.
-                    m_XGraphics.DrawPath(new XPen(AnnotationDefaults.Transparent, 0), xGraphicsPath);
+                    m_XGraphics.DrawPath(new XPen(XColors.Transparent, 0), xGraphicsPath);
                 }
             }
         }
@@ -482,7 +478,7 @@ sealed class PdfDocumentBuilder : IBuilder
         if (brush is SolidColorBrush solidBrush)
         {
             Color color = solidBrush.Color;
-            return new XSolidBrush(ColorValue2.FromArgb(color.ToArgb()));
+            return new XSolidBrush(XColor.FromArgb(color.ToArgb()));
         }
         if (brush is LinearGradientBrush linearBrush)
         {
@@ -490,11 +486,11 @@ sealed class PdfDocumentBuilder : IBuilder
             // empty stop list makes First throw.
             var graientColor1 = linearBrush.GradientStops.First().Color;
             var graientColor2 = linearBrush.GradientStops.Last().Color;
-            return new XLinearGradientBrush(xRect.TopLeft, xRect.BottomRight, ColorValue2.FromArgb(graientColor1.ToArgb()),
-                ColorValue2.FromArgb(graientColor2.ToArgb()));
+            return new XLinearGradientBrush(xRect.TopLeft, xRect.BottomRight, XColor.FromArgb(graientColor1.ToArgb()),
+                XColor.FromArgb(graientColor2.ToArgb()));
         }
         // Any other brush type, including null, maps to a fully transparent brush.
-        return new XSolidBrush(ColorValue2.FromArgb(0, 0, 0, 0));// The style is invisible
+        return new XSolidBrush(XColor.FromArgb(0, 0, 0, 0));// The style is invisible
     }
 
     private static XPen GetPen(Brush brush, double thickness, ShapeBorderDashType dashType)
@@ -515,12 +511,12 @@ sealed class PdfDocumentBuilder : IBuilder
                 return null;
             }
 
-            pen = new XPen(ColorValue2.FromArgb(color.ToArgb()), thickness);
+            pen = new XPen(XColor.FromArgb(color.ToArgb()), thickness);
         }
         else
         {
             // Non-solid brushes can't become a pen colour, so a default colour is used instead.
-            pen = new XPen(AnnotationDefaults.Black, thickness);
+            pen = new XPen(XColors.Black, thickness);
         }
 
         switch (dashType)

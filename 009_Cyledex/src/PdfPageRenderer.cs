@@ -5,7 +5,6 @@ using System.Linq;
 using System.Drawing.Imaging;
 using ImageFormat = System.Drawing.Imaging.ImageFormat;
 using PdfSharp.Pdf;
-using ColorProfileHolder = PdfSharp.Pdf.PdfDocument;
 using Cyledex.Toolkit.Documents;
 using Cyledex.Toolkit.Documents.Fields;
 using Cyledex.Toolkit.Documents.Pagination;
@@ -97,14 +96,14 @@ internal sealed partial class PdfPageRenderer
 	}
 
 
-	internal ColorProfileHolder CreateDocument()
+	internal PdfDocument CreateDocument()
 	{
-		var doc = new ColorProfileHolder();
+		var doc = new PdfDocument();
 		doc.Info.Creator = ResourceStrings2.DecodeString(1197358190);
 		return doc;
 	}
 
-	internal PdfPage AddPdfPage(ColorProfileHolder pdf, Canvas pageCanvas)
+	internal PdfPage AddPdfPage(PdfDocument pdf, Canvas pageCanvas)
 	{
 		PdfPage page = pdf.Pages.Add();
 		page.Width = pageCanvas.Width;
