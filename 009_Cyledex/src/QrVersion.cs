@@ -137,41 +137,41 @@ internal sealed class QrVersion {
     /// ends exactly there.
     /// </summary>
     internal TextStyle BuildFunctionPattern() {
-        TextStyle num = new TextStyle(GetDimension());
-        num.setRegion(0, 0, 9, 9);
-        num.setRegion(GetDimension() - 8, 0, 8, 9);
-        num.setRegion(0, GetDimension() - 8, 9, 8);
-        int num2 = 0;
-        int num3 = alignmentPositions.Length;
-        while (num2 < num3) {
+        TextStyle bitMatrix = new TextStyle(GetDimension());
+        bitMatrix.setRegion(0, 0, 9, 9);
+        bitMatrix.setRegion(GetDimension() - 8, 0, 8, 9);
+        bitMatrix.setRegion(0, GetDimension() - 8, 9, 8);
+        int x = 0;
+        int count = alignmentPositions.Length;
+        while (x < count) {
             // Each alignment region is 5 × 5 around its listed coordinate, hence the - 2:
             // coordinate 18 covers 16 to 20.
-            int position = alignmentPositions[num2] - 2;
-            int num4 = 0;
-            while (num4 < num3) {
+            int position = alignmentPositions[x] - 2;
+            int y = 0;
+            while (y < count) {
                 // Skips the positions (first, first), (first, last) and (last, first), which
                 // overlap the corner regions marked above. Version 1 has no positions, so this
                 // loop does nothing.
-                if ((num2 == 0 && (num4 == 0 || num4 == num3 - 1)) || (num2 == num3 - 1 && num4 == 0)) {
-                    num4++;
+                if ((x == 0 && (y == 0 || y == count - 1)) || (x == count - 1 && y == 0)) {
+                    y++;
                     continue;
                 }
-                num.setRegion(alignmentPositions[num4] - 2, position, 5, 5);
-                num4++;
+                bitMatrix.setRegion(alignmentPositions[y] - 2, position, 5, 5);
+                y++;
             }
-            num2++;
+            x++;
         }
         // These strips run in line 6 from 9 to GetDimension() - 8. Version 1 gives 21 - 17 = 4
         // cells, 9 through 12.
-        num.setRegion(6, 9, 1, GetDimension() - 17);
-        num.setRegion(9, 6, GetDimension() - 17, 1);
+        bitMatrix.setRegion(6, 9, 1, GetDimension() - 17);
+        bitMatrix.setRegion(9, 6, GetDimension() - 17, 1);
         // Only versions 7 and up get these two 3 × 6 regions, matching VersionInfoBits, which
         // starts at version 7.
         if (versionNumber > 6) {
-            num.setRegion(GetDimension() - 11, 0, 3, 6);
-            num.setRegion(0, GetDimension() - 11, 6, 3);
+            bitMatrix.setRegion(GetDimension() - 11, 0, 3, 6);
+            bitMatrix.setRegion(0, GetDimension() - 11, 6, 3);
         }
-        return num;
+        return bitMatrix;
     }
 
     public override string ToString() {
