@@ -8,7 +8,7 @@ internal interface IBarcodeWriter
     void SetOptions(ZXing.Common.EncodingOptions options);
     IBarcodeMarginsWriter GetMargins();
     void SetMargins(IBarcodeMarginsWriter writer);
-    TextStyle Encode(string contents);
+    BitMatrix Encode(string contents);
 }
 
 /// <summary>
@@ -23,7 +23,7 @@ internal interface IBarcodeEncoderSettings
     void SetOptions(ZXing.Common.EncodingOptions options);
     IBarcodeMarginsWriter GetMargins();
     void SetMargins(IBarcodeMarginsWriter writer);
-    TextStyle Encode(string contents);
+    BitMatrix Encode(string contents);
 }
 
 /// <summary>
@@ -32,27 +32,27 @@ internal interface IBarcodeEncoderSettings
 /// </summary>
 internal interface IEncoder<out T>
 {
-    T Encode(TextStyle matrix, BarcodeFormat format, string contents);
-    T Encode(TextStyle matrix, BarcodeFormat format, string contents, ZXing.Common.EncodingOptions options);
+    T Encode(BitMatrix matrix, BarcodeFormat format, string contents);
+    T Encode(BitMatrix matrix, BarcodeFormat format, string contents, ZXing.Common.EncodingOptions options);
 }
 
 internal interface IBarcodeReader
 {
-    BarcodeResult2[] DecodeMultiple(BinaryBitmap image);
-    BarcodeResult2[] DecodeMultiple(BinaryBitmap image, IDictionary<ZXing.DecodeHintType, object> hints);
+    ZXing.Result[] DecodeMultiple(BinaryBitmap image);
+    ZXing.Result[] DecodeMultiple(BinaryBitmap image, IDictionary<ZXing.DecodeHintType, object> hints);
 }
 
 internal interface IBarcodeDecoder
 {
-    BarcodeResult2 Decode(BinaryBitmap image);
-    BarcodeResult2 Decode(BinaryBitmap image, IDictionary<ZXing.DecodeHintType, object> hints);
+    ZXing.Result Decode(BinaryBitmap image);
+    ZXing.Result Decode(BinaryBitmap image, IDictionary<ZXing.DecodeHintType, object> hints);
     void Reset();
 }
 
 internal interface IBarcodeMarginsWriter
 {
-    TextStyle Encode(string contents, BarcodeFormat format, int width, int height);
-    TextStyle Encode(string contents, BarcodeFormat format, int width, int height, IDictionary<ZXing.EncodeHintType, object> hints);
+    BitMatrix Encode(string contents, BarcodeFormat format, int width, int height);
+    BitMatrix Encode(string contents, BarcodeFormat format, int width, int height, IDictionary<ZXing.EncodeHintType, object> hints);
 }
 
 internal interface EncoderBase
@@ -64,7 +64,7 @@ internal interface EncoderBase
 internal interface IResourceLocator
 {
     DataBlock Locate(string name);
-    DataBlock Locate(TextStyle style);
+    DataBlock Locate(BitMatrix style);
 }
 
 /// <summary>
@@ -73,13 +73,13 @@ internal interface IResourceLocator
 internal interface IResolver<out T>
 {
     T Resolve(string name);
-    T Resolve(TextStyle style);
+    T Resolve(BitMatrix style);
 }
 
 internal interface IResolverOfBvv
 {
-    SvgBarcode.SvgImage Resolve(string name);
-    SvgBarcode.SvgImage Resolve(TextStyle style);
+    SvgRenderer.SvgImage Resolve(string name);
+    SvgRenderer.SvgImage Resolve(BitMatrix style);
 }
 
 /// <summary>

@@ -1,4 +1,4 @@
-// The SharpZipLib classes the deflate code names under other names, joined to the SharpZipLib package.
+// The SharpZipLib classes the deflate code uses, imported for the whole project.
 global using DeflaterEngine = ICSharpCode.SharpZipLib.Zip.Compression.DeflaterEngine;
-global using LargeBuffer = ICSharpCode.SharpZipLib.Zip.Compression.DeflaterPending;
-global using PresetDictionary = ICSharpCode.SharpZipLib.Zip.Compression.DeflateStrategy;
+global using DeflaterPending = ICSharpCode.SharpZipLib.Zip.Compression.DeflaterPending;
+global using DeflateStrategy = ICSharpCode.SharpZipLib.Zip.Compression.DeflateStrategy;

@@ -189,7 +189,7 @@ internal sealed class Deflater
 
 	private long totalOut;
 
-	private LargeBuffer pending;
+	private DeflaterPending pending;
 
 	private DeflaterEngine engine;
 
@@ -213,10 +213,10 @@ internal sealed class Deflater
 		{
 			throw new ArgumentOutOfRangeException(ResourceStrings2.DecodeString(1197363066));
 		}
-		pending = new LargeBuffer();
+		pending = new DeflaterPending();
 		engine = new DeflaterEngine(pending);
 		this.noWrap = noWrap;
-		SetDictionary(PresetDictionary.Default);
+		SetDictionary(DeflateStrategy.Default);
 		SetLevel(level);
 		Reset();
 	}
@@ -300,7 +300,7 @@ internal sealed class Deflater
 		return level;
 	}
 
-	public void SetDictionary(PresetDictionary strategy)
+	public void SetDictionary(DeflateStrategy strategy)
 	{
 		engine.Strategy = strategy;
 	}

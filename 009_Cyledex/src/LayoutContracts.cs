@@ -6,7 +6,7 @@ internal interface CellContent
     IList<LayoutBox> GetItems();
 }
 
-internal delegate void ItemHandler(GridPoint point);
+internal delegate void ItemHandler(ResultPoint point);
 
 internal interface ProviderHost
 {

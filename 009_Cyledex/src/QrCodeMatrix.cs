@@ -16,7 +16,7 @@ sealed class QrCodeMatrix
         modules = new byte[width * height];
         // 2 marks a module that has not been placed yet, apart from the 0 and 1 of placed light
         // and dark modules. IsUnset depends on this fill.
-        ArrayUtil.Fill<byte>(modules, (byte)2);
+        SupportClass.Fill<byte>(modules, (byte)2);
     }
 
     public int GetHeight()
@@ -217,11 +217,11 @@ sealed class QrCodeMatrix
 
 sealed class PlacedContent
 {
-    TextStyle source;
-    System.Collections.Generic.List<GridPoint[]> chunks;
+    BitMatrix source;
+    System.Collections.Generic.List<ResultPoint[]> chunks;
     int offset;
 
-    public PlacedContent(TextStyle source, System.Collections.Generic.List<GridPoint[]> chunks, int offset)
+    public PlacedContent(BitMatrix source, System.Collections.Generic.List<ResultPoint[]> chunks, int offset)
     {
         SetSource(source);
         SetChunks(chunks);
@@ -231,27 +231,27 @@ sealed class PlacedContent
     /// <summary>
     /// The offset defaults to 0.
     /// </summary>
-    public PlacedContent(TextStyle source, System.Collections.Generic.List<GridPoint[]> chunks)
+    public PlacedContent(BitMatrix source, System.Collections.Generic.List<ResultPoint[]> chunks)
         : this(source, chunks, 0)
     {
     }
 
-    public TextStyle GetSource()
+    public BitMatrix GetSource()
     {
         return source;
     }
 
-    void SetSource(TextStyle value)
+    void SetSource(BitMatrix value)
     {
         source = value;
     }
 
-    public System.Collections.Generic.List<GridPoint[]> GetChunks()
+    public System.Collections.Generic.List<ResultPoint[]> GetChunks()
     {
         return chunks;
     }
 
-    void SetChunks(System.Collections.Generic.List<GridPoint[]> value)
+    void SetChunks(System.Collections.Generic.List<ResultPoint[]> value)
     {
         chunks = value;
     }

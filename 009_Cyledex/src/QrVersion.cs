@@ -132,12 +132,12 @@ internal sealed class QrVersion {
     }
 
     /// <summary>
-    /// Marks the fixed regions of a symbol on a new TextStyle of size GetDimension(). The three
+    /// Marks the fixed regions of a symbol on a new BitMatrix of size GetDimension(). The three
     /// corner regions each reach the edge; for example, a start of GetDimension() - 8 with extent 8
     /// ends exactly there.
     /// </summary>
-    internal TextStyle BuildFunctionPattern() {
-        TextStyle bitMatrix = new TextStyle(GetDimension());
+    internal BitMatrix BuildFunctionPattern() {
+        BitMatrix bitMatrix = new BitMatrix(GetDimension());
         bitMatrix.setRegion(0, 0, 9, 9);
         bitMatrix.setRegion(GetDimension() - 8, 0, 8, 9);
         bitMatrix.setRegion(0, GetDimension() - 8, 9, 8);

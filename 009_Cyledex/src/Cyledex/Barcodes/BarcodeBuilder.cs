@@ -5,7 +5,6 @@ using ZXing.Datamatrix;
 using ZXing.PDF417;
 using ZXing.QrCode;
 using ZXing.QrCode.Internal;
-using SvgBarcodeWriter = ZXing.BarcodeWriterSvg;
 
 namespace Cyledex.Barcodes
 {
@@ -71,16 +70,16 @@ namespace Cyledex.Barcodes
 
 			EncodingOptions encodingOptions = BuildEncodingOptions(symbology, displayTextCode);
 
-			var barcodeWriter = new SvgBarcodeWriter
+			var barcodeWriter = new BarcodeWriterSvg
 			{
 				Format = ConvertToBarcodeFormat(symbology),
 				Options = encodingOptions
 			};
-			((SvgBarcode)barcodeWriter.Renderer).Foreground = Color.FromArgb(fillColor);
+			((SvgRenderer)barcodeWriter.Renderer).Foreground = Color.FromArgb(fillColor);
 
 			// Unlike the path variant, the size is read from the returned image rather than from
 			// the renderer.
-			SvgBarcode.SvgImage barcode = barcodeWriter.Write(payload);
+			SvgRenderer.SvgImage barcode = barcodeWriter.Write(payload);
 			if (hasFixedAspectRatio)
 			{
 				var width = barcode.Width;
