@@ -2,7 +2,7 @@ using System;
 using Cyledex.Toolkit;
 using Cyledex.Toolkit.Documents;
 using Cyledex.Toolkit.Documents.Tables;
-using End = DocumentFormat.OpenXml.Wordprocessing;
+using Wordprocessing = DocumentFormat.OpenXml.Wordprocessing;
 
 internal sealed partial class DocumentElementConverter
 {
@@ -11,36 +11,36 @@ internal sealed partial class DocumentElementConverter
     /// only when it is set, in twips; a padding with no sides set returns null so no empty element
     /// is emitted.
     /// </summary>
-    private End.TableCellMarginDefault BuildCellMarginDefault(TableFormat format)
+    private Wordprocessing.TableCellMarginDefault BuildCellMarginDefault(TableFormat format)
     {
         if (!format.TryGetValue3<TableCellPadding>(TableFormat.inheritedCellPaddingFormatPropertyCache, out var padding) || padding == null)
             return null;
 
-        var result = new End.TableCellMarginDefault();
+        var result = new Wordprocessing.TableCellMarginDefault();
 
         if (padding.TryGetValue3(TableCellPadding.LeftProperty, out Length left))
         {
             int value = left.ToTwips();
             // Invariant culture keeps the number free of group separators or locale digits.
-            result.StartMargin = new End.StartMargin { Type = End.TableWidthUnitValues.Dxa, Width = value.ToString(System.Globalization.CultureInfo.InvariantCulture) };
+            result.StartMargin = new Wordprocessing.StartMargin { Type = Wordprocessing.TableWidthUnitValues.Dxa, Width = value.ToString(System.Globalization.CultureInfo.InvariantCulture) };
         }
 
         if (padding.TryGetValue3(TableCellPadding.TopProperty, out Length top))
         {
             int value = top.ToTwips();
-            result.TopMargin = new End.TopMargin { Type = End.TableWidthUnitValues.Dxa, Width = value.ToString(System.Globalization.CultureInfo.InvariantCulture) };
+            result.TopMargin = new Wordprocessing.TopMargin { Type = Wordprocessing.TableWidthUnitValues.Dxa, Width = value.ToString(System.Globalization.CultureInfo.InvariantCulture) };
         }
 
         if (padding.TryGetValue3(TableCellPadding.RightProperty, out Length right))
         {
             int value = right.ToTwips();
-            result.EndMargin = new End.EndMargin { Type = End.TableWidthUnitValues.Dxa, Width = value.ToString(System.Globalization.CultureInfo.InvariantCulture) };
+            result.EndMargin = new Wordprocessing.EndMargin { Type = Wordprocessing.TableWidthUnitValues.Dxa, Width = value.ToString(System.Globalization.CultureInfo.InvariantCulture) };
         }
 
         if (padding.TryGetValue3(TableCellPadding.BottomProperty, out Length bottom))
         {
             int value = bottom.ToTwips();
-            result.BottomMargin = new End.BottomMargin { Type = End.TableWidthUnitValues.Dxa, Width = value.ToString(System.Globalization.CultureInfo.InvariantCulture) };
+            result.BottomMargin = new Wordprocessing.BottomMargin { Type = Wordprocessing.TableWidthUnitValues.Dxa, Width = value.ToString(System.Globalization.CultureInfo.InvariantCulture) };
         }
 
         // Null when none of the four sides was set.
@@ -52,84 +52,84 @@ internal sealed partial class DocumentElementConverter
     /// <summary>
     /// Cell spacing in twips; an unset value writes nothing.
     /// </summary>
-    private End.TableCellSpacing BuildCellSpacing(TableFormat format)
+    private Wordprocessing.TableCellSpacing BuildCellSpacing(TableFormat format)
     {
         if (!format.TryGetValue3<Length>(TableFormat.CellSpacingProperty, out var spacing))
             return null;
 
-        return new End.TableCellSpacing() { Width = new DocumentFormat.OpenXml.StringValue(spacing.ToTwips().ToString(System.Globalization.CultureInfo.InvariantCulture)), Type = End.TableWidthUnitValues.Dxa };
+        return new Wordprocessing.TableCellSpacing() { Width = new DocumentFormat.OpenXml.StringValue(spacing.ToTwips().ToString(System.Globalization.CultureInfo.InvariantCulture)), Type = Wordprocessing.TableWidthUnitValues.Dxa };
     }
 
     /// <summary>
     /// Left indent in twips, for example 18 pt becomes 360.
     /// </summary>
-    private End.TableIndentation BuildTableIndentation(TableFormat format)
+    private Wordprocessing.TableIndentation BuildTableIndentation(TableFormat format)
     {
         if (!format.TryGetValue3<Length>(TableFormat.LeftIndentationProperty, out var indent))
             return null;
 
-        return new End.TableIndentation() { Width = indent.ToTwips(), Type = End.TableWidthUnitValues.Dxa };
+        return new Wordprocessing.TableIndentation() { Width = indent.ToTwips(), Type = Wordprocessing.TableWidthUnitValues.Dxa };
     }
 
     /// <summary>
     /// Maps the model's horizontal alignment to row alignment; a value other than Left, Center or
     /// Right falls back to Left instead of throwing.
     /// </summary>
-    private End.TableJustification BuildTableJustification(TableFormat format)
+    private Wordprocessing.TableJustification BuildTableJustification(TableFormat format)
     {
         if (!format.TryGetValue3<TableHorizontalAlignment>(TableFormat.AlignmentProperty, out var alignment))
             return null;
 
-        End.TableRowAlignmentValues value;
+        Wordprocessing.TableRowAlignmentValues value;
         switch (alignment)
         {
             case TableHorizontalAlignment.Left:
-                value = End.TableRowAlignmentValues.Left;
+                value = Wordprocessing.TableRowAlignmentValues.Left;
                 break;
             case TableHorizontalAlignment.Center:
-                value = End.TableRowAlignmentValues.Center;
+                value = Wordprocessing.TableRowAlignmentValues.Center;
                 break;
             case TableHorizontalAlignment.Right:
-                value = End.TableRowAlignmentValues.Right;
+                value = Wordprocessing.TableRowAlignmentValues.Right;
                 break;
             default:
-                value = End.TableRowAlignmentValues.Left;
+                value = Wordprocessing.TableRowAlignmentValues.Left;
                 break;
         }
 
-        return new End.TableJustification() { Val = value };
+        return new Wordprocessing.TableJustification() { Val = value };
     }
 
-    private End.TableLayout BuildTableLayout(TableFormat format)
+    private Wordprocessing.TableLayout BuildTableLayout(TableFormat format)
     {
         // Only an explicit false produces markup; unset or true leaves layout to the consumer's
         // automatic column sizing.
         if (!format.TryGetValue3<bool>(TableFormat.AutomaticallyResizeToFitContentsProperty, out var value) || value)
             return null;
 
-        return new End.TableLayout() { Type = End.TableLayoutValues.Fixed };
+        return new Wordprocessing.TableLayout() { Type = Wordprocessing.TableLayoutValues.Fixed };
     }
 
     /// <summary>
     /// Band sizes are passed through unchanged; no range check is made here.
     /// </summary>
-    private End.TableStyleColumnBandSize BuildColumnBandSize(TableFormat format)
+    private Wordprocessing.TableStyleColumnBandSize BuildColumnBandSize(TableFormat format)
     {
         if (!format.TryGetValue3<int>(TableFormat.ColumnBandSizeProperty, out var bandSize))
             return null;
 
-        return new End.TableStyleColumnBandSize { Val = bandSize };
+        return new Wordprocessing.TableStyleColumnBandSize { Val = bandSize };
     }
 
-    private End.TableStyleRowBandSize BuildRowBandSize(TableFormat format)
+    private Wordprocessing.TableStyleRowBandSize BuildRowBandSize(TableFormat format)
     {
         if (!format.TryGetValue3<int>(TableFormat.RowBandSizeProperty, out var bandSize))
             return null;
 
-        return new End.TableStyleRowBandSize { Val = bandSize };
+        return new Wordprocessing.TableStyleRowBandSize { Val = bandSize };
     }
 
-    private End.TableWidth BuildTableWidth(TableFormat format)
+    private Wordprocessing.TableWidth BuildTableWidth(TableFormat format)
     {
         if (!format.TryGetValue3<TableWidth>(TableFormat.PreferredWidthProperty, out var width))
             return null;
@@ -143,13 +143,13 @@ internal sealed partial class DocumentElementConverter
                 // Fixed width is held in points and converted to twips (twentieths of a point):
                 // 300 pt becomes 6000.
                 int value = Length.FromPoints(width.Value).ToTwips();
-                return new End.TableWidth() { Type = End.TableWidthUnitValues.Dxa, Width = value.ToString(System.Globalization.CultureInfo.InvariantCulture) };
+                return new Wordprocessing.TableWidth() { Type = Wordprocessing.TableWidthUnitValues.Dxa, Width = value.ToString(System.Globalization.CultureInfo.InvariantCulture) };
             case TableWidthRule.Percentage:
                 // Pct width is in fiftieths of a percent, so the model's percentage is multiplied
                 // by 50: 100 gives 5000, 37.5 gives 1875. The double is written with the invariant
                 // culture, so a fractional value keeps a dot separator.
                 double percentage1 = width.Value * 50;
-                return new End.TableWidth() { Type = End.TableWidthUnitValues.Pct, Width = percentage1.ToString(System.Globalization.CultureInfo.InvariantCulture) };
+                return new Wordprocessing.TableWidth() { Type = Wordprocessing.TableWidthUnitValues.Pct, Width = percentage1.ToString(System.Globalization.CultureInfo.InvariantCulture) };
             default:
                 throw new Exception(string.Format(Strings.UnexpectedItemValue, typeof(TableWidthRule), width.Rule));
         }
@@ -159,9 +159,9 @@ internal sealed partial class DocumentElementConverter
     /// Builds floating-table positioning. The position must have both a horizontal and a vertical
     /// part; any unrecognised anchor, type or alignment throws instead of producing partial markup.
     /// </summary>
-    private End.TablePositionProperties BuildTablePositionProperties(TablePosition position)
+    private Wordprocessing.TablePositionProperties BuildTablePositionProperties(TablePosition position)
     {
-        var result = new End.TablePositionProperties();
+        var result = new Wordprocessing.TablePositionProperties();
 
         var h = position.HorizontalPosition;
 
@@ -169,13 +169,13 @@ internal sealed partial class DocumentElementConverter
         {
             case TableHorizontalPositionPositioningBase.Column:
                 // Column positioning maps to the Text anchor.
-                result.HorizontalAnchor = End.HorizontalAnchorValues.Text;
+                result.HorizontalAnchor = Wordprocessing.HorizontalAnchorValues.Text;
                 break;
             case TableHorizontalPositionPositioningBase.Margin:
-                result.HorizontalAnchor = End.HorizontalAnchorValues.Margin;
+                result.HorizontalAnchor = Wordprocessing.HorizontalAnchorValues.Margin;
                 break;
             case TableHorizontalPositionPositioningBase.Page:
-                result.HorizontalAnchor = End.HorizontalAnchorValues.Page;
+                result.HorizontalAnchor = Wordprocessing.HorizontalAnchorValues.Page;
                 break;
             default:
                 throw new Exception(string.Format(Strings.UnexpectedItemValue, h.PositioningBase));
@@ -193,19 +193,19 @@ internal sealed partial class DocumentElementConverter
                 switch (h.Alignment)
                 {
                     case TableHorizontalPositionAlignment.Center:
-                        result.TablePositionXAlignment = End.HorizontalAlignmentValues.Center;
+                        result.TablePositionXAlignment = Wordprocessing.HorizontalAlignmentValues.Center;
                         break;
                     case TableHorizontalPositionAlignment.Inside:
-                        result.TablePositionXAlignment = End.HorizontalAlignmentValues.Inside;
+                        result.TablePositionXAlignment = Wordprocessing.HorizontalAlignmentValues.Inside;
                         break;
                     case TableHorizontalPositionAlignment.Left:
-                        result.TablePositionXAlignment = End.HorizontalAlignmentValues.Left;
+                        result.TablePositionXAlignment = Wordprocessing.HorizontalAlignmentValues.Left;
                         break;
                     case TableHorizontalPositionAlignment.Outside:
-                        result.TablePositionXAlignment = End.HorizontalAlignmentValues.Outside;
+                        result.TablePositionXAlignment = Wordprocessing.HorizontalAlignmentValues.Outside;
                         break;
                     case TableHorizontalPositionAlignment.Right:
-                        result.TablePositionXAlignment = End.HorizontalAlignmentValues.Right;
+                        result.TablePositionXAlignment = Wordprocessing.HorizontalAlignmentValues.Right;
                         break;
                     default:
                         throw new Exception(string.Format(Strings.UnexpectedItemValue, h.Alignment));
@@ -221,13 +221,13 @@ internal sealed partial class DocumentElementConverter
         {
             case TableVerticalPositionPositioningBase.Paragraph:
                 // Paragraph positioning maps to the Text anchor.
-                result.VerticalAnchor = End.VerticalAnchorValues.Text;
+                result.VerticalAnchor = Wordprocessing.VerticalAnchorValues.Text;
                 break;
             case TableVerticalPositionPositioningBase.Margin:
-                result.VerticalAnchor = End.VerticalAnchorValues.Margin;
+                result.VerticalAnchor = Wordprocessing.VerticalAnchorValues.Margin;
                 break;
             case TableVerticalPositionPositioningBase.Page:
-                result.VerticalAnchor = End.VerticalAnchorValues.Page;
+                result.VerticalAnchor = Wordprocessing.VerticalAnchorValues.Page;
                 break;
             default:
                 throw new Exception(string.Format(Strings.UnexpectedItemValue, v.PositioningBase));
@@ -243,19 +243,19 @@ internal sealed partial class DocumentElementConverter
                 switch (v.Alignment)
                 {
                     case TableVerticalPositionAlignment.Center:
-                        result.TablePositionYAlignment = End.VerticalAlignmentValues.Center;
+                        result.TablePositionYAlignment = Wordprocessing.VerticalAlignmentValues.Center;
                         break;
                     case TableVerticalPositionAlignment.Inside:
-                        result.TablePositionYAlignment = End.VerticalAlignmentValues.Inside;
+                        result.TablePositionYAlignment = Wordprocessing.VerticalAlignmentValues.Inside;
                         break;
                     case TableVerticalPositionAlignment.Bottom:
-                        result.TablePositionYAlignment = End.VerticalAlignmentValues.Bottom;
+                        result.TablePositionYAlignment = Wordprocessing.VerticalAlignmentValues.Bottom;
                         break;
                     case TableVerticalPositionAlignment.Outside:
-                        result.TablePositionYAlignment = End.VerticalAlignmentValues.Outside;
+                        result.TablePositionYAlignment = Wordprocessing.VerticalAlignmentValues.Outside;
                         break;
                     case TableVerticalPositionAlignment.Top:
-                        result.TablePositionYAlignment = End.VerticalAlignmentValues.Top;
+                        result.TablePositionYAlignment = Wordprocessing.VerticalAlignmentValues.Top;
                         break;
                     default:
                         throw new Exception(string.Format(Strings.UnexpectedItemValue, v.Alignment));
