@@ -17,8 +17,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
-using PdfToolkit = PdfSharp;
-
 /// <summary>
 /// Builder that draws laid-out pages onto a PDF document; callers drive it page by page, so
 /// BeginPage must run before any drawing call because every drawing method goes through the
@@ -173,13 +171,13 @@ sealed class PdfDocumentBuilder : IBuilder
 
     public void DrawRectangle(Brush fillBrush, double x, double y, double width, double height)
     {
-        m_XGraphics.DrawRectangle(GetBrush(fillBrush, new PdfToolkit.Drawing.XRect()), x, y, width, height);
+        m_XGraphics.DrawRectangle(GetBrush(fillBrush, new PdfSharp.Drawing.XRect()), x, y, width, height);
     }
 
     public void DrawRectangle(Brush fillBrush, Brush borderBrush, double thickness,  double x, double y, double width, double height)
     {
         var borderPen = GetPen(borderBrush, thickness, ShapeBorderDashType.Solid);
-        m_XGraphics.DrawRectangle(borderPen, GetBrush(fillBrush, new PdfToolkit.Drawing.XRect()), x, y, width, height);
+        m_XGraphics.DrawRectangle(borderPen, GetBrush(fillBrush, new PdfSharp.Drawing.XRect()), x, y, width, height);
     }
 
     public void DrawGeometryShape(
@@ -227,12 +225,12 @@ sealed class PdfDocumentBuilder : IBuilder
         // Four strips along the edges, each thickness wide, make a frame-shaped clip, so the
         // filled shape below paints only the border and leaves the inside untouched.
         XGraphicsPath innerBorderRect = new XGraphicsPath();
-        innerBorderRect.AddRectangle(new PdfToolkit.Drawing.XRect(x, y, thickness, height));
+        innerBorderRect.AddRectangle(new PdfSharp.Drawing.XRect(x, y, thickness, height));
         // The top and bottom strips start at x + thickness and are width - 2*thickness long so
         // they don't overlap the side strips.
-        innerBorderRect.AddRectangle(new PdfToolkit.Drawing.XRect(x + thickness, y, width - thickness * 2, thickness));
-        innerBorderRect.AddRectangle(new PdfToolkit.Drawing.XRect(x + width - thickness, y, thickness, height));
-        innerBorderRect.AddRectangle(new PdfToolkit.Drawing.XRect(x + thickness, y + height - thickness, width - thickness * 2, thickness));
+        innerBorderRect.AddRectangle(new PdfSharp.Drawing.XRect(x + thickness, y, width - thickness * 2, thickness));
+        innerBorderRect.AddRectangle(new PdfSharp.Drawing.XRect(x + width - thickness, y, thickness, height));
+        innerBorderRect.AddRectangle(new PdfSharp.Drawing.XRect(x + thickness, y + height - thickness, width - thickness * 2, thickness));
 
         // Save and Restore here are paired inside the method, so the border clip never leaks into
         // later drawing.
@@ -243,7 +241,7 @@ sealed class PdfDocumentBuilder : IBuilder
         {
             case ShapeBorderJointType.Round:
                 {
-                    m_XGraphics.DrawRoundedRectangle(GetBrush(borderBrush, new PdfToolkit.Drawing.XRect()), x, y, width, height, thickness, thickness);
+                    m_XGraphics.DrawRoundedRectangle(GetBrush(borderBrush, new PdfSharp.Drawing.XRect()), x, y, width, height, thickness, thickness);
                     break;
                 }
 
@@ -253,21 +251,21 @@ sealed class PdfDocumentBuilder : IBuilder
                     // 4, each corner is cut 2 units along each edge.
                     double offset = (thickness / 2);
                     XGraphicsPath xGraphicsPath = new XGraphicsPath();
-                    xGraphicsPath.AddPolygon(new[] { new PdfToolkit.Drawing.XPoint(x, y + height - offset),
-                                             new PdfToolkit.Drawing.XPoint(x, y + offset),
-                                             new PdfToolkit.Drawing.XPoint(x + offset, y),
-                                             new PdfToolkit.Drawing.XPoint(x + width - offset, y),
-                                             new PdfToolkit.Drawing.XPoint(x + width, y + offset),
-                                             new PdfToolkit.Drawing.XPoint(x + width, y + height - offset),
-                                             new PdfToolkit.Drawing.XPoint(x + width - offset, y + height),
-                                             new PdfToolkit.Drawing.XPoint(x + offset, y + height) });
-                    m_XGraphics.DrawPath(GetBrush(borderBrush, new PdfToolkit.Drawing.XRect()), xGraphicsPath);
+                    xGraphicsPath.AddPolygon(new[] { new PdfSharp.Drawing.XPoint(x, y + height - offset),
+                                             new PdfSharp.Drawing.XPoint(x, y + offset),
+                                             new PdfSharp.Drawing.XPoint(x + offset, y),
+                                             new PdfSharp.Drawing.XPoint(x + width - offset, y),
+                                             new PdfSharp.Drawing.XPoint(x + width, y + offset),
+                                             new PdfSharp.Drawing.XPoint(x + width, y + height - offset),
+                                             new PdfSharp.Drawing.XPoint(x + width - offset, y + height),
+                                             new PdfSharp.Drawing.XPoint(x + offset, y + height) });
+                    m_XGraphics.DrawPath(GetBrush(borderBrush, new PdfSharp.Drawing.XRect()), xGraphicsPath);
                     break;
                 }
 
             default:
                 {
-                    m_XGraphics.DrawRectangle(GetBrush(borderBrush, new PdfToolkit.Drawing.XRect()), x, y, width, height);
+                    m_XGraphics.DrawRectangle(GetBrush(borderBrush, new PdfSharp.Drawing.XRect()), x, y, width, height);
                     break;
                 }
         }
@@ -329,7 +327,7 @@ sealed class PdfDocumentBuilder : IBuilder
         m_XGraphics.Save();
         // The angle comes in radians and is converted to degrees; for example, π/2 becomes 90.
         // Each Set must be matched by its Clear, since Save and Restore are unnamed and nested.
-        m_XGraphics.RotateAtTransform((angleRad * 180) / Math.PI, new PdfToolkit.Drawing.XPoint(x, y));
+        m_XGraphics.RotateAtTransform((angleRad * 180) / Math.PI, new PdfSharp.Drawing.XPoint(x, y));
     }
 
     public void ClearRotateTransform()
@@ -340,7 +338,7 @@ sealed class PdfDocumentBuilder : IBuilder
     public void SetScaleAtTransform(double scaleX, double scaleY, double x, double y)
     {
         m_XGraphics.Save();
-        m_XGraphics.ScaleAtTransform(scaleX, scaleY, new PdfToolkit.Drawing.XPoint(x, y));
+        m_XGraphics.ScaleAtTransform(scaleX, scaleY, new PdfSharp.Drawing.XPoint(x, y));
     }
 
     public void ClearScaleTransform()
@@ -374,7 +372,7 @@ sealed class PdfDocumentBuilder : IBuilder
         // placed separately so the kerning distance can be added between them.
         if (!font.Kerning)
         {
-            m_XGraphics.DrawString(stringData, font, GetBrush(stringColorBrush, new PdfToolkit.Drawing.XRect()), GetBrush(borderBrush, new PdfToolkit.Drawing.XRect()), new PdfToolkit.Drawing.XPoint(x, y), format);
+            m_XGraphics.DrawString(stringData, font, GetBrush(stringColorBrush, new PdfSharp.Drawing.XRect()), GetBrush(borderBrush, new PdfSharp.Drawing.XRect()), new PdfSharp.Drawing.XPoint(x, y), format);
         }
         else
         {
@@ -401,7 +399,7 @@ sealed class PdfDocumentBuilder : IBuilder
                 }
 
                 string s = Char.ConvertFromUtf32(utf32Char);
-                m_XGraphics.DrawString(s, font, GetBrush(stringColorBrush, new PdfToolkit.Drawing.XRect()), GetBrush(borderBrush, new PdfToolkit.Drawing.XRect()), new PdfToolkit.Drawing.XPoint(coordX, y), format);
+                m_XGraphics.DrawString(s, font, GetBrush(stringColorBrush, new PdfSharp.Drawing.XRect()), GetBrush(borderBrush, new PdfSharp.Drawing.XRect()), new PdfSharp.Drawing.XPoint(coordX, y), format);
                 double width = font.MeasureStringWidth(s);
                 previousUtf32Char = utf32Char;
                 // The advance is the measured width of the glyph just drawn, added after kerning,
@@ -422,11 +420,11 @@ sealed class PdfDocumentBuilder : IBuilder
             ServiceLocator format = new ServiceLocator();
             format.SetProvider(Alignment2.Right);
             format.SetFactory(Mode.Rtl);
-            m_XGraphics.DrawEmptySpace(width, font, GetBrush(mainBrush, new PdfToolkit.Drawing.XRect()), new PdfToolkit.Drawing.XPoint(x, y), format);
+            m_XGraphics.DrawEmptySpace(width, font, GetBrush(mainBrush, new PdfSharp.Drawing.XRect()), new PdfSharp.Drawing.XPoint(x, y), format);
         }
         else
         {
-            m_XGraphics.DrawEmptySpace(width, font, GetBrush(mainBrush, new PdfToolkit.Drawing.XRect()), new PdfToolkit.Drawing.XPoint(x, y));
+            m_XGraphics.DrawEmptySpace(width, font, GetBrush(mainBrush, new PdfSharp.Drawing.XRect()), new PdfSharp.Drawing.XPoint(x, y));
         }
     }
 
@@ -473,7 +471,7 @@ sealed class PdfDocumentBuilder : IBuilder
         }
     }
 
-    private static XBrush GetBrush(Brush brush, PdfToolkit.Drawing.XRect xRect)
+    private static XBrush GetBrush(Brush brush, PdfSharp.Drawing.XRect xRect)
     {
         if (brush is SolidColorBrush solidBrush)
         {
