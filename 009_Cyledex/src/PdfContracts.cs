@@ -53,8 +53,8 @@ internal interface IPdfDrawingContext
     void DrawImageClipped(XPen pen, Brush2 brush, double x, double y, double width, double height, double startAngle, double sweepAngle);
     void DrawImageCurve(XPen pen, Brush2 brush, XPoint[] points, double tension, XFillMode fillRule);
     void DrawImageBrush(XPen pen, Brush2 brush, XGraphicsPath path);
-    void DrawString(string text, Cyledex.Toolkit.Fonts.Font font, Brush2 brush, Brush2 background, XRect layoutRect, ServiceLocator format);
-    void DrawTextAt(double value, Cyledex.Toolkit.Fonts.Font font, Brush2 brush, XRect layoutRect, ServiceLocator format);
+    void DrawString(string text, Cyledex.Toolkit.Fonts.Font font, Brush2 brush, Brush2 background, XRect layoutRect, TextFormat format);
+    void DrawTextAt(double value, Cyledex.Toolkit.Fonts.Font font, Brush2 brush, XRect layoutRect, TextFormat format);
     void DrawForm(XImage image, double x, double y, double width, double height);
     void DrawFormScaled(XImage image, XRect destRect, XRect srcRect, XGraphicsUnit unit);
     void SetClip(XGraphicsState region);

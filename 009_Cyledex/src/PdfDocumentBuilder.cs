@@ -356,16 +356,16 @@ sealed class PdfDocumentBuilder : IBuilder
             stringColorBrush = Brushes.Black;
         }
 
-        ServiceLocator format;
+        TextFormat format;
         if (!rightToLeft)
         {
-            format = PresetFactory.GetPreset();
+            format = TextFormats.GetDefault();
         }
         else
         {
-            format = new ServiceLocator();
-            format.SetProvider(Alignment2.Right);
-            format.SetFactory(Mode.Rtl);
+            format = new TextFormat();
+            format.SetAlignment(TextAlignment.Right);
+            format.SetLineAlignment(LineAlignment.Rtl);
         }
 
         // Without kerning the whole string is drawn in one call; with kerning each code point is
@@ -417,9 +417,9 @@ sealed class PdfDocumentBuilder : IBuilder
         }
         if (rightToLeft)
         {
-            ServiceLocator format = new ServiceLocator();
-            format.SetProvider(Alignment2.Right);
-            format.SetFactory(Mode.Rtl);
+            TextFormat format = new TextFormat();
+            format.SetAlignment(TextAlignment.Right);
+            format.SetLineAlignment(LineAlignment.Rtl);
             m_XGraphics.DrawEmptySpace(width, font, GetBrush(mainBrush, new PdfSharp.Drawing.XRect()), new PdfSharp.Drawing.XPoint(x, y), format);
         }
         else

@@ -10,7 +10,7 @@ using Path = Cyledex.Toolkit.Documents.Shapes.Path;
 /// <summary>
 /// Horizontal alignment of drawn text.
 /// </summary>
-internal enum Alignment2
+internal enum TextAlignment
 {
     Left,
     Center,
@@ -20,7 +20,7 @@ internal enum Alignment2
 /// <summary>
 /// Vertical alignment of drawn text; Default and Rtl place it on its baseline, Rtl ending at x.
 /// </summary>
-internal enum Mode
+internal enum LineAlignment
 {
     Default,
     Top,
@@ -35,7 +35,7 @@ internal enum Mode
 /// </summary>
 internal static class PdfGraphicsExtensions
 {
-    public static void DrawString(this XGraphics graphics, string text, Font font, XBrush brush, XBrush outline, XPoint point, ServiceLocator format)
+    public static void DrawString(this XGraphics graphics, string text, Font font, XBrush brush, XBrush outline, XPoint point, TextFormat format)
     {
         graphics.DrawString(text, ToXFont(font), brush, point, ToStringFormat(format));
     }
@@ -43,14 +43,14 @@ internal static class PdfGraphicsExtensions
     /// <summary>
     /// An invisible space of the given width, so text extracted from the page keeps the gap.
     /// </summary>
-    public static void DrawEmptySpace(this XGraphics graphics, double width, Font font, XBrush brush, XPoint point, ServiceLocator format = null)
+    public static void DrawEmptySpace(this XGraphics graphics, double width, Font font, XBrush brush, XPoint point, TextFormat format = null)
     {
         XFont xfont = ToXFont(font);
         XGraphicsState state = graphics.Save();
         double spaceWidth = graphics.MeasureString(" ", xfont).Width;
         if (spaceWidth > 0)
             graphics.ScaleAtTransform(width / spaceWidth, 1, point);
-        graphics.DrawString(" ", xfont, XBrushes.Transparent, point, ToStringFormat(format ?? PresetFactory.GetPreset()));
+        graphics.DrawString(" ", xfont, XBrushes.Transparent, point, ToStringFormat(format ?? TextFormats.GetDefault()));
         graphics.Restore(state);
     }
 
@@ -62,21 +62,21 @@ internal static class PdfGraphicsExtensions
         return new XFont(font.FontFamily.Name, font.Size, style, new XPdfFontOptions(PdfFontEncoding.Unicode));
     }
 
-    private static XStringFormat ToStringFormat(ServiceLocator format)
+    private static XStringFormat ToStringFormat(TextFormat format)
     {
         var result = new XStringFormat
         {
-            Alignment = format.GetProvider() == Alignment2.Center ? XStringAlignment.Center : format.GetProvider() == Alignment2.Right ? XStringAlignment.Far : XStringAlignment.Near,
+            Alignment = format.GetAlignment() == TextAlignment.Center ? XStringAlignment.Center : format.GetAlignment() == TextAlignment.Right ? XStringAlignment.Far : XStringAlignment.Near,
         };
-        switch (format.GetFactory())
+        switch (format.GetLineAlignment())
         {
-            case Mode.Top:
+            case LineAlignment.Top:
                 result.LineAlignment = XLineAlignment.Near;
                 break;
-            case Mode.Center:
+            case LineAlignment.Center:
                 result.LineAlignment = XLineAlignment.Center;
                 break;
-            case Mode.Bottom:
+            case LineAlignment.Bottom:
                 result.LineAlignment = XLineAlignment.Far;
                 break;
             default:

@@ -1,54 +1,54 @@
 /// <summary>
-/// Holder for a provider and a factory, both null until set. The static creators return instances
-/// supplied by PresetFactory rather than building their own.
+/// The horizontal and vertical alignment of drawn text, each at its first value until set. The static creators return instances
+/// supplied by TextFormats rather than building their own.
 /// </summary>
-internal sealed class ServiceLocator
+internal sealed class TextFormat
 {
-    private Alignment2 provider;
-    private Mode factory;
+    private TextAlignment alignment;
+    private LineAlignment lineAlignment;
 
-    public Alignment2 GetProvider()
+    public TextAlignment GetAlignment()
     {
-        return provider;
+        return alignment;
     }
 
-    public void SetProvider(Alignment2 value)
+    public void SetAlignment(TextAlignment value)
     {
-        provider = value;
+        alignment = value;
     }
 
-    public Mode GetFactory()
+    public LineAlignment GetLineAlignment()
     {
-        return factory;
+        return lineAlignment;
     }
 
-    public void SetFactory(Mode value)
+    public void SetLineAlignment(LineAlignment value)
     {
-        factory = value;
+        lineAlignment = value;
     }
 
-    public static ServiceLocator CreateDefault()
+    public static TextFormat CreateDefault()
     {
-        return PresetFactory.GetPreset();
+        return TextFormats.GetDefault();
     }
 
-    public static ServiceLocator CreateAlternate()
+    public static TextFormat CreateAlternate()
     {
-        return PresetFactory.CreateKind0Mode0();
+        return TextFormats.CreateKind0Mode0();
     }
 
-    public static ServiceLocator CreateSecondary()
+    public static TextFormat CreateSecondary()
     {
-        return PresetFactory.CreateKind1Mode1();
+        return TextFormats.CreateKind1Mode1();
     }
 
-    public static ServiceLocator CreateTertiary()
+    public static TextFormat CreateTertiary()
     {
-        return PresetFactory.CreateKind1Mode0();
+        return TextFormats.CreateKind1Mode0();
     }
 
-    public static ServiceLocator CreateQuaternary()
+    public static TextFormat CreateQuaternary()
     {
-        return PresetFactory.CreateKind1Mode2();
+        return TextFormats.CreateKind1Mode2();
     }
 }

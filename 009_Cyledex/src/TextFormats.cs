@@ -1,122 +1,122 @@
-internal static class PresetFactory
+internal static class TextFormats
 {
     /// <summary>
-    /// Caches the preset returned by GetPreset; separate presets from the Create methods are never
+    /// Caches the preset returned by GetDefault; separate presets from the Create methods are never
     /// cached.
     /// </summary>
-    private static ServiceLocator preset;
+    private static TextFormat defaultFormat;
 
     /// <summary>
-    /// The shared default is left alignment with Mode.Default, created on first use and then
+    /// The shared default is left alignment with LineAlignment.Default, created on first use and then
     /// reused.
     /// </summary>
-    public static ServiceLocator GetPreset()
+    public static TextFormat GetDefault()
     {
-        if (preset == null)
+        if (defaultFormat == null)
         {
-            preset = CreateKind0Mode3();
+            defaultFormat = CreateKind0Mode3();
         }
 
-        return preset;
+        return defaultFormat;
     }
 
     /// <summary>
     /// Each Kind number picks an alignment, 0 Left, 1 Center and 2 Right; each Mode number picks a
     /// mode, 0 Top, 1 Center, 2 Bottom and 3 Default.
     /// </summary>
-    public static ServiceLocator CreateKind0Mode3()
+    public static TextFormat CreateKind0Mode3()
     {
-        ServiceLocator locator = new ServiceLocator();
-        locator.SetProvider(Alignment2.Left);
-        locator.SetFactory(Mode.Default);
-        return locator;
+        TextFormat format = new TextFormat();
+        format.SetAlignment(TextAlignment.Left);
+        format.SetLineAlignment(LineAlignment.Default);
+        return format;
     }
 
-    public static ServiceLocator CreateKind0Mode0()
+    public static TextFormat CreateKind0Mode0()
     {
-        ServiceLocator locator = new ServiceLocator();
-        locator.SetProvider(Alignment2.Left);
-        locator.SetFactory(Mode.Top);
-        return locator;
+        TextFormat format = new TextFormat();
+        format.SetAlignment(TextAlignment.Left);
+        format.SetLineAlignment(LineAlignment.Top);
+        return format;
     }
 
-    public static ServiceLocator CreateKind0Mode1()
+    public static TextFormat CreateKind0Mode1()
     {
-        ServiceLocator locator = new ServiceLocator();
-        locator.SetProvider(Alignment2.Left);
-        locator.SetFactory(Mode.Center);
-        return locator;
+        TextFormat format = new TextFormat();
+        format.SetAlignment(TextAlignment.Left);
+        format.SetLineAlignment(LineAlignment.Center);
+        return format;
     }
 
-    public static ServiceLocator CreateKind0Mode2()
+    public static TextFormat CreateKind0Mode2()
     {
-        ServiceLocator locator = new ServiceLocator();
-        locator.SetProvider(Alignment2.Left);
-        locator.SetFactory(Mode.Bottom);
-        return locator;
+        TextFormat format = new TextFormat();
+        format.SetAlignment(TextAlignment.Left);
+        format.SetLineAlignment(LineAlignment.Bottom);
+        return format;
     }
 
-    public static ServiceLocator CreateKind1Mode3()
+    public static TextFormat CreateKind1Mode3()
     {
-        ServiceLocator locator = new ServiceLocator();
-        locator.SetProvider(Alignment2.Center);
-        locator.SetFactory(Mode.Default);
-        return locator;
+        TextFormat format = new TextFormat();
+        format.SetAlignment(TextAlignment.Center);
+        format.SetLineAlignment(LineAlignment.Default);
+        return format;
     }
 
-    public static ServiceLocator CreateKind1Mode0()
+    public static TextFormat CreateKind1Mode0()
     {
-        ServiceLocator locator = new ServiceLocator();
-        locator.SetProvider(Alignment2.Center);
-        locator.SetFactory(Mode.Top);
-        return locator;
+        TextFormat format = new TextFormat();
+        format.SetAlignment(TextAlignment.Center);
+        format.SetLineAlignment(LineAlignment.Top);
+        return format;
     }
 
-    public static ServiceLocator CreateKind1Mode1()
+    public static TextFormat CreateKind1Mode1()
     {
-        ServiceLocator locator = new ServiceLocator();
-        locator.SetProvider(Alignment2.Center);
-        locator.SetFactory(Mode.Center);
-        return locator;
+        TextFormat format = new TextFormat();
+        format.SetAlignment(TextAlignment.Center);
+        format.SetLineAlignment(LineAlignment.Center);
+        return format;
     }
 
-    public static ServiceLocator CreateKind1Mode2()
+    public static TextFormat CreateKind1Mode2()
     {
-        ServiceLocator locator = new ServiceLocator();
-        locator.SetProvider(Alignment2.Center);
-        locator.SetFactory(Mode.Bottom);
-        return locator;
+        TextFormat format = new TextFormat();
+        format.SetAlignment(TextAlignment.Center);
+        format.SetLineAlignment(LineAlignment.Bottom);
+        return format;
     }
 
-    public static ServiceLocator CreateKind2Mode3()
+    public static TextFormat CreateKind2Mode3()
     {
-        ServiceLocator locator = new ServiceLocator();
-        locator.SetProvider(Alignment2.Right);
-        locator.SetFactory(Mode.Default);
-        return locator;
+        TextFormat format = new TextFormat();
+        format.SetAlignment(TextAlignment.Right);
+        format.SetLineAlignment(LineAlignment.Default);
+        return format;
     }
 
-    public static ServiceLocator CreateKind2Mode0()
+    public static TextFormat CreateKind2Mode0()
     {
-        ServiceLocator locator = new ServiceLocator();
-        locator.SetProvider(Alignment2.Right);
-        locator.SetFactory(Mode.Top);
-        return locator;
+        TextFormat format = new TextFormat();
+        format.SetAlignment(TextAlignment.Right);
+        format.SetLineAlignment(LineAlignment.Top);
+        return format;
     }
 
-    public static ServiceLocator CreateKind2Mode1()
+    public static TextFormat CreateKind2Mode1()
     {
-        ServiceLocator locator = new ServiceLocator();
-        locator.SetProvider(Alignment2.Right);
-        locator.SetFactory(Mode.Center);
-        return locator;
+        TextFormat format = new TextFormat();
+        format.SetAlignment(TextAlignment.Right);
+        format.SetLineAlignment(LineAlignment.Center);
+        return format;
     }
 
-    public static ServiceLocator CreateKind2Mode2()
+    public static TextFormat CreateKind2Mode2()
     {
-        ServiceLocator locator = new ServiceLocator();
-        locator.SetProvider(Alignment2.Right);
-        locator.SetFactory(Mode.Bottom);
-        return locator;
+        TextFormat format = new TextFormat();
+        format.SetAlignment(TextAlignment.Right);
+        format.SetLineAlignment(LineAlignment.Bottom);
+        return format;
     }
 }
