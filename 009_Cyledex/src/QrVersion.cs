@@ -306,17 +306,17 @@ internal static class LogDispatcher {
         // The prefix is added before the mode is checked, so it is built even in Ignore mode.
         string message = ResourceStrings2.GetString(1197377838) + description;
         switch (ActiveContextHolder.GetCurrent()) {
-        case RenderContext2.Ignore:
+        case UnsupportedContentMode.Ignore:
             return;
-        case RenderContext2.Log:
+        case UnsupportedContentMode.Log:
             UnsupportedContentLog.Write(message, Array.Empty<object>());
             return;
         // ThrowUnsupported always throws NotImplementedException, so the return after it is never
         // reached.
-        case RenderContext2.Throw:
+        case UnsupportedContentMode.Throw:
             ThrowUnsupported(message);
             return;
-        // Any mode without a case here throws ArgumentOutOfRangeException, so a new RenderContext2
+        // Any mode without a case here throws ArgumentOutOfRangeException, so a new UnsupportedContentMode
         // value needs its own case.
         default:
             throw new ArgumentOutOfRangeException();

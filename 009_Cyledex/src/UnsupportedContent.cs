@@ -1,7 +1,7 @@
 /// <summary>
 /// What LogDispatcher does with a message about unsupported content.
 /// </summary>
-internal enum RenderContext2
+internal enum UnsupportedContentMode
 {
     Ignore,
     Log,
@@ -13,9 +13,9 @@ internal enum RenderContext2
 /// </summary>
 internal static class ActiveContextHolder
 {
-    private static readonly RenderContext2 current = RenderContext2.Log;
+    private static readonly UnsupportedContentMode current = UnsupportedContentMode.Log;
 
-    internal static RenderContext2 GetCurrent()
+    internal static UnsupportedContentMode GetCurrent()
     {
         return current;
     }
