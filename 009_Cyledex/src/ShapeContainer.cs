@@ -6,11 +6,11 @@ using Cyledex.Toolkit.Documents.Shapes.Charts;
 /// </summary>
 internal sealed class ShapeContainer : ShapeBase
 {
-    internal static readonly PropertyKey<ShapeStyle2> StyleKey = new PropertyKey<ShapeStyle2>();
+    internal static readonly PropertyKey<ChartStyle> StyleKey = new PropertyKey<ChartStyle>();
 
     internal static readonly PropertyKey<DefaultPlaceholder> LayoutKey = new PropertyKey<DefaultPlaceholder>();
 
-    internal static readonly PropertyKey<ShapeFormat2> FormatKey = new PropertyKey<ShapeFormat2>();
+    internal static readonly PropertyKey<PlotAreaFormat> FormatKey = new PropertyKey<PlotAreaFormat>();
 
     internal static readonly PropertyKey<SeriesCollection> SeriesKey = new PropertyKey<SeriesCollection>(o => new SeriesCollection(o));
 
@@ -20,7 +20,7 @@ internal sealed class ShapeContainer : ShapeBase
 
     internal static readonly PropertyKey<ShapeFill> FillKey = new PropertyKey<ShapeFill>();
 
-    internal ShapeStyle2 Style
+    internal ChartStyle Style
     {
         get => GetOrCreate(StyleKey);
         set
@@ -38,7 +38,7 @@ internal sealed class ShapeContainer : ShapeBase
         }
     }
 
-    public ShapeFormat2 Format
+    public PlotAreaFormat Format
     {
         get => GetValue(FormatKey);
         set

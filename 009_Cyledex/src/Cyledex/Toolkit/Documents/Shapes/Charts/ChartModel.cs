@@ -143,7 +143,7 @@ namespace Cyledex.Toolkit.Documents.Shapes.Charts
 	/// <summary>
 	/// The chart style; it holds the chart's data table.
 	/// </summary>
-	internal sealed class ShapeStyle2 : DocumentObject
+	internal sealed class ChartStyle : DocumentObject
 	{
 		private readonly ChartData data = new ChartData();
 
@@ -160,7 +160,7 @@ namespace Cyledex.Toolkit.Documents.Shapes.Charts
 	/// <summary>
 	/// The format of the chart's plot area.
 	/// </summary>
-	internal sealed class ShapeFormat2 : DocumentObject
+	internal sealed class PlotAreaFormat : DocumentObject
 	{
 	}
 }
