@@ -1,12 +1,12 @@
 using System.Xml.Linq;
 
-internal static class XmlNames14
+internal static class WordprocessingNames
 {
     /// <summary>
-    /// WordprocessingML main namespace. RootName matches paragraphs and ItemName matches table
+    /// WordprocessingML main namespace. ParagraphName matches paragraphs and TableRowName matches table
     /// rows.
     /// </summary>
     public static readonly XNamespace XmlNamespace = "http://schemas.openxmlformats.org/wordprocessingml/2006/main";
-    public static readonly XName RootName = XmlNames14.XmlNamespace + "p";
-    public static readonly XName ItemName = XmlNames14.XmlNamespace + "tr";
+    public static readonly XName ParagraphName = WordprocessingNames.XmlNamespace + "p";
+    public static readonly XName TableRowName = WordprocessingNames.XmlNamespace + "tr";
 }

@@ -3,7 +3,7 @@ using System.Xml.Linq;
 /// <summary>
 /// Defines the XML names used by the schema.
 /// </summary>
-internal static class XmlNames11
+internal static class ReportingSchemaNames
 {
     /// <summary>
     /// The XML namespace of the schema.
@@ -18,7 +18,7 @@ internal static class XmlNames11
     /// <summary>
     /// The name of the Name attribute.
     /// </summary>
-    public static readonly XName nameB = xmlNamespace + "Name";
+    public static readonly XName nameName = xmlNamespace + "Name";
 
     /// <summary>
     /// The name of the Type element.
