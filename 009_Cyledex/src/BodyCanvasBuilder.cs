@@ -44,8 +44,7 @@ internal sealed class BodyCanvasBuilder : CanvasProviderBase
     {
         if (parent.ChildCanvases.Count > 0)
         {
-            Canvas first = parent.ChildCanvases.First.Value;
-            return first;
+            return parent.ChildCanvases.First.Value;
         }
         return null;
     }

@@ -539,8 +539,7 @@ namespace Cyledex.Toolkit.Documents.Loading.Word
 					color = ModLum(color, lumMod, lumOffset);
 				}
 
-				Color result = color.ToColor();
-				return result;
+				return color.ToColor();
 			}
 
 			internal static FloatColor ApplyShade(FloatColor originalColor, float factor)

@@ -81,8 +81,7 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData
 		private ModelDataDeserializationResult LoadFromXDocument(XDocument xDocument, bool loadHeaderOnly)
 		{
 			IModelDataDeserializer deserializer = CreateDeserializer();
-			ModelDataDeserializationResult res =  deserializer.Deserialize(xDocument, loadHeaderOnly);
-			return res;
+			return deserializer.Deserialize(xDocument, loadHeaderOnly);
 		}
 
 		/// <summary>

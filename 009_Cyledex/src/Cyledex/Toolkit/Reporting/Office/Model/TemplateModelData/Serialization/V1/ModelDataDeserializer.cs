@@ -426,8 +426,7 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
             }
 
             // 3. Create the type descriptor
-            DataTypeDescriptor ret = DataTypeDescriptor.ConstructPreParsedNetTypeDefinition(typeManager, typeId, kind, name, fullName, @namespace, assemblyName, assemblyFullName, isSimpleType, isCollection, collectionItemType, members);
-            return ret;
+            return DataTypeDescriptor.ConstructPreParsedNetTypeDefinition(typeManager, typeId, kind, name, fullName, @namespace, assemblyName, assemblyFullName, isSimpleType, isCollection, collectionItemType, members);
         }
         private DotNetObjectSchemaMember DeserializeDataSourceSchema_DotNetObject_TypeMembers(XElement memberXElement, NetTypeManager typeManager)
         {
@@ -435,8 +434,7 @@ namespace Cyledex.Toolkit.Reporting.Office.Model.TemplateModelData.Serialization
             int type = memberXElement.GetAttributeIntegerOrThrow(TemplateXmlNames._DS_DnoSchema_Member_Type);
             MemberKind kind = memberXElement.GetAttributeEnumOrThrow <MemberKind>(TemplateXmlNames._DS_DnoSchema_Member_Kind);
 
-            DotNetObjectSchemaMember ret = DotNetObjectSchemaMember.ConstructPreParsedNetTypeMemberDefinition(typeManager, name, type, kind);
-            return ret;
+            return DotNetObjectSchemaMember.ConstructPreParsedNetTypeMemberDefinition(typeManager, name, type, kind);
         }
 
         /// <summary>
