@@ -30,7 +30,7 @@ internal sealed partial class DocumentElementConverter
 					{
 						// The drawing id comes from the owner's shared counter, so ids stay unique
 						// across every element the owner writes.
-						Id = (UInt32Value)((UInt32)(this.owner.nextBookmarkId)),
+						Id = (UInt32Value)(this.owner.nextBookmarkId),
 						Name = (StringValue)string.Empty
 					},
 					new DocumentFormat.OpenXml.Drawing.Pictures.NonVisualPictureDrawingProperties()

@@ -397,22 +397,22 @@ internal sealed partial class OpenXmlConverter
                         // hint's width and height must therefore be applied before this step.
                         if (imageData.CropLeft?.Value != null)
                         {
-                            imgData.CropLeft = ParseOpacityPercent(imageData.CropLeft?.Value, (Length)shapeBase.Width);
+                            imgData.CropLeft = ParseOpacityPercent(imageData.CropLeft?.Value, shapeBase.Width);
                         }
 
                         if (imageData.CropTop?.Value != null)
                         {
-                            imgData.CropTop = ParseOpacityPercent(imageData.CropTop?.Value, (Length)shapeBase.Height);
+                            imgData.CropTop = ParseOpacityPercent(imageData.CropTop?.Value, shapeBase.Height);
                         }
 
                         if (imageData.CropRight?.Value != null)
                         {
-                            imgData.CropRight = ParseOpacityPercent(imageData.CropRight?.Value, (Length)shapeBase.Width);
+                            imgData.CropRight = ParseOpacityPercent(imageData.CropRight?.Value, shapeBase.Width);
                         }
 
                         if (imageData.CropBottom?.Value != null)
                         {
-                            imgData.CropBottom = ParseOpacityPercent(imageData.CropBottom?.Value, (Length)shapeBase.Height);
+                            imgData.CropBottom = ParseOpacityPercent(imageData.CropBottom?.Value, shapeBase.Height);
                         }
                     }
                 }

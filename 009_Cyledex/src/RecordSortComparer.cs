@@ -149,7 +149,7 @@ internal sealed class RecordSortComparer : IComparer<DValue<RecordValue>>, IComp
         if (a is DateTimeValue && b is DateTimeValue)
             return ((DateTimeValue)a).GetConvertedValue(TimeZoneInfo.Local).CompareTo(((DateTimeValue)b).GetConvertedValue(TimeZoneInfo.Local)) * ascFact;
         if (a is TimeValue aTime && b is TimeValue bTime)
-            return ((TimeValue)aTime).Value.CompareTo(((TimeValue)bTime).Value) * ascFact;
+            return aTime.Value.CompareTo(bTime.Value) * ascFact;
         if (a is BooleanValue && b is BooleanValue)
             return ((BooleanValue)a).Value.CompareTo(((BooleanValue)b).Value) * ascFact;
         if (a is GuidValue && b is GuidValue)

@@ -45,7 +45,7 @@ namespace Cyledex.Toolkit.Documents
 		{
 			// With no enclosing story the check is skipped, so a detached break can still be
 			// built.
-			Story story = GetAncestor<Story>() as Story;
+			Story story = GetAncestor<Story>();
 
 			if (story != null && !(story is Body) && (this.Type == SpecialCharacterType.ColumnBreak || this.Type == SpecialCharacterType.PageBreak))
 			{

@@ -99,7 +99,7 @@ internal abstract class ModelDataObject : IAttachedPropertyHost
 	{
 		if (this is RM rmo)
 		{
-			runtimeModelObject = (RM)rmo;
+			runtimeModelObject = rmo;
 			return true;
 		}
 

@@ -344,7 +344,7 @@ namespace Cyledex.Toolkit.Reporting.TemplateManagement
       this._legacyCompatibilityMode = false;
       // PreviewData only keeps the template reference, so it can be created before the package is
       // applied.
-      this._previewData = new PreviewData((OfficeTemplate) this);
+      this._previewData = new PreviewData(this);
       this.ApplyDataSourcePackage(dataSourcePackageDSP);
       this._uiSettings = new UISettings();
       this._templateData = this.ReadStreamBytes(templateStream);
@@ -353,7 +353,7 @@ namespace Cyledex.Toolkit.Reporting.TemplateManagement
     private protected OfficeTemplate(
       ReportTemplate templateInfo,
       Stream templateStream)
-      : base((ReportTemplate) templateInfo)
+      : base(templateInfo)
     {
       this.ProductType = templateInfo.ProductType;
       this.ModifiedProductVersion = templateInfo.GetModifiedProductVersion() ?? throw new Exception("Failed to retrieve product version from the template descriptor.");
@@ -362,7 +362,7 @@ namespace Cyledex.Toolkit.Reporting.TemplateManagement
       // constructor therefore neither rebuilds DataSources nor sets ScriptingLanguage or icon
       // colours.
       this.DataSourcePackage = templateInfo.GetDataPackage();
-      this._previewData = new PreviewData((OfficeTemplate) this);
+      this._previewData = new PreviewData(this);
       this._uiSettings = templateInfo.GetInterfaceSettings();
       this._templateData = this.ReadStreamBytes(templateStream);
       // OnLegacyCompatibilityModeChanged is raised here only for a legacy descriptor. It comes
