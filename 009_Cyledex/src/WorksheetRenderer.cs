@@ -295,31 +295,31 @@ internal sealed class WorksheetRenderer
 		extent.Cy = int64Value1;
 	}
 
-	private OneCellAnchor PlaceOneCellAnchor(OneCellAnchor a, Picture b, CellModel c)
+	private OneCellAnchor PlaceOneCellAnchor(OneCellAnchor oneCellAnchor, Picture picture, CellModel cellModel)
 	{
-		if (a.FromMarker == null)
-			a.FromMarker = new FromMarker();
-		if (a.FromMarker.RowId == null)
-			a.FromMarker.RowId = new RowId();
-		if (a.FromMarker.ColumnId == null)
-			a.FromMarker.ColumnId = new ColumnId();
+		if (oneCellAnchor.FromMarker == null)
+			oneCellAnchor.FromMarker = new FromMarker();
+		if (oneCellAnchor.FromMarker.RowId == null)
+			oneCellAnchor.FromMarker.RowId = new RowId();
+		if (oneCellAnchor.FromMarker.ColumnId == null)
+			oneCellAnchor.FromMarker.ColumnId = new ColumnId();
 		// Marker row and column indices are zero-based, taken straight from the cell's anchor.
-		a.FromMarker.RowId.Text = c.Anchor.GetRow().ToString();
-		a.FromMarker.ColumnId.Text = c.Anchor.GetColumn().ToString();
-		return a;
+		oneCellAnchor.FromMarker.RowId.Text = cellModel.Anchor.GetRow().ToString();
+		oneCellAnchor.FromMarker.ColumnId.Text = cellModel.Anchor.GetColumn().ToString();
+		return oneCellAnchor;
 	}
 
-	private OneCellAnchor ConvertToOneCellAnchor(TwoCellAnchor a, Picture b, CellModel c)
+	private OneCellAnchor ConvertToOneCellAnchor(TwoCellAnchor twoCellAnchor, Picture picture, CellModel cellModel)
 	{
 		OneCellAnchor oneCellAnchor1 = new OneCellAnchor();
 		// The new anchor is appended before the old one is removed, so the picture moves to the
 		// end of the drawing's anchor list.
-		a.Parent.AppendChild<OneCellAnchor>(oneCellAnchor1);
-		a.Remove();
+		twoCellAnchor.Parent.AppendChild<OneCellAnchor>(oneCellAnchor1);
+		twoCellAnchor.Remove();
 		// The children are copied into an array first, because they are removed from the anchor
 		// while being enumerated. The ToMarker is left out because a one-cell anchor has only a
 		// start marker and an extent.
-		foreach (OpenXmlElement openXmlElement in a.Where<OpenXmlElement>(x => !(x is ToMarker)).ToArray<OpenXmlElement>())
+		foreach (OpenXmlElement openXmlElement in twoCellAnchor.Where<OpenXmlElement>(x => !(x is ToMarker)).ToArray<OpenXmlElement>())
 		{
 			openXmlElement.Remove();
 			oneCellAnchor1.AddChild(openXmlElement);
@@ -327,7 +327,7 @@ internal sealed class WorksheetRenderer
 		OpenXmlCompositeElement openXmlCompositeElement1 = (OpenXmlCompositeElement) oneCellAnchor1;
 		Extent extent1 = new Extent();
 		openXmlCompositeElement1.AddChild((OpenXmlElement) extent1);
-		Transform2D transform2D1 = b.ShapeProperties?.Transform2D;
+		Transform2D transform2D1 = picture.ShapeProperties?.Transform2D;
 		if (transform2D1 == null)
 			throw new Exception(string.Format(ResourceStrings2.DecodeString(1197412580), (object) typeof (Transform2D)));
 		if (transform2D1.Extents == null)
@@ -343,45 +343,45 @@ internal sealed class WorksheetRenderer
 		if (oneCellAnchor1.FromMarker.ColumnId == null)
 			oneCellAnchor1.FromMarker.ColumnId = new ColumnId();
 		RowId rowId = oneCellAnchor1.FromMarker.RowId;
-		int num = c.Anchor.GetRow();
+		int num = cellModel.Anchor.GetRow();
 		string str1 = num.ToString();
 		rowId.Text = str1;
 		ColumnId columnId = oneCellAnchor1.FromMarker.ColumnId;
-		num = c.Anchor.GetColumn();
+		num = cellModel.Anchor.GetColumn();
 		string str2 = num.ToString();
 		columnId.Text = str2;
 		return oneCellAnchor1;
 	}
 
-	private void SetCellValue(Cell a, CellModel b)
+	private void SetCellValue(Cell cell, CellModel cellModel)
 	{
 		object value;
 		string text;
 		CellValues dataType;
-		switch (b.GetValueType())
+		switch (cellModel.GetValueType())
 		{
 			case CellValueKind.Boolean:
-				value = b.GetValue();
+				value = cellModel.GetValue();
 				text = value is bool flag ? (flag ? ResourceStrings2.DecodeString(1197406676) : ResourceStrings2.DecodeString(1197406684)) : ResourceStrings2.DecodeString(1197406684);
 				dataType = CellValues.Boolean;
 				break;
 			case CellValueKind.Text:
-				value = b.GetValue();
+				value = cellModel.GetValue();
 				if (value is string stringValue)
 					text = stringValue;
 				else if (value == null)
 					text = string.Empty;
 				else
-					text = b.GetValue().ToString();
+					text = cellModel.GetValue().ToString();
 				dataType = CellValues.String;
 				break;
 			case CellValueKind.Number:
-				value = b.GetValue();
+				value = cellModel.GetValue();
 				if (value is short || value is ushort || value is int || value is uint || value is long || value is ulong || value is float || value is double || value is decimal)
 				{
 					// Invariant culture keeps the decimal point a '.', whatever the current
 					// culture is.
-					text = Convert.ToString(b.GetValue(), (IFormatProvider) CultureInfo.InvariantCulture);
+					text = Convert.ToString(cellModel.GetValue(), (IFormatProvider) CultureInfo.InvariantCulture);
 					dataType = CellValues.Number;
 				}
 				else if (value is string numberText && numberText.Equals(string.Empty))
@@ -401,14 +401,14 @@ internal sealed class WorksheetRenderer
 				}
 				break;
 			case CellValueKind.DateTime:
-				value = b.GetValue();
+				value = cellModel.GetValue();
 				if (value is DateTime dateTime)
 				{
 					text = dateTime.ToString(ResourceStrings2.DecodeString(1197407185));
 					dataType = CellValues.Date;
 					// Date cells also get a date number format through the handler, so they
 					// display as dates.
-					dateCellHandler.ApplyDateNumberFormat(a);
+					dateCellHandler.ApplyDateNumberFormat(cell);
 				}
 				else if (value is string dateText && dateText.Equals(string.Empty))
 				{
@@ -427,10 +427,10 @@ internal sealed class WorksheetRenderer
 				}
 				break;
 			default:
-				throw new Cyledex.InvalidValueException<CellValueKind>(b.GetValueType());
+				throw new Cyledex.InvalidValueException<CellValueKind>(cellModel.GetValueType());
 		}
-		a.CellValue = new CellValue(text);
-		a.DataType = (EnumValue<CellValues>) dataType;
+		cell.CellValue = new CellValue(text);
+		cell.DataType = (EnumValue<CellValues>) dataType;
 	}
 
 	private void UpdateTableReferences()
