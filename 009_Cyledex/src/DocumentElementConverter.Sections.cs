@@ -226,7 +226,7 @@ sealed partial class DocumentElementConverter
             }
         }
 
-        if (section.TryGetValue3<Cyledex.Toolkit.Documents.PaperSourceSettings>(Cyledex.Toolkit.Documents.Section.ahcn, out Cyledex.Toolkit.Documents.PaperSourceSettings paperSourceSettings))
+        if (section.TryGetValue3<Cyledex.Toolkit.Documents.PaperSourceSettings>(Cyledex.Toolkit.Documents.Section.PaperSourceProperty, out Cyledex.Toolkit.Documents.PaperSourceSettings paperSourceSettings))
         {
             DocumentFormat.OpenXml.Wordprocessing.PaperSource paperSource = null;
             // Tray codes of 0 and 1 are left out, and the paperSrc element is created only when at

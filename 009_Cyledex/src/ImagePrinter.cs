@@ -114,7 +114,7 @@ internal sealed class ImagePrinter
     private System.Drawing.Printing.PaperSource FindPaperSource (PageImage a)
     {
         // Picks the tray requested by the page's section, if the section sets one.
-        if (a.RelatedDocumentSection.TryGetValue3<PaperSourceSettings> (Section.ahcn, out PaperSourceSettings b) && b != null)
+        if (a.RelatedDocumentSection.TryGetValue3<PaperSourceSettings> (Section.PaperSourceProperty, out PaperSourceSettings b) && b != null)
         {
             // Only the first page of a section uses the first-page tray. Every later page uses the
             // other-pages tray.

@@ -12,7 +12,7 @@ namespace Cyledex.Toolkit.Documents
         private static readonly PropertyKey<SectionStart> StartProperty = new PropertyKey<SectionStart>("Start", SectionStart.NewPage);
         internal static readonly PropertyKey<HeaderFooterSet> ahcl = new PropertyKey<HeaderFooterSet>("HeadersFooters");
         internal static readonly PropertyKey<bool> ahco = new PropertyKey<bool>("TitlePage");
-        internal static readonly PropertyKey<PaperSourceSettings> ahcn = new PropertyKey<PaperSourceSettings>("PaperSource");
+        internal static readonly PropertyKey<PaperSourceSettings> PaperSourceProperty = new PropertyKey<PaperSourceSettings>("PaperSource");
         internal static readonly PropertyKey<PageSetup> PageSetupProperty = new PropertyKey<PageSetup>("PageSetup");
 
         public Section()
@@ -48,8 +48,8 @@ namespace Cyledex.Toolkit.Documents
 
         public PaperSourceSettings PaperSource
         {
-            get { return GetValue(ahcn); }
-            set { SetValue(ahcn, value); }
+            get { return GetValue(PaperSourceProperty); }
+            set { SetValue(PaperSourceProperty, value); }
         }
     }
 
