@@ -111,16 +111,16 @@ internal sealed class ImagePrinter
         if (printerPaperSource != null) e.PageSettings.PaperSource = printerPaperSource;
     }
 
-    private System.Drawing.Printing.PaperSource FindPaperSource (PageImage a)
+    private System.Drawing.Printing.PaperSource FindPaperSource (PageImage pageImage)
     {
         // Picks the tray requested by the page's section, if the section sets one.
-        if (a.RelatedDocumentSection.TryGetValue3<PaperSourceSettings> (Section.PaperSourceProperty, out PaperSourceSettings b) && b != null)
+        if (pageImage.RelatedDocumentSection.TryGetValue3<PaperSourceSettings> (Section.PaperSourceProperty, out PaperSourceSettings paperSourceSettings) && paperSourceSettings != null)
         {
             // Only the first page of a section uses the first-page tray. Every later page uses the
             // other-pages tray.
-            Cyledex.Toolkit.Documents.PaperSource wantedSource = a.RelatedSectionPageIndex == 0
-                ? b.FirstPage
-                : b.OtherPages;
+            Cyledex.Toolkit.Documents.PaperSource wantedSource = pageImage.RelatedSectionPageIndex == 0
+                ? paperSourceSettings.FirstPage
+                : paperSourceSettings.OtherPages;
             if (wantedSource.Code == 0) return null;
             // Matches on the printer's raw tray code, and the first match wins.
             System.Drawing.Printing.PaperSource matchingSource = paperSources.FirstOrDefault (x => x.RawKind == wantedSource.Code);
