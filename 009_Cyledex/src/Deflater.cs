@@ -131,7 +131,7 @@ internal sealed class ChildRuleValidator<T0, T1> : IValidator where T0 : ModelOb
 		IEnumerable<T1> children = GetSelector().Invoke(row);
 		foreach (T1 child in children)
 		{
-			child.aiyz(string.Empty);
+			child.GetBrokenValidationRulesFor(string.Empty);
 		}
 		if (!BrokenValidationRule.TryGetHighestBrokenValidationRuleSeverity(children.SelectMany((T1 h) => h.GetBrokenValidationRules()), out var brokenRuleSeverity))
 		{

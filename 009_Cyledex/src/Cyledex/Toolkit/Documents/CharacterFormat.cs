@@ -17,133 +17,133 @@ namespace Cyledex.Toolkit.Documents
 
         public bool AllCaps
         {
-            get { return (bool)agpc(aftx, null, null); }
+            get { return (bool)GetEffectiveValue(aftx, null, null); }
             set { SetValue(aftx, value); }
         }
 
         public Brush Background
         {
-            get { return (Brush)agpc(afty, null, null); }
+            get { return (Brush)GetEffectiveValue(afty, null, null); }
             set { SetValue(afty, value); }
         }
 
         public bool Bold
         {
-            get { return (bool)agpc(aftz, null, null); }
+            get { return (bool)GetEffectiveValue(aftz, null, null); }
             set { SetValue(aftz, value); }
         }
 
         public Border Border
         {
-            get { return (Border)agpc(afua, null, null); }
+            get { return (Border)GetEffectiveValue(afua, null, null); }
             set { SetValue(afua, value); }
         }
 
         public bool DoubleStrikethrough
         {
-            get { return (bool)agpc(afub, null, null); }
+            get { return (bool)GetEffectiveValue(afub, null, null); }
             set { SetValue(afub, value); }
         }
 
         public Brush Foreground
         {
-            get { return (Brush)agpc(afuc, null, null); }
+            get { return (Brush)GetEffectiveValue(afuc, null, null); }
             set { SetValue(afuc, value); }
         }
 
         public FontIdentifier Font
         {
-            get { return (FontIdentifier)agpc(afud, null, null); }
+            get { return (FontIdentifier)GetEffectiveValue(afud, null, null); }
             set { SetValue(afud, value); }
         }
 
         public double FontSize
         {
-            get { return (double)agpc(afue, null, null); }
+            get { return (double)GetEffectiveValue(afue, null, null); }
             set { SetValue(afue, value); }
         }
 
         public bool Hidden
         {
-            get { return (bool)agpc(afuf, null, null); }
+            get { return (bool)GetEffectiveValue(afuf, null, null); }
             set { SetValue(afuf, value); }
         }
 
         public Brush Highlight
         {
-            get { return (Brush)agpc(afug, null, null); }
+            get { return (Brush)GetEffectiveValue(afug, null, null); }
             set { SetValue(afug, value); }
         }
 
         public bool Italic
         {
-            get { return (bool)agpc(afuh, null, null); }
+            get { return (bool)GetEffectiveValue(afuh, null, null); }
             set { SetValue(afuh, value); }
         }
 
         public double Kerning
         {
-            get { return (double)agpc(afui, null, null); }
+            get { return (double)GetEffectiveValue(afui, null, null); }
             set { SetValue(afui, value); }
         }
 
         public CultureInfo Language
         {
-            get { return (CultureInfo)agpc(afuj, null, null); }
+            get { return (CultureInfo)GetEffectiveValue(afuj, null, null); }
             set { SetValue(afuj, value); }
         }
 
         public Length VerticalOffset
         {
-            get { return (Length)agpc(afuk, null, null); }
+            get { return (Length)GetEffectiveValue(afuk, null, null); }
             set { SetValue(afuk, value); }
         }
 
         public bool Bidi
         {
-            get { return (bool)agpc(aful, null, null); }
+            get { return (bool)GetEffectiveValue(aful, null, null); }
             set { SetValue(aful, value); }
         }
 
         public double Scaling
         {
-            get { return (double)agpc(afum, null, null); }
+            get { return (double)GetEffectiveValue(afum, null, null); }
             set { SetValue(afum, value); }
         }
 
         public bool SmallCaps
         {
-            get { return (bool)agpc(afun, null, null); }
+            get { return (bool)GetEffectiveValue(afun, null, null); }
             set { SetValue(afun, value); }
         }
 
         public Length Spacing
         {
-            get { return (Length)agpc(afuo, null, null); }
+            get { return (Length)GetEffectiveValue(afuo, null, null); }
             set { SetValue(afuo, value); }
         }
 
         public bool Strikethrough
         {
-            get { return (bool)agpc(afup, null, null); }
+            get { return (bool)GetEffectiveValue(afup, null, null); }
             set { SetValue(afup, value); }
         }
 
         public Brush UnderlineBrush
         {
-            get { return (Brush)agpc(afuq, null, null); }
+            get { return (Brush)GetEffectiveValue(afuq, null, null); }
             set { SetValue(afuq, value); }
         }
 
         public UnderlineType UnderlineType
         {
-            get { return (UnderlineType)agpc(afur, null, null); }
+            get { return (UnderlineType)GetEffectiveValue(afur, null, null); }
             set { SetValue(afur, value); }
         }
 
         public CharacterVerticalPosition VerticalPosition
         {
-            get { return (CharacterVerticalPosition)agpc(afus, null, null); }
+            get { return (CharacterVerticalPosition)GetEffectiveValue(afus, null, null); }
             set { SetValue(afus, value); }
         }
 
@@ -168,12 +168,12 @@ namespace Cyledex.Toolkit.Documents
 
             // The direct format is consulted only when the run has one set, so an empty format
             // does not hide the styles.
-            if (run.IsValueSet(Run.CharacterFormatProperty) && Format.agph<CharacterFormat>(run.CharacterFormat, property, alternativeProperty, ref result))
+            if (run.IsValueSet(Run.CharacterFormatProperty) && Format.TryGetFormatValue<CharacterFormat>(run.CharacterFormat, property, alternativeProperty, ref result))
             {
                 return result;
             }
 
-            if (run.Style != null && Format.agpg<CharacterStyle, CharacterFormat>(run.Style, Style.BaseFormat, property, alternativeProperty, ref result))
+            if (run.Style != null && Format.TryGetStyleFormatValue<CharacterStyle, CharacterFormat>(run.Style, Style.BaseFormat, property, alternativeProperty, ref result))
             {
                 return result;
             }
@@ -183,13 +183,13 @@ namespace Cyledex.Toolkit.Documents
             Paragraph paragraph = run.GetAncestor<Paragraph>();
             if (paragraph != null && paragraph.Style != null)
             {
-                if (Format.agpg<ParagraphStyle, CharacterFormat>(paragraph.Style, ParagraphStyle.CharacterFormatProperty, property, alternativeProperty, ref result))
+                if (Format.TryGetStyleFormatValue<ParagraphStyle, CharacterFormat>(paragraph.Style, ParagraphStyle.CharacterFormatProperty, property, alternativeProperty, ref result))
                 {
                     return result;
                 }
             }
             else if (document != null && document.DefaultParagraphStyle != null &&
-                Format.agpg<ParagraphStyle, CharacterFormat>(document.DefaultParagraphStyle, ParagraphStyle.CharacterFormatProperty, property, alternativeProperty, ref result))
+                Format.TryGetStyleFormatValue<ParagraphStyle, CharacterFormat>(document.DefaultParagraphStyle, ParagraphStyle.CharacterFormatProperty, property, alternativeProperty, ref result))
             {
                 return result;
             }
@@ -205,13 +205,13 @@ namespace Cyledex.Toolkit.Documents
                     // of its own.
                     if (table != null && table.Style != null)
                     {
-                        if (Tables.TableFormat.ahpq<CharacterFormat>(table, cell, table.Style, Tables.TableStyle.CharacterFormatProperty, property, alternativeProperty, context, ref result))
+                        if (Tables.TableFormat.TryGetTableStyleFormatValue<CharacterFormat>(table, cell, table.Style, Tables.TableStyle.CharacterFormatProperty, property, alternativeProperty, context, ref result))
                         {
                             return result;
                         }
                     }
                     else if (document != null && document.DefaultTableStyle != null &&
-                        Tables.TableFormat.ahpq<CharacterFormat>(table, cell, document.DefaultTableStyle, Tables.TableStyle.CharacterFormatProperty, property, alternativeProperty, context, ref result))
+                        Tables.TableFormat.TryGetTableStyleFormatValue<CharacterFormat>(table, cell, document.DefaultTableStyle, Tables.TableStyle.CharacterFormatProperty, property, alternativeProperty, context, ref result))
                     {
                         return result;
                     }
@@ -227,10 +227,10 @@ namespace Cyledex.Toolkit.Documents
             // check and the built-in default below apply only to runs that are not in a document.
             if (document != null)
             {
-                return document.DefaultCharacterFormat.agpc(property, alternativeProperty, context);
+                return document.DefaultCharacterFormat.GetEffectiveValue(property, alternativeProperty, context);
             }
 
-            if (context.HasValue && context.Value.ttw())
+            if (context.HasValue && context.Value.GetMarkUnresolved())
             {
                 return DefaultValues.Instance;
             }
@@ -270,13 +270,13 @@ namespace Cyledex.Toolkit.Documents
 
             // In bullet mode the list number's own character format takes priority over everything
             // set on the paragraph.
-            if (context.HasValue && context.Value.ttv() == CharacterFormatResolveMode.Bullet)
+            if (context.HasValue && context.Value.GetResolveMode() == CharacterFormatResolveMode.Bullet)
             {
                 ListLevel listLevel = (ListLevel)ParagraphFormat.ResolveParagraphValue(paragraph, ParagraphFormat.ParagraphListLevelProperty, null, null);
                 if (listLevel != null)
                 {
                     CharacterFormat numberFormat = listLevel.NumberCharacterFormat;
-                    if (numberFormat != null && Format.agph<CharacterFormat>(numberFormat, property, alternativeProperty, ref result))
+                    if (numberFormat != null && Format.TryGetFormatValue<CharacterFormat>(numberFormat, property, alternativeProperty, ref result))
                     {
                         return result;
                     }
@@ -284,7 +284,7 @@ namespace Cyledex.Toolkit.Documents
             }
 
             if (paragraph.IsValueSet(Paragraph.ParagraphMarkCharacterFormatProperty) &&
-                Format.agph<CharacterFormat>(paragraph.ParagraphMarkCharacterFormat, property, alternativeProperty, ref result))
+                Format.TryGetFormatValue<CharacterFormat>(paragraph.ParagraphMarkCharacterFormat, property, alternativeProperty, ref result))
             {
                 return result;
             }
@@ -292,13 +292,13 @@ namespace Cyledex.Toolkit.Documents
             Document document = paragraph.OwnerDocument;
             if (paragraph.Style != null)
             {
-                if (Format.agpg<ParagraphStyle, CharacterFormat>(paragraph.Style, ParagraphStyle.CharacterFormatProperty, property, alternativeProperty, ref result))
+                if (Format.TryGetStyleFormatValue<ParagraphStyle, CharacterFormat>(paragraph.Style, ParagraphStyle.CharacterFormatProperty, property, alternativeProperty, ref result))
                 {
                     return result;
                 }
             }
             else if (document != null && document.DefaultParagraphStyle != null &&
-                Format.agpg<ParagraphStyle, CharacterFormat>(document.DefaultParagraphStyle, ParagraphStyle.CharacterFormatProperty, property, alternativeProperty, ref result))
+                Format.TryGetStyleFormatValue<ParagraphStyle, CharacterFormat>(document.DefaultParagraphStyle, ParagraphStyle.CharacterFormatProperty, property, alternativeProperty, ref result))
             {
                 return result;
             }
@@ -312,7 +312,7 @@ namespace Cyledex.Toolkit.Documents
             {
                 // Passes a null context, so context-dependent defaults are not applied to
                 // paragraph marks.
-                return document.DefaultCharacterFormat.agpc(property, alternativeProperty, null);
+                return document.DefaultCharacterFormat.GetEffectiveValue(property, alternativeProperty, null);
             }
 
             return alternativeProperty == null
@@ -330,7 +330,7 @@ namespace Cyledex.Toolkit.Documents
             if (GetParentObject() is CharacterStyle characterStyle)
             {
                 object styleResult = null;
-                Format.agpg<CharacterStyle, CharacterFormat>(characterStyle, Style.BaseFormat, property, alternativeProperty, ref styleResult);
+                Format.TryGetStyleFormatValue<CharacterStyle, CharacterFormat>(characterStyle, Style.BaseFormat, property, alternativeProperty, ref styleResult);
                 if (styleResult != null)
                 {
                     return styleResult;
@@ -340,7 +340,7 @@ namespace Cyledex.Toolkit.Documents
                 // document defaults.
                 if (OwnerDocument != null)
                 {
-                    return OwnerDocument.DefaultCharacterFormat.agpc(property, alternativeProperty, context);
+                    return OwnerDocument.DefaultCharacterFormat.GetEffectiveValue(property, alternativeProperty, context);
                 }
 
                 return alternativeProperty == null
@@ -351,7 +351,7 @@ namespace Cyledex.Toolkit.Documents
             if (GetParentObject() is ParagraphStyle paragraphStyle)
             {
                 object styleResult = null;
-                Format.agpg<ParagraphStyle, CharacterFormat>(paragraphStyle, ParagraphStyle.CharacterFormatProperty, property, alternativeProperty, ref styleResult);
+                Format.TryGetStyleFormatValue<ParagraphStyle, CharacterFormat>(paragraphStyle, ParagraphStyle.CharacterFormatProperty, property, alternativeProperty, ref styleResult);
                 if (styleResult != null)
                 {
                     return styleResult;
@@ -359,7 +359,7 @@ namespace Cyledex.Toolkit.Documents
 
                 if (OwnerDocument != null)
                 {
-                    return OwnerDocument.DefaultCharacterFormat.agpc(property, alternativeProperty, context);
+                    return OwnerDocument.DefaultCharacterFormat.GetEffectiveValue(property, alternativeProperty, context);
                 }
 
                 return alternativeProperty == null
@@ -376,13 +376,13 @@ namespace Cyledex.Toolkit.Documents
             // A format with no style or paragraph owner reads only its own value and then the
             // defaults. Document defaults are not consulted at this level.
             object result = null;
-            Format.agph<CharacterFormat>(this, property, alternativeProperty, ref result);
+            Format.TryGetFormatValue<CharacterFormat>(this, property, alternativeProperty, ref result);
             if (result != null)
             {
                 return result;
             }
 
-            if (context.HasValue && context.Value.ttw())
+            if (context.HasValue && context.Value.GetMarkUnresolved())
             {
                 return DefaultValues.Instance;
             }

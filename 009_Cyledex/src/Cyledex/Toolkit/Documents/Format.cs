@@ -20,7 +20,7 @@ namespace Cyledex.Toolkit.Documents
         /// it). A value set nowhere whose key makes one (the font names) is made and kept on this
         /// format, as GetValue does, so what is set through it stays.
         /// </summary>
-        internal object agpc(FormatOverride property, FormatOverride alternativeProperty, ResolveContext? context)
+        internal object GetEffectiveValue(FormatOverride property, FormatOverride alternativeProperty, ResolveContext? context)
         {
             return ResolveEffectiveValue(property, alternativeProperty, context)
                 ?? (alternativeProperty == null && property.GetGetter() != null ? GetValue(property) : null);
@@ -30,7 +30,7 @@ namespace Cyledex.Toolkit.Documents
         /// True when the format sets the property (and, with a nested property, when the set value
         /// also sets that one); result then holds the value.
         /// </summary>
-        internal static bool agph<TFormat>(TFormat format, FormatOverride property, FormatOverride alternativeProperty, ref object result)
+        internal static bool TryGetFormatValue<TFormat>(TFormat format, FormatOverride property, FormatOverride alternativeProperty, ref object result)
             where TFormat : Format
         {
             if (format == null || !format.TryGetValue2(property, out object value))
@@ -52,13 +52,13 @@ namespace Cyledex.Toolkit.Documents
         /// Walks the style and its base styles; the first style whose format (held under formatKey)
         /// sets the property gives the result.
         /// </summary>
-        internal static bool agpg<TStyle, TFormat>(TStyle style, FormatOverride formatKey, FormatOverride property, FormatOverride alternativeProperty, ref object result)
+        internal static bool TryGetStyleFormatValue<TStyle, TFormat>(TStyle style, FormatOverride formatKey, FormatOverride property, FormatOverride alternativeProperty, ref object result)
             where TStyle : Style
             where TFormat : Format
         {
             for (Style current = style; current != null; current = current.BaseStyle)
             {
-                if (current.TryGetValue2(formatKey, out object format) && agph(format as TFormat, property, alternativeProperty, ref result))
+                if (current.TryGetValue2(formatKey, out object format) && TryGetFormatValue(format as TFormat, property, alternativeProperty, ref result))
                     return true;
             }
             return false;

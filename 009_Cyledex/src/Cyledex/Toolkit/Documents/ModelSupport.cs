@@ -63,9 +63,9 @@ namespace Cyledex.Toolkit.Documents
             _markUnresolved = markUnresolved;
         }
 
-        internal CharacterFormatResolveMode ttv() => _mode;
+        internal CharacterFormatResolveMode GetResolveMode() => _mode;
 
-        internal bool ttw() => _markUnresolved;
+        internal bool GetMarkUnresolved() => _markUnresolved;
     }
 
     /// <summary>

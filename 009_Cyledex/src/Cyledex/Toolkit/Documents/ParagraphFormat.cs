@@ -37,67 +37,67 @@ namespace Cyledex.Toolkit.Documents
 
         public HorizontalAlignment Alignment
         {
-            get { return (HorizontalAlignment)agpc(ParagraphAlignmentProperty, null, null); }
+            get { return (HorizontalAlignment)GetEffectiveValue(ParagraphAlignmentProperty, null, null); }
             set { SetValue(ParagraphAlignmentProperty, value); }
         }
 
         public Length LeftIndentation
         {
-            get { return (Length)agpc(LeftIndentProperty, null, null); }
+            get { return (Length)GetEffectiveValue(LeftIndentProperty, null, null); }
             set { SetValue(LeftIndentProperty, value); }
         }
 
         public Length RightIndentation
         {
-            get { return (Length)agpc(RightIndentProperty, null, null); }
+            get { return (Length)GetEffectiveValue(RightIndentProperty, null, null); }
             set { SetValue(RightIndentProperty, value); }
         }
 
         public Length FirstLineIndentationOffset
         {
-            get { return (Length)agpc(FirstLineIndentProperty, null, null); }
+            get { return (Length)GetEffectiveValue(FirstLineIndentProperty, null, null); }
             set { SetValue(FirstLineIndentProperty, value); }
         }
 
         public Length SpaceBefore
         {
-            get { return (Length)agpc(SpaceBeforeProperty, null, null); }
+            get { return (Length)GetEffectiveValue(SpaceBeforeProperty, null, null); }
             set { SetValue(SpaceBeforeProperty, value); }
         }
 
         public Length SpaceAfter
         {
-            get { return (Length)agpc(SpaceAfterProperty, null, null); }
+            get { return (Length)GetEffectiveValue(SpaceAfterProperty, null, null); }
             set { SetValue(SpaceAfterProperty, value); }
         }
 
         public LineSpacing LineSpacing
         {
-            get { return (LineSpacing)agpc(LineSpacingProperty, null, null); }
+            get { return (LineSpacing)GetEffectiveValue(LineSpacingProperty, null, null); }
             set { SetValue(LineSpacingProperty, value); }
         }
 
         public bool KeepLinesTogether
         {
-            get { return (bool)agpc(KeepLinesTogetherProperty, null, null); }
+            get { return (bool)GetEffectiveValue(KeepLinesTogetherProperty, null, null); }
             set { SetValue(KeepLinesTogetherProperty, value); }
         }
 
         public bool KeepWithNext
         {
-            get { return (bool)agpc(KeepWithNextProperty, null, null); }
+            get { return (bool)GetEffectiveValue(KeepWithNextProperty, null, null); }
             set { SetValue(KeepWithNextProperty, value); }
         }
 
         public bool PageBreakBefore
         {
-            get { return (bool)agpc(PageBreakBeforeProperty, null, null); }
+            get { return (bool)GetEffectiveValue(PageBreakBeforeProperty, null, null); }
             set { SetValue(PageBreakBeforeProperty, value); }
         }
 
         public bool WidowOrphanControl
         {
-            get { return (bool)agpc(WidowControlProperty, null, null); }
+            get { return (bool)GetEffectiveValue(WidowControlProperty, null, null); }
             set { SetValue(WidowControlProperty, value); }
         }
 
@@ -109,43 +109,43 @@ namespace Cyledex.Toolkit.Documents
 
         public ListLevel ListLevel
         {
-            get { return (ListLevel)agpc(ParagraphListLevelProperty, null, null); }
+            get { return (ListLevel)GetEffectiveValue(ParagraphListLevelProperty, null, null); }
             set { SetValue(ParagraphListLevelProperty, value); }
         }
 
         public OutlineLevel OutlineLevel
         {
-            get { return (OutlineLevel)agpc(ParagraphOutlineLevelProperty, null, null); }
+            get { return (OutlineLevel)GetEffectiveValue(ParagraphOutlineLevelProperty, null, null); }
             set { SetValue(ParagraphOutlineLevelProperty, value); }
         }
 
         public Brush Background
         {
-            get { return (Brush)agpc(ParagraphShadingProperty, null, null); }
+            get { return (Brush)GetEffectiveValue(ParagraphShadingProperty, null, null); }
             set { SetValue(ParagraphShadingProperty, value); }
         }
 
         public bool MirrorIndents
         {
-            get { return (bool)agpc(MirrorIndentsProperty, null, null); }
+            get { return (bool)GetEffectiveValue(MirrorIndentsProperty, null, null); }
             set { SetValue(MirrorIndentsProperty, value); }
         }
 
         public bool NoSpaceBetweenParagraphsOfSameStyle
         {
-            get { return (bool)agpc(NoSpaceBetweenParagraphsOfSameStyleProperty, null, null); }
+            get { return (bool)GetEffectiveValue(NoSpaceBetweenParagraphsOfSameStyleProperty, null, null); }
             set { SetValue(NoSpaceBetweenParagraphsOfSameStyleProperty, value); }
         }
 
         public bool RightToLeft
         {
-            get { return (bool)agpc(RightToLeftProperty, null, null); }
+            get { return (bool)GetEffectiveValue(RightToLeftProperty, null, null); }
             set { SetValue(RightToLeftProperty, value); }
         }
 
         public ParagraphBorders Borders
         {
-            get { return (ParagraphBorders)agpc(ParagraphBordersProperty, null, null); }
+            get { return (ParagraphBorders)GetEffectiveValue(ParagraphBordersProperty, null, null); }
             set { SetValue(ParagraphBordersProperty, value); }
         }
 
@@ -173,22 +173,22 @@ namespace Cyledex.Toolkit.Documents
         internal static object ResolveParagraphValue(Paragraph paragraph, FormatOverride property, FormatOverride alternativeProperty, ResolveContext? context)
         {
             object result = null;
-            if (paragraph.IsValueSet(Paragraph.ParagraphFormatProperty) && agph(paragraph.ParagraphFormat, property, alternativeProperty, ref result))
+            if (paragraph.IsValueSet(Paragraph.ParagraphFormatProperty) && TryGetFormatValue(paragraph.ParagraphFormat, property, alternativeProperty, ref result))
                 return result;
 
             if (property != ParagraphListLevelProperty)
             {
                 ListLevel listLevel = (ListLevel)ResolveParagraphValue(paragraph, ParagraphListLevelProperty, null, null);
-                if (listLevel?.ParagraphFormat != null && agph(listLevel.ParagraphFormat, property, alternativeProperty, ref result))
+                if (listLevel?.ParagraphFormat != null && TryGetFormatValue(listLevel.ParagraphFormat, property, alternativeProperty, ref result))
                     return result;
             }
 
             Document document = paragraph.OwnerDocument;
             ParagraphStyle style = paragraph.Style ?? document?.DefaultParagraphStyle;
-            if (style != null && agpg<ParagraphStyle, ParagraphFormat>(style, ParagraphStyle.ParagraphFormatProperty, property, alternativeProperty, ref result))
+            if (style != null && TryGetStyleFormatValue<ParagraphStyle, ParagraphFormat>(style, ParagraphStyle.ParagraphFormatProperty, property, alternativeProperty, ref result))
                 return result;
 
-            if (document != null && document.IsValueSet(Document.DefaultParagraphFormatProperty) && agph(document.DefaultParagraphFormat, property, alternativeProperty, ref result))
+            if (document != null && document.IsValueSet(Document.DefaultParagraphFormatProperty) && TryGetFormatValue(document.DefaultParagraphFormat, property, alternativeProperty, ref result))
                 return result;
 
             return DocumentObject.GetDefaultValue(alternativeProperty ?? property);
@@ -200,10 +200,10 @@ namespace Cyledex.Toolkit.Documents
                 return ResolveParagraphValue(paragraph, property, alternativeProperty, context);
 
             object result = null;
-            if (agph(this, property, alternativeProperty, ref result))
+            if (TryGetFormatValue(this, property, alternativeProperty, ref result))
                 return result;
 
-            if (GetParentObject() is ParagraphStyle style && agpg<ParagraphStyle, ParagraphFormat>((ParagraphStyle)style.BaseStyle, ParagraphStyle.ParagraphFormatProperty, property, alternativeProperty, ref result))
+            if (GetParentObject() is ParagraphStyle style && TryGetStyleFormatValue<ParagraphStyle, ParagraphFormat>((ParagraphStyle)style.BaseStyle, ParagraphStyle.ParagraphFormatProperty, property, alternativeProperty, ref result))
                 return result;
 
             return DocumentObject.GetDefaultValue(alternativeProperty ?? property);

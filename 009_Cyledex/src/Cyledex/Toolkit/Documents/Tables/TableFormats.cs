@@ -23,49 +23,49 @@ namespace Cyledex.Toolkit.Documents.Tables
 
         public TableBorders Borders
         {
-            get { return (TableBorders)agpc(BordersProperty, null, null); }
+            get { return (TableBorders)GetEffectiveValue(BordersProperty, null, null); }
             set { SetValue(BordersProperty, value); }
         }
 
         public TableCellPadding DefaultCellPadding
         {
-            get { return (TableCellPadding)agpc(inheritedCellPaddingFormatPropertyCache, null, null); }
+            get { return (TableCellPadding)GetEffectiveValue(inheritedCellPaddingFormatPropertyCache, null, null); }
             set { SetValue(inheritedCellPaddingFormatPropertyCache, value); }
         }
 
         public Brush Background
         {
-            get { return (Brush)agpc(ShadingProperty, null, null); }
+            get { return (Brush)GetEffectiveValue(ShadingProperty, null, null); }
             set { SetValue(ShadingProperty, value); }
         }
 
         public TableHorizontalAlignment Alignment
         {
-            get { return (TableHorizontalAlignment)agpc(AlignmentProperty, null, null); }
+            get { return (TableHorizontalAlignment)GetEffectiveValue(AlignmentProperty, null, null); }
             set { SetValue(AlignmentProperty, value); }
         }
 
         public Length LeftIndentation
         {
-            get { return (Length)agpc(LeftIndentationProperty, null, null); }
+            get { return (Length)GetEffectiveValue(LeftIndentationProperty, null, null); }
             set { SetValue(LeftIndentationProperty, value); }
         }
 
         public Length CellSpacing
         {
-            get { return (Length)agpc(CellSpacingProperty, null, null); }
+            get { return (Length)GetEffectiveValue(CellSpacingProperty, null, null); }
             set { SetValue(CellSpacingProperty, value); }
         }
 
         public TableWidth PreferredWidth
         {
-            get { return (TableWidth)agpc(PreferredWidthProperty, null, null); }
+            get { return (TableWidth)GetEffectiveValue(PreferredWidthProperty, null, null); }
             set { SetValue(PreferredWidthProperty, value); }
         }
 
         public bool AutomaticallyResizeToFitContents
         {
-            get { return (bool)agpc(AutomaticallyResizeToFitContentsProperty, null, null); }
+            get { return (bool)GetEffectiveValue(AutomaticallyResizeToFitContentsProperty, null, null); }
             set { SetValue(AutomaticallyResizeToFitContentsProperty, value); }
         }
 
@@ -74,13 +74,13 @@ namespace Cyledex.Toolkit.Documents.Tables
         /// </summary>
         public int ColumnBandSize
         {
-            get { return (int)agpc(ColumnBandSizeProperty, null, null); }
+            get { return (int)GetEffectiveValue(ColumnBandSizeProperty, null, null); }
             set { SetValue(ColumnBandSizeProperty, value); }
         }
 
         public int RowBandSize
         {
-            get { return (int)agpc(RowBandSizeProperty, null, null); }
+            get { return (int)GetEffectiveValue(RowBandSizeProperty, null, null); }
             set { SetValue(RowBandSizeProperty, value); }
         }
 
@@ -88,21 +88,21 @@ namespace Cyledex.Toolkit.Documents.Tables
         /// Looks the property up in the format held under formatKey by the style and its base
         /// styles.
         /// </summary>
-        internal static bool ahpq<TFormat>(Table table, TableCell cell, TableStyle style, FormatOverride formatKey, FormatOverride property, FormatOverride alternativeProperty, ResolveContext? context, ref object result)
+        internal static bool TryGetTableStyleFormatValue<TFormat>(Table table, TableCell cell, TableStyle style, FormatOverride formatKey, FormatOverride property, FormatOverride alternativeProperty, ResolveContext? context, ref object result)
             where TFormat : Format
         {
-            return agpg<TableStyle, TFormat>(style, formatKey, property, alternativeProperty, ref result);
+            return TryGetStyleFormatValue<TableStyle, TFormat>(style, formatKey, property, alternativeProperty, ref result);
         }
 
         internal override object ResolveEffectiveValue(FormatOverride property, FormatOverride alternativeProperty, ResolveContext? context)
         {
             object result = null;
-            if (agph(this, property, alternativeProperty, ref result))
+            if (TryGetFormatValue(this, property, alternativeProperty, ref result))
                 return result;
             if (GetParentObject() is Table table)
             {
                 TableStyle style = table.Style ?? table.OwnerDocument?.DefaultTableStyle;
-                if (style != null && agpg<TableStyle, TableFormat>(style, TableStyle.TableFormatProperty, property, alternativeProperty, ref result))
+                if (style != null && TryGetStyleFormatValue<TableStyle, TableFormat>(style, TableStyle.TableFormatProperty, property, alternativeProperty, ref result))
                     return result;
             }
             return DocumentObject.GetDefaultValue(alternativeProperty ?? property);
@@ -121,26 +121,26 @@ namespace Cyledex.Toolkit.Documents.Tables
 
         public TableRowHeight Height
         {
-            get { return (TableRowHeight)agpc(RowHeightProperty, null, null); }
+            get { return (TableRowHeight)GetEffectiveValue(RowHeightProperty, null, null); }
             set { SetValue(RowHeightProperty, value); }
         }
 
         public bool RepeatOnEachPage
         {
-            get { return (bool)agpc(RepeatAsHeaderRowProperty, null, null); }
+            get { return (bool)GetEffectiveValue(RepeatAsHeaderRowProperty, null, null); }
             set { SetValue(RepeatAsHeaderRowProperty, value); }
         }
 
         public bool AllowBreakAcrossPages
         {
-            get { return (bool)agpc(AllowRowBreaksProperty, null, null); }
+            get { return (bool)GetEffectiveValue(AllowRowBreaksProperty, null, null); }
             set { SetValue(AllowRowBreaksProperty, value); }
         }
 
         internal override object ResolveEffectiveValue(FormatOverride property, FormatOverride alternativeProperty, ResolveContext? context)
         {
             object result = null;
-            if (agph(this, property, alternativeProperty, ref result))
+            if (TryGetFormatValue(this, property, alternativeProperty, ref result))
                 return result;
             return DocumentObject.GetDefaultValue(alternativeProperty ?? property);
         }
@@ -166,61 +166,61 @@ namespace Cyledex.Toolkit.Documents.Tables
 
         public TableCellBorders Borders
         {
-            get { return (TableCellBorders)agpc(BordersProperty, null, null); }
+            get { return (TableCellBorders)GetEffectiveValue(BordersProperty, null, null); }
             set { SetValue(BordersProperty, value); }
         }
 
         public TableCellPadding Padding
         {
-            get { return (TableCellPadding)agpc(PaddingProperty, null, null); }
+            get { return (TableCellPadding)GetEffectiveValue(PaddingProperty, null, null); }
             set { SetValue(PaddingProperty, value); }
         }
 
         public TableWidth PreferredWidth
         {
-            get { return (TableWidth)agpc(WidthProperty, null, null); }
+            get { return (TableWidth)GetEffectiveValue(WidthProperty, null, null); }
             set { SetValue(WidthProperty, value); }
         }
 
         public Brush Background
         {
-            get { return (Brush)agpc(ShadingProperty, null, null); }
+            get { return (Brush)GetEffectiveValue(ShadingProperty, null, null); }
             set { SetValue(ShadingProperty, value); }
         }
 
         public TableCellVerticalAlignment VerticalAlignment
         {
-            get { return (TableCellVerticalAlignment)agpc(VerticalAlignmentProperty, null, null); }
+            get { return (TableCellVerticalAlignment)GetEffectiveValue(VerticalAlignmentProperty, null, null); }
             set { SetValue(VerticalAlignmentProperty, value); }
         }
 
         public TableCellTextDirection TextDirection
         {
-            get { return (TableCellTextDirection)agpc(TextDirectionProperty, null, null); }
+            get { return (TableCellTextDirection)GetEffectiveValue(TextDirectionProperty, null, null); }
             set { SetValue(TextDirectionProperty, value); }
         }
 
         public bool FitText
         {
-            get { return (bool)agpc(FitTextProperty, null, null); }
+            get { return (bool)GetEffectiveValue(FitTextProperty, null, null); }
             set { SetValue(FitTextProperty, value); }
         }
 
         public bool WrapText
         {
-            get { return (bool)agpc(WrapTextProperty, null, null); }
+            get { return (bool)GetEffectiveValue(WrapTextProperty, null, null); }
             set { SetValue(WrapTextProperty, value); }
         }
 
         internal override object ResolveEffectiveValue(FormatOverride property, FormatOverride alternativeProperty, ResolveContext? context)
         {
             object result = null;
-            if (agph(this, property, alternativeProperty, ref result))
+            if (TryGetFormatValue(this, property, alternativeProperty, ref result))
                 return result;
             if (GetParentObject() is TableCell cell && cell.GetAncestor<Table>() is Table table)
             {
                 TableStyle style = table.Style ?? table.OwnerDocument?.DefaultTableStyle;
-                if (style != null && agpg<TableStyle, TableCellFormat>(style, TableStyle.TableCellFormatProperty, property, alternativeProperty, ref result))
+                if (style != null && TryGetStyleFormatValue<TableStyle, TableCellFormat>(style, TableStyle.TableCellFormatProperty, property, alternativeProperty, ref result))
                     return result;
             }
             return DocumentObject.GetDefaultValue(alternativeProperty ?? property);

@@ -173,14 +173,14 @@ namespace Cyledex.Toolkit.Reporting.Model
 
         public IEnumerable<BrokenValidationRule> GetBrokenValidationRules()
         {
-            return aiyz(null);
+            return GetBrokenValidationRulesFor(null);
         }
 
         /// <summary>
         /// Runs the validators for one property (every property when the name is empty) and returns
         /// the rules they find broken.
         /// </summary>
-        internal IEnumerable<BrokenValidationRule> aiyz(string propertyName)
+        internal IEnumerable<BrokenValidationRule> GetBrokenValidationRulesFor(string propertyName)
         {
             return GetValidators().SelectMany(v => v.Validate(this, propertyName)).ToList();
         }
