@@ -38,7 +38,7 @@ sealed partial class DocumentElementConverter
             lineNumberType.Start = Convert.ToInt16(pageSetup.LineNumbersStartingNumber);
         }
 
-        if (section.PageSetup.TryGetValue3<Cyledex.Toolkit.Documents.PageBorders>(Cyledex.Toolkit.Documents.PageSetup.agwa, out Cyledex.Toolkit.Documents.PageBorders borderSettings))
+        if (section.PageSetup.TryGetValue3<Cyledex.Toolkit.Documents.PageBorders>(Cyledex.Toolkit.Documents.PageSetup.PageBordersProperty, out Cyledex.Toolkit.Documents.PageBorders borderSettings))
         {
             DocumentFormat.OpenXml.Wordprocessing.PageBorders pageBorders = new DocumentFormat.OpenXml.Wordprocessing.PageBorders();
             sectionProperties.AppendChild(pageBorders);
@@ -232,7 +232,7 @@ sealed partial class DocumentElementConverter
             // Tray codes of 0 and 1 are left out, and the paperSrc element is created only when at
             // least one page kind has a code above 1. With no such code, no element is written at
             // all. A code above 65535 makes Convert.ToUInt16 throw.
-            if (paperSourceSettings.TryGetValue3<Cyledex.Toolkit.Documents.PaperSource>(Cyledex.Toolkit.Documents.PaperSourceSettings.agxw, out Cyledex.Toolkit.Documents.PaperSource firstPageSource) && firstPageSource.Code > 1)
+            if (paperSourceSettings.TryGetValue3<Cyledex.Toolkit.Documents.PaperSource>(Cyledex.Toolkit.Documents.PaperSourceSettings.FirstPageProperty, out Cyledex.Toolkit.Documents.PaperSource firstPageSource) && firstPageSource.Code > 1)
             {
                 if (paperSource == null)
                 {
@@ -241,7 +241,7 @@ sealed partial class DocumentElementConverter
 
                 paperSource.First = Convert.ToUInt16(firstPageSource.Code);
             }
-            if (paperSourceSettings.TryGetValue3<Cyledex.Toolkit.Documents.PaperSource>(Cyledex.Toolkit.Documents.PaperSourceSettings.agxx, out Cyledex.Toolkit.Documents.PaperSource otherPagesSource) && otherPagesSource.Code > 1)
+            if (paperSourceSettings.TryGetValue3<Cyledex.Toolkit.Documents.PaperSource>(Cyledex.Toolkit.Documents.PaperSourceSettings.OtherPagesProperty, out Cyledex.Toolkit.Documents.PaperSource otherPagesSource) && otherPagesSource.Code > 1)
             {
                 if (paperSource == null)
                 {
@@ -258,15 +258,15 @@ sealed partial class DocumentElementConverter
         // The non-short-circuit & still evaluates titlePage, which the out parameter leaves false
         // when the key is missing. The title page flag is therefore written only when it is stored
         // and true.
-        if (section.TryGetValue3<bool>(Cyledex.Toolkit.Documents.Section.ahco, out bool titlePage) & titlePage)
+        if (section.TryGetValue3<bool>(Cyledex.Toolkit.Documents.Section.TitlePageProperty, out bool titlePage) & titlePage)
         {
             sectionProperties.Append(new DocumentFormat.OpenXml.OpenXmlElement[] { new DocumentFormat.OpenXml.Wordprocessing.TitlePage() { Val = true } });
         }
-        if (section.TryGetValue3<Cyledex.Toolkit.Documents.HeaderFooterSet>(Cyledex.Toolkit.Documents.Section.ahcl, out Cyledex.Toolkit.Documents.HeaderFooterSet headerFooterSet) && headerFooterSet != null)
+        if (section.TryGetValue3<Cyledex.Toolkit.Documents.HeaderFooterSet>(Cyledex.Toolkit.Documents.Section.HeadersFootersProperty, out Cyledex.Toolkit.Documents.HeaderFooterSet headerFooterSet) && headerFooterSet != null)
         {
             // The value read here is not used below. Every entry, this one included, is handled by
             // the loop.
-            headerFooterSet.TryGetValue3<Cyledex.Toolkit.Documents.HeaderFooter>(Cyledex.Toolkit.Documents.HeaderFooterSet.agqc, out Cyledex.Toolkit.Documents.HeaderFooter headerFooter);
+            headerFooterSet.TryGetValue3<Cyledex.Toolkit.Documents.HeaderFooter>(Cyledex.Toolkit.Documents.HeaderFooterSet.HeaderDefaultKey, out Cyledex.Toolkit.Documents.HeaderFooter headerFooter);
 
             foreach (KeyValuePair<Cyledex.Toolkit.Documents.HeaderFooterType, Cyledex.Toolkit.Documents.HeaderFooter> entry in headerFooterSet)
             {

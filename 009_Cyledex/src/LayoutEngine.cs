@@ -134,7 +134,7 @@ internal sealed class PageProvider : CanvasElement2
         result.PageCanvasToRootLayoutBoxListMappings[page] = new List<LayoutBox>();
 
         double width = page.Width - margins.Left.Points - margins.Right.Points;
-        bool first = page.SectionPageIndex == 0 && section.TryGetValue3(Section.ahco, out bool titlePage) && titlePage;
+        bool first = page.SectionPageIndex == 0 && section.TryGetValue3(Section.TitlePageProperty, out bool titlePage) && titlePage;
         page.HeaderCanvas = LayoutHeaderFooter(page, section.HeadersFooters[first ? HeaderFooterType.HeaderFirstPage : HeaderFooterType.HeaderDefault], StoryType2.Header, margins.Left.Points, margins.Header.Points, width);
         page.FooterCanvas = LayoutHeaderFooter(page, section.HeadersFooters[first ? HeaderFooterType.FooterFirstPage : HeaderFooterType.FooterDefault], StoryType2.Footer, margins.Left.Points, 0, width);
         page.FooterCanvas.Y = page.MaxHeight - margins.Footer.Points - page.FooterCanvas.ContentHeight;

@@ -17,134 +17,134 @@ namespace Cyledex.Toolkit.Documents
 
         public bool AllCaps
         {
-            get { return (bool)GetEffectiveValue(aftx, null, null); }
-            set { SetValue(aftx, value); }
+            get { return (bool)GetEffectiveValue(AllCapsProperty, null, null); }
+            set { SetValue(AllCapsProperty, value); }
         }
 
         public Brush Background
         {
-            get { return (Brush)GetEffectiveValue(afty, null, null); }
-            set { SetValue(afty, value); }
+            get { return (Brush)GetEffectiveValue(TextBackgroundProperty, null, null); }
+            set { SetValue(TextBackgroundProperty, value); }
         }
 
         public bool Bold
         {
-            get { return (bool)GetEffectiveValue(aftz, null, null); }
-            set { SetValue(aftz, value); }
+            get { return (bool)GetEffectiveValue(BoldProperty, null, null); }
+            set { SetValue(BoldProperty, value); }
         }
 
         public Border Border
         {
-            get { return (Border)GetEffectiveValue(afua, null, null); }
-            set { SetValue(afua, value); }
+            get { return (Border)GetEffectiveValue(BorderProperty, null, null); }
+            set { SetValue(BorderProperty, value); }
         }
 
         public bool DoubleStrikethrough
         {
-            get { return (bool)GetEffectiveValue(afub, null, null); }
-            set { SetValue(afub, value); }
+            get { return (bool)GetEffectiveValue(DoubleStrikethroughProperty, null, null); }
+            set { SetValue(DoubleStrikethroughProperty, value); }
         }
 
         public Brush Foreground
         {
-            get { return (Brush)GetEffectiveValue(afuc, null, null); }
-            set { SetValue(afuc, value); }
+            get { return (Brush)GetEffectiveValue(ForegroundProperty, null, null); }
+            set { SetValue(ForegroundProperty, value); }
         }
 
         public FontIdentifier Font
         {
-            get { return (FontIdentifier)GetEffectiveValue(afud, null, null); }
-            set { SetValue(afud, value); }
+            get { return (FontIdentifier)GetEffectiveValue(FontIdentifierProperty, null, null); }
+            set { SetValue(FontIdentifierProperty, value); }
         }
 
         public double FontSize
         {
-            get { return (double)GetEffectiveValue(afue, null, null); }
-            set { SetValue(afue, value); }
+            get { return (double)GetEffectiveValue(FontSizeProperty, null, null); }
+            set { SetValue(FontSizeProperty, value); }
         }
 
         public bool Hidden
         {
-            get { return (bool)GetEffectiveValue(afuf, null, null); }
-            set { SetValue(afuf, value); }
+            get { return (bool)GetEffectiveValue(HiddenProperty, null, null); }
+            set { SetValue(HiddenProperty, value); }
         }
 
         public Brush Highlight
         {
-            get { return (Brush)GetEffectiveValue(afug, null, null); }
-            set { SetValue(afug, value); }
+            get { return (Brush)GetEffectiveValue(HighlightProperty, null, null); }
+            set { SetValue(HighlightProperty, value); }
         }
 
         public bool Italic
         {
-            get { return (bool)GetEffectiveValue(afuh, null, null); }
-            set { SetValue(afuh, value); }
+            get { return (bool)GetEffectiveValue(ItalicProperty, null, null); }
+            set { SetValue(ItalicProperty, value); }
         }
 
         public double Kerning
         {
-            get { return (double)GetEffectiveValue(afui, null, null); }
-            set { SetValue(afui, value); }
+            get { return (double)GetEffectiveValue(KerningProperty, null, null); }
+            set { SetValue(KerningProperty, value); }
         }
 
         public CultureInfo Language
         {
-            get { return (CultureInfo)GetEffectiveValue(afuj, null, null); }
-            set { SetValue(afuj, value); }
+            get { return (CultureInfo)GetEffectiveValue(CultureProperty, null, null); }
+            set { SetValue(CultureProperty, value); }
         }
 
         public Length VerticalOffset
         {
-            get { return (Length)GetEffectiveValue(afuk, null, null); }
-            set { SetValue(afuk, value); }
+            get { return (Length)GetEffectiveValue(BaselineOffsetProperty, null, null); }
+            set { SetValue(BaselineOffsetProperty, value); }
         }
 
         public bool Bidi
         {
-            get { return (bool)GetEffectiveValue(aful, null, null); }
-            set { SetValue(aful, value); }
+            get { return (bool)GetEffectiveValue(BidiProperty, null, null); }
+            set { SetValue(BidiProperty, value); }
         }
 
         public double Scaling
         {
-            get { return (double)GetEffectiveValue(afum, null, null); }
-            set { SetValue(afum, value); }
+            get { return (double)GetEffectiveValue(FormatTextScaleProperty, null, null); }
+            set { SetValue(FormatTextScaleProperty, value); }
         }
 
         public bool SmallCaps
         {
-            get { return (bool)GetEffectiveValue(afun, null, null); }
-            set { SetValue(afun, value); }
+            get { return (bool)GetEffectiveValue(SmallCapsProperty, null, null); }
+            set { SetValue(SmallCapsProperty, value); }
         }
 
         public Length Spacing
         {
-            get { return (Length)GetEffectiveValue(afuo, null, null); }
-            set { SetValue(afuo, value); }
+            get { return (Length)GetEffectiveValue(CharacterSpacingProperty, null, null); }
+            set { SetValue(CharacterSpacingProperty, value); }
         }
 
         public bool Strikethrough
         {
-            get { return (bool)GetEffectiveValue(afup, null, null); }
-            set { SetValue(afup, value); }
+            get { return (bool)GetEffectiveValue(StrikethroughProperty, null, null); }
+            set { SetValue(StrikethroughProperty, value); }
         }
 
         public Brush UnderlineBrush
         {
-            get { return (Brush)GetEffectiveValue(afuq, null, null); }
-            set { SetValue(afuq, value); }
+            get { return (Brush)GetEffectiveValue(UnderlineBrushProperty, null, null); }
+            set { SetValue(UnderlineBrushProperty, value); }
         }
 
         public UnderlineType UnderlineType
         {
-            get { return (UnderlineType)GetEffectiveValue(afur, null, null); }
-            set { SetValue(afur, value); }
+            get { return (UnderlineType)GetEffectiveValue(UnderlineTypeProperty, null, null); }
+            set { SetValue(UnderlineTypeProperty, value); }
         }
 
         public CharacterVerticalPosition VerticalPosition
         {
-            get { return (CharacterVerticalPosition)GetEffectiveValue(afus, null, null); }
-            set { SetValue(afus, value); }
+            get { return (CharacterVerticalPosition)GetEffectiveValue(CharacterVerticalPositionProperty, null, null); }
+            set { SetValue(CharacterVerticalPositionProperty, value); }
         }
 
         /// <summary>

@@ -13,13 +13,13 @@ namespace Cyledex.Toolkit.Documents
 		/// All four keys are registered under the same override that GetFormatKey returns. Their
 		/// validators accept every value, so null and empty names are stored as given.
 		/// </summary>
-		internal static readonly PropertyKey<string> AsciiFontKey = new PropertyKey<string>(CharacterFormat.afud, ResourceStrings2.GetString(210386057), (string _) => true);
+		internal static readonly PropertyKey<string> AsciiFontKey = new PropertyKey<string>(CharacterFormat.FontIdentifierProperty, ResourceStrings2.GetString(210386057), (string _) => true);
 
-		internal static readonly PropertyKey<string> BidiFontKey = new PropertyKey<string>(CharacterFormat.afud, ResourceStrings2.GetString(210386436), (string _) => true);
+		internal static readonly PropertyKey<string> BidiFontKey = new PropertyKey<string>(CharacterFormat.FontIdentifierProperty, ResourceStrings2.GetString(210386436), (string _) => true);
 
-		internal static readonly PropertyKey<string> EastAsiaFontKey = new PropertyKey<string>(CharacterFormat.afud, ResourceStrings2.GetString(210386319), (string _) => true);
+		internal static readonly PropertyKey<string> EastAsiaFontKey = new PropertyKey<string>(CharacterFormat.FontIdentifierProperty, ResourceStrings2.GetString(210386319), (string _) => true);
 
-		internal static readonly PropertyKey<string> OtherFontKey = new PropertyKey<string>(CharacterFormat.afud, ResourceStrings2.GetString(210386454), (string _) => true);
+		internal static readonly PropertyKey<string> OtherFontKey = new PropertyKey<string>(CharacterFormat.FontIdentifierProperty, ResourceStrings2.GetString(210386454), (string _) => true);
 
 		// The same keys under the names the DOCX writer uses.
 		internal static readonly PropertyKey<string> ASCIIFontNameProperty = AsciiFontKey;
@@ -29,7 +29,7 @@ namespace Cyledex.Toolkit.Documents
 
 		internal override FormatOverride GetPropertyDefinitions()
 		{
-			return CharacterFormat.afud;
+			return CharacterFormat.FontIdentifierProperty;
 		}
 
 		/// <summary>

@@ -23,7 +23,7 @@ namespace Cyledex.Toolkit.Documents
         private static readonly PropertyKey<bool> TextColumnsEvenlySpacedProperty = new PropertyKey<bool>("TextColumnsEvenlySpaced", true);
         private static readonly PropertyKey<bool> TextColumnsLineBetweenProperty = new PropertyKey<bool>("TextColumnsLineBetween");
         private static readonly PropertyKey<Length> TextColumnsSpaceAfterProperty = new PropertyKey<Length>("TextColumnsSpaceAfter", Length.FromInches(0.5));
-        internal static readonly PropertyKey<PageBorders> agwa = new PropertyKey<PageBorders>("PageBorders");
+        internal static readonly PropertyKey<PageBorders> PageBordersProperty = new PropertyKey<PageBorders>("PageBorders");
 
         public PageSetup()
         {
@@ -58,7 +58,7 @@ namespace Cyledex.Toolkit.Documents
 
         public Length TextColumnsSpaceAfter { get => GetValue(TextColumnsSpaceAfterProperty); set => SetValue(TextColumnsSpaceAfterProperty, value); }
 
-        public PageBorders PageBorders { get => GetValue(agwa); set => SetValue(agwa, value); }
+        public PageBorders PageBorders { get => GetValue(PageBordersProperty); set => SetValue(PageBordersProperty, value); }
     }
 
     /// <summary>
@@ -120,12 +120,12 @@ namespace Cyledex.Toolkit.Documents
     [ComVisible(true)]
     public class PaperSourceSettings : DocumentObject
     {
-        internal static readonly PropertyKey<PaperSource> agxw = new PropertyKey<PaperSource>("FirstPage");
-        internal static readonly PropertyKey<PaperSource> agxx = new PropertyKey<PaperSource>("OtherPages");
+        internal static readonly PropertyKey<PaperSource> FirstPageProperty = new PropertyKey<PaperSource>("FirstPage");
+        internal static readonly PropertyKey<PaperSource> OtherPagesProperty = new PropertyKey<PaperSource>("OtherPages");
 
-        public PaperSource FirstPage { get => GetValue(agxw); set => SetValue(agxw, value); }
+        public PaperSource FirstPage { get => GetValue(FirstPageProperty); set => SetValue(FirstPageProperty, value); }
 
-        public PaperSource OtherPages { get => GetValue(agxx); set => SetValue(agxx, value); }
+        public PaperSource OtherPages { get => GetValue(OtherPagesProperty); set => SetValue(OtherPagesProperty, value); }
     }
 
     /// <summary>

@@ -10,8 +10,8 @@ namespace Cyledex.Toolkit.Documents
     public class Section : DocumentObject
     {
         private static readonly PropertyKey<SectionStart> StartProperty = new PropertyKey<SectionStart>("Start", SectionStart.NewPage);
-        internal static readonly PropertyKey<HeaderFooterSet> ahcl = new PropertyKey<HeaderFooterSet>("HeadersFooters");
-        internal static readonly PropertyKey<bool> ahco = new PropertyKey<bool>("TitlePage");
+        internal static readonly PropertyKey<HeaderFooterSet> HeadersFootersProperty = new PropertyKey<HeaderFooterSet>("HeadersFooters");
+        internal static readonly PropertyKey<bool> TitlePageProperty = new PropertyKey<bool>("TitlePage");
         internal static readonly PropertyKey<PaperSourceSettings> PaperSourceProperty = new PropertyKey<PaperSourceSettings>("PaperSource");
         internal static readonly PropertyKey<PageSetup> PageSetupProperty = new PropertyKey<PageSetup>("PageSetup");
 
@@ -27,8 +27,8 @@ namespace Cyledex.Toolkit.Documents
 
         public HeaderFooterSet HeadersFooters
         {
-            get { return GetOrCreate(ahcl); }
-            set { SetValue(ahcl, value); }
+            get { return GetOrCreate(HeadersFootersProperty); }
+            set { SetValue(HeadersFootersProperty, value); }
         }
 
         public PageSetup PageSetup
@@ -42,8 +42,8 @@ namespace Cyledex.Toolkit.Documents
         /// </summary>
         public bool FirstPageHeaderFooterDiffers
         {
-            get { return GetValue(ahco); }
-            set { SetValue(ahco, value); }
+            get { return GetValue(TitlePageProperty); }
+            set { SetValue(TitlePageProperty, value); }
         }
 
         public PaperSourceSettings PaperSource
@@ -108,7 +108,7 @@ namespace Cyledex.Toolkit.Documents
     [ComVisible(true)]
     public class HeaderFooterSet : DocumentObject, System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<HeaderFooterType, HeaderFooter>>
     {
-        private static readonly PropertyKey<HeaderFooter> HeaderDefaultKey = new PropertyKey<HeaderFooter>("HeaderDefault");
+        internal static readonly PropertyKey<HeaderFooter> HeaderDefaultKey = new PropertyKey<HeaderFooter>("HeaderDefault");
         private static readonly PropertyKey<HeaderFooter> HeaderFirstPageKey = new PropertyKey<HeaderFooter>("HeaderFirstPage");
         private static readonly PropertyKey<HeaderFooter> HeaderEvenPagesKey = new PropertyKey<HeaderFooter>("HeaderEvenPages");
         private static readonly PropertyKey<HeaderFooter> FooterDefaultKey = new PropertyKey<HeaderFooter>("FooterDefault");
@@ -120,8 +120,6 @@ namespace Cyledex.Toolkit.Documents
             get { return GetValue(KeyOf(type)); }
             set { SetValue(KeyOf(type), value); }
         }
-
-        internal static PropertyKey<HeaderFooter> agqc => HeaderDefaultKey;
 
         /// <summary>
         /// The headers and footers that are set, by type.
