@@ -3,15 +3,9 @@ using DocumentFormat.OpenXml;
 
 /// <summary>
 /// The markup-compatibility AlternateContent name that ends the sub-run content lists of the WordprocessingML name tables
-/// (XmlNames13.SecondaryNames, XmlNames15.NameGroup2), under the class and field names those lines use. Its namespace
-/// and local name are the Open XML SDK's.
+/// (XmlNames13.SecondaryNames, XmlNames15.NameGroup2). Its namespace and local name are the Open XML SDK's.
 /// </summary>
-internal static class asl
+internal static class MarkupCompatibilityNames
 {
-    public static readonly XName tri = XNamespace.Get(AlternateContent.MarkupCompatibilityNamespace) + AlternateContent.TagName;
-}
-
-internal static class avm
-{
-    public static readonly XName wct = asl.tri;
+    public static readonly XName AlternateContentName = XNamespace.Get(AlternateContent.MarkupCompatibilityNamespace) + AlternateContent.TagName;
 }

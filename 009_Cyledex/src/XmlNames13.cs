@@ -864,6 +864,6 @@ internal static class XmlNames13
 		XmlNames13.Name654,
 		XmlNames13.Name780,
 		XmlNames13.Name781,
-		asl.tri
+		MarkupCompatibilityNames.AlternateContentName
 	};
 }

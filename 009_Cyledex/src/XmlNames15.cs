@@ -842,6 +842,6 @@ internal static class XmlNames15
     public static readonly XName[] NameGroup2 = new XName[]
     {
         Name080, Name132, Name162, Name163, Name242, Name242, Name442, Name443, Name458, Name536,
-        Name512, Name515, Name613, Name653, Name656, Name659, Name784, Name785, avm.wct
+        Name512, Name515, Name613, Name653, Name656, Name659, Name784, Name785, MarkupCompatibilityNames.AlternateContentName
     };
 }
