@@ -11,8 +11,8 @@ internal static class LegacyPackageWriter
         System.Xml.Linq.XElement xElement = new System.Xml.Linq.XElement(LegacyNames.PackageElementNames.PackageRoot);
         // Both namespace prefixes are declared on the root so that descendants can use them
         // without repeating the declaration.
-        xElement.AddNamespaceDeclarationAttribute(ResourceStrings2.GetString(1197426706), LegacyNames.asy.tul);
-        xElement.AddNamespaceDeclarationAttribute(ResourceStrings2.GetString(1197426792), LegacyNames.PackageElementNames.tup);
+        xElement.AddNamespaceDeclarationAttribute(ResourceStrings2.GetString(1197426706), LegacyNames.TypeNames.TypesNamespace);
+        xElement.AddNamespaceDeclarationAttribute(ResourceStrings2.GetString(1197426792), LegacyNames.PackageElementNames.PackageNamespace);
         WriteSettings(package, xElement);
         WriteApplicationProperties(package, xElement);
         WriteLabels(package.Labels, xElement);

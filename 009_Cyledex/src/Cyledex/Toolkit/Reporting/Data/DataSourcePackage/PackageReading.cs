@@ -48,36 +48,36 @@ internal static class ModernNames
 /// <summary>XML names of the older data source package format (DataSourcePackageReader, LegacyPackageWriter).</summary>
 internal static class LegacyNames
 {
-    internal static class asy
+    internal static class TypeNames
     {
-        public static readonly XNamespace tul = "http://schemas.cyledex.com/reporting/data-source-package/types";
+        public static readonly XNamespace TypesNamespace = "http://schemas.cyledex.com/reporting/data-source-package/types";
     }
 
     internal static class PackageElementNames
     {
-        public static readonly XNamespace tup = "http://schemas.cyledex.com/reporting/data-source-package";
-        public static readonly XName PackageRoot = tup + "DataSourcePackage";
-        public static readonly XName Settings = tup + "Settings";
-        public static readonly XName PreviewCultures = tup + "PreviewCultures";
-        public static readonly XName PreviewCulture = tup + "PreviewCulture";
+        public static readonly XNamespace PackageNamespace = "http://schemas.cyledex.com/reporting/data-source-package";
+        public static readonly XName PackageRoot = PackageNamespace + "DataSourcePackage";
+        public static readonly XName Settings = PackageNamespace + "Settings";
+        public static readonly XName PreviewCultures = PackageNamespace + "PreviewCultures";
+        public static readonly XName PreviewCulture = PackageNamespace + "PreviewCulture";
         public static readonly XName PreviewCultureName = "name";
-        public static readonly XName Properties = tup + "Properties";
+        public static readonly XName Properties = PackageNamespace + "Properties";
         public static readonly XName InputCulture = "inputCulture";
-        public static readonly XName InvalidationOptions = tup + "InvalidationOptions";
-        public static readonly XName ExtendedProperties = tup + "ExtendedProperties";
-        public static readonly XName Labels = tup + "Labels";
-        public static readonly XName Label = tup + "Label";
+        public static readonly XName InvalidationOptions = PackageNamespace + "InvalidationOptions";
+        public static readonly XName ExtendedProperties = PackageNamespace + "ExtendedProperties";
+        public static readonly XName Labels = PackageNamespace + "Labels";
+        public static readonly XName Label = PackageNamespace + "Label";
         public static readonly XName LabelValue = "value";
         public static readonly XName LabelDefaultText = "defaultText";
         public static readonly XName LabelEnglishText = "englishText";
-        public static readonly XName Translation = tup + "Translation";
+        public static readonly XName Translation = PackageNamespace + "Translation";
         public static readonly XName TranslationCulture = "culture";
         public static readonly XName TranslationValue = "value";
-        public static readonly XName DataSources = tup + "DataSources";
-        public static readonly XName DataSource = tup + "DataSource";
+        public static readonly XName DataSources = PackageNamespace + "DataSources";
+        public static readonly XName DataSource = PackageNamespace + "DataSource";
         public static readonly XName DataSourceName = "name";
-        public static readonly XName XmlData = tup + "XmlData";
-        public static readonly XName SchemaSet = tup + "SchemaSet";
+        public static readonly XName XmlData = PackageNamespace + "XmlData";
+        public static readonly XName SchemaSet = PackageNamespace + "SchemaSet";
     }
 }
 
