@@ -29,14 +29,14 @@ internal sealed partial class CellCanvas : Canvas
 		cell = value;
 	}
 
-	public TableCellLayout GetResources()
+	public TableCellLayout GetCellBox()
 	{
-		return lyh;
+		return cellBox;
 	}
 
-	internal void SetResources(TableCellLayout value)
+	internal void SetCellBox(TableCellLayout value)
 	{
-		lyh = value;
+		cellBox = value;
 	}
 
 	public double GetOffset()

@@ -526,7 +526,7 @@ internal sealed class DocumentLayoutContext
 
 internal sealed partial class CellCanvas
 {
-    private TableCellLayout lyh;
+    private TableCellLayout cellBox;
 
     /// <summary>
     /// The height the cell's row may take on this canvas, borders and padding included.

@@ -1924,7 +1924,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 
 		TableCellLayout cellBox = new TableCellLayout(cell, GetCanvas(), cellLayout.leftX, y, cellLayout.width, cellLayout.startRow, cellLayout.startColumn, cell.RowSpan, cell.ColumnSpan, cellCanvas, state.tableFormat, cellFormat, border, GetContext().IsRepeatingHeader());
 
-		cellCanvas.SetResources(cellBox);
+		cellCanvas.SetCellBox(cellBox);
 
 		cellBox.SetMaxHeight(2 * cellSpacing + cellLayout.GetBorders().leftBorderWidth + cellLayout.GetBorders().rightBorderWidth);
 		cellBox.SetMinHeight(2 * cellSpacing + cellLayout.GetBorders().topBorderWidth + cellLayout.GetBorders().bottomBorderWidth);
@@ -1939,7 +1939,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 		// Associate the laid-out boxes with their cells
 		for (int i = 0; i < boxes.Count; i++)
 		{
-			TableCellLayout cellBox = ((CellCanvas)boxes[i].GetCanvas()).GetResources();
+			TableCellLayout cellBox = ((CellCanvas)boxes[i].GetCanvas()).GetCellBox();
 
 			if (cellBox.GetChildren() == null)
 			{
@@ -1949,7 +1949,7 @@ internal sealed partial class TableLayout2 : LayoutEngineBase
 			cellBox.GetChildren().Add(boxes[i]);
 		}
 
-		List<TableCellLayout> cellBoxes = canvases.Select(c => c.GetResources()).ToList();
+		List<TableCellLayout> cellBoxes = canvases.Select(c => c.GetCellBox()).ToList();
 
 		if (cellLayout.IsHeaderCell() && cellBoxes.Count > 1)
 		{
