@@ -61,7 +61,7 @@ sealed partial class DocumentElementConverter
                         break;
                 }
             }
-            // A side is written only when its border is stored and afnx() returns true. If the
+            // A side is written only when its border is stored and IsVisible() returns true. If the
             // spacing for that side is missing, it falls back to zero.
             if (borderSettings.TryGetValue3<Cyledex.Toolkit.Documents.Border>(Cyledex.Toolkit.Documents.PageBorders.LeftProperty, out Cyledex.Toolkit.Documents.Border leftBorder) && leftBorder.IsVisible())
             {

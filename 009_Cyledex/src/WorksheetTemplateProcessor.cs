@@ -216,7 +216,7 @@ internal sealed class WorksheetTemplateProcessor
       return;
     var anchor = GetAnchor(range);
     // The position is relative to the enclosing repeater's origin when there is one, otherwise to
-    // the default origin from adxt.
+    // the default origin, CellAddress2.Zero().
     var address = GetRelativeAddress(anchor, rendererSelectionForElement);
     // Height and width are inclusive spans: a range from row 2 to row 4 gives 3.
     var position = new CellAddress(address.GetRow(), address.GetColumn(), range.LastColumn - range.FirstColumn + 1, range.LastRow - range.FirstRow + 1);

@@ -35,7 +35,7 @@ internal sealed class XPathResultType2 : ResultType
     public ResultStyle GetStyle()
     {
         // Types are compared exactly, so enums, char and the unsigned or signed-byte numeric types
-        // such as uint, sbyte, ushort and ulong fall through to ahsg.
+        // such as uint, sbyte, ushort and ulong fall through to ResultStyle.Unknown.
         if (targetType == typeof(string))
         { 
             return ResultStyle.String;
