@@ -22,7 +22,7 @@ sealed partial class DocumentElementConverter
             // Convert.ToInt16 throws OverflowException for values above 32767, and the same
             // applies to Start below.
             lineNumberType.CountBy = Convert.ToInt16(pageSetup.LineNumbersCountBy);
-            // agre() gives the length as a number that is rounded to an integer and written as an
+            // ToTwips() gives the length as a number that is rounded to an integer and written as an
             // invariant-culture string, so the decimal separator does not follow the current
             // locale.
             lineNumberType.Distance = Convert.ToInt32(pageSetup.LineNumbersDistanceFromText.ToTwips()).ToString(System.Globalization.CultureInfo.InvariantCulture);
