@@ -204,10 +204,10 @@ namespace Cyledex.Toolkit.Documents
 				else
 				{
 					//Search for an "uncle" of `cur` with a next sibling, starting from the current "level"
-					var ansc = cur.ParentElement;
-					while (ansc != null && ansc.GetNextSibling() == null)
-						ansc = ansc.ParentElement;
-					next = ansc?.GetNextSibling();
+					var ancestor = cur.ParentElement;
+					while (ancestor != null && ancestor.GetNextSibling() == null)
+						ancestor = ancestor.ParentElement;
+					next = ancestor?.GetNextSibling();
 				}
 
 				// DeleteIter returns false once the range end has been handled, which ends the
