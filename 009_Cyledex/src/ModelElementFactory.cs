@@ -40,7 +40,7 @@ internal sealed class ModelElementFactory : IBindingFactory
 
     public GroupResultProvider CreateGroupBinding(Cyledex.Toolkit.Reporting.Model.GroupElement element)
     {
-        return new GroupResultProvider2(element);
+        return new PowerFxGroupResultProvider(element);
     }
 
     public SummaryFieldResultProvider CreateSummaryFieldBinding(Cyledex.Toolkit.Reporting.Model.SummaryFieldElement element)
@@ -50,7 +50,7 @@ internal sealed class ModelElementFactory : IBindingFactory
 
     public BindableResultProvider CreateElementBinding(Cyledex.Toolkit.Reporting.Model.BindableElement element)
     {
-        return new BindableResultProvider2(element);
+        return new PowerFxBindableResultProvider(element);
     }
 
     public ContextResultProvider CreateContextBinding(Cyledex.Toolkit.Reporting.Model.ContextElement element)

@@ -617,8 +617,8 @@ internal sealed partial class CanvasTracker {
     }
 }
 
-internal sealed class GroupResultProvider2 : GroupResultProvider {
-    public GroupResultProvider2(GroupElement element) : base(element) {}
+internal sealed class PowerFxGroupResultProvider : GroupResultProvider {
+    public PowerFxGroupResultProvider(GroupElement element) : base(element) {}
     
     /// <summary>
     /// Builds the record type for a group element from its value binding. Problems are returned as

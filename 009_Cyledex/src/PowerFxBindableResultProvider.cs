@@ -1,8 +1,8 @@
 /// <summary>
 /// Gives a bound element its parent's data-context result.
 /// </summary>
-internal sealed class BindableResultProvider2 : BindableResultProvider {
-	public BindableResultProvider2(Cyledex.Toolkit.Reporting.Model.BindableElement element) : base(element) {
+internal sealed class PowerFxBindableResultProvider : BindableResultProvider {
+	public PowerFxBindableResultProvider(Cyledex.Toolkit.Reporting.Model.BindableElement element) : base(element) {
 	}
 
 	protected override Cyledex.Toolkit.Reporting.Model.Result GenerateResult() {
