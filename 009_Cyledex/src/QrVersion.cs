@@ -634,16 +634,16 @@ internal sealed class PowerFxGroupResultProvider : GroupResultProvider {
         }
         // The bound value must have a Power Fx table type. A record or scalar type gives an error
         // naming that type.
-        FormulaType fooType = this.GetGroupElement().ValueBinding.Result.AsPowerFx().Type;
-        TableType tableType = fooType as TableType;
+        FormulaType valueType = this.GetGroupElement().ValueBinding.Result.AsPowerFx().Type;
+        TableType tableType = valueType as TableType;
         if (tableType == null) {
             return PowerFxResult.CreateErroneous(new Diagnostic[] {
-                Diagnostic.Error(string.Format(ResourceStrings2.GetString(1197268907), fooType) + ResourceStrings2.GetString(1197268868))
+                Diagnostic.Error(string.Format(ResourceStrings2.GetString(1197268907), valueType) + ResourceStrings2.GetString(1197268868))
             });
         }
         // This is a hard cast: scripting artifacts of any other type throw InvalidCastException
         // here.
-        PowerFxEngine pfo = ((PowerFxScriptingEngineArtifacts)this.GetGroupElement().OwnerTemplate.ScriptingEngineArtifacts).PowerFxEngine;
-        return PowerFxResult.CreateCorrect(new GroupRecordType(this.GetGroupElement(), tableType, pfo));
+        PowerFxEngine powerFxEngine = ((PowerFxScriptingEngineArtifacts)this.GetGroupElement().OwnerTemplate.ScriptingEngineArtifacts).PowerFxEngine;
+        return PowerFxResult.CreateCorrect(new GroupRecordType(this.GetGroupElement(), tableType, powerFxEngine));
     }
 }
