@@ -32,23 +32,23 @@ internal sealed class TextFormat
         return TextFormats.GetDefault();
     }
 
-    public static TextFormat CreateAlternate()
+    public static TextFormat CreateTopLeft()
     {
-        return TextFormats.CreateKind0Mode0();
+        return TextFormats.CreateTopLeft();
     }
 
-    public static TextFormat CreateSecondary()
+    public static TextFormat CreateCenter()
     {
-        return TextFormats.CreateKind1Mode1();
+        return TextFormats.CreateCenter();
     }
 
-    public static TextFormat CreateTertiary()
+    public static TextFormat CreateTopCenter()
     {
-        return TextFormats.CreateKind1Mode0();
+        return TextFormats.CreateTopCenter();
     }
 
-    public static TextFormat CreateQuaternary()
+    public static TextFormat CreateBottomCenter()
     {
-        return TextFormats.CreateKind1Mode2();
+        return TextFormats.CreateBottomCenter();
     }
 }

@@ -14,17 +14,17 @@ internal static class TextFormats
     {
         if (defaultFormat == null)
         {
-            defaultFormat = CreateKind0Mode3();
+            defaultFormat = CreateBaseLineLeft();
         }
 
         return defaultFormat;
     }
 
     /// <summary>
-    /// Each Kind number picks an alignment, 0 Left, 1 Center and 2 Right; each Mode number picks a
-    /// mode, 0 Top, 1 Center, 2 Bottom and 3 Default.
+    /// Each creator is named by its line alignment (Top, Center, Bottom, or BaseLine for
+    /// LineAlignment.Default), then its alignment (Left, Center, Right).
     /// </summary>
-    public static TextFormat CreateKind0Mode3()
+    public static TextFormat CreateBaseLineLeft()
     {
         TextFormat format = new TextFormat();
         format.SetAlignment(TextAlignment.Left);
@@ -32,7 +32,7 @@ internal static class TextFormats
         return format;
     }
 
-    public static TextFormat CreateKind0Mode0()
+    public static TextFormat CreateTopLeft()
     {
         TextFormat format = new TextFormat();
         format.SetAlignment(TextAlignment.Left);
@@ -40,7 +40,7 @@ internal static class TextFormats
         return format;
     }
 
-    public static TextFormat CreateKind0Mode1()
+    public static TextFormat CreateCenterLeft()
     {
         TextFormat format = new TextFormat();
         format.SetAlignment(TextAlignment.Left);
@@ -48,7 +48,7 @@ internal static class TextFormats
         return format;
     }
 
-    public static TextFormat CreateKind0Mode2()
+    public static TextFormat CreateBottomLeft()
     {
         TextFormat format = new TextFormat();
         format.SetAlignment(TextAlignment.Left);
@@ -56,7 +56,7 @@ internal static class TextFormats
         return format;
     }
 
-    public static TextFormat CreateKind1Mode3()
+    public static TextFormat CreateBaseLineCenter()
     {
         TextFormat format = new TextFormat();
         format.SetAlignment(TextAlignment.Center);
@@ -64,7 +64,7 @@ internal static class TextFormats
         return format;
     }
 
-    public static TextFormat CreateKind1Mode0()
+    public static TextFormat CreateTopCenter()
     {
         TextFormat format = new TextFormat();
         format.SetAlignment(TextAlignment.Center);
@@ -72,7 +72,7 @@ internal static class TextFormats
         return format;
     }
 
-    public static TextFormat CreateKind1Mode1()
+    public static TextFormat CreateCenter()
     {
         TextFormat format = new TextFormat();
         format.SetAlignment(TextAlignment.Center);
@@ -80,7 +80,7 @@ internal static class TextFormats
         return format;
     }
 
-    public static TextFormat CreateKind1Mode2()
+    public static TextFormat CreateBottomCenter()
     {
         TextFormat format = new TextFormat();
         format.SetAlignment(TextAlignment.Center);
@@ -88,7 +88,7 @@ internal static class TextFormats
         return format;
     }
 
-    public static TextFormat CreateKind2Mode3()
+    public static TextFormat CreateBaseLineRight()
     {
         TextFormat format = new TextFormat();
         format.SetAlignment(TextAlignment.Right);
@@ -96,7 +96,7 @@ internal static class TextFormats
         return format;
     }
 
-    public static TextFormat CreateKind2Mode0()
+    public static TextFormat CreateTopRight()
     {
         TextFormat format = new TextFormat();
         format.SetAlignment(TextAlignment.Right);
@@ -104,7 +104,7 @@ internal static class TextFormats
         return format;
     }
 
-    public static TextFormat CreateKind2Mode1()
+    public static TextFormat CreateCenterRight()
     {
         TextFormat format = new TextFormat();
         format.SetAlignment(TextAlignment.Right);
@@ -112,7 +112,7 @@ internal static class TextFormats
         return format;
     }
 
-    public static TextFormat CreateKind2Mode2()
+    public static TextFormat CreateBottomRight()
     {
         TextFormat format = new TextFormat();
         format.SetAlignment(TextAlignment.Right);
