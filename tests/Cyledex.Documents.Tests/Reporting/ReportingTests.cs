@@ -194,7 +194,7 @@ namespace Cyledex.Documents.Tests.Reporting
         public void Generating_the_sample_template_stops_at_the_hidden_definition_namespace()
         {
             string output = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".docx");
-            string template = FindUp("020_Reporting/EvalReportTemplate.docx");
+            string template = FindUp("Reporting/EvalReportTemplate.docx");
             var generator = new DocumentGenerator(new Report());
 
             Exception error = Assert.ThrowsAny<Exception>(() => generator.GenerateDocument(template, output));
