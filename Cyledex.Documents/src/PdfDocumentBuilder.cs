@@ -9,14 +9,6 @@ using Cyledex.Documents.ObjectModel.Shapes;
 using Cyledex.Documents.ObjectModel.Shapes.Expressions;
 using PdfSharp.Drawing;
 using PdfSharp.Pdf;
-using PdfCanvas = PdfSharp.Drawing.XGraphics;
-using PdfImage = PdfSharp.Drawing.XImage;
-using PdfBrush = PdfSharp.Drawing.XBrush;
-using StrokeStyle = PdfSharp.Drawing.XPen;
-using GraphicsPath = PdfSharp.Drawing.XGraphicsPath;
-using TextRenderOptions = PdfSharp.Drawing.XStringFormat;
-using GraphicsStateSnapshot = PdfSharp.Drawing.XGraphicsState;
-using ClipStateSnapshot = PdfSharp.Drawing.XGraphicsState;
 using Brush = Cyledex.Documents.ObjectModel.Brush;
 using Font = Cyledex.Drawing.Font;
 using MemoryStream = System.IO.MemoryStream;
@@ -30,11 +22,11 @@ internal sealed class PdfDocumentBuilder : IBuilder
   readonly Stream outputStream;
   PdfDocument pdfDocument;
   PdfPage page;
-  PdfCanvas pdfCanvas;
+  XGraphics pdfCanvas;
   Stack<OutlineEntry> outlineStack;
-  Dictionary<string, PdfImage> imageCache;
-  private readonly Stack<GraphicsStateSnapshot> stateStack = new Stack<GraphicsStateSnapshot>();
-  private readonly Stack<ClipStateSnapshot> clipStack = new Stack<ClipStateSnapshot>();
+  Dictionary<string, XImage> imageCache;
+  private readonly Stack<XGraphicsState> stateStack = new Stack<XGraphicsState>();
+  private readonly Stack<XGraphicsState> clipStack = new Stack<XGraphicsState>();
 
   public PdfDocumentBuilder (
     Document document, PdfSaveOptions options, Stream outputStream)
@@ -94,7 +86,7 @@ internal sealed class PdfDocumentBuilder : IBuilder
     page.Width = XUnit.FromPoint(canvas.GetWidth());
     page.Height = XUnit.FromPoint(canvas.GetHeight());
 
-    pdfCanvas = PdfCanvas.FromPdfPage (page);
+    pdfCanvas = XGraphics.FromPdfPage (page);
 
     Brush brush;
     // The background goes first, so later page content paints over it.
@@ -165,7 +157,7 @@ internal sealed class PdfDocumentBuilder : IBuilder
     Brush brush, double thickness,
     double x1, double y1, double x2, double y2)
   {
-    StrokeStyle graphicsOptions = CreatePen(brush, thickness, ShapeBorderDashType.Solid);
+    XPen graphicsOptions = CreatePen(brush, thickness, ShapeBorderDashType.Solid);
     pdfCanvas.DrawLine (graphicsOptions, x1, y1, x2, y2);
   }
 
@@ -198,13 +190,13 @@ internal sealed class PdfDocumentBuilder : IBuilder
       return;
     }
     foreach (Path path in shape.Paths) {
-      GraphicsPath graphicsPath = BuildPathGeometry(path,
+      XGraphicsPath graphicsPath = BuildPathGeometry(path,
         shape, fitToWidth, fitToHeight, left, top, width, height);
 
       Brush brush =
         PathHelper.GetFillBrush(path, brushFill);
 
-      StrokeStyle pen = null;
+      XPen pen = null;
       if (path.HasStroke && brushStroke != null) {
         pen = CreatePen(brushStroke, strokeThickness, dashType);
       }
@@ -219,7 +211,7 @@ internal sealed class PdfDocumentBuilder : IBuilder
       } else if (pen != null) {
         pdfCanvas.DrawPath (pen, graphicsPath);
       } else {
-        pdfCanvas.DrawPath (new StrokeStyle (XColors.Transparent, 0d), graphicsPath);
+        pdfCanvas.DrawPath (new XPen (XColors.Transparent, 0d), graphicsPath);
       }
     }
   }
@@ -231,7 +223,7 @@ internal sealed class PdfDocumentBuilder : IBuilder
     // Four strips form the frame. The left and right strips span the full height, and the top and
     // bottom strips fill the gap between them. With width 100 and thickness 5, the top strip
     // starts at x+5 and is 90 wide.
-    GraphicsPath path = new GraphicsPath();
+    XGraphicsPath path = new XGraphicsPath();
     path.AddRectangle (new XRect (x, y, thickness, height));
     path.AddRectangle (new XRect (x + thickness, y,
       width - thickness * 2, thickness));
@@ -253,7 +245,7 @@ internal sealed class PdfDocumentBuilder : IBuilder
 
     case ShapeBorderJointType.Bevel: {
       var d = thickness / 2;
-      GraphicsPath gpath = new GraphicsPath();
+      XGraphicsPath gpath = new XGraphicsPath();
       // This octagon cuts each corner by half the thickness. With thickness 4, each corner loses 2
       // units along both edges.
       gpath.AddPolygon(new XPoint[] {
@@ -319,7 +311,7 @@ internal sealed class PdfDocumentBuilder : IBuilder
       containingPath = paths[0];
     }
 
-    GraphicsPath osPath = BuildPathGeometry(containingPath, shape,
+    XGraphicsPath osPath = BuildPathGeometry(containingPath, shape,
       false, false,
       viewportX, viewportY, viewportWidth, viewportHeight);
 
@@ -375,11 +367,11 @@ internal sealed class PdfDocumentBuilder : IBuilder
       brushFore = Brushes.Black;
     }
 
-    TextRenderOptions format;
+    XStringFormat format;
     if (!isMetaFile) {
       format = XStringFormats.BaseLineLeft;
     } else {
-      format = new TextRenderOptions();
+      format = new XStringFormat();
       format.LineAlignment = XLineAlignment.BaseLine;
       format.Alignment = XStringAlignment.Near;
     }
@@ -422,7 +414,7 @@ internal sealed class PdfDocumentBuilder : IBuilder
       brush = Brushes.Black;
     }
     if (isMetaFile) {
-        TextRenderOptions format = new TextRenderOptions();
+        XStringFormat format = new XStringFormat();
         format.LineAlignment = XLineAlignment.BaseLine;
         format.Alignment = XStringAlignment.Near;
         DrawEmptySpace (length, font,
@@ -438,14 +430,14 @@ internal sealed class PdfDocumentBuilder : IBuilder
     ImageInfo image, string cacheKey,
     double originX, double originY, double width, double height)
   {
-    PdfImage img;
+    XImage img;
     // Image data is decoded only on the first use of a key. A later call with the same key reuses
     // that image, even if it has different data.
     if (imageCache == null || !imageCache.TryGetValue (cacheKey, out img)) {
-      img = PdfImage.FromStream (new MemoryStream (image.Data));
+      img = XImage.FromStream (new MemoryStream (image.Data));
       img.Interpolate = options.IsImageInterpolationEnabled;
       if (imageCache == null) {
-        imageCache = new Dictionary<string, PdfImage>();
+        imageCache = new Dictionary<string, XImage>();
       }
 
       imageCache.Add (cacheKey, img);
@@ -476,7 +468,7 @@ internal sealed class PdfDocumentBuilder : IBuilder
   /// <summary>
   /// Empty space of the length drawn with the font: only its underline and strikeout lines show.
   /// </summary>
-  void DrawEmptySpace (double length, Font font, PdfBrush brush, XPoint baseline)
+  void DrawEmptySpace (double length, Font font, XBrush brush, XPoint baseline)
   {
     XFontMetrics metrics = font.GetXFont().Metrics;
     double unit = font.Size / metrics.UnitsPerEm;
@@ -486,7 +478,7 @@ internal sealed class PdfDocumentBuilder : IBuilder
       pdfCanvas.DrawRectangle (brush, baseline.X, baseline.Y - metrics.StrikethroughPosition * unit, length, metrics.StrikethroughThickness * unit);
   }
 
-  static PdfBrush CreateBrush (Brush brush, XRect rect)
+  static XBrush CreateBrush (Brush brush, XRect rect)
   {
     if (brush is SolidColorBrush) {
       Color color = ((SolidColorBrush) brush).Color;
@@ -507,7 +499,7 @@ internal sealed class PdfDocumentBuilder : IBuilder
     return new XSolidBrush (XColor.FromArgb (0, 0, 0, 0));
   }
 
-  static StrokeStyle CreatePen (Brush brush, double width,
+  static XPen CreatePen (Brush brush, double width,
     ShapeBorderDashType dashType)
   {
     // A null pen means no stroke, and callers check for it before drawing outlines.
@@ -515,15 +507,15 @@ internal sealed class PdfDocumentBuilder : IBuilder
       return null;
     }
 
-    StrokeStyle penBorder;
+    XPen penBorder;
     if (brush is SolidColorBrush) {
       Color lineColor = ((SolidColorBrush) brush).Color;
       if (lineColor.IsTransparent()) {
         return null;
       }
-      penBorder = new StrokeStyle(XColor.FromArgb (lineColor.ToArgb()), width);
+      penBorder = new XPen(XColor.FromArgb (lineColor.ToArgb()), width);
     } else {
-      penBorder = new StrokeStyle(XColors.Black, width);
+      penBorder = new XPen(XColors.Black, width);
     }
 
     switch (dashType) {
@@ -550,13 +542,13 @@ internal sealed class PdfDocumentBuilder : IBuilder
     return penBorder;
   }
 
-  public GraphicsPath BuildPathGeometries (List<Path> paths,
+  public XGraphicsPath BuildPathGeometries (List<Path> paths,
     Shape shape, bool fitToWidth, bool fitToHeight,
     double left, double top, double width, double height)
   {
-    GraphicsPath gp = new GraphicsPath();
+    XGraphicsPath gp = new XGraphicsPath();
     for (int index = 0; index < paths.Count; index++) {
-      GraphicsPath pgp = BuildPathGeometry (paths[index], shape,
+      XGraphicsPath pgp = BuildPathGeometry (paths[index], shape,
         fitToWidth, fitToHeight, left, top, width, height);
       gp.AddPath (pgp, false);
     }
@@ -564,11 +556,11 @@ internal sealed class PdfDocumentBuilder : IBuilder
     return gp;
   }
 
-  public GraphicsPath BuildPathGeometry (Path path,
+  public XGraphicsPath BuildPathGeometry (Path path,
     Shape shape, bool fitToWidth, bool fitToHeight,
     double left, double top, double width, double height)
   {
-    GraphicsPath graphicsPath = new GraphicsPath();
+    XGraphicsPath graphicsPath = new XGraphicsPath();
 
     double sizeScaleFactorX, sizeScaleFactorY,
       scaleFactorX, scaleFactorY, offsetX, offsetY;
