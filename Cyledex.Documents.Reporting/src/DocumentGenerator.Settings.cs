@@ -10,7 +10,7 @@ using Cyledex.Documents.Reporting.Model.Data;
 using Cyledex.Documents.Reporting.Model.Definitions;
 // ErrorMessageException is HtmlAgilityPack's comment node (004 holds copies of that library): joined to the package.
 using HtmlNode = HtmlAgilityPack.HtmlNode;
-using Document = HtmlAgilityPack.HtmlDocument;
+using HtmlDocument = HtmlAgilityPack.HtmlDocument;
 
 internal static class ReportXmlNames
 {
@@ -51,7 +51,7 @@ internal sealed class ErrorMessageException : HtmlNode
 {
     private string comment;
 
-    internal ErrorMessageException(Document document, int lineNumber)
+    internal ErrorMessageException(HtmlDocument document, int lineNumber)
         : base(HtmlAgilityPack.HtmlNodeType.Comment, document, lineNumber)
     {
     }
