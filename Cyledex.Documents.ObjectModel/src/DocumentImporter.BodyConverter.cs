@@ -1,6 +1,6 @@
-// 003's reader's methods moved into the built importer: BodyConverter's ApplyParagraphProperties,
+// The older reader's methods moved into the built importer: BodyConverter's ApplyParagraphProperties,
 // ApplyRunProperties, ApplyTableProperties (DocumentConverter.BodyConverter.RunsAndTables.cs) and ConvertFieldChar (DocumentConverter.BodyConverter.FieldsAndDrawings.cs),
-// moved out of 003's older reader (not in the build); the importer's BodyConverter is the same class.
+// moved out of the older reader in Cyledex.Documents.ObjectModel (not in the build); the importer's BodyConverter is the same class.
 using System;
 
 using OxmlWat = DocumentFormat.OpenXml.Wordprocessing;

@@ -1,5 +1,5 @@
-// 003's reader's method moved into the built importer: ReadBorderWithSpacing, moved out of DocumentConverter.ParagraphAndTableFormats.cs
-// (003's older reader, not in the build) under the name and form the importer's callers use.
+// The older reader's method moved into the built importer: ReadBorderWithSpacing, moved out of DocumentConverter.ParagraphAndTableFormats.cs
+// (the older reader in Cyledex.Documents.ObjectModel, not in the build) under the name and form the importer's callers use.
 using DocumentFormat.OpenXml.Wordprocessing;
 
 using Cyledex.Documents.ObjectModel;

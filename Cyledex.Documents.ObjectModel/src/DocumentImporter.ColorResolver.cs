@@ -1,5 +1,5 @@
-// 003's reader's constructor moved into the built importer: ColorResolver's fields and constructor, moved out of
-// DocumentConverter.ColorResolverAndBodyConverter.cs (003's older reader, not in the build); the importer's ColorResolver is the same class.
+// The older reader's constructor moved into the built importer: ColorResolver's fields and constructor, moved out of
+// DocumentConverter.ColorResolverAndBodyConverter.cs (the older reader in Cyledex.Documents.ObjectModel, not in the build); the importer's ColorResolver is the same class.
 
 internal sealed partial class DocumentImporter
 {

@@ -1,4 +1,4 @@
-// 003's reader's class moved into the built importer: ListState, moved out of DocumentConverter.BodyConverter.VmlShapes.cs (003's older
+// The older reader's class moved into the built importer: ListState, moved out of DocumentConverter.BodyConverter.VmlShapes.cs (Cyledex.Documents.ObjectModel's older
 // reader, not in the build) under the names the importer's list lookup (GetList) uses.
 
 internal sealed partial class DocumentImporter

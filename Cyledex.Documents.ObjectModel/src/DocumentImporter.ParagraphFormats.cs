@@ -1,5 +1,5 @@
-// 003's reader's members moved into the built importer: the paragraphFormats list (DocumentConverter.cs) and
-// ReadTabStop (DocumentConverter.ParagraphAndTableFormats.cs), moved out of 003's older reader (not in the build) under the names the
+// The older reader's members moved into the built importer: the paragraphFormats list (DocumentConverter.cs) and
+// ReadTabStop (DocumentConverter.ParagraphAndTableFormats.cs), moved out of the older reader in Cyledex.Documents.ObjectModel (not in the build) under the names the
 // importer's callers use.
 using System.Collections.Generic;
 using DocumentFormat.OpenXml.Wordprocessing;

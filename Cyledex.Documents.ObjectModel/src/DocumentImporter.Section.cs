@@ -1,4 +1,4 @@
-// Moved out of DocumentConverter.DeferredFormatting.cs (003's older reader, not in the build) into the built reader
+// Moved out of DocumentConverter.DeferredFormatting.cs (the older reader in Cyledex.Documents.ObjectModel, not in the build) into the built reader
 // DocumentImporter: the reader of section properties (w:sectPr) that BodyConverter calls as owner.ParseSection.
 using System.Linq;
 using Cyledex.Documents.ObjectModel;

@@ -1,5 +1,5 @@
-// 003's reader's method moved into the built importer: BodyConverter's ParseStyleMap, moved out of
-// DocumentConverter.BodyConverter.VmlShapes.cs (003's older reader, not in the build) under the name the importer's VML reader uses.
+// The older reader's method moved into the built importer: BodyConverter's ParseStyleMap, moved out of
+// DocumentConverter.BodyConverter.VmlShapes.cs (the older reader in Cyledex.Documents.ObjectModel, not in the build) under the name the importer's VML reader uses.
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-// Moved out of DocumentConverter.BodyConverter.VmlShapes.cs (003's older reader, not in the build): where an element was placed
+// Moved out of DocumentConverter.BodyConverter.VmlShapes.cs (the older reader in Cyledex.Documents.ObjectModel, not in the build): where an element was placed
 // in a layout pass.
 using Cyledex.Documents.ObjectModel;
 // The render context is the context of the layout pass that placed the element.

@@ -1,4 +1,4 @@
-// Moved out of DocumentConverter.BodyConverter.VmlShapes.cs (003's older reader, not in the build): the page or column break
+// Moved out of DocumentConverter.BodyConverter.VmlShapes.cs (the older reader in Cyledex.Documents.ObjectModel, not in the build): the page or column break
 // item of a paragraph's line.
 using Cyledex.Documents.ObjectModel;
 

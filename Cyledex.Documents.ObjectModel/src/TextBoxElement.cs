@@ -1,4 +1,4 @@
-// Moved out of DocumentConverter.BodyConverter.VmlShapes.cs (003's older reader, not in the build): the layout node of a
+// Moved out of DocumentConverter.BodyConverter.VmlShapes.cs (the older reader in Cyledex.Documents.ObjectModel, not in the build): the layout node of a
 // table cell's or text box's content, which TableLayout lays cells out in.
 using System.Collections.Generic;
 

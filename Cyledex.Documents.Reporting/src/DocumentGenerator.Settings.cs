@@ -8,7 +8,7 @@ using DocumentFormat.OpenXml.Packaging;
 using Cyledex.Documents.Reporting;
 using Cyledex.Documents.Reporting.Model.Data;
 using Cyledex.Documents.Reporting.Model.Definitions;
-// ErrorMessageException is HtmlAgilityPack's comment node (004 holds copies of that library): joined to the package.
+// ErrorMessageException is HtmlAgilityPack's comment node (Cyledex.Documents.Reporting holds copies of that library): joined to the package.
 using HtmlNode = HtmlAgilityPack.HtmlNode;
 using HtmlDocument = HtmlAgilityPack.HtmlDocument;
 

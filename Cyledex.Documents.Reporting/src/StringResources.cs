@@ -1,7 +1,7 @@
 extern alias toolkit;
 
 /// <summary>
-/// The hidden-string decoder under the name 004's files call it by: it is Cyledex.Toolkit's ResourceStrings2.GetString.
+/// The hidden-string decoder under the name the files in Cyledex.Documents.Reporting call it by: it is Cyledex.Toolkit's ResourceStrings2.GetString.
 /// </summary>
 internal static class StringResources
 {

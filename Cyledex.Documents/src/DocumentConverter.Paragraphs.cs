@@ -1,7 +1,7 @@
 using Cyledex.Documents.ObjectModel;
 
-// 003's writer's methods moved into the built writer: the paragraph-properties builders of
-// 003's DocumentWriter (DocumentWriter.CharacterProperties.cs, DocumentWriter.ParagraphAndTableProperties.cs), whose other files stay out of
+// The older writer's methods moved into the built writer: the paragraph-properties builders of
+// Cyledex.Documents.ObjectModel's DocumentWriter (DocumentWriter.CharacterProperties.cs, DocumentWriter.ParagraphAndTableProperties.cs), whose other files stay out of
 // the build as another copy of this writer.
 internal sealed partial class DocumentConverter
 {

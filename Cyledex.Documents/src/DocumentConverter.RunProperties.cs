@@ -6,7 +6,7 @@ using Color = Cyledex.Documents.ObjectModel.Color;
 // Written for this build: the builders of the DOCX writer (DocumentConverter) that put together
 // run properties for each place they are written (direct formatting, paragraph mark, document
 // defaults, styles, list levels), each writing only what is set on the format, from the
-// single-property builders the writer holds; and what the paragraph builders moved in from 003's
+// single-property builders the writer holds; and what the paragraph builders moved in from Cyledex.Documents.ObjectModel's
 // DocumentWriter (DocumentConverter.Paragraphs.cs) call: the on/off helper, which the source does
 // not hold, and their names for this writer's single-property builders.
 internal sealed partial class DocumentConverter
@@ -149,7 +149,7 @@ internal sealed partial class DocumentConverter
         return new W.Highlight { Val = best.Value };
     }
 
-    // The names 003's paragraph builders (DocumentConverter.Paragraphs.cs) call for the
+    // The names the paragraph builders moved in from Cyledex.Documents.ObjectModel (DocumentConverter.Paragraphs.cs) call for the
     // single-property builders this writer holds under other names.
     private W.Justification ConvertJustification(ParagraphFormat format) => GetJustification(format);
     private W.Shading ConvertParagraphShading(ParagraphFormat format) => GetParagraphShading(format);

@@ -104,7 +104,7 @@ namespace Cyledex.Documents.ObjectModel
 
         /// <summary>
         /// Gets or sets the fonts of the text, one per script (ASCII, other, East Asian,
-        /// complex script). Merged from 002's CharacterFormat.
+        /// complex script). Merged from Cyledex.Documents' CharacterFormat.
         /// </summary>
         public FontIdentifier Font
         {

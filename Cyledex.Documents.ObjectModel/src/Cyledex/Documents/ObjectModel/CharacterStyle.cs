@@ -42,7 +42,7 @@ namespace Cyledex.Documents.ObjectModel
             PropertyKind.TreeNode);
 
         /// <summary>
-        /// The paragraph style linked to this character style (w:link); merged for the 002 reader
+        /// The paragraph style linked to this character style (w:link); merged for Cyledex.Documents' reader
         /// and writer.
         /// </summary>
         internal ParagraphStyle LinkedStyle

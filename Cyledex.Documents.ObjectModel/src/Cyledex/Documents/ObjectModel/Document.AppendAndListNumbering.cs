@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 
-// Members of 003's Document (Document.cs, left out of the build as another copy of 002's Document)
+// Members of Cyledex.Documents.ObjectModel's Document (Document.cs, left out of the build as another copy of Cyledex.Documents' Document)
 // moved into the built Document.
 namespace Cyledex.Documents.ObjectModel
 {

@@ -47,7 +47,7 @@ namespace Cyledex.Documents.ObjectModel
     /// <summary>
     /// Identifies the numbering sequence the list belongs to: lists read from one abstract
     /// numbering definition share it and so continue one sequence. A list given none gets its own.
-    /// (Merged for the 002 importer and list numbering.)
+    /// (Merged for Cyledex.Documents' importer and list numbering.)
     /// </summary>
     internal string ListId
     {

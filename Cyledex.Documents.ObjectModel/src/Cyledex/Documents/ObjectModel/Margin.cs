@@ -16,7 +16,7 @@ namespace Cyledex.Documents.ObjectModel
     private Length bottom;
     #endregion
 
-    /// <summary>A margin of zero on every side (merged for the 002 layout and renderer).</summary>
+    /// <summary>A margin of zero on every side (merged for Cyledex.Documents' layout and renderer).</summary>
     internal static readonly Margin None = new Margin(Length.Zero);
 
     #region constructors

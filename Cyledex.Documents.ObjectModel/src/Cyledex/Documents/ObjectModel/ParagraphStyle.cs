@@ -38,7 +38,7 @@ namespace Cyledex.Documents.ObjectModel
 		}
 
 		/// <summary>
-		/// The character style linked to this paragraph style (w:link); merged for the 002 reader
+		/// The character style linked to this paragraph style (w:link); merged for Cyledex.Documents' reader
 		/// and writer.
 		/// </summary>
 		internal CharacterStyle LinkedStyle

@@ -11,7 +11,7 @@ namespace Cyledex.Documents.ObjectModel
 			IsImageInterpolationEnabled = true;
 		}
 
-		// Members the PDF builder and Document.SavePDF read, merged for the 002 pipeline.
+		// Members the PDF builder and Document.SavePDF read, merged for Cyledex.Documents' pipeline.
 
 		/// <summary>
 		/// Gets or sets where the PDF's bookmarks (outline) come from; the flags can be combined.

@@ -4,9 +4,9 @@ using System.Collections.Specialized;
 using System.Threading;
 
 // Written for this build: the members of Document that its file calls and does not hold (Append and
-// the list labels are 003's, in 003's Document.AppendAndListNumbering.cs). The section list is rebuilt from the
-// initial section and the body's section breaks: 003's AddSection, InsertSectionBreak and
-// RemoveSectionBreak keep a section list of their own, which 002's Document does not hold.
+// the list labels are Cyledex.Documents.ObjectModel's, in its Document.AppendAndListNumbering.cs). The section list is rebuilt from the
+// initial section and the body's section breaks: Cyledex.Documents.ObjectModel's AddSection, InsertSectionBreak and
+// RemoveSectionBreak keep a section list of their own, which Cyledex.Documents' Document does not hold.
 namespace Cyledex.Documents.ObjectModel
 {
     public partial class Document

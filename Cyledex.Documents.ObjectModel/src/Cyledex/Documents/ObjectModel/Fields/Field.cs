@@ -197,7 +197,7 @@ namespace Cyledex.Documents.ObjectModel.Fields
             }
         }
 
-        // The phases of the 002 document pipeline (Document.Layout/LayoutStory): a Date field is
+        // The phases of Cyledex.Documents' document pipeline (Document.Layout/LayoutStory): a Date field is
         // merged before the pages are laid out; every other field reads the layout (page numbers,
         // page counts, section of an element), so it is merged after it.
 

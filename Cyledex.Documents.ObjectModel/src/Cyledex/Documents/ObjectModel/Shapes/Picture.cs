@@ -10,7 +10,7 @@ namespace Cyledex.Documents.ObjectModel.Shapes
         internal static readonly PropertyKey<ImageData> ImageDataProperty
            = CreateProperty<Picture, ImageData>(obj => obj.ImageData);
 
-        /// <summary>Picture transparency, 0 (opaque) to 1 (invisible); merged from 002's Picture.</summary>
+        /// <summary>Picture transparency, 0 (opaque) to 1 (invisible); merged from Cyledex.Documents' Picture.</summary>
         internal static readonly PropertyKey<double> TransparencyProperty
            = CreateProperty<Picture, double>(obj => obj.Transparency);
 

@@ -55,7 +55,7 @@ public abstract class ShapeBase : Element
     /// that is not backed by a property key.
     /// </summary>
     internal static readonly PropertyKey<Brush> FillProperty = CreateProperty((ShapeBase t) => t.Fill);
-    // Members the 002 pipeline (importer, writer, layout) calls, merged from 002's ShapeBase.
+    // Members Cyledex.Documents' pipeline (importer, writer, layout) calls, merged from Cyledex.Documents' ShapeBase.
     internal static readonly PropertyKey<Length> OffsetXProperty = CreateProperty((ShapeBase t) => t.OffsetX);
     internal static readonly PropertyKey<Length> OffsetYProperty = CreateProperty((ShapeBase t) => t.OffsetY);
     /// <summary>Rotation in degrees, clockwise, about the shape's centre.</summary>

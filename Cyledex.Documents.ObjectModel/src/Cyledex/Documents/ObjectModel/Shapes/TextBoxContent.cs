@@ -11,7 +11,7 @@ namespace Cyledex.Documents.ObjectModel.Shapes
         /// </summary>
         internal static readonly PropertyKey<Padding> PaddingKey = CreateProperty<TextBoxContent, Padding>(p => p.Padding);
 
-        // Members the 002 pipeline calls, merged from 002's TextBoxContent.
+        // Members Cyledex.Documents' pipeline calls, merged from Cyledex.Documents' TextBoxContent.
         internal static readonly PropertyKey<Margin> TextMarginKey = CreateProperty<TextBoxContent, Margin>(p => p.TextMargin);
         internal static readonly PropertyKey<TextBoxContentVerticalAlignment> VerticalAlignmentKey = CreateProperty<TextBoxContent, TextBoxContentVerticalAlignment>(p => p.VerticalAlignment);
 

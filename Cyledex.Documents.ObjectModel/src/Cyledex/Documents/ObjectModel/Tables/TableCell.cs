@@ -24,7 +24,7 @@ namespace Cyledex.Documents.ObjectModel.Tables
         internal static readonly PropertyKey<TableCellFormat> TableCellFormatProperty = CreateProperty<TableCell, TableCellFormat>(x => x.TableCellFormat, a => new TableCellFormat(), PropertyKind.TreeNode);
 
         /// <summary>
-        /// Table properties given for this cell's part of the row (tblPrEx); merged for the 002
+        /// Table properties given for this cell's part of the row (tblPrEx); merged for Cyledex.Documents'
         /// importer, like TableRow.TableFormatOverrides.
         /// </summary>
         internal static readonly PropertyKey<TableFormat> TableFormatOverridesProperty = CreateProperty<TableCell, TableFormat>(cell => cell.TableFormatOverrides,

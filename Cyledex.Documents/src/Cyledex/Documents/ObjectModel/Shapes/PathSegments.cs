@@ -1,9 +1,9 @@
 using System.Runtime.InteropServices;
 using Cyledex.Documents.ObjectModel.Shapes.Expressions;
 
-// Written for this build: the path segments the shape loader (003 Shape.cs) and the builders
-// create and draw besides LineToSegment, ArcToSegment (003) and
-// QuadraticBezierToSegment (002). Same form as QuadraticBezierToSegment.
+// Written for this build: the path segments the shape loader (Shape.cs in Cyledex.Documents.ObjectModel) and the builders
+// create and draw besides LineToSegment, ArcToSegment (in Cyledex.Documents.ObjectModel) and
+// QuadraticBezierToSegment (in Cyledex.Documents). Same form as QuadraticBezierToSegment.
 namespace Cyledex.Documents.ObjectModel.Shapes
 {
     /// <summary>

@@ -190,7 +190,7 @@ namespace Cyledex.Documents.Reporting.Model.Data
         {
         }
 
-        /// <summary>Reads the source's name from its definition ("Name", as the template add-in 016 writes it).</summary>
+        /// <summary>Reads the source's name from its definition ("Name", as the template add-in Cyledex.Word.AddIn writes it).</summary>
         internal virtual void LoadFromXmlNode(XmlNode containerNode)
         {
             Name = ((XmlElement)containerNode).GetAttribute("Name");
