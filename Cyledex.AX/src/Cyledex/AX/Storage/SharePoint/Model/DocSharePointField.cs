@@ -62,7 +62,7 @@ namespace Cyledex.AX.Storage.SharePoint.Model
             this.ReadOnly = field.ReadOnlyField;
             this.Hidden = field.Hidden;
             this.BaseType = field.FromBaseType;
-            // FieldTypeKind is cast to the client FieldType and mapped one to one; an unknown kind
+            // FieldTypeKind, the client FieldType, is mapped one to one; an unknown kind
             // becomes Invalid, which ToUpdateColumn then rejects.
             this.FieldType = field.FieldTypeKind.ToDocSharePointFieldType();
 
