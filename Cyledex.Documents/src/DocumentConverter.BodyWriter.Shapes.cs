@@ -160,7 +160,7 @@ internal sealed partial class DocumentConverter
 		}
 
 		/// <summary>
-		/// This expects a.Content to be non-null, which CreateShape checks before calling it.
+		/// This expects shape.Content to be non-null, which CreateShape checks before calling it.
 		/// </summary>
 		private void ApplyTextBodyProperties(Cyledex.Documents.ObjectModel.Shapes.Shape shape, Wps.TextBodyProperties bodyProperties)
 		{
