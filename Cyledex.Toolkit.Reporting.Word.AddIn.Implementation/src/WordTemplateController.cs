@@ -572,7 +572,6 @@ namespace Cyledex.Toolkit.Reporting.Word.AddIn {
                 // all tagging element properties and bindings correctly saved
                 if (NotificationBox.ShowQuestion("If you continue with the save operation, there might be some loss of the tagging element and binding information. Do you want to continue with the save operation anyway?") == NotificationResult.No) {
                     cancel = true;
-                    return;
                 }
             }
 
