@@ -251,6 +251,17 @@ namespace Cyledex.Documents.Tests.Reporting
         }
 
         [Fact]
+        public void A_saved_schema_lists_each_declared_namespace_with_its_prefix()
+        {
+            var xsd = XElement.Parse("<xs:schema xmlns:xs=\"http://www.w3.org/2001/XMLSchema\" xmlns:a=\"urn:a\" xmlns:b=\"urn:b\" targetNamespace=\"urn:a\"><xs:element name=\"Customer\" type=\"xs:string\"/></xs:schema>");
+            var saved = new XElement("schema");
+            Schema.FromXsd(xsd).WriteToXml(saved);
+
+            var namespaces = saved.Element("DefinedNamespaces").Elements("DefinedNamespace").Select(e => (string)e.Attribute("Prefix") + "=" + (string)e.Attribute("Uri"));
+            Assert.Equal(new[] { "a=urn:a", "b=urn:b" }, namespaces.OrderBy(n => n));
+        }
+
+        [Fact]
         public void A_template_opened_and_closed_keeps_its_data_sources_schemas_and_preview_data()
         {
             var stream = new MemoryStream();

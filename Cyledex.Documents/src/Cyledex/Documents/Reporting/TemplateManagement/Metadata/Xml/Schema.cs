@@ -422,7 +422,7 @@ namespace Cyledex.Documents.Reporting.TemplateManagement.Metadata.Xml
 				// stored list.
 				if (!kv.Value.Equals(MetadataConstants.XSD_URI))
 				{
-					XElement namespaceElement = XmlBuilder.GetOrAddElement(namespaces, (XName)MetadataConstants.DEFINED_NAMESPACE);
+					XElement namespaceElement = XmlBuilder.AddElement(namespaces, (XName)MetadataConstants.DEFINED_NAMESPACE);
 					XmlBuilder.SetAttribute(namespaceElement, (XName)(MetadataConstants.PREFIX), kv.Key);
 					XmlBuilder.SetAttribute(namespaceElement, (XName)MetadataConstants.URI, kv.Value);
 				}
