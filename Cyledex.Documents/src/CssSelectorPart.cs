@@ -89,10 +89,10 @@ internal sealed class CssSelectorPart
             switch (_combinator.Value)
             {
                 case CssCombinator.PrecededImmediatelyBy:
-                    sb.Append("> ");
+                    sb.Append("+ ");
                     break;
                 case CssCombinator.ChildOf:
-                    sb.Append("+ ");
+                    sb.Append("> ");
                     break;
                 case CssCombinator.PrecededBy:
                     sb.Append("~ ");
