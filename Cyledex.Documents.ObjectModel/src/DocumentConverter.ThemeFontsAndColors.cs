@@ -191,71 +191,71 @@ internal sealed partial class DocumentConverter
 
     private Cyledex.Documents.ObjectModel.Color SystemColorToColor(SystemColorValues systemColor)
     {
-        // Every listed system colour currently resolves to ActiveBorderColor from the WPF
-        // SystemColors class on the machine that runs the conversion. The output therefore depends
-        // on that machine's settings.
+        // Each listed system colour resolves to its counterpart in the WPF SystemColors class on
+        // the machine that runs the conversion. The output therefore depends on that machine's
+        // settings.
         switch (systemColor)
         {
             case SystemColorValues.ActiveBorder:
                 return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
             case SystemColorValues.ActiveCaption:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveCaptionColor);
             case SystemColorValues.ApplicationWorkspace:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.AppWorkspaceColor);
             case SystemColorValues.Background:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.DesktopColor);
             case SystemColorValues.ButtonFace:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ControlColor);
             case SystemColorValues.ButtonHighlight:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ControlLightLightColor);
             case SystemColorValues.ButtonShadow:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ControlDarkColor);
             case SystemColorValues.ButtonText:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ControlTextColor);
             case SystemColorValues.CaptionText:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveCaptionTextColor);
             case SystemColorValues.GradientActiveCaption:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.GradientActiveCaptionColor);
             case SystemColorValues.GradientInactiveCaption:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.GradientInactiveCaptionColor);
             case SystemColorValues.GrayText:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.GrayTextColor);
             case SystemColorValues.Highlight:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.HighlightColor);
             case SystemColorValues.HighlightText:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.HighlightTextColor);
             case SystemColorValues.HotLight:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.HotTrackColor);
             case SystemColorValues.InactiveBorder:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.InactiveBorderColor);
             case SystemColorValues.InactiveCaption:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.InactiveCaptionColor);
             case SystemColorValues.InactiveCaptionText:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.InactiveCaptionTextColor);
             case SystemColorValues.InfoBack:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.InfoColor);
             case SystemColorValues.InfoText:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.InfoTextColor);
             case SystemColorValues.Menu:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.MenuColor);
             case SystemColorValues.MenuBar:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.MenuBarColor);
             case SystemColorValues.MenuHighlight:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.MenuHighlightColor);
             case SystemColorValues.MenuText:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.MenuTextColor);
             case SystemColorValues.ScrollBar:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ScrollBarColor);
             case SystemColorValues.ThreeDDarkShadow:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ControlDarkDarkColor);
             case SystemColorValues.ThreeDLight:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ControlLightColor);
             case SystemColorValues.Window:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.WindowColor);
             case SystemColorValues.WindowFrame:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.WindowFrameColor);
             case SystemColorValues.WindowText:
-                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.ActiveBorderColor);
+                return Cyledex.Documents.ObjectModel.Color.brm(System.Windows.SystemColors.WindowTextColor);
             // A system colour value not listed above throws instead of falling back to a default.
             default:
                 throw new Exception(string.Format(StringTable.azt(-527942148), typeof(SystemColorValues), systemColor));
