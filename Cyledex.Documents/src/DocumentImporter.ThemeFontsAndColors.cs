@@ -377,9 +377,7 @@ internal sealed partial class DocumentImporter
 				}
 			case var _ when sysColor == Drawing.SystemColorValues.Background:
 				{
-					// Background has no direct WPF counterpart and uses the control colour, the
-					// same as ButtonFace.
-					return Color.Create(SystemColors.ControlColor);
+					return Color.Create(SystemColors.DesktopColor);
 				}
 			case var _ when sysColor == Drawing.SystemColorValues.ButtonFace:
 				{
@@ -387,11 +385,11 @@ internal sealed partial class DocumentImporter
 				}
 			case var _ when sysColor == Drawing.SystemColorValues.ButtonHighlight:
 				{
-					return Color.Create(SystemColors.ControlLightColor);
+					return Color.Create(SystemColors.ControlLightLightColor);
 				}
 			case var _ when sysColor == Drawing.SystemColorValues.ButtonShadow:
 				{
-					return Color.Create(SystemColors.ControlDarkDarkColor);
+					return Color.Create(SystemColors.ControlDarkColor);
 				}
 			case var _ when sysColor == Drawing.SystemColorValues.ButtonText:
 				{
@@ -467,7 +465,7 @@ internal sealed partial class DocumentImporter
 				}
 			case var _ when sysColor == Drawing.SystemColorValues.ThreeDDarkShadow:
 				{
-					return Color.Create(SystemColors.ControlDarkColor);
+					return Color.Create(SystemColors.ControlDarkDarkColor);
 				}
 			case var _ when sysColor == Drawing.SystemColorValues.ThreeDLight:
 				{
