@@ -311,28 +311,28 @@ internal sealed partial class DocumentWriter
 						TableStyleConditionalFormattingSet.NorthEastCellProperty,
 						out conditionalFormat) && conditionalFormat != null)
 				{
-					WriteConditionalFormatting(conditionalFormat, declaration, TableStyleOverrideValues.NorthWestCell);
+					WriteConditionalFormatting(conditionalFormat, declaration, TableStyleOverrideValues.NorthEastCell);
 				}
 				if (
 				  conditionalFormattings.TryGetValue2(
 					  TableStyleConditionalFormattingSet.NorthWestCellProperty,
 					  out conditionalFormat) && conditionalFormat != null)
 				{
-					WriteConditionalFormatting(conditionalFormat, declaration, TableStyleOverrideValues.NorthEastCell);
+					WriteConditionalFormatting(conditionalFormat, declaration, TableStyleOverrideValues.NorthWestCell);
 				}
 				if (
 				  conditionalFormattings.TryGetValue2(
 					  TableStyleConditionalFormattingSet.SouthEastCellProperty,
 					  out conditionalFormat) && conditionalFormat != null)
 				{
-					WriteConditionalFormatting(conditionalFormat, declaration, TableStyleOverrideValues.SouthWestCell);
+					WriteConditionalFormatting(conditionalFormat, declaration, TableStyleOverrideValues.SouthEastCell);
 				}
 				if (
 				  conditionalFormattings.TryGetValue2(
 					  TableStyleConditionalFormattingSet.SouthWestCellProperty,
 					  out conditionalFormat) && conditionalFormat != null)
 				{
-					WriteConditionalFormatting(conditionalFormat, declaration, TableStyleOverrideValues.SouthEastCell);
+					WriteConditionalFormatting(conditionalFormat, declaration, TableStyleOverrideValues.SouthWestCell);
 				}
 			}
 			// Only the source's default table style is marked as default. Each style type can have
