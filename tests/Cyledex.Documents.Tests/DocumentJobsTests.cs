@@ -54,6 +54,12 @@ namespace Cyledex.Documents.Tests
         }
 
         [Fact]
+        public void New_section_uses_the_default_header_and_footer_on_its_first_page()
+        {
+            Assert.False(new Section().FirstPageHeaderFooterDiffers);
+        }
+
+        [Fact]
         public void Load_reads_paragraphs_runs_and_section()
         {
             byte[] docx = TestDocuments.CreateDocx("Hello", "World");

@@ -31,11 +31,11 @@ namespace Cyledex.Documents.ObjectModel
             CreateProperty<Section, PageSetup>(x => x.PageSetup, _ => new PageSetup(), PropertyKind.TreeNode);
 
         /// <summary>
-        /// Defaults to true, so the first page uses a distinct header and footer unless this is
-        /// cleared.
+        /// Defaults to false, so the first page uses the default header and footer unless this is
+        /// set.
         /// </summary>
         internal static readonly PropertyKey<bool> FirstPageHeaderFooterDiffersProperty
-            = CreateProperty<Section, bool>(x => x.FirstPageHeaderFooterDiffers, true);
+            = CreateProperty<Section, bool>(x => x.FirstPageHeaderFooterDiffers, false);
 
         internal static readonly PropertyKey<PaperSourceSettings> PaperSourceSettingsProperty =
             CreateProperty<Section, PaperSourceSettings>(x => x.PaperSourceSettings, PropertyKind.TreeNode);
