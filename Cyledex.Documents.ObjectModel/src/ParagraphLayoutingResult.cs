@@ -202,7 +202,7 @@ internal sealed partial class ParagraphLayoutingResult : ElementLayout
 
     private double GetSpaceBefore()
     {
-        Paragraph adjacentParagraph = ElementFilters.FindNextParagraph(_paragraph);
+        Paragraph adjacentParagraph = ElementFilters.FindPreviousParagraph(_paragraph);
 
         if (adjacentParagraph != null && adjacentParagraph.Style == _paragraph.Style &&
             _noSpaceBetweenParagraphsOfSameStyle)
@@ -223,7 +223,7 @@ internal sealed partial class ParagraphLayoutingResult : ElementLayout
 
     private double GetSpaceAfter()
     {
-        Paragraph adjacentParagraph = ElementFilters.FindPreviousParagraph(_paragraph);
+        Paragraph adjacentParagraph = ElementFilters.FindNextParagraph(_paragraph);
 
         if (adjacentParagraph != null && adjacentParagraph.Style == _paragraph.Style &&
             _noSpaceBetweenParagraphsOfSameStyle)

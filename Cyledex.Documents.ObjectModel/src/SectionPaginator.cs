@@ -213,7 +213,7 @@ internal static class ElementFilters
     public static Cyledex.Documents.ObjectModel.Paragraph FindNextParagraph(
         Cyledex.Documents.ObjectModel.Paragraph paragraph)
     {
-        return (Cyledex.Documents.ObjectModel.Paragraph)paragraph.FindPrevious(
+        return (Cyledex.Documents.ObjectModel.Paragraph)paragraph.FindNext(
             a => a is Cyledex.Documents.ObjectModel.Paragraph && !ReferenceEquals(objA: a, objB: paragraph),
             null,
             a => a == paragraph || a is Cyledex.Documents.ObjectModel.Shapes.Shape);
@@ -225,7 +225,7 @@ internal static class ElementFilters
     public static Cyledex.Documents.ObjectModel.Paragraph FindPreviousParagraph(
         Cyledex.Documents.ObjectModel.Paragraph paragraph)
     {
-        return (Cyledex.Documents.ObjectModel.Paragraph)paragraph.FindNext(
+        return (Cyledex.Documents.ObjectModel.Paragraph)paragraph.FindPrevious(
             a => a is Cyledex.Documents.ObjectModel.Paragraph && !ReferenceEquals(objA: a, objB: paragraph),
             null,
             a => a == paragraph || a is Cyledex.Documents.ObjectModel.Shapes.Shape);

@@ -60,6 +60,16 @@ namespace Cyledex.Documents.Tests
         }
 
         [Fact]
+        public void Next_and_previous_paragraph_lookups_find_the_following_and_the_preceding_paragraph()
+        {
+            Document document = Document.Load(new MemoryStream(TestDocuments.CreateDocx("A", "B", "C")));
+            var paragraphs = document.Body.Range.Paragraphs;
+
+            Assert.Same(paragraphs[2], ElementFilters.FindNextParagraph(paragraphs[1]));
+            Assert.Same(paragraphs[0], ElementFilters.FindPreviousParagraph(paragraphs[1]));
+        }
+
+        [Fact]
         public void Load_reads_paragraphs_runs_and_section()
         {
             byte[] docx = TestDocuments.CreateDocx("Hello", "World");
