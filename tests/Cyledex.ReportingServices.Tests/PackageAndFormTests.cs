@@ -44,6 +44,9 @@ namespace Cyledex.ReportingServices.Tests
             Assert.Throws<Exception>(() => copy.GetPartById("missing"));
             Assert.Throws<Exception>(() => copy.AddPart(Package.PartTypes.Form));
             Assert.Throws<Exception>(() => copy.QueryDefinitionPartXElement = new XElement(XName.Get("Form", FormDeserializer.DEFAULT_XML_NAMESPACE)));
+            Assert.Throws<Exception>(() => copy.FormDefinitionPartXElement = new XElement(XName.Get("Query", QueryDeserializer.DEFAULT_XML_NAMESPACE)));
+            Assert.Equal("Query", copy.QueryDefinitionPartXElement.Name.LocalName);
+            Assert.Equal("Form", copy.FormDefinitionPartXElement.Name.LocalName);
         }
 
         [Fact]

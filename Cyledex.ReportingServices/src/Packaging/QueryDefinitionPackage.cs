@@ -53,18 +53,17 @@ namespace Cyledex.ReportingServices.Packaging
 			set
 			{
 				var queryPartXEl = GetPartByType("query");
-				// The old element is removed before the new name is checked, so a rejected value
-				// leaves the query part empty.
+				// Only a Query root in the queries namespace is accepted. The name is checked before
+				// the old element is removed, so a rejected value leaves the query part as it was.
+				if (value.Name != XName.Get(typeof(Queries.Query).Name, "http://www.cyledex.com/queries"))
+				{
+					throw new Exception(string.Format("Invalid root DML element '{0}'.", value.Name ));
+				}
+
 				var oldQueryXEl = queryPartXEl.Elements().FirstOrDefault();
 				if (oldQueryXEl != null)
 				{
 					oldQueryXEl.Remove();
-				}
-
-				// Only a Query root in the queries namespace is accepted.
-				if (value.Name != XName.Get(typeof(Queries.Query).Name, "http://www.cyledex.com/queries"))
-				{
-					throw new Exception(string.Format("Invalid root DML element '{0}'.", value.Name ));
 				}
 				queryPartXEl.Add(value);
 			}
@@ -83,6 +82,13 @@ namespace Cyledex.ReportingServices.Packaging
 			}
 			set
 			{
+				// As with the query part, the name is checked first. A rejected value leaves the form
+				// part as it was.
+				if (value.Name != XName.Get(typeof(Forms.Form).Name, "http://www.cyledex.com/forms"))
+				{
+					throw new Exception(string.Format("Invalid root DML element '{0}'.", value.Name));
+				}
+
 				var formPartXEl = GetPartByType("form");
 				if (formPartXEl == null)
 				{
@@ -90,17 +96,10 @@ namespace Cyledex.ReportingServices.Packaging
 					formPartXEl = AddPart("form");
 				}
 				
-				// As with the query part, the old element is removed before validation. A rejected
-				// value leaves the form part empty.
 				var oldFormXEl = formPartXEl.Elements().FirstOrDefault();
 				if (oldFormXEl != null)
 				{
 					oldFormXEl.Remove();
-				}
-
-				if (value.Name != XName.Get(typeof(Forms.Form).Name, "http://www.cyledex.com/forms"))
-				{
-					throw new Exception(string.Format("Invalid root DML element '{0}'.", value.Name));
 				}
 				formPartXEl.Add(value);
 			}
