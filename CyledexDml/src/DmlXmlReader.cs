@@ -199,10 +199,10 @@ namespace Cyledex.Dml
 				return null;
 			}
 
-			PropertyAbstraction propertyAbstractionOnDmlObject = dmlObjectNode.InstanceType.GetPropertyByName(memberName);
+			PropertyAbstraction propertyAbstractionOnDmlObject = declaringTypeAbstraction.GetPropertyByName(memberName);
 			if (propertyAbstractionOnDmlObject == null)
 			{
-				_serializationContext.AddError(string.Format("Type '{0}' does not define property '{1}'.", dmlObjectNode.InstanceType, memberName));
+				_serializationContext.AddError(string.Format("Type '{0}' does not define property '{1}'.", declaringTypeAbstraction, memberName));
 				return null;
 			}
 

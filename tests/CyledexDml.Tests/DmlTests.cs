@@ -13,6 +13,8 @@ namespace CyledexDml.Tests
         public ManagedCollection<Book> Books { get; private set; }
 
         public Book Favorite { get; set; }
+
+        public static readonly ManagedProperty<string> NoteProperty = RegisterAttachedProperty<Shelf, string>("Note");
     }
 
     public class Book : ManagedObject
@@ -73,6 +75,13 @@ namespace CyledexDml.Tests
             Assert.Equal(new[] { "A", "M", "B" }, shelf.Books.Select(b => b.Title));
             Assert.IsType<Magazine>(shelf.Books[1]);
             Assert.Equal("F", shelf.Favorite.Title);
+        }
+
+        [Fact]
+        public void ReadsAttachedPropertyWrittenAsPropertyElement()
+        {
+            Shelf shelf = Read("<Shelf xmlns='clr-namespace:CyledexDml.Tests; assembly=CyledexDml.Tests'><Book Title='A'><Shelf.Note>lent</Shelf.Note></Book></Shelf>");
+            Assert.Equal("lent", shelf.Books[0].GetValue(Shelf.NoteProperty));
         }
 
         [Fact]
