@@ -70,9 +70,9 @@ namespace Cyledex.Dml
                 _serializationContext.NamespaceDeclarationManager.GetOrCreateDeclarationForType(dmlObjectNode.InstanceType.Type);
 
                 // Registered before walking the properties, so a cycle back to this instance
-                // becomes a reference instead of endless recursion. Add throws if a forced
-                // collection item was already mapped.
-                _instanceToDmlNodeMappings.Add(instance, dmlObjectNode);
+                // becomes a reference instead of endless recursion. A forced collection item that
+                // was already mapped is written in full again and mapped to this newer node.
+                _instanceToDmlNodeMappings[instance] = dmlObjectNode;
 
                 foreach (PropertyAbstraction p in dmlObjectNode.InstanceType.Properties)
                 {

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Cyledex.Dml;
 using Cyledex.Dml.Annotations;
@@ -40,6 +41,13 @@ namespace CyledexDml.Tests
     {
     }
 
+    public class Pile : ManagedObject
+    {
+        public Book Top { get; set; }
+
+        public List<Book> Books { get; } = new List<Book>();
+    }
+
     public class DmlTests
     {
         private const string Markup =
@@ -75,6 +83,21 @@ namespace CyledexDml.Tests
             Assert.Equal(new[] { "A", "M", "B" }, shelf.Books.Select(b => b.Title));
             Assert.IsType<Magazine>(shelf.Books[1]);
             Assert.Equal("F", shelf.Favorite.Title);
+        }
+
+        [Fact]
+        public void WritesAnObjectUsedAgainInACollection()
+        {
+            Book book = new Book { Title = "A" };
+            Pile pile = new Pile { Top = book };
+            pile.Books.Add(book);
+            pile.Books.Add(book);
+
+            DeserializationResult result = new DmlDeserializer().Deserialize(new DmlSerializer().Serialize(pile).ToString());
+            Assert.Empty(result.Errors);
+            Pile copy = (Pile)result.Instance;
+            Assert.Equal("A", copy.Top.Title);
+            Assert.Equal(new[] { "A", "A" }, copy.Books.Select(b => b.Title));
         }
 
         [Fact]
