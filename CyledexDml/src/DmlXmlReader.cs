@@ -378,7 +378,10 @@ namespace Cyledex.Dml
 			foreach (KeyValuePair<string, string> namedParameter in meNamedParameterValues)
 			{
 				DmlMemberNode dmlMemberNode = GetDmlMemberNode_String(null, namedParameter.Key, namedParameter.Value, dmlMarkupExtensionNode);
-				dmlMarkupExtensionNode.AddMember(dmlMemberNode);
+				if (dmlMemberNode != null)
+				{
+					dmlMarkupExtensionNode.AddMember(dmlMemberNode);
+				}
 			}
 
 			return dmlMarkupExtensionNode;

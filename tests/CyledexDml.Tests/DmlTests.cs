@@ -117,5 +117,12 @@ namespace CyledexDml.Tests
             Assert.Contains("many", result.Errors[1].Message);
             Assert.Equal("B", Assert.Single(((Shelf)result.Instance).Books).Title);
         }
+
+        [Fact]
+        public void ReportsUnknownMarkupExtensionProperty()
+        {
+            DeserializationResult result = new DmlDeserializer().Deserialize(Markup.Replace("{d:Reference second}", "{d:Reference second, Titel=B}"));
+            Assert.Contains("Titel", Assert.Single(result.Errors).Message);
+        }
     }
 }
