@@ -171,7 +171,7 @@ internal abstract class AnnotationBase : ConfigStore
     {
         SectionContainer components = GetDictionary()[ResourceStrings2.GetString(1197369180)] as SectionContainer;
         // Only a three-component entry is read as RGB; a missing entry or any other count yields
-        // the default color.
+        // black.
         if (components != null && components.GetItems().Count == 3)
         {
             // Stored components are fractions from 0 to 1 and the cast truncates, e.g. 0.5 gives
@@ -181,7 +181,7 @@ internal abstract class AnnotationBase : ConfigStore
                 (int)(components.GetItems().GetDouble(1) * 255d),
                 (int)(components.GetItems().GetDouble(2) * 255d));
         }
-        return AnnotationDefaults.CreateToken7();
+        return AnnotationDefaults.CreateToken8();
     }
 
     /// <summary>
