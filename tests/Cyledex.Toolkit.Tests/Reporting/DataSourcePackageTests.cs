@@ -119,6 +119,21 @@ namespace Cyledex.Toolkit.Tests.Reporting
             Assert.Contains("Data Source Package", error.Message);
         }
 
+        [Fact]
+        public void LoadingReportsTheFormatOfTheRoot()
+        {
+            using (var stream = new MemoryStream())
+            {
+                new DataSourcePackage().Save(stream);
+                stream.Position = 0;
+                DataSourcePackage.LoadWithFormat(stream, out LoadFormat saved);
+                Assert.Equal(LoadFormat.Terse, saved);
+            }
+            const string older = "<DataSourcePackage xmlns='http://schemas.cyledex.com/reporting/data-source-package'><Properties/><DataSources/></DataSourcePackage>";
+            DataSourcePackage.LoadWithFormat(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(older)), out LoadFormat legacy);
+            Assert.Equal(LoadFormat.Legacy, legacy);
+        }
+
         internal static XmlSchemaSet OrdersSchema()
         {
             const string xsd = @"<xs:schema xmlns:xs='http://www.w3.org/2001/XMLSchema'>

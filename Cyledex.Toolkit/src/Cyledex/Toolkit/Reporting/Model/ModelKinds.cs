@@ -144,9 +144,9 @@ namespace Cyledex.Toolkit.Reporting.Data.DataSourcePackage
     /// <summary>Which reader a data source package was loaded with.</summary>
     internal enum LoadFormat
     {
-        /// <summary>The package read by DataSourcePackageReader (root named in LegacyNames).</summary>
-        Terse,
         /// <summary>The package read by DataSourcePackageReader2 (root named in ModernNames).</summary>
+        Terse,
+        /// <summary>The package read by DataSourcePackageReader (root named in LegacyNames).</summary>
         Legacy,
     }
 }

@@ -151,13 +151,13 @@ namespace Cyledex.Toolkit.Reporting.Data.DataSourcePackage
       // The root element name decides which reader is used; any other name throws below.
       if (xDataSourcePackage.Name == LegacyNames.PackageElementNames.PackageRoot)
       {
-        packageFormat = LoadFormat.Terse;
+        packageFormat = LoadFormat.Legacy;
         return DataSourcePackageReader.ReadDataSourcePackage(xDataSourcePackage);
       }
 
       if (xDataSourcePackage.Name == ModernNames.PackageNames.RootElement)
       {
-        packageFormat = LoadFormat.Legacy;
+        packageFormat = LoadFormat.Terse;
         return DataSourcePackageReader2.Read(xDataSourcePackage);
       }
 
