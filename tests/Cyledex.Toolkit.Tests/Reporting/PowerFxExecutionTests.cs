@@ -203,6 +203,25 @@ namespace Cyledex.Toolkit.Tests.Reporting
         }
 
         [Fact]
+        public void TheAverageOfManyPresentDayDatesIsTheirDate()
+        {
+            // sixteen dates of today add up to more ticks than a long holds
+            var summary = new SummaryFieldModel("S");
+            summary.SetValueBinding(ExecutionTests.Binding("bS", DataSourceBindingSource.Get("Names"), ""));
+            summary.SetAggregateBy(ExecutionTests.Binding("aS", DataContextBindingSource.Get(), "Date(2024, 5, 6)"));
+            summary.SetAggregateFunction(AggregateFunction.Average);
+            var names = new Hdm.Collection(new Hdm.CollectionType(Hdm.StringType.Instance));
+            for (int i = 0; i < 16; i++)
+                names.Add(new Hdm.StringValue("N" + i));
+            Dictionary<string, object> data = Data();
+            data["Names"] = names;
+            TemplateExecutionContext context = Execute(PowerFxTemplate(summary), data);
+
+            object result = ((SummaryFieldElementInstance)context.GetElementInstance(summary)).ResultValue;
+            Assert.Equal(new DateTime(2024, 5, 6), ((Microsoft.PowerFx.Types.DateTimeValue)result).GetConvertedValue(null));
+        }
+
+        [Fact]
         public void ScriptsUsingNamesStopAtTheReservedBindingNames()
         {
             FieldElementModel name = ExecutionTests.Field("1", DataSourceBindingSource.Get("Order"), "Name");

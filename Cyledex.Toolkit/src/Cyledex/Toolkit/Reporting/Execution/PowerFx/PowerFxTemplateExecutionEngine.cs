@@ -1120,14 +1120,14 @@ namespace Cyledex.Toolkit.Reporting.Execution.PowerFx
                     DateTimeType => values.Cast<DateTimeValue>().Select(a => a.GetConvertedValue(null)).ToArray(),
                     _ => throw new Exception("Unused data type in query for AggregationBinding.AggregationBindingDataType.")
                 };
-                // The tick sum is a long and is not checked for overflow, so adding many dates
-                // near the upper end of the range can wrap around.
-                long ticksSum = 0;
+                // The tick sum is a decimal, so it holds the sum of any number of dates without
+                // wrapping around; the average is truncated back to whole ticks.
+                decimal ticksSum = 0;
                 foreach (DateTime date in dates)
                     ticksSum += date.Ticks;
                 // Averages dates by summing their ticks and dividing by the count. With an empty
                 // array the division by dates.Length throws DivideByZeroException.
-                DateTime average = new DateTime(ticksSum / dates.Length);
+                DateTime average = new DateTime((long)(ticksSum / dates.Length));
                 aggregatedValue = FormulaValue.New(average);
             }
             else
