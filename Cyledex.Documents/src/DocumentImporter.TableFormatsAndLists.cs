@@ -279,19 +279,19 @@ internal sealed partial class DocumentImporter
     }
 
     /// <summary>
-    /// The source's six directions collapse into three. Both bottom-to-top and top-to-bottom
-    /// right-to-left become BottomToTop. Any unlisted value becomes LeftToRight.
+    /// The source's six directions collapse into three. Bottom-to-top becomes BottomToTop, and the
+    /// top-to-bottom ones (tbRl, rl, tbLrV) become TopToBottom. Any unlisted value becomes LeftToRight.
     /// </summary>
     private TableCellTextDirection ConvertTextDirection(TextDirectionValues direction)
     {
         switch (direction)
         {
             case var _ when direction == TextDirectionValues.BottomToTopLeftToRight:
-            case var _ when direction == TextDirectionValues.TopToBottomRightToLeft:
                 return TableCellTextDirection.BottomToTop;
             case var _ when direction == TextDirectionValues.LeftToRightTopToBottom2010:
             case var _ when direction == TextDirectionValues.LefToRightTopToBottom:
                 return TableCellTextDirection.LeftToRight;
+            case var _ when direction == TextDirectionValues.TopToBottomRightToLeft:
             case var _ when direction == TextDirectionValues.TopToBottomRightToLeft2010:
             case var _ when direction == TextDirectionValues.TopToBottomLeftToRightRotated:
                 return TableCellTextDirection.TopToBottom;

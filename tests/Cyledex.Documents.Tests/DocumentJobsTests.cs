@@ -135,6 +135,41 @@ namespace Cyledex.Documents.Tests
             Assert.Equal("FF0000", ((SolidColorBrush)shape.Fill).Color.ToHexString());
         }
 
+        /// <summary>Loads a one-paragraph document with the given elements added to its body and styles.</summary>
+        private static Document LoadWith(DocumentFormat.OpenXml.OpenXmlElement[] bodyElements, params W.Style[] styles)
+        {
+            var stream = new MemoryStream();
+            byte[] docx = TestDocuments.CreateDocx("Text");
+            stream.Write(docx, 0, docx.Length);
+            using (var package = WordprocessingDocument.Open(stream, true))
+            {
+                W.Body body = package.MainDocumentPart.Document.Body;
+                foreach (var element in bodyElements)
+                    body.InsertBefore(element, body.GetFirstChild<W.SectionProperties>());
+                package.MainDocumentPart.StyleDefinitionsPart.Styles.Append(styles);
+            }
+            return Document.Load(new MemoryStream(stream.ToArray()));
+        }
+
+        private static W.TableCell Cell(string text, params DocumentFormat.OpenXml.OpenXmlElement[] properties)
+        {
+            return new W.TableCell(new W.TableCellProperties(properties), new W.Paragraph(new W.Run(new W.Text(text))));
+        }
+
+        [Fact]
+        public void Load_reads_top_to_bottom_cell_text_direction()
+        {
+            var table = new W.Table(new W.TableGrid(new W.GridColumn { Width = "2000" }, new W.GridColumn { Width = "2000" }),
+                new W.TableRow(Cell("Down", new W.TextDirection { Val = W.TextDirectionValues.TopToBottomRightToLeft }),
+                    Cell("Up", new W.TextDirection { Val = W.TextDirectionValues.BottomToTopLeftToRight })));
+
+            Document document = LoadWith(new DocumentFormat.OpenXml.OpenXmlElement[] { table, new W.Paragraph() });
+
+            var cells = document.Body.Range.Tables.Single().Rows[0].Cells;
+            Assert.Equal(TableCellTextDirection.TopToBottom, cells[0].TableCellFormat.TextDirection);
+            Assert.Equal(TableCellTextDirection.BottomToTop, cells[1].TableCellFormat.TextDirection);
+        }
+
         [Fact]
         public void Append_brings_sections_lists_and_tables()
         {
