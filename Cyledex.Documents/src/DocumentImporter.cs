@@ -279,6 +279,12 @@ internal sealed partial class DocumentImporter
 
 	private void ConvertStyle(DocumentFormat.OpenXml.Wordprocessing.Style sourceStyle, Style baseStyle, Dictionary<string, DocumentFormat.OpenXml.Wordprocessing.Style> sourceStyles, HashSet<DocumentFormat.OpenXml.Wordprocessing.Style> notVisitedStyles, Dictionary<string, string> linkedStyles)
 	{
+		// A leftover style can be reached twice, from the leftover loop and by recursion from its
+		// base; it is converted only the first time.
+		if (!notVisitedStyles.Contains(sourceStyle))
+		{
+			return;
+		}
 		Style style;
 		// A style with no name gets a generated name with a fresh Guid, so two unnamed styles do
 		// not share a name.

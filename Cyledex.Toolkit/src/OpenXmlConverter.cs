@@ -115,6 +115,9 @@ internal sealed partial class OpenXmlConverter {
     }
 
     private void ImportStyle(OXWordprocessing.Style oxStyle, Style docStyle, Dictionary<string, OXWordprocessing.Style> allStyleElements, HashSet<OXWordprocessing.Style> nodesNotProcessed, Dictionary<string, string> linkedStyleNames) {
+        // A leftover style listed before its leftover base is imported by the loop, then reached
+        // again by recursion from that base; it is imported only the first time.
+        if (!nodesNotProcessed.Contains(oxStyle)) return;
         OXWordprocessing.Style oxmlStyle = oxStyle;
         // A style with no name gets a generated name with a new Guid, so unnamed styles never
         // collide with each other.

@@ -171,6 +171,19 @@ namespace Cyledex.Documents.Tests
         }
 
         [Fact]
+        public void Load_reads_styles_based_on_a_style_whose_base_is_missing()
+        {
+            W.Style Based(string id, string basedOn) => new W.Style(new W.StyleName { Val = id }, new W.BasedOn { Val = basedOn }) { Type = W.StyleValues.Paragraph, StyleId = id };
+
+            // The first child comes before its base in the part, the second after it.
+            Document document = LoadWith(new DocumentFormat.OpenXml.OpenXmlElement[0], Based("ChildBefore", "Base"), Based("Base", "Missing"), Based("ChildAfter", "Base"));
+
+            Style baseStyle = document.Styles.Single(s => s.Name == "Base");
+            Assert.Equal(1, document.Styles.Count(s => s.Name == "ChildBefore"));
+            Assert.Same(baseStyle, document.Styles.Single(s => s.Name == "ChildAfter").BaseStyle);
+        }
+
+        [Fact]
         public void Append_brings_sections_lists_and_tables()
         {
             Document first = LoadRich();

@@ -117,6 +117,20 @@ namespace Cyledex.Toolkit.Tests.Documents
         }
 
         [Fact]
+        public void Load_StyleListedBeforeItsBaseWhoseBaseIsMissing_IsReadOnce()
+        {
+            W.Style Based(string id, string basedOn) => new W.Style(new W.StyleName { Val = id }, new W.BasedOn { Val = basedOn }) { Type = W.StyleValues.Paragraph, StyleId = id };
+            Document document = LoadPackage(main =>
+            {
+                main.Document = new W.Document(new W.Body(new W.Paragraph(new W.Run(new W.Text("Body")))));
+                main.AddNewPart<StyleDefinitionsPart>().Styles = new W.Styles(Based("Child", "Base"), Based("Base", "Missing"));
+            });
+
+            Assert.Equal(1, document.Styles.Count(s => s.Name == "Child"));
+            Assert.Equal("Base", document.Styles.Single(s => s.Name == "Base").Name);
+        }
+
+        [Fact]
         public void Load_RunFonts_GoOnToTheFontNames()
         {
             var run = new W.Run(new W.RunProperties(new W.RunFonts { Ascii = "Arial" }), new W.Text("x"));
