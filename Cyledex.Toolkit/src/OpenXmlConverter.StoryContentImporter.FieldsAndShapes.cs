@@ -82,8 +82,9 @@ internal sealed partial class OpenXmlConverter
                                 _mergedIntoStartCell = true;
                                 // The merged cell's children are still converted, then the cell is
                                 // attached to the start cell's ChildCells instead of to the row
-                                // collection.
+                                // collection; the start cell's first one creates that collection.
                                 ConvertChildren(cell.ChildElements, _cellElement);
+                                if (_startCell.ChildCells == null) _startCell.ChildCells = new DocumentObjectCollection<TableCell>(_startCell);
                                 _startCell.ChildCells.Add(_cellElement);
                             }
                         }

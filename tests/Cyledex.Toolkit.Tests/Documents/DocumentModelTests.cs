@@ -116,6 +116,23 @@ namespace Cyledex.Toolkit.Tests.Documents
             Assert.Equal("B2", table.GetCellAt(1, 1).GetPlainText());
         }
 
+        private static W.TableCell MergeCell(string text, params OpenXmlElement[] properties)
+        {
+            return new W.TableCell(new W.TableCellProperties(properties), new W.Paragraph(new W.Run(new W.Text(text))));
+        }
+
+        [Fact]
+        public void Load_VerticalMerge_GivesTheStartCellTheRowSpan()
+        {
+            Document document = Load(new W.Table(new W.TableGrid(new W.GridColumn { Width = "2000" }, new W.GridColumn { Width = "2000" }),
+                new W.TableRow(MergeCell("Merged", new W.VerticalMerge { Val = W.MergedCellValues.Restart }), MergeCell("B1")),
+                new W.TableRow(MergeCell("", new W.VerticalMerge()), MergeCell("B2"))), new W.Paragraph());
+
+            Table table = document.Body.Elements.OfType<Table>().Single();
+            Assert.Equal(2, table.Rows[0].Cells[0].RowSpan);
+            Assert.Equal(new[] { "B2" }, table.Rows[1].Cells.Select(c => c.GetPlainText()));
+        }
+
         [Fact]
         public void Load_StyleListedBeforeItsBaseWhoseBaseIsMissing_IsReadOnce()
         {
