@@ -343,6 +343,7 @@ sealed partial class DocumentConverter
 					D.Tables.TableWidth? cellWidth = this.owner.ConvertTableWidth(oxmlWidthBeforeTableRow);
 
 					tblRw.Elements.Add(D.Tables.TableCell.CreateCell(colSpan, cellWidth));
+					scopeStack.Peek().ColumnIndex += colSpan;
 				}
 			}
 			

@@ -424,6 +424,7 @@ internal sealed partial class DocumentImporter
 					var widthBeforeTrPr = tr.TableRowProperties.GetFirstChild<DW.WidthBeforeTableRow>();
 					TableWidth? widthBefore = owner.ReadTableWidth(widthBeforeTrPr);
 					row.Elements.Add(TableCell.CreateCell(columnsBefore, widthBefore));
+					pendingStack.Peek().ColumnIndex += columnsBefore;
 				}
 			}
 

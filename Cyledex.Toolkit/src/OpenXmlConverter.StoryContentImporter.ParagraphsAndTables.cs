@@ -435,6 +435,7 @@ internal sealed partial class OpenXmlConverter
                     var ooWidthBefore = tableRow.TableRowProperties.GetFirstChild<WidthBeforeTableRow>();
                     TableWidth? width = owner.ReadTableWidth(ooWidthBefore);
                     row.Elements.Add(TableCell.CreateCell(columnsCount, width));
+                    tableStack.Peek().ColumnIndex += columnsCount;
                 }
             }
 

@@ -171,6 +171,22 @@ namespace Cyledex.Documents.Tests
         }
 
         [Fact]
+        public void Load_merges_cells_vertically_in_the_grid_column_after_grid_before()
+        {
+            var table = new W.Table(new W.TableGrid(new W.GridColumn { Width = "2000" }, new W.GridColumn { Width = "2000" }, new W.GridColumn { Width = "2000" }),
+                new W.TableRow(new W.TableRowProperties(new W.GridBefore { Val = 1 }),
+                    Cell("Merged", new W.VerticalMerge { Val = W.MergedCellValues.Restart }), Cell("B1")),
+                new W.TableRow(Cell("A2"), Cell("", new W.VerticalMerge()), Cell("B2")));
+
+            Document document = LoadWith(new DocumentFormat.OpenXml.OpenXmlElement[] { table, new W.Paragraph() });
+
+            Table loaded = document.Body.Range.Tables.Single();
+            TableCell merged = loaded.Rows[0].Cells.Single(c => c.Range.GetText() == "Merged");
+            Assert.Equal(2, merged.RowSpan);
+            Assert.Equal(new[] { "A2", "B2" }, loaded.Rows[1].Cells.Select(c => c.Range.GetText()).ToArray());
+        }
+
+        [Fact]
         public void Load_reads_styles_based_on_a_style_whose_base_is_missing()
         {
             W.Style Based(string id, string basedOn) => new W.Style(new W.StyleName { Val = id }, new W.BasedOn { Val = basedOn }) { Type = W.StyleValues.Paragraph, StyleId = id };

@@ -134,6 +134,18 @@ namespace Cyledex.Toolkit.Tests.Documents
         }
 
         [Fact]
+        public void Load_VerticalMergeAfterGridBefore_MergesInTheSameGridColumn()
+        {
+            Document document = Load(new W.Table(new W.TableGrid(new W.GridColumn { Width = "2000" }, new W.GridColumn { Width = "2000" }, new W.GridColumn { Width = "2000" }),
+                new W.TableRow(new W.TableRowProperties(new W.GridBefore { Val = 1 }), MergeCell("Merged", new W.VerticalMerge { Val = W.MergedCellValues.Restart }), MergeCell("B1")),
+                new W.TableRow(MergeCell("A2"), MergeCell("", new W.VerticalMerge()), MergeCell("B2"))), new W.Paragraph());
+
+            Table table = document.Body.Elements.OfType<Table>().Single();
+            Assert.Equal(2, table.Rows[0].Cells.Single(c => c.GetPlainText() == "Merged").RowSpan);
+            Assert.Equal(new[] { "A2", "B2" }, table.Rows[1].Cells.Select(c => c.GetPlainText()));
+        }
+
+        [Fact]
         public void Load_StyleListedBeforeItsBaseWhoseBaseIsMissing_IsReadOnce()
         {
             W.Style Based(string id, string basedOn) => new W.Style(new W.StyleName { Val = id }, new W.BasedOn { Val = basedOn }) { Type = W.StyleValues.Paragraph, StyleId = id };
