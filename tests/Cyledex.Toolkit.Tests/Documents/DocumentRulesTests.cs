@@ -3,6 +3,8 @@ using System.Text;
 using Cyledex.Barcodes;
 using Cyledex.Toolkit.Documents;
 using Cyledex.Toolkit.Fonts;
+using Cyledex.Toolkit.Reporting.Model;
+using Cyledex.Toolkit.Reporting.Office.Execution;
 using Xunit;
 
 namespace Cyledex.Toolkit.Tests.Documents
@@ -21,6 +23,15 @@ namespace Cyledex.Toolkit.Tests.Documents
             Assert.StartsWith("<?xml", svg);
             Assert.Contains(">5   901234   123457<", svg);
             Assert.False(fixedRatio);
+        }
+
+        [Theory]
+        [InlineData(BarcodeSymbology.Ean13)]
+        public void SampleBarcodePayload_EncodesInItsSymbology(BarcodeSymbology symbology)
+        {
+            string payload = BarcodeImageGenerator.GenerateSampleBarcodePayload(symbology);
+
+            Assert.StartsWith("<?xml", BarcodeImageGenerator.GenerateBarcodeSvgImage(symbology, payload, Colors.Black, out _, out _));
         }
 
         [Fact]

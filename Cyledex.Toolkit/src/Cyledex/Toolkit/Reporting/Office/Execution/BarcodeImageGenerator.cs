@@ -31,11 +31,11 @@ namespace Cyledex.Toolkit.Reporting.Office.Execution
 			{
 				case BarcodeSymbology.Codabar:
 					return "123456A9";
-				case BarcodeSymbology.Ean13:
 				case BarcodeSymbology.Interleaved2of5:
 					return "0123456789";
 				case BarcodeSymbology.Ean8:
 					return "01234562";
+				case BarcodeSymbology.Ean13:
 				case BarcodeSymbology.Plessey:
 					return "4006381333931";
 				case BarcodeSymbology.UpcA:
