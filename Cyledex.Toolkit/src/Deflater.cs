@@ -236,12 +236,12 @@ internal sealed class Deflater
 
 	public long GetTotalOutput()
 	{
-		return engine.TotalIn;
+		return totalOut;
 	}
 
 	public long GetTotalInput()
 	{
-		return totalOut;
+		return engine.TotalIn;
 	}
 
 	public void RequestSyncFlush()

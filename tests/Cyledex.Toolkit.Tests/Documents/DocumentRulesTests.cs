@@ -10,8 +10,8 @@ using Xunit;
 namespace Cyledex.Toolkit.Tests.Documents
 {
     /// <summary>
-    /// Barcodes drawn as SVG and DrawingML, font files told apart, and the length and colour rules
-    /// the DOCX reader rests on.
+    /// Barcodes drawn as SVG and DrawingML, font files told apart, the length and colour rules
+    /// the DOCX reader rests on, and the deflater's byte counts.
     /// </summary>
     public class DocumentRulesTests
     {
@@ -72,6 +72,19 @@ namespace Cyledex.Toolkit.Tests.Documents
             Assert.True(Color.TryGetFromName("red", out Color red));
             Assert.Equal(Colors.Red, red);
             Assert.False(Color.TryFromHex("not a colour", out _));
+        }
+
+        [Fact]
+        public void Deflater_CountsBytesTakenInAndWrittenOut()
+        {
+            var deflater = new Deflater();
+            deflater.SetInput(new byte[1000]);
+            deflater.RequestFullFlush();
+            int written = deflater.Deflate(new byte[2000]);
+
+            Assert.True(deflater.IsFinished());
+            Assert.Equal(1000, deflater.GetTotalInput());
+            Assert.Equal(written, deflater.GetTotalOutput());
         }
     }
 }
