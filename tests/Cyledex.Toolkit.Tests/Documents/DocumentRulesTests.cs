@@ -27,6 +27,8 @@ namespace Cyledex.Toolkit.Tests.Documents
 
         [Theory]
         [InlineData(BarcodeSymbology.Ean13)]
+        [InlineData(BarcodeSymbology.Ean8)]
+        [InlineData(BarcodeSymbology.Codabar)]
         public void SampleBarcodePayload_EncodesInItsSymbology(BarcodeSymbology symbology)
         {
             string payload = BarcodeImageGenerator.GenerateSampleBarcodePayload(symbology);

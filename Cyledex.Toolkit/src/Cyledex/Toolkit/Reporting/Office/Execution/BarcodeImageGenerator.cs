@@ -30,11 +30,11 @@ namespace Cyledex.Toolkit.Reporting.Office.Execution
 			switch (symbology)
 			{
 				case BarcodeSymbology.Codabar:
-					return "123456A9";
+					return "A1234569A";
 				case BarcodeSymbology.Interleaved2of5:
 					return "0123456789";
 				case BarcodeSymbology.Ean8:
-					return "01234562";
+					return "01234565";
 				case BarcodeSymbology.Ean13:
 				case BarcodeSymbology.Plessey:
 					return "4006381333931";
