@@ -75,8 +75,8 @@ namespace Cyledex.Word.AddIn
                 return;
             }
 
-            // A null placeholder is added before the view is built, so an unsupported kind throws
-            // and leaves a null entry for this source.
+            // A null placeholder is added before the view is built; an unsupported kind removes it
+            // again before throwing, so no null entry is left for this source.
             if (!_dataSourceToSchemaPartMappings.ContainsKey(SelectedDataSource))
             {
                 _dataSourceToSchemaPartMappings.Add(SelectedDataSource, null);
@@ -89,6 +89,7 @@ namespace Cyledex.Word.AddIn
                         break;
 
                     default:
+                        _dataSourceToSchemaPartMappings.Remove(SelectedDataSource);
                         throw new System.Exception(
                             string.Format("Unsupported data source kind '{0}'", SelectedDataSource.DataKind.ToString()));
                 }
