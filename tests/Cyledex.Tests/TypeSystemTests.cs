@@ -114,6 +114,18 @@ namespace Cyledex.Tests
         }
 
         [Fact]
+        public void DateTimeKeepsMillisecondsAndKindThroughXml()
+        {
+            var tm = new TypeManager();
+            var when = new DateTime(2024, 5, 6, 7, 8, 9, 123, DateTimeKind.Utc);
+
+            var copy = (DateTime)((DtsSimpleValue)XmlSerializer.DeserializeFromXmlString(tm, XmlSerializer.SerializeToXmlString(tm.SimpleTypeDateTime.CreateInstance(when)))).ClrValue;
+
+            Assert.Equal(when, copy);
+            Assert.Equal(DateTimeKind.Utc, copy.Kind);
+        }
+
+        [Fact]
         public void FieldAddedAfterWritingTypesIsWrittenNextTime()
         {
             var source = new TypeManager();

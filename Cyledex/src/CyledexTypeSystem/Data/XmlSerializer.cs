@@ -182,7 +182,7 @@ namespace Cyledex.CyledexTypeSystem.Data
 							break;
 						case SimpleTypeKind.DateTime:
 							if (simpleValue.ClrValue != null)
-								valueNode.Value = ((DateTime)simpleValue.ClrValue).ToString(CultureInfo.InvariantCulture);
+								valueNode.Value = ((DateTime)simpleValue.ClrValue).ToString("o", CultureInfo.InvariantCulture);
 							break;
 						case SimpleTypeKind.Binary:
 							if (simpleValue.ClrValue != null)
@@ -352,7 +352,7 @@ namespace Cyledex.CyledexTypeSystem.Data
 								svalue = null;
 								break;
 							}
-							svalue = _typeManager.SimpleTypeDateTime.CreateInstance(DateTime.Parse(valueXElement.Value, CultureInfo.InvariantCulture));
+							svalue = _typeManager.SimpleTypeDateTime.CreateInstance(DateTime.Parse(valueXElement.Value, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind));
 							break;
 						case SimpleTypeKind.Binary:
 							// An empty value is read back as no value.

@@ -122,7 +122,7 @@ namespace Cyledex.CyledexTypeSystem.Data
 						break;
 					case SimpleTypeKind.DateTime:
 						if (simpleValue.ClrValue != null)
-							newValXElem.Value = ((DateTime)simpleValue.ClrValue).ToString(CultureInfo.InvariantCulture);
+							newValXElem.Value = ((DateTime)simpleValue.ClrValue).ToString("o", CultureInfo.InvariantCulture);
 						break;
 					case SimpleTypeKind.Binary:
 						if (simpleValue.ClrValue != null)
@@ -283,7 +283,7 @@ namespace Cyledex.CyledexTypeSystem.Data
 								break;
 							}
 
-							newValue = typeManager.SimpleTypeDateTime.CreateInstance(DateTime.Parse(valueElem.Value, CultureInfo.InvariantCulture));
+							newValue = typeManager.SimpleTypeDateTime.CreateInstance(DateTime.Parse(valueElem.Value, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind));
 							break;
 						case SimpleTypeKind.Binary:
 							if (string.IsNullOrEmpty(valueElem.Value))
