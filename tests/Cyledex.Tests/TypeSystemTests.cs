@@ -25,6 +25,11 @@ namespace Cyledex.Tests
         public IEnumerable<Line> Lines { get; set; }
     }
 
+    public class Box<T>
+    {
+        public T Content { get; set; }
+    }
+
     public class TypeSystemTests
     {
         private static Order NewOrder()
@@ -57,6 +62,20 @@ namespace Cyledex.Tests
 
             Assert.Null(errors);
             Assert.Equal("List{Cyledex.Tests.Line}", basket.GetField("Lines").FieldType.FullName);
+        }
+
+        [Fact]
+        public void ClosedFormsOfOneGenericClassBecomeTypesOfTheirOwn()
+        {
+            var tm = new TypeManager();
+            var converter = new DotNetToDtsConverter(tm);
+            ConversionError[] errors;
+            var numberBox = (ComplexType)converter.GetDtsTypeForDotNetType(typeof(Box<int>), out errors);
+            var textBox = (ComplexType)converter.GetDtsTypeForDotNetType(typeof(Box<string>), out errors);
+
+            Assert.NotSame(numberBox, textBox);
+            Assert.Same(tm.SimpleTypeNumber, numberBox.GetField("Content").FieldType);
+            Assert.Same(tm.SimpleTypeText, textBox.GetField("Content").FieldType);
         }
 
         [Fact]

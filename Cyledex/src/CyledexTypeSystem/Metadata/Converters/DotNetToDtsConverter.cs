@@ -245,7 +245,7 @@ public class DotNetToDtsConverter
         }
         // A type with the same normalized name, possibly created by another converter on the same
         // TypeManager, is reused. Only a non-complex type under that name counts as a conflict.
-        string DTSName = ComplexTypeBase.Concat(clrType.Name, clrType.Namespace);
+        string DTSName = ComplexTypeBase.Concat(GetComplexTypeName(clrType), clrType.Namespace);
         TypeBase existingDTSType = this.typeManager.GetTypeByFullName(DTSName);
         if (((existingDTSType != null) 
                     && !(existingDTSType is ComplexType)))
@@ -258,13 +258,23 @@ public class DotNetToDtsConverter
         {
             // The type is registered and cached before AddFieldsToComplexType runs. Recursive
             // property types then find it and do not create a duplicate.
-            complexType = new ComplexType(this.typeManager, clrType.Name, clrType.Namespace, clrType.FullName);
+            complexType = new ComplexType(this.typeManager, GetComplexTypeName(clrType), clrType.Namespace, clrType.FullName);
             existingDTSType = complexType;
             this.typeManager.AddType(complexType);
             this.convertedDotNetTypes.Add(clrType, complexType);
             this.AddFieldsToComplexType(complexType, clrType, conversionErrors);
         }
         return complexType;
+    }
+    
+    /// <summary>
+    /// The complex type's name: the CLR type name with its declaring types and generic arguments, such as
+    /// "Outer+Inner" or "Box`1[System.Int32]", so nested classes and closed forms of one generic class
+    /// each get their own type. For a plain class it is the CLR type's name.
+    /// </summary>
+    private static string GetComplexTypeName(System.Type clrType)
+    {
+        return ((clrType.Namespace == null) ? clrType.ToString() : clrType.ToString().Substring((clrType.Namespace.Length + 1)));
     }
     
     private void AddFieldsToComplexType(ComplexTypeBase dtsComplexType, System.Type clrComplexType, System.Collections.Generic.List<ConversionError> conversionErrors)
@@ -526,7 +536,7 @@ public class DotNetToDtsConverter
             }
             return this.typeManager.GetOrAddListType(elementOfCollectionDtsType);
         }
-        string simpleDTSName = ComplexTypeBase.Concat(clrType.Name, clrType.Namespace);
+        string simpleDTSName = ComplexTypeBase.Concat(GetComplexTypeName(clrType), clrType.Namespace);
         TypeBase dtsComplexType = this.typeManager.GetTypeByFullName(simpleDTSName);
         if ((dtsComplexType == null))
         {

@@ -185,7 +185,7 @@ namespace Cyledex.CyledexTypeSystem.Metadata.Converters
             }
 
             //Complex type:
-            string complexTypeName = ComplexTypeBase.BuildFullName(clrType.Name, clrType.Namespace);
+            string complexTypeName = ComplexTypeBase.BuildFullName(GetComplexTypeName(clrType), clrType.Namespace);
             TypeBase complexTypeBase = typeManager.GetTypeByFullName(complexTypeName);
             // A non-complex type registered under the same name blocks the mapping, and the
             // conflict is reported as an error.
@@ -204,7 +204,7 @@ namespace Cyledex.CyledexTypeSystem.Metadata.Converters
             if (complexType == null)
             {
                 //Type mapping not for this type name yet establised.. create identity mapping
-                complexType = new ComplexType(typeManager, clrType.Name, clrType.Namespace, clrType.FullName);
+                complexType = new ComplexType(typeManager, GetComplexTypeName(clrType), clrType.Namespace, clrType.FullName);
                 complexTypeBase = complexType;
                 this.typeManager.RegisterType(complexType);
                 createdTypes.Add(clrType, complexType);
@@ -214,6 +214,16 @@ namespace Cyledex.CyledexTypeSystem.Metadata.Converters
             return complexType;
 
         } 
+
+        /// <summary>
+        /// The complex type's name: the CLR type name with its declaring types and generic arguments, such as
+        /// "Outer+Inner" or "Box`1[System.Int32]", so nested classes and closed forms of one generic class
+        /// each get their own type. For a plain class it is the CLR type's name.
+        /// </summary>
+        private static string GetComplexTypeName(Type clrType)
+        {
+            return clrType.Namespace == null ? clrType.ToString() : clrType.ToString().Substring(clrType.Namespace.Length + 1);
+        }
 
         /// <summary>
         /// Adds one field for each public, readable, parameterless instance property, including
@@ -473,7 +483,7 @@ namespace Cyledex.CyledexTypeSystem.Metadata.Converters
             }
 
             //Complex type:
-            string complexTypeName = ComplexTypeBase.BuildFullName(clrType.Name, clrType.Namespace);
+            string complexTypeName = ComplexTypeBase.BuildFullName(GetComplexTypeName(clrType), clrType.Namespace);
             TypeBase complexType = typeManager.GetTypeByFullName(complexTypeName);
             // An unknown complex type is built through GetDtsTypeForDotNetType. Its errors are
             // copied in and the type is dropped.
