@@ -11,6 +11,7 @@ using Cyledex.AX;
 using Cyledex.AX.CompositionRoot;
 using Cyledex.AX.Framework;
 using Cyledex.AX.Framework.Collections;
+using Cyledex.AX.Framework.Extensions;
 using Cyledex.AX.Framework.ToolkitEngine;
 using Cyledex.AX.Licensing;
 using Cyledex.AX.Logging;
@@ -96,6 +97,13 @@ public class AxServicesTests : IDisposable
     {
         var pages = new DocDictionary<string, int> { { "invoice", 3 } };
         Assert.Equal("{\"invoice\":3}", pages.SerializeToJson());
+    }
+
+    [Fact]
+    public void Values_escaped_for_xml_keep_their_leading_and_trailing_slashes()
+    {
+        Assert.Equal(@"\\server\reports\", @"\\server\reports\".ToXmlString());
+        Assert.Equal("/a&amp;b/", "/a&b/".ToXmlString(true));
     }
 
     [Fact]

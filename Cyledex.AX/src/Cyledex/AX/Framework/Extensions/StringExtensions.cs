@@ -51,9 +51,6 @@ namespace Cyledex.AX.Framework.Extensions
 
             // NUL characters are removed before building the node.
             value = value.Replace("\0", "");
-            // Leading and trailing slashes and backslashes are always stripped, in text and
-            // attribute mode alike.
-            value = value.TrimEnd('/', '\\').TrimStart('/', '\\');
 
             if (!isAttribute)
             {
