@@ -818,10 +818,11 @@ internal sealed class TableLayout : ElementLayout
 		for (int trCount = segments.Count - 1; trCount >= 0; trCount--)
 		{
 			TableSegment thisTableGraph = segments[trCount];
-			// All fragments from the break row on are removed from every segment, and emptied
-			// segments are dropped, so the rows can be laid out again from scratch.
-			if (thisTableGraph.GetRowHeights().ContainsKey(rwCount))
-				thisTableGraph.GetRowHeights()[rwCount] = 0;
+			// All row heights and fragments from the break row on are cleared from every segment, and
+			// emptied segments are dropped, so the rows can be laid out again from scratch.
+			foreach (int row in thisTableGraph.GetRowHeights().Keys.ToList())
+				if (row >= rwCount)
+					thisTableGraph.GetRowHeights()[row] = 0;
 			for (int colCount = thisTableGraph.GetCells().Count - 1; colCount >= 0; colCount--)
 			{
 				CellFragment pairtem = thisTableGraph.GetCells()[colCount];
