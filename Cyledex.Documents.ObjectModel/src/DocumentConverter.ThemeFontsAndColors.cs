@@ -128,9 +128,21 @@ internal sealed partial class DocumentConverter
             case DocumentFormat.OpenXml.Wordprocessing.ThemeColorValues.Light2:
                 color = (ToColor(colorScheme.Light2Color));
                 break;
-            // Theme colour values with no matching slot in the colour scheme, such as the text and
-            // background aliases or None, return null. The caller then sees no colour, which is
-            // different from black.
+            // The text aliases take the dark slots and the background aliases the light ones.
+            case DocumentFormat.OpenXml.Wordprocessing.ThemeColorValues.Text1:
+                color = (ToColor(colorScheme.Dark1Color));
+                break;
+            case DocumentFormat.OpenXml.Wordprocessing.ThemeColorValues.Text2:
+                color = (ToColor(colorScheme.Dark2Color));
+                break;
+            case DocumentFormat.OpenXml.Wordprocessing.ThemeColorValues.Background1:
+                color = (ToColor(colorScheme.Light1Color));
+                break;
+            case DocumentFormat.OpenXml.Wordprocessing.ThemeColorValues.Background2:
+                color = (ToColor(colorScheme.Light2Color));
+                break;
+            // Theme colour values with no matching slot in the colour scheme, such as None, return
+            // null. The caller then sees no colour, which is different from black.
             default:
                 {
                     return null;

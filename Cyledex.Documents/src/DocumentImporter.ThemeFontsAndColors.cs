@@ -241,6 +241,7 @@ internal sealed partial class DocumentImporter
 
 	/// <summary>
 	/// Returns null when the theme has no colour scheme or the colour name is not a scheme slot.
+	/// The text aliases take the dark slots and the background aliases the light ones.
 	/// lumMod and lumOff are hex bytes scaled to 0..1.
 	/// </summary>
 	private Color? ResolveThemeColor(ThemeColorValues colorName, StringValue lumMod, StringValue lumOff)
@@ -287,6 +288,18 @@ internal sealed partial class DocumentImporter
 				color = ReadColor2(colorScheme.Light1Color);
 				break;
 			case var _ when colorName == ThemeColorValues.Light2:
+				color = ReadColor2(colorScheme.Light2Color);
+				break;
+			case var _ when colorName == ThemeColorValues.Text1:
+				color = ReadColor2(colorScheme.Dark1Color);
+				break;
+			case var _ when colorName == ThemeColorValues.Text2:
+				color = ReadColor2(colorScheme.Dark2Color);
+				break;
+			case var _ when colorName == ThemeColorValues.Background1:
+				color = ReadColor2(colorScheme.Light1Color);
+				break;
+			case var _ when colorName == ThemeColorValues.Background2:
 				color = ReadColor2(colorScheme.Light2Color);
 				break;
 			default:

@@ -6,6 +6,7 @@ using Cyledex.Documents.ObjectModel.Tables;
 using Xunit;
 using Xunit.Abstractions;
 using DocumentFormat.OpenXml.Packaging;
+using A = DocumentFormat.OpenXml.Drawing;
 using V = DocumentFormat.OpenXml.Vml;
 using W = DocumentFormat.OpenXml.Wordprocessing;
 
@@ -133,6 +134,26 @@ namespace Cyledex.Documents.Tests
 
             var shape = document.Body.Range.Paragraphs[0].Elements.OfType<Run>().SelectMany(r => r.Elements).OfType<Cyledex.Documents.ObjectModel.Shapes.ShapeBase>().Single();
             Assert.Equal("FF0000", ((SolidColorBrush)shape.Fill).Color.ToHexString());
+        }
+
+        [Fact]
+        public void Load_reads_the_text_theme_colour_from_the_dark_scheme_colour()
+        {
+            var stream = new MemoryStream();
+            byte[] docx = TestDocuments.CreateDocx("Themed");
+            stream.Write(docx, 0, docx.Length);
+            using (var package = WordprocessingDocument.Open(stream, true))
+            {
+                package.MainDocumentPart.AddNewPart<ThemePart>().Theme = new A.Theme(new A.ThemeElements(
+                    new A.ColorScheme(new A.Dark1Color(new A.RgbColorModelHex { Val = "1F497D" })) { Name = "Test" }));
+                package.MainDocumentPart.Document.Body.Descendants<W.RunProperties>().First()
+                    .AppendChild(new W.Color { Val = "000000", ThemeColor = W.ThemeColorValues.Text1 });
+            }
+
+            Document document = Document.Load(new MemoryStream(stream.ToArray()));
+
+            Run run = document.Body.Range.Paragraphs[0].Elements.OfType<Run>().First();
+            Assert.Equal("1F497D", ((SolidColorBrush)run.CharacterFormat.Foreground).Color.ToHexString());
         }
 
         /// <summary>Loads a one-paragraph document with the given elements added to its body and styles.</summary>

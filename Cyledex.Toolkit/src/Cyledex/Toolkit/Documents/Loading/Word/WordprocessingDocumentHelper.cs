@@ -231,6 +231,15 @@ namespace Cyledex.Toolkit.Documents.Loading.Word
 					color = LookupColor(colorScheme.Light1Color);
 				else if (themeColorValue == ThemeColorValues.Light2)
 					color = LookupColor(colorScheme.Light2Color);
+				// The text aliases take the dark slots and the background aliases the light ones.
+				else if (themeColorValue == ThemeColorValues.Text1)
+					color = LookupColor(colorScheme.Dark1Color);
+				else if (themeColorValue == ThemeColorValues.Text2)
+					color = LookupColor(colorScheme.Dark2Color);
+				else if (themeColorValue == ThemeColorValues.Background1)
+					color = LookupColor(colorScheme.Light1Color);
+				else if (themeColorValue == ThemeColorValues.Background2)
+					color = LookupColor(colorScheme.Light2Color);
 				else
 					return null;
 
