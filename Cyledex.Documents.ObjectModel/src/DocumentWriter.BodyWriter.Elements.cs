@@ -289,9 +289,9 @@ internal sealed partial class DocumentWriter {
             DocumentFormat.OpenXml.Wordprocessing.Paragraph paragraphElement;
 
             // Word stores section properties on the last paragraph of a section, so they attach to
-            // the following block paragraph when there is one; that paragraph must already have
+            // the preceding block paragraph when there is one; that paragraph must already have
             // been written and recorded in paragraphMap, or the lookup throws.
-            var paragraph = ElementFilters.FindNextBlockSibling(sectionBreak) as Paragraph;
+            var paragraph = ElementFilters.FindPreviousBlockSibling(sectionBreak) as Paragraph;
             if (paragraph != null) {
                 paragraphElement = this.paragraphMap[paragraph];
             }

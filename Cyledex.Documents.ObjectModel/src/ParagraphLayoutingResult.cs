@@ -90,9 +90,9 @@ internal sealed partial class ParagraphLayoutingResult : ElementLayout
         if (GetController().IsRetryLayoutingRequired())
             return LayoutResult.CreateRetryLayoutingRequired();
 
-        // An empty paragraph right after a section break, followed only by a paragraph or nothing,
+        // An empty paragraph right before a section break, preceded only by a paragraph or nothing,
         // takes no space.
-        if (IsEmptyAfterSectionBreak())
+        if (IsEmptyBeforeSectionBreak())
             return LayoutResult.CreateSuccessful(new ChildItem[0]);
 
         // An empty paragraph that is the last element after a table in a container takes no space.
@@ -1595,19 +1595,19 @@ internal sealed partial class ParagraphLayoutingResult : ElementLayout
         return false;
     }
 
-    private bool IsEmptyAfterSectionBreak()
+    private bool IsEmptyBeforeSectionBreak()
     {
         if (!_isEmpty)
             return false;
 
-        Element nextBlock = ElementFilters.FindNextBlockSibling(_paragraph);
-        if (nextBlock is SectionBreak)
+        Element previousBlock = ElementFilters.FindPreviousBlockSibling(_paragraph);
+        if (previousBlock is SectionBreak)
             return false;
 
-        if (nextBlock != null && !(nextBlock is Paragraph))
+        if (previousBlock != null && !(previousBlock is Paragraph))
             return false;
 
-        if (!(ElementFilters.FindPreviousBlockSibling(_paragraph) is SectionBreak))
+        if (!(ElementFilters.FindNextBlockSibling(_paragraph) is SectionBreak))
             return false;
 
         return true;
@@ -1659,12 +1659,12 @@ internal sealed partial class ParagraphLayoutingResult : ElementLayout
     }
 
     /// <summary>
-    /// Checks whether the next block asks to be kept with this paragraph. For a table, the first
+    /// Checks whether the previous block asks to be kept with this paragraph. For a table, the first
     /// paragraph of the first cell in its last row decides.
     /// </summary>
     private bool IsKeptWithAdjacent(out Element adjacent)
     {
-        adjacent = ElementFilters.FindNextBlockSibling(_paragraph);
+        adjacent = ElementFilters.FindPreviousBlockSibling(_paragraph);
 
         if (adjacent is Paragraph)
         {

@@ -239,7 +239,7 @@ internal static class ElementFilters
     {
         // A TableRow stops the search, so a block inside a table is not matched to a block outside
         // the row.
-        return block.FindPrevious(a => BlockTypes.Contains(item: a.GetType()) && !ReferenceEquals(objA: a, objB: block), a => a is Cyledex.Documents.ObjectModel.Tables.TableRow, a => BlockTypes.Contains(item: a.GetType()));
+        return block.FindNext(a => BlockTypes.Contains(item: a.GetType()) && !ReferenceEquals(objA: a, objB: block), a => a is Cyledex.Documents.ObjectModel.Tables.TableRow, a => BlockTypes.Contains(item: a.GetType()));
     }
 
     /// <summary>Finds the previous block sibling of the specified block.</summary>
@@ -250,7 +250,7 @@ internal static class ElementFilters
     {
         Cyledex.Documents.ObjectModel.Element element = block;
         return
-            block.FindNext(
+            block.FindPrevious(
                 a =>
                        BlockTypes.Contains(item: a.GetType()) && !ReferenceEquals(objA: a, objB: element),
                 a => a is Cyledex.Documents.ObjectModel.Tables.TableRow,

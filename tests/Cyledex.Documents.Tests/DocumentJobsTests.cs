@@ -71,6 +71,16 @@ namespace Cyledex.Documents.Tests
         }
 
         [Fact]
+        public void Next_and_previous_block_sibling_lookups_find_the_following_and_the_preceding_block()
+        {
+            Document document = Document.Load(new MemoryStream(TestDocuments.CreateDocx("A", "B", "C")));
+            var paragraphs = document.Body.Range.Paragraphs;
+
+            Assert.Same(paragraphs[2], ElementFilters.FindNextBlockSibling(paragraphs[1]));
+            Assert.Same(paragraphs[0], ElementFilters.FindPreviousBlockSibling(paragraphs[1]));
+        }
+
+        [Fact]
         public void Load_reads_paragraphs_runs_and_section()
         {
             byte[] docx = TestDocuments.CreateDocx("Hello", "World");
