@@ -226,6 +226,19 @@ namespace Cyledex.Toolkit.Tests.Reporting
         }
 
         [Fact]
+        public void AHyperlinkBuildsANewDataContextProviderAfterTheTemplateCachesAreCleared()
+        {
+            Assert.True(Cyledex.Toolkit.Reporting.Word.Model.WordTemplate.TryLoad(PowerFxDocument(), out var template, out _));
+            var hyperlink = new Cyledex.Toolkit.Reporting.Model.HyperlinkElement("1");
+            template.Body.Elements.Add(hyperlink);
+            var provider = hyperlink.DataContextProvider;
+
+            template.InvalidateCaches();
+
+            Assert.NotSame(provider, hyperlink.DataContextProvider);
+        }
+
+        [Fact]
         public void ACopiedGroupKeepsTheNamesOfItsKeys()
         {
             var group = new Cyledex.Toolkit.Reporting.Model.GroupElement("1");

@@ -31,8 +31,7 @@ namespace Cyledex.Toolkit.Reporting.Model
 
         internal override ElementType Type => ElementType.Hyperlink;
         /// <summary>
-        /// Built on first use, with no reset on load or compilation here, so it lasts for the life
-        /// of the element.
+        /// Cached until OnLoadCompleted or OnCompilationDone clears it.
         /// </summary>
         internal override ResultProvider DataContextProvider
         {
@@ -55,6 +54,17 @@ namespace Cyledex.Toolkit.Reporting.Model
                            (ValueBinding?.ToDisplayString() ?? Resources.NoBinding) + Resources.DisplayInfoFinishQuote;
                 return new ElementDisplayInfo(name, description);
             }
+        }
+
+        private protected override void OnLoadCompleted()
+        {
+            _dataContextProvider = null;
+            base.OnLoadCompleted();
+        }
+        private protected override void OnCompilationDone()
+        {
+            _dataContextProvider = null;
+            base.OnCompilationDone();
         }
 
         /// <summary>
