@@ -1211,7 +1211,7 @@ internal sealed class XsltExtensionFunction : IXsltContextFunction
         {
             return dt.ToString(ResourceStrings.hwa(1626280920), CultureInfo.InvariantCulture);
         }
-        if (dt.Hour == 0 && dt.Second == 0)
+        if (dt.Hour == 0 && dt.Minute == 0 && dt.Second == 0)
         {
             return dt.ToString(ResourceStrings.hwa(1626280931), CultureInfo.InvariantCulture);
         }

@@ -930,14 +930,13 @@ namespace Cyledex.Toolkit.Reporting.Model.XPath
 			return result;
 		}
 		/// <summary>
-		/// The format is chosen only from Millisecond, Hour and Second. A nonzero millisecond
-		/// selects the millisecond form. Otherwise hour 0 with second 0 selects the first form, and
-		/// anything else selects the second. Minutes are not checked, so 00:30:00 is formatted like
-		/// midnight.
+		/// The format is chosen from Millisecond, Hour, Minute and Second. A nonzero millisecond
+		/// selects the millisecond form. Otherwise hour, minute and second 0 (midnight) select the
+		/// first form, and anything else selects the second.
 		/// </summary>
 		private static string FormatDateTime(DateTime date)
 		{
-			return (date.Millisecond == 0) ? ((date.Hour == 0 && date.Second == 0) ? date.ToString(ResourceStrings2.DecodeString(1197436137), CultureInfo.InvariantCulture) : date.ToString(ResourceStrings2.DecodeString(1197269897), CultureInfo.InvariantCulture)) : date.ToString(ResourceStrings2.DecodeString(1197269911), CultureInfo.InvariantCulture);
+			return (date.Millisecond == 0) ? ((date.Hour == 0 && date.Minute == 0 && date.Second == 0) ? date.ToString(ResourceStrings2.DecodeString(1197436137), CultureInfo.InvariantCulture) : date.ToString(ResourceStrings2.DecodeString(1197269897), CultureInfo.InvariantCulture)) : date.ToString(ResourceStrings2.DecodeString(1197269911), CultureInfo.InvariantCulture);
 		}
 		/// <summary>
 		/// Returns placeholder values for string, double and bool only. Every other type gets null.
