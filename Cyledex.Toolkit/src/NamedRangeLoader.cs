@@ -10,8 +10,8 @@ internal static partial class NamedRangeLoader
         if (workbookPart == null)
             throw new System.Exception(ResourceStrings2.GetString(1197419472));
         System.Collections.Generic.Dictionary<string, NamedRangeEntry> dictionary = new System.Collections.Generic.Dictionary<string, NamedRangeEntry>();
-        // The order matters because Dictionary.Add throws ArgumentException when a defined name
-        // yields a key that LoadShapeRanges already added.
+        // The order matters because a defined name whose key LoadShapeRanges already added is
+        // skipped, so the picture's own entry stands.
         LoadShapeRanges(spreadsheetDocument, dictionary, reportTemplate);
         LoadDefinedNames(workbookPart, dictionary);
         return (dictionary);
@@ -32,8 +32,10 @@ internal static partial class NamedRangeLoader
             if (text != null && IntParser.TryParseDefinedName(item, out text2, out firstRow, out firstColumn, out lastRow, out lastColumn) && Cyledex.Toolkit.Reporting.Excel.Model.TaggingElementNamedRangeName.TryGetNamedRangePartsFromName(text, out text2, out b2))
             {
                 NamedRangeEntry value = new NamedRangeEntry(b2, text, firstRow, firstColumn, lastRow, lastColumn);
-                // A duplicate b2 among the defined names makes Add throw and stops the whole load.
-                ranges.Add(b2, value);
+                // An id already loaded (a picture's entry, or an earlier defined name) keeps its
+                // first entry.
+                if (!ranges.ContainsKey(b2))
+                    ranges.Add(b2, value);
             }
         }
     }
