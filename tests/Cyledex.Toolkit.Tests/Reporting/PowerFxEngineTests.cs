@@ -25,6 +25,13 @@ namespace Cyledex.Toolkit.Tests.Reporting
         }
 
         [Fact]
+        public void Base64ToStringOfMalformedTextGivesAnErrorValue()
+        {
+            var error = Assert.IsType<ErrorValue>(Eval("Base64ToString(\"not base64!\")"));
+            Assert.Equal(ErrorKind.InvalidArgument, error.Errors.Single().Kind);
+        }
+
+        [Fact]
         public void DownloadTextFailureGivesNetworkErrorOrBlankWhenSuppressed()
         {
             // Nothing listens on loopback port 1, so the download fails at once.

@@ -15,10 +15,18 @@ namespace Cyledex.Toolkit.PowerFx.Functions
         {
         }
 
-        public StringValue Execute(StringValue text)
+        public FormulaValue Execute(StringValue text)
         {
-            // Bytes that are not valid UTF-8 become replacement characters rather than failing.
-            return FormulaValue.New(Encoding.UTF8.GetString(Convert.FromBase64String(text.Value)));
+            // Bytes that are not valid UTF-8 become replacement characters rather than failing;
+            // malformed Base64 is reported to the formula as an error value.
+            try
+            {
+                return FormulaValue.New(Encoding.UTF8.GetString(Convert.FromBase64String(text.Value)));
+            }
+            catch (FormatException ex)
+            {
+                return FormulaValue.NewError(new ExpressionError { Kind = ErrorKind.InvalidArgument, Message = ex.Message });
+            }
         }
     }
 }
