@@ -431,8 +431,8 @@ namespace Microsoft.Office.Interop.Excel
             RefersToRange = refersTo;
         }
 
-        /// <summary>The sheet name is quoted when it holds a space or '!'; quotes inside it are then doubled.</summary>
-        private string SheetName => _worksheet.Name.IndexOfAny(new[] { ' ', '!' }) >= 0 ? "'" + _worksheet.Name.Replace("'", "''") + "'" : _worksheet.Name;
+        /// <summary>The sheet name is quoted when it holds a character other than a letter, digit, '_' or '.'; quotes inside it are then doubled.</summary>
+        private string SheetName => _worksheet.Name.Any(c => !char.IsLetterOrDigit(c) && c != '_' && c != '.') ? "'" + _worksheet.Name.Replace("'", "''") + "'" : _worksheet.Name;
 
         public string Name => SheetName + "!" + LocalName;
 

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using Cyledex.Toolkit.Reporting.Data.DataSourcePackage;
+using Cyledex.Toolkit.Reporting.Excel;
 using Cyledex.Toolkit.Reporting.Excel.Execution;
 using Cyledex.Toolkit.Reporting.Excel.Model;
 using Cyledex.Toolkit.Reporting.Excel.Model.TemplateModelData;
@@ -146,6 +147,13 @@ namespace Cyledex.Toolkit.Tests.Reporting
             Assert.True(TaggingElementNamedRangeName.TryGetNamedRangePartsFromName("List_0a1b", out string type, out string id));
             Assert.Equal(("List", "0a1b"), (type, id));
             Assert.False(TaggingElementNamedRangeName.TryGetNamedRangePartsFromName("Print_Area", out _, out _));
+        }
+
+        [Fact]
+        public void WorksheetNamesWithPunctuationAreQuoted()
+        {
+            Assert.Equal("'Q1-2024(draft)'", WorksheetHelpers.EscapeWorksheetName("Q1-2024(draft)"));
+            Assert.Equal("Sheet_1.a", WorksheetHelpers.EscapeWorksheetName("Sheet_1.a"));
         }
 
         [Fact]

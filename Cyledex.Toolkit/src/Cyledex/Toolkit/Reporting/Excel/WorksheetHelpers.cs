@@ -10,9 +10,10 @@ static internal class WorksheetHelpers
     internal const string WORKSHEET_CYLEDEX_ID = "__CYLEDEX__ID__";
 
     /// <summary>
-    /// Only '!' and space trigger quoting.
+    /// Besides letters and digits, only '_' and '.' leave a name unquoted, as in Excel; any other
+    /// character, such as a space, '!', '-' or '(', triggers quoting.
     /// </summary>
-    private static readonly char[] _nameReservedCharacters = { '!', ' ' };
+    private static readonly char[] _namePlainCharacters = { '_', '.' };
 
     /// <summary>
     /// Excel allows spaces and special characters in the worksheet names.
@@ -23,7 +24,7 @@ static internal class WorksheetHelpers
     {
         for (int i = 0; i < name.Length; i++)
         {
-            if (_nameReservedCharacters.Contains(name[i]))
+            if (!char.IsLetterOrDigit(name[i]) && !_namePlainCharacters.Contains(name[i]))
             {
                 // Quotes the whole name once at the first reserved character, for example "My
                 // Sheet" becomes "'My Sheet'". Quotes already inside the name are doubled.
