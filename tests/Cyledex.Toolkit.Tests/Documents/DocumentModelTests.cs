@@ -179,6 +179,14 @@ namespace Cyledex.Toolkit.Tests.Documents
         }
 
         [Fact]
+        public void Field_KeepsItsArgumentsApartFromSwitchValues()
+        {
+            Document document = Load(new W.Paragraph(new W.SimpleField(new W.Run(new W.Text("link"))) { Instruction = @" HYPERLINK \o ""tip"" ""http://example.com/"" " }));
+
+            Assert.Equal("http://example.com/", document.Body.ContentRange.Fields().Single().GetFirstArgument());
+        }
+
+        [Fact]
         public void TableOfContents_ListsOutlineParagraphsIndentedByLevel()
         {
             Document document = Load(

@@ -15,9 +15,11 @@ namespace Cyledex.Toolkit.Documents.Fields
 		/// <summary>
 		/// Field-code pattern: leading whitespace, then group 1 captures either a double-quoted
 		/// name (a doubled quote stands for one quote) or one run of non-whitespace characters.
+		/// Each following switch (a backslash word with the quoted or plain value after it, if
+		/// any) is a capture of group 3; each other quoted or plain word is an argument in group 2.
 		/// </summary>
 		private static readonly string mText =
-			@"^\s*(?:""(?<1>(?:[^""]+|"""")+)"")|(?:(?<1>[^\s]+))";
+			@"^\s*(?:""(?<1>(?:[^""]+|"""")+)""|(?<1>[^\s]+))(?:\s+(?:(?<3>\\[^\s]+(?:\s+(?:""[^""]*""|[^\s\\""][^\s]*))?)|""(?<2>[^""]*)""|(?<2>[^\s]+)))*";
 
 		/// <summary>
 		/// Compiled once per process and shared by every field; matching is case-insensitive, but
@@ -27,11 +29,11 @@ namespace Cyledex.Toolkit.Documents.Fields
 
 		/// <summary>
 		/// Switch pattern: group 1 is a switch name ending at whitespace or '=', with an optional
-		/// ="value" in group 2; it can instead match quoted strings whose backslash escapes are
-		/// kept.
+		/// value in group 2, quoted or plain, after whitespace or '='; it can instead match quoted
+		/// strings whose backslash escapes are kept.
 		/// </summary>
 		private static readonly string mPropertyText =
-			@"^\s*(?:(?<1>[^\s=]+)(?:\s*=\s*""(?<2>[^""]+)"")?\s*|(?:""(?<1>[^""\\]*(?:\\.[^""\\]*)*)""\s*)+)";
+			@"^\s*(?:(?<1>[^\s=]+)(?:(?:\s*=\s*|\s+)(?:""(?<2>[^""]+)""|(?<2>[^\s""]+)))?\s*|(?:""(?<1>[^""\\]*(?:\\.[^""\\]*)*)""\s*)+)";
 
 		private static readonly Regex mPropertyExpression = new Regex(mPropertyText,
 			RegexOptions.IgnoreCase | RegexOptions.Compiled);
@@ -228,8 +230,7 @@ namespace Cyledex.Toolkit.Documents.Fields
 						this.mFlags = FieldArgumentKind.KeepNumericFormat;
 						break;
 				}
-				// mExpression declares only group 1, so groups 2 and 3 have no captures and these
-				// loops add nothing.
+				// Group 2 holds the arguments and group 3 the switches, each in field-code order.
 				for (int i = 0; i < m.Groups[2].Captures.Count; i++)
 					this.mArguments.Add(m.Groups[2].Captures[i].Value);
 				for (int i = 0; i < m.Groups[3].Captures.Count; i++)
