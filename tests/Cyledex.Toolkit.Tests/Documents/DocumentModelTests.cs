@@ -205,6 +205,20 @@ namespace Cyledex.Toolkit.Tests.Documents
         }
 
         [Fact]
+        public void TableOfContents_TakesTheOutlineLevelsOfItsOSwitch()
+        {
+            Document document = Load(
+                new W.Paragraph(new W.Run(new W.FieldChar { FieldCharType = W.FieldCharValues.Begin }), new W.Run(new W.FieldCode(@" TOC \o ""1-1"" ")),
+                    new W.Run(new W.FieldChar { FieldCharType = W.FieldCharValues.Separate }), new W.Run(new W.Text("old")),
+                    new W.Run(new W.FieldChar { FieldCharType = W.FieldCharValues.End })),
+                Heading(0, "Alpha"), Heading(1, "Chapter 10"));
+
+            document.Body.ContentRange.Fields().Single().UpdateTableOfContents(new FormatContext(new FlatFormatProvider(), new Dictionary<Paragraph, string>(), new ElementRange(document.Body)));
+
+            Assert.Equal(new[] { "", "Alpha*** Error!", "", "Alpha", "Chapter 10" }, Texts(document));
+        }
+
+        [Fact]
         public void Find_RegexMatchingEmptyText_MovesOnAfterEachMatch()
         {
             Document document = Load(new W.Paragraph(new W.Run(new W.Text("Hello world"))));

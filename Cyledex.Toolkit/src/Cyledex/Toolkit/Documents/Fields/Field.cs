@@ -617,8 +617,9 @@ namespace Cyledex.Toolkit.Documents.Fields
 
 			/// <summary>
 			/// Rebuilds the table of contents from its switches: \* limits entries to one
-			/// bookmark's paragraphs, \o and \t give level ranges, \w gives a separator character,
-			/// \p, \n, \f and \h change layout, and \z is passed to entry matching.
+			/// bookmark's paragraphs, \o gives the outline levels of the entries and \n those
+			/// without page numbers, \w gives a separator character, \p, \n, \f and \h change
+			/// layout, and \z is passed to entry matching.
 			/// </summary>
 			public static void BuildTableOfContents(Field field, FormatContext contentBuilder)
 	        {
@@ -631,11 +632,11 @@ namespace Cyledex.Toolkit.Documents.Fields
 				if (!field.mProperties.TryGetValue(@"\z", out nPageIndFormatSwitch) || string.IsNullOrEmpty(nPageIndFormatSwitch))
 					nPageIndFormatSwitch = null;
 
-		        if (field.mProperties.TryGetValue(@"\o", out string outlineLevelsAppliedSwitch))
+		        if (field.mProperties.TryGetValue(@"\n", out string pageNumbersOmittedSwitch))
 		        {
-			        string[] values = outlineLevelsAppliedSwitch.Split(new[] {'-'});
-			        // Only an "a-b" form is used; anything else leaves the outline range at
-			        // -1..-1.
+			        string[] values = pageNumbersOmittedSwitch.Split(new[] {'-'});
+			        // Only an "a-b" form is used; anything else leaves the range without page
+			        // numbers at -1..-1.
 			        if (values.Length == 2)
 			        {
 				        int.TryParse(values[0], out hpsLevelsFrom);
@@ -644,9 +645,9 @@ namespace Cyledex.Toolkit.Documents.Fields
 		        }
 
 		        int fromTableOfContents, toTableOfContents;
-		        if (field.mProperties.TryGetValue(@"\t", out string tocParagraphStylesAppliedSwitch))
+		        if (field.mProperties.TryGetValue(@"\o", out string outlineLevelsAppliedSwitch))
 		        {
-			        string[] values = tocParagraphStylesAppliedSwitch.Split(new[] {'-'});
+			        string[] values = outlineLevelsAppliedSwitch.Split(new[] {'-'});
 			        if (values.Length == 2)
 			        {
 				        int.TryParse(values[0], out fromTableOfContents);
@@ -800,8 +801,8 @@ namespace Cyledex.Toolkit.Documents.Fields
 
 					PopulateParagraph(refPara, p, pAllSequences, pPageNumbersOmittedFromView);
 
-					// The page-number PAGEREF is added only for levels outside the \o range. With
-					// no valid \o the range is -1..-1, so every entry gets a page number.
+					// The page-number PAGEREF is added only for levels outside the \n range. With
+					// no valid \n the range is -1..-1, so every entry gets a page number.
 					if (visualOutlineLevel < hpsLevelsFrom ||
 					    visualOutlineLevel > hpsLevelsTo)
 					{
