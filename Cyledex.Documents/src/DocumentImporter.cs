@@ -291,10 +291,12 @@ internal sealed partial class DocumentImporter
 		string name = ((sourceStyle.StyleName == null || sourceStyle.StyleName.Val == null || !sourceStyle.StyleName.Val.HasValue) ? (ResourceStrings.hwa(1626270536) + Guid.NewGuid().ToString(ResourceStrings.hwa(1626224877))) : sourceStyle.StyleName.Val.Value);
 		// Types other than character, paragraph and table return before being added, before being
 		// removed from notVisitedStyles and before their children are walked. Styles based on them
-		// are then picked up by the leftover loop in ReadStyles.
-		switch (sourceStyle.Type.Value)
+		// are then picked up by the leftover loop in ReadStyles. A style without a type is a
+		// paragraph style.
+		StyleValues styleType = (sourceStyle.Type != null && sourceStyle.Type.HasValue) ? sourceStyle.Type.Value : StyleValues.Paragraph;
+		switch (styleType)
 		{
-		case var _ when sourceStyle.Type.Value == StyleValues.Character:
+		case var _ when styleType == StyleValues.Character:
 		{
 			CharacterStyle characterStyle = new CharacterStyle(name);
 			style = characterStyle;
@@ -315,7 +317,7 @@ internal sealed partial class DocumentImporter
 			}
 			break;
 		}
-		case var _ when sourceStyle.Type.Value == StyleValues.Paragraph:
+		case var _ when styleType == StyleValues.Paragraph:
 		{
 			ParagraphStyle paragraphStyle = new ParagraphStyle(name);
 			style = paragraphStyle;
@@ -335,7 +337,7 @@ internal sealed partial class DocumentImporter
 			}
 			break;
 		}
-		case var _ when sourceStyle.Type.Value == StyleValues.Table:
+		case var _ when styleType == StyleValues.Table:
 		{
 			Cyledex.Documents.ObjectModel.Tables.TableStyle tableStyle = new Cyledex.Documents.ObjectModel.Tables.TableStyle(name);
 			style = tableStyle;

@@ -231,6 +231,14 @@ namespace Cyledex.Documents.Tests
         }
 
         [Fact]
+        public void Load_reads_a_style_without_a_type_as_a_paragraph_style()
+        {
+            Document document = LoadWith(new DocumentFormat.OpenXml.OpenXmlElement[0], new W.Style(new W.StyleName { Val = "Untyped" }) { StyleId = "Untyped" });
+
+            Assert.IsType<ParagraphStyle>(document.Styles.Single(s => s.Name == "Untyped"));
+        }
+
+        [Fact]
         public void Append_brings_sections_lists_and_tables()
         {
             Document first = LoadRich();
