@@ -239,6 +239,18 @@ namespace Cyledex.Documents.Tests
         }
 
         [Fact]
+        public void Load_reads_a_character_style_based_on_and_linked_to_the_same_paragraph_style()
+        {
+            var heading = new W.Style(new W.StyleName { Val = "Head" }) { Type = W.StyleValues.Paragraph, StyleId = "Head" };
+            var headingChar = new W.Style(new W.StyleName { Val = "Head Char" }, new W.BasedOn { Val = "Head" }, new W.LinkedStyle { Val = "Head" }) { Type = W.StyleValues.Character, StyleId = "HeadChar" };
+
+            Document document = LoadWith(new DocumentFormat.OpenXml.OpenXmlElement[0], heading, headingChar);
+
+            var style = (CharacterStyle)document.Styles.Single(s => s.Name == "Head Char");
+            Assert.Same(style.BaseStyle, style.LinkedStyle);
+        }
+
+        [Fact]
         public void Append_brings_sections_lists_and_tables()
         {
             Document first = LoadRich();

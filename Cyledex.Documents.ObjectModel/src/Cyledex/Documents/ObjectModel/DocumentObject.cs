@@ -17,7 +17,7 @@ namespace Cyledex.Documents.ObjectModel
         private Document _owner;
         private IList _in;
         private List<DocumentObject> _children;
-        private HashSet<DocumentObject> _referenced;
+        private List<DocumentObject> _referenced;
         private HashSet<DocumentObject> _referencers;
         private Dictionary<FormatContext, object> _propertyValues;
         private Dictionary<FormatContext, bool> _isDirtyProperty;
@@ -173,12 +173,6 @@ namespace Cyledex.Documents.ObjectModel
 
         internal void AddReference(DocumentObject refObj)
         {
-            // Adding the same reference twice throws instead of being ignored, so callers must
-            // remove a reference before setting it again.
-            if (_referenced != null && _referenced.Contains(refObj))
-                throw new Exception(string.Format("The object of type '{0}' can not reference an object of type '{1}' " +
-                    "because it is already referenced.", GetType().Name, refObj.GetType().Name));
-
             // A referenced object must already belong to a document; a referencing object with no
             // owner may still point into any document.
             if (refObj.OwnerDocument == null)
@@ -196,8 +190,10 @@ namespace Cyledex.Documents.ObjectModel
                     "because it does not belong to the same document tree.", GetType().Name, refObj.GetType().Name));
 
             if (_referenced == null)
-                _referenced = new HashSet<DocumentObject>();
+                _referenced = new List<DocumentObject>();
 
+            // One entry per referencing property, so two properties set to the same object hold
+            // two entries and clearing one keeps the other.
             _referenced.Add(refObj);
 
             if (refObj._referencers == null)
@@ -213,8 +209,9 @@ namespace Cyledex.Documents.ObjectModel
                     "'{1}' because it is not currently reference it.", GetType().Name, refObj.GetType().Name));
 
             _referenced.Remove(refObj);
-            // The reverse link set in AddReference is removed as well, keeping both sets in step.
-            refObj._referencers.Remove(this);
+            // The reverse link set in AddReference is removed once no property references refObj.
+            if (!_referenced.Contains(refObj))
+                refObj._referencers.Remove(this);
         }
 
         private void NotifyPropertyChanged(string propertyName)
