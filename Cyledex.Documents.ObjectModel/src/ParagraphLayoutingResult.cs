@@ -75,7 +75,7 @@ internal sealed partial class ParagraphLayoutingResult : ElementLayout
 
         InitValues();
         // The background is pushed before items are built so that nested layouts see it. It is
-        // popped only on the successful path below.
+        // popped before every return below, so the stack stays balanced when the layout stops.
         PushBackground();
         InitBorders();
 
@@ -88,20 +88,36 @@ internal sealed partial class ParagraphLayoutingResult : ElementLayout
 
         CollectItems();
         if (GetController().IsRetryLayoutingRequired())
+        {
+            if (_paragraphFormat.Background != null)
+                GetContext().GetBackgroundStack().Pop();
             return LayoutResult.CreateRetryLayoutingRequired();
+        }
 
         // An empty paragraph right before a section break, preceded only by a paragraph or nothing,
         // takes no space.
         if (IsEmptyBeforeSectionBreak())
+        {
+            if (_paragraphFormat.Background != null)
+                GetContext().GetBackgroundStack().Pop();
             return LayoutResult.CreateSuccessful(new ChildItem[0]);
+        }
 
         // An empty paragraph that is the last element after a table in a container takes no space.
         if (IsEmptyAfterTable())
+        {
+            if (_paragraphFormat.Background != null)
+                GetContext().GetBackgroundStack().Pop();
             return LayoutResult.CreateSuccessful(new ChildItem[0]);
+        }
 
         ArrangeLines(ref y);
         if (GetController().IsRetryLayoutingRequired())
+        {
+            if (_paragraphFormat.Background != null)
+                GetContext().GetBackgroundStack().Pop();
             return LayoutResult.CreateRetryLayoutingRequired();
+        }
 
         // Space after and the bottom border are added only if the last segment sits in the current
         // area. If the paragraph ended by moving on, that extent belongs to the area it ended in.
