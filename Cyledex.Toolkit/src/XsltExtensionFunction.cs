@@ -469,7 +469,7 @@ internal sealed class XsltExtensionFunction : IXsltContextFunction
                     return ErrorValues.Instance;
                 }
 
-                if (!(args[1] is string))
+                if (args.Length > 1 && !(args[1] is string))
                 {
                     myContext.SetErrorState("join() function expects second argument of type string.");
                     return ErrorValues.Instance;
@@ -489,8 +489,8 @@ internal sealed class XsltExtensionFunction : IXsltContextFunction
                     values.Add(current.Value);
                 }
 
-                var separator = (string)args[1];
-                var lastSeparator = args.Length == 2 ? separator : (string)args[2];
+                var separator = args.Length > 1 ? (string)args[1] : string.Empty;
+                var lastSeparator = args.Length < 3 ? separator : (string)args[2];
 
                 string result = string.Empty;
                 for (int i = 0; i < values.Count; i++)

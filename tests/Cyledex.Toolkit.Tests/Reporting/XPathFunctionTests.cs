@@ -112,6 +112,12 @@ namespace Cyledex.Toolkit.Tests.Reporting
         }
 
         [Fact]
+        public void JoinWithoutSeparatorRunsTheValuesTogether()
+        {
+            Assert.Equal("AdaBob", Evaluate("cfx:join(/Orders/Order/Customer)"));
+        }
+
+        [Fact]
         public void NumberFunctions()
         {
             Assert.Equal(12.0, Evaluate("cfx:round(/Orders/Order[1]/Total, 0)"));
