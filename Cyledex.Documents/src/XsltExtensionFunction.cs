@@ -246,7 +246,7 @@ internal sealed class XsltExtensionFunction : IXsltContextFunction
                 }
             case string name when name == ResourceStrings.hwa(1626101032):
                 {
-                    // (<nodeset>, <separator for all nodes>, <optional separator for last node>) -
+                    // (<nodeset>, <optional separator for all nodes, empty by default>, <optional separator for last node>) -
                     // converts the nodeset to a string where every node follows every other node, and the
                     // optional last separator is used in place of the string separator
                     if (args.Length < 1 || args.Length > 3)
@@ -259,7 +259,7 @@ internal sealed class XsltExtensionFunction : IXsltContextFunction
                         throw new XPathExecutionException(string.Format(ResourceStrings.hwa(1626099212)));
                     }
 
-                    if (!(args[1] is string))
+                    if (args.Length > 1 && !(args[1] is string))
                     {
                         throw new XPathExecutionException(string.Format(ResourceStrings.hwa(1626099373)));
                     }
@@ -278,8 +278,8 @@ internal sealed class XsltExtensionFunction : IXsltContextFunction
                         values.Add(navigator.Value);
                     }
 
-                    var separator = (string)args[1];
-                    var lastSeparator = args.Length == 2 ? separator : (string)args[2];
+                    var separator = args.Length > 1 ? (string)args[1] : string.Empty;
+                    var lastSeparator = args.Length < 3 ? separator : (string)args[2];
                     string resultstr = string.Empty;
                     for (var i = 0; i < values.Count; i++)
                     {
