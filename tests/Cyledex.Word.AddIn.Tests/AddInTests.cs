@@ -213,6 +213,20 @@ namespace Cyledex.Word.AddIn.Tests
             Assert.Equal("Customer account", text.Value);
         }
 
+        private const string AxMainSection = "<dataSection dsp:type='MainData'><schema><xs:schema><xs:element name='Cust' type='xs:string'/></xs:schema></schema><data/></dataSection>";
+
+        private static XDocument AxPackage(string dataSections) => XDocument.Parse("<dsp:dataSourcePackage xmlns:dsp='http://schemas.cyledex.com/dynamics-ax/data-source-packages' xmlns='http://schemas.cyledex.com/dynamics-ax/data-source-packages' "
+            + $"xmlns:xs='http://www.w3.org/2001/XMLSchema'><dataSections>{dataSections}</dataSections></dsp:dataSourcePackage>");
+
+        [Fact]
+        public void AnAxDataSectionWithoutDataLoadsWithoutSampleXml()
+        {
+            var manager = NewTemplate().AxDataSourcePackageManager;
+            string error;
+            Assert.True(manager.Load(AxPackage(AxMainSection.Replace("<data/>", "")), new Uri("http://ax.example/p.xml"), out error), error);
+            Assert.Null(((PreviewData)manager.MainDataSource.PreviewData).SampleXml);
+        }
+
         [Fact]
         public void DrsQueriesBecomeDataSourcesAndTemplatesAreListed()
         {

@@ -338,7 +338,7 @@ namespace Cyledex.Word.AddIn.Model.Data {
             }
             
             // preview data
-            XElement xPreviewData = dataSectionXElement.XPathSelectElement(XN.dsp.data.XPathName(nm), nm).Elements().FirstOrDefault();
+            XElement xPreviewData = dataSectionXElement.XPathSelectElement(XN.dsp.data.XPathName(nm), nm)?.Elements().FirstOrDefault();
             // Only the first child of the data element is used as sample XML. With no children,
             // sampleXml stays null.
             if (xPreviewData != null) {
