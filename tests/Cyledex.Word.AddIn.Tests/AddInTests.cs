@@ -228,6 +228,15 @@ namespace Cyledex.Word.AddIn.Tests
         }
 
         [Fact]
+        public void AnAxParametersSectionWithoutSchemaIsLeftOut()
+        {
+            var manager = NewTemplate().AxDataSourcePackageManager;
+            string error;
+            Assert.True(manager.Load(AxPackage(AxMainSection + "<dataSection dsp:type='Parameters'/>"), new Uri("http://ax.example/p.xml"), out error), error);
+            Assert.Null(manager.ParametersDataSource);
+        }
+
+        [Fact]
         public void DrsQueriesBecomeDataSourcesAndTemplatesAreListed()
         {
             using (var server = new Stubs.DrsServer(new Dictionary<string, string> { { "ann", "secret" } }))

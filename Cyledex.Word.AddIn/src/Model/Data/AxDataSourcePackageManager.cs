@@ -308,7 +308,6 @@ namespace Cyledex.Word.AddIn.Model.Data {
                 dataSectionDefined = false;
                 return true;
             }
-            dataSectionDefined = true;
             
             XElement xSchema = dataSectionXElement.XPathSelectElement(XN.dsp.schema.XPathName(nm), nm);
             if (xSchema == null) {
@@ -344,6 +343,7 @@ namespace Cyledex.Word.AddIn.Model.Data {
             if (xPreviewData != null) {
                 sampleXml = xPreviewData;
             }
+            dataSectionDefined = true;
             return true;
         }
         
