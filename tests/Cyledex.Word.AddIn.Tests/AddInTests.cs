@@ -237,6 +237,18 @@ namespace Cyledex.Word.AddIn.Tests
         }
 
         [Fact]
+        public void AnAxPackagesWebUriIsKeptWholeInTheTemplate()
+        {
+            var template = NewTemplate();
+            var uri = new Uri("http://ax.example/packages/p.xml");
+            string error;
+            Assert.True(template.AxDataSourcePackageManager.Load(AxPackage(AxMainSection), uri, out error), error);
+            template.OnWordDocumentBeforeSave();
+
+            Assert.Equal(uri, new AddInDocument(template.WordDocument).AxDataSourcePackageManager.PackageUri);
+        }
+
+        [Fact]
         public void DrsQueriesBecomeDataSourcesAndTemplatesAreListed()
         {
             using (var server = new Stubs.DrsServer(new Dictionary<string, string> { { "ann", "secret" } }))

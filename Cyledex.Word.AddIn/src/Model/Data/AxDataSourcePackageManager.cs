@@ -490,7 +490,7 @@ namespace Cyledex.Word.AddIn.Model.Data {
         /// Serializes the package to the project XML data.
         /// </summary>
         internal void SerializeToProjectData(XElement dataSourcePackageXElement) {
-            string absoluteUri = this.PackageUri.IsAbsoluteUri ? this.PackageUri.AbsolutePath : this.PackageUri.OriginalString;
+            string absoluteUri = this.PackageUri.IsAbsoluteUri ? this.PackageUri.AbsoluteUri : this.PackageUri.OriginalString;
             dataSourcePackageXElement.AddAttribute(XN.axt._uri, absoluteUri);
             
             if (this.SsrsReportInfo != null) {
