@@ -131,6 +131,11 @@ namespace Cyledex.Dml
 				isSpecialDmlAttribute = true;
 				if (dmlObjectNode.NodeType == DmlNodeType.Object && memberName.Equals("Name"))
 				{
+					if (_idToDmlObjectNodeMappings.ContainsKey(memberValueString))
+					{
+						_serializationContext.AddError(string.Format("The name '{0}' is already used by another object.", memberValueString));
+						return null;
+					}
 					dmlObjectNode.Name = memberValueString;
 					_idToDmlObjectNodeMappings.Add(dmlObjectNode.Name, (DmlObjectNode)dmlObjectNode);
 				}

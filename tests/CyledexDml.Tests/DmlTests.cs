@@ -124,5 +124,13 @@ namespace CyledexDml.Tests
             DeserializationResult result = new DmlDeserializer().Deserialize(Markup.Replace("{d:Reference second}", "{d:Reference second, Titel=B}"));
             Assert.Contains("Titel", Assert.Single(result.Errors).Message);
         }
+
+        [Fact]
+        public void ReportsNameGivenTwice()
+        {
+            DeserializationResult result = new DmlDeserializer().Deserialize(Markup.Replace("Title='A'", "Name='second' Title='A'"));
+            Assert.Contains("second", Assert.Single(result.Errors).Message);
+            Assert.Equal("A", ((Shelf)result.Instance).Favorite.Title);
+        }
     }
 }
