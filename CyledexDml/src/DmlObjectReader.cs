@@ -116,7 +116,7 @@ namespace Cyledex.Dml
             DmlNode dmlNode;
 
             // Only types that implement IList directly get collection nodes; the reader later adds
-            // items to the existing list, not a new one.
+            // items to the existing list, not a new one, except for arrays, which it builds anew.
             if (propertyAbstraction.PropertyType.Type.GetInterfaces().Any(i => i == typeof(System.Collections.IList)))
             {
                 dmlNode = GetDmlCollectionNode((System.Collections.IList)value, Utilities.GetCollectionItemType(propertyAbstraction.PropertyType.Type));

@@ -117,8 +117,9 @@ namespace Cyledex.Dml
                 var propertyAbstraction = dmlMemberNode.DeclaringType.GetPropertyByName(dmlMemberNode.Name);
 
                 // Collections are filled in place through the getter, so the owning type must
-                // create the list itself; they are never assigned.
-                if (dmlMemberNode.ValueNode is DmlCollectionNode)
+                // create the list itself; they are never assigned. Arrays cannot grow, so they are
+                // built from the items and assigned below.
+                if (dmlMemberNode.ValueNode is DmlCollectionNode && !propertyAbstraction.PropertyType.Type.IsArray)
                 {
                     System.Collections.IList collection = (System.Collections.IList)propertyAbstraction.GetValue(dmlObjectNode.Instance);
                     if (collection == null)
@@ -186,6 +187,12 @@ namespace Cyledex.Dml
                 else if (dmlMemberNode.ValueNode is DmlXmlValueNode)
                 {
                     value = ((DmlXmlValueNode)dmlMemberNode.ValueNode).XElement;
+                }
+                else if (dmlMemberNode.ValueNode is DmlCollectionNode)
+                {
+                    System.Collections.ArrayList items = new System.Collections.ArrayList();
+                    FillCollection(items, dmlMemberNode);
+                    value = items.ToArray(propertyAbstraction.PropertyType.Type.GetElementType());
                 }
                 else
                 {

@@ -46,6 +46,8 @@ namespace CyledexDml.Tests
         public Book Top { get; set; }
 
         public List<Book> Books { get; } = new List<Book>();
+
+        public Book[] Spares { get; set; } = new Book[0];
     }
 
     public class DmlTests
@@ -98,6 +100,16 @@ namespace CyledexDml.Tests
             Pile copy = (Pile)result.Instance;
             Assert.Equal("A", copy.Top.Title);
             Assert.Equal(new[] { "A", "A" }, copy.Books.Select(b => b.Title));
+        }
+
+        [Fact]
+        public void ReadsBackAnArrayProperty()
+        {
+            Pile pile = new Pile { Spares = new[] { new Book { Title = "A" }, new Book { Title = "B" } } };
+
+            DeserializationResult result = new DmlDeserializer().Deserialize(new DmlSerializer().Serialize(pile).ToString());
+            Assert.Empty(result.Errors);
+            Assert.Equal(new[] { "A", "B" }, ((Pile)result.Instance).Spares.Select(b => b.Title));
         }
 
         [Fact]
