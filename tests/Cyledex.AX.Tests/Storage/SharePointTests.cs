@@ -153,6 +153,18 @@ public class SharePointTests : LoopbackTest
     }
 
     [Fact]
+    public void Text_set_on_a_lookup_column_is_the_value_written()
+    {
+        LocalSharePoint.AddField(Host + "/sites/ax", "Documents", "Project", FieldType.Lookup);
+        _proxy.UploadFile("Documents", "order.txt", Text("order"));
+        DocSharePointColumn project = _proxy.GetFile("Documents/order.txt", readMetadata: true).Fields["Project"].ToUpdateColumn();
+
+        project.SetTextValue("7");
+
+        Assert.Equal("7", project.GetValue());
+    }
+
+    [Fact]
     public void An_absolute_url_on_a_root_site_gives_its_server_relative_path()
     {
         Assert.Equal("/Documents/order.txt", DocSharePointUrlHelper.GetServerRelativePath(Host, Host + "/Documents/order.txt"));

@@ -539,6 +539,7 @@ namespace Cyledex.AX.Storage.SharePoint.Model
 					break;
 				case DocSharePointFieldType.Text:
 				case DocSharePointFieldType.Note:
+				case DocSharePointFieldType.Lookup:
 					value = TextValue;
 					break;
 				case DocSharePointFieldType.DateTime:
@@ -563,9 +564,6 @@ namespace Cyledex.AX.Storage.SharePoint.Model
 					else
 						value = null;
 					break;
-				case DocSharePointFieldType.Lookup:
-				// Lookup shares the Boolean branch, so it returns BooleanValue. Text parsing never
-				// sets that for lookup columns.
 				case DocSharePointFieldType.Boolean:
 					if (BooleanValue != null)
 						value = BooleanValue.Value;
