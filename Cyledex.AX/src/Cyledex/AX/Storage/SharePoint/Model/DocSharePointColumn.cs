@@ -641,7 +641,7 @@ namespace Cyledex.AX.Storage.SharePoint.Model
 
         /// <summary>
         /// Resolves a user or group token to a site-collection principal id, limited by the
-        /// column's selection mode. Returns 0 when the lookup gives no result. Any failure is
+        /// column's selection mode. Throws when the lookup gives no result. Any failure is
         /// rethrown wrapped, with the token in the message.
         /// </summary>
         private int GetUserIdFromSiteCollection(string userLoginNameOrEmailOrDisplayName)
@@ -701,7 +701,7 @@ namespace Cyledex.AX.Storage.SharePoint.Model
                 throw new Exception(string.Format(Messages.SharePointUserOrGroupTokenNotFound, userLoginNameOrEmailOrDisplayName), e);
             }
 
-            return 0;
+            throw new Exception(string.Format(Messages.SharePointUserOrGroupTokenNotFound, userLoginNameOrEmailOrDisplayName));
         }
     }
 }
